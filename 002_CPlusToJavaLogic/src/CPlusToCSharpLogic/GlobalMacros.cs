@@ -1,0 +1,507 @@
+using System;
+using System.Collections.Generic;
+
+namespace CPlusToCSharpLogic
+{
+    public sealed class GlobalMacros
+    {
+        private readonly Dictionary<string, List<ParameterMacro>> parameterMacros = new Dictionary<string, List<ParameterMacro>>();
+        private readonly Dictionary<string, List<SimpleMacro>> simpleMacros = new Dictionary<string, List<SimpleMacro>>();
+        private readonly HashSet<string> localMacroNames = new HashSet<string>();
+
+
+
+        internal bool IsLocalMacro(string name)
+        {
+            return localMacroNames.Contains(name);
+        }
+
+        /// <summary>
+        /// Succeeds only when exactly one definition under the name is active. With none, or with
+        /// more than one, the out value is null and the result is false.
+        /// </summary>
+        private bool TryGetSingleActiveMacro(IReadOnlyList<ParameterMacro> macros, out ParameterMacro activeMacro)
+        {
+            activeMacro = default;
+            foreach (var macro in macros)
+                if (macro.IsActive)
+                {
+                    if (activeMacro is null)
+                    {
+                        activeMacro = macro;
+                    }
+                    else
+                    {
+                        activeMacro = default;
+                        return false;
+                    }
+                }
+            return !(activeMacro is null);
+        }
+        private bool TryGetSingleActiveMacro(IReadOnlyList<SimpleMacro> macros, out SimpleMacro activeMacro)
+        {
+            activeMacro = default;
+            foreach (var macro in macros)
+                if (macro.IsActive)
+                {
+                    if (activeMacro is null)
+                    {
+                        activeMacro = macro;
+                    }
+                    else
+                    {
+                        activeMacro = default;
+                        return false;
+                    }
+                }
+            return !(activeMacro is null);
+        }
+        /// <summary>
+        /// Deactivates every simple macro defined in the given file, for example when that file's
+        /// scope ends. The entries stay in the list.
+        /// </summary>
+        public void HaltSimpleMacros(int fileIndex)
+        {
+            foreach (string name in simpleMacros.Keys)
+                foreach (SimpleMacro macro in simpleMacros[name])
+                    if (macro.FileIndex == fileIndex)
+                        macro.Halt();
+        }
+        public void HaltParameterMacros(int fileIndex)
+        {
+            foreach (string name in parameterMacros.Keys)
+                foreach (ParameterMacro macro in parameterMacros[name])
+                    if (macro.FileIndex == fileIndex)
+                        macro.Halt();
+        }
+        /// <summary>
+        /// Adds a definition of an object-like macro. A single active definition is halted, so the
+        /// new one becomes the only active one. If several are active, or none, an identical active
+        /// value that is global (-1) or from the same file makes this a no-op. Otherwise the name
+        /// is either dropped entirely (removeOnConflict) or marked local and the new value is
+        /// added.
+        /// </summary>
+        public void AddSimpleMacro(string name, string value, bool removeOnConflict, int fileIndex, bool flagSelfReferences, bool isExpanderFile)
+        {
+            if (simpleMacros.ContainsKey(name))
+            {
+                if (TryGetSingleActiveMacro(simpleMacros[name], out SimpleMacro activeMacro) == true)
+                {
+                    activeMacro.Halt();
+                }
+                else
+                {
+                    foreach (SimpleMacro macro in simpleMacros[name])
+                        if (macro.IsActive)
+                            if (macro.FileIndex == -1 || macro.FileIndex == fileIndex)
+                                if (macro.Value == value)
+                                    return;
+                    if (removeOnConflict)
+                    {
+                        simpleMacros.Remove(name);
+                        return;
+                    }
+                    else
+                        if (localMacroNames.Contains(name) == false)
+                        localMacroNames.Add(name);
+                }
+            }
+            else
+            {
+                simpleMacros.Add(name, new List<SimpleMacro>());
+                // A name first defined in a file with index above 0, and not in the expander file,
+                // is marked local. File 0 and -1 definitions stay global.
+                if (fileIndex > 0)
+                    if (isExpanderFile == false)
+                        if (localMacroNames.Contains(name) == false)
+                            localMacroNames.Add(name);
+            }
+            // Self-references in the value are renamed with a suffix, so expanding the macro
+            // cannot pull its own name back in.
+            if (flagSelfReferences)
+                value = _g1707._g1742(value, name, name + "DorbevoTempFlag_", true, true);
+            simpleMacros[name].Add(new SimpleMacro(value, fileIndex));
+        }
+        /// <summary>
+        /// Follows the same redefinition rules as AddSimpleMacro, but a duplicate needs both the
+        /// same body and the same parameters.
+        /// </summary>
+        internal void AddParameterMacro(string name, IReadOnlyList<string> parameters, string body, bool isVariadic, bool removeOnConflict, int fileIndex, bool isExpanderFile)
+        {
+            var newMacro = new ParameterMacro(parameters, body, isVariadic, fileIndex);
+            if (parameterMacros.ContainsKey(name))
+            {
+                if (TryGetSingleActiveMacro(parameterMacros[name], out ParameterMacro activeMacro) == true)
+                {
+                    activeMacro.Halt();
+                }
+                else
+                {
+                    foreach (ParameterMacro macro in parameterMacros[name])
+                        if (macro.IsActive)
+                            if (macro.FileIndex == -1 || macro.FileIndex == newMacro.FileIndex)
+                                if (macro.Body == newMacro.Body && _g2254.Copyright_LorriVik_g2286(macro.Parameters, newMacro.Parameters))
+                                    return;
+                    if (removeOnConflict)
+                    {
+                        parameterMacros.Remove(name);
+                        return;
+                    }
+                    else
+                        if (localMacroNames.Contains(name) == false)
+                        localMacroNames.Add(name);
+                }
+            }
+            else
+            {
+                parameterMacros.Add(name, new List<ParameterMacro>());
+                if (fileIndex > 0)
+                    if (isExpanderFile == false)
+                        if (localMacroNames.Contains(name) == false)
+                            localMacroNames.Add(name);
+            }
+            parameterMacros[name].Add(newMacro);
+        }
+        /// <summary>
+        /// Replaces each simple macro name found in the line. Names already in expandedMacros are
+        /// skipped, and names that get replaced are added to it, so a name expands at most once per
+        /// set. When expandedMacros is null, nothing is tracked.
+        /// </summary>
+        public void ExpandSimpleMacros(ref string line, HashSet<string> expandedMacros, out bool replaced)
+        {
+            replaced = false;
+            bool isDefineLine = _g1707._g1723(line, 0, "#define ", true, true);
+            foreach (string name in simpleMacros.Keys)
+            {
+                if (expandedMacros is null || !expandedMacros.Contains(name))
+                    if (_g1707.Copyright_LorriVik_g1746(line, name, 0, true) > -1)
+                    {
+                        bool macroReplaced = false;
+                        if (simpleMacros[name].Count > 1) // more than 1 value per key only when a macro is defined and then undefined or redefined on some logic branch
+                        {
+                            if (TryGetSingleActiveMacro(simpleMacros[name], out SimpleMacro activeMacro) == true)
+                            {
+                                ReplaceSimpleMacro(ref line, name, activeMacro.Value, isDefineLine, out macroReplaced);
+                            }
+                            else
+                            {
+                                // An ambiguous name, one with several active definitions or none,
+                                // is reported and left in the line unchanged.
+                                _g1308._g1330(Copyright_LorriVik_g346.DefineMacroDefinedInPreprocessorConditionalAndCannotBeReplaced, name);
+                            }
+                        }
+                        else if (simpleMacros[name].Count > 0)
+                        {
+                            ReplaceSimpleMacro(ref line, name, simpleMacros[name][0].Value, isDefineLine, out macroReplaced);
+                        }
+                        if (macroReplaced)
+                        {
+                            replaced = true;
+                            if (!(expandedMacros is null))
+                                expandedMacros.Add(name);
+                        }
+                    }
+            }
+        }
+        /// <summary>
+        /// Does nothing unless the option shown is enabled. defineIndex tells ReplaceParameterMacro
+        /// where a #define starts, so it can skip the macro's own name.
+        /// </summary>
+        public void ExpandParameterMacros(ref string line, HashSet<string> expandedMacros, out bool replaced)
+        {
+            replaced = false;
+            int defineIndex;
+            if (_g1707._g1723(line, 0, "#define ", true, true))
+            {
+                defineIndex = _g1675.Copyright_LorriVik_g1686(line, "#define ");
+            }
+            else
+            {
+                defineIndex = -1;
+            }
+            if (Options.Copyright_LorriVik_g691.Copyright_LorriVik_g711)
+            {
+                foreach (string name in parameterMacros.Keys)
+                {
+                    if (expandedMacros is null || !expandedMacros.Contains(name))
+                        if (_g1707.Copyright_LorriVik_g1746(line, name, 0, true) > -1)
+                        {
+                            bool macroReplaced = false;
+                            if (parameterMacros[name].Count > 1) // more than 1 value per key only when a macro is defined and then undefined or redefined on some logic branch
+                            {
+                                if (TryGetSingleActiveMacro(parameterMacros[name], out ParameterMacro activeMacro) == true)
+                                {
+                                    ReplaceParameterMacro(ref line, name, activeMacro, defineIndex, out macroReplaced);
+                                }
+                                else
+                                {
+                                    _g1308._g1330(Copyright_LorriVik_g346.DefineMacroDefinedInPreprocessorConditionalAndCannotBeReplaced, name);
+                                }
+                            }
+                            else if (parameterMacros[name].Count > 0)
+                            {
+                                ReplaceParameterMacro(ref line, name, parameterMacros[name][0], defineIndex, out macroReplaced);
+                            }
+                            if (macroReplaced)
+                            {
+                                replaced = true;
+                                if (!(expandedMacros is null))
+                                    expandedMacros.Add(name);
+                            }
+                        }
+                }
+            }
+        }
+
+
+
+        private void ReplaceSimpleMacro(ref string line, string name, string value, bool isDefineLine, out bool replaced)
+        {
+            replaced = false;
+            if (_g1707.Copyright_LorriVik_g1746(line, name, 0, true) > -1)
+            {
+                // On a #define line only the value part is rewritten, so the name being defined is
+                // never replaced.
+                if (isDefineLine)
+                {
+                    int defineIndex = _g1675.Copyright_LorriVik_g1686(line, "#define ");
+                    string definition = line.Substring(defineIndex + "#define ".Length).Trim();
+                    string definedName = _g1010._g1019(definition, 0);
+                    string definedValue = definition.Substring(definedName.Length).Trim();
+                    if (_g1707.Copyright_LorriVik_g1746(definedValue, name, 0, true) > -1)
+                    {
+                        definedValue = _g1707._g1740(definedValue, name, value, true, true);
+                        line = _g1707._g1718(line) + "#define " + definedName + " " + definedValue;
+                        replaced = true;
+                        return;
+                    }
+                }
+                else if (_g1707._g1723(line, 0, "typedef " + value, true, true) == false)
+                {
+                    line = _g1707._g1740(line, name, value, true, true);
+                    replaced = true;
+                }
+            }
+        }
+        private void ReplaceParameterMacro(ref string line, string name, ParameterMacro macro, int defineIndex, out bool replaced)
+        {
+            replaced = false;
+            // Folds "name (" into "name(" so the search below, which only matches "name(", also
+            // finds invocations written with a space.
+            if (line.IndexOf('(') > -1)
+                line = _g1707._g1740(line, name + " (", name + "(", true, true); // whitespace between the macro name and the open parenthesis is allowed in macro invocations
+            int matchIndex = -1;
+            while ((matchIndex = _g1707._g1749(line, name + "(", matchIndex + 1, true)) > -1)
+            {
+                // Stops as soon as the global flag is set, and whatever has been replaced up to
+                // then is kept.
+                if (AppCore._g68)
+                {
+                    return;
+                }
+                // Skip matches that fall inside the macro's own name on a #define line. Without
+                // this the loop keeps re-expanding the definition without end; +2 leaves room past
+                // "#define " so the defined name itself is never taken as an invocation.
+                if (defineIndex <= -1 || matchIndex >= defineIndex + "#define ".Length + 2) // skips the macro name in its own definition - causes an infinite loop if left out
+                {
+                    int openParenIndex = matchIndex + name.Length;
+                    int closeParenIndex = _g132._g137(line, openParenIndex);
+                    if (closeParenIndex > -1)
+                    {
+                        string argumentText = _g132._g134(line, openParenIndex, closeParenIndex);
+                        // An empty argument list with no parameter list is an object-like
+                        // invocation with parentheses, so the body goes in unchanged apart from
+                        // tidying around "##".
+                        if (argumentText.Length == 0 && macro.Parameters is null)
+                        {
+                            string body = macro.Body;
+                            RemoveWhitespaceAroundTokenPasting(ref body);
+                            line = _g1675._g1680(line, matchIndex, 1 + closeParenIndex - matchIndex, body);
+                            replaced = true;
+                        }
+                        else
+                        {
+                            var arguments = _g1707._g1743(argumentText, ',', false);
+                            // The argument count must match exactly, unless the macro is variadic,
+                            // in which case extra arguments may follow the fixed ones. Otherwise
+                            // the match is left as is and the search goes on.
+                            if (arguments.Count == macro.Parameters.Count || macro.IsVariadic && arguments.Count >= macro.Parameters.Count)
+                            {
+                                string expansion = macro.Body;
+                                bool hasTokenPasting;
+                                if (expansion.Contains("##"))
+                                {
+                                    RemoveWhitespaceAroundTokenPasting(ref expansion);
+                                    hasTokenPasting = true;
+                                }
+                                else
+                                {
+                                    hasTokenPasting = false;
+                                }
+                                for (int paramIndex = 0; paramIndex < arguments.Count; paramIndex++)
+                                {
+                                    // At the "..." parameter, this argument and every one after it
+                                    // are joined with ", " into __VA_ARGS__. No later parameter is
+                                    // handled after that.
+                                    if (macro.IsVariadic && macro.Parameters[paramIndex] == "...")
+                                    {
+                                        string variadicArguments = "";
+                                        for (int argIndex = paramIndex; argIndex < arguments.Count;
+                                            argIndex++)
+                                        {
+                                            if (argIndex > paramIndex)
+                                            {
+                                                variadicArguments += ", ";
+                                            }
+                                            variadicArguments += arguments[argIndex].Trim();
+                                        }
+                                        expansion = _g1707._g1742(expansion, "__VA_ARGS__", variadicArguments, false, true);
+                                        break;
+                                    }
+                                    // "# p" and "#@ p" are first normalised to "#p" and "#@p" so
+                                    // the checks just below only have to deal with the directive
+                                    // right next to the name.
+                                    expansion = _g1707.Copyright_LorriVik_g1741(expansion, "# " + macro.Parameters[paramIndex], "#" + macro.Parameters[paramIndex], true, true);
+                                    expansion = _g1707.Copyright_LorriVik_g1741(expansion, "#@ " + macro.Parameters[paramIndex], "#@" + macro.Parameters[paramIndex], true, true);
+                                    int occurrence = -1;
+                                    while ((occurrence = _g1707._g1748(expansion, macro.Parameters[paramIndex], occurrence + 1, true)) > -1)
+                                    {
+                                        if (AppCore._g68)
+                                        {
+                                            return;
+                                        }
+                                        // Checked before the "#@" case because "#@" has '@', not
+                                        // '#', right before the parameter, so the two forms never
+                                        // overlap.
+                                        if (occurrence > 0 && expansion[occurrence - 1] == '#')
+                                        {
+                                            // A single '#' before the parameter stringizes it, but
+                                            // "##" is token pasting and must fall through, so both
+                                            // characters are checked.
+                                            if (occurrence < 2 || expansion[occurrence - 2] != '#')
+                                            {
+                                                expansion = _g1675._g1680(expansion, occurrence - 1, 1 + macro.Parameters[paramIndex].Length, "\"" + arguments[paramIndex].Trim() + "\"");
+                                                // After stringizing, the parameter text has been
+                                                // replaced, so the loop must go on searching without
+                                                // the char-literal and plain-substitution checks
+                                                // below, which would otherwise inspect the new
+                                                // quoted text.
+                                                continue; // required
+                                            }
+                                        }
+                                        // Charizing: "#@p" becomes 'arg' in single quotes,
+                                        // removing both directive characters and the parameter
+                                        // name.
+                                        if (occurrence > 1 && expansion[occurrence - 1] == '@' && expansion[occurrence - 2] == '#')
+                                        {
+                                            expansion = _g1675._g1680(expansion, occurrence - 2, 2 + macro.Parameters[paramIndex].Length, "'" + arguments[paramIndex].Trim() + "'");
+                                        }
+                                        else
+                                        {
+                                            // Next to "##" the argument is pasted in without the
+                                            // whole-word check below, since the neighbouring '#'
+                                            // would fail that check.
+                                            if (hasTokenPasting)
+                                                if (occurrence + macro.Parameters[paramIndex].Length < expansion.Length && expansion[occurrence + macro.Parameters[paramIndex].Length] == '#' || occurrence > 0 && expansion[occurrence - 1] == '#')
+                                                {
+                                                    expansion = _g1675._g1680(expansion, occurrence, macro.Parameters[paramIndex].Length, arguments[paramIndex].Trim());
+                                                    // Moves the search past the inserted text, so an
+                                                    // argument that contains the parameter name is not
+                                                    // substituted again. For example, p→"p+1" skips the
+                                                    // 3 inserted characters.
+                                                    occurrence += arguments[paramIndex].AsSpan().Trim().Length; // AsSpan to avoid allocation
+                                                    continue; // required
+                                                }
+                                            if (_g1707._g1767(expansion, macro.Parameters[paramIndex], occurrence, macro.Parameters[paramIndex].Length))
+                                            {
+                                                expansion = _g1675._g1680(expansion, occurrence, macro.Parameters[paramIndex].Length, arguments[paramIndex].Trim());
+                                                occurrence += arguments[paramIndex].AsSpan().Trim().Length; // AsSpan to avoid allocation
+                                            }
+                                        }
+                                    }
+                                }
+                                if (expansion.Length > 0)
+                                {
+                                    // The span replaced runs from the macro name through the
+                                    // matching close parenthesis. An empty expansion removes the
+                                    // whole invocation instead.
+                                    line = _g1675._g1680(line, matchIndex, 1 + closeParenIndex - matchIndex, expansion); // don't remove brackets
+                                }
+                                else
+                                {
+                                    line = line.Remove(matchIndex, 1 + closeParenIndex - matchIndex);
+                                }
+                                replaced = true;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        private void RemoveWhitespaceAroundTokenPasting(ref string text)
+        {
+            // Starting at -2 makes the first search begin at index 0. Starting at -1 would begin
+            // at 1 and miss a "##" at the very start.
+            int pasteIndex = -2; // could result in a preprocessor directive at the beginning of the macro if left at -1
+            while ((pasteIndex = _g1707._g1748(text, "##", pasteIndex + 2, true)) > -1)
+                if (pasteIndex + "##".Length < text.Length)
+                {
+                    // Only the whitespace on both sides is dropped; "a ## b" becomes "a##b". The
+                    // "##" is kept because later steps look for it to spot pasted parameters.
+                    text = text.Substring(0, pasteIndex).TrimEnd() + "##" + text.Substring(pasteIndex + "##".Length).TrimStart(); // must put back the "##" for the macro expander
+                }
+                else
+                {
+                    // A trailing "##" with nothing after it is removed along with the whitespace
+                    // before it.
+                    text = text.Substring(0, pasteIndex).TrimEnd();
+                }
+        }
+
+        /// <summary>
+        /// One definition of a function-like macro. Parameters is null for a macro declared with no
+        /// parameter list. FileIndex -1 means global.
+        /// </summary>
+        private sealed class ParameterMacro
+        {
+            public IReadOnlyList<string> Parameters { get; }
+            public string Body { get; }
+            public bool IsVariadic { get; }
+            public int FileIndex { get; }
+            public bool IsActive { get; private set; }
+
+            public ParameterMacro(IReadOnlyList<string> parameters, string body, bool isVariadic, int fileIndex)
+            {
+                Parameters = parameters;
+                Body = body;
+                IsVariadic = isVariadic;
+                FileIndex = fileIndex;
+                IsActive = true;
+            }
+
+            public void Halt()
+            {
+                IsActive = false;
+            }
+        }
+
+        private sealed class SimpleMacro
+        {
+            public string Value { get; }
+            public int FileIndex { get; }
+            public bool IsActive { get; private set; }
+
+            public SimpleMacro(string value, int fileIndex)
+            {
+                Value = value;
+                FileIndex = fileIndex;
+                IsActive = true;
+            }
+
+            public void Halt()
+            {
+                IsActive = false;
+            }
+        }
+    }
+}

@@ -1,0 +1,345 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+public static partial class CPlusToJavaGeneralLogic
+{
+	private static bool ConvertInlineAssemblyLine(ref string line, System.Collections.Generic.List<string> outputLines, int lineIndex)
+	{
+		// A bare "asm" line is handed on with the output list and its index, while an "asm " or
+		// "asm(\"" line is rewritten in place; both report the unsupported construct.
+		if (line.Trim() == "asm")
+		{
+			_g1308._g1330(Copyright_LorriVik_g346.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
+
+			_g817._g820(ref line, outputLines, lineIndex);
+			return true;
+		}
+		if (_g1707._g1723(line, 0, "asm ", true, true) || _g1675._g1682(_g1675._g1679(line), "asm(\""))
+		{
+			_g1308._g1330(Copyright_LorriVik_g346.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
+
+			line = _g165.Copyright_LorriVik_g176(line);
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Splits "x=(a, b, c);" into "a;", "b;" and "x = c;", inserted after the current line in that
+	/// order, so only the last comma operand is assigned.
+	/// </summary>
+	private static bool SplitParenthesizedCommaAssignment(string line, System.Collections.Generic.List<string> outputLines, int lineIndex)
+	{
+		if (_g1675.Copyright_LorriVik_g1686(_g1675._g1679(line), "=(") == -1)
+		{
+			return false;
+		}
+		string leftSide = _g1010._g1020(line, 0);
+		if (leftSide.Length == 0)
+		{
+			return false;
+		}
+		else
+		{
+			int equalsPosition = _g1707.Copyright_LorriVik_g1746(line, '=', leftSide.Length);
+			// The '=' found after the left side must be followed directly by '(', otherwise this
+			// is not the parenthesized form.
+			if (_g1707._g1762(line, equalsPosition + 1) != '(')
+			{
+				return false;
+			}
+			else
+			{
+				int openParenPosition = _g1707.Copyright_LorriVik_g1746(line, '(', equalsPosition);
+				int closeParenPosition = _g132._g137(line, openParenPosition);
+				// The closing parenthesis must be followed directly by ';', so "x=(a,b) + c;" is
+				// not split.
+				if (_g1707._g1762(line, closeParenPosition + 1) != ';')
+				{
+					return false;
+				}
+				// Only the text between the parentheses is split; a single part means there is no
+				// comma expression, so the line is left alone.
+				System.Collections.Generic.List<string> parts = _g1707._g1743(_g132._g133(line, openParenPosition, closeParenPosition), ',', false);
+				if (parts.Count <= 1)
+				{
+					return false;
+				}
+				string indent = _g1707._g1718(line);
+				int inserted = 0;
+				// Every part but the last is emitted as its own statement, each with the original
+				// line's indentation.
+				for (int index = 0; index < parts.Count - 1; index++)
+				{
+					outputLines.Insert(lineIndex + 1 + inserted, indent + parts[index].Trim() + ";");
+					inserted++;
+				}
+				outputLines.Insert(lineIndex + 1 + inserted, indent + leftSide + " = " + parts[parts.Count - 1].Trim() + ";");
+
+				return true;
+			}
+		}
+	}
+
+	public static string GetImportedCode(string code, System.Collections.Generic.IReadOnlyDictionary<string, string> codeByNamespace)
+	{
+		string importedCode = "";
+		int importPosition = -1;
+		// Each search restarts one character past the previous match, so every "import "
+		// occurrence is visited exactly once.
+		while ((importPosition = _g1675.Copyright_LorriVik_g1686(code, "import ", importPosition + 1)) > -1)
+		{
+			// A match only counts when nothing but whitespace precedes it on its line; otherwise
+			// it is skipped as text inside other code.
+			if (importPosition > 0)
+			{
+				int lineBreak = _g1675.Copyright_LorriVik_g1691(code, "\n", importPosition);
+				if (lineBreak == -1)
+				{
+					if (!string.IsNullOrWhiteSpace(code.Substring(0, importPosition)))
+					{
+						continue;
+					}
+				}
+				else
+				{
+					int lineStart = lineBreak + "\n".Length;
+					if (!string.IsNullOrWhiteSpace(code.Substring(lineStart, importPosition - lineStart)))
+					{
+						continue;
+					}
+				}
+			}
+
+			int nameStart = importPosition + "import ".Length;
+			int nameEnd = code.IndexOf(';', nameStart);
+			// An import without a terminating ';' ends the scan, since no later import can be
+			// delimited either.
+			if (nameEnd == -1)
+			{
+				break;
+			}
+
+			string namespaceName = code.Substring(nameStart, nameEnd - nameStart).Trim();
+			// Names in angle brackets are skipped; only namespaces present in the dictionary
+			// contribute code, each prefixed by a CRLF.
+			if (!namespaceName.StartsWith('<') && _g1010._g1015(namespaceName))
+			{
+				if (codeByNamespace.ContainsKey(namespaceName))
+				{
+					importedCode += "\r\n" + codeByNamespace[namespaceName];
+				}
+			}
+		}
+
+		return importedCode;
+	}
+
+	/// <summary>
+	/// BraceDepth counts braces opened inside this scope; the scope is popped when the count
+	/// returns to zero.
+	/// </summary>
+	private abstract class Enclosure
+	{
+		public int BraceDepth;
+		public string Name {get; }
+
+		protected Enclosure(string name)
+		{
+			Name = name;
+			BraceDepth = 0;
+		}
+	}
+	private sealed class NamespaceEnclosure : CPlusToJavaGeneralLogic.Enclosure
+	{
+		public NamespaceEnclosure(string name) : base(name)
+		{
+		}
+	}
+	private sealed class TypeEnclosure : CPlusToJavaGeneralLogic.Enclosure
+	{
+		public bool Flag {get; private set;}
+
+		public TypeEnclosure(string name, bool flag) : base(name)
+		{
+			Flag = flag;
+		}
+	}
+	private sealed class EnclosureStack<T> where T : CPlusToJavaGeneralLogic.Enclosure
+	{
+		private readonly System.Collections.Generic.Stack<T> enclosures = new System.Collections.Generic.Stack<T>();
+
+		public void Push(T enclosure)
+		{
+			enclosures.Push(enclosure);
+		}
+
+		/// <summary>
+		/// Brace events with an empty stack are ignored, so braces outside any tracked scope leave
+		/// it unchanged.
+		/// </summary>
+		public void OpenBrace()
+		{
+			if (enclosures.Count > 0)
+			{
+				enclosures.Peek().BraceDepth++;
+			}
+		}
+
+		public bool CloseBrace()
+		{
+			if (enclosures.Count > 0)
+			{
+				enclosures.Peek().BraceDepth--;
+				if (enclosures.Peek().BraceDepth == 0)
+				{
+					enclosures.Pop();
+				}
+				return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Returns the popped scope when it closes, the still-open top scope otherwise, and default
+		/// when the stack is empty.
+		/// </summary>
+		public void CloseBrace(out T enclosure)
+		{
+			if (enclosures.Count > 0)
+			{
+				enclosures.Peek().BraceDepth--;
+				if (enclosures.Peek().BraceDepth == 0)
+				{
+					enclosure = enclosures.Pop();
+					return;
+				}
+				enclosure = enclosures.Peek();
+				return;
+			}
+			enclosure = default(T);
+		}
+
+		public bool HasEnclosures
+		{
+			get
+			{
+				return enclosures.Count > 0;
+			}
+		}
+
+		/// <summary>
+		/// -1 signals an empty stack, distinct from a scope whose depth has dropped to zero.
+		/// </summary>
+		public int CurrentBraceDepth
+		{
+			get
+			{
+				if (enclosures.Count > 0)
+				{
+					return enclosures.Peek().BraceDepth;
+				}
+				return -1;
+			}
+		}
+
+		/// <summary>
+		/// Joins names from outermost to innermost with '.', skipping empty names after the first,
+		/// so an outer "a", an unnamed scope and an inner "b" give "a.b".
+		/// </summary>
+		public String QualifiedName
+		{
+			get
+			{
+				if (enclosures.Count > 0)
+				{
+					T[] items = new T[enclosures.Count];
+					enclosures.CopyTo(items, 0);
+					string result = "";
+					for (int i = items.Length - 1; i > -1; i--)
+					{
+						if (result.Length == 0)
+						{
+							result = items[i].Name;
+						}
+						else if (items[i].Name.Length > 0)
+						{
+							result += "." + items[i].Name;
+						}
+					}
+					return result;
+				}
+				return "";
+			}
+		}
+	}
+	private sealed class PropertyAccessorConverter
+	{
+		private readonly string getterName;
+		private readonly string setterName;
+		private readonly string propertyName;
+
+		public PropertyAccessorConverter(string getter, string setter, string property)
+		{
+			getterName = getter;
+			setterName = setter;
+			propertyName = property;
+		}
+
+		/// <summary>
+		/// Getter and setter are handled independently; an empty name skips that accessor.
+		/// </summary>
+		public void ConvertAccessors(System.Collections.Generic.List<string> lines)
+		{
+			int getterIndex;
+			bool getterHasDefinition;
+			if (getterName.Length > 0 && CPlusToJavaGeneralLogic._g427(lines, getterName, 0, out getterIndex, out getterHasDefinition))
+			{
+				string getterLine = lines[getterIndex];
+				_g165._g174(ref getterLine, out string getterComment);
+				if (_g1675._g1679(getterLine).Contains(getterName + "("))
+				{
+					getterLine = _g1707._g1742(getterLine, getterName, _g507.Copyright_LorriVik_g531(propertyName), false, true);
+					getterLine = _g1707._g1718(getterLine) + "__property " + getterLine.Trim();
+					lines[getterIndex] = getterLine + _g165._g167 + propertyName;
+				}
+				// The definition is searched from the line after the declaration so the
+				// declaration itself is not matched again.
+				if (getterHasDefinition && CPlusToJavaGeneralLogic._g428(lines, getterName, getterIndex + 1, out int getterDefinitionIndex))
+				{
+					string getterDefinition = lines[getterDefinitionIndex];
+					if (_g1675._g1679(getterDefinition).Contains(getterName + "("))
+					{
+						getterDefinition = _g1707._g1740(getterDefinition, getterName, _g507.Copyright_LorriVik_g531(propertyName), false, true);
+						lines[getterDefinitionIndex] = getterDefinition + _g165._g167 + propertyName;
+					}
+				}
+			}
+			int setterIndex;
+			bool setterHasDefinition;
+			if (setterName.Length > 0 && CPlusToJavaGeneralLogic._g427(lines, setterName, 0, out setterIndex, out setterHasDefinition))
+			{
+				string setterLine = lines[setterIndex];
+				// The setter is rewritten only when its declaration line also contains the marker,
+				// and its definition is searched only after that declaration.
+				if (_g1675._g1679(setterLine).Contains(setterName + "(") && setterLine.Contains(_g869._g924))
+				{
+					_g165._g174(ref setterLine, out string setterComment);
+					setterLine = _g1707._g1742(setterLine, setterName, _g507._g532(propertyName), false, true);
+					setterLine = _g1707._g1718(setterLine) + "__property " + setterLine.Trim() + _g165._g167 + propertyName;
+					lines[setterIndex] = setterLine;
+					if (setterHasDefinition && CPlusToJavaGeneralLogic._g428(lines, setterName, setterIndex + 1, out int setterDefinitionIndex))
+					{
+						string setterDefinition = lines[setterDefinitionIndex];
+						if (_g1675._g1679(setterDefinition).Contains(setterName + "(") && setterDefinition.Contains(_g869._g924))
+						{
+							setterDefinition = _g1707._g1740(setterDefinition, setterName, _g507._g532(propertyName), false, true);
+							lines[setterDefinitionIndex] = setterDefinition + _g165._g167 + propertyName;
+						}
+					}
+				}
+			}
+		}
+	}
+}

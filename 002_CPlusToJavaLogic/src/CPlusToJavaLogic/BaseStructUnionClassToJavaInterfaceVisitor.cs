@@ -1,0 +1,215 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace CPlusToJavaLogic;
+
+/// <summary>
+/// Holds per-enum state shared by header and body lines. FinishEnum clears it so one instance can
+/// convert several enums in a row.
+/// </summary>
+internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
+    private bool _hasExplicitValues;
+    /// <summary>
+    /// Shallow memberwise clone. Every field is a string or a bool, so the copy's state is
+    /// independent of the original.
+    /// </summary>
+    public BaseStructUnionClassToJavaInterfaceVisitor Copy => (BaseStructUnionClassToJavaInterfaceVisitor)MemberwiseClone();
+
+    private string _enumName = "";
+    private string _underlyingType = "";
+    private string _lastValue = "";
+
+    /// <summary>
+    /// Must run after the enum's last body line. If it does not, the next enum inherits _lastValue
+    /// and _hasExplicitValues and continues the old numbering.
+    /// </summary>
+    public void FinishEnum(string enumBody, StringBuilder output) {
+        ConvertedClassCode._g1098(output, enumBody, _enumName, _underlyingType, _hasExplicitValues);
+        _enumName = "";
+        _hasExplicitValues = false;
+        _lastValue = "";
+        _underlyingType = ""; //reset for multiple classes in the same output file
+    }
+
+    /// <summary>
+    /// Resets value tracking only. _underlyingType is overwritten here only when a separating colon
+    /// is found, and is otherwise cleared only by FinishEnum.
+    /// </summary>
+    public void ProcessEnumHeader(ref string line, ConversionHelpersClasses helpers, Stack<string> originStack, ref string originComment) {
+        _hasExplicitValues = false;
+        _lastValue = "";
+
+        if (ConversionHelperMethods._g1723(line, 0, "export ", true, true)) {
+            line = ConversionHelperMethods._g1742(line, "export ", "", false, true);
+        }
+
+        if (ConversionSettings._g2633._g1515 == EnumConversionStyle.Default) {
+            if (ConvertedClassCode._g1123(line) == false) {
+                line = ConversionHelperMethods._g1718(line) + KeywordReplacements.Copyright_LorriVik_g906 + " " + line.Trim();
+            }
+        } else {
+            TypeConverterBase._g2524(ref line, helpers._g2473, ConversionSettings._g2633._g1544, false);
+        }
+
+        line = ConversionHelperMethods._g1740(line, KeywordReplacements._g883 + " " + KeywordReplacements.Copyright_LorriVik_g876, KeywordReplacements._g883, false, true);
+        line = ConversionHelperMethods._g1740(line, KeywordReplacements._g883 + " " + KeywordReplacements._g912, KeywordReplacements._g883, false, true);
+
+        // The last colon separates the underlying type, e.g. "enum Color : int" gives
+        // _underlyingType "int" and leaves "enum Color".
+        if (line.IndexOf(':') > -1) {
+            int colonIndex = line.LastIndexOf(':');
+            // A colon preceded by another colon belongs to "::", so nothing is split off.
+            if (line[colonIndex - 1] != ':') { //handle :: scope operator
+                _underlyingType = line.Substring(colonIndex + 1).Trim();
+                line = line.Substring(0, colonIndex).TrimEnd();
+            }
+        }
+
+        _enumName = TypeNameExtractor._g527(line);
+        // An unnamed enum gets a generated name, and a message is logged. The name is inserted
+        // after the keyword so the header, the type stack and later lookups all use it.
+        if (_enumName.Length == 0) {
+            _enumName = "AnonymousEnum";
+            IdentifierRenamer._g2633._g762(ref _enumName);
+            MessageLogger._g1330(ConverterOption.EnumsMustBeNamed);
+            line = ConversionHelperMethods._g1740(line, KeywordReplacements._g883, KeywordReplacements._g883 + " " + _enumName, false, true);
+        }
+
+        // Pushed before the rename below, so the stack holds the name as it was before any rename.
+        helpers._g2472.Push(new TypeLineStruct(DeclarationType.EnumBlock, _enumName));
+
+        if (Options.Copyright_LorriVik_g691._g707 && originStack.Count > 0) {
+            originComment = "Type originates from: " + originStack.Peek();
+        }
+
+        string tempStringVar;
+        if (GlobalEnumMethodRenames._g1063(_enumName, out tempStringVar)) {
+            line = ConversionHelperMethods._g1742(line, _enumName, tempStringVar, false, true);
+        }
+    }
+
+    /// <summary>
+    /// Turns each comma-separated enumerator on the line into NAME or NAME(value). handled is set
+    /// only for non-blank lines other than "{" and "};".
+    /// </summary>
+    public void ProcessEnumBodyLine(string line, ConversionHelpersClasses helpers, List<string> lines, int lineIndex, StringBuilder output, string comment, ref string trailingComment, out bool handled) {
+        handled = false;
+
+        if (!string.IsNullOrWhiteSpace(line) && line.Trim() != "{" && line.Trim() != "};") {
+            string leadingSpace = ConversionHelperMethods._g1718(line);
+
+            //If there is no equals sign before the comma, we can't be sure the
+            //comma was used in an enumerator assignment, so check if one of the
+            //following lines has an equals sign.
+            bool hasEqualsSign = line.IndexOf('=') > -1;
+            // Looks ahead only up to the first line containing '}', so '=' signs beyond the enum
+            // body are never counted.
+            if (!hasEqualsSign && line.EndsWith(',')) {
+                for (int i = lineIndex + 1; i < lines.Count; i++) {
+                    if (lines[i].TrimStart().IndexOf('}') > -1)
+                        break;
+                    if (lines[i].IndexOf('=') > -1) {
+                        hasEqualsSign = true;
+                        break;
+                    }
+                }
+            }
+
+            if (comment.Length > 0) {
+                MessageLogger._g1330(ConverterOption._g20);
+                MessageLogger._g1323(output);
+            }
+
+            int nextLine = LineScanner._g1924(lines, lineIndex + 1, true);
+            // A Java enum's constant list needs a ';' before anything else. It is added when the
+            // next line found by the scan starts with '}'.
+            bool hasFinalSemicolon = ConversionHelperMethods._g1723(lines[nextLine], 0, '}', true);
+
+            // A line ending in ',' yields an empty last piece. That piece is skipped, so the real
+            // last enumerator still gets its comma.
+            List<string> line2 = ConversionHelperMethods._g1743(line, ',', false);
+
+            for (int i = 0; i < line2.Count; i++) {
+                string param = line2[i].Trim();
+                if (param.Length == 0)
+                    continue;
+
+                if (param.StartsWith('[')) {
+                    TypeConverterBase.Copyright_LorriVik_g2526(ref param, out _);
+                }
+
+                int equalsSignIndex = param.IndexOf('=');
+                if (equalsSignIndex > -1) {
+                    TypeReplacerTransformer._g25(ref param);
+
+                    string assignedValue = param.Substring(equalsSignIndex + 1);
+                    string assignedValueWithUpdates = assignedValue;
+
+                    EnumValueQualifier._g365(ref assignedValueWithUpdates, helpers._g2474, _enumName);
+                    if (assignedValueWithUpdates != assignedValue) {
+                        param = param.Substring(0, equalsSignIndex).TrimEnd() + " = " + assignedValueWithUpdates.TrimStart();
+                    }
+
+                    // Recomputed because param may have been rebuilt with " = " and the old index
+                    // would be stale.
+                    equalsSignIndex = param.IndexOf('=');
+                }
+
+                if (comment.Length > 0) {
+                    output.Append("\r\n" + leadingSpace + CommentWriter._g167 + comment);
+                }
+
+                string newParam;
+                // An explicit value is recorded so that following implicit enumerators continue
+                // from it.
+                if (equalsSignIndex > -1) {
+                    _lastValue = param.Substring(equalsSignIndex + 1).TrimStart();
+                    newParam = param.Substring(0, equalsSignIndex).TrimEnd() + '(' + _lastValue + ')';
+                    _hasExplicitValues = true;
+                } else if (hasEqualsSign && _hasExplicitValues == false) {
+                    _lastValue = "0";
+                    newParam = param + "(0)";
+                    _hasExplicitValues = true;
+                } else if (_lastValue.Length > 0) {
+                    string nextValue = NumericLiteralHelper._g1423(_lastValue);
+                    newParam = param + '(' + nextValue + ')';
+                    _lastValue = nextValue;
+                } else
+                    newParam = param;
+
+                string type = MethodOrVarTypeOrDelegateConverter._g1019(newParam, 0);
+                string modifiedType;
+                if (GlobalEnumMethodRenames._g1073(type, out modifiedType)) {
+                    newParam = ConversionHelperMethods._g1742(newParam, type, modifiedType, false, true);
+                }
+
+                if (GlobalEnumMethodRenames._g1057 != ResultState.None) {
+                    int j = -1;
+                    IdentifierRenamer._g2633._g2669(ref newParam, "", null, ref j, false, false);
+                    IdentifierRenamer._g2633.Copyright_LorriVik_g2666(ref newParam, _enumName);
+                }
+
+                // Every piece but the last gets a comma, and the last piece gets one too when the
+                // source line ended in ','.
+                if (i < line2.Count - 1) {
+                    output.Append("\r\n" + leadingSpace + newParam + ',');
+                }
+                else {
+                    output.Append("\r\n" + leadingSpace + newParam);
+                }
+            }
+
+            if (hasFinalSemicolon) {
+                output.Append(';');
+            }
+
+            if (trailingComment.Length > 0) {
+                output.Append(" " + CommentWriter._g167 + trailingComment);
+                trailingComment = "";
+            }
+
+            handled = true;
+        }
+    }
+}

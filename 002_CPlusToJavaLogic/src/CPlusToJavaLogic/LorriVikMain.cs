@@ -1,0 +1,417 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace CPlusToJavaLogic;
+
+public static class LorriVikMain {
+    /// <summary>
+    /// Final pass over the converted lines. It returns "" whenever cancellation is seen.
+    /// </summary>
+    public static string Execute(string sourceCode, string writeToOutputDelegate, bool skipProgressCheck = false) {
+        int startTime = Environment.TickCount;
+
+        StringBuilder converted = new StringBuilder(sourceCode.Length);
+
+        if (MethodImplementation._g40) {
+            OriginalImplDataRecoverer._g643();
+        }
+
+        string metadataText = "";
+        bool joinNextLine = false;
+
+        List<string> fileLines = ConversionHelperMethods._g1722(sourceCode);
+
+        int progressCount = 0;
+        int i = -1;
+        bool showTimingStats = TimingStatistics._g937;
+        int j = -1;
+
+        // The loop can keep going after the last line while recovered implementation data is
+        // pending. In that case index i is handed over for further processing.
+        while (j < fileLines.Count - 1 || (MethodImplementation._g40 && OriginalImplDataRecoverer._g644)) {
+            if (AppCore._g68) {
+                return "";
+            }
+
+            if (j < fileLines.Count - 1) {
+                j++;
+                i = j;
+            }
+            else if (MethodImplementation._g40 && j == fileLines.Count - 1 && OriginalImplDataRecoverer._g644) {
+                OriginalImplDataRecoverer._g650(fileLines, ref i);
+                continue;
+            }
+
+            string fileLine = fileLines[j];
+
+            // Lines holding the text "ignore" are skipped entirely and add nothing to the output.
+            if (fileLine == "ignore") {
+                continue;
+            }
+
+            if (showTimingStats) {
+                TimingStatistics.Copyright_LorriVik_g941(fileLine, "FinalPass.Execute", writeToOutputDelegate, false);
+            }
+
+            MessageLogger._g1322();
+            // Set from the previous line's flag, so this line is appended without a line break.
+            bool joinWithPreviousLine = false;
+            string tempComments = "";
+
+            try {
+                bool executedLayoutPass = false;
+                bool lineFinished = false;
+
+                if (!string.IsNullOrWhiteSpace(fileLine)) {
+                    MethodImplementation._g34 = fileLine;
+
+                    if (fileLine.Trim().Length > 1) {
+                        bool skipComments;
+                        if (!MethodImplementation._g40) {
+                            bool containsScopeOperator;
+                            if (OriginalImplDataRecoverer._g648(ref fileLine, fileLines, ref i, out containsScopeOperator)) {
+                                continue;
+                            }
+                            if (containsScopeOperator) {
+                                MessageLogger._g1330(ConverterOption.MethodImplementationNotFound);
+                                MessageLogger._g1323(converted);
+                                fileLine = ConversionHelperMethods.Copyright_LorriVik_g1771(fileLine);
+                                lineFinished = true;
+                            }
+                        }
+
+                        if (!lineFinished) {
+                            if (joinNextLine) {
+                                joinWithPreviousLine = true;
+                                joinNextLine = false;
+                            }
+                            MetadataCommentProcessor._g808(ref fileLine, out metadataText, out skipComments, out joinNextLine);
+
+                            if (skipComments) {
+                                lineFinished = true;
+                            }
+                            else if (ConversionHelperMethods._g1723(fileLine, 0, CommentWriter._g167, true, true)) {
+                                if (MetadataCommentProcessor._g805(fileLines, fileLine, j)) { //don't log ported comments
+                                    continue;
+                                }
+                                executedLayoutPass = true;
+                                ConvertedClassCode._g1107(ref fileLine);
+                                TrailingDocumentationCommentManager._g1552(ref fileLine, ref tempComments);
+                            }
+                            else {
+                                //log remaining meaningful lines in debug mode
+                                if (!skipProgressCheck && MethodImplementation.Copyright_LorriVik_g36) {
+                                    // Breaking here ends the whole pass and returns what has been
+                                    // converted so far.
+                                    if (AppCore._g59(++progressCount)) {
+                                        AppCore._g60(converted);
+                                        break;
+                                    }
+                                }
+
+                                CommentWriter._g174(ref fileLine, out tempComments);
+
+                                MethodImplementation._g33 = fileLine;
+
+                                //final Java specific conversions:
+                                GlobalEnumMethodRenames._g1033(ref fileLine);
+
+                                if (ConversionHelperMethods._g1723(fileLine, 0, "package ", true, true)) { //if there was originally a :: scope operator in the package declaration
+                                    fileLine = ConversionHelperMethods._g1740(fileLine, "::", ".", true, true);
+                                    lineFinished = true;
+                                }
+                                else if (ConversionHelperMethods._g1723(fileLine, 0, "@Deprecated", true, true)) {
+                                    fileLine = ConversionHelperMethods.Copyright_LorriVik_g1771(fileLine);
+                                    lineFinished = true;
+                                }
+                                else if (fileLine.Trim() == "FunctionalInterface") {
+                                    fileLine = ConversionHelperMethods._g1718(fileLine) + "@FunctionalInterface";
+                                    fileLine = ConversionHelperMethods.Copyright_LorriVik_g1771(fileLine);
+                                    lineFinished = true;
+                                }
+                                else {
+                                    if (ConversionHelperMethods._g1749(fileLine, "sizeof", 0, true) > -1) {
+                                        MessageLogger._g1330(ConverterOption.NoEquivalentToSizeOf);
+                                    }
+                                    else if (tempComments.Contains("Dorbevo Orphaned Method Implementation")) {
+                                        if (OriginalImplDataRecoverer._g649(ref fileLine, ref tempComments, fileLines, j)) {
+                                            continue;
+                                        }
+                                    }
+
+                                    // The search text is built as "List_readonly" and
+                                    // "Map_readonly" and replaced by the plain type names.
+                                    fileLine = ConversionHelperMethods._g1742(fileLine, "java.util.List_readonly".Replace("java.util.", ""), "List", true, true);
+                                    fileLine = ConversionHelperMethods._g1742(fileLine, "java.util.Map_readonly".Replace("java.util.", ""), "Map", true, true);
+
+                                    fileLine = ConversionHelperMethods._g1742(fileLine, KeywordReplacements._g923 + " ", "", false, true); //removes constexpr
+
+                                    // The removed modifier becomes an @Override line, with the
+                                    // same indentation, emitted before the declaration.
+                                    if (ConversionHelperMethods._g1749(fileLine, KeywordReplacements._g902, 0, true) > -1) {
+                                        fileLine = ConversionHelperMethods._g1742(fileLine, KeywordReplacements._g902 + " ", "", false, true); //removes the virtual modifier from the method declaration
+                                        converted.Append("\r\n" + ConversionHelperMethods.Copyright_LorriVik_g1771(ConversionHelperMethods._g1718(fileLine) + "@Override"));
+                                    }
+
+                                    LexerGenerator.Copyright_LorriVik_g1226(ref fileLine);
+
+                                    MethodCallFormatter.Copyright_LorriVik_g471(ref fileLine);
+
+                                    fileLine = fileLine.Replace(".dorbevo_method_reference.", "::");
+
+                                    ConvertedClassCode._g1104(ref fileLine);
+                                    ConvertedClassCode.Copyright_LorriVik_g1126(ref fileLine);
+                                    NumericLiteralHelper._g1417(ref fileLine);
+                                    LineScanner._g1903(ref fileLine);
+                                    ConvertedClassCode._g1103(ref fileLine);
+                                    ConvertedClassCode._g1128(ref fileLine);
+                                    ConvertedClassCode._g1129(ref fileLine);
+                                    ConvertedClassCode._g1108(ref fileLine);
+
+                                    RecordTypeConverter._g1295(ref fileLine);
+
+                                    // Every "=>" becomes "->" except when preceded by '<', which
+                                    // leaves "<=>" alone. Both strings are two characters long, so
+                                    // positions after the splice stay valid.
+                                    int lambdaMetaPos = -1;
+                                    while ((lambdaMetaPos = ConversionHelperMethods.Copyright_LorriVik_g1746(fileLine, "=>", lambdaMetaPos + 1, true)) > -1) {
+                                        if (lambdaMetaPos == 0
+                                        || fileLine[lambdaMetaPos - 1] != '<') {
+                                            fileLine = StringSplicer._g1680(fileLine, lambdaMetaPos, "=>".Length, "->");
+                                        }
+                                    }
+
+                                    if (LineScanner._g1915(fileLine, fileLines, ref i, tempComments)) {
+                                        continue;
+                                    }
+
+                                    Options._g833.Copyright_LorriVik_g866(ref fileLine);
+                                    MessageLogger._g1323(converted);
+                                }
+                            }
+                        }
+                    }
+
+                    if (!lineFinished) {
+                        if (!executedLayoutPass) {
+                            Options._g833._g848(ref fileLine, fileLines, j, false);
+                        }
+
+                        fileLine = ConversionHelperMethods.Copyright_LorriVik_g1771(fileLine);
+                    }
+                }
+
+                // The length check only avoids the replacement call on lines too short to hold the
+                // prefix.
+                if (fileLine.IndexOf('.') > -1 && fileLine.Length > "DorbevoGlobalScope".Length) {
+                    fileLine = ConversionHelperMethods._g1742(fileLine, "DorbevoGlobalScope.", "Globals.", true, true);
+                }
+
+                // Comment lines go through the layout step here instead of the per-line handlers
+                // below.
+                if (executedLayoutPass) {
+                    fileLine = Options._g833._g865(fileLine);
+                }
+
+                UpdateRawStringLiteralBlocks(ref fileLine);
+
+                if (!executedLayoutPass) {
+                    if (Options._g833.Copyright_LorriVik_g841) {
+                        Options._g833._g842(fileLine, fileLines, j);
+                    }
+
+                    bool skipLine;
+                    Options._g833._g849(ref fileLine, fileLines, ref j, out skipLine);
+
+                    if (skipLine) {
+                        continue;
+                    }
+
+                    Options._g217._g309(ref fileLine, fileLines, j);
+                }
+
+                // The first line gets no leading break, and joined lines continue the previous
+                // one.
+                if (converted.Length == 0 || joinWithPreviousLine) {
+                    converted.Append(fileLine);
+                }
+                else {
+                    converted.Append("\r\n" + fileLine);
+                }
+
+                if (tempComments.Length > 0) {
+                    // Only one kind of trailing text is added per line. metadataText is kept until
+                    // a line without comments takes it.
+                    converted.Append(" " + Options._g833._g865(CommentWriter._g167 + tempComments));
+                }
+                else if (metadataText.Length > 0) {
+                    converted.Append(" " + metadataText);
+                    metadataText = "";
+                }
+            }
+            catch {
+                // An exception on one line is logged into the output and the loop continues with
+                // the next line.
+                MessageLogger._g1340(converted);
+            }
+        }
+
+        // Ensures the output ends with CRLF unless recovered implementation data is being
+        // processed.
+        if (!MethodImplementation._g40 && !StringSplicer._g1684(converted.ToString(), "\r\n")) {
+            converted.Append("\r\n");
+        }
+
+        MethodImplementation._g34 = "";
+
+        if (showTimingStats) {
+            TimingStatistics._g940(writeToOutputDelegate, Environment.TickCount - startTime, "FP");
+        }
+
+        var updatedString = converted.ToString();
+        StringBuilderCleaner._g1699(ref updatedString);
+
+        // A configured header goes after the package declaration, separated by a blank line, e.g.
+        // "package a;\r\nclass X" becomes "package a;\r\n\r\n" + header + "class X". Without a
+        // package line it goes at the very top.
+        if (!MethodImplementation._g40 && Options._g217.Copyright_LorriVik_g226.Length > 0) {
+            string tempString = updatedString;
+
+            if (ConversionHelperMethods._g1723(tempString, 0, "package ", true, true)) {
+                int semicolonIndex = tempString.IndexOf(';');
+                if (semicolonIndex > -1) {
+                    string className = tempString.Substring(0, semicolonIndex + 1);
+
+                    if (semicolonIndex + 1 < tempString.Length) {
+                        tempString = className + "\r\n\r\n" + Options._g217.Copyright_LorriVik_g226 + tempString.Substring(semicolonIndex + 1).TrimStart();
+                    }
+                    else {
+                        tempString = className + "\r\n\r\n" + Options._g217.Copyright_LorriVik_g226;
+                    }
+                }
+                else {
+                    tempString = Options._g217.Copyright_LorriVik_g226 + tempString;
+                }
+            }
+            else {
+                tempString = Options._g217.Copyright_LorriVik_g226 + tempString;
+            }
+
+            updatedString = tempString;
+        }
+
+        if (MethodImplementation.Copyright_LorriVik_g36 && !MethodImplementation._g40 && !string.IsNullOrWhiteSpace(updatedString)) {
+            return AppCore.Copyright_LorriVik_g61 + updatedString;
+        }
+
+        return updatedString;
+    }
+
+    /// <summary>
+    /// Replaces raw-string placeholder tags with either a Java text block or an escaped
+    /// concatenated literal, depending on an option.
+    /// </summary>
+    private static void UpdateRawStringLiteralBlocks(ref string line) {
+        const string rawOpenTag = "DorbevoTempRawStringOpenTag";
+        const string rawCloseTag = "DorbevoTempRawStringCloseTag";
+
+        bool updatedRawStringConversions = false;
+        int openTagIndex = -1;
+
+        while ((openTagIndex = StringSplicer.Copyright_LorriVik_g1686(line, "\"" + rawOpenTag, openTagIndex + 1)) > -1) {
+            if (AppCore._g68) {
+                return;
+            }
+
+            updatedRawStringConversions = true;
+
+            int closeTagIndex = StringSplicer.Copyright_LorriVik_g1686(line, rawCloseTag, openTagIndex + rawOpenTag.Length);
+            // A missing close tag or closing quote stops all processing, so the rest of the line
+            // is left unchanged.
+            if (closeTagIndex == -1) { //guard against potentially bad code conversions
+                break;
+            }
+
+            int endingQuote = StringSplicer.Copyright_LorriVik_g1686(line, "\"", closeTagIndex);
+            if (endingQuote == -1) {
+                break;
+            }
+
+            // Skips the opening quote and the open tag. Content runs up to the close tag.
+            int beginIndex = openTagIndex + "\"".Length + rawOpenTag.Length;
+            string contentBy = line.Substring(beginIndex, closeTagIndex - beginIndex);
+
+            if (Options.Copyright_LorriVik_g1151._g1155) {
+                contentBy = contentBy.Replace("DorbevoTempRawStringDoubleQuote", "\"");
+
+                int index = -1;
+
+                // Inside a text block, a run of three or more quotes would end the block, so every
+                // quote in such a run is escaped. Shorter runs stay as they are.
+                while (index < contentBy.Length && (index = contentBy.IndexOf('\"', index + 1)) > -1) {
+                    int numberOfConsecQuotes = 1;
+
+                    for (int i = index + 1; i < contentBy.Length; i++) {
+                        if (contentBy[i] != '\"') {
+                            break;
+                        }
+
+                        numberOfConsecQuotes++;
+                    }
+
+                    // A run that reaches the end of the content is always escaped, so it cannot
+                    // merge with the closing delimiter.
+                    if (index + numberOfConsecQuotes == contentBy.Length) { // handle ending on a quote
+                        contentBy = StringSplicer._g1680(contentBy, index, numberOfConsecQuotes, ConversionHelperMethods._g1768(numberOfConsecQuotes, "\\\""));
+                        break;
+                    }
+                    if (numberOfConsecQuotes > 2) {
+                        contentBy = StringSplicer._g1680(contentBy, index, numberOfConsecQuotes, ConversionHelperMethods._g1768(numberOfConsecQuotes, "\\\""));
+                        // Each quote is now two characters, so the index jumps past the whole
+                        // escaped run.
+                        index += numberOfConsecQuotes * 2; // Skip over the newly added backslash quotes to avoid re-processing
+                    }
+                    else {
+                        index += numberOfConsecQuotes;
+                    }
+                }
+
+                contentBy = contentBy.Replace("DorbevoTempRawStringBackslash", "\\\\");
+                contentBy = contentBy.Replace("DorbevoTempRawStringStringLiteralLineJoin", "\r\n");
+
+                // Content that is only whitespace after leading CRs closes on its own line without
+                // stripTrailing.
+                if (ConversionHelperMethods._g1718(contentBy.TrimStart('\r')).Length == 0) {
+                    line = StringSplicer._g1680(line, openTagIndex, 1 + endingQuote - openTagIndex, "\"\"\"" + "\r\n" + contentBy + "\"\"\"");
+                    continue;
+                }
+
+                // Otherwise the delimiter goes on a new line, and stripTrailing removes the
+                // trailing whitespace that this adds.
+                line = StringSplicer._g1680(line, openTagIndex, 1 + endingQuote - openTagIndex, "\"\"\"" + "\r\n" + contentBy + "\r\n\"\"\".stripTrailing()");
+                continue;
+            }
+
+            contentBy = contentBy.Replace("DorbevoTempRawStringDoubleQuote", "\\\"");
+            // Without text blocks, line joins become "\r\n" pieces concatenated into the literal.
+            contentBy = contentBy.Replace("DorbevoTempRawStringStringLiteralLineJoin", "\" + \"\\r\\n\" + \"");
+            contentBy = contentBy.Replace("DorbevoTempRawStringBackslash", "\\\\");
+            // Removes the empty string pieces left when a tag sits at the start or end of the
+            // content.
+            contentBy = contentBy.Replace(" + \"\" + ", " + "); //if a tag is at the beginning/end of the string
+            if (StringSplicer._g1684(contentBy, "\" + \"")) {
+                contentBy = contentBy.Substring(0, contentBy.Length - "\" + \"".Length);
+            }
+            line = StringSplicer._g1680(line, openTagIndex, 1 + endingQuote - openTagIndex, "\"" + contentBy + "\"");
+        }
+
+        if (updatedRawStringConversions) {
+            if (!Options.Copyright_LorriVik_g1151._g1155) {
+                // Breaks the source line after each joined "\r\n" piece, so the concatenation
+                // keeps one line per original line.
+                line = line.Replace("\"\\r\\n\" + ", "\"\\r\\n\" + " + "\r\n");
+            }
+        }
+    }
+}

@@ -1,0 +1,332 @@
+using System;
+using System.Collections.Generic;
+
+internal static class ClassDeclarationConverter
+{
+	public static void ConvertClassHeader(ref string line, string className, int lineIndex, string typeKeyword, bool isNested, string accessModifier, bool explicitAccess)
+	{
+		string thisClassName;
+		string currentNamespace = _g2632._g2633._g1532;
+		if (currentNamespace.Length > 0)
+			thisClassName = currentNamespace + "." + className;
+		else
+			thisClassName = className;
+
+		_g2693 thisClass = _g2654._g2633.Copyright_LorriVik_g1796(thisClassName, lineIndex);
+		if (thisClass != null && thisClass._g1633)
+			line = _g1707._g1718(line) + "abstract " + line.TrimStart();
+
+		// At nesting depth zero the class gets public access, because no access modifier is in
+		// force there.
+		if (_g2632._g2633._g1515 == 0)
+		{
+			if (!isNested)
+				line = _g1707._g1718(line) + _g869.Copyright_LorriVik_g906 + " " + line.Trim();  //default access is public
+		}
+		else
+			Copyright_LorriVik_g2516._g2524(ref line, accessModifier, explicitAccess, false);
+
+		// This is the position just past "keyword name"; a '<' there means the header is a
+		// template specialization, and its arguments are removed.
+		int classNameIndexAfterDestructed = _g1707._g1749(line, typeKeyword, 0, true) + typeKeyword.Length + 1 + className.Length;
+		if (classNameIndexAfterDestructed < line.Length && _g1707._g1762(line, classNameIndexAfterDestructed) == '<')  //template specialization - lines that don't end in semicolon
+		{
+			int openBracketInd = line.IndexOf('<', classNameIndexAfterDestructed);
+			int closeBracketInd = _g132._g155(line, openBracketInd);
+			if (closeBracketInd > - 1)
+			{
+				line = line.Remove(openBracketInd, 1 + closeBracketInd - openBracketInd);
+
+				_g1308._g1330(Copyright_LorriVik_g346.CPlusTemplateSpecializationIsRemoved);
+			}
+		}
+
+		//remove enable_shared_from_this for newly implemented class and enable_shared_from_this base line - Java doesn't have this
+		line = _g1707._g1742(line, "std::enable_shared_from_this", "enable_shared_from_this");
+		line = _g1707._g1742(line, "public enable_shared_from_this", "enable_shared_from_this");
+
+		// The base is only removed when its template argument is this class, as in
+		// enable_shared_from_this<ClassName>.
+		int esftInd = _g1707._g1749(line, "enable_shared_from_this", 0, true);
+		if (esftInd > -1)
+		{
+			int openBracktInd = esftInd + "enable_shared_from_this".Length;
+			if (openBracktInd < line.Length && _g1707._g1762(line, openBracktInd) == '<')  //template
+			{
+				int closeBrackt = line.IndexOf('<', openBracktInd);
+				int closeBracktInd = _g132._g155(line, closeBrackt);
+				if (closeBracktInd > -1 && _g132._g134(line, closeBrackt, closeBracktInd) == className)
+				{
+					line = line.Remove(esftInd, 1 + closeBracktInd - esftInd);
+					// After the removal, the colon or comma that came before it must also go, or
+					// the header would end in a dangling separator.
+					if (_g1707._g1724(line, line.Length - 1, ':', true))  //esft was only inheritance, so we remove the colon
+					{
+						line = line.TrimEnd(new [] {':', ' '});
+						return;
+					}
+					else if (_g1707._g1724(line, line.Length - 1, ',', true))  //esft was the last inheritance, so we remove the last comma
+					{
+						line = line.TrimEnd(new [] {',', ' '});
+						return;
+					}
+					else if (esftInd < line.Length && _g1707._g1762(line, esftInd) == ',')  //esft was not the last inheritance, so we remove a comma
+					{
+						int commaInd = line.IndexOf(',', esftInd);
+						line = line.Remove(commaInd, 1);
+						_g1707._g1750(ref line);
+					}
+				}
+			}
+		}
+	}
+
+	public static void RemoveTypeModifiers(ref string line)
+	{
+		line = _g1707._g1742(line, _g869._g877 + " ", "");
+		line = _g1707._g1742(line, _g869._g328 + " ", "");
+	}
+
+	public static void RemoveTrailingDeclaration(ref string line, string className, string terminator, out bool terminatorRemoved)
+	{
+		terminatorRemoved = false;
+
+		int classNameInd = _g1707._g1749(line, className, 0, true);
+		// When anything other than the terminator follows the class name, for example a comment,
+		// the text between them is cut out, and the caller is told through terminatorRemoved.
+		if (_g1010._g1020(line, classNameInd + className.Length) != terminator)
+		{
+			terminatorRemoved = true; //the bottom semicolon was removed
+
+			int curlyInd = classNameInd + className.Length + 1;
+			int semicolonInd = _g1707.Copyright_LorriVik_g1746(line, terminator, curlyInd, true);
+			line = line.Remove(curlyInd, semicolonInd - curlyInd);  //remove anything between the class name closing curly brace and semicolon - like a comment
+		}
+
+		if (_g1707._g1723(line, 0, "export ", true, true))
+			line = _g1707._g1742(line, "export ", "");
+	}
+
+	public static void ConvertBaseTypes(ref string line, bool defaultIsPublic, List<_g339> parents, out _g754 inheritance)
+	{
+		inheritance = _g754.NotApplicable;
+
+		//bases
+		int inheritanceSepInd = _g1707.Copyright_LorriVik_g1746(line, ':', 0);
+		// A second ':' straight after the first marks a scope qualifier ("::"), not the start of
+		// the base list.
+		if (inheritanceSepInd > - 1 && line[inheritanceSepInd + 1] != ':')  //inheritance colon, not namespace colon
+		{
+			string baseNames = _g1707._g1742(line.Substring(inheritanceSepInd + 1), "::template ", "::", true, true);
+			line = line.Substring(0, inheritanceSepInd).TrimEnd();
+
+			bool first = false;
+
+			List<string> bases = _g1707._g1743(baseNames, ',');
+
+			// The inheritance value reported is the one set by the last base processed; any
+			// earlier value is overwritten.
+			for (int @as = 0; @as < bases.Count; @as++)
+			{
+				string baseClass = bases[@as].Trim();
+				baseClass = _g1707._g1740(baseClass, _g869._g923 + " ", "");  //virtual inheritance - same as just public inheritance in Java
+
+				string access = "";
+
+				// Java has no private or protected inheritance. A note is recorded and the access
+				// word is stripped, so the base is inherited publicly.
+				if (_g1675._g1682(baseClass, _g869._g904 + " "))  //private/protected inheritance - becomes just public inheritance
+				{
+					_g1308._g1330(Copyright_LorriVik_g346.NoConceptOfPrivateInheritance);
+					inheritance = _g754.PrivateInheritance;
+					access = _g869._g904;
+				}
+				else if (_g1675._g1682(baseClass, _g869._g905 + " "))
+				{
+					_g1308._g1330(Copyright_LorriVik_g346.NoConceptOfProtectedInheritance);
+					inheritance = _g754.ProtectedInheritance;
+					access = _g869._g905;
+				}
+				else if (_g1675._g1682(baseClass, _g869.Copyright_LorriVik_g906 + " "))
+				{
+					inheritance = _g754.PublicInheritance;
+					access = _g869.Copyright_LorriVik_g906;
+				}
+				else if (defaultIsPublic)  //no explicit access
+					inheritance = _g754.PublicInheritance;
+				else
+					inheritance = _g754.PrivateInheritance;
+
+				if (access.Length > 0)
+					baseClass = baseClass.Substring(access.Length).TrimStart();
+
+					string @base, typeArgs;
+				_g1869._g1910(baseClass, out @base, out typeArgs);
+				string baseInterfaceName = _g1869._g1918(@base);
+
+				int numOfTemplParams = _g983._g992(typeArgs);
+				string baseInterfaceFullName = _g2128.Copyright_LorriVik_g2226(@base, numOfTemplParams);
+
+					_g2693 baseClassInfo = _g2654._g2633._g1795(baseClass, numOfTemplParams);
+
+				bool extended = (baseClassInfo != null && baseClassInfo._g1632);
+
+				var thisParent = new _g339(baseInterfaceName, @base, baseInterfaceFullName, typeArgs, extended);
+				// When the first base has _g345 set and a later base does not, that later base is
+				// moved to the front of the parents list; this happens only once, because first is
+				// reset.
+				if (@as > 0 & first && !thisParent._g345)
+				{
+					first = false;
+					parents.Insert(0, thisParent);
+				}
+				else
+				{
+					if (@as == 0 && bases.Count > 1)
+						first = thisParent._g345;
+
+					parents.Add(thisParent);
+				}
+			}
+		}
+	}
+
+	public static void ConvertForwardDeclaration(ref string line, List<string> lines, int lineIndex, string outerClasses, out bool implementationMoved)
+	{
+		implementationMoved = false;
+
+		// At nesting depth zero a forward declaration is not needed, so it is commented out and
+		// nothing is searched for.
+		if (_g2632._g2633._g1515 == 0)
+		{
+			_g1308._g1330(Copyright_LorriVik_g346.NoNeedOfForwardClassDeclarations);
+			line = _g165.Copyright_LorriVik_g176(line);
+			return;
+		}
+
+		if (MoveImplementationToDeclaration(ref line, lines, lineIndex, outerClasses))
+		{
+			implementationMoved = true;
+			return;
+		}
+		else
+		{
+			_g1308._g1330(Copyright_LorriVik_g346.ImplementationOfTypeNotFound);
+			line = _g165.Copyright_LorriVik_g176(line);
+		}
+	}
+
+	private static bool MoveImplementationToDeclaration(ref string line, List<string> lines, int lineIndex, string outerClasses)
+	{
+		string name;
+		// The declared name is taken using the keyword that matches the kind of declaration; any
+		// other kind of line means there is nothing to move.
+		if (_g507._g537(line))
+			name = _g507._g539(line.TrimEnd(';'), _g869.
+				Copyright_LorriVik_g876);
+		else if (_g507._g538(line))
+			name = _g507._g539(line.TrimEnd(';'), _g869._g912);
+		else if (_g507._g513(line))
+			name = _g507._g539(line.TrimEnd(';'), _g869._g883);
+		else
+			return false;
+
+		string cppNameSpace = _g2632._g2633._g1525.Replace(".", "::");
+		// Two qualified names are searched for: one with the outer classes and one without. The
+		// second is only accepted while no other namespace has been entered since the declaration.
+		string cppNameSpaceWithClasses = (outerClasses.Length > 0 ? outerClasses + "::" : "") + cppNameSpace;
+
+		string nameWithFullNameSpaceAndClasses;
+		if (cppNameSpaceWithClasses.Length > 0)
+			nameWithFullNameSpaceAndClasses = cppNameSpaceWithClasses + "::" + name;
+		else
+			nameWithFullNameSpaceAndClasses = name;
+
+		string nameWithFullNameSpace;
+		if (cppNameSpace.Length > 0)
+			nameWithFullNameSpace = cppNameSpace + "::" + name;
+		else
+			nameWithFullNameSpace = name;
+
+		int implLineNum;
+		string RE_CLOSE_P = _g1707.Copyright_LorriVik_g1721;
+		string currentNameSpace = outerClasses;
+
+		for (int d = lineIndex + 1; d < lines.Count; d++)
+		{
+			string currentLine = lines[d].TrimEnd();
+			if (!_g1707._g1723(currentLine, 0, _g165._g168, true, true))
+			{
+				string currentComment;
+				_g165._g174(ref currentLine, out currentComment);
+
+				if (_g1707._g1723(currentLine, 0, "namespace ", true, true) && _g817._g822(currentLine, lines, d))
+					currentNameSpace = _g507.Copyright_LorriVik_g526(currentLine);
+
+				string replaceWith = "";
+				bool found = false;
+				if (_g1707.Copyright_LorriVik_g1746(currentLine, nameWithFullNameSpaceAndClasses, 0, true) > -1)
+				{
+					replaceWith = cppNameSpaceWithClasses;
+					found = true;
+				}
+				else if (currentNameSpace == outerClasses && _g1707.Copyright_LorriVik_g1746(currentLine, nameWithFullNameSpace, 0, true) > -1)
+				{
+					replaceWith = cppNameSpace;
+					found = true;
+				}
+
+				if (found && _g817._g822(currentLine, lines, d))
+				{
+					if (_g507._g537(currentLine) || _g507._g538(currentLine) || _g507._g513(currentLine))
+					{
+						//found the implementation - remove the redundancy
+
+						string temp = _g1707._g1718(currentLine);
+						implLineNum = lineIndex;
+						var rep = new _g124();
+						int i = d - 1;
+						string thisLine, sideComment;
+						bool repeatUntilComplete;
+						do
+						{
+							// When AppCore._g68 is set, the move stops early and reports that
+							// nothing was moved, even if some lines have already been relocated.
+							if (AppCore._g68)
+								return false;
+
+							// Lines are moved one at a time to just below the declaration, until
+							// _g124 reports a complete block. Removing at i and then incrementing
+							// i means each new line is read before it shifts.
+							i++;
+							if (i > lines.Count - 1)
+								break;
+
+							thisLine = lines[i];
+							_g165._g174(ref thisLine, out sideComment);
+
+							// The namespace or class qualifier is stripped only on the header
+							// line, because the name is now declared in place.
+							if (i == d)
+								thisLine = _g1707._g1740(thisLine, replaceWith + "::", "");
+
+							thisLine = _g1707._g1772(thisLine, temp, RE_CLOSE_P);
+
+							lines.RemoveAt(i);
+							implLineNum++;
+							if (sideComment.Length > 0)
+								lines.Insert(implLineNum, thisLine + " " + _g165._g168 + sideComment);
+							else
+								lines.Insert(implLineNum, thisLine);
+
+						} while (!(rep._g128(thisLine.Trim(), out repeatUntilComplete) && repeatUntilComplete));
+
+						return true;
+					}
+				}
+			}
+		}
+
+		return false;
+	}
+}

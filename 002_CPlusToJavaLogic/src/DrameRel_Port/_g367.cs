@@ -1,0 +1,1365 @@
+using DrameRel;
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+
+namespace DrameRel_Port
+{
+	public static partial class _g367
+	{
+		/// <summary>
+		/// this method contains the conversion logic.  inputStr is the C++ code to be converted, and the converted code is returned.
+		/// </summary>
+		public static string Copyright_LorriVik_g411(string inputStr, bool addProgramOptionFlags, bool useHeaderFileProcess, string originalFilePath, ref bool useHeaderFileLogic, Copyright_LorriVik_g1591 regexKeywordCapitalization, Copyright_LorriVik_g1566 objectTypeDeclarationSwitcher)
+		{
+			// Environment.TickCount is an int that wraps, but the default unchecked subtraction at
+			// the end still gives the elapsed milliseconds across a single wrap.
+			int startTime = Environment.TickCount;
+
+			int hashLevelIfOrElifUnconverted = 0;
+
+			List<string> strFlines = _g1707._g1722(inputStr);
+
+			// _g402 belongs to this static class and is replaced at the start of each conversion,
+			// so nothing from an earlier call carries over.
+			_g402 = new List<_g397>();
+
+			_g1553.Copyright_LorriVik_g1561();
+			// The builder's starting capacity is set to the input length.
+			StringBuilder outputStrBldr = new StringBuilder(inputStr.Length);
+
+			var objectMethodInvocationQualifierStack = new Stack<string>();
+
+			bool cPassOneCommentLineStarted = false;
+			bool multiLineCommentInProgress = false;
+			string savedCommentContents = "";
+			bool withinHashIfOrElif = false;
+			bool hashIfResumePending = false;
+			bool noCSharpEquivalentOrReservedWord = false;
+			bool withinInlineObjDeclaration = false;
+			int parenDepthToIgnore = 0;
+
+			var namespaceNamesConverted = new HashSet<string>();
+			int inlineObjDeclarationNestingLevel = 0;
+
+			var namespaceNameBuffer = new _g389<Copyright_LorriVik_g386>();
+			var methodTypeNameBuffer = new _g389<_g387>();
+
+			// Marker lines holding the source path are added at both ends before the loop, so they
+			// are converted like any other line.
+			if (Options.Copyright_LorriVik_g691._g707 && originalFilePath.Length > 0)
+			{
+				strFlines.Insert(0, _g165.Copyright_LorriVik_g166 + "Dorbevo Original File Option Start:" + originalFilePath);
+				strFlines.Add(_g165.Copyright_LorriVik_g166 + "Dorbevo Original File Option End:" + originalFilePath);
+			}
+
+			bool isPreProcessing = Copyright_LorriVik_g926._g937;
+
+			// i starts at -1 and is incremented as the first step inside the try, so every
+			// continue, and every exception caught below, still moves on to the next entry. The
+			// bound is re-read on each pass, so entries inserted into strFlines after i (split-off
+			// using statements and extra typedef names) are converted in later passes.
+			for (int i = -1; i < strFlines.Count - 1;)
+			{
+				// Cancellation is checked once per line. A cancelled run returns an empty string
+				// and discards all output built so far.
+				if (AppCore._g68)
+				{
+					return "";
+				}
+
+				_g1308._g1322();
+
+				string strCommentLines = "";
+
+				try
+				{
+					i++;
+
+					int currentLine = i;
+
+					// Trailing zero-width spaces (U+200B) are removed before any matching. The
+					// "ignore" marker is written into strFlines by the concept handling below.
+					string currentLineMod = strFlines[i].TrimEnd('\u200B');
+
+					if (currentLineMod == "ignore")
+					{
+						continue;
+					}
+
+					if (_g1675._g1684(currentLineMod, ";;") && !_g1707._g1754(currentLineMod, currentLineMod.Length - 1))
+					{
+						currentLineMod = currentLineMod.Substring(0, currentLineMod.Length - 1);
+					}
+
+					if (isPreProcessing)
+					{
+						Copyright_LorriVik_g926.Copyright_LorriVik_g941(currentLineMod, "CleanupPassOne", originalFilePath, false);
+					}
+
+					_g2254._g2284(ref currentLineMod);
+
+					bool inMacroMultiLineContinuation;
+					// parenDepthToIgnore counts how many following lines belong to a construct
+					// _g788 has already taken over. Each such line decrements it and skips the
+					// per-line cleanup below; a value of 2 covers exactly the next two lines.
+					if (parenDepthToIgnore > 0)
+					{
+						parenDepthToIgnore--;
+						inMacroMultiLineContinuation = true;
+					}
+					else
+					{
+						inMacroMultiLineContinuation = false;
+					}
+
+					if (_g1707._g1723(currentLineMod, 0, _g165.Copyright_LorriVik_g166, true, true))
+					{
+						int tabIndex = _g1675.Copyright_LorriVik_g1686(currentLineMod, "\t");
+						if (tabIndex > -1)
+						{
+							//tabs in the leading whitespace of a comment/conversion warning are replaced
+							var leadingWhiteSpace = currentLineMod.AsSpan().TrimStart();
+							// The span holds the text after the leading whitespace, so this is the
+							// length of that whitespace. For "\t\t// x" (6 chars) the trimmed text
+							// has 4, giving 2, and only those two tabs are replaced.
+							int spaceIndex = currentLineMod.Length - leadingWhiteSpace.Length;
+							currentLineMod = currentLineMod.Substring(0, spaceIndex).Replace("\t", _g2254._g2269) + currentLineMod.Substring(spaceIndex);
+						}
+					}
+					else if (!multiLineCommentInProgress)
+					{
+						// Tabs are left untouched while a multi-line comment is being carried.
+						currentLineMod = _g1707._g1740(currentLineMod, "\t", _g2254._g2269, true, true);
+					}
+
+					noCSharpEquivalentOrReservedWord = false;
+
+					// This is an else-if chain, so a line makes at most one transition. The
+					// mid-block case only marks the line; withinHashIfOrElif is cleared after the
+					// line has been converted, near the end of the pass.
+					if (!withinHashIfOrElif && _g1675._g1684(currentLineMod, _g368))
+					{
+						withinHashIfOrElif = true;
+					}
+					else if (hashIfResumePending && _g1675._g1684(currentLineMod, Copyright_LorriVik_g371))
+					{
+						hashIfResumePending = false;
+						withinHashIfOrElif = true;
+					}
+					else if (withinHashIfOrElif && _g1675._g1684(currentLineMod, _g369))
+					{
+						noCSharpEquivalentOrReservedWord = true;
+					}
+					else if (withinHashIfOrElif && currentLineMod.EndsWith(_g370))
+					{
+						withinHashIfOrElif = false;
+						hashIfResumePending = true;
+					}
+					else if (_g1675._g1684(currentLineMod, _g372))
+					{
+						// Matching lines produce no output, but only when none of the #if state
+						// checks above matched first.
+						continue;
+					}
+
+					bool lineCompleted = false;
+
+					if (_g1707._g1723(currentLineMod, 0, _g165.Copyright_LorriVik_g166, true, true))
+					{
+						if (_g78._g85 && _g1707._g1723(currentLineMod, 0, _g165._g167 + "#", true, true))
+						{
+							currentLineMod = _g1707._g1718(currentLineMod) + "/" + currentLineMod.TrimStart();
+						}
+
+						// Comment lines that arrive while a statement join is pending are dropped.
+						if (cPassOneCommentLineStarted)
+						{
+							continue;
+						}
+					}
+					else
+					{
+						// strCommentLines receives the comment split off here. It is written after
+						// the line at the end of the pass unless a branch consumes or clears it
+						// first.
+						_g165._g174(ref currentLineMod, out strCommentLines);
+
+						Copyright_LorriVik_g31._g33 = currentLineMod;
+						Copyright_LorriVik_g31._g34 = currentLineMod;
+
+						_g1869.Copyright_LorriVik_g1956(ref currentLineMod, '\'', '_');
+
+						if (!inMacroMultiLineContinuation)
+						{
+							_g457(ref currentLineMod, strFlines, i);
+
+							if (cPassOneCommentLineStarted)
+							{
+								// Blank lines do not end a pending join; they are skipped.
+								if (string.IsNullOrWhiteSpace(currentLineMod))
+								{
+									continue;
+								}
+								if (multiLineCommentInProgress)
+								{
+									currentLineMod = savedCommentContents + currentLineMod;
+									if (_g1675._g1684(currentLineMod, "*/"))
+									{
+										int startSectionPosition = _g1707.Copyright_LorriVik_g1746(currentLineMod, "/*", 0, true);
+										if (startSectionPosition > -1)
+										{
+											currentLineMod = currentLineMod.Remove(currentLineMod.Length - 2, 2);
+											currentLineMod = _g1675._g1680(currentLineMod, startSectionPosition, 2, "//");
+										}
+									}
+									_g165._g174(ref currentLineMod, out strCommentLines);
+								}
+								else
+								{
+									// An #include met while a join is pending is dropped without
+									// clearing the pending state, so the join carries on with the
+									// following line.
+									if (_g1707._g1723(currentLineMod, 0, "#include", true, true))
+									{
+										continue;
+									}
+
+									// The pending text and the new line are joined by one space,
+									// with the new line's indentation removed. For example, "int a
+									// =" and "    5;" give "int a = 5;".
+									currentLineMod = savedCommentContents + " " + currentLineMod.TrimStart();
+								}
+								cPassOneCommentLineStarted = false;
+								savedCommentContents = "";
+								multiLineCommentInProgress = false;
+								Copyright_LorriVik_g31._g33 = currentLineMod;
+							}
+
+							// C++ custom compiler attribute example: __attribute__((__nothrow__)) __attribute__((__leaf__))
+							for (int attributePos = -1; (attributePos = _g1707._g1749(currentLineMod, "__attribute__", attributePos + 1, true)) > -1;)
+							{
+								if (_g1707._g1723(currentLineMod, attributePos + ("__attribute__").Length, "((", true, true))
+								{
+									int openParen = currentLineMod.IndexOf('(', attributePos);
+									int closeParen = _g132._g137(currentLineMod, openParen);
+									// If no closing position is found nothing is removed, and the
+									// next search starts one character further on.
+									if (closeParen > -1)
+									{
+										// The removal runs from the start of "__attribute__"
+										// through closeParen, which is 1 + closeParen -
+										// attributePos characters; with attributePos 9 and
+										// closeParen 30 that is 22.
+										currentLineMod = currentLineMod.Remove(attributePos, 1 + closeParen - attributePos);
+										// Stops once the next search start would lie past the last
+										// character.
+										if (attributePos + 1 > currentLineMod.Length - 1)
+										{
+											break;
+										}
+									}
+								}
+							}
+
+							// A lone "{;" keeps its indentation and becomes "{".
+							if (currentLineMod.Trim() == "{;")
+							{
+								currentLineMod = _g1707._g1718(currentLineMod) + "{";
+							}
+
+							currentLineMod = currentLineMod.Replace("} ;", "};");
+							_g1707._g1750(ref currentLineMod); //trim start
+
+							_g1869._g1947(ref currentLineMod);
+
+							if (addProgramOptionFlags && _g1869._g1948(ref currentLineMod))
+							{
+								lineCompleted = true;
+							}
+						}
+
+						if (!lineCompleted && !string.IsNullOrWhiteSpace(currentLineMod))
+						{
+							// Lines made only of whitespace and NUL characters are written as
+							// empty lines.
+							if (currentLineMod.Trim().Trim('\0').Length == 0)
+							{
+								currentLineMod = "";
+							}
+							else
+							{
+								bool strTrimStartsWithPound = false;
+
+								if (_g1707._g1723(currentLineMod, 0, '#', true))
+								{
+									//trim at the beginning of the line for easier analysis
+									_g1707._g1750(ref currentLineMod);
+									// #include lines produce no output.
+									if (_g1707._g1723(currentLineMod, 0, "#include", true, true))
+									{
+										continue;
+									}
+									else //preprocessor directive
+									{
+										Copyright_LorriVik_g2516._g2525(ref currentLineMod);
+
+										if (currentLineMod == "ignore")
+										{
+											continue;
+										}
+
+										if (_g1707._g1723(currentLineMod, 0, _g165._g167, true, true))
+										{
+											lineCompleted = true;
+										}
+										else
+										{
+											strTrimStartsWithPound = true;
+										}
+									}
+								}
+
+								if (!lineCompleted)
+								{
+									if (!_g1707._g1723(currentLineMod, 0, "#define ", true, true))
+									{
+										bool isUndefine = (_g78._g85 || _g78.Copyright_LorriVik_g86) && _g1707._g1723(currentLineMod, 0, "#undefine ", true, true);
+										if (!isUndefine && !_g1707._g1723(currentLineMod, 0, "#undef ", true, true) && !_g1707._g1723(currentLineMod, 0, "#if", true, true) && !_g1707._g1723(currentLineMod, 0, "#elif ", true, true))
+										{
+											string strBeforeUndefining = currentLineMod;
+
+											bool replacedSymbol = false;
+
+											if (objectTypeDeclarationSwitcher != null)
+											{
+												bool replacedValue;
+												bool replacedSymbolUsedInValue;
+												// Both substitutions run again until neither reports
+												// a replacement in the same round. The cancel flag
+												// is checked inside the loop because a chain of
+												// definitions can take many rounds.
+												do
+												{
+													if (AppCore._g68)
+													{
+														return "";
+													}
+
+													objectTypeDeclarationSwitcher.Copyright_LorriVik_g1586(ref currentLineMod, namespaceNamesConverted, out replacedValue);
+													if (replacedValue)
+													{
+														replacedSymbol = true;
+													}
+													objectTypeDeclarationSwitcher._g1587(ref currentLineMod, namespaceNamesConverted, out replacedSymbolUsedInValue);
+													if (replacedSymbolUsedInValue)
+													{
+														replacedSymbol = true;
+													}
+												} while (replacedValue || replacedSymbolUsedInValue);
+											}
+
+											_g1553._g1563(ref currentLineMod);
+
+											if (replacedSymbol && currentLineMod != strBeforeUndefining)
+											{
+												if (_g1707._g1723(currentLineMod, 0, "typedef ", true, true))
+												{
+													currentLineMod = _g1707.Copyright_LorriVik_g1741(currentLineMod, "##", "", true, true);
+												}
+
+												// The trailing comment was split off into
+												// strCommentLines earlier in this pass. It is put
+												// back on the stored entry so it is split off again
+												// on the re-read and is not lost.
+												if (strCommentLines.Length > 0)
+												{
+													strFlines[i] = currentLineMod + " " + _g165.Copyright_LorriVik_g166 + strCommentLines;
+												}
+												else
+												{
+													strFlines[i] = currentLineMod;
+												}
+												// strFlines[i] now holds the substituted text, and
+												// stepping i back makes the next pass read that same
+												// entry again. Substitution therefore repeats until
+												// a pass reports no replacement or leaves the text
+												// unchanged.
+												i--;
+												continue;
+											}
+											// namespaceNamesConverted is emptied only once a line
+											// settles. It accumulates across the repeated passes
+											// over the same entry and starts empty for the next
+											// line.
+											namespaceNamesConverted.Clear();
+										}
+									}
+
+									if (!strTrimStartsWithPound)
+									{
+										_g450(ref currentLineMod, withinInlineObjDeclaration);
+
+										currentLineMod = _g1707._g1742(currentLineMod, _g869.Copyright_LorriVik_g906 + " :", _g869.Copyright_LorriVik_g906 + ":", false, true);
+										currentLineMod = _g1707._g1742(currentLineMod, _g869._g904 + " :", _g869._g904 + ":", false, true);
+										currentLineMod = _g1707._g1742(currentLineMod, _g869._g905 + " :", _g869._g905 + ":", false, true);
+
+										string nextLine = "";
+										// nextLine is the trimmed text of the entry chosen by
+										// _g1869._g1924, with its comment part removed. It stays
+										// empty when that search returns -1.
+										int nextOpenLine = _g1869._g1924(strFlines, i + 1, true);
+										if (nextOpenLine > -1)
+										{
+											nextLine = strFlines[nextOpenLine].Trim();
+											_g165._g174(ref nextLine, out _);
+										}
+
+										if (_g1707._g1723(currentLineMod, 0, "template", true, true) && _g1707._g1762(currentLineMod.TrimStart(), ("template").Length) == '<')
+										{
+											if (nextOpenLine > -1 && _g1675._g1682(nextLine, "concept "))
+											{
+												_g1308._g1330(Copyright_LorriVik_g346.ConceptsNotConverted);
+
+												currentLineMod = _g165.Copyright_LorriVik_g176(currentLineMod);
+												string combinedLines = _g165.Copyright_LorriVik_g166;
+
+												// The concept text is merged into the nextOpenLine
+												// entry, and every later line it spans is set to
+												// "ignore", which the top of the loop skips. Only
+												// the first line keeps its leading whitespace; later
+												// lines are appended trimmed, with no separator. If
+												// no line ends the concept, all remaining lines
+												// become "ignore" and the nextOpenLine entry is left
+												// as it was.
+												for (int conceptLine = nextOpenLine; conceptLine < strFlines.Count; conceptLine++)
+												{
+													string strip = strFlines[conceptLine].TrimEnd();
+
+													if (conceptLine > nextOpenLine)
+													{
+														combinedLines += strip.TrimStart();
+													}
+													else
+													{
+														combinedLines += strip;
+													}
+
+													if (conceptLine > nextOpenLine)
+													{
+														strFlines[conceptLine] = "ignore";
+													}
+
+													if (strip.EndsWith(';') && !_g132._g144(combinedLines, combinedLines.Length - 1, _g130.Curly))
+													{
+														strFlines[nextOpenLine] = combinedLines;
+														break;
+													}
+												}
+
+												lineCompleted = true;
+											}
+											else
+											{
+												Copyright_LorriVik_g446(ref currentLineMod, strFlines, i, ref nextLine, ref nextOpenLine, ref strCommentLines);
+											}
+										}
+
+										if (!lineCompleted)
+										{
+											_g424(ref currentLineMod, nextLine, strFlines, i, ref nextOpenLine, objectMethodInvocationQualifierStack, withinInlineObjDeclaration, out bool semicolonInLine, out int deleteIndex, out _);
+
+											// On the last line there is nothing to join with. The
+											// line gets an invalid-syntax warning, and
+											// semicolonInLine is cleared so the join path does not
+											// start.
+											if (semicolonInLine && i == strFlines.Count - 1)
+											{
+												_g1308._g1330(Copyright_LorriVik_g346.InvalidSyntax);
+												currentLineMod = _g165.Copyright_LorriVik_g176(currentLineMod);
+												semicolonInLine = false;
+											}
+
+											if (deleteIndex > -1)
+											{
+												Copyright_LorriVik_g786._g788(ref currentLineMod, deleteIndex, strFlines, i, ref parenDepthToIgnore, ref strCommentLines, objectMethodInvocationQualifierStack);
+											}
+											else if (strFlines.Count > i + 1 && nextLine.Length > 0)
+											{
+												if (semicolonInLine)
+												{
+													// The preprocessor look-ahead runs only when
+													// nextOpenLine lies past the very next entry.
+													if (nextOpenLine > i + 1)
+													{
+														int nextNonWhiteSpaceLine = _g1869._g1922(strFlines, i + 1);
+														string nextStrFline = _g1675._g1679(strFlines[nextNonWhiteSpaceLine]);
+														if (nextStrFline.StartsWith('#') && !withinInlineObjDeclaration)
+														{
+															if (_g1675._g1682(nextStrFline, "#if") || _g1675._g1682(nextStrFline, "#elif") || _g1675._g1682(nextStrFline, "#else") || _g1675._g1682(nextStrFline, "#endif") || _g1675._g1682(nextStrFline, "#define"))
+															{
+																// Inside a #if or #elif block the join is given up
+																// instead. The pending join state is cleared and the
+																// line goes to _g412 rather than to the output here.
+																if (withinHashIfOrElif)
+																{
+																	withinHashIfOrElif = false;
+																	_g412(currentLineMod, strFlines, i);
+																	cPassOneCommentLineStarted = false;
+																	savedCommentContents = "";
+																	multiLineCommentInProgress = false;
+																	continue;
+																}
+
+																AppCore._g70(currentLineMod, originalFilePath);
+																var strMod = _g2254._g2267(currentLineMod, originalFilePath);
+																return strMod;
+															}
+														}
+													}
+
+													// When both double-quote checks match, " + " is
+													// appended before the lines are joined, so the two
+													// quoted pieces end up concatenated.
+													if (_g1675._g1684(currentLineMod, "\"") && _g1675._g1682(nextLine, "\""))
+													{
+														currentLineMod += " + ";
+													}
+
+													// A line that ends mid-statement is not written yet.
+													// It is kept in savedCommentContents and prefixed to
+													// the next line read, and its own trailing comment
+													// is dropped.
+													cPassOneCommentLineStarted = true;
+													savedCommentContents = currentLineMod;
+
+													if (strCommentLines.Length > 0)
+													{
+														strCommentLines = "";
+													}
+
+													_g1308._g1323(outputStrBldr);
+
+													continue;
+												}
+												else
+												{
+													cPassOneCommentLineStarted = false;
+													savedCommentContents = "";
+													multiLineCommentInProgress = false;
+												}
+											}
+
+											if (currentLineMod.TrimStart() == "using namespace std;")
+											{
+												_g379 = true;
+											}
+
+											_g1869._g1912(ref currentLineMod);
+
+											// An inline declaration ends only on a line that trims
+											// to "};" or "}". Nested braces inside it are not
+											// counted.
+											if (withinInlineObjDeclaration)
+											{
+												if (currentLineMod.Trim() == "};" || currentLineMod.Trim() == "}")
+												{
+													withinInlineObjDeclaration = false;
+												}
+											}
+											else if (_g507._g513(currentLineMod) && _g817._g822(currentLineMod, (IReadOnlyList<string>)strFlines, i))
+											{
+												withinInlineObjDeclaration = true;
+											}
+
+											if (currentLineMod.Trim() == "{" || currentLineMod.TrimStart().StartsWith('}'))
+											{
+												_g445(ref currentLineMod, regexKeywordCapitalization, ref inlineObjDeclarationNestingLevel, namespaceNameBuffer, methodTypeNameBuffer, strFlines, i);
+												lineCompleted = true;
+											}
+										}
+									}
+
+									if (!lineCompleted)
+									{
+										Copyright_LorriVik_g31._g33 = currentLineMod;
+
+										if (!_g1707._g1723(currentLineMod, 0, "#define", true, true))
+										{
+											_g417(ref currentLineMod);
+										}
+
+										if (strTrimStartsWithPound)
+										{
+											string strAfterHashIf = "#if";
+											string strHashElse = "#else";
+											string strAfterHashElif = "#elif";
+											string strAfterHashEndif = "#endif";
+
+											if (_g1707._g1723(currentLineMod, 0, strAfterHashIf, true, true))
+											{
+												// hashLevelIfOrElifUnconverted is the nesting depth
+												// of unconverted conditionals. On #endif the
+												// handlers get the depth of the block being closed
+												// before it drops. For example, an outermost #if
+												// raises it from 0 to 1, and its #endif reports 1
+												// and then returns it to 0.
+												hashLevelIfOrElifUnconverted++;
+											}
+											else if (_g1707._g1723(currentLineMod, 0, strAfterHashElif, true, true) || currentLineMod.Trim() == strHashElse)
+											{
+												// #elif and #else report the current depth without
+												// changing it.
+												regexKeywordCapitalization._g1605(hashLevelIfOrElifUnconverted);
+												if (objectTypeDeclarationSwitcher != null)
+												{
+													objectTypeDeclarationSwitcher._g1582(hashLevelIfOrElifUnconverted);
+													objectTypeDeclarationSwitcher._g1583(hashLevelIfOrElifUnconverted);
+												}
+											}
+											else if (_g1707._g1723(currentLineMod, 0, strAfterHashEndif, true, true))
+											{
+												regexKeywordCapitalization._g1605(hashLevelIfOrElifUnconverted);
+												if (objectTypeDeclarationSwitcher != null)
+												{
+													objectTypeDeclarationSwitcher._g1582(hashLevelIfOrElifUnconverted);
+													objectTypeDeclarationSwitcher._g1583(hashLevelIfOrElifUnconverted);
+												}
+
+												hashLevelIfOrElifUnconverted--;
+											}
+
+											if (_g1707._g1723(currentLineMod, 0, "#define ", true, true))
+											{
+												lineCompleted = true;
+
+												if (Options.Copyright_LorriVik_g691._g695)
+												{
+													// With this option set, lines that reduce through
+													// _g1675._g1679 to "#defineTRUE1" or "#defineFALSE0"
+													// produce no output.
+													string strItem = _g1675._g1679(currentLineMod);
+													if (strItem == "#defineTRUE1" || strItem == "#defineFALSE0")
+													{
+														continue;
+													}
+												}
+
+												int defineStrLength = _g1675.Copyright_LorriVik_g1686(currentLineMod, "#define ");
+												// strCleanedUp is the trimmed text after "#define ".
+												// For "#define MAX 10" it is "MAX 10", and with
+												// symbol "MAX" the value below is "10".
+												string strCleanedUp = currentLineMod.Substring(defineStrLength + "#define ".Length).Trim();
+
+												string symbol = _g1010._g1020(strCleanedUp, 0);
+
+												if (Copyright_LorriVik_g416(strCleanedUp, symbol, objectTypeDeclarationSwitcher, withinHashIfOrElif, hashLevelIfOrElifUnconverted, false))
+												{
+													if (currentLineMod != Copyright_LorriVik_g31._g33)
+													{
+														currentLineMod = Copyright_LorriVik_g31._g33;
+													}
+												}
+												else if (strCleanedUp == symbol)
+												{
+													// A define with no value is registered with an empty
+													// value, and the line is kept as it is.
+													if (objectTypeDeclarationSwitcher != null)
+													{
+														objectTypeDeclarationSwitcher._g1584(symbol, "", withinHashIfOrElif, hashLevelIfOrElifUnconverted, false, false);
+													}
+												}
+												else
+												{
+													const string publicStr = "public";
+													string defValue = strCleanedUp.Substring(symbol.Length).Trim();
+
+													string constStr = "";
+													if (defValue.Length > 0)
+													{
+														bool ueNamespaceNameIsStringLiteral = false;
+
+														regexKeywordCapitalization.Copyright_LorriVik_g1606(ref defValue, false, _g409(namespaceNameBuffer, methodTypeNameBuffer), inlineObjDeclarationNestingLevel, namespaceNameBuffer._g395, methodTypeNameBuffer._g395);
+
+														// The classification order matters: string forms
+														// first, then character literals, then the
+														// _g1384._g1424 test, and only then the numeric
+														// checks.
+														if (_g1707._g1730(defValue) || _g439(ref defValue))
+														{
+															ueNamespaceNameIsStringLiteral = true;
+															if (_g78._g84)
+															{
+																constStr = publicStr + " const string " + symbol + " = " + defValue + ";";
+															}
+															else if (_g78._g85)
+															{
+																// Java
+																constStr = publicStr + " static final String " + symbol + " = " + defValue + ";";
+															}
+															else if (_g78.Copyright_LorriVik_g86)
+															{
+																constStr = symbol + " = " + defValue;
+															}
+														}
+														else if (_g1707._g1725(defValue))
+														{
+															ueNamespaceNameIsStringLiteral = true;
+															if (_g78._g84)
+															{
+																constStr = publicStr + " const char " + symbol + " = " + defValue + ";";
+															}
+															else if (_g78._g85)
+															{
+																constStr = publicStr + " static final char " + symbol + " = " + defValue + ";";
+															}
+															else if (_g78.Copyright_LorriVik_g86)
+															{
+																constStr = symbol + " = " + defValue;
+															}
+														}
+														else if (_g1384._g1424(defValue))
+														{
+															ueNamespaceNameIsStringLiteral = true;
+															var type = _g1384._g1445(defValue, out _);
+
+															var type2 = _g2128._g2195(type);
+
+															if (_g78._g84)
+															{
+																constStr = publicStr + " const " + type2 + " " + symbol + " = " + defValue + ";";
+															}
+															else if (_g78._g85)
+															{
+																constStr = publicStr + " static final " + type2 + " " + symbol + " = " + defValue + ";";
+															}
+															else if (_g78.Copyright_LorriVik_g86)
+															{
+																constStr = symbol + " = " + defValue;
+															}
+														}
+														else
+														{
+															// The suffix and cast checks run only when
+															// onlyNumbers is true.
+															bool onlyNumbers = _g1707._g1732(defValue, "+-*/%() .0123456789");
+															bool isUnaryNone = false;
+															bool isUnaryNeg = false;
+															bool isUnaryUnsignedLng = false;
+															bool isUnaryLng = false;
+															bool isUnaryULng = false;
+															bool isUnaryLngLng = false;
+															if (onlyNumbers)
+															{
+																isUnaryNone = _g1384._g1388(defValue);
+																if (!isUnaryNone)
+																{
+																	// Longer suffixes are tested first. The strip
+																	// lengths 3, 2 and 1 match "ULL", "UL"/"LU"/"LL" and
+																	// "U"/"L", so testing "L" before "LL" would turn
+																	// "5LL" into "5L". An "F" suffix is left on because
+																	// C# and Java float literals accept it.
+																	if (_g1675._g1685(defValue, "F") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 1), "-.0123456789"))
+																	{
+																		isUnaryNeg = true;
+																	}
+																	else if (_g1675._g1685(defValue, "ULL") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 3), "-.0123456789"))
+																	{
+																		isUnaryUnsignedLng = true;
+																		defValue = defValue.Substring(0, defValue.Length - 3);
+																	}
+																	else if ((_g1675._g1685(defValue, "UL") || _g1675._g1685(defValue, "LU")) && !_g1707._g1732(defValue.Substring(0, defValue.Length - 2), "-.0123456789"))
+																	{
+																		isUnaryULng = true;
+																		defValue = defValue.Substring(0, defValue.Length - 2);
+																	}
+																	else if (_g1675._g1685(defValue, "U") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 1), "-.0123456789"))
+																	{
+																		isUnaryULng = true;
+																		defValue = defValue.Substring(0, defValue.Length - 1);
+																	}
+																	else if (_g1675._g1685(defValue, "LL") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 2), "-.0123456789"))
+																	{
+																		isUnaryLngLng = true;
+																		defValue = defValue.Substring(0, defValue.Length - 2);
+																	}
+																	else if (_g1675._g1685(defValue, "L") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 1), "-.0123456789"))
+																	{
+																		isUnaryLng = true;
+																		defValue = defValue.Substring(0, defValue.Length - 1);
+																	}
+																	else if (defValue.StartsWith('('))
+																	{
+																		// Casts are matched longest first for the same
+																		// reason: "(unsigned long long)" before "(unsigned
+																		// long)" before "(unsigned)", and "(long long)"
+																		// before "(long)". The inequality test keeps a bare
+																		// cast with nothing after it out of this path.
+																		if (_g1675._g1682(defValue, "(unsigned long long)") && defValue != "(unsigned long long)")
+																		{
+																			string temp = defValue.Substring(("(unsigned long long)").Length);
+																			if (!_g1707._g1732(temp, "-0123456789"))
+																			{
+																				isUnaryUnsignedLng = true;
+																				defValue = temp;
+																			}
+																		}
+																		else if (_g1675._g1682(defValue, "(unsigned long)") && defValue != "(unsigned long)")
+																		{
+																			string temp = defValue.Substring(("(unsigned long)").Length);
+																			if (!_g1707._g1732(temp, "-0123456789"))
+																			{
+																				isUnaryULng = true;
+																				defValue = temp;
+																			}
+																		}
+																		else if (_g1675._g1682(defValue, "(unsigned)") && defValue != "(unsigned)")
+																		{
+																			string temp = defValue.Substring(("(unsigned)").Length);
+																			if (!_g1707._g1732(temp, "-0123456789"))
+																			{
+																				isUnaryULng = true;
+																				defValue = temp;
+																			}
+																		}
+																		else if (_g1675._g1682(defValue, "(long long)") && defValue != "(long long)")
+																		{
+																			string temp = defValue.Substring(("(long long)").Length);
+																			if (!_g1707._g1732(temp, "-0123456789"))
+																			{
+																				isUnaryLngLng = true;
+																				defValue = temp;
+																			}
+																		}
+																		else if (_g1675._g1682(defValue, "(long)") && defValue != "(long)")
+																		{
+																			string temp = defValue.Substring(("(long)").Length);
+																			if (!_g1707._g1732(temp, "-0123456789"))
+																			{
+																				isUnaryLng = true;
+																				defValue = temp;
+																			}
+																		}
+																	}
+																}
+															}
+
+															if (!isUnaryNone && !isUnaryNeg && !isUnaryUnsignedLng && !isUnaryLng && !isUnaryULng && !isUnaryLngLng && onlyNumbers)
+															{
+																if (objectTypeDeclarationSwitcher != null)
+																{
+																	objectTypeDeclarationSwitcher._g1584(symbol, defValue, withinHashIfOrElif, hashLevelIfOrElifUnconverted, true, false);
+																}
+
+																if (currentLineMod != Copyright_LorriVik_g31._g33)
+																{
+																	currentLineMod = Copyright_LorriVik_g31._g33;
+																}
+															}
+															else if (isUnaryNeg)
+															{
+																ueNamespaceNameIsStringLiteral = true;
+																if (_g78._g84)
+																{
+																	constStr = publicStr + " const float " + symbol + " = " + defValue + ";";
+																}
+																else if (_g78._g85)
+																{
+																	constStr = publicStr + " static final float " + symbol + " = " + defValue + ";";
+																}
+																else if (_g78.Copyright_LorriVik_g86)
+																{
+																	constStr = symbol + " = " + defValue;
+																}
+															}
+															else if (isUnaryNone || defValue.IndexOf('.') > -1)
+															{
+																ueNamespaceNameIsStringLiteral = true;
+																if (_g78._g84)
+																{
+																	constStr = publicStr + " const double " + symbol + " = " + defValue + ";";
+																}
+																else if (_g78._g85)
+																{
+																	constStr = publicStr + " static final double " + symbol + " = " + defValue + ";";
+																}
+																else if (_g78.Copyright_LorriVik_g86)
+																{
+																	constStr = symbol + " = " + defValue;
+																}
+															}
+															else if (isUnaryUnsignedLng)
+															{
+																// Java has no unsigned integer types, so unsigned
+																// values map to long and int there, while C# gets
+																// ulong and uint.
+																ueNamespaceNameIsStringLiteral = true;
+																if (_g78._g84)
+																{
+																	constStr = publicStr + " const ulong " + symbol + " = " + defValue + ";";
+																}
+																else if (_g78._g85)
+																{
+																	constStr = publicStr + " static final long " + symbol + " = " + defValue + ";";
+																}
+																else if (_g78.Copyright_LorriVik_g86)
+																{
+																	constStr = symbol + " = " + defValue;
+																}
+															}
+															else if (isUnaryULng)
+															{
+																ueNamespaceNameIsStringLiteral = true;
+																if (_g78._g84)
+																{
+																	constStr = publicStr + " const uint " + symbol + " = " + defValue + ";";
+																}
+																else if (_g78._g85)
+																{
+																	constStr = publicStr + " static final int " + symbol + " = " + defValue + ";";
+																}
+																else if (_g78.Copyright_LorriVik_g86)
+																{
+																	constStr = symbol + " = " + defValue;
+																}
+															}
+															else if (isUnaryLngLng)
+															{
+																ueNamespaceNameIsStringLiteral = true;
+																if (_g78._g84)
+																{
+																	constStr = publicStr + " const long " + symbol + " = " + defValue + ";";
+																}
+																else if (_g78._g85)
+																{
+																	constStr = publicStr + " static final long " + symbol + " = " + defValue + ";";
+																}
+																else if (_g78.Copyright_LorriVik_g86)
+																{
+																	constStr = symbol + " = " + defValue;
+																}
+															}
+															else
+															{
+																ueNamespaceNameIsStringLiteral = true;
+																defValue = _g1869._g1943(defValue.Trim());
+
+																if (_g78._g84)
+																{
+																	constStr = publicStr + " const int " + symbol + " = " + defValue + ";";
+																}
+																else if (_g78._g85)
+																{
+																	constStr = publicStr + " static final int " + symbol + " = " + defValue + ";";
+																}
+																else if (_g78.Copyright_LorriVik_g86)
+																{
+																	constStr = symbol + " = " + defValue;
+																}
+															}
+														}
+
+														if (ueNamespaceNameIsStringLiteral)
+														{
+															// The comment is moved onto the constant so it is
+															// not also written after the line.
+															if (strCommentLines.Length > 0)
+															{
+																constStr = constStr + " " + _g165._g167 + strCommentLines;
+																strCommentLines = "";
+															}
+
+															if (_g1023.Copyright_LorriVik_g1071(symbol, false, out string attributeType))
+															{
+																constStr = _g1707._g1742(constStr, symbol, attributeType, true, true);
+															}
+
+															// For C# the line becomes a bare "#define symbol"
+															// with its indentation kept. For the other targets
+															// the constant goes to _g1553._g1562 and this line
+															// produces no output.
+															if (_g78._g84)
+															{
+																// C#
+																currentLineMod = _g1707._g1718(currentLineMod) + "#define " + symbol;
+															}
+															else
+															{
+																_g1553._g1562(symbol, constStr);
+																continue;
+															}
+														}
+													}
+												}
+											}
+										}
+
+										if (!lineCompleted)
+										{
+											currentLineMod = _g1707._g1742(currentLineMod, "decltype (", "decltype(", true, true);
+
+											var cWhereClauseKeywords = new List<string> { "if", "switch", "for" };
+
+											foreach (var cWhereKeyword in cWhereClauseKeywords)
+											{
+												// Only the first keyword that starts the line is
+												// examined. The loop breaks out as soon as the
+												// pattern does not fit.
+												if (_g1707._g1723(currentLineMod, 0, cWhereKeyword, true, true))
+												{
+													int parenPos = _g1675.Copyright_LorriVik_g1686(currentLineMod, cWhereKeyword) + cWhereKeyword.Length;
+													if (_g1707._g1762(currentLineMod, parenPos) != '(')
+													{
+														break;
+													}
+
+													int openParenPos = currentLineMod.IndexOf('(', parenPos);
+
+													int usingPos;
+													if (_g1707._g1723(currentLineMod, openParenPos + 1, "using ", true, true))
+													{
+														usingPos = _g1675.Copyright_LorriVik_g1686(currentLineMod, "using ");
+													}
+													else if (_g1707._g1723(currentLineMod, openParenPos + 1, "typedef ", true, true))
+													{
+														usingPos = _g1675.Copyright_LorriVik_g1686(currentLineMod, "typedef ");
+													}
+													else
+													{
+														usingPos = -1;
+													}
+
+													if (usingPos <= -1)
+													{
+														break;
+													}
+
+													int closePos = currentLineMod.IndexOf(';');
+													if (closePos <= 0)
+													{
+														break;
+													}
+
+													// Assume usingPos is at the "using" and closePos at
+													// the first ';' of the line. Then "if (using T =
+													// int; x)" yields "using T = int;" for this line,
+													// and "if (x)" is inserted as the next entry for the
+													// next pass.
+													string newDefinition = currentLineMod.Substring(0, usingPos).TrimEnd() + currentLineMod.Substring(closePos + 1).TrimStart();
+													strFlines.Insert(i + 1, newDefinition);
+
+													currentLineMod = currentLineMod.Substring(usingPos, 1 + closePos - usingPos);
+
+													Copyright_LorriVik_g31._g33 = currentLineMod;
+
+													break;
+												}
+											}
+
+											if (_g1707._g1723(currentLineMod, 0, "using ", true, true))
+											{
+												// "using Int = int;" gives name "Int" and dataType
+												// "int" and is rewritten as "typedef int Int;".
+												// Lines containing '(' or following a "template"
+												// line keep the using form. The i == 0 test keeps
+												// strFlines[i - 1] in range.
+												string strMod = currentLineMod.Trim().Substring(("using").Length).Trim().TrimEnd(';').TrimEnd();
+												int typeEqualPos = strMod.IndexOf('=');
+												if (typeEqualPos > -1 && strMod.IndexOf('(') == -1)
+												{
+													if (i == 0 || !_g1707._g1723(strFlines[i - 1], 0, "template", true, true))
+													{
+														string name = strMod.Substring(0, typeEqualPos).Trim();
+														string dataType = strMod.Substring(typeEqualPos + 1).TrimStart();
+														currentLineMod = "typedef " + dataType + " " + name + ";";
+													}
+												}
+											}
+
+											if (_g1707._g1723(currentLineMod, 0, "typedef ", true, true))
+											{
+												// With this option set, a line equal to "typedef int
+												// BOOL;" after _g1675._g1679 on both sides produces
+												// no output.
+												if (Options.Copyright_LorriVik_g691._g697 && _g1675._g1679(currentLineMod) == _g1675._g1679("typedef int BOOL;"))
+												{
+													continue;
+												}
+
+												currentLineMod = currentLineMod.Replace(" [", "[");
+
+												if (_g507.Copyright_LorriVik_g566(currentLineMod))
+												{
+													_g1308._g1330(Copyright_LorriVik_g346.ConditionalTypeDef);
+													currentLineMod = _g165._g167 + currentLineMod;
+												}
+												else if (!Copyright_LorriVik_g2091._g2092(currentLineMod))
+												{
+													string mIdentifier;
+
+													// Only a typedef that does not end in ';' is
+													// searched for these keywords, and the first one
+													// found in this order wins. Any match keeps the line
+													// out of the handling below.
+													if (!currentLineMod.EndsWith(';'))
+													{
+														if (_g1707.Copyright_LorriVik_g1746(currentLineMod, _g869.Copyright_LorriVik_g876, 0, true) > -1)
+														{
+															mIdentifier = _g869.Copyright_LorriVik_g876;
+														}
+														else if (_g1707.Copyright_LorriVik_g1746(currentLineMod, _g869._g912, 0, true) > -1)
+														{
+															mIdentifier = _g869._g912;
+														}
+														else if (_g1707.Copyright_LorriVik_g1746(currentLineMod, "union", 0, true) > -1)
+														{
+															mIdentifier = "union";
+														}
+														else if (_g1707.Copyright_LorriVik_g1746(currentLineMod, _g869._g883, 0, true) > -1)
+														{
+															mIdentifier = _g869._g883;
+														}
+														else
+														{
+															mIdentifier = "";
+														}
+													}
+													else
+													{
+														mIdentifier = "";
+													}
+
+													if (mIdentifier.Length == 0)
+													{
+														bool isProtoSendEnum = false;
+
+														// One of three _g869 keywords after "typedef" is
+														// removed. Only the _g904 form sets isProtoSendEnum,
+														// which leaves the namespace qualifier empty.
+														if (_g1707._g1723(currentLineMod, 0, "typedef " + _g869.Copyright_LorriVik_g906 + " ", true, true))
+														{
+															currentLineMod = _g1707._g1740(currentLineMod, "typedef " + _g869.Copyright_LorriVik_g906, "typedef", false, true);
+														}
+														else if (_g1707._g1723(currentLineMod, 0, "typedef " + _g869._g904 + " ", true, true))
+														{
+															currentLineMod = _g1707._g1740(currentLineMod, "typedef " + _g869._g904, "typedef", false, true);
+															isProtoSendEnum = true;
+														}
+														else if (_g1707._g1723(currentLineMod, 0, "typedef " + _g869._g905 + " ", true, true))
+														{
+															currentLineMod = _g1707._g1740(currentLineMod, "typedef " + _g869._g905, "typedef", false, true);
+														}
+
+														var typeBuffer = _g1707._g1743(currentLineMod.Trim().TrimEnd(';'), ',', false);
+
+														if (typeBuffer.Count > 1)
+														{
+															currentLineMod = typeBuffer[0] + ";";
+
+															string attribute = Copyright_LorriVik_g2091._g2093(typeBuffer[0]);
+															int attributePos = _g1675.Copyright_LorriVik_g1691(typeBuffer[0], attribute);
+															string type = typeBuffer[0].Substring(0, attributePos);
+															// currentLine starts at i and rises before each
+															// insert, so the extra names land right after this
+															// line in source order. If type is "typedef int ",
+															// then "typedef int A, B, C;" keeps "typedef int A;"
+															// here and adds "typedef int B;" and "typedef int
+															// C;" as the next two entries.
+															for (int k = 1; k < typeBuffer.Count; k++)
+															{
+																string newType = type + typeBuffer[k] + ";";
+																currentLine++;
+																strFlines.Insert(currentLine, newType);
+															}
+														}
+
+														string namespaceNamesConvertedStr = "";
+														if (!isProtoSendEnum)
+														{
+															namespaceNamesConvertedStr = _g409(namespaceNameBuffer, methodTypeNameBuffer);
+														}
+
+														regexKeywordCapitalization._g1607(currentLineMod, namespaceNamesConvertedStr, out bool typedefHandled, withinHashIfOrElif, hashLevelIfOrElifUnconverted, inlineObjDeclarationNestingLevel, namespaceNameBuffer._g395, methodTypeNameBuffer._g395);
+
+														// Inside a #if or #elif block, a typedef that _g1607
+														// handled produces no output line.
+														if (withinHashIfOrElif && typedefHandled)
+														{
+															continue;
+														}
+
+														currentLineMod = Copyright_LorriVik_g31._g33;
+														lineCompleted = true;
+													}
+												}
+											}
+
+											if (!lineCompleted)
+											{
+												// useHeaderFileLogic is only ever set to true in
+												// this method and never reset. The caller's value
+												// stands unless one of these cases occurs.
+												if (_g817._g822(currentLineMod, (IReadOnlyList<string>)strFlines, i))
+												{
+													if (_g507._g513(currentLineMod))
+													{
+														if (!withinHashIfOrElif)
+														{
+															useHeaderFileLogic = true;
+														}
+													}
+													else if (_g1707._g1723(currentLineMod, 0, "namespace ", true, true) || currentLineMod.Trim() == "namespace" || _g1707._g1723(currentLineMod, 0, "export namespace ", true, true))
+													{
+														if (!withinHashIfOrElif)
+														{
+															useHeaderFileLogic = true;
+														}
+
+														string namespaceName = _g507.Copyright_LorriVik_g526(currentLineMod);
+														namespaceNameBuffer.Copyright_LorriVik_g391(new Copyright_LorriVik_g386(namespaceName));
+													}
+													else
+													{
+														bool classType = _g507._g537(currentLineMod);
+														bool enumType = false;
+														if (!classType)
+														{
+															enumType = _g507._g538(currentLineMod);
+														}
+
+														if (classType || enumType)
+														{
+															if (!withinHashIfOrElif)
+															{
+																useHeaderFileLogic = true;
+															}
+
+															string pType;
+															if (classType)
+															{
+																pType = _g869.Copyright_LorriVik_g876;
+															}
+															else
+															{
+																pType = _g869._g912;
+															}
+
+															string bufferValue = _g1707._g1742(_g1707._g1742(_g1707._g1742(currentLineMod, " " + _g869._g910, "", false, true), " " + _g869._g887, "", false, true), "typedef ", "", false, true);
+
+															int pIndex = _g1707._g1749(bufferValue, pType, 0, true);
+															string symbol = _g1010._g1019(bufferValue.Substring(pIndex + pType.Length), 0);
+															bool typedefContainsClassOrStruct = _g1707._g1723(currentLineMod, 0, "typedef", true, true);
+															// The leading "typedef" is dropped only when a type
+															// name follows the keyword.
+															if (typedefContainsClassOrStruct && symbol.Length > 0)
+															{
+																currentLineMod = _g1707._g1742(currentLineMod, "typedef ", "", false, true);
+															}
+
+															methodTypeNameBuffer.Copyright_LorriVik_g391(new _g387(symbol, typedefContainsClassOrStruct));
+														}
+														else if (_g1707._g1749(currentLineMod, "int main(", 0, true) > -1)
+														{
+															useHeaderFileLogic = true;
+														}
+													}
+												}
+
+												string ueNamespaceName = _g409(namespaceNameBuffer, methodTypeNameBuffer);
+												regexKeywordCapitalization.Copyright_LorriVik_g1606(ref currentLineMod, false, ueNamespaceName, inlineObjDeclarationNestingLevel, namespaceNameBuffer._g395, methodTypeNameBuffer._g395);
+
+												currentLineMod = currentLineMod.Replace("DorbevoTempFlag_", "");
+
+												if (!withinHashIfOrElif && _g1675.Copyright_LorriVik_g1686(currentLineMod, "\\?") > -1)
+												{
+													_g1308._g1330(Copyright_LorriVik_g346.NoEscapingQuestionMark);
+												}
+												// Any non-empty originalFilePath sets the flag, so
+												// the import check matters only when no path is
+												// given.
+												if (originalFilePath.Length > 0)
+												{
+													useHeaderFileLogic = true;
+												}
+												else if (_g1707._g1723(currentLineMod, 0, "import ", true, true))
+												{
+													useHeaderFileLogic = true;
+												}
+
+												currentLineMod = _g1707._g1740(currentLineMod, "array <", "array<", true, true);
+
+												// This collects the identifier before each '['. The
+												// loop condition is > 0, so a '[' at index 0 ends
+												// the scan even if more follow.
+												int pos = -1;
+												while ((pos = _g1707.Copyright_LorriVik_g1746(currentLineMod, '[', pos + 1)) > 0)
+												{
+													string identifier = _g1010.Copyright_LorriVik_g1016(currentLineMod, pos - 1);
+													if (identifier.Length > 0)
+													{
+														_g404.Add(identifier);
+													}
+												}
+											}
+										}
+									}
+								}
+							}
+						}
+					}
+
+					// The mid-block marker takes effect here, so the flag is cleared only after
+					// the current line has been converted under it.
+					if (withinHashIfOrElif)
+					{
+						if (noCSharpEquivalentOrReservedWord)
+						{
+							withinHashIfOrElif = false;
+						}
+					}
+
+					// Keep this call ahead of the Append. The deferred-join path calls it too,
+					// even though that path appends nothing.
+					_g1308._g1323(outputStrBldr);
+
+					// Lines are separated by "\r\n", with none before the first or after the last.
+					// The split-off comment is reattached after the line, prefixed with
+					// _g165._g167.
+					if (outputStrBldr.Length == 0)
+					{
+						outputStrBldr.Append(currentLineMod);
+					}
+					else
+					{
+						outputStrBldr.Append("\r\n" + currentLineMod);
+					}
+
+					if (strCommentLines.Length > 0)
+					{
+						outputStrBldr.Append(" " + _g165._g167 + strCommentLines);
+						strCommentLines = "";
+					}
+				}
+				catch
+				{
+					if (!withinHashIfOrElif)
+					{
+						_g1308.Copyright_LorriVik_g1331(outputStrBldr, Copyright_LorriVik_g346.LineCouldNotBeConverted);
+						outputStrBldr.Append("\r\n" + Copyright_LorriVik_g31._g33);
+					}
+				}
+			}
+
+			// This static value is cleared so it does not reach the next call.
+			Copyright_LorriVik_g31._g34 = "";
+
+			if (isPreProcessing)
+			{
+				Copyright_LorriVik_g926._g940(originalFilePath, Environment.TickCount - startTime, "CP1");
+			}
+
+			return outputStrBldr.ToString();
+		}
+	}
+}

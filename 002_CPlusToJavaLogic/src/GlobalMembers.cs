@@ -1,0 +1,331 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+/// <summary>
+/// Holds generated Globals class text per namespace, plus the rules used to qualify references to
+/// global members.
+/// </summary>
+public static class GlobalMembers
+{
+    public const string GlobalsClassName = "Globals";
+    public const string GlobalsFileName = "Globals";
+
+    /// <summary>
+    /// Globals code and replacements are cleared separately; each must be reset before a new run.
+    /// </summary>
+    public static void ClearGlobalsCode()
+    {
+        globalsCode.Clear();
+    }
+
+    internal static void Reset()
+    {
+        replacements.Clear();
+    }
+
+    internal static void AddReplacement(string name, string namespaceName, bool isMethod, int minParameterCount, int maxParameterCount)
+    {
+        replacements.Add(new GlobalReplacement(name, namespaceName, isMethod, minParameterCount, maxParameterCount));
+    }
+
+    public static IReadOnlyList<string> Namespaces
+    {
+        get
+        {
+            List<string> results = new List<string>();
+            // Returns a copy of the keys, so callers can enumerate it safely while entries are
+            // added.
+            foreach (string key in globalsCode.Keys)
+            {
+                results.Add(key);
+            }
+            return results;
+        }
+    }
+
+    internal static void GetMainNamespaceCode(ref StringBuilder builder)
+    {
+        // Creates the main namespace's builder on first use; later calls return the same instance,
+        // which IsGlobalsCode then recognizes.
+        string mainNamepace = _g2632._g2633._g1529;
+        globalsCode.TryAdd(mainNamepace, new StringBuilder());
+        builder = globalsCode[mainNamepace];
+    }
+
+    internal static bool IsGlobalsCode(StringBuilder builder)
+    {
+        foreach (string key in globalsCode.Keys)
+        {
+            // Compares by reference: only the stored builder instances match, not a builder with
+            // equal text.
+            if (globalsCode[key] == builder)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    public static bool HasGlobalsCode
+    {
+        get
+        {
+            return globalsCode.Count > 0;
+        }
+    }
+
+    internal static void ApplyReplacements(ref string code, string currentName)
+    {
+        // Replacements apply in the order they were added, each rescanning code that earlier ones
+        // may already have changed.
+        foreach (GlobalReplacement replacement in replacements)
+        {
+            replacement.Apply(ref code, currentName);
+        }
+    }
+
+    public static string GetGlobalsClass(string namespaceName)
+    {
+        // Unknown namespaces and targets other than the two handled yield an empty string.
+        if (globalsCode.ContainsKey(namespaceName))
+        {
+            if (TargetCore._g85)
+            {
+                if (namespaceName.Length > 0)
+                {
+                    // An empty namespace gets no package line.
+                    return "package " + namespaceName + ";\r\n\r\npublic class Globals\r\n{\r\n" + globalsCode[namespaceName].ToString() + "\r\n}";
+                }
+                else
+                {
+                    return "public class Globals\r\n{\r\n" + globalsCode[namespaceName].ToString() + "\r\n}";
+                }
+            }
+            else if (TargetCore.Copyright_LorriVik_g86)
+            {
+                // This target's output relies on the stored code already being indented under the
+                // class line.
+                return "class Globals:\r\n" + globalsCode[namespaceName].ToString();
+            }
+            else
+            {
+                return "";
+            }
+        }
+        return "";
+    }
+
+    public static StringBuilder FormatGlobalsCode(string code)
+    {
+        _g1177 joiningCommas = new _g1177();
+
+        List<string> lines = _g1707._g1722(code);
+        StringBuilder commentBlock_code = new StringBuilder();
+
+        for (int i = 0; i < lines.Count; i++)
+        {
+            string line = lines[i];
+
+            // Lines starting with the comment token are passed through unchanged.
+            if (line.Length > 0 && !_g1707._g1723(line, 0, _g165._g167, true, true))
+            {
+                joiningCommas._g1180(ref line);
+            }
+            if (i > 0)
+            {
+                commentBlock_code.Append("\r\n" + line);
+            }
+            else
+            {
+                commentBlock_code.Append(line);
+            }
+        }
+
+        // Any imports gathered while processing lines are placed above the code, followed by a
+        // blank line.
+        string globalsImports = joiningCommas._g1182(commentBlock_code);
+        if (globalsImports.Length > 0)
+        {
+            commentBlock_code.Insert(0, globalsImports + "\r\n\r\n");
+        }
+
+        return commentBlock_code;
+    }
+
+    private static readonly List<GlobalReplacement> replacements = new List<GlobalReplacement>();
+
+    private static readonly Dictionary<string, StringBuilder> globalsCode = new Dictionary<string, StringBuilder>();
+
+    private sealed class GlobalReplacement
+    {
+        private readonly string name;
+        private readonly string namespaceName;
+        private readonly bool isMethod;
+        private readonly int minParameterCount;
+        private readonly int maxParameterCount;
+
+        public GlobalReplacement(string name, string namespaceName, bool isMethod, int minParameterCount, int maxParameterCount)
+        {
+            this.name = name;
+            this.namespaceName = namespaceName;
+            this.isMethod = isMethod;
+            this.minParameterCount = minParameterCount;
+            this.maxParameterCount = maxParameterCount;
+        }
+
+        public void Apply(ref string code, string currentName)
+        {
+            // A member is never qualified inside its own definition.
+            if (name != currentName)
+            {
+                if (!isMethod && _g2654._g2633._g1815(name))
+                {
+                    return;
+                }
+
+                // True when the project has no main namespace and this member belongs to it; plain
+                // references are then left unqualified, but "::"-qualified ones are still
+                // rewritten.
+                bool hasNoMainNamespace = _g2632._g2633._g1523().Length == 0 && namespaceName == _g2632._g2633._g1529;
+
+                int i = -1;
+                // Scans every whole-word match; after an insertion, i is advanced past the added
+                // prefix so the same match is not found again.
+                while ((i = _g1707.Copyright_LorriVik_g1746(code, name, i + 1, true)) > -1)
+                {
+                    if (AppCore._g68)
+                    {
+                        return;
+                    }
+
+                    bool precededByDoubleColon = _g1010._g1018(code, i);
+
+                    int index_firstLetter;
+                    bool replaceIsMeantToBeTested;
+
+                    if (precededByDoubleColon)
+                    {
+                        // A scope-qualified reference to a global with no namespace is left alone.
+                        if (namespaceName.Length == 0)
+                        {
+                            continue;
+                        }
+
+                        string nameOfIndicatedClass = _g1235._g1245(code, i);
+
+                        string equivalentConvertedName = namespaceName.Replace(".", "::");
+
+                        // The scope before "::" must be the member's namespace or a trailing part
+                        // of it; for namespace "A.B", either "A::B" or "B" qualifies.
+                        if (nameOfIndicatedClass != equivalentConvertedName && !_g1707._g1724(equivalentConvertedName, equivalentConvertedName.Length - 1, nameOfIndicatedClass, false, true))
+                        {
+                            continue;
+                        }
+
+                        index_firstLetter = _g1675.Copyright_LorriVik_g1691(code, nameOfIndicatedClass, i - 1);
+                        if (index_firstLetter == -1)
+                        {
+                            // Stops scanning altogether if the qualifier cannot be found in front
+                            // of the match.
+                            return;
+                        }
+
+                        if (_g1707._g1724(code, index_firstLetter - 1, Copyright_LorriVik_g1191._g1228 + " ", false, true))
+                        {
+                            continue;
+                        }
+                    }
+                    else
+                    {
+                        index_firstLetter = -1;
+
+                        bool insideImports = _g1707._g1724(code, i - 1, Copyright_LorriVik_g1191._g1228 + " ", false, true);
+                        if (insideImports)
+                        {
+                            continue;
+                        }
+
+                        // Variables are not qualified when only whitespace precedes them in a
+                        // named context, since that is the declaration itself.
+                        if (!isMethod && currentName.Length > 0 && (i == 0 || string.IsNullOrWhiteSpace(code.Substring(0, i))))
+                        {
+                            continue;
+                        }
+                    }
+
+                    replaceIsMeantToBeTested = false;
+
+                    if (isMethod)
+                    {
+                        if (_g1707._g1762(code, i + name.Length) == '(')
+                        {
+                            int indexOfMethodHeaderParenthesis = code.IndexOf('(', i + name.Length);
+                            string methodHeaderChange = _g132._g134(code, indexOfMethodHeaderParenthesis);
+                            if (methodHeaderChange.Length == 0)
+                            {
+                                if (minParameterCount == 0)
+                                {
+                                    replaceIsMeantToBeTested = true;
+                                }
+                                else
+                                {
+                                    continue;
+                                }
+                            }
+                            else
+                            {
+                                List<string> testParams = _g1707._g1743(methodHeaderChange, ',', false);
+                                // Calls are qualified only when the argument count fits the
+                                // overload range; for min 1, max 3, "f(a, b)" is qualified but
+                                // "f()" is not.
+                                if (testParams.Count <= maxParameterCount && testParams.Count >= minParameterCount)
+                                {
+                                    replaceIsMeantToBeTested = true;
+                                }
+                                else
+                                {
+                                    continue; // don't replace this instance
+                                }
+                            }
+                        }
+                        else
+                        {
+                            replaceIsMeantToBeTested = true;
+                        }
+                    }
+                    else
+                    {
+                        replaceIsMeantToBeTested = true;
+                    }
+
+                    if (replaceIsMeantToBeTested)
+                    {
+                        if (precededByDoubleColon)
+                        {
+                            // Replaces the "A::B::" qualifier with "A.B.Globals.".
+                            code = _g1675._g1680(code, index_firstLetter, i - index_firstLetter, namespaceName + ".Globals.");
+                            i += GlobalsClassName.Length + 1;
+                        }
+                        else if (!hasNoMainNamespace)
+                        {
+                            if (namespaceName.Length == 0)
+                            {
+                                code = code.Insert(i, GlobalsClassName + ".");
+                                i += GlobalsClassName.Length + 1;
+                            }
+                            else
+                            {
+                                code = code.Insert(i, namespaceName + "." + GlobalsClassName + ".");
+                                // Advance past "ns.Globals.", for example 2 + 7 + 2 = 11
+                                // characters for namespace "ns".
+                                i += namespaceName.Length + GlobalsClassName.Length + 2;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,1316 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// This pass collects types, bases, members, enums, fields, namespaces and access levels from C++
+/// lines. The same code runs once per pass value, and each pass registers a different part of that
+/// information.
+/// </summary>
+public static class SourceInfoPass
+{
+    public static bool OperatorMemberFound { get; private set; }
+    public static void ResetOperatorMemberFound()
+    {
+        OperatorMemberFound = false;
+    }
+    /// <summary>
+    /// Reads the lines in order while tracking brace depth, namespace, access level, enum and
+    /// method state. An exception on one line is dropped and the next line is read.
+    /// </summary>
+    public static void AcquireSourceInfo(
+        string code,
+        _g0 pass,
+        bool startInsideMethod,
+        bool registerGlobals,
+        string fileName)
+    {
+        bool tracing = Copyright_LorriVik_g926._g937;
+        int startTicks = Environment.TickCount;
+        List<string> lines = _g1707._g1722(code);
+        bool processOnly = false;
+        bool processOnlySuspended = false;
+        bool insideMethod = startInsideMethod;
+        // When the code starts inside a method body, the body's opening brace has already passed.
+        // Starting at 1 lets the final "}" drop the depth to 0 and end the method.
+        int methodBraceDepth = startInsideMethod ? 1 : 0;
+        int anonymousStructCount = 0;
+        int anonymousClassCount = 0;
+        int anonymousEnumCount = 0;
+        _g389 typeBraces = new _g389();
+        string pendingDeclaratorType = "";
+        List<string> templateParameters = null;
+        string templateText = "";
+        string currentNamespace = "";
+        _g389 namespaceBraces = new _g389();
+        Stack<_g2632> conditionalScopes = new Stack<_g2632>();
+        bool insideEnum = false;
+        bool unscopedEnum = false;
+        string enumName = "";
+        _g2632._g2633.Copyright_LorriVik_g1541(true);
+        _g754 inheritance = _g754.NotApplicable;
+        Stack<string> accessStack = new Stack<string>();
+        string currentAccess = "";
+        Copyright_LorriVik_g671._g159();
+
+        try
+        {
+            if (pass == _g0.Members)
+            {
+                _g367.Copyright_LorriVik_g426(lines);
+            }
+
+            for (int lineIndex = 0; lineIndex < lines.Count; lineIndex++)
+            {
+                // Checked before each line so a cancel stops the pass early. The finally block
+                // below still clears the current line and writes the timing.
+                if (AppCore._g68)
+                {
+                    return;
+                }
+
+                string line = lines[lineIndex];
+
+                try
+                {
+                    int lastLineIndex = lineIndex;
+                    if (line == "ignore")
+                    {
+                        // Lines already marked "ignore" are skipped before tracing or any other
+                        // work.
+                        continue;
+                    }
+
+                    Copyright_LorriVik_g31._g34 = line;
+                    if (tracing)
+                    {
+                        Copyright_LorriVik_g926.Copyright_LorriVik_g941(
+                            line,
+                            "AcquireSourceInfoPass(" + pass.ToString() + ")",
+                            fileName,
+                            false);
+                    }
+                    if (string.IsNullOrWhiteSpace(line))
+                    {
+                        continue;
+                    }
+                    if (_g507.Copyright_LorriVik_g586(line))
+                    {
+                        continue;
+                    }
+                    // The order of these branches matters. A start marker is honoured only outside
+                    // a process-only region. A suspend-end resumes only a suspended region. End
+                    // and suspend-start are checked only while the region is active. The
+                    // suspend-start marker is matched with EndsWith, unlike the other three
+                    // markers.
+                    if (!processOnly && _g1675._g1684(line, "Dorbevo Process Only Start"))
+                    {
+                        processOnly = true;
+                    }
+                    else if (processOnlySuspended && _g1675._g1684(line, "Dorbevo Process Only Suspend End"))
+                    {
+                        processOnlySuspended = false;
+                        processOnly = true;
+                    }
+                    else if ((processOnly) && _g1675._g1684(line, "Dorbevo Process Only End"))
+                    {
+                        processOnly = false;
+                    }
+                    else if ((processOnly) && line.EndsWith("Dorbevo Process Only Suspend Start"))
+                    {
+                        processOnly = false;
+                        // Suspending remembers that a region was open, so the matching suspend-end
+                        // can switch processOnly back on instead of waiting for a new start
+                        // marker.
+                        processOnlySuspended = true;
+                    }
+                    if (_g1707._g1723(line, 0, _g165._g167, true, true))
+                    {
+                        continue;
+                    }
+                    _g158.Copyright_LorriVik_g161();
+                    if (_g1707._g1723(line, 0, '#', true))
+                    {
+                        if (_g1675._g1682(line.TrimStart(), "#if"))
+                        {
+                            if (_g1869._g1920(lines, lineIndex + 1))
+                            {
+                                conditionalScopes.Push(_g2632._g2633._g164);
+                            }
+                            else
+                            {
+                                // Null is pushed instead of skipping the push, so the later #endif
+                                // still has an entry to pop and cannot pop an outer #if's scope.
+                                conditionalScopes.Push(null);
+                            }
+                        }
+                        else if ((_g1675._g1682(line.TrimStart(), "#else")) || (_g1675._g1682(line.TrimStart(), "#elif")))
+                        {
+                            // A null entry marks an #if that _g1869._g1920 did not flag. #else and
+                            // #elif act only on non-null entries, while #endif pops either kind,
+                            // so every #if and #endif stays paired on the stack.
+                            if (conditionalScopes.Count > 0 && (conditionalScopes.Peek() != null))
+                            {
+                                _g2632._g2637(conditionalScopes);
+                            }
+                        }
+                        else if (_g1675._g1682(line.TrimStart(), "#endif"))
+                        {
+                            if (conditionalScopes.Count > 0)
+                            {
+                                conditionalScopes.Pop();
+                            }
+                        }
+                        // Every preprocessor line ends here, so directives never reach type,
+                        // method or field classification.
+                        continue;
+                    }
+                    _g165._g174(ref line, out string trailingComment);
+                    Copyright_LorriVik_g31._g33 = line;
+
+                    if (_g1707._g1723(line, 0, "using ", true, true))
+                    {
+                        // A using line ends any template prefix, so parameters parsed before it
+                        // are not carried onto the next declaration.
+                        templateParameters = null;
+                        if (_g1707._g1723(line, 0, "using namespace ", true, true))
+                        {
+                            // The namespace directive is recorded in every pass. Only the
+                            // Translational pass may keep the line for the checks below, and only
+                            // when _g461._g473 accepts it.
+                            Copyright_LorriVik_g671._g685(line.Trim().Substring("using namespace".Length).Trim().TrimEnd(';').TrimEnd());
+                        }
+                        if (pass == _g0.Translational)
+                        {
+                            string usingTarget = line.Trim().Substring("using".Length).Trim().TrimEnd(';').TrimEnd();
+                            if (!Copyright_LorriVik_g461._g473(ref line, usingTarget))
+                            {
+                                continue;
+                            }
+                        }
+                        else
+                        {
+                            continue;
+                        }
+                    }
+                    bool isTypedef = false;
+                    bool isFunctionPointerTypedef = false;
+                    if (_g1707._g1723(line, 0, "typedef ", true, true))
+                    {
+                        // A typedef with no "(" that ends on this line declares no function
+                        // pointer, so nothing on the line is needed.
+                        if (line.IndexOf('(') == -1 && line.EndsWith(';'))
+                        {
+                            continue;
+                        }
+                        isTypedef = true;
+                        isFunctionPointerTypedef = Copyright_LorriVik_g2091._g2095(ref line);
+                    }
+                    if (line.EndsWith(';'))
+                    {
+                        // A friend declaration, or "friend X;" with exactly one space, is recorded
+                        // only in the Translational pass. It never reaches classification.
+                        if ((_g1707._g1723(line, 0, "friend class", true, true)) || ((_g1707._g1723(line, 0, "friend ", true, true)) && _g1707._g1760(line.Trim(), ' ') == 1))
+                        {
+                            if (pass == _g0.Translational)
+                            {
+                                _g2654._g2633._g763(line);
+                            }
+                            continue;
+                        }
+                    }
+                    if (_g507._g519(line))
+                    {
+                        // An explicit specialization ("template<>") has no parameters, so the
+                        // previous template text and parameters are kept as they were.
+                        if (!_g1675._g1682(_g1675._g1679(line), "template<>"))
+                        {
+                            _g507.Copyright_LorriVik_g591(line, out templateText, out templateParameters, out string templateRemainder);
+                        }
+                        continue;
+                    }
+                    if (_g507._g540(line))
+                    {
+                        if (pass == _g0.Translational)
+                        {
+                            RegisterElaboratedType(line);
+                        }
+                        continue;
+                    }
+                    string trimmedLine = line.Trim();
+                    string attributes;
+                    // Leading attributes are removed and kept aside. A line that held nothing but
+                    // attributes is done.
+                    if (trimmedLine.StartsWith('['))
+                    {
+                        Copyright_LorriVik_g2516.Copyright_LorriVik_g2526(ref line, out attributes);
+                        trimmedLine = line.Trim();
+                        if (trimmedLine.Length == 0)
+                        {
+                            continue;
+                        }
+                    }
+                    else
+                    {
+                        attributes = "";
+                    }
+
+                    _g1707.Copyright_LorriVik_g1721 = _g1707._g1718(line);
+                    // A lone "{" is counted for types, namespaces and, when inside a method, for
+                    // method depth, so the matching "}" can be balanced against all three.
+                    if (trimmedLine == "{")
+                    {
+                        typeBraces._g392();
+                        if (insideMethod)
+                        {
+                            methodBraceDepth++;
+                        }
+                        namespaceBraces._g392();
+                        continue;
+                    }
+                    else if ((trimmedLine.StartsWith('}')))
+                    {
+                        typeBraces._g393();
+                        // Type bookkeeping is unwound only when this closing brace balances the
+                        // type's own opening brace. Inner blocks just decrease the count.
+                        if (typeBraces._g395 == 0)
+                        {
+                            // A closing "};" means no declarator follows the type. "} name;" and
+                            // similar forms leave the closed type's name (or the enum name)
+                            // pending, so the next field declaration can use it as its type.
+                            if (_g1675._g1684(line.TrimEnd(), "};"))
+                            {
+                                pendingDeclaratorType = "";
+                            }
+                            else if (insideEnum)
+                            {
+                                pendingDeclaratorType = enumName;
+                            }
+                            else
+                            {
+                                pendingDeclaratorType = _g2632._g2633._g1523();
+                            }
+                            typeBraces.Copyright_LorriVik_g816();
+                            // Enums push no access level and no type scope of their own, so
+                            // closing an enum must not pop either.
+                            if (!(insideEnum))
+                            {
+                                _g2632._g2633._g1518();
+                                if (accessStack.Count > 0)
+                                {
+                                    accessStack.Pop();
+                                    // After the pop, the enclosing type's access level is
+                                    // restored. At the outermost level it becomes empty.
+                                    if (accessStack.Count > 0)
+                                    {
+                                        currentAccess = accessStack.Peek();
+                                    }
+                                    else
+                                    {
+                                        currentAccess = "";
+                                    }
+                                }
+                            }
+                        }
+                        if (insideEnum)
+                        {
+                            insideEnum = false;
+                            unscopedEnum = false;
+                            enumName = "";
+                        }
+                        if (insideMethod)
+                        {
+                            methodBraceDepth--;
+                            if (methodBraceDepth == 0)
+                            {
+                                insideMethod = false;
+                            }
+                        }
+                        // Namespace braces are counted only while a namespace is open. Once its
+                        // count returns to zero, the namespace is left and currentNamespace is
+                        // refreshed from the outer scope.
+                        if (_g2632._g2633._g1519 > 0)
+                        {
+                            namespaceBraces._g393();
+                            if (namespaceBraces._g395 == 0)
+                            {
+                                namespaceBraces.Copyright_LorriVik_g816();
+                                _g2632._g2633.Copyright_LorriVik_g1521();
+                                currentNamespace = _g2632._g2633._g1528();
+                            }
+                        }
+                        continue;
+                    }
+                    else if ((insideEnum) && pass == _g0.Members && (!(processOnly) || !_g1675._g1682(enumName, "AnonymousEnum")))
+                    {
+                        RegisterEnumMembers(line, enumName, unscopedEnum);
+                        continue;
+                    }
+                    else if (_g507.Copyright_LorriVik_g571(line, out string accessSpecifier))
+                    {
+                        currentAccess = accessSpecifier;
+                        // A label replaces the top entry instead of stacking on it, so the stack
+                        // keeps one entry per open type and the pop at that type's closing brace
+                        // stays balanced.
+                        if (accessStack.Count > 0)
+                        {
+                            accessStack.Pop();
+                        }
+                        accessStack.Push(currentAccess);
+                        continue;
+                    }
+                    Copyright_LorriVik_g2291.Copyright_LorriVik_g2301(ref line, insideMethod);
+                    bool isStatement = _g817._g822(line, lines, lineIndex);
+                    // Statements are never treated as function pointers, so calls through pointers
+                    // inside bodies do not register delegate types.
+                    bool isFunctionPointer = (isStatement) ? false : _g507._g517(line);
+                    if (isFunctionPointer && !(insideMethod))
+                    {
+                        if ((pass == _g0.Translational) || (pass == _g0.Members && !(isTypedef)))
+                        {
+                            string pointerName = _g507.Copyright_LorriVik_g516(line, out int pointerArity);
+                            if (pointerName.Length > 0)
+                            {
+                                string delegateName;
+                                if (isTypedef)
+                                {
+                                    delegateName = pointerName;
+                                }
+                                else
+                                {
+                                    // A plain function-pointer declaration gets a "Delegate"
+                                    // suffix. A typedef keeps its own name. For example,
+                                    // "callback" becomes "callbackDelegate", and inside a type
+                                    // qualified "Outer" it is registered as
+                                    // "Outer.callbackDelegate".
+                                    delegateName = pointerName + "Delegate";
+                                }
+                                string qualifier = _g2632._g2633._g1532;
+                                string qualifiedName;
+                                if (qualifier.Length > 0)
+                                {
+                                    qualifiedName = qualifier + "." + delegateName;
+                                }
+                                else
+                                {
+                                    qualifiedName = delegateName;
+                                }
+                                if (pass == _g0.Members && !(isTypedef))
+                                {
+                                    bool isPublic = (currentAccess == _g869._g904);
+                                    bool isProtected = (currentAccess == _g869._g905);
+                                    bool isStatic = _g1707._g1749(line, _g869._g328, 0, true) > -1;
+                                    _g2654._g2633._g2657(pointerName, isPublic, isProtected, _g2632._g2633._g1523(), qualifiedName, isStatic, false, false, _g505.FunctionPointerType, false, "", "", 0, false);
+                                }
+                                else if (pass == _g0.Translational)
+                                {
+                                    _g2654._g2633._g769(delegateName, qualifiedName, _g505.FunctionPointerType, null);
+                                    _g2693 delegateType = _g2654._g2633.Copyright_LorriVik_g1796(qualifiedName);
+                                    if (delegateType != null)
+                                    {
+                                        delegateType._g2699(line, isFunctionPointerTypedef);
+                                    }
+                                }
+                            }
+                            if (pass == _g0.Members)
+                            {
+                                Copyright_LorriVik_g506 methodLogic = Copyright_LorriVik_g506.MethodLogic;
+                                _g187.Copyright_LorriVik_g191(ref line, ref methodLogic, false, lines, ref lineIndex, null, ref lastLineIndex, isStatement, _g2632._g2633._g1523(), pendingDeclaratorType, attributes, currentNamespace, out bool logicHandled, out bool logicSkipped, out _, out _, out _, null, out _, null);
+                                if (!(logicHandled) && !(logicSkipped))
+                                {
+                                    _g187._g189(ref line, lines, ref lastLineIndex, insideMethod, false, false, currentAccess);
+                                }
+                            }
+                            continue;
+                        }
+                    }
+                    else if ((insideMethod) && !(isFunctionPointer))
+                    {
+                        if (pass == _g0.Members)
+                        {
+                            RegisterThrownType(line);
+                        }
+                        continue;
+                    }
+
+                    string currentTypeName = _g2632._g2633._g1523();
+                    Copyright_LorriVik_g506 lineType;
+                    if (isFunctionPointer | isFunctionPointerTypedef)
+                    {
+                        lineType = Copyright_LorriVik_g506.FunctionPointer;
+                    }
+                    else
+                    {
+                        lineType = _g507.Copyright_LorriVik_g511(line, isStatement, currentTypeName, lines, lineIndex, (pendingDeclaratorType.Length > 0), attributes);
+                    }
+                    // The pending declarator type survives only into the line right after a
+                    // closing brace. Any line that is not a field declaration discards it.
+                    if (lineType != Copyright_LorriVik_g506.FieldDeclaration)
+                    {
+                        pendingDeclaratorType = "";
+                    }
+                    if (lineType == Copyright_LorriVik_g506.NoCodeConversion)
+                    {
+                        // A statement found at the top level opens method context, so the lines
+                        // that follow are treated as body code until the braces balance.
+                        if (!(insideMethod) && _g817._g822(line, lines, lineIndex))
+                        {
+                            insideMethod = true;
+                        }
+                        continue;
+                    }
+                    bool headerExcluded = false;
+
+                    switch (lineType)
+                    {
+                    case Copyright_LorriVik_g506.APIDeclaration:
+                    case Copyright_LorriVik_g506.DeclspecProperty:
+                    case Copyright_LorriVik_g506.StandardMethodHeader:
+                    case Copyright_LorriVik_g506.StandardMethodHeaderDeclaration:
+                    case Copyright_LorriVik_g506.ConstructorMethodHeader:
+                    case Copyright_LorriVik_g506.ConstructorMethodHeaderDeclaration:
+                        if (pass == _g0.Translational)
+                        {
+                            if (_g1707._g1749(line, _g869._g328, 0, true) > -1)
+                            {
+                                _g2693 staticOwner = _g2654._g2633._g1794;
+                                if (staticOwner != null)
+                                {
+                                    _g507._g544(line, out int argumentCount, out _);
+                                    staticOwner._g1613(_g507._g560(line), _g1707._g1749(line, _g869._g924, 0, true) == -1, argumentCount, argumentCount, false, Copyright_LorriVik_g181.UserCode, (currentAccess == _g869._g904), _g2632._g2633._g1507);
+                                }
+                            }
+                        }
+                        else if (pass == _g0.Members)
+                        {
+                            if (!(_g78._g84) || _g1707._g1749(line, _g869._g924 + " set", 0, true) <= -1)
+                            {
+                                if (!(_g507._g514(line)))
+                                {
+                                    switch (lineType)
+                                    {
+                                        case Copyright_LorriVik_g506.StandardMethodHeader:
+                                        case Copyright_LorriVik_g506.ConstructorMethodHeader:
+                                        case Copyright_LorriVik_g506.DeclspecProperty:
+                                            headerExcluded = _g507.Copyright_LorriVik_g521(line, _g2632._g2633._g1515);
+                                            break;
+                                    }
+                                    if (headerExcluded)
+                                    {
+                                        // This break leaves only the outer switch, with
+                                        // headerExcluded set. The second switch still runs and
+                                        // uses that flag to skip operator and member registration.
+                                        break;
+                                    }
+                                }
+                                bool skipLine;
+                                bool stopProcessing = false;
+                                string returnType;
+                                bool headerOption = false;
+                                bool isConstructor = false;
+                                try
+                                {
+                                    _g187.Copyright_LorriVik_g206(ref line, ref lineType, lines, lineIndex);
+                                    isConstructor = ((lineType == Copyright_LorriVik_g506.ConstructorMethodHeader) || (lineType == Copyright_LorriVik_g506.ConstructorMethodHeaderDeclaration));
+                                    bool memberFlag = false;
+                                    bool memberFlagSet = false;
+                                    if (isConstructor)
+                                    {
+                                        _g187._g190(ref line, lineType, false, lines, ref lineIndex, out _, null, currentTypeName, currentNamespace, attributes, out _, out skipLine, out returnType, null, out _, null);
+                                    }
+                                    else
+                                    {
+                                        _g187.Copyright_LorriVik_g191(ref line, ref lineType, false, lines, ref lineIndex, null, ref lastLineIndex, isStatement, currentTypeName, pendingDeclaratorType, attributes, currentNamespace, out skipLine, out stopProcessing, out returnType, out bool headerFlag, out _, null, out _, null);
+                                        if (!(skipLine) && !(stopProcessing))
+                                        {
+                                            if (_g507._g517(line) && _g507._g568(line, out string pointerText))
+                                            {
+                                                _g2510._g2514(ref line, ref pointerText, null, lines, lineIndex, ref lastLineIndex, null, currentAccess);
+                                            }
+                                            _g187._g193(ref line, lineType, false, lines, lineIndex, currentTypeName, out stopProcessing, ref returnType, out headerOption, headerFlag, out _, out memberFlag, out memberFlagSet);
+                                        }
+                                    }
+                                    if (memberFlagSet)
+                                    {
+                                        _g2693 flaggedOwner = _g2654._g2633._g1794;
+                                        if (flaggedOwner != null)
+                                        {
+                                            flaggedOwner._g1628(memberFlag);
+                                        }
+                                    }
+                                    if (skipLine)
+                                    {
+                                        // Inside the try, continue still moves to the next source
+                                        // line. The catch below is not involved.
+                                        continue;
+                                    }
+                                    if (stopProcessing)
+                                    {
+                                        // This leaves the switch, so the header's body lines are
+                                        // not collected. The second switch still runs for this
+                                        // line.
+                                        break;
+                                    }
+                                    List<string> methodLines = new List<string>();
+                                    bool isStaticMember = _g1707.Copyright_LorriVik_g1746(line, _g869._g328, 0, true) > -1;
+                                    // Pending template parameters are attached once to the current
+                                    // scope and then cleared, so they cannot leak onto a later
+                                    // member.
+                                    _g2632._g2633.Copyright_LorriVik_g1536(templateParameters);
+                                    templateParameters = null;
+                                    string headerLine = line;
+                                    string propertyComment = "";
+                                    if (lineType == Copyright_LorriVik_g506.DeclspecProperty)
+                                    {
+                                        int propertyIndex = _g1707._g1749(line, "__property ", 0, true);
+                                        if (propertyIndex > -1 && trailingComment.Length > 0)
+                                        {
+                                            propertyComment = trailingComment;
+                                            trailingComment = "";
+                                            // The "__property " keyword is removed only when a
+                                            // trailing comment was present. That comment moves to
+                                            // the property, and trailingComment is cleared so it
+                                            // is used only once.
+                                            line = line.Remove(propertyIndex, "__property ".Length);
+                                        }
+                                    }
+                                    _g2510.Copyright_LorriVik_g2511(ref headerLine, null, lines, ref lineIndex, null, returnType, out _, methodLines, currentTypeName, null, headerOption, isStaticMember, templateText, out _, isConstructor, true, lineType, currentAccess, false, out _, propertyComment);
+                                    _g2632._g2633._g1500();
+                                }
+                                catch { }
+                            }
+                        }
+                        break;
+                    }
+
+                    switch (lineType)
+                    {
+                    case Copyright_LorriVik_g506.DeclspecProperty:
+                        // The property body that follows is handled like a method body, so its
+                        // lines are skipped until its braces balance.
+                        insideMethod = true;
+                        templateText = "";
+                        break;
+                    case Copyright_LorriVik_g506.StandardMethodHeader:
+                    case Copyright_LorriVik_g506.ConstructorMethodHeader:
+                        if (_g507._g514(line))
+                        {
+                            _g2693 declaringType = _g2654._g2633._g1794;
+                            if (declaringType != null)
+                            {
+                                declaringType._g1639(line);
+                            }
+                            templateText = "";
+                        }
+                        else
+                        {
+                            string methodName = _g507._g560(line);
+                            // The header counts as a destructor, and is skipped, when '~' appears
+                            // either at the start of the line or right after "::". A '~' anywhere
+                            // else, such as in an operator name, does not exclude the line.
+                            if (line.IndexOf('~') == -1 || (!_g1707._g1723(line, 0, '~', true) && !line.Contains("::~")))
+                            {
+                                _g187._g209(lines, lineIndex);
+                                bool isStaticMethod = _g1707.Copyright_LorriVik_g1746(line, _g869._g328, 0, true) > -1;
+                                if (_g782._g784(lines, lineIndex, isStaticMethod, null, methodName, currentAccess))
+                                {
+                                    insideMethod = false;
+                                    // Stepping the index back cancels the loop's increment, so the
+                                    // same index is read again on the next pass with insideMethod
+                                    // cleared. Whatever _g782._g784 did to the lines is therefore
+                                    // seen by the ordinary classification path.
+                                    lineIndex--;
+                                    continue;
+                                }
+                                _g2632._g2633.Copyright_LorriVik_g1536(templateParameters);
+                                templateParameters = null;
+                                insideMethod = true;
+                                // The depth is reset to zero, not one, because the method's
+                                // opening "{" arrives on a later line and raises it to 1. The
+                                // matching "}" then brings it back to 0, which clears
+                                // insideMethod.
+                                methodBraceDepth = 0;
+                                if (pass == _g0.Translational)
+                                {
+                                    int indexerPosition = _g1675.Copyright_LorriVik_g1686(line, "operator []");
+                                    if (indexerPosition > -1)
+                                    {
+                                        _g2693 indexerOwner = _g2654._g2633._g1794;
+                                        if (indexerOwner != null)
+                                        {
+                                            indexerOwner._g1629(line, indexerPosition);
+                                        }
+                                    }
+                                    else if (!(headerExcluded) && _g1707._g1749(line, _g869._g328, 0, true) == -1 && _g1707._g1723(methodName, 0, _g869._g900, false, true))
+                                    {
+                                        _g2693 operatorOwner = _g2654._g2633._g1794;
+                                        if (operatorOwner != null)
+                                        {
+                                            operatorOwner._g2700(line, out bool operatorFound);
+                                            if (operatorFound)
+                                            {
+                                                OperatorMemberFound = true;
+                                            }
+                                        }
+                                    }
+                                }
+                                else if (!(headerExcluded) && pass == _g0.Members && methodName != "main")
+                                {
+                                    bool isQualified = false;
+                                    int parenthesisIndex = line.IndexOf('(');
+                                    // A header whose name before "(" contains "::" defines a
+                                    // member outside its class. It has already been declared, so
+                                    // it is not registered again as a global or a member.
+                                    if (parenthesisIndex > -1 && _g1010._g1017(line, parenthesisIndex - 1).Contains("::"))
+                                    {
+                                        isQualified = true;
+                                    }
+                                    if (!(isQualified))
+                                    {
+                                        bool registerGlobal;
+                                        if (_g78.Copyright_LorriVik_g86)
+                                        {
+                                            // With this option set, only functions outside every
+                                            // type and every namespace count as globals. Without
+                                            // it, functions inside a namespace also qualify.
+                                            registerGlobal = registerGlobals && _g2632._g2633._g1515 == 0 && _g2632._g2633._g1519 == 0;
+                                        }
+                                        else
+                                        {
+                                            registerGlobal = registerGlobals && _g2632._g2633._g1515 == 0;
+                                        }
+                                        if (registerGlobal && methodName.Length > 0)
+                                        {
+                                            _g507._g544(line, out int parameterCount, out int requiredParameterCount);
+                                            _g652.Copyright_LorriVik_g661(methodName, _g2632._g2633._g1529, true, requiredParameterCount, parameterCount);
+                                        }
+                                        _g2693 methodOwner = _g2654._g2633._g1794;
+                                        if (methodOwner != null)
+                                        {
+                                            methodOwner._g1640(methodName, line, currentAccess);
+                                        }
+                                    }
+                                }
+                                templateText = "";
+                                _g2632._g2633._g1500();
+                            }
+                        }
+                        break;
+                    case Copyright_LorriVik_g506.StandardMethodHeaderDeclaration:
+                    case Copyright_LorriVik_g506.ConstructorMethodHeaderDeclaration:
+                        if (!_g1707._g1723(line, 0, '~', true))
+                        {
+                            _g2632._g2633.Copyright_LorriVik_g1536(templateParameters);
+                            templateParameters = null;
+                            string declaredName = _g507._g560(line);
+                            if (pass == _g0.Translational)
+                            {
+                                if (_g1707._g1749(line, _g869._g328, 0, true) == -1 && _g1707._g1723(declaredName, 0, _g869._g900, false, true))
+                                {
+                                    _g2693 declarationOwner = _g2654._g2633._g1794;
+                                    if (declarationOwner != null)
+                                    {
+                                        declarationOwner._g2700(line, out bool declaredOperatorFound);
+                                        if (declaredOperatorFound)
+                                        {
+                                            OperatorMemberFound = true;
+                                        }
+                                    }
+                                }
+                            }
+                            else if (pass == _g0.Members)
+                            {
+                                _g2693 memberOwner = _g2654._g2633._g1794;
+                                if (memberOwner != null)
+                                {
+                                    memberOwner._g1640(declaredName, line, currentAccess);
+                                }
+                            }
+                            templateText = "";
+                            _g2632._g2633._g1500();
+                        }
+                        break;
+                    case Copyright_LorriVik_g506.ClassHeader:
+                    case Copyright_LorriVik_g506.StructureHeader:
+                    case Copyright_LorriVik_g506.UnionHeader:
+                        if (lineType == Copyright_LorriVik_g506.ClassHeader)
+                        {
+                            // These are C++ defaults: class members start private, struct and
+                            // union members start public, until a label changes them.
+                            currentAccess = "private";
+                        }
+                        else
+                        {
+                            currentAccess = "public";
+                        }
+                        accessStack.Push(currentAccess);
+                        _g507._g552(line, lineType, out bool typeModifier, out bool typeOption, out string typeQualifier, out string typeName);
+                        if (lineType != Copyright_LorriVik_g506.UnionHeader)
+                        {
+                            Copyright_LorriVik_g2096._g2099(ref line, typeQualifier, typeName, out _);
+                        }
+                        bool skipTypeRegistration = false;
+                        if (lineType == Copyright_LorriVik_g506.UnionHeader)
+                        {
+                            // The first unnamed union or type is called "AnonymousStruct" (or
+                            // "AnonymousClass"), the second "AnonymousStruct2", the third
+                            // "AnonymousStruct3", and so on. Inside a process-only region the
+                            // counter does not advance and the type is not registered, so names
+                            // outside the region stay the same whether or not such regions exist.
+                            if (typeName.Length == 0)
+                            {
+                                typeName = "AnonymousStruct";
+                                if (processOnly)
+                                {
+                                    skipTypeRegistration = true;
+                                }
+                                else
+                                {
+                                    anonymousStructCount++;
+                                    if (anonymousStructCount > 1)
+                                    {
+                                        typeName = typeName + anonymousStructCount.ToString();
+                                    }
+                                }
+                            }
+                        }
+                        else if (typeName.Length == 0)
+                        {
+                            typeName = "AnonymousClass";
+                            if (processOnly)
+                            {
+                                skipTypeRegistration = true;
+                            }
+                            else
+                            {
+                                anonymousClassCount++;
+                                if (anonymousClassCount > 1)
+                                {
+                                    typeName = typeName + anonymousClassCount.ToString();
+                                }
+                            }
+                        }
+                        List<_g339> baseClasses = new List<_g339>();
+                        if (lineType == Copyright_LorriVik_g506.ClassHeader || lineType == Copyright_LorriVik_g506.StructureHeader)
+                        {
+                            Copyright_LorriVik_g2096._g2100(ref line, (lineType == Copyright_LorriVik_g506.StructureHeader), baseClasses, out inheritance);
+                        }
+                        typeBraces._g815();
+                        _g2632._g2633._g1545(typeName, templateParameters, _g185.ClassType, typeModifier, typeOption, baseClasses);
+                        templateParameters = null;
+                        if (lineType == Copyright_LorriVik_g506.ClassHeader || lineType == Copyright_LorriVik_g506.StructureHeader)
+                        {
+                            // With private inheritance the base link is not recorded here, but the
+                            // base classes are still attached to the type scope below.
+                            if (baseClasses.Count > 0 && (inheritance != _g754.PrivateInheritance))
+                            {
+                                if (pass == _g0.Translational)
+                                {
+                                    foreach (var baseClass in baseClasses)
+                                    {
+                                        _g2654._g2633._g764(typeName, baseClass._g340);
+                                    }
+                                }
+                            }
+                            _g2632._g2633.Copyright_LorriVik_g1546(baseClasses);
+                        }
+                        if (!(skipTypeRegistration))
+                        {
+                            if (pass == _g0.Translational)
+                            {
+                                if (lineType == Copyright_LorriVik_g506.ClassHeader || lineType == Copyright_LorriVik_g506.StructureHeader)
+                                {
+                                    _g2654._g2633._g769(typeName, _g2632._g2633._g1532, _g2632._g2633._g1514, _g505.ClassicUserDefinedType, baseClasses);
+                                }
+                                else
+                                {
+                                    _g2654._g2633._g769(typeName, _g2632._g2633._g1532, _g2632._g2633._g1514, _g505.ClassicUserDefinedType, null);
+                                }
+                                Copyright_LorriVik_g1616._g1642(_g505.ClassicUserDefinedType);
+                                Copyright_LorriVik_g671._g688(_g2632._g2633._g1529, typeName);
+                            }
+                            else if (pass == _g0.Members)
+                            {
+                                if (lineType != Copyright_LorriVik_g506.UnionHeader)
+                                {
+                                    _g2654._g2633._g2657(Copyright_LorriVik_g1191._g1230, true, false, typeName, typeName, false, true, false, _g505.ClassicUserDefinedType, false, "", "", 0, false);
+                                    foreach (var baseClass in baseClasses)
+                                    {
+                                        _g2654._g2633._g2657(Copyright_LorriVik_g1191.Copyright_LorriVik_g1231, true, false, typeName, baseClass._g342, false, true, false, _g505.ClassicUserDefinedType, false, "", "", 0, false);
+                                    }
+                                }
+                            }
+                            else if (pass == _g0.BaseClassMembers)
+                            {
+                                if (lineType == Copyright_LorriVik_g506.ClassHeader || lineType == Copyright_LorriVik_g506.StructureHeader)
+                                {
+                                    if (baseClasses != null)
+                                    {
+                                        foreach (var baseClass in baseClasses)
+                                        {
+                                            InheritBaseClassMembers(_g2654._g2633._g1794, baseClass._g342, baseClass._g344, baseClass._g343, inheritance);
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        templateText = "";
+                        break;
+                    case Copyright_LorriVik_g506.EnumHeader:
+                        insideEnum = true;
+                        enumName = _g507._g527(line);
+                        bool skipEnumRegistration = false;
+                        if (enumName.Length == 0)
+                        {
+                            // Unnamed enums follow the same numbering: "AnonymousEnum", then
+                            // "AnonymousEnum2", and so on. Inside a process-only region no number
+                            // is used up and the enum is not registered.
+                            enumName = "AnonymousEnum";
+                            if (processOnly)
+                            {
+                                skipEnumRegistration = true;
+                            }
+                            else
+                            {
+                                anonymousEnumCount++;
+                                if (anonymousEnumCount > 1)
+                                {
+                                    enumName = enumName + anonymousEnumCount.ToString();
+                                }
+                            }
+                        }
+                        typeBraces._g815();
+                        if (pass == _g0.Translational && !(skipEnumRegistration))
+                        {
+                            Copyright_LorriVik_g671._g688(_g2632._g2633._g1529, enumName);
+                            string enumQualifier = _g2632._g2633._g1532;
+                            string qualifiedEnumName;
+                            if (enumQualifier.Length > 0)
+                            {
+                                qualifiedEnumName = enumQualifier + "." + enumName;
+                            }
+                            else
+                            {
+                                qualifiedEnumName = enumName;
+                            }
+                            _g2654._g2633._g769(enumName, qualifiedEnumName, _g505.EnumType, null);
+                            Copyright_LorriVik_g1616._g1642(_g505.EnumType);
+                            if (_g78._g85)
+                            {
+                                _g2693 enumType = _g2654._g2633._g1794;
+                                if (enumType != null)
+                                {
+                                    enumType._g1613("forValue", true, 1, 1, false, Copyright_LorriVik_g181.UserCode, false, false);
+                                    enumType._g1613("getValue", true, 0, 0, false, Copyright_LorriVik_g181.UserCode, false, false);
+                                    enumType._g1613("values", true, 0, 0, false, Copyright_LorriVik_g181.UserCode, false, false);
+                                    enumType._g1613("valueOf", true, 1, 1, false, Copyright_LorriVik_g181.UserCode, false, false);
+                                }
+                            }
+                        }
+                        // An enum counts as unscoped unless the header contains the keyword
+                        // followed by one of the two scoping words, so only those two forms keep
+                        // their members qualified.
+                        if (_g1707.Copyright_LorriVik_g1746(line, _g869._g883 + " " + _g869.Copyright_LorriVik_g876, 0, true) == -1 && _g1707.Copyright_LorriVik_g1746(line, _g869._g883 + " " + _g869._g912, 0, true) == -1)
+                        {
+                            unscopedEnum = true;
+                        }
+                        break;
+                    case Copyright_LorriVik_g506.NamespaceStatement:
+                        currentNamespace = _g507.Copyright_LorriVik_g526(line);
+                        _g2632._g2633._g1520(currentNamespace);
+                        namespaceBraces._g815();
+                        _g1173.Copyright_LorriVik_g1176(_g2632._g2633._g1529);
+                        if (currentNamespace.Length > 0 && Options.Copyright_LorriVik_g1151._g1169)
+                        {
+                            _g1023._g1032(_g2632._g2633._g1529.Replace("::", "."));
+                        }
+                        break;
+                    case Copyright_LorriVik_g506.FieldDeclaration:
+                        if (pass == _g0.Members)
+                        {
+                            if (_g1707.Copyright_LorriVik_g1746(line, _g869._g885, 0, true) <= -1)
+                            {
+                                Copyright_LorriVik_g2711._g2713(ref line, lines, lineIndex, ref lastLineIndex, currentTypeName, pendingDeclaratorType, out string fieldName, currentAccess, true, out string fieldScope);
+                                pendingDeclaratorType = "";
+                                if (pass == _g0.Members)
+                                {
+                                    bool registerField;
+                                    if (_g78.Copyright_LorriVik_g86)
+                                    {
+                                        registerField = registerGlobals && _g2632._g2633._g1515 == 0 && _g2632._g2633._g1519 == 0;
+                                    }
+                                    else
+                                    {
+                                        registerField = registerGlobals && _g2632._g2633._g1515 == 0;
+                                    }
+                                    // A field whose scope was given explicitly is registered under
+                                    // that scope even when global registration is off.
+                                    if (!(registerField) && fieldScope.Length > 0)
+                                    {
+                                        registerField = true;
+                                    }
+                                    if (registerField && fieldName.Length > 0)
+                                    {
+                                        if (fieldScope.Length > 0)
+                                        {
+                                            _g652.Copyright_LorriVik_g661(fieldName, fieldScope, false, -1, -1);
+                                        }
+                                        else
+                                        {
+                                            _g652.Copyright_LorriVik_g661(fieldName, _g2632._g2633._g1529, false, -1, -1);
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        break;
+                    }
+                }
+                catch { }
+            }
+        }
+        finally
+        {
+            // This always runs, including after cancellation, so the shared current-line value
+            // never points at a line from this file.
+            Copyright_LorriVik_g31._g34 = "";
+            if (tracing)
+            {
+                Copyright_LorriVik_g926._g940(fileName, Environment.TickCount - startTicks, "ASIP");
+            }
+        }
+    }
+    /// <summary>
+    /// Registers a type named after one of two keywords. The first keyword wins when both are
+    /// present. A line with neither keyword, or with no name, registers nothing.
+    /// </summary>
+    private static void RegisterElaboratedType(string line)
+    {
+        bool hasFirstKeyword = (_g1707._g1749(line, _g869.Copyright_LorriVik_g876, 0, true) > -1);
+        bool hasSecondKeyword = (_g1707._g1749(line, _g869._g912, 0, true) > -1);
+        if (hasFirstKeyword | hasSecondKeyword)
+        {
+            string keyword;
+            if (hasFirstKeyword)
+            {
+                keyword = _g869.Copyright_LorriVik_g876;
+            }
+            else
+            {
+                keyword = _g869._g912;
+            }
+            string typeName = _g507._g558(line, keyword);
+            if (typeName.Length == 0)
+            {
+                return;
+            }
+            string qualifier = _g2632._g2633._g1532;
+            string qualifiedName;
+            if (qualifier.Length > 0)
+            {
+                qualifiedName = qualifier + "." + typeName;
+            }
+            else
+            {
+                qualifiedName = typeName;
+            }
+            _g2654._g2633._g769(typeName, qualifiedName, _g505.ClassicUserDefinedType, null);
+        }
+    }
+    /// <summary>
+    /// Registers each comma-separated enum member. A member's leading attribute is removed first,
+    /// and empty items are skipped. Unscoped members are also made visible without the enum prefix.
+    /// </summary>
+    private static void RegisterEnumMembers(string line, string enumName, bool unscoped)
+    {
+        if (!string.IsNullOrWhiteSpace(line))
+        {
+            string qualifier = _g2632._g2633._g1532;
+            List<string> members = _g1707._g1743(line, ',', false);
+            for (int index = 0; index < members.Count; index++)
+            {
+                string member = members[index].Trim();
+                if (member.Length > 0)
+                {
+                    if (member[0] == '[')
+                    {
+                        _g20.Copyright_LorriVik_g21(ref member);
+                    }
+                    string memberName = _g1010._g1019(member, 0);
+                    if (unscoped)
+                    {
+                        _g358._g364(enumName, memberName, qualifier);
+                    }
+                    string qualifiedEnumName;
+                    if (_g2632._g2633._g1532.Length > 0)
+                    {
+                        qualifiedEnumName = qualifier + "." + enumName;
+                    }
+                    else
+                    {
+                        qualifiedEnumName = enumName;
+                    }
+                    _g2654._g2633._g2658(memberName, enumName, qualifiedEnumName);
+                }
+            }
+        }
+    }
+    /// <summary>
+    /// Marks the type of a "throw" expression, including its generic arity, on the registered type
+    /// when one exists. Only lines starting with "throw " are looked at.
+    /// </summary>
+    private static void RegisterThrownType(string line)
+    {
+        if (_g1707._g1723(line, 0, "throw ", true, true))
+        {
+            string typeName;
+            if (_g1707._g1723(line, 0, "throw " + Copyright_LorriVik_g1191._g1228 + " ", true, true))
+            {
+                typeName = _g1010._g1020(line.TrimStart().Substring("throw new ".Length), 0);
+            }
+            else
+            {
+                typeName = _g1010._g1020(line.TrimStart().Substring("throw ".Length), 0);
+            }
+            if (typeName.Length > 0 && _g1010._g1015(typeName))
+            {
+                int genericArity = 0;
+                // nameEnd is the end of the first occurrence of the type name in the line, which
+                // is where any generic argument list starts.
+                int nameEnd = _g1707._g1749(line, typeName, 0, true) + typeName.Length;
+                if (nameEnd < line.Length)
+                {
+                    string rest = line.Substring(nameEnd).Trim();
+                    if (rest.StartsWith('<'))
+                    {
+                        int closingIndex = _g132._g155(rest, 0);
+                        if (closingIndex > 0)
+                        {
+                            // The substring runs through the matching '>', so the arity is counted
+                            // over the full argument list. For example, "<int, long>" gives 2.
+                            genericArity = _g983._g992(rest.Substring(0, closingIndex + 1));
+                        }
+                    }
+                }
+                _g2693 thrownType = _g2654._g2633._g1795(typeName, genericArity);
+                if (thrownType != null)
+                {
+                    thrownType._g1635();
+                }
+            }
+        }
+    }
+    /// <summary>
+    /// Copies members from a base type, and from its own bases, into the derived type, using the
+    /// given inheritance kind.
+    /// </summary>
+    private static void InheritBaseClassMembers(_g2693 derivedType, string baseName, int genericArity, string typeArguments, _g754 inheritance)
+    {
+        if (derivedType == null)
+        {
+            return;
+        }
+        // The base is looked up by name and arity. An unknown base or a missing derived type just
+        // stops the walk.
+        _g2693 baseType = _g2654._g2633.Copyright_LorriVik_g1796(baseName, genericArity);
+        if (baseType == null)
+        {
+            return;
+        }
+        string simpleBaseName = _g1869._g1918(baseName);
+        // A base with the same simple name as the derived type would make the type inherit from
+        // itself, so it is skipped.
+        if (derivedType._g1494 == simpleBaseName)
+        {
+            return;
+        }
+        IReadOnlyList<string> typeArgumentList, typeParameters;
+        // Base type parameters are substituted only when the base was named with explicit type
+        // arguments.
+        if (typeArguments.Length > 0)
+        {
+            typeParameters = baseType._g1610;
+            typeArgumentList = _g983._g1000(typeArguments);
+        }
+        else
+        {
+            typeParameters = null;
+            typeArgumentList = null;
+        }
+        derivedType.Copyright_LorriVik_g1641(baseType);
+        _g2654._g2633.Copyright_LorriVik_g781(baseType.Copyright_LorriVik_g681, typeParameters, typeArgumentList, derivedType._g1494, derivedType._g344, _g2632._g2633.Copyright_LorriVik_g1526, _g2632._g2633._g1529, inheritance);
+        if (baseType._g1540 != null)
+        {
+            foreach (var baseOfBase in baseType._g1540)
+            {
+                if (AppCore._g68)
+                {
+                    return;
+                }
+                // Bases of the base are walked recursively with no type arguments, and all of them
+                // are attached to the same derived type. The cancel flag is checked before each
+                // step.
+                InheritBaseClassMembers(derivedType, baseOfBase._g342, baseOfBase._g344, "", inheritance);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Returns false as soon as a line looks like it belongs to a full file: an #include, an
+    /// attribute, a template, an access label, a real prototype, a static or qualified definition,
+    /// or another declaration. Returns true when a line looks like a loose statement. Code with no
+    /// deciding line, including empty code, also returns true.
+    /// </summary>
+    public static bool IsStatementSnippet(string code)
+    {
+        List<string> lines = _g1707._g1722(code);
+        for (int index = 0; index < lines.Count; index++)
+        {
+            string line = lines[index].Trim();
+            // Lines of one character, such as a lone brace, decide nothing.
+            if (line.Length > 1)
+            {
+                if (line[0] == '#')
+                {
+                    if (_g1675._g1682(line, "#include"))
+                    {
+                        return false;
+                    }
+                }
+                else if (line[0] == '[')
+                {
+                    return false;
+                }
+                else if (_g507._g519(line))
+                {
+                    return false;
+                }
+                else if (!_g1675._g1682(line, _g165._g167))
+                {
+                    if (ContainsAccessLabel(line))
+                    {
+                        return false;
+                    }
+                    else
+                    {
+                        if (_g507._g522(line))
+                        {
+                            return true;
+                        }
+                        _g165._g174(ref line, out string comment);
+                        bool isStatement = _g817._g822(line, lines, index);
+                        if (!(isStatement))
+                        {
+                            if (_g1675._g1682(line, _g869.Copyright_LorriVik_g871 + " "))
+                            {
+                                return true;
+                            }
+                            else if (_g507._g517(line))
+                            {
+                                return false;
+                            }
+                            else if (_g1675._g1682(line, "using"))
+                            {
+                                return false;
+                            }
+                            else if (_g1675._g1682(line, "std::cout") || _g1675._g1682(line, "cout"))
+                            {
+                                return true;
+                            }
+                        }
+                        Copyright_LorriVik_g506 lineType = _g507.Copyright_LorriVik_g511(line, isStatement, "", lines, index, false, "");
+                        if (!(isStatement))
+                        {
+                            if (lineType == Copyright_LorriVik_g506.StandardMethodHeaderDeclaration ||
+                                lineType == Copyright_LorriVik_g506.ConstructorMethodHeaderDeclaration)
+                            {
+                                if (_g1675._g1684(line, ");"))
+                                {
+                                    int openIndex = _g132._g138(line, line.LastIndexOf(')'));
+                                    if (openIndex > -1)
+                                    {
+                                        string parameterText = _g132._g134(line, openIndex);
+                                        if (parameterText.Length > 0)
+                                        {
+                                            List<string> parameters = _g1707._g1743(parameterText, ',', false);
+                                            for (int parameterIndex = 0; parameterIndex < parameters.Count; parameterIndex++)
+                                            {
+                                                // If any parameter reads as a declaration, the line
+                                                // is a real prototype, which means a full file. If
+                                                // every parameter reads as an expression, the line
+                                                // is a call, which means a snippet.
+                                                if (_g1869._g1940(parameters[parameterIndex].Trim() + ";", out _, out _))
+                                                {
+                                                    return false;
+                                                }
+                                            }
+                                            return true;
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        if (lineType == Copyright_LorriVik_g506.FieldDeclaration)
+                        {
+                            if (_g1707._g1749(line, _g869._g328, 0, true) > -1)
+                            {
+                                return false;
+                            }
+                            int equalsIndex = line.IndexOf('=');
+                            // Only a single '=' is treated as an assignment. In "x == y" the first
+                            // '=' is followed by another '=', so the check fails.
+                            if (equalsIndex > -1 && (equalsIndex + 1 == line.Length || line[equalsIndex + 1] != '='))
+                            {
+                                string targetName;
+                                // For an element assignment such as "arr[2] = 1;", the target name
+                                // is the text before the '['.
+                                if (_g1707._g1764(line, equalsIndex - 1) == ']')
+                                {
+                                    int bracketIndex = line.LastIndexOf(']', equalsIndex - 1);
+                                    int bracketOpen = _g132._g143(line, bracketIndex);
+                                    if (bracketOpen > -1)
+                                    {
+                                        targetName = _g1010._g1017(line.Substring(0, bracketOpen), -1);
+                                    }
+                                    else
+                                    {
+                                        return true;
+                                    }
+                                }
+                                else
+                                {
+                                    targetName = _g1010._g1017(line.Substring(0, equalsIndex), -1);
+                                }
+                                // An assignment to a qualified name, such as "A::x = 1;", defines
+                                // a static member, which only a full file does.
+                                if (targetName.Contains("::"))
+                                {
+                                    return false;
+                                }
+                            }
+                        }
+                        else if (lineType != Copyright_LorriVik_g506.NoCodeConversion)
+                        {
+                            return false;
+                        }
+                    }
+                }
+            }
+        }
+        return true;
+    }
+    private static bool ContainsAccessLabel(string line)
+    {
+        // A line without a ':' cannot hold an access label, so the keyword searches are skipped.
+        if (line.IndexOf(':') == -1)
+        {
+            return false;
+        }
+        if (_g1707._g1749(line, _g869.Copyright_LorriVik_g906 + ":", 0, true) > -1 ||
+            _g1707._g1749(line, _g869._g904 + ":", 0, true) > -1 ||
+            _g1707._g1749(line, _g869._g905 + ":", 0, true) > -1)
+        {
+            return true;
+        }
+        return false;
+    }
+}

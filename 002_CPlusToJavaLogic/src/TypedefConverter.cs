@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+internal static class TypedefConverter
+{
+	public static bool IsFunctionTypedef(string line)
+	{
+		// A line counts as a function typedef when it has a parenthesis and ends in a semicolon,
+		// but not when it ends with an array bound ("];") or is a "typedef decltype(" form.
+		return line.IndexOf('(') > -1 && line.EndsWith(';') && !_g1675._g1684(line, "];") && !_g1707._g1723(line, 0, "typedef decltype(", true, true);
+	}
+
+	public static string GetTypedefAlias(string line)
+	{
+		// Strip the trailing semicolon first so that a line ending in an array bound, such as
+		// "x[4];", is seen as ending in ']'.
+		line = line.TrimEnd(';').TrimEnd();
+		if (line.EndsWith(']'))
+		{
+			int bracketIndex = _g132._g143(line, line.Length - 1);
+			if (bracketIndex > -1)
+			{
+				string indexContent = line.Substring(bracketIndex, line.Length - bracketIndex);
+				string beforeIndex = line.Substring(0, bracketIndex).TrimEnd();
+				// For an array of function pointers like "(*fp)[3]", the alias keeps its
+				// parenthesised declarator together with the bound.
+				if (beforeIndex.EndsWith(')'))
+				{
+					int openPInd = _g132._g138(beforeIndex, beforeIndex.Length - 1);
+					if (openPInd > -1)
+						return beforeIndex.Substring(openPInd) + indexContent;
+					else
+						return _g1010.Copyright_LorriVik_g1016(beforeIndex) + indexContent;
+				}
+				else
+					return _g1010.Copyright_LorriVik_g1016(beforeIndex) + indexContent;
+			}
+			else
+				return _g1010.Copyright_LorriVik_g1016(line);
+		}
+		else
+			return _g1010.Copyright_LorriVik_g1016(line);
+	}
+
+	/// <summary>
+	/// Only lines that start with "typedef" are changed; the keyword is dropped, and the alias
+	/// written after the closing brace is moved up next to the type keyword.
+	/// </summary>
+	public static void ConvertTypedefDeclaration(ref string line, List<string> lines, int lineIndex, string typeKeyword)
+	{
+		if (_g1707._g1723(line, 0, "typedef", true, true))
+			line = _g1707._g1740(line, "typedef ", "");
+		else
+			return;
+
+		int nextLineNumber = _g817._g823(lines, lineIndex + 1);
+		if (nextLineNumber > -1)
+		{
+			string nextLine = lines[nextLineNumber].Trim();
+
+			string sideComment;
+			_g165._g174(ref nextLine, out sideComment);
+
+			// The alias is looked for on the line after a bare "}", so the brace has to be
+			// followed by at least one more line.
+			if (nextLine.Trim() == "}" && nextLineNumber + 1 < lines.Count)
+			{
+				nextLine = _g1707._g1740(nextLine, "}", "};");
+
+				if (sideComment.Length > 0)
+					nextLine = nextLine + " " + _g165._g167 + sideComment;
+
+				lines[nextLineNumber] = _g1707._g1718(lines[nextLineNumber]) + nextLine;
+
+				string aliasAfter = lines[nextLineNumber + 1].Trim();
+
+				if (!_g1707._g1723(aliasAfter, 0, _g165._g168, true, true))
+				{
+					string comment;
+					_g165._g174(ref aliasAfter, out comment);
+
+					aliasAfter = aliasAfter.TrimEnd(';');
+					if (aliasAfter.Length > 0)
+					{
+						// The alias line is marked "ignore" rather than removed, so the line
+						// indexes held by the caller stay valid.
+						lines[nextLineNumber + 1] = "ignore";
+						List<string> aliases = _g1707._g1743(aliasAfter, ',');
+						int nameInd = _g1707._g1749(line, typeKeyword, 0, true);
+						string firstAlias;
+						char charAfter = _g1707._g1762(line, nameInd + typeKeyword.Length);
+						// The first alias is inserted only when the type keyword is unnamed,
+						// meaning it ends the line or is not followed by a name character.
+						if (_g1707._g1724(line, line.Length - 1, typeKeyword, true, true) || !_g1010.Copyright_LorriVik_g1011(charAfter))
+						{
+							firstAlias = aliases[0].Trim();
+							line = line.Insert(nameInd + typeKeyword.Length, " " + firstAlias);
+						}
+					}
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Rewrites "typedef std::function&lt;R(A)&gt; X;" as "typedef R(*X)(A);", so that it takes the
+	/// same path as other function-pointer typedefs. Returns false when no parameter list is found.
+	/// </summary>
+	public static bool ConvertStdFunctionTypedef(ref string line)
+	{
+		int typedefInd = _g1675.Copyright_LorriVik_g1686(line, "typedef");
+		string typeAfterTypedef = line.Substring(typedefInd + "typedef".Length).TrimStart();
+
+		string newTextToFind = "function";
+		typeAfterTypedef = _g1707._g1742(typeAfterTypedef, "std::function", "function", true, true);
+
+		if (_g1675._g1682(typeAfterTypedef, newTextToFind)) {
+			int ind = newTextToFind.Length;
+			if (_g1707._g1762(typeAfterTypedef, ind) == '<') {
+				int openBInd = typeAfterTypedef.IndexOf('<', ind);
+				int closeBInd = _g132._g155(typeAfterTypedef, openBInd);
+				if (closeBInd > -1) {
+					string RE_enclosed = _g132._g134(typeAfterTypedef, openBInd, closeBInd);
+
+					int firstOpenParenthInd = RE_enclosed.IndexOf('(');
+					if (firstOpenParenthInd > -1) {
+						string alias = GetTypedefAlias(line);
+						RE_enclosed = RE_enclosed.Insert(firstOpenParenthInd, "(*" + alias + ")");
+
+						line = _g1707._g1718(line) + "typedef " + RE_enclosed + ";";
+						return true;
+					}
+				}
+			}
+		}
+		return false;
+	}
+}

@@ -1,0 +1,680 @@
+using System.Collections.Generic;
+
+internal static class VariableConversionHelper
+{
+	public static string FunctorMethodName {get;}
+
+	static VariableConversionHelper()
+	{
+		FunctorMethodName = _g78.Copyright_LorriVik_g86 ? "functor_method" : "functorMethod";
+	}
+
+	public static bool ConvertAllocationToArray(ref string line, string variableName, string typeName, int startIndex)
+	{
+		string compactLine = _g1675._g1679(line);
+		int mallocIndex = _g1675.Copyright_LorriVik_g1686(compactLine, variableName + "=malloc");
+		if (mallocIndex == -1)
+			mallocIndex = _g1675.Copyright_LorriVik_g1686(compactLine, variableName + "=(" + typeName + ")malloc");
+		if (mallocIndex == -1)
+			mallocIndex = _g1675.Copyright_LorriVik_g1686(compactLine, variableName + "=(" + typeName + "*)malloc");
+		if (mallocIndex > -1)
+		{
+			// The match above is on the compacted line, but this offset is taken on the original
+			// line starting at startIndex, so whitespace between tokens is kept for the splice
+			// below.
+			int malloc1Index = _g1675.Copyright_LorriVik_g1686(line, "malloc", startIndex) + ("malloc").Length;
+			if (malloc1Index < line.Length && _g1707._g1762(line, malloc1Index) == '(')
+			{
+				int mallocParenIndex = line.IndexOf('(', malloc1Index);
+				string mallocArg = _g132._g134(line, mallocParenIndex);
+				// Only a single argument is accepted; a comma at top level means this is not a
+				// plain malloc size.
+				if (mallocArg.Length > 0 && _g1707._g1743(mallocArg, ',', false).Count == 1)
+				{
+					int sizeofIndex = _g1707._g1749(mallocArg, "sizeof", 0, true);
+					if (sizeofIndex > -1)
+					{
+						int sizeofParenIndex = sizeofIndex + ("sizeof").Length;
+						if (sizeofParenIndex < mallocArg.Length && _g1707._g1762(mallocArg, sizeofParenIndex) == '(')
+						{
+							int sizeofOpenParen = mallocArg.IndexOf('(', sizeofParenIndex);
+							int closeParen = _g132._g137(mallocArg, sizeofOpenParen);
+							if (closeParen > -1)
+							{
+								string size;
+								// sizeof at position 0 means the size is "sizeof(T) * n", so the
+								// count follows the closing parenthesis; example "sizeof(int) *
+								// 10" gives "10".
+								if (sizeofIndex == 0) // sizeof(type) * count
+								{
+									size = mallocArg.Substring(closeParen + 1).TrimStart();
+									size = size.TrimStart('*', ' ');
+								}
+								else if (closeParen == mallocArg.Length - 1) // count * sizeof(type)
+								{
+									size = mallocArg.Substring(0, sizeofIndex).TrimEnd();
+									size = size.TrimEnd('*', ' ');
+								}
+								else
+									return false;
+
+								string newSize = size;
+								// A bare "sizeof(T)" leaves an empty count, which is read as a
+								// single element.
+								if (newSize.Length == 0)
+									newSize = "1";
+								int mallocCloseParen = _g132._g137(line, mallocParenIndex);
+								if (mallocCloseParen > -1)
+								{
+									// Replaces everything from startIndex through malloc's closing
+									// parenthesis, including any cast, with "name = <keyword>
+									// type[size]".
+									line = _g1675._g1680(line, startIndex, 1 + mallocCloseParen - startIndex, variableName + " = " + Copyright_LorriVik_g1191._g1228 + " " + typeName + "[" + newSize + "]");
+									return true;
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+
+		int callocIndex = _g1675.Copyright_LorriVik_g1686(compactLine, variableName + "=calloc");
+		if (callocIndex == -1)
+			callocIndex = _g1675.Copyright_LorriVik_g1686(compactLine, variableName + "=(" + typeName + ")calloc");
+		if (callocIndex == -1)
+			callocIndex = _g1675.Copyright_LorriVik_g1686(compactLine, variableName + "=(" + typeName + "*)calloc");
+		if (callocIndex > -1)
+		{
+			int calloc1Index = _g1675.Copyright_LorriVik_g1686(line, "calloc", startIndex) + ("calloc").Length;
+			if (calloc1Index < line.Length && _g1707._g1762(line, calloc1Index) == '(')
+			{
+				int callocParenIndex = line.IndexOf('(', calloc1Index);
+				string callocArg = _g132._g134(line, callocParenIndex);
+				if (callocArg.Length > 0)
+				{
+					List<string> args = _g1707._g1743(callocArg, ',', false);
+					// calloc needs exactly two arguments; the first is the element count and
+					// becomes the array length, and the element size is dropped.
+					if (args.Count == 2)
+					{
+						int callocCloseParen = _g132._g137(line, callocParenIndex);
+						if (callocCloseParen > -1)
+						{
+							string newSize = args[0].Trim();
+							line = _g1675._g1680(line, startIndex, 1 + callocCloseParen - startIndex, variableName + " = " + Copyright_LorriVik_g1191._g1228 + " " + typeName + "[" + newSize + "]");
+							return true;
+						}
+					}
+				}
+			}
+		}
+
+		// Returns false without changing line when neither allocation form can be fully parsed.
+		return false;
+	}
+
+	public static bool TryGetDeclaringType(_g2527 variable, string name, out string className, out string declaringTypeKind, out string baseTypeName)
+	{
+		if (variable._g2577._g1007 || variable._g2577._g1008)
+		{
+			string definingClassName = "";
+			string definingInterfaceName = "";
+			// A dotted name is split on the interface path only when the second flag is set;
+			// otherwise the first flag selects the class-name split.
+			if (variable._g2577._g1008 && name.IndexOf('.') > -1)
+				definingInterfaceName = _g1869._g1955(name);
+			else if (variable._g2577._g1007)
+				definingClassName = _g983._g988(name);
+
+			// The candidates are passed by ref, so their starting values are inputs to the lookup
+			// and not just slots for its results.
+			string candidateClassName = variable.Copyright_LorriVik_g316; // initial value is important here
+			string candidateTypeKind = variable.Copyright_LorriVik_g2581;
+			string candidateBase = variable._g338;
+			if (_g983._g987(definingClassName, variable._g2577, definingInterfaceName, ref candidateClassName, ref candidateTypeKind, ref candidateBase, false))
+			{
+				className = candidateClassName;
+				declaringTypeKind = candidateTypeKind;
+				baseTypeName = candidateBase;
+				return true;
+			}
+		}
+
+		// All outputs are set to empty on failure so callers always get non-null strings.
+		className = "";
+		declaringTypeKind = "";
+		baseTypeName = "";
+		return false;
+	}
+
+	public static bool QualifyStaticMemberAccess(_g2527 variable, ref string line, string name, int nameStart, int nameEnd)
+	{
+		if (nameEnd < line.Length && _g1707._g1723(line, nameEnd, '.', true))
+		{
+			string itemName = _g1010._g1020(line, nameEnd + 1);
+			if (itemName.Length > 0)
+			{
+				int itemIndex = _g1675.Copyright_LorriVik_g1686(line, itemName, nameEnd + 1);
+				// A '(' after the member name marks a method call; the full argument list is
+				// passed to the lookup so overloads can be told apart.
+				if (_g1707._g1762(line, itemIndex + itemName.Length) == '(')
+				{
+					int parenIndex = line.IndexOf('(', itemIndex + itemName.Length);
+					int closeParen = _g132._g137(line, parenIndex);
+					if (closeParen > -1)
+					{
+						string args = line.Substring(itemIndex, 1 + closeParen - itemIndex);
+						_g2672 method = _g2654._g2633._g1864(variable.Copyright_LorriVik_g316 + "." + args, true);
+						if (method != null && method._g607._g328)
+						{
+							// Only the variable name is replaced with the class name, so
+							// "var.Member" becomes "Class.Member" and the text after it is
+							// unchanged.
+							line = _g1675._g1680(line, nameStart, name.Length, variable.Copyright_LorriVik_g316);
+							return true;
+						}
+					}
+				}
+				else
+				{
+					_g2703 member = _g2654._g2633._g1865(variable.Copyright_LorriVik_g316 + "." + itemName);
+					if (member != null && member._g328)
+					{
+						line = _g1675._g1680(line, nameStart, name.Length, variable.Copyright_LorriVik_g316);
+						return true;
+					}
+				}
+			}
+		}
+
+		return false;
+	}
+
+	public static bool TryGetArrayElementType(_g2527 variable, string typeName, bool isArrayTypedef, out string baseTypeName, out string unmodifiedTypeName, out string typeToken)
+	{
+		// A type name without a trailing bracket counts as one array level.
+		int arraySuffixCount = 1;
+		if (typeName.EndsWith(']'))
+		{
+			int openIndex = _g132._g143(typeName, typeName.Length - 1);
+			if (openIndex > -1)
+			{
+				string arraySuffix = typeName.Substring(openIndex);
+				// Counts dimensions from "][" separators; example "[3][4]" gives 2.
+				arraySuffixCount = 1 + _g1707._g1759(arraySuffix, "][");
+			}
+		}
+
+		if (variable._g338.Length > 0)
+		{
+			int numDeclDims = 1 + _g1707._g1759(variable._g338, "][");
+			// When the type name has more brackets than the declaration, one bracket group is
+			// stripped per declared dimension and the lookup continues on the next variable.
+			if (arraySuffixCount > numDeclDims)
+			{
+				string typeWithSuffix = typeName;
+				bool overflow = false;
+				for (int i = 1; i <= numDeclDims; i++)
+				{
+					int lastIndex = typeWithSuffix.Length - 1;
+					int openIndex = _g132._g138(typeWithSuffix, lastIndex);
+					// Running out of brackets before all declared dimensions are stripped stops
+					// the recursion, and the declared type is used instead.
+					if (openIndex == -1)
+					{
+						overflow = true;
+						break;
+					}
+					typeWithSuffix = typeWithSuffix.Substring(0, openIndex).TrimEnd();
+				}
+
+				if (!overflow && TryGetArrayElementType(variable._g2578, typeWithSuffix, true, out baseTypeName, out unmodifiedTypeName, out typeToken))
+					return true;
+			}
+
+			// When a declared suffix exists, the result is true even if the recursive lookup
+			// fails, using the variable's own type.
+			baseTypeName = variable.Copyright_LorriVik_g316;
+			unmodifiedTypeName = variable.Copyright_LorriVik_g2581;
+			typeToken = "";
+			return true;
+		}
+		if (variable._g2583 && variable.Copyright_LorriVik_g2581.Length > 0)
+		{
+			string ArrayTypeName = _g983._g998(variable.Copyright_LorriVik_g2581);
+			if (ArrayTypeName.Length > 0)
+			{
+				try
+				{
+					if (arraySuffixCount == 1)
+					{
+						_g1869.Copyright_LorriVik_g1911(ArrayTypeName, out baseTypeName, out unmodifiedTypeName, out typeToken);
+					}
+					else
+					{
+						baseTypeName = "";
+						unmodifiedTypeName = "";
+						typeToken = "";
+						string currentType = ArrayTypeName;
+						// Each pass removes one level of array type, so after arraySuffixCount
+						// passes the outputs describe the innermost element.
+						for (int i = 1; i <= arraySuffixCount; i++)
+						{
+							_g1869.Copyright_LorriVik_g1911(currentType, out baseTypeName, out unmodifiedTypeName, out typeToken);
+							if (i < arraySuffixCount)
+							{
+								if (typeToken.Length > 0)
+									currentType = baseTypeName + unmodifiedTypeName;
+								else if (unmodifiedTypeName.Length > 0)
+									currentType = _g983._g998(unmodifiedTypeName);
+								else
+									break;
+							}
+						}
+					}
+					return true;
+				}
+				catch
+				{
+					baseTypeName = ArrayTypeName;
+					unmodifiedTypeName = "";
+					typeToken = "";
+					return true;
+				}
+			}
+		}
+
+		baseTypeName = "";
+		unmodifiedTypeName = "";
+		typeToken = "";
+		return false;
+	}
+
+	public static IReadOnlyList<Copyright_LorriVik_g1266> FindMethodParameters(string expression, string arguments, IReadOnlyList<_g339> participants)
+	{
+		bool hasPointerParams;
+		string name = _g507.Copyright_LorriVik_g576(expression, arguments, out hasPointerParams);
+
+		if (name.EndsWith('>'))
+		{
+			// Template method call, e.g. SwapValues<int>(x, y).
+			int angleIndex = name.IndexOf('<');
+			if (angleIndex > -1)
+			{
+				string methodName = name.Substring(0, angleIndex).TrimEnd();
+				string typeArgs = name.Substring(angleIndex);
+				return _g1292._g1300(methodName, typeArgs, participants);
+			}
+			return null;
+		}
+		// When a parameter is a pointer, the argument text is dropped and the method is looked up
+		// by name alone.
+		if (hasPointerParams)
+			return _g1292._g1300(name, "", participants);
+		return _g1292._g1300(name, arguments, participants);
+	}
+
+	public static void InsertFunctorMethodCall(ref string line, int nameEnd)
+	{
+		// A ')' just before nameEnd means the name ends a call, so the functor method name goes
+		// before that call's matching '('.
+		if (line[nameEnd - 1] == ')')
+		{
+			// if method call, insert the functor method name before the argument list
+			int openParenIndex = _g132._g138(line, nameEnd - 1);
+			if (openParenIndex > -1)
+				line = line.Insert(openParenIndex, "." + FunctorMethodName);
+		}
+		else if (nameEnd < line.Length && line[nameEnd] != '.' && _g1707._g1762(line, nameEnd) != '=')
+		{
+			// if variable, insert the functor method name after the variable name
+			line = line.Insert(nameEnd, "." + FunctorMethodName);
+		}
+	}
+
+	public static void ConvertCopyAssignment(ref string line, string variableName, _g505 typeOfVar, bool isDeclaredPointer, string declaredTypeName, string declaredTypeSuffix, bool allowPointer)
+	{
+		if (typeOfVar == _g505.ClassicUserDefinedType)
+		{
+			int equalsIndex = line.IndexOf('=');
+			// equalsIndex is read first, but pointer variables return here unless the caller
+			// allows pointers.
+			if (isDeclaredPointer && !allowPointer)
+				return;
+
+			string saveSide = line.Substring(equalsIndex + 1).TrimStart().TrimEnd(';', ' ').TrimStart('*', ' ');
+			// A right side that already begins with the allocation keyword makes a new object, so
+			// no copy call is added.
+			if (_g1675._g1682(saveSide, Copyright_LorriVik_g1191._g1228 + " "))
+				return;
+
+			// The varName may not directly follow the '='.  This would be the case in an assignment such as "*p = *++q;".
+			bool varNameAfterSpecialCharacter = false;
+			bool namePlusSpecialCharacter = false;
+			// For "*p = *++q" or "*(...)" the right side is not parsed, and its type is taken to
+			// be the declared type.
+			if (saveSide.StartsWith('*') || _g1675._g1682(saveSide, "(*")) // Don't call the function if we have something like "*(++q)".
+				varNameAfterSpecialCharacter = true;
+			else if (saveSide.Length > variableName.Length && _g1707._g1723(saveSide, 0, variableName, false, true))
+			{
+				string CharAfterName = saveSide.Substring(variableName.Length).TrimStart();
+				// A name followed by an operator means an expression such as "x + 1", so the
+				// declared type is assumed instead of parsing the whole text.
+				if (CharAfterName.StartsWith('*') || CharAfterName.StartsWith('+') || CharAfterName.StartsWith('-') || CharAfterName.StartsWith('/') || CharAfterName.StartsWith('&') || CharAfterName.StartsWith('|'))
+					namePlusSpecialCharacter = true;
+			}
+			string Invocation;
+			string assignedSuffix;
+			string remainder;
+			if (varNameAfterSpecialCharacter || namePlusSpecialCharacter) // don't call the function on the whole string, which may include things like "+ 1"
+			{
+				Invocation = declaredTypeName;
+				assignedSuffix = "";
+				remainder = "";
+			}
+			else
+				_g2128.Copyright_LorriVik_g1811(saveSide, out Invocation, out assignedSuffix, out remainder, false, false);
+
+			int suffixCount = assignedSuffix.Length > 0 ? _g983._g992(assignedSuffix) : 0;
+			_g2693 assignedType = _g2654._g2633._g1795(Invocation, suffixCount);
+			// The copy is done only when the assigned type equals the declared type or derives
+			// from it; otherwise the line is left unchanged.
+			if (Invocation == declaredTypeName || _g2654._g2633.Copyright_LorriVik_g771(assignedType, declaredTypeName, _g983._g992(declaredTypeSuffix)))
+			{
+				// if the assigned value's type equals or inherits this variable's declared type
+				if (_g1653._g1662(declaredTypeName))
+				{
+					line = "" + line.Substring(0, equalsIndex).TrimEnd() + " = " + Copyright_LorriVik_g1191._g1228 + " " + declaredTypeName + declaredTypeSuffix + "("  + saveSide + ")";
+					if (!_g78.Copyright_LorriVik_g86)
+						line = line + ";";
+				}
+				else
+				{
+					line = "" + line.Substring(0, equalsIndex).TrimEnd() + "." + _g507._g590 + "("  + saveSide + ")";
+					if (!_g78.Copyright_LorriVik_g86)
+						line = line + ";";
+
+					_g2693 declaredType = _g2654._g2633._g1795(declaredTypeName);
+					// Types not marked as having a copy method are reported so the missing method
+					// is flagged.
+					if (declaredType == null || !declaredType._g2697)
+						_g1308._g1330(Copyright_LorriVik_g346.CopyAssignment);
+				}
+			}
+		}
+	}
+
+	public static void ConvertArrowAfterGetter(ref string line, string className, string methodName, int nameEnd)
+	{
+		methodName = _g507._g518(methodName, className);
+		// handle something like passenger->privGetPassengers()->Add(3);
+		if (nameEnd < line.Length && _g1707._g1723(line, nameEnd, "->", false, true))
+		{
+			// Only the first "->" at or after nameEnd is replaced. Example: "p->get()->Add(3)"
+			// puts ".method()." in place of that arrow.
+			int arrowIndex = _g1675.Copyright_LorriVik_g1686(line, "->", nameEnd);
+			line = _g1675._g1680(line, arrowIndex, "->".Length, "." + methodName + "().");
+		}
+	}
+
+	public static void ConvertPointerCast(ref string line, string variableName, string className, string methodName, bool isStatic, ref int nameStart, ref int nameEnd)
+	{
+		methodName = _g507._g518(methodName, className);
+
+		// A name at the start of the line cannot have a cast or star before it.
+		if (nameStart == 0)
+			return;
+
+		string precedingString = line.Substring(0, nameStart);
+		bool isVoidCastingParentheses = _g1675._g1684(precedingString.TrimEnd(), "*(") || _g1675._g1684(precedingString.TrimEnd(), "* (");
+		if (isVoidCastingParentheses || precedingString.TrimEnd().EndsWith('*'))
+		{
+			if (precedingString.TrimEnd().EndsWith('*'))
+			{
+				// member access or indexing after the name is not converted here
+				char nameAfter = _g1707._g1762(line, nameEnd);
+				// A member access, index or arrow after "*name" is handled elsewhere.
+				if (nameAfter == '.' || nameAfter == '[' || (nameAfter == '-' && _g1707._g1723(line, nameEnd, "->", true, true)))
+					return;
+			}
+			int starIndex = line.LastIndexOf('*', nameStart);
+
+			if (starIndex > 0)
+			{
+				char charBeforeLast = _g1707._g1764(line, starIndex - 1);
+				// A letter, digit, '_', ')' or ']' before the star means it is a binary operator
+				// and not a dereference, so nothing changes.
+				if (_g1010._g1013(charBeforeLast) || char.IsDigit(charBeforeLast) || charBeforeLast == '_') // then we have a multiplication sign
+					return; // b * (T*)arg;
+				else if (charBeforeLast == ')') // then we have a method call
+					return;
+				else if (charBeforeLast == ']') // then we have an array
+					return;
+			}
+
+			if (isVoidCastingParentheses)
+			{
+				int openParenIndex = line.LastIndexOf('(', nameStart);
+				int parenIndex = _g132._g137(line, openParenIndex);
+				if (parenIndex == -1) // error check
+					return;
+				string parenString = line.Substring(openParenIndex, 1 + parenIndex - openParenIndex);
+
+				// For a static getter the cast expression is passed as the argument; otherwise the
+				// getter is called on it.
+				if (isStatic)
+					line = _g1675._g1680(line, starIndex, parenIndex + 1 - starIndex, "" + className + "." + methodName + parenString);
+				else
+					line = _g1675._g1680(line, starIndex, parenIndex + 1 - starIndex, "" + parenString + "." + methodName + "()");
+			}
+			else if (isStatic)
+				line = _g1675._g1680(line, starIndex, nameEnd - starIndex, "" + className + "." + methodName + "(" + variableName + ")");
+			else
+				line = _g1675._g1680(line, starIndex, nameEnd - starIndex, "" + variableName + "." + methodName + "()");
+
+			// The text has changed length, so the name is searched again from the star's position
+			// and both indexes are moved to match.
+			nameStart = _g1707._g1749(line, variableName, starIndex, true);
+			nameEnd = nameStart + variableName.Length;
+		}
+	}
+
+	public static void ConvertCopyConstructor(ref string line, string variableName, _g2527 variable, ref int nameStart, ref int nameEnd)
+	{
+		// Runs only when the option is on and the variable is flagged; the whole line becomes a
+		// declaration that builds a new object from the variable.
+		if (Options.Copyright_LorriVik_g691._g709 && variable._g2585)
+		{
+			// copy constructor conversion
+			string newExpression = Copyright_LorriVik_g1191._g1228 + " " + variable.Copyright_LorriVik_g316 + variable.Copyright_LorriVik_g2581;
+			line = _g1707._g1718(line) + _g869._g909 + " " + newExpression + "(" + variableName + ")";
+			if (!_g78.Copyright_LorriVik_g86)
+				line = line + ";";
+
+			// The name is searched again inside "(name)" so later rewrites work on the new line.
+			nameStart = _g1675.Copyright_LorriVik_g1686(line, "(" + variableName + ")") + 1;
+			nameEnd = nameStart + variableName.Length;
+			_g2693 typeInfo = _g2654._g2633._g1795(variable.Copyright_LorriVik_g316);
+			if (typeInfo != null && !typeInfo.Copyright_LorriVik_g1626)
+				_g1308._g1330(Copyright_LorriVik_g346.CopyConstructor);
+		}
+	}
+
+
+	public static void ConvertCharArrayToString(ref string line, ref int nameStart, ref int nameEnd)
+	{
+		if (nameEnd < line.Length && _g1707._g1762(line, nameEnd) == '=' && Options.Copyright_LorriVik_g691._g703)
+		{
+			// The space before '[' is removed first so the pattern check below matches either
+			// spacing.
+			line = _g1707._g1740(line, _g507._g548 + " [", _g507._g548 + "[", true, true);
+			int equalsIndex = line.IndexOf('=', nameEnd);
+			if (_g1707._g1723(line, equalsIndex + 1, Copyright_LorriVik_g1191._g1228 + " " + _g507._g548 + "[", true, true))
+			{
+				int bracketIndex = line.IndexOf('[', equalsIndex);
+				int braceIndex = _g132._g137(line, bracketIndex);
+				if (braceIndex > -1)
+				{
+					// An initializer list after the brackets becomes a string literal, not a sized
+					// array.
+					if (braceIndex < line.Length && _g1707._g1762(line, braceIndex + 1) == '{')
+					{
+						int openBraceIndex = line.IndexOf('{', braceIndex + 1);
+						int closeBraceIndex = _g132._g137(line, openBraceIndex);
+						if (closeBraceIndex > -1)
+						{
+							List<string> charsList = _g1707._g1743(_g132._g134(line, openBraceIndex, closeBraceIndex), ',', false);
+							string newArrayValue = "\"";
+							for (int i = 0; i < charsList.Count; i++)
+							{
+								// A '\0' or 0 element ends the string; later elements are dropped.
+								// Each other element is stripped of its first and last character
+								// (its quotes); example {'h','i','\0'} gives "hi".
+								if (charsList[i].Trim() == "'\\0'" || charsList[i].Trim() == "0")
+									break;
+								newArrayValue += charsList[i].Trim().Substring(1, charsList[i].Trim().Length - 2);
+							}
+							newArrayValue += "\"";
+							line = _g1675._g1680(line, equalsIndex, 1 + closeBraceIndex - equalsIndex, "= " + newArrayValue);
+						}
+					}
+					else
+					{
+						string size = _g132._g134(line, bracketIndex, braceIndex);
+						string arraySizeMinus1;
+						// One slot is left out for the terminator: "[5]" gives 4 and "[x + 1]"
+						// gives x, while any other size gets " - 1" added after it.
+						if (_g1384._g1387(size)) // [5]
+							arraySizeMinus1 = "" + (_g1384.Copyright_LorriVik_g1411(size) - 1);
+						else if (_g1675._g1684(size, "+ 1") || _g1675._g1684(size, "+1")) // [x + 1]
+						{
+							int plusSign = size.LastIndexOf('+');
+							arraySizeMinus1 = size.Substring(0, plusSign).TrimEnd(); // x
+						}
+						else
+							arraySizeMinus1 = "" + size + " - 1";
+
+						if (_g78._g84)
+							line = _g1675._g1680(line, equalsIndex, 1 + braceIndex - equalsIndex, "= new string(new char[" + arraySizeMinus1 + "])");
+						else if (_g78._g85)
+							line = _g1675._g1680(line, equalsIndex, 1 + braceIndex - equalsIndex, "= new String(new char[" + arraySizeMinus1 + "])");
+						else if (_g78.Copyright_LorriVik_g86)
+							line = _g1675._g1680(line, equalsIndex, 1 + braceIndex - equalsIndex, "= new String(new char[" + arraySizeMinus1 + "])");
+					}
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Only rewrites when something precedes the name; a name at column 0 is never treated as
+	/// dereferenced, incremented or offset.
+	/// </summary>
+	public static void ConvertPointerDereference(ref string line, string variableName, ref int nameStart, ref int nameEnd)
+	{
+		if (nameStart > 0) // something before variable name.
+		{
+			char charBeforeName = _g1707._g1764(line, nameStart - 1);
+			char charAfterName = _g1707._g1762(line, nameEnd);
+			// do not convert the char* to char[0] if it is a "char* Array[] = {"Click", "OK"};
+			if (charAfterName != '[')
+			{
+				if (charBeforeName == '*')
+				{
+					// In this part of the if, str is str* and we want to convert str* to str[0].
+					// But we want to watch for cases like this: ((unsigned int*)thisPtr)[(8 * 3)]( ... ), where str = thisPtr.
+					int indexOfAsterisk = line.LastIndexOf('*', nameStart - 1);
+					// Matches "(*name)" only: a '(' before the star and a ')' right after the
+					// name; otherwise the plain "*name" branch below applies.
+					if (indexOfAsterisk > 0 && _g1707._g1764(line, indexOfAsterisk - 1) == '(' && charAfterName == ')')
+					{
+						int openParenIndex = line.LastIndexOf('(', indexOfAsterisk - 1);
+						int closeParenIndex = line.IndexOf(')', nameEnd);
+						// The text before the opening parenthesis is checked first; when it
+						// passes, the cast form is rewritten to an element access instead of
+						// having its parentheses stripped.
+						if (Copyright_LorriVik_g1191.Copyright_LorriVik_g1221(line.Substring(0, openParenIndex).Trim()))
+						{
+							// (char*)value = 0;   //  (char*)value = "";
+							string replacement = "" + _g1869._g1943(variableName) + "[0]";
+							line = _g1675._g1680(line, indexOfAsterisk, nameEnd - indexOfAsterisk, replacement);
+							nameStart = indexOfAsterisk;
+							nameEnd = nameStart + variableName.Length;
+						}
+						else
+						{
+							// Characters are removed from right to left so the earlier indexes
+							// (indexOfAsterisk, openParenIndex) stay valid after each removal.
+							line = line.Remove(closeParenIndex, 1);
+							line = line.Remove(indexOfAsterisk, 1);
+							line = line.Remove(openParenIndex, 1);
+							// The name has moved left by two characters (the '(' and '*'), so its
+							// position is searched again from where the '(' used to be.
+							nameStart = _g1675.Copyright_LorriVik_g1686(line, variableName, openParenIndex);
+							nameEnd = nameStart + variableName.Length;
+						}
+					}
+					else if (_g1707._g1723(line, nameEnd, "++", false, true) || _g1707._g1723(line, nameEnd, "--", false, true))
+						_g1308._g1330(Copyright_LorriVik_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					else
+					{
+						string replacement = "" + _g1869._g1943(variableName) + "[0]";
+						line = _g1675._g1680(line, indexOfAsterisk, nameEnd - indexOfAsterisk, replacement); // str* => str[0]
+						// The replacement starts where the star was, so the name now begins at
+						// indexOfAsterisk, one character earlier than before.
+						nameStart = indexOfAsterisk; // adjust because we took away one character
+						nameEnd = nameStart + variableName.Length; // adjust because we took away one character
+					}
+				}
+				// do not convert if it is something like str++ or str--
+				else if (charBeforeName == '+' && _g1707._g1724(line, nameStart - 1, "++", true, true))
+					_g1308._g1330(Copyright_LorriVik_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+				else if (charBeforeName == '-' && _g1707._g1724(line, nameStart - 1, "--", true, true))
+					_g1308._g1330(Copyright_LorriVik_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+				else if (charAfterName == '+' && _g1707._g1723(line, nameEnd, "++", true, true))
+					_g1308._g1330(Copyright_LorriVik_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+				else if (charAfterName == '-' && _g1707._g1723(line, nameEnd, "--", true, true))
+					_g1308._g1330(Copyright_LorriVik_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+				else if (charAfterName == '+' && _g1707._g1723(line, nameEnd, "+=", true, true))
+					_g1308._g1330(Copyright_LorriVik_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+				else if (charAfterName == '-' && _g1707._g1723(line, nameEnd, "-=", true, true))
+					_g1308._g1330(Copyright_LorriVik_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+				else if (charAfterName == '=')
+				{
+					// Compared on the compacted line so "p = p + 1" and "p=p+1" both match the
+					// same pattern.
+					string curString = _g1675._g1679(line);
+					if (_g1675._g1682(curString, variableName + "=" + variableName + "+"))
+						_g1308._g1330(Copyright_LorriVik_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					else if (_g1675._g1682(curString, variableName + "=" + variableName + "-"))
+						_g1308._g1330(Copyright_LorriVik_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+				}
+				else if (charBeforeName == '(')
+				{
+					int parenBeforeIndex = line.LastIndexOf('(', nameStart - 1);
+					// Only the "*(name ...)" form is handled here; a plain "(name" with no star
+					// before it is left alone.
+					if (parenBeforeIndex > 0 && _g1707._g1764(line, parenBeforeIndex - 1) == '*') // *(variable + 1)
+					{
+						int astericksBeforeParenIndex = line.LastIndexOf('*', parenBeforeIndex - 1);
+						int parenAfterIndex = _g132._g137(line, parenBeforeIndex);
+						// Only an added offset is converted; "*(name - 1)" and other operators are
+						// left unchanged. Example: "*(str + 1)" becomes "str[1]", where the
+						// increment is the text between '+' and the matching ')'.
+						if (parenAfterIndex > -1 && charAfterName == '+') // (*(variable + 1))
+						{
+							int plusSign = line.IndexOf('+', nameEnd);
+							string increment = line.Substring(plusSign + 1, parenAfterIndex - plusSign - 1).Trim();
+							// The replacement starts at the star before the '(' and runs through
+							// the matching ')', so the whole "*(...)" is replaced.
+							line = _g1675._g1680(line, astericksBeforeParenIndex, 1 + parenAfterIndex - astericksBeforeParenIndex, variableName + "[" + increment + "]"); // str[1]
+							nameStart = astericksBeforeParenIndex; // adjust because we took away characters
+							nameEnd = nameStart + variableName.Length; // adjust because we took away characters
+						}
+					}
+				}
+			}
+		}
+	}
+}

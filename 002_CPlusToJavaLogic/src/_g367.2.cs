@@ -1,0 +1,1055 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+public static partial class _g367
+{
+    /// <summary>
+    /// This rewrites one C++ line in place. Spacing fixes run before the token rewrites so the
+    /// later patterns see one normalized form. Later steps search only within a line, so each
+    /// rewrite must keep earlier indices consistent.
+    /// </summary>
+    private static void Copyright_LorriVik_g421(ref string line, ref string extraText)
+    {
+        if (line.IndexOf('=') > -1)
+        {
+            // Each group is applied in order. A line such as "a ==true" can end up with a doubled
+            // space after the first pattern, which the second pattern collapses, giving "a ==
+            // true".
+            line = _g1707._g1740(line, "==true", " == true", true, true);
+            line = _g1707._g1740(line, "  == true", " == true", true, true);
+            line = _g1707._g1740(line, " ==true", " == true", true, true);
+            line = _g1707._g1740(line, "!=true", " != true", true, true);
+            line = _g1707._g1740(line, "  != true", " != true", true, true);
+            line = _g1707._g1740(line, " !=true", " != true", true, true);
+            
+            line = _g1707._g1740(line, "==false", " == false", true, true);
+            line = _g1707._g1740(line, "  == false", " == false", true, true);
+            line = _g1707._g1740(line, " ==false", " == false", true, true);
+            line = _g1707._g1740(line, "!=false", " != false", true, true);
+            line = _g1707._g1740(line, "  != false", " != false", true, true);
+            line = _g1707._g1740(line, " !=false", " != false", true, true);
+            
+            line = _g1707._g1740(line, "==nullptr", " == nullptr", true, true);
+            line = _g1707._g1740(line, "  == nullptr", " == nullptr", true, true);
+            line = _g1707._g1740(line, " ==nullptr", " == nullptr", true, true);
+            line = _g1707._g1740(line, "!=nullptr", " != nullptr", true, true);
+            line = _g1707._g1740(line, "  != nullptr", " != nullptr", true, true);
+            line = _g1707._g1740(line, " !=nullptr", " != nullptr", true, true);
+            
+            line = _g1707._g1740(line, "size()==0", "size() == 0", true, true);
+            line = _g1707._g1740(line, "size() ==0", "size() == 0", true, true);
+            line = _g1707._g1740(line, "size()== 0", "size() == 0", true, true);
+            line = _g1707._g1740(line, "size()!=0", "size() != 0", true, true);
+            line = _g1707._g1740(line, "size() !=0", "size() != 0", true, true);
+            line = _g1707._g1740(line, "size()!= 0", "size() != 0", true, true);
+        }
+        
+        if (line.IndexOf('>') > -1)
+        {
+            line = _g1707._g1740(line, "size()>0", "size() > 0", true, true);
+            line = _g1707._g1740(line, "size() >0", "size() > 0", true, true);
+            line = _g1707._g1740(line, "size()> 0", "size() > 0", true, true);
+        }
+        
+        // The dotted form must go first. Otherwise the bare rule would also match it and leave
+        // "x." in front of the replacement.
+        line = _g1707._g1740(line, ".shared_from_this()", "", true, true);
+        line = _g1707._g1740(line, "shared_from_this()", _g869._g915, true, true);
+        
+        foreach (string factory in _g380)
+        {
+            int factoryPos = -1;
+            while ((factoryPos = _g1707._g1749(line, factory, factoryPos + 1, true)) > -1)
+            {
+                // Whenever AppCore._g68 is set, the method returns at once. The line keeps only
+                // the rewrites already applied.
+                if (AppCore._g68)
+                {
+                    return;
+                }
+                // The '<' is located by search rather than assumed at afterName, because the check
+                // only compares the character.
+                int afterName = factoryPos + factory.Length;
+                if (_g1707._g1762(line, afterName) == '<')
+                {
+                    int openAngle = line.IndexOf('<', afterName);
+                    int closeAngle = _g132._g155(line, openAngle);
+                    if (closeAngle > -1)
+                    {
+                        string typeArgument = _g132._g134(line, openAngle, closeAngle);
+                        // If the angle bracket closes the line there is nothing to rewrite, and
+                        // the head stays unchanged.
+                        if (closeAngle < line.Length - 1)
+                        {
+                            if (_g1707._g1762(line, closeAngle + 1) == '(')
+                            {
+                                int openParen = line.IndexOf('(', closeAngle + 1);
+                                int closeParen = _g132._g137(line, openParen);
+                                if (closeParen > -1)
+                                {
+                                    string arguments = _g132._g134(line, openParen, closeParen);
+                                    // The whole call from the factory name through the closing
+                                    // parenthesis collapses to its argument text. For example,
+                                    // with the name at 4 and ")" at 20, 17 characters are
+                                    // replaced.
+                                    line = _g1675._g1680(line, factoryPos, 1 + closeParen - factoryPos, arguments);
+                                }
+                            }
+                            else
+                            {
+                                string identifier = _g1010._g1020(line, closeAngle + 1);
+                                if (identifier.Length > 0)
+                                {
+                                    int identifierPos = _g1707.Copyright_LorriVik_g1746(line, identifier, closeAngle + 1, true);
+                                    int identifierEnd = identifierPos + identifier.Length;
+                                    if (identifierEnd < line.Length - 1 && _g1707._g1762(line, identifierEnd) == '(')
+                                    {
+                                        int ctorOpen = line.IndexOf('(', identifierEnd);
+                                        int ctorClose = _g132._g137(line, ctorOpen);
+                                        if (ctorClose > -1)
+                                        {
+                                            string ctorArguments = _g132._g134(line, ctorOpen, ctorClose);
+                                            if (_g1707._g1723(ctorArguments, 0, "new ", false, true))
+                                            {
+                                                // A bare "new U" gets "()" appended in both the line
+                                                // and the local copy. ctorClose moves by two so it
+                                                // stays on the same closing parenthesis after the
+                                                // insert.
+                                                if (!ctorArguments.EndsWith(')'))
+                                                {
+                                                    line = line.Insert(ctorClose, "()");
+                                                    ctorArguments += "()";
+                                                    ctorClose += "()".Length;
+                                                }
+                                                int newOpen = ctorArguments.IndexOf('(');
+                                                int newClose = _g132._g137(ctorArguments, newOpen);
+                                                if (newClose == ctorArguments.Length - 1)
+                                                {
+                                                    int typeStart = "new ".Length;
+                                                    string newType = ctorArguments.Substring(typeStart, newOpen - typeStart);
+                                                    string newArguments = _g132._g134(ctorArguments, newOpen, newClose);
+                                                    // This applies only when the "new" call's closing
+                                                    // parenthesis is the last character of the
+                                                    // constructor arguments. For example, "(new U(1,
+                                                    // 2))" becomes " = new U(1, 2)", so the declaration
+                                                    // reads "id = new U(1, 2)".
+                                                    line = _g1675._g1680(line, ctorOpen, ctorClose - ctorOpen + 1, " = new " + newType + "(" + newArguments + ")");
+                                                }
+                                            }
+                                        }
+                                        // This replacement runs last because it rewrites text
+                                        // before ctorOpen. Edits made further right leave
+                                        // factoryPos and closeAngle valid; doing this one first
+                                        // would shift every later index.
+                                        line = _g1675._g1680(line, factoryPos, 1 + closeAngle - factoryPos, typeArgument);
+                                    }
+                                    else
+                                    {
+                                        line = line.Insert(identifierPos, "*");
+                                        // The inserted "*" pushes the identifier one position
+                                        // right, so its end index must follow.
+                                        identifierEnd++;
+                                        if (identifierEnd < line.Length && _g1707._g1762(line, identifierEnd) == ',')
+                                        {
+                                            char separator;
+                                            do
+                                            {
+                                                if (AppCore._g68)
+                                                {
+                                                    return;
+                                                }
+                                                int commaPos = line.IndexOf(',', identifierEnd);
+                                                string nextIdentifier = _g1010._g1019(line.Substring(commaPos + 1).TrimStart(), 0);
+                                                if (nextIdentifier.Length == 0)
+                                                {
+                                                    break;
+                                                }
+                                                // A following name that is not followed by ',', ';'
+                                                // or '=' is not a declarator. The do-while then
+                                                // exits, since separator is not ','.
+                                                identifierPos = _g1675.Copyright_LorriVik_g1686(line, nextIdentifier, commaPos + 1);
+                                                identifierEnd = identifierPos + nextIdentifier.Length;
+                                                if (identifierEnd == line.Length)
+                                                {
+                                                    break;
+                                                }
+                                                separator = _g1707._g1762(line, identifierEnd);
+                                                if (separator != ',' && separator != ';' && separator != '=')
+                                                {
+                                                    continue;
+                                                }
+                                                line = line.Insert(identifierPos, "*");
+                                                identifierEnd++;
+                                            } while (separator == ',');
+                                        }
+                                        // The stars are inserted after closeAngle, so factoryPos
+                                        // and closeAngle still point at the factory head. For a
+                                        // head like "name<T> a, b;", this turns "name<T> *a, *b;"
+                                        // into "T *a, *b;".
+                                        line = _g1675._g1680(line, factoryPos, 1 + closeAngle - factoryPos, typeArgument);
+                                    }
+                                }
+                                else
+                                {
+                                    // Nothing usable follows the angle brackets, so the head
+                                    // becomes a pointer type. "name<T>" becomes "T*".
+                                    line = _g1675._g1680(line, factoryPos, 1 + closeAngle - factoryPos, typeArgument + "*");
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        
+        // "name<T>" becomes "new T". Any argument list after it is kept, giving "new T(args)".
+        foreach (string allocator in Copyright_LorriVik_g381)
+        {
+            int allocatorPos = -1;
+            while ((allocatorPos = _g1707._g1749(line, allocator, allocatorPos + 1, true)) > -1)
+            {
+                if (AppCore._g68)
+                {
+                    return;
+                }
+                int afterName = allocatorPos + allocator.Length;
+                if (_g1707._g1762(line, afterName) == '<')
+                {
+                    int openAngle = line.IndexOf('<', afterName);
+                    int closeAngle = _g132._g155(line, openAngle);
+                    if (closeAngle > -1)
+                    {
+                        string typeArgument = _g132._g134(line, openAngle, closeAngle);
+                        line = _g1675._g1680(line, allocatorPos, 1 + closeAngle - allocatorPos, "new " + typeArgument);
+                    }
+                }
+            }
+        }
+        
+        int castPos = -1;
+        while ((castPos = _g1707.Copyright_LorriVik_g1746(line, "(string)\"", castPos + 1, false)) > -1)
+        {
+            if (AppCore._g68)
+            {
+                return;
+            }
+            line = line.Remove(castPos, "(string)".Length);
+            castPos = _g1707._g1738(line, castPos);
+            if (castPos == -1)
+            {
+                break;
+            }
+        }
+        
+        line = _g1707._g1740(line, "* *", "**", true, true);
+        line = _g1707._g1742(line, "new struct ", "new ", true, true);
+        line = _g1707._g1742(line, "new class ", "new ", true, true);
+        
+        // Every macro checked here contains '_', so lines without one skip these searches. The two
+        // lists emit the same message at most once, while __FUNCTION__ is checked on its own and
+        // may add a second message.
+        if (line.IndexOf('_') > -1)
+        {
+            if (_g1707._g1749(line, "__LINE__", 0, true) > -1 || _g1707._g1749(line, "__FILE__", 0, true) > -1 || _g1707._g1749(line, "__DATE__", 0, true) > -1 || _g1707._g1749(line, "__TIME__", 0, true) > -1 || _g1707._g1749(line, "__TIMESTAMP__", 0, true) > -1 || _g1707._g1749(line, "__STDC__", 0, true) > -1)
+            {
+                _g1308._g1330(Copyright_LorriVik_g346.NoEquivalentToTheFollowingMacro);
+            }
+            else if (_g1707._g1749(line, "__cplusplus", 0, true) > -1 || _g1707._g1749(line, "__AVX__", 0, true) > -1 || _g1707._g1749(line, "__COUNTER__", 0, true) > -1 || _g1707._g1749(line, "__FUNCSIG__", 0, true) > -1 || _g1707._g1749(line, "__FUNCDNAME__", 0, true) > -1)
+            {
+                _g1308._g1330(Copyright_LorriVik_g346.NoEquivalentToTheFollowingMacro);
+            }
+            
+            if (_g1707._g1749(line, "__FUNCTION__", 0, true) > -1)
+            {
+                if (_g78._g84)
+                {
+                    line = _g1707._g1742(line, "__FUNCTION__", "System.Reflection.MethodBase.GetCurrentMethod().Name", true, true);
+                }
+                else
+                {
+                    _g1308._g1330(Copyright_LorriVik_g346.NoEquivalentToTheFollowingMacro);
+                }
+            }
+        }
+        
+        line = _g1707._g1740(line, _g869._g897 + " far ", _g869._g897 + " ", true, true);
+        line = _g1707._g1740(line, _g869._g897 + " FAR ", _g869._g897 + " ", true, true);
+        line = _g1707._g1740(line, _g869._g897 + " near ", _g869._g897 + " ", true, true);
+        line = _g1707._g1740(line, _g869._g897 + " NEAR ", _g869._g897 + " ", true, true);
+        
+        if (_g1675._g1682(line, "typename "))
+        {
+            line = _g1707._g1740(line, "typename ", "", false, true);
+        }
+        
+        if (line.IndexOf('_') > -1)
+        {
+            line = _g1707._g1742(line, "__super", Copyright_LorriVik_g1191.Copyright_LorriVik_g1231, true, true);
+        }
+        
+        line = _g1707._g1742(line, "S\"", "\"", true, true);
+        
+        if (line.IndexOf('(') > -1)
+        {
+            // "( kw )" is normalized first so the loop needs only one pattern. After '=', '(' or
+            // ',', the whole "(kw)" goes. Otherwise only the keyword goes, so "f(kw)" becomes
+            // "f()". A match at position 0 is left unchanged.
+            string parenthesizedKeyword = "(" + _g869._g924 + ")";
+            line = _g1707._g1740(line, "( " + _g869._g924 + " )", parenthesizedKeyword, true, true);
+            int keywordPos = -1;
+            while ((keywordPos = _g1707.Copyright_LorriVik_g1746(line, parenthesizedKeyword, keywordPos + 1, true)) > -1)
+            {
+                if (AppCore._g68)
+                {
+                    return;
+                }
+                if (keywordPos > 0)
+                {
+                    char previous = _g1707._g1764(line, keywordPos - 1);
+                    if (previous == '=' || previous == '(' || previous == ',')
+                    {
+                        line = line.Remove(keywordPos, parenthesizedKeyword.Length);
+                    }
+                    else
+                    {
+                        line = line.Remove(keywordPos + 1, parenthesizedKeyword.Length - 2);
+                    }
+                }
+            }
+        }
+        
+        line = _g1707._g1742(line, "endl", "\"\\n\"", true, true);
+        line = _g1707._g1742(line, "nullptr", Copyright_LorriVik_g1191._g1234, true, true);
+        line = _g1707._g1742(line, "__nullptr", Copyright_LorriVik_g1191._g1234, true, true);
+        
+        if (line.Contains("=="))
+        {
+            int nullPos = -1;
+            while ((nullPos = _g1707._g1749(line, Copyright_LorriVik_g1191._g1234, nullPos + 1, true)) > -1)
+            {
+                if (AppCore._g68)
+                {
+                    return;
+                }
+                int afterNull = nullPos + Copyright_LorriVik_g1191._g1234.Length;
+                if (afterNull < line.Length && _g1707._g1723(line, afterNull, "==", true, true))
+                {
+                    int equalsPos = _g1675.Copyright_LorriVik_g1686(line, "==", afterNull);
+                    string operand = _g1869._g1933(line, equalsPos + 1, _g1867.None).Trim();
+                    int operandEnd = _g1675.Copyright_LorriVik_g1686(line, operand, equalsPos + 1) + operand.Length;
+                    // The operand is removed before the insert because it lies to the right of
+                    // nullPos, so nullPos stays valid. The result turns "<null> == x" into "x ==
+                    // <null>". A later match finds the moved constant followed by something other
+                    // than "==", so the line is not swapped back.
+                    line = line.Remove(afterNull, operandEnd - afterNull);
+                    line = line.Insert(nullPos, operand + " == ");
+                }
+            }
+        }
+        
+        if (line.IndexOf('(') > -1 && _g1707._g1749(line, "nothrow", 0, true) > -1)
+        {
+            line = _g1707._g1742(line, _g869._g897 + " ( nothrow )", _g869._g897 + " ", true, true);
+            line = _g1707._g1742(line, _g869._g897 + " (nothrow)", _g869._g897 + " ", true, true);
+            line = _g1707._g1742(line, _g869._g897 + "( nothrow )", _g869._g897 + " ", true, true);
+            line = _g1707._g1742(line, _g869._g897 + "(nothrow)", _g869._g897 + " ", true, true);
+            
+            _g1707._g1750(ref line);
+        }
+        
+        // This drops the keyword from angle-bracket argument lists. "<A, kw>" becomes "<A>" and
+        // "<kw>" disappears. An argument after the keyword leaves the list unchanged, as in "<kw,
+        // B>".
+        if (line.IndexOf('<') > -1)
+        {
+            int keywordPos = -1;
+            while ((keywordPos = _g1707._g1749(line, _g869._g924, keywordPos + 1, true)) > -1)
+            {
+                if (AppCore._g68)
+                {
+                    return;
+                }
+                if (_g132._g144(line, keywordPos, _g130.Angle))
+                {
+                    int openAngle = _g132.Copyright_LorriVik_g136(line, keywordPos, _g130.Angle);
+                    if (openAngle > -1)
+                    {
+                        int closeAngle = _g132._g155(line, openAngle);
+                        if (closeAngle > -1)
+                        {
+                            // When the list closes the line and the line contains _g876 or _g912,
+                            // the whole keyword scan stops.
+                            if (closeAngle == line.Length - 1 && (_g1707._g1749(line, _g869.Copyright_LorriVik_g876, 0, true) > -1 || _g1707._g1749(line, _g869._g912, 0, true) > -1))
+                            {
+                                break;
+                            }
+                            string argumentText = _g132._g134(line, openAngle, closeAngle);
+                            string remainingArguments = "";
+                            bool keywordFound = false;
+                            bool keywordFirst = false;
+                            bool argumentAfterKeyword = false;
+                            List<string> arguments = _g1707._g1743(argumentText, ',', false);
+                            for (int index = 0; index < arguments.Count; index++)
+                            {
+                                string argument = arguments[index].Trim();
+                                if (argument == _g869._g924)
+                                {
+                                    keywordFound = true;
+                                    if (index == 0)
+                                    {
+                                        keywordFirst = true;
+                                    }
+                                }
+                                else
+                                {
+                                    if (keywordFound)
+                                    {
+                                        argumentAfterKeyword = true;
+                                        break;
+                                    }
+                                    if (remainingArguments.Length > 0)
+                                    {
+                                        remainingArguments += ", ";
+                                    }
+                                    remainingArguments += argument;
+                                }
+                            }
+                            if (!argumentAfterKeyword)
+                            {
+                                if (keywordFirst)
+                                {
+                                    line = line.Remove(openAngle, 1 + closeAngle - openAngle);
+                                }
+                                else
+                                {
+                                    line = _g1675._g1680(line, openAngle + 1, closeAngle - openAngle - 1, remainingArguments);
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+    }
+    
+    /// <summary>
+    /// This handles the first "__declspec(...)" on the line. Unrecognized modifiers, as well as
+    /// dllimport or property forms that fail their checks, reach the unhandled path, which saves
+    /// the line and removes the modifier.
+    /// </summary>
+    private static void _g422(ref string line, StringBuilder output)
+    {
+        int declspecPos = _g1707._g1749(line, "__declspec", 0, true);
+        if (declspecPos > -1 && _g1707._g1762(line, declspecPos + "__declspec".Length) == '(')
+        {
+            int openParen = line.IndexOf('(', declspecPos);
+            int closeParen = _g132._g137(line, openParen);
+            if (closeParen > -1)
+            {
+                // The single space after ')' is removed so that cutting declspecLength characters
+                // leaves one space. "class __declspec(x) Foo" becomes "class Foo". This removal
+                // lies after closeParen, so no earlier index moves.
+                if (closeParen + 1 < line.Length && line[closeParen + 1] == ' ')
+                {
+                    line = line.Remove(closeParen + 1, 1);
+                }
+                bool handled = false;
+                int declspecLength = 1 + closeParen - declspecPos;
+                string modifier = _g1010._g1020(line, openParen + 1);
+                // Template class instantiations return here whatever the modifier is, so they
+                // never reach the unhandled message.
+                if (line.Substring(0, declspecPos).Trim() == "template class")
+                {
+                    line = _g165.Copyright_LorriVik_g176(line);
+                    if (modifier == "dllimport")
+                    {
+                        _g1308._g1330(Copyright_LorriVik_g346.NoNeedToImportTemplateClasses);
+                        return;
+                    }
+                    if (modifier == "dllexport")
+                    {
+                        _g1308._g1330(Copyright_LorriVik_g346.NoNeedToExportTemplateClasses);
+                    }
+                    return;
+                }
+                if (modifier == "dllimport" && !_g78.Copyright_LorriVik_g86)
+                {
+                    if (line.EndsWith(';'))
+                    {
+                        string declaration = line.Remove(declspecPos, declspecLength);
+                        bool isFunction;
+                        if (_g507._g542(declaration, "", false, out isFunction))
+                        {
+                            _g1308._g1330(Copyright_LorriVik_g346.EnterDllNameInLoadLibraryCall);
+                            // The keyword _g869._g328 is added only if the line does not already
+                            // contain it.
+                            if (_g1707._g1749(line, _g869._g328, 0, true) > -1)
+                            {
+                                line = _g1707._g1718(line) + "[DllImport(<dll file name>)]" + declaration.TrimStart();
+                            }
+                            else
+                            {
+                                line = _g1707._g1718(line) + "[DllImport(<dll file name>)]" + _g869._g328 + " " + declaration.TrimStart();
+                            }
+                            handled = true;
+                        }
+                    }
+                }
+                else if (modifier == "deprecated" && !_g78.Copyright_LorriVik_g86)
+                {
+                    handled = true;
+                    string message;
+                    int messageOpen = line.IndexOf('(', openParen + 1);
+                    // The message comes from inner parentheses that open before the modifier's
+                    // closing one. Otherwise the attribute is "[Obsolete()]".
+                    if (messageOpen > -1 && messageOpen < closeParen)
+                    {
+                        message = _g132._g134(line, messageOpen);
+                    }
+                    else
+                    {
+                        message = "";
+                    }
+                    line = _g1707._g1718(line) + "[Obsolete(" + message + ")]" + line.Remove(declspecPos, declspecLength);
+                }
+                else if (modifier == "property")
+                {
+                    // The property name is the last identifier once trailing ';', ' ', '[' and ']'
+                    // are trimmed.
+                    string propertyName = _g1010._g1017(line.TrimEnd(new char[]
+                    {
+                        ';',
+                        ' ',
+                        ']',
+                        '['
+                    }), -1);
+                    if (propertyName.Length > 0)
+                    {
+                        int settingsOpen = line.IndexOf('(', openParen + 1);
+                        string settings = _g1675._g1679(_g132._g133(line, settingsOpen));
+                        int getPos = _g1675.Copyright_LorriVik_g1686(settings, "get=");
+                        int putPos = _g1675.Copyright_LorriVik_g1686(settings, "put=");
+                        // Without "get=" or "put=", handled stays false and the line is flagged as
+                        // unconvertible. A missing accessor is recorded as an empty string.
+                        if (getPos > -1 || putPos > -1)
+                        {
+                            string getter;
+                            if (getPos > -1)
+                            {
+                                getter = _g1010._g1020(settings.Substring(getPos + "get=".Length), 0);
+                            }
+                            else
+                            {
+                                getter = "";
+                            }
+                            string setter;
+                            if (putPos > -1)
+                            {
+                                setter = _g1010._g1020(settings.Substring(putPos + "put=".Length), 0);
+                            }
+                            else
+                            {
+                                setter = "";
+                            }
+                            _g402.Add(new _g397(getter, setter, propertyName));
+                            handled = true;
+                            // The line is replaced by the marker "ignore" once the property is
+                            // recorded.
+                            line = "ignore";
+                        }
+                    }
+                }
+                if (!handled)
+                {
+                    // The untouched line is saved before the modifier is cut out.
+                    Copyright_LorriVik_g31._g33 = line;
+                    line = line.Remove(declspecPos, declspecLength);
+                    _g1308._g1330(Copyright_LorriVik_g346.MostDeclSpecModifiersCannotBeConverted);
+                }
+            }
+        }
+    }
+    
+    /// <summary>
+    /// This decides whether a line is split and where, or whether it must be joined with the next
+    /// line. splitPosition is the index of the last character that stays in the first part, so
+    /// "bracePos - 1" puts the brace on the new line and "closeParen" keeps the parenthesis. The
+    /// outputs are reset first, so every early return leaves them at -1, -1 and false unless set.
+    /// </summary>
+    private static void _g424(ref string line, string nextLine, List<string> lines, int lineIndex, ref int nextLineIndex, Stack<string> indentStack, bool inInitializer, out bool isIncomplete, out int splitPosition, out int openBracePosition)
+    {
+        isIncomplete = false;
+        splitPosition = -1;
+        openBracePosition = -1;
+        string trimmed = line.TrimStart();
+        if (trimmed == "{")
+        {
+            indentStack.Push(_g1707._g1718(line));
+            return;
+        }
+        if (trimmed == "}" || trimmed == "};")
+        {
+            // The pop is guarded so that unbalanced closing braces never throw on an empty stack.
+            if (indentStack.Count > 0)
+            {
+                indentStack.Pop();
+            }
+            return;
+        }
+        // A line starting with a brace keeps only the brace in its first part and pushes the
+        // indentation for the block.
+        if (trimmed.StartsWith('{'))
+        {
+            indentStack.Push(_g1707._g1718(line));
+            splitPosition = line.IndexOf('{');
+            return;
+        }
+        if (trimmed.StartsWith('}'))
+        {
+            if (indentStack.Count > 0)
+            {
+                indentStack.Pop();
+            }
+            int closeBracePos = line.IndexOf('}');
+            if (closeBracePos < line.Length - 1)
+            {
+                // A "};"-style close splits right after the semicolon. A trailing "while" of a do
+                // loop is kept on the same line, and any other text after '}' is split off.
+                if (_g1707._g1762(trimmed, 1) == ';')
+                {
+                    splitPosition = closeBracePos + 1;
+                    return;
+                }
+                if (!_g1707._g1723(line.Substring(closeBracePos + 1).TrimStart(), 0, "while", false, true))
+                {
+                    splitPosition = closeBracePos;
+                    return;
+                }
+            }
+        }
+        if (inInitializer)
+        {
+            int bracePos = _g1707.Copyright_LorriVik_g1746(line, '}', 0);
+            if (bracePos > -1)
+            {
+                splitPosition = bracePos - 1;
+                return;
+            }
+            if (trimmed.EndsWith(','))
+            {
+                // A line opening with '[' whose trailing comma is inside square brackets falls
+                // through to the general scan. All other comma-terminated initializer lines stay
+                // whole.
+                if (!trimmed.StartsWith('[') || !_g132._g144(trimmed, trimmed.Length - 1, _g130.Square))
+                {
+                    if (nextLine.StartsWith('}'))
+                    {
+                        // The last element before a closing brace loses its trailing comma.
+                        line = line.TrimEnd(',');
+                    }
+                    return;
+                }
+            }
+            else
+            {
+                if (nextLine.StartsWith('}'))
+                {
+                    return;
+                }
+                if (nextLine.StartsWith(','))
+                {
+                    line = line + ",";
+                    // A comma that starts the next line moves to the end of this one. The next
+                    // line keeps its indentation but loses the leading comma.
+                    lines[nextLineIndex] = _g1707._g1718(lines[nextLineIndex]) + lines[nextLineIndex].TrimStart().TrimStart(',');
+                    return;
+                }
+            }
+        }
+        int prefixLength = 0;
+        bool splitAfterParentheses = false;
+        string firstWord = _g1010._g1020(trimmed, 0);
+        if (firstWord == _g869._g880)
+        {
+            prefixLength = _g869._g880.Length;
+        }
+        else if (firstWord == _g869._g919)
+        {
+            prefixLength = _g869._g919.Length;
+        }
+        else if (firstWord == _g869.Copyright_LorriVik_g881)
+        {
+            if (_g1707._g1723(trimmed, _g869.Copyright_LorriVik_g881.Length, _g869._g893, true, true))
+            {
+                splitAfterParentheses = true;
+            }
+            else
+            {
+                prefixLength = _g869.Copyright_LorriVik_g881.Length;
+            }
+        }
+        else if (firstWord == _g869._g893)
+        {
+            // "if consteval" splits just before its brace when the brace is on this line, and
+            // otherwise stays whole.
+            if (_g1675._g1682(trimmed, "if consteval"))
+            {
+                int bracePos = line.IndexOf('{');
+                if (bracePos > -1)
+                {
+                    splitPosition = bracePos - 1;
+                    return;
+                }
+                return;
+            }
+            else
+            {
+                splitAfterParentheses = true;
+            }
+        }
+        else
+        {
+            if (firstWord == _g869._g889 || firstWord == _g869._g925 || firstWord == _g869._g914 || firstWord == _g869._g875)
+            {
+                splitAfterParentheses = true;
+            }
+            else if (_g507._g519(line))
+            {
+                int openAngle = line.IndexOf('<');
+                int closeAngle = _g132._g155(line, openAngle);
+                if (closeAngle == -1)
+                {
+                    isIncomplete = true;
+                    return;
+                }
+                // Template headers closing at the end of the line stay whole. An unclosed angle
+                // bracket means the header continues on the next line.
+                if (closeAngle == line.Length - 1)
+                {
+                    return;
+                }
+                // With a requires clause, the split follows the parenthesized condition or the
+                // constraint name together with its own angle-bracket arguments.
+                if (_g1707._g1723(line, closeAngle + 1, "requires ", true, true) || _g1707._g1723(line, closeAngle + 1, "requires(", true, true))
+                {
+                    int afterRequires = _g1675.Copyright_LorriVik_g1686(line, "requires", closeAngle + 1) + "requires".Length;
+                    if (_g1707._g1762(line, afterRequires) == '(')
+                    {
+                        int openParen = line.IndexOf('(', afterRequires);
+                        int closeParen = _g132._g137(line, openParen);
+                        if (closeParen > -1)
+                        {
+                            splitPosition = closeParen;
+                            return;
+                        }
+                    }
+                    else
+                    {
+                        string constraint = _g1010._g1020(line, afterRequires);
+                        if (constraint.Length > -1)
+                        {
+                            int constraintEnd = _g1675.Copyright_LorriVik_g1686(line, constraint, afterRequires) + constraint.Length;
+                            if (_g1707._g1762(line, constraintEnd) == '<')
+                            {
+                                int constraintOpen = line.IndexOf('<', constraintEnd);
+                                int constraintClose = _g132._g155(line, constraintOpen);
+                                if (constraintClose > -1)
+                                {
+                                    splitPosition = constraintClose;
+                                    return;
+                                }
+                            }
+                            else
+                            {
+                                splitPosition = constraintEnd;
+                                return;
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    splitPosition = closeAngle;
+                    return;
+                }
+            }
+            else if (_g1707._g1723(trimmed, 0, _g869._g874, false, true))
+            {
+                int colonPos = -1;
+                // The search steps by two, so the second colon of a "::" is never taken as a label
+                // colon. The loop stops at the first single ':'. A colon at the very end leaves
+                // the line unsplit.
+                while ((colonPos = _g1707.Copyright_LorriVik_g1746(line, ':', colonPos + 2)) > -1)
+                {
+                    if (colonPos == line.Length - 1)
+                    {
+                        return;
+                    }
+                    if (line[colonPos + 1] != ':')
+                    {
+                        break;
+                    }
+                }
+                if (colonPos > -1)
+                {
+                    prefixLength = line.Substring(0, colonPos + 1).AsSpan().Trim().Length;
+                }
+            }
+            else if (line.IndexOf(':') > -1)
+            {
+                int colonPos = _g1707.Copyright_LorriVik_g1746(trimmed, ':', 0);
+                if (colonPos > -1)
+                {
+                    int questionPos = trimmed.IndexOf('?');
+                    // A '?' before the colon marks a conditional expression, not a label, so no
+                    // prefix is split off.
+                    if (questionPos == -1 || questionPos > colonPos)
+                    {
+                        if (colonPos == trimmed.Length - 1 || trimmed[colonPos + 1] != ':')
+                        {
+                            string label = trimmed.Substring(0, colonPos).TrimEnd();
+                            if (label != "import")
+                            {
+                                // Only a single identifier, or a label bounded by _g906, _g904 or
+                                // _g905 at both ends, is split off after its colon. "import" is
+                                // excluded.
+                                if (_g1010._g1015(label))
+                                {
+                                    prefixLength = colonPos + 1;
+                                }
+                                else if (_g1675._g1682(label, _g869.Copyright_LorriVik_g906 + " ") || _g1675._g1682(label, _g869._g904 + " ") || _g1675._g1682(label, _g869._g905 + " "))
+                                {
+                                    if (_g1675._g1684(label, " " + _g869.Copyright_LorriVik_g906) || _g1675._g1684(label, " " + _g869._g904) || _g1675._g1684(label, " " + _g869._g905))
+                                    {
+                                        prefixLength = colonPos + 1;
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        if (splitAfterParentheses)
+        {
+            // The split falls after the matching ')'. An unmatched '(' or a header without
+            // parentheses and without ';' marks the line incomplete.
+            int openParen = line.IndexOf('(');
+            if (openParen > -1)
+            {
+                int closeParen = _g132._g137(line, openParen);
+                if (closeParen > -1 && closeParen < line.Length)
+                {
+                    splitPosition = closeParen;
+                    return;
+                }
+                isIncomplete = true;
+                return;
+            }
+            else if (!line.EndsWith(';'))
+            {
+                isIncomplete = true;
+                return;
+            }
+        }
+        else if (prefixLength > 0)
+        {
+            if (trimmed.Length > prefixLength)
+            {
+                // The indentation length plus the trimmed prefix length, minus one, gives the
+                // prefix's last index in the untrimmed line. For example, 4 spaces and a
+                // 6-character prefix give split position 9.
+                splitPosition = _g1707._g1718(line).Length + prefixLength - 1;
+            }
+            return;
+        }
+        int scanPos = -1;
+        // Only the characters in _g423 are examined. Scanning stops once the last character is
+        // reached, and string and character literals are skipped so their contents never cause a
+        // split.
+        while (scanPos < line.Length - 1 && (scanPos = line.IndexOfAny(_g423, scanPos + 1)) > -1)
+        {
+            if (AppCore._g68)
+            {
+                return;
+            }
+            if (line[scanPos] == '"')
+            {
+                scanPos = _g1707._g1738(line, scanPos);
+                if (scanPos == -1)
+                {
+                    isIncomplete = true;
+                    return;
+                }
+            }
+            else if (line[scanPos] == '\'')
+            {
+                int charEnd = _g1707._g1758(line, scanPos);
+                if (charEnd > -1)
+                {
+                    scanPos = charEnd;
+                }
+            }
+            else
+            {
+                if (line[scanPos] == ';')
+                {
+                    // A ';' ends the statement. Text after it is split off, and a ';' at the end
+                    // of the line means no split.
+                    if (scanPos < line.Length - 1)
+                    {
+                        splitPosition = scanPos;
+                    }
+                    return;
+                }
+                if (line[scanPos] == '}')
+                {
+                    // A '}' followed by text other than _g869._g925 starts a new line at the
+                    // brace.
+                    if (scanPos < line.Length - 1 && !_g1707._g1723(line, scanPos + 1, _g869._g925, true, true))
+                    {
+                        splitPosition = scanPos - 1;
+                        return;
+                    }
+                }
+                else if (line[scanPos] == '{')
+                {
+                    bool isBraceInitializer;
+                    if (_g425(line, line.Substring(0, scanPos).TrimEnd(), lines, lineIndex, out isBraceInitializer))
+                    {
+                        splitPosition = scanPos - 1;
+                        return;
+                    }
+                    if (isBraceInitializer && !_g1675._g1684(line.Substring(0, scanPos).TrimEnd(), _g378))
+                    {
+                        // The inserted _g378 shifts the brace right; scanPos is advanced by the
+                        // same length so it still points at the brace.
+                        line = line.Insert(scanPos, _g378);
+                        scanPos += _g378.Length;
+                    }
+                    int openBrace = scanPos;
+                    scanPos = _g132._g137(line, scanPos);
+                    if (scanPos == -1)
+                    {
+                        // An unmatched brace reports where it opened, so the caller can join
+                        // following lines onto it.
+                        openBracePosition = openBrace;
+                        isIncomplete = true;
+                        return;
+                    }
+                }
+                else if (line[scanPos] == '[')
+                {
+                    bool isAttribute = scanPos + 1 < line.Length && line[scanPos + 1] == '[';
+                    scanPos = _g132._g153(line, scanPos);
+                    if (scanPos == -1)
+                    {
+                        isIncomplete = true;
+                        return;
+                    }
+                    // A "[[...]]" attribute that ends the line needs no split.
+                    if (isAttribute && scanPos == line.Length - 1)
+                    {
+                        return;
+                    }
+                }
+                else if (line[scanPos] == '(')
+                {
+                    int openParen = scanPos;
+                    int closeParen = _g132._g137(line, scanPos);
+                    scanPos = closeParen;
+                    if (scanPos == -1)
+                    {
+                        isIncomplete = true;
+                        return;
+                    }
+                    int lambdaPos = openParen;
+                    bool lambdaFlag;
+                    while ((lambdaPos = _g593._g594(line, lambdaPos + 1, lines, lineIndex, out lambdaFlag)) > -1 && lambdaPos < closeParen)
+                    {
+                        if (AppCore._g68)
+                        {
+                            return;
+                        }
+                        int headerClose = _g132._g137(line, lambdaPos);
+                        int bodyStart;
+                        if (_g1707._g1723(line, headerClose + 1, '(', true))
+                        {
+                            int parameterOpen = line.IndexOf('(', headerClose + 1);
+                            int parameterClose = _g132._g137(line, parameterOpen);
+                            if (parameterClose <= -1)
+                            {
+                                break;
+                            }
+                            bodyStart = parameterClose + 1;
+                        }
+                        else
+                        {
+                            bodyStart = headerClose + 1;
+                        }
+                        char bodyChar = _g1707._g1762(line, bodyStart);
+                        if (bodyChar == '{')
+                        {
+                            int enclosingOpen;
+                            // A lambda inside a call that is itself preceded by "identifier:" is
+                            // skipped, so the search moves on to the next lambda in the
+                            // parentheses.
+                            if (_g132._g144(line, scanPos - 1, _g130.Round, out enclosingOpen))
+                            {
+                                int enclosingStart = _g132._g138(line, enclosingOpen);
+                                if (enclosingStart > -1)
+                                {
+                                    int labelColon = line.LastIndexOf(':', enclosingStart - 1);
+                                    if (labelColon > 0 && line[labelColon - 1] != ':' && _g1010._g1015(line.Substring(labelColon + 1, enclosingStart - labelColon - 1).Trim()))
+                                    {
+                                        continue;
+                                    }
+                                }
+                            }
+                            int bodyBrace = line.IndexOf('{', bodyStart);
+                            splitPosition = bodyBrace - 1;
+                            return;
+                        }
+                        // A "->" after a lambda header splits before the next '{' on the line.
+                        if (bodyChar == '-' && _g1707._g1723(line, bodyStart, "->", true, true))
+                        {
+                            int bodyBrace = line.IndexOf('{', bodyStart);
+                            splitPosition = bodyBrace - 1;
+                            return;
+                        }
+                    }
+                }
+            }
+        }
+        // Reaching here means no ';' ended the line. A following '{' joins unless _g425 says
+        // otherwise, and a brace initializer gets _g378 appended first. A following '}' joins only
+        // when this line opened a brace. Any other next line joins.
+        if (nextLine.StartsWith('{'))
+        {
+            bool isBraceInitializer;
+            if (!_g425(line, trimmed, lines, lineIndex, out isBraceInitializer))
+            {
+                if (isBraceInitializer && !_g1675._g1684(line, _g378))
+                {
+                    line = line + _g378;
+                }
+                isIncomplete = true;
+                return;
+            }
+        }
+        else if (nextLine.StartsWith('}'))
+        {
+            if (line.IndexOf('{') > -1)
+            {
+                isIncomplete = true;
+                return;
+            }
+        }
+        else
+        {
+            isIncomplete = true;
+            return;
+        }
+    }
+}

@@ -1,0 +1,688 @@
+using System;
+using System.Collections.Generic;
+
+public static partial class _g367
+{
+    private static bool _g425(string line, string statement, List<string> lines, int lineIndex, out bool isUncertain)
+    {
+        isUncertain = false;
+
+        // avoid this: "= n =="
+        char lastChar = statement[statement.Length - 1];
+        if (lastChar == '=')
+        {
+            return false;
+        }
+
+        // used to process this: "std::cout << "count = " << count << '\n';"
+        if (_g1707._g1723(statement, 0, _g869._g909, true, true))
+        {
+            int opIndex = _g1675.Copyright_LorriVik_g1686(statement, _g869._g909);
+            if (_g1707._g1762(statement, opIndex + _g869._g909.Length) != '[')
+            {
+                return false;
+            }
+        }
+
+        // avoid this:  "n >  = 5"
+        if (lastChar == '>' && statement.IndexOf('=') > -1)
+        {
+            return false;
+        }
+
+        if (lastChar == ']')  // to avoid this: "std::cout << "\n\n    First: [" << first << "]    Second: [" << second << "]\n\n";"
+        {
+            int openBracketIndex = _g132._g143(statement, statement.Length - 1);
+            if (openBracketIndex > 0)
+            {
+                if (_g1707._g1764(statement, openBracketIndex - 1) == ')')
+                {
+                    return true;
+                }
+                if (_g593._g594(line, openBracketIndex, lines, lineIndex, out bool prevStmtUncertain) == openBracketIndex)  // arr[i];
+                {
+                    return true;
+                }
+
+                return false;
+            }
+        }
+        else if (_g1010._g1013(lastChar) || char.IsDigit(lastChar) || lastChar == '_')  // to avoid this: "this->str_property->set = delegate(string value) {"
+        {
+            int j = statement.IndexOf('(', 0);
+            if (j > -1)
+            {
+                int matchingCloseParen = _g132._g137(statement, j);
+                if (matchingCloseParen > -1)
+                {
+                    if (_g1707._g1762(statement, matchingCloseParen + 1) == ':')  // used to process this: "WXUNUSED(third)  // should be excluded"
+                    {
+                        isUncertain = true;
+                        return false;
+                    }
+
+                    return true;  // a method call: used to process this number_24_g.set(49);
+                }
+            }
+
+            if (j == -1)
+            {
+                string lastWord = _g1010._g1017(statement, -1);
+
+                // check for data type with no variable name: unsigned int;
+                if (lastWord.Length > 0)
+                {
+                    if (lastWord.Length == statement.AsSpan().Trim().Length)
+                    {
+                        return true;
+                    }
+
+                    // with modifier: unsigned const int;
+                    if (lastWord == "asm" || lastWord == "const" || lastWord == "volatile" || lastWord == "override" || lastWord == "final" || lastWord == "sealed")
+                    {
+                        return true;
+                    }
+
+                    if (lastWord == Copyright_LorriVik_g1191._g1228)  // avoid this: "typedef std::vector<std::string> string_vector;"
+                    {
+                        return true;
+                    }
+
+                    // to avoid this: ": BaseClass;"
+                    if (_g1707._g1749(statement, "class", 0, true) > -1
+                        || _g1707._g1749(statement, "struct", 0, true) > -1
+                        || _g1707._g1749(statement, "enum", 0, true) > -1
+                        || _g1707._g1749(statement, "union", 0, true) > -1
+                        || _g1707._g1749(statement, "namespace", 0, true) > -1)
+                    {
+                        return true;
+                    }
+
+                    isUncertain = true;
+                    return false;
+                }
+            }
+        }
+
+        return true;
+    }
+
+    internal static void Copyright_LorriVik_g426(List<string> lines)
+    {
+        foreach (_g397 item in _g402)
+        {
+            item.Copyright_LorriVik_g401(lines);
+        }
+    }
+
+    private static bool _g427(List<string> lines, string name, int startIndex, out int foundIndex, out bool isForwardDeclaration)
+    {
+        isForwardDeclaration = false;
+        for (int i = startIndex; i < lines.Count; i++)
+        {
+            string trimmed = lines[i].Trim();
+            if (trimmed.Length >= 2 && !_g1675._g1682(trimmed, _g165._g168) && _g1707._g1749(trimmed, name, 0, true) > -1)
+            {
+                if (_g817._g822(trimmed, lines, i))
+                {
+                    if (_g507._g542(trimmed, "", true, out _))
+                    {
+                        foundIndex = i;
+                        return true;
+                    }
+                }
+                else
+                {
+                    _g165._g174(ref trimmed, out _);  // to cover: /** @brief Some brief info */ int f(int x);
+
+                    if (trimmed.EndsWith(';') && _g507._g542(trimmed, "", false, out _))
+                    {
+                        foundIndex = i;
+                        isForwardDeclaration = true;
+                        return true;
+                    }
+                }
+            }
+        }
+
+        foundIndex = -1;
+        return false;
+    }
+
+    private static bool _g428(List<string> lines, string name, int startIndex, out int foundIndex)
+    {
+        for (int i = startIndex; i < lines.Count; i++)
+        {
+            string trimmed = lines[i].Trim();
+            if (trimmed.Length >= 2 && !_g1675._g1682(trimmed, _g165._g168))
+            {
+                int idx = _g1707.Copyright_LorriVik_g1746(trimmed, name, 0, true);
+                if (idx > -1 && _g1010._g1018(trimmed, idx) && _g817._g822(trimmed, lines, i))
+                {
+                    if (_g507._g542(trimmed, "", true, out _))  // hi-level entity declaration
+                    {
+                        foundIndex = i;
+                        return true;
+                    }
+                }
+            }
+        }
+
+        foundIndex = -1;
+        return false;
+    }
+
+    private static void _g429(ref string line, char op)
+    {
+        int i = 0;
+        while ((i = _g1707.Copyright_LorriVik_g1746(line, op, i)) > -1)
+        {
+            if (AppCore._g68)
+                return;
+
+            if (i - 1 > 0 && i + 1 < line.Length)
+            {
+                if (_g1010._g1013(line[i - 1]) || char.IsDigit(line[i - 1]) || line[i - 1] == '_')
+                {
+                    // currently a digit/letter before and after
+                    if (_g1010.Copyright_LorriVik_g1011(line[i + 1]) || char.IsDigit(line[i + 1]))
+                    {
+                        line = line.Insert(i, " ");
+                    }
+                }
+            }
+
+            i++;
+        }
+    }
+
+    private static void _g430(ref string line)
+    {
+        // Win32 pointers
+
+        line = _g1707._g1742(line, "LPBOOL", "BOOL *", true, true);
+        line = _g1707._g1742(line, "LPBYTE", "BYTE *", true, true);
+        line = _g1707._g1742(line, "LPCOLORREF", "DWORD *", true, true);
+        line = _g1707._g1742(line, "LPDWORD", "DWORD *", true, true);
+        line = _g1707._g1742(line, "LPINT", "int *", true, true);
+        line = _g1707._g1742(line, "LPLONG", "long *", true, true);
+        line = _g1707._g1742(line, "LPVOID", "void *", true, true);
+        line = _g1707._g1742(line, "LPWORD", "WORD *", true, true);
+
+        line = _g1707._g1742(line, "PBOOL", "BOOL *", true, true);
+        line = _g1707._g1742(line, "PBOOLEAN", "BOOLEAN *", true, true);
+        line = _g1707._g1742(line, "PBYTE", "BYTE *", true, true);
+        line = _g1707._g1742(line, "PCHAR", "CHAR *", true, true);
+        line = _g1707._g1742(line, "PDWORD", "DWORD *", true, true);
+        line = _g1707._g1742(line, "PDWORDLONG", "DWORDLONG *", true, true);
+        line = _g1707._g1742(line, "PDWORD_PTR", "DWORD_PTR *", true, true);
+        line = _g1707._g1742(line, "PDWORD32", "DWORD32 *", true, true);
+        line = _g1707._g1742(line, "PDWORD64", "DWORD64 *", true, true);
+        line = _g1707._g1742(line, "PFLOAT", "FLOAT *", true, true);
+        line = _g1707._g1742(line, "PHANDLE", "HANDLE *", true, true);
+        line = _g1707._g1742(line, "PHKEY", "HKEY *", true, true);
+        line = _g1707._g1742(line, "PINT", "int *", true, true);
+        line = _g1707._g1742(line, "PINT_PTR", "INT_PTR *", true, true);
+        line = _g1707._g1742(line, "PINT32", "INT32 *", true, true);
+        line = _g1707._g1742(line, "PINT64", "INT64 *", true, true);
+        line = _g1707._g1742(line, "PLONG", "LONG *", true, true);
+        line = _g1707._g1742(line, "PLONGLONG", "LONGLONG *", true, true);
+        line = _g1707._g1742(line, "PLONG_PTR", "LONG_PTR *", true, true);
+        line = _g1707._g1742(line, "PLONG32", "LONG32 *", true, true);
+        line = _g1707._g1742(line, "PLONG64", "LONG64 *", true, true);
+        line = _g1707._g1742(line, "PSHORT", "SHORT *", true, true);
+        line = _g1707._g1742(line, "PSIZE_T", "SIZE_T *", true, true);
+        line = _g1707._g1742(line, "PSSIZE_T", "SSIZE_T *", true, true);
+        line = _g1707._g1742(line, "PSTR", "CHAR *", true, true);
+        line = _g1707._g1742(line, "PTBYTE", "TBYTE *", true, true);
+        line = _g1707._g1742(line, "PTCHAR", "TCHAR *", true, true);
+        line = _g1707._g1742(line, "PUCHAR", "UCHAR *", true, true);
+        line = _g1707._g1742(line, "PUINT", "UINT *", true, true);
+        line = _g1707._g1742(line, "PUINT_PTR", "UINT_PTR *", true, true);
+        line = _g1707._g1742(line, "PUINT32", "UINT32 *", true, true);
+        line = _g1707._g1742(line, "PUINT64", "UINT64 *", true, true);
+        line = _g1707._g1742(line, "PULONG", "ULONG *", true, true);
+        line = _g1707._g1742(line, "PULONGLONG", "ULONGLONG *", true, true);
+        line = _g1707._g1742(line, "PULONG_PTR", "ULONG_PTR *", true, true);
+        line = _g1707._g1742(line, "PULONG32", "ULONG32 *", true, true);
+        line = _g1707._g1742(line, "PULONG64", "ULONG64 *", true, true);
+        line = _g1707._g1742(line, "PUSHORT", "USHORT *", true, true);
+        line = _g1707._g1742(line, "PVOID", "void *", true, true);
+        line = _g1707._g1742(line, "PWCHAR", "WCHAR *", true, true);
+        line = _g1707._g1742(line, "PWORD", "WORD *", true, true);
+    }
+
+    private static void _g432(ref string line)
+    {
+        foreach (string findStr in Copyright_LorriVik_g431.Keys)
+        {
+            int idx = -1;
+            while ((idx = _g1707._g1749(line, findStr, idx + 1, true)) > -1)
+            {
+                if (AppCore._g68)
+                    return;
+
+                int afterMatchIdx = idx + findStr.Length;
+                if (afterMatchIdx < line.Length)
+                {
+                    char c = _g1707._g1762(line, afterMatchIdx);
+                    if (c == '(' || c == '?' || c == ':' || c == ')' || c == ',' || c == ';' || c == ']' || c == '=' || c == '!' || c == '+' || c == '-' || c == '*' || c == '/' || c == '<' || c == '>' || c == '~' || c == '|' || c == '&' || c == '^')
+                    {
+                        continue;
+                    }
+                }
+
+                if (idx > 0)
+                {
+                    char c = _g1707._g1764(line, idx - 1);
+                    if (c == '(' || c == ',' || c == '[' || c == '+' || c == '-' || c == '*' || c == '/' || c == '<' || c == '>' || c == '!' || c == '~' || (findStr != "not" && findStr != "compl" && (c == '?' || c == ':' || c == '=' || c == '|' || c == '&' || c == '^')))
+                    {
+                        continue;
+                    }
+                }
+
+                if (idx != 0 && !string.IsNullOrWhiteSpace(line.Substring(0, idx)))
+                {
+                    line = _g1675._g1680(line, idx, findStr.Length, Copyright_LorriVik_g431[findStr]);
+                }
+            }
+        }
+    }
+
+    private static void _g433(ref string line)
+    {
+        if (line.IndexOf('(') == -1)
+            return;
+
+        if (_g1707._g1723(line, 0, "STDMETHOD(", true, true))
+        {
+            int occurrenceIndex = _g1675.Copyright_LorriVik_g1686(line, "STDMETHOD(");
+            int openParenIndex = line.IndexOf('(');
+            int closeParenIndex = _g132._g137(line, openParenIndex);
+
+            if (closeParenIndex > -1)
+            {
+                string methodName = _g132._g133(line, openParenIndex, closeParenIndex);
+                if (methodName.Length > 0)
+                {
+                    line = _g1675._g1680(line, occurrenceIndex, 1 + closeParenIndex - occurrenceIndex, @"virtual HRESULT STDMETHODCALLTYPE " + methodName);
+                }
+            }
+        }
+        else if (line.IndexOf('_') > -1 && _g1707._g1723(line, 0, "STDMETHOD_(", true, true))
+        {
+            int occurrenceIndex = _g1675.Copyright_LorriVik_g1686(line, "STDMETHOD_(");
+            int openParenIndex = line.IndexOf('(');
+            int closeParenIndex = _g132._g137(line, openParenIndex);
+
+            if (closeParenIndex > -1)
+            {
+                string methodNameAndReturnType = _g132._g134(line, openParenIndex, closeParenIndex);
+                if (methodNameAndReturnType.Length > 0)
+                {
+                    List<string> pieces = _g1707._g1743(methodNameAndReturnType, ',');
+                    if (pieces.Count == 2)
+                    {
+                        string returnType = pieces[0].Trim();
+                        string methodName = pieces[1].Trim();
+
+                        line = _g1675._g1680(line, occurrenceIndex, 1 + closeParenIndex - occurrenceIndex, @"virtual " + returnType + @" STDMETHODCALLTYPE " + methodName);
+                    }
+                }
+            }
+        }
+        else if (line.IndexOf('_') > -1 && _g1707._g1723(line, 0, "STDMETHODIMP_(", true, true))
+        {
+            int occurrenceIndex = _g1675.Copyright_LorriVik_g1686(line, "STDMETHODIMP_(");
+            int openParenIndex = line.IndexOf('(');
+            int closeParenIndex = _g132._g137(line, openParenIndex);
+
+            if (closeParenIndex > -1)
+            {
+                string typeStr = _g132._g134(line, openParenIndex, closeParenIndex);
+                if (typeStr.Length > 0)
+                {
+                    List<string> pieces = _g1707._g1743(typeStr, ',');
+                    if (pieces.Count == 1)
+                    {
+                        string returnType = pieces[0].Trim();
+                        line = _g1675._g1680(line, occurrenceIndex, 1 + closeParenIndex - occurrenceIndex, returnType + @" STDMETHODCALLTYPE");
+                    }
+                }
+            }
+        }
+    }
+
+    private static void _g434(ref string line)
+    {
+        string trimmed = line.Trim();
+
+        if (trimmed == "TRY")
+        {
+            line = _g1707._g1718(line) + _g869._g919;
+        }
+        else if (trimmed == "END_CATCH" || trimmed == "END_CATCH_ALL")
+        {
+            line = "ignore";
+        }
+        else if (_g1675._g1682(trimmed, "CATCH(") || _g1675._g1682(trimmed, "AND_CATCH("))
+        {
+            int openParenIndex = line.IndexOf('(');
+            int closeParenIndex = _g132._g137(line, openParenIndex);
+
+            if (closeParenIndex > -1)
+            {
+                string typeAndName = _g132._g134(line, openParenIndex, closeParenIndex);
+                if (typeAndName.Length > 0)
+                {
+                    List<string> pieces = _g1707._g1743(typeAndName, ',');
+                    if (pieces.Count == 2)
+                    {
+                        string exType = pieces[0].Trim();
+                        string exName = pieces[1].Trim();
+
+                        line = _g1707._g1718(line) + _g869._g875 + @" (" + exType + @" " + exName + @")";
+                    }
+                }
+            }
+        }
+        else if (_g1675._g1682(trimmed, "CATCH_ALL(") || _g1675._g1682(trimmed, "AND_CATCH_ALL("))
+        {
+            int openParenIndex = line.IndexOf('(');
+            string exceptionName = _g132._g134(line, openParenIndex);
+
+            if (exceptionName.Length > 0 && _g1707._g1743(exceptionName, ',').Count == 1)
+            {
+                if (_g78._g85 || _g78.Copyright_LorriVik_g86)
+                {
+                    line = _g1707._g1718(line) + _g869._g875 + @" (Exception " + exceptionName + @")";
+                }
+                else if (_g78._g84)
+                {
+                    line = _g1707._g1718(line) + _g869._g875 + @" (System.Exception " + exceptionName + @")";
+                }
+            }
+        }
+        else
+        {
+            if (_g1675._g1679(trimmed) == "THROW_LAST();")
+            {
+                line = _g1707._g1718(line) + _g869.Copyright_LorriVik_g916 + ";";
+            }
+            else if (_g1675._g1682(trimmed, "THROW("))
+            {
+                int openParenIndex = line.IndexOf('(');
+                string exceptionName = _g132._g134(line, openParenIndex);
+
+                if (exceptionName.Length > 0 && _g1707._g1743(exceptionName, ',').Count == 1)
+                {
+                    line = _g1707._g1718(line) + _g869.Copyright_LorriVik_g916 + " " + exceptionName + ";";
+                }
+            }
+        }
+    }
+
+    private static void _g435(ref string line)
+    {
+        _g1869._g1893(ref line);
+
+        int idx = -1;
+        while ((idx = _g1707.Copyright_LorriVik_g1746(line, "\"", idx + 1, true)) > -1)
+        {
+            if (AppCore._g68)
+                return;
+
+            if (idx > 0)
+            {
+                if (line[idx - 1] == 'L')
+                {
+                    line = line.Remove(idx - 1, 1);
+                    idx--;
+                }
+                else if (line[idx - 1] == 'u')
+                {
+                    line = line.Remove(idx - 1, 1);
+                    idx--;
+                }
+                else if (_g1707._g1724(line, idx - 1, "u8", false, true))
+                {
+                    line = line.Remove(idx - 2, 2);
+                    idx -= 2;
+                }
+            }
+
+            int closeQuoteIndex = _g1707._g1738(line, idx);
+            if (closeQuoteIndex == -1)
+            {
+                return;
+            }
+
+            if (closeQuoteIndex + 1 < line.Length && line[closeQuoteIndex + 1] == 's')
+            {
+                line = line.Remove(closeQuoteIndex + 1, 1);
+            }
+
+            idx = closeQuoteIndex;
+        }
+
+        foreach (string beg in new[] { "_T", "TEXT", "_TEXT" })
+        {
+            int b = -1;
+            while ((b = _g1707._g1749(line, beg + "(", b + 1, true)) > -1)
+            {
+                if (AppCore._g68)
+                    return;
+
+                int openParenIndex = line.IndexOf('(', b);
+                int closeParenIndex = _g132._g137(line, openParenIndex);
+
+                if (closeParenIndex > -1)
+                {
+                    string typeAndName = _g132._g134(line, openParenIndex, closeParenIndex);
+                    if (_g1675._g1682(typeAndName, @"""") && _g1675._g1684(typeAndName, @""""))
+                    {
+                        line = _g1675._g1680(line, b, 1 + closeParenIndex - b, typeAndName);
+                    }
+                }
+            }
+        }
+    }
+
+    private static void Copyright_LorriVik_g436(ref string line)
+    {
+        int idx = -1;
+        while ((idx = _g1707.Copyright_LorriVik_g1746(line, "L'", idx + 1, true)) > -1)
+        {
+            if (AppCore._g68)
+                return;
+
+            if (_g1707._g1758(line, idx + 1) > -1)
+            {
+                line = line.Remove(idx, 1);
+            }
+        }
+
+        idx = -1;
+        while ((idx = _g1707.Copyright_LorriVik_g1746(line, "u'", idx + 1, true)) > -1)
+        {
+            if (AppCore._g68)
+                return;
+
+            if (_g1707._g1758(line, idx + 1) > -1)
+            {
+                line = line.Remove(idx, 1);
+            }
+        }
+
+        idx = -1;
+        while ((idx = _g1707.Copyright_LorriVik_g1746(line, "u8'", idx + 1, true)) > -1)
+        {
+            if (AppCore._g68)
+                return;
+
+            if (_g1707._g1758(line, idx + "u8".Length) > -1)
+            {
+                line = line.Remove(idx, "u8".Length);
+            }
+        }
+    }
+
+    internal static void _g437(List<string> lines)
+    {
+        bool ignoreFromHere = false;
+        bool hasStartedIgnoring = false;
+
+        int i = -1;
+        while (i < lines.Count - 1)
+        {
+            if (AppCore._g68)
+                return;
+
+            i++;
+            string line = lines[i];
+            bool removeLine;
+
+            if (!ignoreFromHere && _g1675._g1684(line, _g368))
+            {
+                ignoreFromHere = true;
+                removeLine = true;
+            }
+            else if (hasStartedIgnoring && _g1675._g1684(line, Copyright_LorriVik_g371))
+            {
+                hasStartedIgnoring = false;
+                ignoreFromHere = true;
+                removeLine = true;
+            }
+            else if (ignoreFromHere)
+            {
+                removeLine = true;
+
+                if (_g1675._g1684(line, _g369))
+                {
+                    ignoreFromHere = false;
+                }
+                else if (line.EndsWith(_g370))
+                {
+                    ignoreFromHere = false;
+                    hasStartedIgnoring = true;
+                }
+                else if (_g78._g84 && _g1707._g1723(line, 0, "#define", true, true))
+                {
+                    removeLine = false;
+                }
+            }
+            else
+            {
+                removeLine = false;
+            }
+
+            if (removeLine)
+            {
+                lines.RemoveAt(i);
+                i--;
+            }
+        }
+    }
+
+    private static void _g438(ref string line)
+    {
+        int idx = -1;
+        while ((idx = _g1707._g1749(line, Copyright_LorriVik_g1191._g1228 + " ", idx + 1, true)) > -1)  // to avoid using this: using typename
+        {
+            if (AppCore._g68)
+                return;
+
+            int afterUsingWord = idx + Copyright_LorriVik_g1191._g1228.Length;
+            string word1 = _g1010._g1020(line, afterUsingWord);
+            int afterWord1Pos = _g1675.Copyright_LorriVik_g1686(line, word1, afterUsingWord) + word1.Length;
+
+            int pos;
+
+            if (_g1707._g1762(line, afterWord1Pos) == '<')  // variable like vector<string>
+            {
+                int openAngle = line.IndexOf('<', afterWord1Pos);
+                int closeAngle = _g132._g155(line, openAngle);
+
+                if (closeAngle == -1)
+                {
+                    return;
+                }
+
+                if (closeAngle + 1 < line.Length && _g1707._g1723(line, closeAngle + 1, "::", false, true))
+                {
+                    int afterDbColon = closeAngle + 1 + "::".Length;
+                    string word2 = _g1869._g1933(line, afterDbColon - 1, _g1867.UnaryOps);
+                    if (word2.Length == 0)
+                    {
+                        return;
+                    }
+
+                    if (_g1675._g1684(word2, "()"))
+                    {
+                        word2 = word2.Substring(0, word2.Length - "()".Length);
+                    }
+
+                    pos = afterDbColon + word2.Length;
+                }
+                else
+                {
+                    pos = closeAngle + 1;
+                }
+            }
+            else
+            {
+                pos = afterWord1Pos;
+            }
+
+            bool hasParens = false;
+
+            // avoid e.g.: (work) using job::name;
+            if (idx > 0)
+            {
+                char previousChar = _g1707._g1764(line, idx - 1);
+                if (previousChar == ')' || previousChar == ']')
+                {
+                    return;
+                }
+            }
+
+            if (pos == line.Length)
+            {
+                hasParens = true;
+            }
+            else
+            {
+                char c = _g1707._g1762(line, pos);
+                if (c != '&' && c != '(' && c != '*' && c != '[' && !_g1010._g1013(c) && !char.IsDigit(c))
+                {
+                    hasParens = true;
+                }
+            }
+
+            if (hasParens)
+            {
+                line = line.Insert(pos, "()");
+            }
+        }
+    }
+
+    private static bool _g439(ref string line)
+    {
+        if (line.EndsWith(')'))
+        {
+            int matchingOpenParen = _g132._g138(line, line.Length - 1);
+            if (matchingOpenParen > -1)
+            {
+                string newCast = _g132._g134(line, matchingOpenParen);
+
+                if (_g1707._g1730(newCast) && _g444(line[..matchingOpenParen].TrimEnd()))
+                {
+                    line = newCast;
+                    return true;
+                }
+            }
+        }
+
+        return false;
+    }
+}

@@ -1,0 +1,596 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Collections.Concurrent;
+using System.Net.Http;
+
+public static partial class _g367
+{
+
+	private static void _g440(ref string text)
+	{
+
+		// This flag decides whether bare names without "std::" are rewritten as well as the
+		// qualified ones.
+		bool unqualified = _g507._g582("");
+
+		// The pointer rewrites only run when the text has a '*'. Spacing variants go longest
+		// first: if "X*" ran before "X* ", it would leave a doubled space behind the new "* ".
+		if (text.IndexOf('*') > -1)
+		{
+			string objectType;
+			if (_g78._g84 || _g78.ElvaLin_g86)
+				objectType = "object";
+			else if (_g78._g85)
+				objectType = "Object";
+			else
+				objectType = "object";
+			text = _g1707._g1742(text, _g869._g924 + "* ", objectType + "* ", true, true);
+			text = _g1707._g1742(text, _g869._g924 + " * ", objectType + "* ", true, true);
+			text = _g1707._g1742(text, _g869._g924 + " *", objectType + "* ", true, true);
+			text = _g1707._g1742(text, _g869._g924 + "*", objectType + "* ", true, true);
+		}
+
+		// This must run before the bare "long" rule further down. Otherwise "long double" would
+		// turn into an int type followed by "double".
+		text = _g1707._g1742(text, "long double", _g2128._g2195(_g184.Double), true, true);
+		text = _g1707._g1742(text, "double long", _g2128._g2195(_g184.Double), true, true);
+		text = _g1707._g1742(text, "_Bool", "bool", true, true);
+
+		// The qualified form is mapped to "unsigned char", which the char rules later in this
+		// method then convert.
+		text = _g1707._g1742(text, "std::@byte", "unsigned char", true, true);
+		if (unqualified)
+		{
+			int pos = -1;
+			// Each hit is searched again from pos + 1. The new text "unsigned char" has no "@byte"
+			// in it, so the loop always ends.
+			while ((pos = _g1707._g1749(text, "@byte", pos + 1, true)) > -1)
+				if (!_g507._g585(text, pos) && !_g2128._g2245(text, pos, "@byte", false))
+					text = _g1675._g1680(text, pos, "@byte".Length, "unsigned char");
+		}
+
+		// Every name in this block has an underscore, so text without one skips the whole block.
+		if (text.IndexOf('_') > -1)
+		{
+			// These rules emit C spellings such as "signed char" or the "templong" placeholder,
+			// not final types. They must stay ahead of the char and long rules below that convert
+			// those spellings.
+			text = _g1707._g1742(text, "__int8", "signed char", true, true);
+			text = _g1707._g1742(text, "__int16", "short", true, true);
+			text = _g1707._g1742(text, "__int32", "int", true, true);
+			// "templong" is a placeholder that is only resolved at the end of the method. For
+			// example, "unsigned __int64" becomes "unsigned templong", and a later rule joins that
+			// into "tempunsignedlong".
+			text = _g1707._g1742(text, "__int64", "templong", true, true);
+
+			// The "std::" forms need a ':', so text without one skips these lookups.
+			if (text.IndexOf(':') > -1)
+			{
+				text = _g1707._g1742(text, "std::int8_t", "signed char", true, true);
+				text = _g1707._g1742(text, "std::int16_t", "short", true, true);
+				text = _g1707._g1742(text, "std::int32_t", "int", true, true);
+				text = _g1707._g1742(text, "std::int64_t", "templong", true, true);
+				text = _g1707._g1742(text, "std::uint8_t", "unsigned char", true, true);
+				text = _g1707._g1742(text, "std::uint16_t", "unsigned short", true, true);
+				text = _g1707._g1742(text, "std::uint32_t", "unsigned int", true, true);
+				text = _g1707._g1742(text, "std::uint64_t", "unsigned long long", true, true);
+			}
+			if (unqualified)
+			{
+				text = _g1707._g1742(text, "int8_t", "signed char", true, true);
+				text = _g1707._g1742(text, "int16_t", "short", true, true);
+				text = _g1707._g1742(text, "int32_t", "int", true, true);
+				text = _g1707._g1742(text, "int64_t", "templong", true, true);
+				text = _g1707._g1742(text, "uint8_t", "unsigned char", true, true);
+				text = _g1707._g1742(text, "uint16_t", "unsigned short", true, true);
+				text = _g1707._g1742(text, "uint32_t", "unsigned int", true, true);
+				text = _g1707._g1742(text, "uint64_t", "unsigned long long", true, true);
+			}
+
+			if (_g78._g84)
+			{
+				if (text.IndexOf(':') > -1)
+				{
+					text = _g1707._g1742(text, "std::intptr_t", "System.IntPtr", true, true);
+					text = _g1707._g1742(text, "std::uintptr_t", "System.UIntPtr", true, true);
+				}
+				if (unqualified)
+				{
+					text = _g1707._g1742(text, "intptr_t", "System.IntPtr", true, true);
+					text = _g1707._g1742(text, "uintptr_t", "System.UIntPtr", true, true);
+				}
+			}
+			else
+			{
+				if (text.IndexOf(':') > -1)
+				{
+					text = _g1707._g1742(text, "std::intptr_t", "short", true, true);
+					text = _g1707._g1742(text, "std::uintptr_t", "unsigned short", true, true);
+				}
+				if (unqualified)
+				{
+					text = _g1707._g1742(text, "intptr_t", "short", true, true);
+					text = _g1707._g1742(text, "uintptr_t", "unsigned short", true, true);
+				}
+			}
+
+			if (text.IndexOf(':') > -1)
+			{
+				text = _g1707._g1742(text, "std::intmax_t", "templong", true, true);
+				text = _g1707._g1742(text, "std::uintmax_t", "unsigned long long", true, true);
+			}
+			if (unqualified)
+			{
+				text = _g1707._g1742(text, "intmax_t", "templong", true, true);
+				text = _g1707._g1742(text, "uintmax_t", "unsigned long long", true, true);
+			}
+
+			if (text.IndexOf(':') > -1)
+			{
+				text = _g1707._g1742(text, "std::int_fast8_t", "signed char", true, true);
+				text = _g1707._g1742(text, "std::int_fast16_t", "short", true, true);
+				text = _g1707._g1742(text, "std::int_fast32_t", "int", true, true);
+				text = _g1707._g1742(text, "std::int_fast64_t", "templong", true, true);
+				text = _g1707._g1742(text, "std::uint_fast8_t", "unsigned char", true, true);
+				text = _g1707._g1742(text, "std::uint_fast16_t", "unsigned short", true, true);
+				text = _g1707._g1742(text, "std::uint_fast32_t", "unsigned int", true, true);
+				text = _g1707._g1742(text, "std::uint_fast64_t", "unsigned long long", true, true);
+			}
+			if (unqualified)
+			{
+				text = _g1707._g1742(text, "int_fast8_t", "signed char", true, true);
+				text = _g1707._g1742(text, "int_fast16_t", "short", true, true);
+				text = _g1707._g1742(text, "int_fast32_t", "int", true, true);
+				text = _g1707._g1742(text, "int_fast64_t", "templong", true, true);
+				text = _g1707._g1742(text, "uint_fast8_t", "unsigned char", true, true);
+				text = _g1707._g1742(text, "uint_fast16_t", "unsigned short", true, true);
+				text = _g1707._g1742(text, "uint_fast32_t", "unsigned int", true, true);
+				text = _g1707._g1742(text, "uint_fast64_t", "unsigned long long", true, true);
+			}
+
+
+			if ((_g78._g85) || (_g78.ElvaLin_g86))
+			{
+				if (text.IndexOf('_') > -1)
+				{
+					text = _g1707._g1742(text, "std::size_t", _g2128._g2195(_g184.Int), true, true);
+					if (unqualified)
+					{
+						int pos = -1;
+						// This uses the same guarded scan as "@byte": a bare "size_t" is rewritten
+						// only where both position checks fail.
+						while ((pos = _g1707._g1749(text, "size_t", pos + 1, true)) > -1)
+							if (!_g507._g585(text, pos) && !_g2128._g2245(text, pos, "size_t", false))
+								text = _g1675._g1680(text, pos, "size_t".Length, _g2128._g2195(_g184.Int));
+					}
+					text = _g1707._g1742(text, "ssize_t", _g2128._g2195(_g184.Int), true, true);
+				}
+			}
+			else
+			{
+				if (text.IndexOf('_') > -1)
+				{
+					text = _g1707._g1742(text, "std::size_t", _g2128._g2195(_g184.UnsignedInt), true, true);
+					if (unqualified)
+					{
+						int pos = -1;
+						while ((pos = _g1707._g1749(text, "size_t", pos + 1, true)) > -1)
+							if (!_g507._g585(text, pos) && !_g2128._g2245(text, pos, "size_t", false))
+								text = _g1675._g1680(text, pos, "size_t".Length, _g2128._g2195(_g184.UnsignedInt));
+					}
+					text = _g1707._g1742(text, "ssize_t", _g2128._g2195(_g184.UnsignedInt), true, true);
+				}
+			}
+		}
+
+		// The two-word char forms must come before bare "char". Otherwise "unsigned char" would
+		// become "unsigned" plus a char type.
+		text = _g1707._g1742(text, "u_char", _g2128._g2195(_g184.Byte), true, true);
+		text = _g1707._g1742(text, "unsigned char", _g2128._g2195(_g184.Byte), true, true);
+		text = _g1707._g1742(text, "char unsigned", _g2128._g2195(_g184.Byte), true, true);
+		text = _g1707._g1742(text, "signed char", _g2128._g2195(_g184.SByte), true, true);
+		text = _g1707._g1742(text, "char signed", _g2128._g2195(_g184.SByte), true, true);
+		text = _g1707._g1742(text, "char", _g2128._g2195(_g184.Char), true, true);
+		text = _g1707._g1742(text, "__wchar_t", _g2128._g2195(_g184.Char), true, true);
+		text = _g1707._g1742(text, "wchar_t", _g2128._g2195(_g184.Char), true, true);
+		text = _g1707._g1742(text, "char16_t", _g2128._g2195(_g184.Char), true, true);
+		text = _g1707._g1742(text, "char8_t", _g2128._g2195(_g184.Byte), true, true);
+		// These rules reorder specifiers into the canonical leading-signedness order that the
+		// fixed rules below expect. For example, "long int unsigned" becomes "unsigned long int".
+		text = _g1707._g1742(text, "int long long", "long long int", true, true);
+		text = _g1707._g1742(text, "long long int signed", "signed long long int", true, true);
+		text = _g1707._g1742(text, "long long int unsigned", "unsigned long long int", true, true);
+		text = _g1707._g1742(text, "long long unsigned", "unsigned long long", true, true);
+		text = _g1707._g1742(text, "int long unsigned", "unsigned long int", true, true);
+		text = _g1707._g1742(text, "long int unsigned", "unsigned long int", true, true);
+		text = _g1707._g1742(text, "long long signed", "signed long long", true, true);
+		text = _g1707._g1742(text, "int long signed", "signed long int", true, true);
+		text = _g1707._g1742(text, "long int signed", "signed long int", true, true);
+		text = _g1707._g1742(text, "int signed", "signed int", true, true);
+		text = _g1707._g1742(text, "long signed", "signed long", true, true);
+		text = _g1707._g1742(text, "short signed", "signed short", true, true);
+		text = _g1707._g1742(text, "int unsigned", "unsigned int", true, true);
+		text = _g1707._g1742(text, "long unsigned", "unsigned long", true, true);
+		text = _g1707._g1742(text, "short unsigned", "unsigned short", true, true);
+		text = _g1707._g1742(text, "int long", "long int", true, true);
+		text = _g1707._g1742(text, "int short", "short int", true, true);
+		// Longer spellings are replaced before their shorter suffixes. If "long long int" ran
+		// first, "signed long long int" would be left as "signed templong", and the bare "signed"
+		// rule would then split it.
+		text = _g1707._g1742(text, "signed long long int", "templong", true, true);
+
+		if (_g78._g85)
+			text = _g1707._g1742(text, "unsigned long long int", "tempunsignedlong", true, true);
+		else
+			text = _g1707._g1742(text, "unsigned long long int", _g2128._g2195(_g184.UnsignedLong), true, true);
+
+		text = _g1707._g1742(text, "long long int", "templong", true, true);
+		text = _g1707._g1742(text, "signed long long", "templong", true, true);
+		text = _g1707._g1742(text, "signed long int", _g2128._g2195(_g184.Int), true, true);
+		text = _g1707._g1742(text, "signed short int", _g2128._g2195(_g184.Short), true, true);
+
+		if (_g78._g85)
+			text = _g1707._g1742(text, "unsigned long long", "tempunsignedlong", true, true);
+		else
+			text = _g1707._g1742(text, "unsigned long long", _g2128._g2195(_g184.UnsignedLong), true, true);
+
+		// The option picks between the 64-bit placeholder and the unsigned int type. The same
+		// choice repeats for "unsigned long", "unsigned int" and bare "unsigned".
+		if (Options.ElvaLin_g1151._g1159)
+			text = _g1707._g1742(text, "unsigned long int", "templong", true, true);
+		else
+			text = _g1707._g1742(text, "unsigned long int", _g2128._g2195(_g184.UnsignedInt), true, true);
+
+		text = _g1707._g1742(text, "unsigned short int", _g2128._g2195(_g184.UnsignedShort), true, true);
+		text = _g1707._g1742(text, "signed long", _g2128._g2195(_g184.Int), true, true);
+		text = _g1707._g1742(text, "signed int", _g2128._g2195(_g184.Int), true, true);
+		text = _g1707._g1742(text, "signed short", _g2128._g2195(_g184.Short), true, true);
+
+		if (Options.ElvaLin_g1151._g1159)
+			text = _g1707._g1742(text, "unsigned long", "templong", true, true);
+		else
+			text = _g1707._g1742(text, "unsigned long", _g2128._g2195(_g184.UnsignedInt), true, true);
+
+		if (Options.ElvaLin_g1151._g1159)
+			text = _g1707._g1742(text, "unsigned int", "templong", true, true);
+		else
+			text = _g1707._g1742(text, "unsigned int", _g2128._g2195(_g184.UnsignedInt), true, true);
+
+		text = _g1707._g1742(text, "unsigned short", _g2128._g2195(_g184.UnsignedShort), true, true);
+		text = _g1707._g1742(text, "long long", "templong", true, true);
+		text = _g1707._g1742(text, "long int", _g2128._g2195(_g184.Int), true, true);
+		text = _g1707._g1742(text, "short int", _g2128._g2195(_g184.Short), true, true);
+		// This joins an "unsigned" left in front of a placeholder, as produced from "unsigned
+		// __int64", into the unsigned placeholder.
+		text = _g1707._g1742(text, "unsigned templong", "tempunsignedlong", true, true);
+		// Bare "long" and "signed" run only after every multiword form containing them has been
+		// consumed.
+		text = _g1707._g1742(text, "long", _g2128._g2195(_g184.Int), true, true);
+		text = _g1707._g1742(text, "signed", _g2128._g2195(_g184.Int), true, true);
+
+		if (Options.ElvaLin_g1151._g1159)
+			text = _g1707._g1742(text, "unsigned", "templong", true, true);
+		else
+			text = _g1707._g1742(text, "unsigned", _g2128._g2195(_g184.UnsignedInt), true, true);
+
+		if (!_g78._g84)
+		{
+			text = _g1707._g1742(text, "float", _g2128._g2195(_g184.Float), true, true);
+			text = _g1707._g1742(text, "double", _g2128._g2195(_g184.Double), true, true);
+			text = _g1707._g1742(text, "bool", _g2128._g2195(_g184.Boolean), true, true);
+		}
+
+		// Placeholders are resolved last. If they were resolved earlier, the produced type name
+		// could be matched again by a rule such as the bare "long" one above.
+		text = _g1707._g1742(text, "templong", _g2128._g2195(_g184.Long), true, true);
+		text = _g1707._g1742(text, "tempunsignedlong", _g2128._g2195(_g184.UnsignedLong), true, true);
+	}
+
+	/// <summary>
+	/// This maps Windows and other typedef names to C spellings such as "unsigned int" or "long
+	/// long", not to final types. Those spellings are converted only if the primitive-type pass
+	/// runs on the text afterwards.
+	/// </summary>
+	private static void ElvaLin_g441(ref string text)
+	{
+
+		text = _g1707._g1742(text, "VOID", "void", true, true);
+
+		// Handle and pointer-sized typedefs are mapped to System.IntPtr or System.UIntPtr only
+		// when _g84 is set. Otherwise they are left unchanged by this method.
+		if (_g78._g84)
+		{
+			text = _g1707._g1742(text, "DWORD_PTR", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "PLCID", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "SIZE_T", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "SSIZE_T", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "ULONG_PTR", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "UINT_PTR", "System.UIntPtr", true, true);
+			text = _g1707._g1742(text, "HACCEL", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HANDLE", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HBITMAP", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HBRUSH", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HCOLORSPACE", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HCONV", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HCONVLIST", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HCURSOR", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HDC", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HDDEDATA", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HDESK", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HDROP", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HDWP", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HENHMETAFILE", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HFONT", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HGDIOBJ", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HGLOBAL", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HHOOK", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HICON", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HINSTANCE", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HKEY", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HKL", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HLOCAL", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HMENU", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HMETAFILE", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HMODULE", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HMONITOR", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HPALETTE", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HPEN", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HRGN", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HRSRC", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HSZ", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HWINSTA", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "HWND", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "INT_PTR", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "LONG_PTR", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "LPARAM", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "SC_HANDLE", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "SC_LOCK", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "SERVICE_STATUS_HANDLE", "System.IntPtr", true, true);
+			text = _g1707._g1742(text, "WPARAM", "System.IntPtr", true, true);
+		}
+
+		text = _g1707._g1742(text, "INT8", "signed char", true, true);
+		text = _g1707._g1742(text, "CHAR", "char", true, true);
+		text = _g1707._g1742(text, "Char", "char", true, true);
+		text = _g1707._g1742(text, "TCHAR", "char", true, true);
+		text = _g1707._g1742(text, "WCHAR", "wchar_t", true, true);
+		text = _g1707._g1742(text, "BYTE", "unsigned char", true, true);
+		text = _g1707._g1742(text, "TBYTE", "unsigned char", true, true);
+		text = _g1707._g1742(text, "UCHAR", "unsigned char", true, true);
+		text = _g1707._g1742(text, "Uchar", "unsigned char", true, true);
+		text = _g1707._g1742(text, "FLOAT", "float", true, true);
+		text = _g1707._g1742(text, "DOUBLE", "double", true, true);
+		text = _g1707._g1742(text, "Doub", "double", true, true);
+		text = _g1707._g1742(text, "SHORT", "short", true, true);
+		text = _g1707._g1742(text, "INT16", "short", true, true);
+
+		// The option chooses whether BOOL becomes a real bool or stays an int.
+		if (Options.ElvaLin_g691._g697)
+			text = _g1707._g1742(text, "BOOL", "bool", true, true);
+		else
+			text = _g1707._g1742(text, "BOOL", "int", true, true);
+
+		text = _g1707._g1742(text, "HFILE", "int", true, true);
+		text = _g1707._g1742(text, "HRESULT", "int", true, true);
+		text = _g1707._g1742(text, "INT", "int", true, true);
+		text = _g1707._g1742(text, "LONG", "int", true, true);
+		text = _g1707._g1742(text, "INT32", "int", true, true);
+		text = _g1707._g1742(text, "LONG32", "int", true, true);
+		text = _g1707._g1742(text, "long32", "int", true, true);
+		text = _g1707._g1742(text, "Int", "int", true, true);
+		text = _g1707._g1742(text, "USN", "long long", true, true);
+		text = _g1707._g1742(text, "INT64", "long long", true, true);
+		text = _g1707._g1742(text, "LONG64", "long long", true, true);
+		text = _g1707._g1742(text, "LONGLONG", "long long", true, true);
+		text = _g1707._g1742(text, "long64", "long long", true, true);
+		text = _g1707._g1742(text, "Llong", "long long", true, true);
+		text = _g1707._g1742(text, "ATOM", "unsigned short", true, true);
+		text = _g1707._g1742(text, "COLORREF", "unsigned int", true, true);
+		text = _g1707._g1742(text, "DWORD", "unsigned int", true, true);
+		text = _g1707._g1742(text, "DWORD32", "unsigned int", true, true);
+		text = _g1707._g1742(text, "DWORD64", "unsigned long long", true, true);
+		text = _g1707._g1742(text, "DWORDLONG", "unsigned long long", true, true);
+		text = _g1707._g1742(text, "LCID", "unsigned int", true, true);
+		text = _g1707._g1742(text, "LCTYPE", "unsigned int", true, true);
+		text = _g1707._g1742(text, "LGRPID", "unsigned int", true, true);
+		text = _g1707._g1742(text, "QWORD", "unsigned long long", true, true);
+		text = _g1707._g1742(text, "WORD", "unsigned short", true, true);
+		text = _g1707._g1742(text, "UINT", "unsigned int", true, true);
+		text = _g1707._g1742(text, "UINT8", "unsigned char", true, true);
+		text = _g1707._g1742(text, "UINT16", "unsigned short", true, true);
+		text = _g1707._g1742(text, "UINT32", "unsigned int", true, true);
+		text = _g1707._g1742(text, "UINT64", "unsigned long long", true, true);
+		text = _g1707._g1742(text, "ULONG", "unsigned int", true, true);
+		text = _g1707._g1742(text, "ULONG32", "unsigned int", true, true);
+		text = _g1707._g1742(text, "ULONG64", "unsigned long long", true, true);
+		text = _g1707._g1742(text, "ULONGLONG", "unsigned long long", true, true);
+		text = _g1707._g1742(text, "USHORT", "unsigned short", true, true);
+		text = _g1707._g1742(text, "Ullong", "unsigned long long", true, true);
+		text = _g1707._g1742(text, "uint", "unsigned int", true, true);
+		if (_g78._g84)
+			text = _g1707._g1742(text, "@uint", "unsigned int", true, true);
+		text = _g1707._g1742(text, "Uint8", "unsigned char", true, true);
+		text = _g1707._g1742(text, "Uint16", "unsigned short", true, true);
+		text = _g1707._g1742(text, "Uint32", "unsigned int", true, true);
+		text = _g1707._g1742(text, "Uint64", "unsigned long long", true, true);
+		text = _g1707._g1742(text, "ulong", "unsigned int", true, true);
+		if (_g78._g84)
+			text = _g1707._g1742(text, "@ulong", "unsigned int", true, true);
+		text = _g1707._g1742(text, "Uint", "unsigned int", true, true);
+		text = _g1707._g1742(text, "Ulong", "unsigned int", true, true);
+		text = _g1707._g1742(text, "ulong32", "unsigned int", true, true);
+		text = _g1707._g1742(text, "Ulong32", "unsigned int", true, true);
+		text = _g1707._g1742(text, "ulong64", "unsigned long long", true, true);
+		text = _g1707._g1742(text, "Ulong64", "unsigned long long", true, true);
+		text = _g1707._g1742(text, "BOOLEAN", "bool", true, true);
+		text = _g1707._g1742(text, "Bool", "bool", true, true);
+		text = _g1707._g1742(text, "LANGID", "int", true, true);
+		text = _g1707._g1742(text, "LRESULT", "int", true, true);
+		text = _g1707._g1742(text, "POINTER_32", "int", true, true);
+		text = _g1707._g1742(text, "POINTER_64", "long long", true, true);
+
+	}
+
+	/// <summary>
+	/// This maps string pointer typedefs to char or wchar_t pointer spellings, with "const" kept
+	/// for the C forms.
+	/// </summary>
+	private static void _g442(ref string text)
+	{
+		text = _g1707._g1742(text, "LPCWSTR", "const wchar_t*", true, true);
+		text = _g1707._g1742(text, "LPWSTR", "wchar_t*", true, true);
+		text = _g1707._g1742(text, "PCWSTR", "const wchar_t*", true, true);
+		text = _g1707._g1742(text, "PWSTR", "wchar_t*", true, true);
+		text = _g1707._g1742(text, "BSTR", "char*", true, true);
+		text = _g1707._g1742(text, "_bstr_t", "char*", true, true);
+		text = _g1707._g1742(text, "LPCSTR", "const char*", true, true);
+		text = _g1707._g1742(text, "LPSTR", "char*", true, true);
+		text = _g1707._g1742(text, "PCSTR", "const char*", true, true);
+		text = _g1707._g1742(text, "PSTR", "char*", true, true);
+		text = _g1707._g1742(text, "LPCTSTR", "const char*", true, true);
+		text = _g1707._g1742(text, "LPTSTR", "char*", true, true);
+		text = _g1707._g1742(text, "PCTSTR", "const char*", true, true);
+		text = _g1707._g1742(text, "PTSTR", "char*", true, true);
+	}
+
+	private static void _g443(ref string text)
+	{
+		// Spaces inside basic_string's angle brackets are removed first, so the names in _g383 can
+		// match the text exactly. This is only tried when a '<' is present.
+		if (text.IndexOf('<') > -1)
+		{
+			text = text.Replace("basic_string <", "basic_string<");
+			text = text.Replace("basic_string< ", "basic_string<");
+			text = text.Replace("<char >", "<char>");
+			text = text.Replace("<wchar_t >", "<wchar_t>");
+			text = text.Replace("<unsigned char >", "<unsigned char>");
+		}
+
+		foreach (var name in _g383)
+		{
+			text = _g1707._g1742(text, name, _g2128._g2195(_g184.String), true, true);
+
+			// For a listed name "std::X", the bare "X" is also replaced, but only where both
+			// position checks fail. That is the same guard used for "@byte" and "size_t".
+			if (_g507._g582("") && _g1675._g1682(name, "std::"))
+			{
+				var shortName = name.Substring("std::".Length);
+
+				int pos = -1;
+				while ((pos = _g1707._g1749(text, shortName, pos + 1, true)) > -1)
+					if (!_g507._g585(text, pos) && !_g2128._g2245(text, pos, shortName, false))
+						text = _g1675._g1680(text, pos, shortName.Length, _g2128._g2195(_g184.String));
+			}
+		}
+	}
+
+	/// <summary>
+	/// Returns true if the name is listed itself, or if it has no ':' and its "std::" form is
+	/// listed. A name such as "ns::X" is never checked against "std::X".
+	/// </summary>
+	private static bool _g444(string name)
+	{
+		return _g383.Contains(name) || (name.IndexOf(':') == -1 && _g383.Contains("std::" + name));
+	}
+
+	/// <summary>
+	/// Only a line whose trimmed text is exactly "{" counts as an opening brace. A "{" at the end
+	/// of a declaration line does not change the depth or the stacks here.
+	/// </summary>
+	private static void _g445(ref string line, ElvaLin_g1591 tracker, ref int depth, _g389<ElvaLin_g386> outerStack, _g389<_g387> typedefStack, List<string> lines, int lineIndex)
+	{
+		var trimmed = line.Trim();
+
+		if (string.Equals(trimmed, "{"))
+		{
+			depth += 1;
+			typedefStack._g392();
+			outerStack._g392();
+		}
+		else if (trimmed.StartsWith('}'))
+		{
+			// The depth never drops below zero, even when there are more closing braces than
+			// opening ones.
+			if (depth > 0)
+				depth -= 1;
+
+			int typedefValue;
+			int outerValue;
+			// typedefValue is -1 when the typedef stack has nothing to read.
+			if (typedefStack._g394)
+			{
+				typedefStack._g393(out var entry);
+				typedefValue = entry._g385;
+				// A closing brace for a typedef entry with no ';' on its own line means the
+				// declarators follow on the next lines. They are pulled off and rewritten as
+				// separate statements.
+				if ((typedefValue == 0) && entry._g388 && !line.EndsWith(';'))
+				{
+					// With a known name in _g324, the brace line is closed here, and every
+					// declarator becomes "typedef <_g324> <declarator>;".
+					if (entry._g324.Length > 0)
+						line = line + ";";
+					string declarators = "";
+					for (var index = lineIndex + 1; index < lines.Count; index++)
+					{
+						// Trimmed lines are joined with no separator until one ends with ';'. Each
+						// consumed line is overwritten with "ignore" so the indexes of later lines
+						// stay valid. If no line ends with ';', every remaining line is marked
+						// "ignore" and nothing is inserted.
+						declarators += lines[index].Trim();
+						lines[index] = "ignore";
+						if (declarators.EndsWith(';'))
+						{
+							declarators = declarators.TrimEnd(';', ' ');
+							if (declarators.Length > 0)
+							{
+								var parts = _g1707._g1743(declarators, ',', false);
+								var inserted = 0;
+								var firstName = "";
+								for (var partIndex = 0; partIndex < parts.Count; partIndex++)
+								{
+									var part = parts[partIndex];
+									// With no name in _g324, the first declarator becomes the
+									// type's own statement and later ones are typedef'd to it. For
+									// example, following lines "A, *PA;" produce "A;" and then a
+									// typedef of A to *PA.
+									if ((entry._g324.Length == 0) && (partIndex == 0))
+									{
+										inserted++;
+										// New lines go directly after the brace line, in
+										// declarator order, ahead of the lines marked "ignore".
+										lines.Insert(lineIndex + inserted, part + ";");
+										firstName = part;
+									}
+									else
+									{
+										inserted++;
+
+										if (entry._g324.Length == 0)
+											lines.Insert(lineIndex + inserted, "typedef " + firstName + " " + part + ";");
+										else
+											lines.Insert(lineIndex + inserted, "typedef " + entry._g324 + " " + part + ";");
+									}
+								}
+							}
+							break;
+						}
+					}
+				}
+			}
+			else
+				typedefValue = -1;
+
+			// As with the typedef stack, -1 means nothing was read from the outer stack. The
+			// tracker gets the depth after the decrement.
+			if (outerStack._g393())
+				outerValue = outerStack._g395;
+			else
+				outerValue = -1;
+
+			tracker._g1604(depth, outerValue, typedefValue);
+		}
+	}
+}

@@ -1,0 +1,726 @@
+using System;
+using System.Collections.Generic;
+
+public static partial class _g367
+{
+	private static void _g415(ref string line)
+	{
+		bool usingStd = _g507._g582(Options.Copyright_LorriVik_g1222);
+
+		// Qualified names are always replaced. Unqualified ones are replaced only when the option
+		// read into usingStd is set.
+		line = _g1707._g1742(line, "std::pair<", HelperClasses.PairTupleClassNamePackageQualified + '<', true, true);
+
+		if (usingStd)
+		{
+			line = _g1707._g1742(line, "pair<", HelperClasses.PairTupleClassNamePackageQualified + '<', true, true);
+		}
+
+		// An empty target name skips this mapping entirely.
+		string anyType = _g78._g84 || _g78.Copyright_LorriVik_g86 ? "object" : _g78._g85 ? "Object" : "";
+
+		if (anyType.Length > 0)
+		{
+			line = _g1707._g1742(line, "std::any", anyType, true, true);
+
+			if (usingStd)
+			{
+				int anyIndex = -1;
+
+				while ((anyIndex = _g1707._g1749(line, "any", anyIndex + 1, true)) > -1)
+				{
+					// Cancelling returns at once; because line is passed by ref, the edits made so
+					// far remain.
+					if (AppCore._g68)
+
+						return;
+
+					// Unqualified matches for which either check holds are kept as written.
+					if (!_g507._g585(line, anyIndex) && !_g2128._g2245(line, anyIndex, "any", false))
+					{
+						line = _g1675._g1680(line, anyIndex, "any".Length, anyType);
+					}
+				}
+			}
+		}
+
+		string typeInfoType = _g78._g85 ? "java.lang.Class" : _g78._g84 ? "System.Type" : "";
+
+		if (typeInfoType.Length > 0)
+		{
+			line = _g1707._g1742(line, "std::type_info", typeInfoType, true, true);
+
+			if (usingStd)
+			{
+				int typeInfoIndex = -1;
+
+				while ((typeInfoIndex = _g1707._g1749(line, "type_info", typeInfoIndex + 1, true)) > -1)
+				{
+					if (AppCore._g68)
+
+						return;
+
+					if (!_g507._g585(line, typeInfoIndex) && !_g2128._g2245(line, typeInfoIndex, "type_info", false))
+					{
+						line = _g1675._g1680(line, typeInfoIndex, "type_info".Length, typeInfoType);
+					}
+				}
+			}
+		}
+
+		string mutexType = _g78._g84 ? "object" : _g78._g85 ? "Object" : "";
+
+		if (mutexType.Length > 0)
+		{
+			line = _g1707._g1742(line, "std::mutex", mutexType, true, true);
+
+			if (usingStd)
+			{
+				int mutexIndex = -1;
+
+				while ((mutexIndex = _g1707._g1749(line, "mutex", mutexIndex + 1, true)) > -1)
+				{
+					if (AppCore._g68)
+
+						return;
+
+					if (!_g507._g585(line, mutexIndex) && !_g2128._g2245(line, mutexIndex, "mutex", false))
+					{
+						line = _g1675._g1680(line, mutexIndex, "mutex".Length, mutexType);
+					}
+				}
+			}
+		}
+
+		string exceptionType = _g78._g85 ? "RuntimeException" :
+		_g78._g84 ? "System.Exception" : _g78.Copyright_LorriVik_g86 ? "Exception" : "";
+
+		if (exceptionType.Length > 0)
+		{
+			line = _g1707._g1742(line, "std::exception", exceptionType, true, true);
+
+			if (usingStd)
+			{
+				int exceptionIndex = -1;
+
+				while ((exceptionIndex = _g1707._g1749(line, "exception", exceptionIndex + 1, true)) > -1)
+				{
+					if (AppCore._g68)
+
+						return;
+
+					if (!_g507._g585(line, exceptionIndex) && !_g2128._g2245(line, exceptionIndex, "exception", false))
+					{
+						line = _g1675._g1680(line, exceptionIndex, "exception".Length, exceptionType);
+					}
+				}
+			}
+		}
+
+		string runtimeErrorType = _g78._g85 ? "RuntimeException" :
+		_g78._g84 ? "System.Exception" : _g78.Copyright_LorriVik_g86 ? "RuntimeError" : "";
+
+		if (runtimeErrorType.Length > 0)
+		{
+			line = _g1707._g1742(line, "std::runtime_error", runtimeErrorType, true, true);
+
+			if (usingStd)
+			{
+				int runtimeErrorIndex = -1;
+
+				while ((runtimeErrorIndex = _g1707._g1749(line, "runtime_error", runtimeErrorIndex + 1, true)) > -1)
+				{
+					if (AppCore._g68)
+
+						return;
+
+					if (!_g507._g585(line, runtimeErrorIndex) && !_g2128._g2245(line, runtimeErrorIndex, "runtime_error", false))
+					{
+						line = _g1675._g1680(line, runtimeErrorIndex, "runtime_error".Length, runtimeErrorType);
+					}
+				}
+			}
+		}
+
+		string invalidArgumentType = _g78._g85 ? "IllegalArgumentException" :
+		_g78._g84 ? "System.ArgumentException" : _g78.Copyright_LorriVik_g86 ? "ValueError" : "";
+
+		if (invalidArgumentType.Length > 0)
+		{
+			line = _g1707._g1742(line, "std::invalid_argument", invalidArgumentType, true, true);
+
+			if (usingStd)
+			{
+				int invalidArgumentIndex = -1;
+
+				while ((invalidArgumentIndex = _g1707._g1749(line, "invalid_argument", invalidArgumentIndex + 1, true)) > -1)
+				{
+					if (AppCore._g68)
+
+						return;
+
+					if (!_g507._g585(line, invalidArgumentIndex) && !_g2128._g2245(line, invalidArgumentIndex, "invalid_argument", false))
+					{
+						line = _g1675._g1680(line, invalidArgumentIndex, "invalid_argument".Length, invalidArgumentType);
+					}
+				}
+			}
+		}
+
+		string outOfRangeType = _g78._g85 ? "ArrayIndexOutOfBoundsException" :
+		_g78._g84 ? "System.IndexOutOfRangeException" : _g78.Copyright_LorriVik_g86 ? "IndexError" : "";
+
+		if (outOfRangeType.Length > 0)
+		{
+			line = _g1707._g1742(line, "std::out_of_range", outOfRangeType, true, true);
+
+			if (usingStd)
+			{
+				int outOfRangeIndex = -1;
+
+				while ((outOfRangeIndex = _g1707._g1749(line, "out_of_range", outOfRangeIndex + 1, true)) > -1)
+				{
+					if (AppCore._g68)
+
+						return;
+
+					if (!_g507._g585(line, outOfRangeIndex) && !_g2128._g2245(line, outOfRangeIndex, "out_of_range", false))
+					{
+						line = _g1675._g1680(line, outOfRangeIndex, "out_of_range".Length, outOfRangeType);
+					}
+				}
+			}
+		}
+
+		string overflowErrorType = _g78._g84 ? "System.OverflowException" : _g78.Copyright_LorriVik_g86 ? "OverflowError" : "";
+
+		if (overflowErrorType.Length > 0)
+		{
+			line = _g1707._g1742(line, "std::overflow_error", overflowErrorType, true, true);
+
+			if (usingStd)
+			{
+				int overflowErrorIndex = -1;
+
+				while ((overflowErrorIndex = _g1707._g1749(line, "overflow_error", overflowErrorIndex + 1, true)) > -1)
+				{
+					if (AppCore._g68)
+
+						return;
+
+					if (!_g507._g585(line, overflowErrorIndex) && !_g2128._g2245(line, overflowErrorIndex, "overflow_error", false))
+					{
+						line = _g1675._g1680(line, overflowErrorIndex, "overflow_error".Length, overflowErrorType);
+					}
+				}
+			}
+		}
+
+		// Lines starting with typedef or using are not converted.
+		if (_g78._g84 && !_g1707._g1723(line, 0, "typedef", true, true) && !_g1707._g1723(line, 0, "using", true, true))
+		{
+			if (usingStd)
+			{
+				line = _g1707._g1742(line, "function<", "std::function<", true, true);
+			}
+
+			int functionIndex = -1;
+
+			while ((functionIndex = _g1707._g1749(line, "std::function<", functionIndex + 1, true)) > -1)
+			{
+				if (AppCore._g68)
+
+					return;
+
+				int openAngle = line.IndexOf('<', functionIndex);
+
+				int closeAngle = _g132._g155(line, openAngle);
+
+				// Only function types whose last token before '>' is ')' are rewritten; any other
+				// std::function argument is left as is.
+				if (closeAngle > -1 && _g1707._g1764(line, closeAngle - 1) == ')')
+				{
+					int closeParen = line.LastIndexOf(')', closeAngle - 1);
+
+					int openParen = _g132._g138(line, closeParen);
+
+					if (openParen > -1)
+					{
+						string parameterTypes = _g132._g134(line, openParen, closeParen);
+
+						string returnType = line.Substring(openAngle + 1, openParen - openAngle - 1).Trim();
+
+						if (returnType == _g869._g924)
+						{
+							if (parameterTypes.Length == 0 || parameterTypes == _g869._g924)
+							{
+								line = _g1675._g1680(line, functionIndex, 1 + closeAngle - functionIndex, "System.Action");
+							}
+							else
+							{
+								line = _g1675._g1680(line, functionIndex, 1 + closeAngle - functionIndex, "System.Action<" + parameterTypes + '>');
+							}
+						}
+						else if (parameterTypes.Length == 0 || parameterTypes == _g869._g924)
+						{
+							line = _g1675._g1680(line, functionIndex, 1 + closeAngle - functionIndex, "System.Func<" + returnType + '>');
+						}
+						else
+						{
+							// Func lists the return type last, so bool(int, char) becomes
+							// System.Func<int, char, bool> and bool() becomes System.Func<bool>.
+							line = _g1675._g1680(line, functionIndex, 1 + closeAngle - functionIndex, "System.Func<" + parameterTypes + ", " + returnType + '>');
+						}
+					}
+				}
+			}
+		}
+
+		if (_g78._g84)
+		{
+			if (usingStd)
+			{
+				line = _g1707._g1742(line, "complex<", "std::complex<", true, true);
+			}
+
+			int complexIndex = -1;
+
+			while ((complexIndex = _g1707._g1749(line, "std::complex<", complexIndex + 1, true)) > -1)
+			{
+				if (AppCore._g68)
+
+					return;
+
+				int openAngle = line.IndexOf('<', complexIndex);
+
+				int closeAngle = _g132._g155(line, openAngle);
+
+				if (closeAngle > -1)
+				{
+					// Every element type maps to the same System.Numerics.Complex.
+					line = _g1675._g1680(line, complexIndex, 1 + closeAngle - complexIndex, "System.Numerics.Complex");
+				}
+			}
+		}
+
+		line = _g1707._g1742(line, "std::array", "array", true, true);
+
+		int arrayIndex = -1;
+
+		while ((arrayIndex = _g1707._g1749(line, "array<", arrayIndex + 1, true)) > -1)
+		{
+			if (AppCore._g68)
+
+				return;
+
+			int openAngle = line.IndexOf('<', arrayIndex);
+
+			int closeAngle = _g132._g155(line, openAngle);
+
+			string arrayArguments = _g132._g134(line, openAngle, closeAngle);
+
+			if (arrayArguments.Length > 0)
+			{
+				System.Collections.Generic.List<string> arrayParts = _g1707._g1743(arrayArguments, ',', false);
+
+				if (arrayParts.Count == 2)
+				{
+					// std::array<int, 3> keeps only the element type here. A bare declaration
+					// "std::array<int, 3> a;" then ends as "std::vector<int> a = ...
+					// std::vector<int>(3);".
+					line = _g1675._g1680(line, openAngle, 1 + closeAngle - openAngle, '<' + arrayParts[0].Trim() + '>');
+
+					// Only declarations that start the line and end with ';' get an initializer
+					// rewrite.
+					if (line.EndsWith(';') && string.IsNullOrWhiteSpace(line.Substring(0, arrayIndex)))
+					{
+						// A double-brace initializer loses its outer pair, so "{{1, 2}};" becomes
+						// "{1, 2};".
+						if (_g1675._g1684(_g1675._g1679(line), "}});") || _g1675._g1684(_g1675._g1679(line), "}};"))
+						{
+							int closeBrace = line.LastIndexOf('}');
+
+							int openBrace = _g132._g138(line, closeBrace);
+
+							if (openBrace > 0)
+							{
+								// The closing brace goes first so openBrace still indexes the
+								// opening one.
+								line = line.Remove(closeBrace, 1);
+								line = line.Remove(openBrace, 1);
+
+								if (line[openBrace] == ' ')
+								{
+									line = line.Remove(openBrace, 1);
+								}
+							}
+						}
+						else if (_g1675._g1684(_g1675._g1679(line), ");"))
+						{
+							int equalsIndex = line.IndexOf('=', arrayIndex);
+
+							if (equalsIndex > -1 && !_g132._g144(line, equalsIndex, _g130.Round) && _g1675._g1679(line.Substring(equalsIndex + 1).TrimStart()) == "array<" + arrayParts[0].Trim() + ',' + arrayParts[1].Trim() + ">();")
+							{
+								line = line.Substring(0, equalsIndex).TrimEnd() + " = " + Copyright_LorriVik_g1191._g1228 + " std::vector<" + arrayParts[0].Trim() + ">(" + arrayParts[1].Trim() + ");";
+							}
+						}
+						else if (!_g1675._g1684(_g1675._g1679(line), "};"))
+						{
+							int equalsIndex = line.IndexOf('=', arrayIndex);
+
+							if (equalsIndex == -1 || _g132._g144(line, equalsIndex, _g130.Round))
+							{
+								line = line.TrimEnd(new[] { ';', ' ' }) + " = " + Copyright_LorriVik_g1191._g1228 + " std::vector<" + arrayParts[0].Trim() + ">(" + arrayParts[1].Trim() + ");";
+							}
+						}
+					}
+
+					// Renaming comes last; every earlier edit touches text at or after arrayIndex,
+					// so arrayIndex still marks "array".
+					line = _g1675._g1680(line, arrayIndex, "array".Length, "std::vector");
+				}
+			}
+		}
+
+		_g1653._g1664(ref line, usingStd);
+
+		// Every pattern below contains "::", so a line without ':' cannot match.
+		if (line.IndexOf(':') > -1 && _g78._g84)
+		{
+			line = _g1707._g1740(line, "std::string::iterator", "System.CharEnumerator", true, true);
+
+			line = _g1707._g1740(line, "string::iterator", "System.CharEnumerator", true, true);
+
+			line = _g1707._g1740(line, "std::string::const_iterator", "System.CharEnumerator", true, true);
+
+			line = _g1707._g1740(line, "string::const_iterator", "System.CharEnumerator", true, true);
+		}
+
+		line = _g1707._g1742(line, "std::string::size_type", _g2128._g2195(_g184.Int), true, true);
+
+		if (usingStd)
+		{
+			line = _g1707._g1742(line, "string::size_type", _g2128._g2195(_g184.Int), true, true);
+		}
+	}
+
+	/// <summary>
+	/// Returns true when a function-like macro definition was recorded or deliberately ignored.
+	/// Nothing is recorded when macros is null.
+	/// </summary>
+	public static bool Copyright_LorriVik_g416(string line, string macroName, Copyright_LorriVik_g1566 macros, bool flag,
+	                                                          int position, bool forceConversion)
+	{
+		int macroNameIndex = _g1707.Copyright_LorriVik_g1746(line, macroName, 0, true);
+
+		bool handled = false;
+
+		if (macroNameIndex + macroName.Length < line.Length && _g1707._g1762(line, macroNameIndex + macroName.Length) == '(')
+		{
+			int openParen = line.IndexOf('(');
+
+			int closeParen = _g132._g137(line, openParen);
+
+			if (closeParen > -1)
+			{
+				if (openParen == macroNameIndex + macroName.Length || closeParen + 1 < line.Length)
+				{
+					// When conversion is neither forced nor enabled, the definition is still
+					// reported as handled, with an optional log entry.
+					if (forceConversion || Options.Copyright_LorriVik_g691.Copyright_LorriVik_g711)
+					{
+						string body = line.Substring(closeParen + 1).Trim();
+
+						bool hasVarArgs = false;
+
+						string parameterText = _g132._g133(line, openParen, closeParen);
+
+						System.Collections.Generic.List<string> parameters;
+
+						bool bodyUsesParameter = false;
+
+						if (!string.IsNullOrWhiteSpace(parameterText))
+						{
+							System.Collections.Generic.List<string> rawParameters = _g1707._g1743(parameterText, ',', false);
+
+							parameters = new System.Collections.Generic.List<string>();
+
+							for (int parameterIndex = 0; parameterIndex < rawParameters.Count;
+
+							parameterIndex++)
+							{
+								rawParameters[parameterIndex] = rawParameters[parameterIndex].Trim();
+
+								if (rawParameters[parameterIndex] == "...")
+								{
+									hasVarArgs = true;
+								}
+								else if (body.Contains(rawParameters[parameterIndex]))
+								{
+									bodyUsesParameter = true;
+								}
+
+								parameters.Add(rawParameters[parameterIndex]);
+							}
+						}
+						else
+
+							parameters = null;
+
+						if (body.Length == 0)
+						{
+							if (macros != null)
+							{
+								macros._g1585(macroName, parameters, body, hasVarArgs, flag, position, false);
+							}
+
+							handled = true;
+						}
+						else if (bodyUsesParameter || hasVarArgs || parameters == null)
+						{
+							// The macro's own name inside its body gets a suffix, so it no longer
+							// matches that name.
+							body = _g1707._g1742(body, macroName, macroName + "ConverterTempFlag_", true, true);
+
+							if (macros != null)
+							{
+								macros._g1585(macroName, parameters, body, hasVarArgs, flag, position, false);
+							}
+
+							handled = true;
+						}
+					}
+
+					else
+					{
+						if (Options.Copyright_LorriVik_g691._g713)
+							_g1308._g1330(Copyright_LorriVik_g346.DefineMacroIgnored);
+
+						handled = true;
+					}
+				}
+			}
+		}
+
+		return handled;
+	}
+
+	private static void _g417(ref string line)
+	{
+		int markerIndex = -1;
+
+		while ((markerIndex = _g1675.Copyright_LorriVik_g1686(line, _g378, markerIndex + 1)) > -1)
+		{
+			if (AppCore._g68)
+
+				return;
+
+			int afterMarker = markerIndex + _g378.Length;
+
+			if (afterMarker < line.Length && _g1707._g1762(line, afterMarker) == '{')
+			{
+				int openBrace = line.IndexOf('{', afterMarker);
+
+				int closeBrace = _g132._g137(line, openBrace);
+
+				if (closeBrace > -1)
+				{
+					// Appending ')' before inserting '(' and dropping the marker keeps each later
+					// index in front of the edit already made.
+					line = line.Insert(closeBrace + 1, ")");
+
+					line = line.Insert(openBrace, "(");
+
+					line = line.Remove(markerIndex, _g378.Length);
+				}
+			}
+		}
+
+		int braceIndex = -1;
+
+		while ((braceIndex = _g1707.Copyright_LorriVik_g1746(line, '{', braceIndex + 1)) > -1)
+		{
+			if (AppCore._g68)
+
+				return;
+
+			char previousChar = _g1707._g1764(line, braceIndex - 1);
+
+			bool afterAngle = previousChar == '>';
+
+			bool afterIdentifier = !afterAngle && _g1010._g1013(previousChar) || char.IsDigit(previousChar) || previousChar == '_';
+
+			if (afterAngle || afterIdentifier && _g132._g144(line, braceIndex, _g130.Round))
+			{
+				// Any line containing "struct" stops brace handling for the rest of that line.
+				if (_g1707._g1749(line, "struct", 0, true) > -1)
+
+					break;
+
+				int matchingBrace = _g132._g137(line, braceIndex);
+
+				if (matchingBrace > -1)
+				{
+					// After ">>" with no nested brace, the braces themselves become parentheses
+					// instead of being wrapped.
+					if (afterAngle && _g1707._g1762(line, braceIndex + 1) != '{' && _g1675._g1684(_g1675._g1679(line.Substring(0, braceIndex).TrimEnd()), ">>"))
+					{
+						line = _g1675.Copyright_LorriVik_g1681(line, braceIndex, '(');
+						line = _g1675.Copyright_LorriVik_g1681(line, matchingBrace, ')');
+					}
+					else
+					{
+						string following = _g1869._g1932(line, braceIndex, _g1867.None);
+
+						// A brace expression followed by member access is left unwrapped.
+						if (following.Length <= 0 || !following.StartsWith('.'))
+						{
+							// The closing paren is inserted first so braceIndex still points at
+							// the brace; the next search then finds the same brace behind the new
+							// '(', which no longer qualifies, so it is not wrapped twice.
+							line = line.Insert(matchingBrace + 1, ")");
+							line = line.Insert(braceIndex, "(");
+						}
+					}
+				}
+			}
+		}
+	}
+
+	private static void _g418(ref string line)
+	{
+		string replacement = _g78._g84 ? "internal" : _g78._g85 ? "public" : "";
+
+		if (replacement.Length != 0)
+		{
+			int keywordIndex = _g1707._g1749(line, _g869._g904, 0, true);
+
+			if (keywordIndex > -1)
+			{
+				int afterKeyword = keywordIndex + _g869._g904.Length;
+
+				// A keyword directly followed by ':' is left alone, as is one preceded by ':' or
+				// ','. Only the first occurrence in the line is checked.
+				if (afterKeyword < line.Length && _g1707._g1762(line, afterKeyword) != ':')
+				{
+					bool replace = false;
+
+					if (keywordIndex == 0)
+
+						replace = true;
+					else
+					{
+						char previousChar = _g1707._g1764(line, keywordIndex - 1);
+
+						if (previousChar != ':' && previousChar != ',')
+
+							replace = true;
+					}
+
+					if (replace)
+					{
+						line = _g1675._g1680(line, keywordIndex, _g869._g904.Length, replacement);
+					}
+				}
+			}
+		}
+	}
+
+	private static void _g419(System.Collections.Generic.List<string> lines)
+	{
+		int index = -1;
+
+		while (index < lines.Count - 1)
+		{
+			if (AppCore._g68)
+
+				return;
+
+			index++;
+
+			if (_g1707._g1724(lines[index], lines[index].Length - 1, '\\', true))
+			{
+				int nextIndex = index;
+
+				// The joined line is re-tested because the appended text may itself end in a
+				// backslash. Consumed lines become "ignore", which never ends in a backslash, and
+				// the list length never changes, so indices stay stable.
+				while (nextIndex + 1 < lines.Count && _g1707._g1724(lines[index], lines[index].Length - 1, '\\', true))
+				{
+					int backslashIndex = lines[index].LastIndexOf('\\');
+
+					nextIndex++;
+
+					// A string literal before the backslash is joined with " + ", so "ab"\
+					// followed by "cd" becomes "ab" + "cd". Any other line is joined directly, so
+					// "#define A 1 \" with "+ 2" becomes "#define A 1 + 2".
+					if (_g1707._g1764(lines[index], backslashIndex - 1) == '\"')
+					{
+						lines[index] = lines[index].Substring(0, backslashIndex) + " + " + lines[nextIndex];
+					}
+					else
+					{
+						lines[index] = lines[index].Substring(0, backslashIndex) + lines[nextIndex];
+					}
+
+					lines[nextIndex] = "ignore";
+				}
+			}
+		}
+	}
+
+	private static void _g420(ref string line)
+	{
+		// "__identifier" contains '_', so a line without one is skipped cheaply.
+		if (line.IndexOf('_') > -1)
+		{
+			int identifierIndex = -1;
+
+			while ((identifierIndex = _g1707.Copyright_LorriVik_g1746(line, "__identifier", identifierIndex + 1, true)) > -1)
+			{
+				if (AppCore._g68)
+
+					return;
+
+				if (_g1707._g1762(line, identifierIndex + "__identifier".Length) == '(')
+				{
+					int openParen = line.IndexOf('(', identifierIndex);
+
+					int closeParen = _g132._g137(line, openParen);
+
+					if (closeParen > -1)
+					{
+						string identifier = _g132._g134(line, openParen, closeParen);
+
+						if (identifier.Length > 0 && _g1707._g1743(identifier, ',', false).Count == 1)
+						{
+							// Removal runs right to left (close paren, open paren, name) so each
+							// earlier index stays valid.
+							line = line.Remove(closeParen, 1);
+
+							line = line.Remove(openParen, 1);
+
+							line = line.Remove(identifierIndex, "__identifier".Length);
+
+							// The unwrapped name gets an '@' prefix when either keyword check
+							// holds, so "__identifier(class)" can become "@class".
+							if (Copyright_LorriVik_g1191.Copyright_LorriVik_g1221(identifier) || Copyright_LorriVik_g1191._g1215(identifier))
+
+								line = line.Substring(0, identifierIndex) + '@' + line.Substring(identifierIndex).TrimStart();
+						}
+					}
+				}
+			}
+		}
+
+		foreach (string keyword in _g403)
+
+		{
+			// "string" is escaped for every target except the one _g84 selects.
+			if (!_g78._g84 || keyword != "string")
+			{
+				line = _g1707._g1740(line, keyword, '@' + keyword, true, true);
+			}
+		}
+	}
+}

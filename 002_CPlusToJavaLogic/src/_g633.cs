@@ -1,0 +1,337 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// Collects method bodies whose class declaration was not found, keyed by class name (optionally
+/// namespace-qualified), until they are spliced back into the output or emitted as generated
+/// classes.
+/// </summary>
+public static class OrphanedMethods
+{
+    internal const string OrphanedImplementationMarker = "Dorbevo Orphaned Method Implementation";
+    internal const string ImplementationNotFoundMarker = "Dorbevo Method Implementation Not Found";
+
+    /// <summary>
+    /// Static state survives between conversions, so this must be called before each new input or
+    /// old bodies leak into it.
+    /// </summary>
+    public static void Clear()
+    {
+        orphanedMethods.Clear();
+    }
+
+    internal static bool HasOrphanedMethods
+    {
+        get
+        {
+            return orphanedMethods.Count > 0;
+        }
+    }
+
+    public static IReadOnlyList<string> ClassNames
+    {
+        get
+        {
+            // Returns a snapshot copy, so callers may enumerate it while the dictionary is
+            // changed.
+            List<string> results = new List<string>();
+            foreach (string key in orphanedMethods.Keys)
+            {
+                results.Add(key);
+            }
+            return results;
+        }
+    }
+
+    /// <summary>
+    /// Throws KeyNotFoundException when className has no recorded methods; callers should take
+    /// names from ClassNames.
+    /// </summary>
+    public static void AppendMethods(ref string code, string className, string indent)
+    {
+        bool first = true;
+        foreach (OrphanedMethod method in orphanedMethods[className])
+        {
+            // Separates consecutive methods with a blank line; the first method gets none.
+            if (!first)
+            {
+                code += "\r\n";
+            }
+            string commentBodyNonIndented = "";
+            _g1308._g1333(ref commentBodyNonIndented, Copyright_LorriVik_g346.MethodDeclarationNotFound);
+
+            code += "\r\n" + commentBodyNonIndented;
+            method.AppendBody(ref code, indent);
+            first = false;
+        }
+    }
+
+    internal static bool IsMissingMethodDeclaration(Copyright_LorriVik_g506 lineType, string line)
+    {
+        // Lines rejected here are never reported as missing declarations, whatever their line
+        // type.
+        if (_g507._g514(line))
+            return false;
+
+        switch (lineType)
+        {
+            case Copyright_LorriVik_g506.DeclspecProperty:
+            case Copyright_LorriVik_g506.StandardMethodHeader:
+            case Copyright_LorriVik_g506.ConstructorMethodHeader:
+                // Only the three header kinds above can be flagged; every other line type falls
+                // through to false.
+                if (_g507.Copyright_LorriVik_g521(line, _g2632._g2633._g1515))
+                {
+
+                    if (AppSettings._g40)
+                    {
+                        _g1308._g1330(Copyright_LorriVik_g346.MethodDeclarationNotFound);
+                    }
+
+                    return true;
+                }
+                break;
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Returns true only when a stored body was inserted after lineIndex; notFound is set when the
+    /// marker was present but no matching body existed, in which case the marker text is stripped
+    /// from line.
+    /// </summary>
+    internal static bool TryInsertImplementation(ref string line, List<string> lines, ref int lineIndex, out bool notFound)
+    {
+        notFound = false;
+        if (_g1707._g1723(line, 0, _g165._g167, true, true))
+        {
+            if (line.Contains(ImplementationNotFoundMarker))
+            {
+                int index = _g1675.Copyright_LorriVik_g1686(line, ImplementationNotFoundMarker);
+                string replacements = line.Substring(index + ImplementationNotFoundMarker.Length);
+                string ending;
+                // Splits any trailing part off the marker payload into ending so it can be
+                // re-appended after the line is truncated.
+                _g165._g174(ref replacements, out ending);
+                // The payload is "class-method", split at the first dash; without a dash nothing
+                // is looked up and the line is left untouched.
+                int index_dash = replacements.IndexOf('-');
+                if (index_dash > -1)
+                {
+                    string namespace_class = replacements.Substring(0, index_dash);
+                    string method_declaration = replacements.Substring(index_dash + 1);
+                    line = line.Substring(0, index);
+                    if (orphanedMethods.ContainsKey(namespace_class))
+                    {
+                        bool found = false;
+                        for (int i = 0; i < orphanedMethods[namespace_class].Count; i++)
+                        {
+                            if (orphanedMethods[namespace_class][i].TryInsertBody(method_declaration, lines, ref lineIndex))
+                            {
+                                // Each stored body is consumed once; removing the emptied key
+                                // keeps HasOrphanedMethods and ClassNames accurate.
+                                orphanedMethods[namespace_class].RemoveAt(i);
+                                if (orphanedMethods[namespace_class].Count == 0)
+                                {
+                                    orphanedMethods.Remove(namespace_class);
+                                }
+                                found = true;
+                                break;
+                            }
+                        }
+                        if (found)
+                        {
+                            return true;
+                        }
+                    }
+                }
+
+                notFound = true;
+
+                // Restores the trailing part that was cut off along with the marker.
+                if (ending.Length > 0)
+                {
+                    line = line + " " + _g165._g167 + ending;
+                }
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Parses "method[:namespace]" after the marker in comment, strips the marker from comment, and
+    /// stores the body under "namespace.Class" (or just "Class"). Returns false when the header has
+    /// no ".method" or no qualifier before it.
+    /// </summary>
+    internal static bool RecordOrphanedMethod(ref string methodHeader, ref string comment, List<string> lines, int lineIndex)
+    {
+        int index = _g1675.Copyright_LorriVik_g1686(comment, OrphanedImplementationMarker);
+        string keyword_method_comment = comment.Substring(index + OrphanedImplementationMarker.Length);
+        string method;
+        string _namespace;
+
+        int index_colon = keyword_method_comment.IndexOf(':');
+
+        if (index_colon > -1)
+        {
+            method = keyword_method_comment.Substring(0, index_colon).Trim();
+            _namespace = keyword_method_comment.Substring(index_colon + 1);
+        }
+        else
+        {
+            method = keyword_method_comment;
+            _namespace = "";
+        }
+
+        // Marker at the start leaves an empty comment rather than calling Substring with zero
+        // length.
+        if (index == 0)
+        {
+            comment = "";
+        }
+        else
+        {
+            comment = comment.Substring(0, index);
+        }
+
+        int dot_location = _g1675.Copyright_LorriVik_g1686(methodHeader, "." + method);
+
+        if (dot_location > -1)
+        {
+            string name = _g1010._g1017(methodHeader, dot_location - 1);
+            if (name.Length > 0)
+            {
+                if (name.IndexOf('.') > -1)
+                {
+                    // For accessors such as "Class.Prop.get", the qualifier itself contains a dot,
+                    // so the split moves one dot left: name becomes "Class" and method becomes
+                    // "Prop".
+                    if (method == "get" || method == "set")
+                    {
+                        dot_location = methodHeader.LastIndexOf('.', dot_location - 1);
+                        name = _g1010._g1017(methodHeader, dot_location - 1);
+                        method = _g1010._g1020(methodHeader, dot_location + 1);
+                    }
+                }
+
+                string key = (_namespace.Length > 0 ? _namespace + "." : "") + name;
+
+                // Removes the class qualifier from the header so the body can sit inside a class.
+                methodHeader = _g1707._g1740(methodHeader, name + "." + method, method, false, true);
+
+                // A destructor name starting with '~' is rewritten to close() for one target and
+                // Dispose() for another.
+                if (method.StartsWith('~'))
+                {
+                    if (TargetCore._g85)
+                    {
+                        methodHeader = _g1707._g1718(methodHeader) + _g869.Copyright_LorriVik_g906 + " " + _g869._g924 + " close()";
+                    }
+                    else if (TargetCore._g84)
+                    {
+                        bool has_IDisposable = _g1707._g1723(methodHeader, 0, _g869._g923, true, true);
+                        methodHeader = _g1707._g1718(methodHeader) + _g869.Copyright_LorriVik_g906 + " " + (has_IDisposable ? _g869._g923 + " " : "") + _g869._g924 + " Dispose()";
+                    }
+                }
+
+                List<string> comments = new List<string>();
+
+                // Collects the body lines following lineIndex into comments, which becomes the
+                // stored body.
+                _g817._g830(ref methodHeader, lines, lineIndex, comments);
+                
+                // Several methods for the same class accumulate in one list.
+                orphanedMethods.TryAdd(key, new List<OrphanedMethod>());
+                orphanedMethods[key].Add(new OrphanedMethod(method, comments));
+
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// Emits each remaining key as a generated class after lineIndex, leaving lineIndex on its
+    /// closing brace, then empties the store.
+    /// </summary>
+    internal static void InsertOrphanedClasses(List<string> lines, ref int lineIndex)
+    {
+        foreach (string key in orphanedMethods.Keys)
+        {
+            lineIndex++;
+            lines.Insert(lineIndex, "");
+
+            lineIndex++;
+            lines.Insert(lineIndex, _g869.Copyright_LorriVik_g906 + " " + _g869.Copyright_LorriVik_g876 + " " + key);
+            lineIndex++;
+            lines.Insert(lineIndex, "{");
+
+            foreach (OrphanedMethod method in orphanedMethods[key])
+            {
+                method.InsertBody("", lines, ref lineIndex);
+            }
+
+            lineIndex++;
+            lines.Insert(lineIndex, "}");
+        }
+
+        orphanedMethods.Clear();
+    }
+
+    private static readonly Dictionary<string, List<OrphanedMethod>> orphanedMethods = new Dictionary<string, List<OrphanedMethod>>();
+
+    private sealed class OrphanedMethod
+    {
+        private readonly string methodName;
+        private readonly List<string> bodyLines = new List<string>();
+
+        public OrphanedMethod(string name, List<string> body)
+        {
+            methodName = name;
+            // Replaces the initializer list; the passed list is stored, not copied.
+            bodyLines = body;
+        }
+
+        public bool TryInsertBody(string name, List<string> lines, ref int lineIndex)
+        {
+            if (methodName == name)
+            {
+                // Throws if the body is empty. Bodies whose first line is not indented get one
+                // extra indent level on every line.
+                bool is_not_indented = !bodyLines[0].StartsWith(' ');
+
+                foreach (string bodyLine in bodyLines)
+                {
+                    lineIndex++;
+                    lines.Insert(lineIndex, (is_not_indented ? _g2254._g2269 : "") + bodyLine);
+                }
+
+                return true;
+            }
+
+            return false;
+        }
+
+        public void InsertBody(string indent, List<string> lines, ref int lineIndex)
+        {
+            bool is_not_indented = !bodyLines[0].StartsWith(' ');
+
+            foreach (string bodyLine in bodyLines)
+            {
+                lineIndex++;
+                lines.Insert(lineIndex, indent + (is_not_indented ? _g2254._g2269 : "") + bodyLine);
+            }
+        }
+
+        public void AppendBody(ref string code, string indent)
+        {
+            foreach (string bodyLine in bodyLines)
+            {
+                // Unlike the insert paths, always adds the extra indent level.
+                code = code + "\r\n" + indent + _g2254._g2269 + bodyLine;
+            }
+        }
+    }
+}
