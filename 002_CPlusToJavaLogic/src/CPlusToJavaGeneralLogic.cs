@@ -10,16 +10,16 @@ public static partial class CPlusToJavaGeneralLogic
 		// "asm(\"" line is rewritten in place; both report the unsupported construct.
 		if (line.Trim() == "asm")
 		{
-			_g1308._g1330(Copyright_LorriVik_g346.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
+			_g1308._g1330(_g346.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
 
 			_g817._g820(ref line, outputLines, lineIndex);
 			return true;
 		}
 		if (_g1707._g1723(line, 0, "asm ", true, true) || _g1675._g1682(_g1675._g1679(line), "asm(\""))
 		{
-			_g1308._g1330(Copyright_LorriVik_g346.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
+			_g1308._g1330(_g346.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
 
-			line = _g165.Copyright_LorriVik_g176(line);
+			line = _g165._g176(line);
 			return true;
 		}
 		return false;
@@ -31,7 +31,7 @@ public static partial class CPlusToJavaGeneralLogic
 	/// </summary>
 	private static bool SplitParenthesizedCommaAssignment(string line, System.Collections.Generic.List<string> outputLines, int lineIndex)
 	{
-		if (_g1675.Copyright_LorriVik_g1686(_g1675._g1679(line), "=(") == -1)
+		if (_g1675._g1686(_g1675._g1679(line), "=(") == -1)
 		{
 			return false;
 		}
@@ -42,7 +42,7 @@ public static partial class CPlusToJavaGeneralLogic
 		}
 		else
 		{
-			int equalsPosition = _g1707.Copyright_LorriVik_g1746(line, '=', leftSide.Length);
+			int equalsPosition = _g1707._g1746(line, '=', leftSide.Length);
 			// The '=' found after the left side must be followed directly by '(', otherwise this
 			// is not the parenthesized form.
 			if (_g1707._g1762(line, equalsPosition + 1) != '(')
@@ -51,7 +51,7 @@ public static partial class CPlusToJavaGeneralLogic
 			}
 			else
 			{
-				int openParenPosition = _g1707.Copyright_LorriVik_g1746(line, '(', equalsPosition);
+				int openParenPosition = _g1707._g1746(line, '(', equalsPosition);
 				int closeParenPosition = _g132._g137(line, openParenPosition);
 				// The closing parenthesis must be followed directly by ';', so "x=(a,b) + c;" is
 				// not split.
@@ -88,13 +88,13 @@ public static partial class CPlusToJavaGeneralLogic
 		int importPosition = -1;
 		// Each search restarts one character past the previous match, so every "import "
 		// occurrence is visited exactly once.
-		while ((importPosition = _g1675.Copyright_LorriVik_g1686(code, "import ", importPosition + 1)) > -1)
+		while ((importPosition = _g1675._g1686(code, "import ", importPosition + 1)) > -1)
 		{
 			// A match only counts when nothing but whitespace precedes it on its line; otherwise
 			// it is skipped as text inside other code.
 			if (importPosition > 0)
 			{
-				int lineBreak = _g1675.Copyright_LorriVik_g1691(code, "\n", importPosition);
+				int lineBreak = _g1675._g1691(code, "\n", importPosition);
 				if (lineBreak == -1)
 				{
 					if (!string.IsNullOrWhiteSpace(code.Substring(0, importPosition)))
@@ -300,7 +300,7 @@ public static partial class CPlusToJavaGeneralLogic
 				_g165._g174(ref getterLine, out string getterComment);
 				if (_g1675._g1679(getterLine).Contains(getterName + "("))
 				{
-					getterLine = _g1707._g1742(getterLine, getterName, _g507.Copyright_LorriVik_g531(propertyName), false, true);
+					getterLine = _g1707._g1742(getterLine, getterName, _g507._g531(propertyName), false, true);
 					getterLine = _g1707._g1718(getterLine) + "__property " + getterLine.Trim();
 					lines[getterIndex] = getterLine + _g165._g167 + propertyName;
 				}
@@ -311,7 +311,7 @@ public static partial class CPlusToJavaGeneralLogic
 					string getterDefinition = lines[getterDefinitionIndex];
 					if (_g1675._g1679(getterDefinition).Contains(getterName + "("))
 					{
-						getterDefinition = _g1707._g1740(getterDefinition, getterName, _g507.Copyright_LorriVik_g531(propertyName), false, true);
+						getterDefinition = _g1707._g1740(getterDefinition, getterName, _g507._g531(propertyName), false, true);
 						lines[getterDefinitionIndex] = getterDefinition + _g165._g167 + propertyName;
 					}
 				}

@@ -12,7 +12,7 @@ internal static class ClassDeclarationConverter
 		else
 			thisClassName = className;
 
-		_g2693 thisClass = _g2654._g2633.Copyright_LorriVik_g1796(thisClassName, lineIndex);
+		_g2693 thisClass = _g2654._g2633._g1796(thisClassName, lineIndex);
 		if (thisClass != null && thisClass._g1633)
 			line = _g1707._g1718(line) + "abstract " + line.TrimStart();
 
@@ -21,10 +21,10 @@ internal static class ClassDeclarationConverter
 		if (_g2632._g2633._g1515 == 0)
 		{
 			if (!isNested)
-				line = _g1707._g1718(line) + _g869.Copyright_LorriVik_g906 + " " + line.Trim();  //default access is public
+				line = _g1707._g1718(line) + _g869._g906 + " " + line.Trim();  //default access is public
 		}
 		else
-			Copyright_LorriVik_g2516._g2524(ref line, accessModifier, explicitAccess, false);
+			_g2516._g2524(ref line, accessModifier, explicitAccess, false);
 
 		// This is the position just past "keyword name"; a '<' there means the header is a
 		// template specialization, and its arguments are removed.
@@ -37,7 +37,7 @@ internal static class ClassDeclarationConverter
 			{
 				line = line.Remove(openBracketInd, 1 + closeBracketInd - openBracketInd);
 
-				_g1308._g1330(Copyright_LorriVik_g346.CPlusTemplateSpecializationIsRemoved);
+				_g1308._g1330(_g346.CPlusTemplateSpecializationIsRemoved);
 			}
 		}
 
@@ -99,7 +99,7 @@ internal static class ClassDeclarationConverter
 			terminatorRemoved = true; //the bottom semicolon was removed
 
 			int curlyInd = classNameInd + className.Length + 1;
-			int semicolonInd = _g1707.Copyright_LorriVik_g1746(line, terminator, curlyInd, true);
+			int semicolonInd = _g1707._g1746(line, terminator, curlyInd, true);
 			line = line.Remove(curlyInd, semicolonInd - curlyInd);  //remove anything between the class name closing curly brace and semicolon - like a comment
 		}
 
@@ -112,7 +112,7 @@ internal static class ClassDeclarationConverter
 		inheritance = _g754.NotApplicable;
 
 		//bases
-		int inheritanceSepInd = _g1707.Copyright_LorriVik_g1746(line, ':', 0);
+		int inheritanceSepInd = _g1707._g1746(line, ':', 0);
 		// A second ':' straight after the first marks a scope qualifier ("::"), not the start of
 		// the base list.
 		if (inheritanceSepInd > - 1 && line[inheritanceSepInd + 1] != ':')  //inheritance colon, not namespace colon
@@ -137,20 +137,20 @@ internal static class ClassDeclarationConverter
 				// word is stripped, so the base is inherited publicly.
 				if (_g1675._g1682(baseClass, _g869._g904 + " "))  //private/protected inheritance - becomes just public inheritance
 				{
-					_g1308._g1330(Copyright_LorriVik_g346.NoConceptOfPrivateInheritance);
+					_g1308._g1330(_g346.NoConceptOfPrivateInheritance);
 					inheritance = _g754.PrivateInheritance;
 					access = _g869._g904;
 				}
 				else if (_g1675._g1682(baseClass, _g869._g905 + " "))
 				{
-					_g1308._g1330(Copyright_LorriVik_g346.NoConceptOfProtectedInheritance);
+					_g1308._g1330(_g346.NoConceptOfProtectedInheritance);
 					inheritance = _g754.ProtectedInheritance;
 					access = _g869._g905;
 				}
-				else if (_g1675._g1682(baseClass, _g869.Copyright_LorriVik_g906 + " "))
+				else if (_g1675._g1682(baseClass, _g869._g906 + " "))
 				{
 					inheritance = _g754.PublicInheritance;
-					access = _g869.Copyright_LorriVik_g906;
+					access = _g869._g906;
 				}
 				else if (defaultIsPublic)  //no explicit access
 					inheritance = _g754.PublicInheritance;
@@ -165,7 +165,7 @@ internal static class ClassDeclarationConverter
 				string baseInterfaceName = _g1869._g1918(@base);
 
 				int numOfTemplParams = _g983._g992(typeArgs);
-				string baseInterfaceFullName = _g2128.Copyright_LorriVik_g2226(@base, numOfTemplParams);
+				string baseInterfaceFullName = _g2128._g2226(@base, numOfTemplParams);
 
 					_g2693 baseClassInfo = _g2654._g2633._g1795(baseClass, numOfTemplParams);
 
@@ -199,8 +199,8 @@ internal static class ClassDeclarationConverter
 		// nothing is searched for.
 		if (_g2632._g2633._g1515 == 0)
 		{
-			_g1308._g1330(Copyright_LorriVik_g346.NoNeedOfForwardClassDeclarations);
-			line = _g165.Copyright_LorriVik_g176(line);
+			_g1308._g1330(_g346.NoNeedOfForwardClassDeclarations);
+			line = _g165._g176(line);
 			return;
 		}
 
@@ -211,8 +211,8 @@ internal static class ClassDeclarationConverter
 		}
 		else
 		{
-			_g1308._g1330(Copyright_LorriVik_g346.ImplementationOfTypeNotFound);
-			line = _g165.Copyright_LorriVik_g176(line);
+			_g1308._g1330(_g346.ImplementationOfTypeNotFound);
+			line = _g165._g176(line);
 		}
 	}
 
@@ -223,7 +223,7 @@ internal static class ClassDeclarationConverter
 		// other kind of line means there is nothing to move.
 		if (_g507._g537(line))
 			name = _g507._g539(line.TrimEnd(';'), _g869.
-				Copyright_LorriVik_g876);
+				_g876);
 		else if (_g507._g538(line))
 			name = _g507._g539(line.TrimEnd(';'), _g869._g912);
 		else if (_g507._g513(line))
@@ -249,7 +249,7 @@ internal static class ClassDeclarationConverter
 			nameWithFullNameSpace = name;
 
 		int implLineNum;
-		string RE_CLOSE_P = _g1707.Copyright_LorriVik_g1721;
+		string RE_CLOSE_P = _g1707._g1721;
 		string currentNameSpace = outerClasses;
 
 		for (int d = lineIndex + 1; d < lines.Count; d++)
@@ -261,16 +261,16 @@ internal static class ClassDeclarationConverter
 				_g165._g174(ref currentLine, out currentComment);
 
 				if (_g1707._g1723(currentLine, 0, "namespace ", true, true) && _g817._g822(currentLine, lines, d))
-					currentNameSpace = _g507.Copyright_LorriVik_g526(currentLine);
+					currentNameSpace = _g507._g526(currentLine);
 
 				string replaceWith = "";
 				bool found = false;
-				if (_g1707.Copyright_LorriVik_g1746(currentLine, nameWithFullNameSpaceAndClasses, 0, true) > -1)
+				if (_g1707._g1746(currentLine, nameWithFullNameSpaceAndClasses, 0, true) > -1)
 				{
 					replaceWith = cppNameSpaceWithClasses;
 					found = true;
 				}
-				else if (currentNameSpace == outerClasses && _g1707.Copyright_LorriVik_g1746(currentLine, nameWithFullNameSpace, 0, true) > -1)
+				else if (currentNameSpace == outerClasses && _g1707._g1746(currentLine, nameWithFullNameSpace, 0, true) > -1)
 				{
 					replaceWith = cppNameSpace;
 					found = true;

@@ -103,7 +103,7 @@ public static class GlobalMembers
                     return "public class Globals\r\n{\r\n" + globalsCode[namespaceName].ToString() + "\r\n}";
                 }
             }
-            else if (TargetCore.Copyright_LorriVik_g86)
+            else if (TargetCore._g86)
             {
                 // This target's output relies on the stored code already being indented under the
                 // class line.
@@ -193,7 +193,7 @@ public static class GlobalMembers
                 int i = -1;
                 // Scans every whole-word match; after an insertion, i is advanced past the added
                 // prefix so the same match is not found again.
-                while ((i = _g1707.Copyright_LorriVik_g1746(code, name, i + 1, true)) > -1)
+                while ((i = _g1707._g1746(code, name, i + 1, true)) > -1)
                 {
                     if (AppCore._g68)
                     {
@@ -224,7 +224,7 @@ public static class GlobalMembers
                             continue;
                         }
 
-                        index_firstLetter = _g1675.Copyright_LorriVik_g1691(code, nameOfIndicatedClass, i - 1);
+                        index_firstLetter = _g1675._g1691(code, nameOfIndicatedClass, i - 1);
                         if (index_firstLetter == -1)
                         {
                             // Stops scanning altogether if the qualifier cannot be found in front
@@ -232,7 +232,7 @@ public static class GlobalMembers
                             return;
                         }
 
-                        if (_g1707._g1724(code, index_firstLetter - 1, Copyright_LorriVik_g1191._g1228 + " ", false, true))
+                        if (_g1707._g1724(code, index_firstLetter - 1, _g1191._g1228 + " ", false, true))
                         {
                             continue;
                         }
@@ -241,7 +241,7 @@ public static class GlobalMembers
                     {
                         index_firstLetter = -1;
 
-                        bool insideImports = _g1707._g1724(code, i - 1, Copyright_LorriVik_g1191._g1228 + " ", false, true);
+                        bool insideImports = _g1707._g1724(code, i - 1, _g1191._g1228 + " ", false, true);
                         if (insideImports)
                         {
                             continue;

@@ -50,7 +50,7 @@ internal static class NamespaceUsings
     public static void ShortenReferences(ref string code)
     {
         // Code without "::" is skipped, since no replacement can match.
-        if (_g1675.Copyright_LorriVik_g1686(code, "::") == -1)
+        if (_g1675._g1686(code, "::") == -1)
         {
             return;
         }
@@ -72,7 +72,7 @@ internal static class NamespaceUsings
         if (!namespaceTypes.ContainsKey("System.Collections.Generic"))
         {
             namespaceTypes.Add("System.Collections.Generic", new TypeSet());
-            foreach (var item in _g1653.Copyright_LorriVik_g1661)
+            foreach (var item in _g1653._g1661)
             {
                 namespaceTypes["System.Collections.Generic"].Add(item);
             }
@@ -164,7 +164,7 @@ internal static class NamespaceUsings
                     string remainingName = _g1010._g1020(code, indexLastNameFragment + "::".Length);
 
                     // Only the first segment after the prefix is checked as a type name.
-                    int first_double_colon = _g1675.Copyright_LorriVik_g1686(remainingName, "::");
+                    int first_double_colon = _g1675._g1686(remainingName, "::");
                     if (first_double_colon > -1)
                     {
                         remainingName = remainingName.Substring(0, first_double_colon);

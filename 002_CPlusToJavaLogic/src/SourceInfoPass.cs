@@ -24,7 +24,7 @@ public static class SourceInfoPass
         bool registerGlobals,
         string fileName)
     {
-        bool tracing = Copyright_LorriVik_g926._g937;
+        bool tracing = _g926._g937;
         int startTicks = Environment.TickCount;
         List<string> lines = _g1707._g1722(code);
         bool processOnly = false;
@@ -46,17 +46,17 @@ public static class SourceInfoPass
         bool insideEnum = false;
         bool unscopedEnum = false;
         string enumName = "";
-        _g2632._g2633.Copyright_LorriVik_g1541(true);
+        _g2632._g2633._g1541(true);
         _g754 inheritance = _g754.NotApplicable;
         Stack<string> accessStack = new Stack<string>();
         string currentAccess = "";
-        Copyright_LorriVik_g671._g159();
+        _g671._g159();
 
         try
         {
             if (pass == _g0.Members)
             {
-                _g367.Copyright_LorriVik_g426(lines);
+                _g367._g426(lines);
             }
 
             for (int lineIndex = 0; lineIndex < lines.Count; lineIndex++)
@@ -80,10 +80,10 @@ public static class SourceInfoPass
                         continue;
                     }
 
-                    Copyright_LorriVik_g31._g34 = line;
+                    _g31._g34 = line;
                     if (tracing)
                     {
-                        Copyright_LorriVik_g926.Copyright_LorriVik_g941(
+                        _g926._g941(
                             line,
                             "AcquireSourceInfoPass(" + pass.ToString() + ")",
                             fileName,
@@ -93,7 +93,7 @@ public static class SourceInfoPass
                     {
                         continue;
                     }
-                    if (_g507.Copyright_LorriVik_g586(line))
+                    if (_g507._g586(line))
                     {
                         continue;
                     }
@@ -127,7 +127,7 @@ public static class SourceInfoPass
                     {
                         continue;
                     }
-                    _g158.Copyright_LorriVik_g161();
+                    _g158._g161();
                     if (_g1707._g1723(line, 0, '#', true))
                     {
                         if (_g1675._g1682(line.TrimStart(), "#if"))
@@ -165,7 +165,7 @@ public static class SourceInfoPass
                         continue;
                     }
                     _g165._g174(ref line, out string trailingComment);
-                    Copyright_LorriVik_g31._g33 = line;
+                    _g31._g33 = line;
 
                     if (_g1707._g1723(line, 0, "using ", true, true))
                     {
@@ -177,12 +177,12 @@ public static class SourceInfoPass
                             // The namespace directive is recorded in every pass. Only the
                             // Translational pass may keep the line for the checks below, and only
                             // when _g461._g473 accepts it.
-                            Copyright_LorriVik_g671._g685(line.Trim().Substring("using namespace".Length).Trim().TrimEnd(';').TrimEnd());
+                            _g671._g685(line.Trim().Substring("using namespace".Length).Trim().TrimEnd(';').TrimEnd());
                         }
                         if (pass == _g0.Translational)
                         {
                             string usingTarget = line.Trim().Substring("using".Length).Trim().TrimEnd(';').TrimEnd();
-                            if (!Copyright_LorriVik_g461._g473(ref line, usingTarget))
+                            if (!_g461._g473(ref line, usingTarget))
                             {
                                 continue;
                             }
@@ -203,7 +203,7 @@ public static class SourceInfoPass
                             continue;
                         }
                         isTypedef = true;
-                        isFunctionPointerTypedef = Copyright_LorriVik_g2091._g2095(ref line);
+                        isFunctionPointerTypedef = _g2091._g2095(ref line);
                     }
                     if (line.EndsWith(';'))
                     {
@@ -224,7 +224,7 @@ public static class SourceInfoPass
                         // previous template text and parameters are kept as they were.
                         if (!_g1675._g1682(_g1675._g1679(line), "template<>"))
                         {
-                            _g507.Copyright_LorriVik_g591(line, out templateText, out templateParameters, out string templateRemainder);
+                            _g507._g591(line, out templateText, out templateParameters, out string templateRemainder);
                         }
                         continue;
                     }
@@ -242,7 +242,7 @@ public static class SourceInfoPass
                     // attributes is done.
                     if (trimmedLine.StartsWith('['))
                     {
-                        Copyright_LorriVik_g2516.Copyright_LorriVik_g2526(ref line, out attributes);
+                        _g2516._g2526(ref line, out attributes);
                         trimmedLine = line.Trim();
                         if (trimmedLine.Length == 0)
                         {
@@ -254,7 +254,7 @@ public static class SourceInfoPass
                         attributes = "";
                     }
 
-                    _g1707.Copyright_LorriVik_g1721 = _g1707._g1718(line);
+                    _g1707._g1721 = _g1707._g1718(line);
                     // A lone "{" is counted for types, namespaces and, when inside a method, for
                     // method depth, so the matching "}" can be balanced against all three.
                     if (trimmedLine == "{")
@@ -289,7 +289,7 @@ public static class SourceInfoPass
                             {
                                 pendingDeclaratorType = _g2632._g2633._g1523();
                             }
-                            typeBraces.Copyright_LorriVik_g816();
+                            typeBraces._g816();
                             // Enums push no access level and no type scope of their own, so
                             // closing an enum must not pop either.
                             if (!(insideEnum))
@@ -333,8 +333,8 @@ public static class SourceInfoPass
                             namespaceBraces._g393();
                             if (namespaceBraces._g395 == 0)
                             {
-                                namespaceBraces.Copyright_LorriVik_g816();
-                                _g2632._g2633.Copyright_LorriVik_g1521();
+                                namespaceBraces._g816();
+                                _g2632._g2633._g1521();
                                 currentNamespace = _g2632._g2633._g1528();
                             }
                         }
@@ -345,7 +345,7 @@ public static class SourceInfoPass
                         RegisterEnumMembers(line, enumName, unscopedEnum);
                         continue;
                     }
-                    else if (_g507.Copyright_LorriVik_g571(line, out string accessSpecifier))
+                    else if (_g507._g571(line, out string accessSpecifier))
                     {
                         currentAccess = accessSpecifier;
                         // A label replaces the top entry instead of stacking on it, so the stack
@@ -358,7 +358,7 @@ public static class SourceInfoPass
                         accessStack.Push(currentAccess);
                         continue;
                     }
-                    Copyright_LorriVik_g2291.Copyright_LorriVik_g2301(ref line, insideMethod);
+                    _g2291._g2301(ref line, insideMethod);
                     bool isStatement = _g817._g822(line, lines, lineIndex);
                     // Statements are never treated as function pointers, so calls through pointers
                     // inside bodies do not register delegate types.
@@ -367,7 +367,7 @@ public static class SourceInfoPass
                     {
                         if ((pass == _g0.Translational) || (pass == _g0.Members && !(isTypedef)))
                         {
-                            string pointerName = _g507.Copyright_LorriVik_g516(line, out int pointerArity);
+                            string pointerName = _g507._g516(line, out int pointerArity);
                             if (pointerName.Length > 0)
                             {
                                 string delegateName;
@@ -404,7 +404,7 @@ public static class SourceInfoPass
                                 else if (pass == _g0.Translational)
                                 {
                                     _g2654._g2633._g769(delegateName, qualifiedName, _g505.FunctionPointerType, null);
-                                    _g2693 delegateType = _g2654._g2633.Copyright_LorriVik_g1796(qualifiedName);
+                                    _g2693 delegateType = _g2654._g2633._g1796(qualifiedName);
                                     if (delegateType != null)
                                     {
                                         delegateType._g2699(line, isFunctionPointerTypedef);
@@ -413,8 +413,8 @@ public static class SourceInfoPass
                             }
                             if (pass == _g0.Members)
                             {
-                                Copyright_LorriVik_g506 methodLogic = Copyright_LorriVik_g506.MethodLogic;
-                                _g187.Copyright_LorriVik_g191(ref line, ref methodLogic, false, lines, ref lineIndex, null, ref lastLineIndex, isStatement, _g2632._g2633._g1523(), pendingDeclaratorType, attributes, currentNamespace, out bool logicHandled, out bool logicSkipped, out _, out _, out _, null, out _, null);
+                                _g506 methodLogic = _g506.MethodLogic;
+                                _g187._g191(ref line, ref methodLogic, false, lines, ref lineIndex, null, ref lastLineIndex, isStatement, _g2632._g2633._g1523(), pendingDeclaratorType, attributes, currentNamespace, out bool logicHandled, out bool logicSkipped, out _, out _, out _, null, out _, null);
                                 if (!(logicHandled) && !(logicSkipped))
                                 {
                                     _g187._g189(ref line, lines, ref lastLineIndex, insideMethod, false, false, currentAccess);
@@ -433,22 +433,22 @@ public static class SourceInfoPass
                     }
 
                     string currentTypeName = _g2632._g2633._g1523();
-                    Copyright_LorriVik_g506 lineType;
+                    _g506 lineType;
                     if (isFunctionPointer | isFunctionPointerTypedef)
                     {
-                        lineType = Copyright_LorriVik_g506.FunctionPointer;
+                        lineType = _g506.FunctionPointer;
                     }
                     else
                     {
-                        lineType = _g507.Copyright_LorriVik_g511(line, isStatement, currentTypeName, lines, lineIndex, (pendingDeclaratorType.Length > 0), attributes);
+                        lineType = _g507._g511(line, isStatement, currentTypeName, lines, lineIndex, (pendingDeclaratorType.Length > 0), attributes);
                     }
                     // The pending declarator type survives only into the line right after a
                     // closing brace. Any line that is not a field declaration discards it.
-                    if (lineType != Copyright_LorriVik_g506.FieldDeclaration)
+                    if (lineType != _g506.FieldDeclaration)
                     {
                         pendingDeclaratorType = "";
                     }
-                    if (lineType == Copyright_LorriVik_g506.NoCodeConversion)
+                    if (lineType == _g506.NoCodeConversion)
                     {
                         // A statement found at the top level opens method context, so the lines
                         // that follow are treated as body code until the braces balance.
@@ -462,12 +462,12 @@ public static class SourceInfoPass
 
                     switch (lineType)
                     {
-                    case Copyright_LorriVik_g506.APIDeclaration:
-                    case Copyright_LorriVik_g506.DeclspecProperty:
-                    case Copyright_LorriVik_g506.StandardMethodHeader:
-                    case Copyright_LorriVik_g506.StandardMethodHeaderDeclaration:
-                    case Copyright_LorriVik_g506.ConstructorMethodHeader:
-                    case Copyright_LorriVik_g506.ConstructorMethodHeaderDeclaration:
+                    case _g506.APIDeclaration:
+                    case _g506.DeclspecProperty:
+                    case _g506.StandardMethodHeader:
+                    case _g506.StandardMethodHeaderDeclaration:
+                    case _g506.ConstructorMethodHeader:
+                    case _g506.ConstructorMethodHeaderDeclaration:
                         if (pass == _g0.Translational)
                         {
                             if (_g1707._g1749(line, _g869._g328, 0, true) > -1)
@@ -476,7 +476,7 @@ public static class SourceInfoPass
                                 if (staticOwner != null)
                                 {
                                     _g507._g544(line, out int argumentCount, out _);
-                                    staticOwner._g1613(_g507._g560(line), _g1707._g1749(line, _g869._g924, 0, true) == -1, argumentCount, argumentCount, false, Copyright_LorriVik_g181.UserCode, (currentAccess == _g869._g904), _g2632._g2633._g1507);
+                                    staticOwner._g1613(_g507._g560(line), _g1707._g1749(line, _g869._g924, 0, true) == -1, argumentCount, argumentCount, false, _g181.UserCode, (currentAccess == _g869._g904), _g2632._g2633._g1507);
                                 }
                             }
                         }
@@ -488,10 +488,10 @@ public static class SourceInfoPass
                                 {
                                     switch (lineType)
                                     {
-                                        case Copyright_LorriVik_g506.StandardMethodHeader:
-                                        case Copyright_LorriVik_g506.ConstructorMethodHeader:
-                                        case Copyright_LorriVik_g506.DeclspecProperty:
-                                            headerExcluded = _g507.Copyright_LorriVik_g521(line, _g2632._g2633._g1515);
+                                        case _g506.StandardMethodHeader:
+                                        case _g506.ConstructorMethodHeader:
+                                        case _g506.DeclspecProperty:
+                                            headerExcluded = _g507._g521(line, _g2632._g2633._g1515);
                                             break;
                                     }
                                     if (headerExcluded)
@@ -509,8 +509,8 @@ public static class SourceInfoPass
                                 bool isConstructor = false;
                                 try
                                 {
-                                    _g187.Copyright_LorriVik_g206(ref line, ref lineType, lines, lineIndex);
-                                    isConstructor = ((lineType == Copyright_LorriVik_g506.ConstructorMethodHeader) || (lineType == Copyright_LorriVik_g506.ConstructorMethodHeaderDeclaration));
+                                    _g187._g206(ref line, ref lineType, lines, lineIndex);
+                                    isConstructor = ((lineType == _g506.ConstructorMethodHeader) || (lineType == _g506.ConstructorMethodHeaderDeclaration));
                                     bool memberFlag = false;
                                     bool memberFlagSet = false;
                                     if (isConstructor)
@@ -519,7 +519,7 @@ public static class SourceInfoPass
                                     }
                                     else
                                     {
-                                        _g187.Copyright_LorriVik_g191(ref line, ref lineType, false, lines, ref lineIndex, null, ref lastLineIndex, isStatement, currentTypeName, pendingDeclaratorType, attributes, currentNamespace, out skipLine, out stopProcessing, out returnType, out bool headerFlag, out _, null, out _, null);
+                                        _g187._g191(ref line, ref lineType, false, lines, ref lineIndex, null, ref lastLineIndex, isStatement, currentTypeName, pendingDeclaratorType, attributes, currentNamespace, out skipLine, out stopProcessing, out returnType, out bool headerFlag, out _, null, out _, null);
                                         if (!(skipLine) && !(stopProcessing))
                                         {
                                             if (_g507._g517(line) && _g507._g568(line, out string pointerText))
@@ -551,15 +551,15 @@ public static class SourceInfoPass
                                         break;
                                     }
                                     List<string> methodLines = new List<string>();
-                                    bool isStaticMember = _g1707.Copyright_LorriVik_g1746(line, _g869._g328, 0, true) > -1;
+                                    bool isStaticMember = _g1707._g1746(line, _g869._g328, 0, true) > -1;
                                     // Pending template parameters are attached once to the current
                                     // scope and then cleared, so they cannot leak onto a later
                                     // member.
-                                    _g2632._g2633.Copyright_LorriVik_g1536(templateParameters);
+                                    _g2632._g2633._g1536(templateParameters);
                                     templateParameters = null;
                                     string headerLine = line;
                                     string propertyComment = "";
-                                    if (lineType == Copyright_LorriVik_g506.DeclspecProperty)
+                                    if (lineType == _g506.DeclspecProperty)
                                     {
                                         int propertyIndex = _g1707._g1749(line, "__property ", 0, true);
                                         if (propertyIndex > -1 && trailingComment.Length > 0)
@@ -573,7 +573,7 @@ public static class SourceInfoPass
                                             line = line.Remove(propertyIndex, "__property ".Length);
                                         }
                                     }
-                                    _g2510.Copyright_LorriVik_g2511(ref headerLine, null, lines, ref lineIndex, null, returnType, out _, methodLines, currentTypeName, null, headerOption, isStaticMember, templateText, out _, isConstructor, true, lineType, currentAccess, false, out _, propertyComment);
+                                    _g2510._g2511(ref headerLine, null, lines, ref lineIndex, null, returnType, out _, methodLines, currentTypeName, null, headerOption, isStaticMember, templateText, out _, isConstructor, true, lineType, currentAccess, false, out _, propertyComment);
                                     _g2632._g2633._g1500();
                                 }
                                 catch { }
@@ -584,14 +584,14 @@ public static class SourceInfoPass
 
                     switch (lineType)
                     {
-                    case Copyright_LorriVik_g506.DeclspecProperty:
+                    case _g506.DeclspecProperty:
                         // The property body that follows is handled like a method body, so its
                         // lines are skipped until its braces balance.
                         insideMethod = true;
                         templateText = "";
                         break;
-                    case Copyright_LorriVik_g506.StandardMethodHeader:
-                    case Copyright_LorriVik_g506.ConstructorMethodHeader:
+                    case _g506.StandardMethodHeader:
+                    case _g506.ConstructorMethodHeader:
                         if (_g507._g514(line))
                         {
                             _g2693 declaringType = _g2654._g2633._g1794;
@@ -610,7 +610,7 @@ public static class SourceInfoPass
                             if (line.IndexOf('~') == -1 || (!_g1707._g1723(line, 0, '~', true) && !line.Contains("::~")))
                             {
                                 _g187._g209(lines, lineIndex);
-                                bool isStaticMethod = _g1707.Copyright_LorriVik_g1746(line, _g869._g328, 0, true) > -1;
+                                bool isStaticMethod = _g1707._g1746(line, _g869._g328, 0, true) > -1;
                                 if (_g782._g784(lines, lineIndex, isStaticMethod, null, methodName, currentAccess))
                                 {
                                     insideMethod = false;
@@ -621,7 +621,7 @@ public static class SourceInfoPass
                                     lineIndex--;
                                     continue;
                                 }
-                                _g2632._g2633.Copyright_LorriVik_g1536(templateParameters);
+                                _g2632._g2633._g1536(templateParameters);
                                 templateParameters = null;
                                 insideMethod = true;
                                 // The depth is reset to zero, not one, because the method's
@@ -631,7 +631,7 @@ public static class SourceInfoPass
                                 methodBraceDepth = 0;
                                 if (pass == _g0.Translational)
                                 {
-                                    int indexerPosition = _g1675.Copyright_LorriVik_g1686(line, "operator []");
+                                    int indexerPosition = _g1675._g1686(line, "operator []");
                                     if (indexerPosition > -1)
                                     {
                                         _g2693 indexerOwner = _g2654._g2633._g1794;
@@ -667,7 +667,7 @@ public static class SourceInfoPass
                                     if (!(isQualified))
                                     {
                                         bool registerGlobal;
-                                        if (_g78.Copyright_LorriVik_g86)
+                                        if (_g78._g86)
                                         {
                                             // With this option set, only functions outside every
                                             // type and every namespace count as globals. Without
@@ -681,7 +681,7 @@ public static class SourceInfoPass
                                         if (registerGlobal && methodName.Length > 0)
                                         {
                                             _g507._g544(line, out int parameterCount, out int requiredParameterCount);
-                                            _g652.Copyright_LorriVik_g661(methodName, _g2632._g2633._g1529, true, requiredParameterCount, parameterCount);
+                                            _g652._g661(methodName, _g2632._g2633._g1529, true, requiredParameterCount, parameterCount);
                                         }
                                         _g2693 methodOwner = _g2654._g2633._g1794;
                                         if (methodOwner != null)
@@ -695,11 +695,11 @@ public static class SourceInfoPass
                             }
                         }
                         break;
-                    case Copyright_LorriVik_g506.StandardMethodHeaderDeclaration:
-                    case Copyright_LorriVik_g506.ConstructorMethodHeaderDeclaration:
+                    case _g506.StandardMethodHeaderDeclaration:
+                    case _g506.ConstructorMethodHeaderDeclaration:
                         if (!_g1707._g1723(line, 0, '~', true))
                         {
-                            _g2632._g2633.Copyright_LorriVik_g1536(templateParameters);
+                            _g2632._g2633._g1536(templateParameters);
                             templateParameters = null;
                             string declaredName = _g507._g560(line);
                             if (pass == _g0.Translational)
@@ -729,10 +729,10 @@ public static class SourceInfoPass
                             _g2632._g2633._g1500();
                         }
                         break;
-                    case Copyright_LorriVik_g506.ClassHeader:
-                    case Copyright_LorriVik_g506.StructureHeader:
-                    case Copyright_LorriVik_g506.UnionHeader:
-                        if (lineType == Copyright_LorriVik_g506.ClassHeader)
+                    case _g506.ClassHeader:
+                    case _g506.StructureHeader:
+                    case _g506.UnionHeader:
+                        if (lineType == _g506.ClassHeader)
                         {
                             // These are C++ defaults: class members start private, struct and
                             // union members start public, until a label changes them.
@@ -744,12 +744,12 @@ public static class SourceInfoPass
                         }
                         accessStack.Push(currentAccess);
                         _g507._g552(line, lineType, out bool typeModifier, out bool typeOption, out string typeQualifier, out string typeName);
-                        if (lineType != Copyright_LorriVik_g506.UnionHeader)
+                        if (lineType != _g506.UnionHeader)
                         {
-                            Copyright_LorriVik_g2096._g2099(ref line, typeQualifier, typeName, out _);
+                            _g2096._g2099(ref line, typeQualifier, typeName, out _);
                         }
                         bool skipTypeRegistration = false;
-                        if (lineType == Copyright_LorriVik_g506.UnionHeader)
+                        if (lineType == _g506.UnionHeader)
                         {
                             // The first unnamed union or type is called "AnonymousStruct" (or
                             // "AnonymousClass"), the second "AnonymousStruct2", the third
@@ -790,14 +790,14 @@ public static class SourceInfoPass
                             }
                         }
                         List<_g339> baseClasses = new List<_g339>();
-                        if (lineType == Copyright_LorriVik_g506.ClassHeader || lineType == Copyright_LorriVik_g506.StructureHeader)
+                        if (lineType == _g506.ClassHeader || lineType == _g506.StructureHeader)
                         {
-                            Copyright_LorriVik_g2096._g2100(ref line, (lineType == Copyright_LorriVik_g506.StructureHeader), baseClasses, out inheritance);
+                            _g2096._g2100(ref line, (lineType == _g506.StructureHeader), baseClasses, out inheritance);
                         }
                         typeBraces._g815();
                         _g2632._g2633._g1545(typeName, templateParameters, _g185.ClassType, typeModifier, typeOption, baseClasses);
                         templateParameters = null;
-                        if (lineType == Copyright_LorriVik_g506.ClassHeader || lineType == Copyright_LorriVik_g506.StructureHeader)
+                        if (lineType == _g506.ClassHeader || lineType == _g506.StructureHeader)
                         {
                             // With private inheritance the base link is not recorded here, but the
                             // base classes are still attached to the type scope below.
@@ -811,13 +811,13 @@ public static class SourceInfoPass
                                     }
                                 }
                             }
-                            _g2632._g2633.Copyright_LorriVik_g1546(baseClasses);
+                            _g2632._g2633._g1546(baseClasses);
                         }
                         if (!(skipTypeRegistration))
                         {
                             if (pass == _g0.Translational)
                             {
-                                if (lineType == Copyright_LorriVik_g506.ClassHeader || lineType == Copyright_LorriVik_g506.StructureHeader)
+                                if (lineType == _g506.ClassHeader || lineType == _g506.StructureHeader)
                                 {
                                     _g2654._g2633._g769(typeName, _g2632._g2633._g1532, _g2632._g2633._g1514, _g505.ClassicUserDefinedType, baseClasses);
                                 }
@@ -825,23 +825,23 @@ public static class SourceInfoPass
                                 {
                                     _g2654._g2633._g769(typeName, _g2632._g2633._g1532, _g2632._g2633._g1514, _g505.ClassicUserDefinedType, null);
                                 }
-                                Copyright_LorriVik_g1616._g1642(_g505.ClassicUserDefinedType);
-                                Copyright_LorriVik_g671._g688(_g2632._g2633._g1529, typeName);
+                                _g1616._g1642(_g505.ClassicUserDefinedType);
+                                _g671._g688(_g2632._g2633._g1529, typeName);
                             }
                             else if (pass == _g0.Members)
                             {
-                                if (lineType != Copyright_LorriVik_g506.UnionHeader)
+                                if (lineType != _g506.UnionHeader)
                                 {
-                                    _g2654._g2633._g2657(Copyright_LorriVik_g1191._g1230, true, false, typeName, typeName, false, true, false, _g505.ClassicUserDefinedType, false, "", "", 0, false);
+                                    _g2654._g2633._g2657(_g1191._g1230, true, false, typeName, typeName, false, true, false, _g505.ClassicUserDefinedType, false, "", "", 0, false);
                                     foreach (var baseClass in baseClasses)
                                     {
-                                        _g2654._g2633._g2657(Copyright_LorriVik_g1191.Copyright_LorriVik_g1231, true, false, typeName, baseClass._g342, false, true, false, _g505.ClassicUserDefinedType, false, "", "", 0, false);
+                                        _g2654._g2633._g2657(_g1191._g1231, true, false, typeName, baseClass._g342, false, true, false, _g505.ClassicUserDefinedType, false, "", "", 0, false);
                                     }
                                 }
                             }
                             else if (pass == _g0.BaseClassMembers)
                             {
-                                if (lineType == Copyright_LorriVik_g506.ClassHeader || lineType == Copyright_LorriVik_g506.StructureHeader)
+                                if (lineType == _g506.ClassHeader || lineType == _g506.StructureHeader)
                                 {
                                     if (baseClasses != null)
                                     {
@@ -855,7 +855,7 @@ public static class SourceInfoPass
                         }
                         templateText = "";
                         break;
-                    case Copyright_LorriVik_g506.EnumHeader:
+                    case _g506.EnumHeader:
                         insideEnum = true;
                         enumName = _g507._g527(line);
                         bool skipEnumRegistration = false;
@@ -881,7 +881,7 @@ public static class SourceInfoPass
                         typeBraces._g815();
                         if (pass == _g0.Translational && !(skipEnumRegistration))
                         {
-                            Copyright_LorriVik_g671._g688(_g2632._g2633._g1529, enumName);
+                            _g671._g688(_g2632._g2633._g1529, enumName);
                             string enumQualifier = _g2632._g2633._g1532;
                             string qualifiedEnumName;
                             if (enumQualifier.Length > 0)
@@ -893,48 +893,48 @@ public static class SourceInfoPass
                                 qualifiedEnumName = enumName;
                             }
                             _g2654._g2633._g769(enumName, qualifiedEnumName, _g505.EnumType, null);
-                            Copyright_LorriVik_g1616._g1642(_g505.EnumType);
+                            _g1616._g1642(_g505.EnumType);
                             if (_g78._g85)
                             {
                                 _g2693 enumType = _g2654._g2633._g1794;
                                 if (enumType != null)
                                 {
-                                    enumType._g1613("forValue", true, 1, 1, false, Copyright_LorriVik_g181.UserCode, false, false);
-                                    enumType._g1613("getValue", true, 0, 0, false, Copyright_LorriVik_g181.UserCode, false, false);
-                                    enumType._g1613("values", true, 0, 0, false, Copyright_LorriVik_g181.UserCode, false, false);
-                                    enumType._g1613("valueOf", true, 1, 1, false, Copyright_LorriVik_g181.UserCode, false, false);
+                                    enumType._g1613("forValue", true, 1, 1, false, _g181.UserCode, false, false);
+                                    enumType._g1613("getValue", true, 0, 0, false, _g181.UserCode, false, false);
+                                    enumType._g1613("values", true, 0, 0, false, _g181.UserCode, false, false);
+                                    enumType._g1613("valueOf", true, 1, 1, false, _g181.UserCode, false, false);
                                 }
                             }
                         }
                         // An enum counts as unscoped unless the header contains the keyword
                         // followed by one of the two scoping words, so only those two forms keep
                         // their members qualified.
-                        if (_g1707.Copyright_LorriVik_g1746(line, _g869._g883 + " " + _g869.Copyright_LorriVik_g876, 0, true) == -1 && _g1707.Copyright_LorriVik_g1746(line, _g869._g883 + " " + _g869._g912, 0, true) == -1)
+                        if (_g1707._g1746(line, _g869._g883 + " " + _g869._g876, 0, true) == -1 && _g1707._g1746(line, _g869._g883 + " " + _g869._g912, 0, true) == -1)
                         {
                             unscopedEnum = true;
                         }
                         break;
-                    case Copyright_LorriVik_g506.NamespaceStatement:
-                        currentNamespace = _g507.Copyright_LorriVik_g526(line);
+                    case _g506.NamespaceStatement:
+                        currentNamespace = _g507._g526(line);
                         _g2632._g2633._g1520(currentNamespace);
                         namespaceBraces._g815();
-                        _g1173.Copyright_LorriVik_g1176(_g2632._g2633._g1529);
-                        if (currentNamespace.Length > 0 && Options.Copyright_LorriVik_g1151._g1169)
+                        _g1173._g1176(_g2632._g2633._g1529);
+                        if (currentNamespace.Length > 0 && Options._g1151._g1169)
                         {
                             _g1023._g1032(_g2632._g2633._g1529.Replace("::", "."));
                         }
                         break;
-                    case Copyright_LorriVik_g506.FieldDeclaration:
+                    case _g506.FieldDeclaration:
                         if (pass == _g0.Members)
                         {
-                            if (_g1707.Copyright_LorriVik_g1746(line, _g869._g885, 0, true) <= -1)
+                            if (_g1707._g1746(line, _g869._g885, 0, true) <= -1)
                             {
-                                Copyright_LorriVik_g2711._g2713(ref line, lines, lineIndex, ref lastLineIndex, currentTypeName, pendingDeclaratorType, out string fieldName, currentAccess, true, out string fieldScope);
+                                _g2711._g2713(ref line, lines, lineIndex, ref lastLineIndex, currentTypeName, pendingDeclaratorType, out string fieldName, currentAccess, true, out string fieldScope);
                                 pendingDeclaratorType = "";
                                 if (pass == _g0.Members)
                                 {
                                     bool registerField;
-                                    if (_g78.Copyright_LorriVik_g86)
+                                    if (_g78._g86)
                                     {
                                         registerField = registerGlobals && _g2632._g2633._g1515 == 0 && _g2632._g2633._g1519 == 0;
                                     }
@@ -952,11 +952,11 @@ public static class SourceInfoPass
                                     {
                                         if (fieldScope.Length > 0)
                                         {
-                                            _g652.Copyright_LorriVik_g661(fieldName, fieldScope, false, -1, -1);
+                                            _g652._g661(fieldName, fieldScope, false, -1, -1);
                                         }
                                         else
                                         {
-                                            _g652.Copyright_LorriVik_g661(fieldName, _g2632._g2633._g1529, false, -1, -1);
+                                            _g652._g661(fieldName, _g2632._g2633._g1529, false, -1, -1);
                                         }
                                     }
                                 }
@@ -972,10 +972,10 @@ public static class SourceInfoPass
         {
             // This always runs, including after cancellation, so the shared current-line value
             // never points at a line from this file.
-            Copyright_LorriVik_g31._g34 = "";
+            _g31._g34 = "";
             if (tracing)
             {
-                Copyright_LorriVik_g926._g940(fileName, Environment.TickCount - startTicks, "ASIP");
+                _g926._g940(fileName, Environment.TickCount - startTicks, "ASIP");
             }
         }
     }
@@ -985,14 +985,14 @@ public static class SourceInfoPass
     /// </summary>
     private static void RegisterElaboratedType(string line)
     {
-        bool hasFirstKeyword = (_g1707._g1749(line, _g869.Copyright_LorriVik_g876, 0, true) > -1);
+        bool hasFirstKeyword = (_g1707._g1749(line, _g869._g876, 0, true) > -1);
         bool hasSecondKeyword = (_g1707._g1749(line, _g869._g912, 0, true) > -1);
         if (hasFirstKeyword | hasSecondKeyword)
         {
             string keyword;
             if (hasFirstKeyword)
             {
-                keyword = _g869.Copyright_LorriVik_g876;
+                keyword = _g869._g876;
             }
             else
             {
@@ -1033,7 +1033,7 @@ public static class SourceInfoPass
                 {
                     if (member[0] == '[')
                     {
-                        _g20.Copyright_LorriVik_g21(ref member);
+                        _g20._g21(ref member);
                     }
                     string memberName = _g1010._g1019(member, 0);
                     if (unscoped)
@@ -1063,7 +1063,7 @@ public static class SourceInfoPass
         if (_g1707._g1723(line, 0, "throw ", true, true))
         {
             string typeName;
-            if (_g1707._g1723(line, 0, "throw " + Copyright_LorriVik_g1191._g1228 + " ", true, true))
+            if (_g1707._g1723(line, 0, "throw " + _g1191._g1228 + " ", true, true))
             {
                 typeName = _g1010._g1020(line.TrimStart().Substring("throw new ".Length), 0);
             }
@@ -1111,7 +1111,7 @@ public static class SourceInfoPass
         }
         // The base is looked up by name and arity. An unknown base or a missing derived type just
         // stops the walk.
-        _g2693 baseType = _g2654._g2633.Copyright_LorriVik_g1796(baseName, genericArity);
+        _g2693 baseType = _g2654._g2633._g1796(baseName, genericArity);
         if (baseType == null)
         {
             return;
@@ -1136,8 +1136,8 @@ public static class SourceInfoPass
             typeParameters = null;
             typeArgumentList = null;
         }
-        derivedType.Copyright_LorriVik_g1641(baseType);
-        _g2654._g2633.Copyright_LorriVik_g781(baseType.Copyright_LorriVik_g681, typeParameters, typeArgumentList, derivedType._g1494, derivedType._g344, _g2632._g2633.Copyright_LorriVik_g1526, _g2632._g2633._g1529, inheritance);
+        derivedType._g1641(baseType);
+        _g2654._g2633._g781(baseType._g681, typeParameters, typeArgumentList, derivedType._g1494, derivedType._g344, _g2632._g2633._g1526, _g2632._g2633._g1529, inheritance);
         if (baseType._g1540 != null)
         {
             foreach (var baseOfBase in baseType._g1540)
@@ -1200,7 +1200,7 @@ public static class SourceInfoPass
                         bool isStatement = _g817._g822(line, lines, index);
                         if (!(isStatement))
                         {
-                            if (_g1675._g1682(line, _g869.Copyright_LorriVik_g871 + " "))
+                            if (_g1675._g1682(line, _g869._g871 + " "))
                             {
                                 return true;
                             }
@@ -1217,11 +1217,11 @@ public static class SourceInfoPass
                                 return true;
                             }
                         }
-                        Copyright_LorriVik_g506 lineType = _g507.Copyright_LorriVik_g511(line, isStatement, "", lines, index, false, "");
+                        _g506 lineType = _g507._g511(line, isStatement, "", lines, index, false, "");
                         if (!(isStatement))
                         {
-                            if (lineType == Copyright_LorriVik_g506.StandardMethodHeaderDeclaration ||
-                                lineType == Copyright_LorriVik_g506.ConstructorMethodHeaderDeclaration)
+                            if (lineType == _g506.StandardMethodHeaderDeclaration ||
+                                lineType == _g506.ConstructorMethodHeaderDeclaration)
                             {
                                 if (_g1675._g1684(line, ");"))
                                 {
@@ -1249,7 +1249,7 @@ public static class SourceInfoPass
                                 }
                             }
                         }
-                        if (lineType == Copyright_LorriVik_g506.FieldDeclaration)
+                        if (lineType == _g506.FieldDeclaration)
                         {
                             if (_g1707._g1749(line, _g869._g328, 0, true) > -1)
                             {
@@ -1288,7 +1288,7 @@ public static class SourceInfoPass
                                 }
                             }
                         }
-                        else if (lineType != Copyright_LorriVik_g506.NoCodeConversion)
+                        else if (lineType != _g506.NoCodeConversion)
                         {
                             return false;
                         }
@@ -1305,7 +1305,7 @@ public static class SourceInfoPass
         {
             return false;
         }
-        if (_g1707._g1749(line, _g869.Copyright_LorriVik_g906 + ":", 0, true) > -1 ||
+        if (_g1707._g1749(line, _g869._g906 + ":", 0, true) > -1 ||
             _g1707._g1749(line, _g869._g904 + ":", 0, true) > -1 ||
             _g1707._g1749(line, _g869._g905 + ":", 0, true) > -1)
         {

@@ -6,23 +6,23 @@ internal static class VariableConversionHelper
 
 	static VariableConversionHelper()
 	{
-		FunctorMethodName = _g78.Copyright_LorriVik_g86 ? "functor_method" : "functorMethod";
+		FunctorMethodName = _g78._g86 ? "functor_method" : "functorMethod";
 	}
 
 	public static bool ConvertAllocationToArray(ref string line, string variableName, string typeName, int startIndex)
 	{
 		string compactLine = _g1675._g1679(line);
-		int mallocIndex = _g1675.Copyright_LorriVik_g1686(compactLine, variableName + "=malloc");
+		int mallocIndex = _g1675._g1686(compactLine, variableName + "=malloc");
 		if (mallocIndex == -1)
-			mallocIndex = _g1675.Copyright_LorriVik_g1686(compactLine, variableName + "=(" + typeName + ")malloc");
+			mallocIndex = _g1675._g1686(compactLine, variableName + "=(" + typeName + ")malloc");
 		if (mallocIndex == -1)
-			mallocIndex = _g1675.Copyright_LorriVik_g1686(compactLine, variableName + "=(" + typeName + "*)malloc");
+			mallocIndex = _g1675._g1686(compactLine, variableName + "=(" + typeName + "*)malloc");
 		if (mallocIndex > -1)
 		{
 			// The match above is on the compacted line, but this offset is taken on the original
 			// line starting at startIndex, so whitespace between tokens is kept for the splice
 			// below.
-			int malloc1Index = _g1675.Copyright_LorriVik_g1686(line, "malloc", startIndex) + ("malloc").Length;
+			int malloc1Index = _g1675._g1686(line, "malloc", startIndex) + ("malloc").Length;
 			if (malloc1Index < line.Length && _g1707._g1762(line, malloc1Index) == '(')
 			{
 				int mallocParenIndex = line.IndexOf('(', malloc1Index);
@@ -69,7 +69,7 @@ internal static class VariableConversionHelper
 									// Replaces everything from startIndex through malloc's closing
 									// parenthesis, including any cast, with "name = <keyword>
 									// type[size]".
-									line = _g1675._g1680(line, startIndex, 1 + mallocCloseParen - startIndex, variableName + " = " + Copyright_LorriVik_g1191._g1228 + " " + typeName + "[" + newSize + "]");
+									line = _g1675._g1680(line, startIndex, 1 + mallocCloseParen - startIndex, variableName + " = " + _g1191._g1228 + " " + typeName + "[" + newSize + "]");
 									return true;
 								}
 							}
@@ -79,14 +79,14 @@ internal static class VariableConversionHelper
 			}
 		}
 
-		int callocIndex = _g1675.Copyright_LorriVik_g1686(compactLine, variableName + "=calloc");
+		int callocIndex = _g1675._g1686(compactLine, variableName + "=calloc");
 		if (callocIndex == -1)
-			callocIndex = _g1675.Copyright_LorriVik_g1686(compactLine, variableName + "=(" + typeName + ")calloc");
+			callocIndex = _g1675._g1686(compactLine, variableName + "=(" + typeName + ")calloc");
 		if (callocIndex == -1)
-			callocIndex = _g1675.Copyright_LorriVik_g1686(compactLine, variableName + "=(" + typeName + "*)calloc");
+			callocIndex = _g1675._g1686(compactLine, variableName + "=(" + typeName + "*)calloc");
 		if (callocIndex > -1)
 		{
-			int calloc1Index = _g1675.Copyright_LorriVik_g1686(line, "calloc", startIndex) + ("calloc").Length;
+			int calloc1Index = _g1675._g1686(line, "calloc", startIndex) + ("calloc").Length;
 			if (calloc1Index < line.Length && _g1707._g1762(line, calloc1Index) == '(')
 			{
 				int callocParenIndex = line.IndexOf('(', calloc1Index);
@@ -102,7 +102,7 @@ internal static class VariableConversionHelper
 						if (callocCloseParen > -1)
 						{
 							string newSize = args[0].Trim();
-							line = _g1675._g1680(line, startIndex, 1 + callocCloseParen - startIndex, variableName + " = " + Copyright_LorriVik_g1191._g1228 + " " + typeName + "[" + newSize + "]");
+							line = _g1675._g1680(line, startIndex, 1 + callocCloseParen - startIndex, variableName + " = " + _g1191._g1228 + " " + typeName + "[" + newSize + "]");
 							return true;
 						}
 					}
@@ -129,8 +129,8 @@ internal static class VariableConversionHelper
 
 			// The candidates are passed by ref, so their starting values are inputs to the lookup
 			// and not just slots for its results.
-			string candidateClassName = variable.Copyright_LorriVik_g316; // initial value is important here
-			string candidateTypeKind = variable.Copyright_LorriVik_g2581;
+			string candidateClassName = variable._g316; // initial value is important here
+			string candidateTypeKind = variable._g2581;
 			string candidateBase = variable._g338;
 			if (_g983._g987(definingClassName, variable._g2577, definingInterfaceName, ref candidateClassName, ref candidateTypeKind, ref candidateBase, false))
 			{
@@ -155,7 +155,7 @@ internal static class VariableConversionHelper
 			string itemName = _g1010._g1020(line, nameEnd + 1);
 			if (itemName.Length > 0)
 			{
-				int itemIndex = _g1675.Copyright_LorriVik_g1686(line, itemName, nameEnd + 1);
+				int itemIndex = _g1675._g1686(line, itemName, nameEnd + 1);
 				// A '(' after the member name marks a method call; the full argument list is
 				// passed to the lookup so overloads can be told apart.
 				if (_g1707._g1762(line, itemIndex + itemName.Length) == '(')
@@ -165,23 +165,23 @@ internal static class VariableConversionHelper
 					if (closeParen > -1)
 					{
 						string args = line.Substring(itemIndex, 1 + closeParen - itemIndex);
-						_g2672 method = _g2654._g2633._g1864(variable.Copyright_LorriVik_g316 + "." + args, true);
+						_g2672 method = _g2654._g2633._g1864(variable._g316 + "." + args, true);
 						if (method != null && method._g607._g328)
 						{
 							// Only the variable name is replaced with the class name, so
 							// "var.Member" becomes "Class.Member" and the text after it is
 							// unchanged.
-							line = _g1675._g1680(line, nameStart, name.Length, variable.Copyright_LorriVik_g316);
+							line = _g1675._g1680(line, nameStart, name.Length, variable._g316);
 							return true;
 						}
 					}
 				}
 				else
 				{
-					_g2703 member = _g2654._g2633._g1865(variable.Copyright_LorriVik_g316 + "." + itemName);
+					_g2703 member = _g2654._g2633._g1865(variable._g316 + "." + itemName);
 					if (member != null && member._g328)
 					{
-						line = _g1675._g1680(line, nameStart, name.Length, variable.Copyright_LorriVik_g316);
+						line = _g1675._g1680(line, nameStart, name.Length, variable._g316);
 						return true;
 					}
 				}
@@ -235,21 +235,21 @@ internal static class VariableConversionHelper
 
 			// When a declared suffix exists, the result is true even if the recursive lookup
 			// fails, using the variable's own type.
-			baseTypeName = variable.Copyright_LorriVik_g316;
-			unmodifiedTypeName = variable.Copyright_LorriVik_g2581;
+			baseTypeName = variable._g316;
+			unmodifiedTypeName = variable._g2581;
 			typeToken = "";
 			return true;
 		}
-		if (variable._g2583 && variable.Copyright_LorriVik_g2581.Length > 0)
+		if (variable._g2583 && variable._g2581.Length > 0)
 		{
-			string ArrayTypeName = _g983._g998(variable.Copyright_LorriVik_g2581);
+			string ArrayTypeName = _g983._g998(variable._g2581);
 			if (ArrayTypeName.Length > 0)
 			{
 				try
 				{
 					if (arraySuffixCount == 1)
 					{
-						_g1869.Copyright_LorriVik_g1911(ArrayTypeName, out baseTypeName, out unmodifiedTypeName, out typeToken);
+						_g1869._g1911(ArrayTypeName, out baseTypeName, out unmodifiedTypeName, out typeToken);
 					}
 					else
 					{
@@ -261,7 +261,7 @@ internal static class VariableConversionHelper
 						// passes the outputs describe the innermost element.
 						for (int i = 1; i <= arraySuffixCount; i++)
 						{
-							_g1869.Copyright_LorriVik_g1911(currentType, out baseTypeName, out unmodifiedTypeName, out typeToken);
+							_g1869._g1911(currentType, out baseTypeName, out unmodifiedTypeName, out typeToken);
 							if (i < arraySuffixCount)
 							{
 								if (typeToken.Length > 0)
@@ -291,10 +291,10 @@ internal static class VariableConversionHelper
 		return false;
 	}
 
-	public static IReadOnlyList<Copyright_LorriVik_g1266> FindMethodParameters(string expression, string arguments, IReadOnlyList<_g339> participants)
+	public static IReadOnlyList<_g1266> FindMethodParameters(string expression, string arguments, IReadOnlyList<_g339> participants)
 	{
 		bool hasPointerParams;
-		string name = _g507.Copyright_LorriVik_g576(expression, arguments, out hasPointerParams);
+		string name = _g507._g576(expression, arguments, out hasPointerParams);
 
 		if (name.EndsWith('>'))
 		{
@@ -346,7 +346,7 @@ internal static class VariableConversionHelper
 			string saveSide = line.Substring(equalsIndex + 1).TrimStart().TrimEnd(';', ' ').TrimStart('*', ' ');
 			// A right side that already begins with the allocation keyword makes a new object, so
 			// no copy call is added.
-			if (_g1675._g1682(saveSide, Copyright_LorriVik_g1191._g1228 + " "))
+			if (_g1675._g1682(saveSide, _g1191._g1228 + " "))
 				return;
 
 			// The varName may not directly follow the '='.  This would be the case in an assignment such as "*p = *++q;".
@@ -374,32 +374,32 @@ internal static class VariableConversionHelper
 				remainder = "";
 			}
 			else
-				_g2128.Copyright_LorriVik_g1811(saveSide, out Invocation, out assignedSuffix, out remainder, false, false);
+				_g2128._g1811(saveSide, out Invocation, out assignedSuffix, out remainder, false, false);
 
 			int suffixCount = assignedSuffix.Length > 0 ? _g983._g992(assignedSuffix) : 0;
 			_g2693 assignedType = _g2654._g2633._g1795(Invocation, suffixCount);
 			// The copy is done only when the assigned type equals the declared type or derives
 			// from it; otherwise the line is left unchanged.
-			if (Invocation == declaredTypeName || _g2654._g2633.Copyright_LorriVik_g771(assignedType, declaredTypeName, _g983._g992(declaredTypeSuffix)))
+			if (Invocation == declaredTypeName || _g2654._g2633._g771(assignedType, declaredTypeName, _g983._g992(declaredTypeSuffix)))
 			{
 				// if the assigned value's type equals or inherits this variable's declared type
 				if (_g1653._g1662(declaredTypeName))
 				{
-					line = "" + line.Substring(0, equalsIndex).TrimEnd() + " = " + Copyright_LorriVik_g1191._g1228 + " " + declaredTypeName + declaredTypeSuffix + "("  + saveSide + ")";
-					if (!_g78.Copyright_LorriVik_g86)
+					line = "" + line.Substring(0, equalsIndex).TrimEnd() + " = " + _g1191._g1228 + " " + declaredTypeName + declaredTypeSuffix + "("  + saveSide + ")";
+					if (!_g78._g86)
 						line = line + ";";
 				}
 				else
 				{
 					line = "" + line.Substring(0, equalsIndex).TrimEnd() + "." + _g507._g590 + "("  + saveSide + ")";
-					if (!_g78.Copyright_LorriVik_g86)
+					if (!_g78._g86)
 						line = line + ";";
 
 					_g2693 declaredType = _g2654._g2633._g1795(declaredTypeName);
 					// Types not marked as having a copy method are reported so the missing method
 					// is flagged.
 					if (declaredType == null || !declaredType._g2697)
-						_g1308._g1330(Copyright_LorriVik_g346.CopyAssignment);
+						_g1308._g1330(_g346.CopyAssignment);
 				}
 			}
 		}
@@ -413,7 +413,7 @@ internal static class VariableConversionHelper
 		{
 			// Only the first "->" at or after nameEnd is replaced. Example: "p->get()->Add(3)"
 			// puts ".method()." in place of that arrow.
-			int arrowIndex = _g1675.Copyright_LorriVik_g1686(line, "->", nameEnd);
+			int arrowIndex = _g1675._g1686(line, "->", nameEnd);
 			line = _g1675._g1680(line, arrowIndex, "->".Length, "." + methodName + "().");
 		}
 	}
@@ -484,33 +484,33 @@ internal static class VariableConversionHelper
 	{
 		// Runs only when the option is on and the variable is flagged; the whole line becomes a
 		// declaration that builds a new object from the variable.
-		if (Options.Copyright_LorriVik_g691._g709 && variable._g2585)
+		if (Options._g691._g709 && variable._g2585)
 		{
 			// copy constructor conversion
-			string newExpression = Copyright_LorriVik_g1191._g1228 + " " + variable.Copyright_LorriVik_g316 + variable.Copyright_LorriVik_g2581;
+			string newExpression = _g1191._g1228 + " " + variable._g316 + variable._g2581;
 			line = _g1707._g1718(line) + _g869._g909 + " " + newExpression + "(" + variableName + ")";
-			if (!_g78.Copyright_LorriVik_g86)
+			if (!_g78._g86)
 				line = line + ";";
 
 			// The name is searched again inside "(name)" so later rewrites work on the new line.
-			nameStart = _g1675.Copyright_LorriVik_g1686(line, "(" + variableName + ")") + 1;
+			nameStart = _g1675._g1686(line, "(" + variableName + ")") + 1;
 			nameEnd = nameStart + variableName.Length;
-			_g2693 typeInfo = _g2654._g2633._g1795(variable.Copyright_LorriVik_g316);
-			if (typeInfo != null && !typeInfo.Copyright_LorriVik_g1626)
-				_g1308._g1330(Copyright_LorriVik_g346.CopyConstructor);
+			_g2693 typeInfo = _g2654._g2633._g1795(variable._g316);
+			if (typeInfo != null && !typeInfo._g1626)
+				_g1308._g1330(_g346.CopyConstructor);
 		}
 	}
 
 
 	public static void ConvertCharArrayToString(ref string line, ref int nameStart, ref int nameEnd)
 	{
-		if (nameEnd < line.Length && _g1707._g1762(line, nameEnd) == '=' && Options.Copyright_LorriVik_g691._g703)
+		if (nameEnd < line.Length && _g1707._g1762(line, nameEnd) == '=' && Options._g691._g703)
 		{
 			// The space before '[' is removed first so the pattern check below matches either
 			// spacing.
 			line = _g1707._g1740(line, _g507._g548 + " [", _g507._g548 + "[", true, true);
 			int equalsIndex = line.IndexOf('=', nameEnd);
-			if (_g1707._g1723(line, equalsIndex + 1, Copyright_LorriVik_g1191._g1228 + " " + _g507._g548 + "[", true, true))
+			if (_g1707._g1723(line, equalsIndex + 1, _g1191._g1228 + " " + _g507._g548 + "[", true, true))
 			{
 				int bracketIndex = line.IndexOf('[', equalsIndex);
 				int braceIndex = _g132._g137(line, bracketIndex);
@@ -546,7 +546,7 @@ internal static class VariableConversionHelper
 						// One slot is left out for the terminator: "[5]" gives 4 and "[x + 1]"
 						// gives x, while any other size gets " - 1" added after it.
 						if (_g1384._g1387(size)) // [5]
-							arraySizeMinus1 = "" + (_g1384.Copyright_LorriVik_g1411(size) - 1);
+							arraySizeMinus1 = "" + (_g1384._g1411(size) - 1);
 						else if (_g1675._g1684(size, "+ 1") || _g1675._g1684(size, "+1")) // [x + 1]
 						{
 							int plusSign = size.LastIndexOf('+');
@@ -559,7 +559,7 @@ internal static class VariableConversionHelper
 							line = _g1675._g1680(line, equalsIndex, 1 + braceIndex - equalsIndex, "= new string(new char[" + arraySizeMinus1 + "])");
 						else if (_g78._g85)
 							line = _g1675._g1680(line, equalsIndex, 1 + braceIndex - equalsIndex, "= new String(new char[" + arraySizeMinus1 + "])");
-						else if (_g78.Copyright_LorriVik_g86)
+						else if (_g78._g86)
 							line = _g1675._g1680(line, equalsIndex, 1 + braceIndex - equalsIndex, "= new String(new char[" + arraySizeMinus1 + "])");
 					}
 				}
@@ -594,7 +594,7 @@ internal static class VariableConversionHelper
 						// The text before the opening parenthesis is checked first; when it
 						// passes, the cast form is rewritten to an element access instead of
 						// having its parentheses stripped.
-						if (Copyright_LorriVik_g1191.Copyright_LorriVik_g1221(line.Substring(0, openParenIndex).Trim()))
+						if (_g1191._g1221(line.Substring(0, openParenIndex).Trim()))
 						{
 							// (char*)value = 0;   //  (char*)value = "";
 							string replacement = "" + _g1869._g1943(variableName) + "[0]";
@@ -611,12 +611,12 @@ internal static class VariableConversionHelper
 							line = line.Remove(openParenIndex, 1);
 							// The name has moved left by two characters (the '(' and '*'), so its
 							// position is searched again from where the '(' used to be.
-							nameStart = _g1675.Copyright_LorriVik_g1686(line, variableName, openParenIndex);
+							nameStart = _g1675._g1686(line, variableName, openParenIndex);
 							nameEnd = nameStart + variableName.Length;
 						}
 					}
 					else if (_g1707._g1723(line, nameEnd, "++", false, true) || _g1707._g1723(line, nameEnd, "--", false, true))
-						_g1308._g1330(Copyright_LorriVik_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+						_g1308._g1330(_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 					else
 					{
 						string replacement = "" + _g1869._g1943(variableName) + "[0]";
@@ -629,26 +629,26 @@ internal static class VariableConversionHelper
 				}
 				// do not convert if it is something like str++ or str--
 				else if (charBeforeName == '+' && _g1707._g1724(line, nameStart - 1, "++", true, true))
-					_g1308._g1330(Copyright_LorriVik_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					_g1308._g1330(_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charBeforeName == '-' && _g1707._g1724(line, nameStart - 1, "--", true, true))
-					_g1308._g1330(Copyright_LorriVik_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					_g1308._g1330(_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charAfterName == '+' && _g1707._g1723(line, nameEnd, "++", true, true))
-					_g1308._g1330(Copyright_LorriVik_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					_g1308._g1330(_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charAfterName == '-' && _g1707._g1723(line, nameEnd, "--", true, true))
-					_g1308._g1330(Copyright_LorriVik_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					_g1308._g1330(_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charAfterName == '+' && _g1707._g1723(line, nameEnd, "+=", true, true))
-					_g1308._g1330(Copyright_LorriVik_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					_g1308._g1330(_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charAfterName == '-' && _g1707._g1723(line, nameEnd, "-=", true, true))
-					_g1308._g1330(Copyright_LorriVik_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					_g1308._g1330(_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charAfterName == '=')
 				{
 					// Compared on the compacted line so "p = p + 1" and "p=p+1" both match the
 					// same pattern.
 					string curString = _g1675._g1679(line);
 					if (_g1675._g1682(curString, variableName + "=" + variableName + "+"))
-						_g1308._g1330(Copyright_LorriVik_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+						_g1308._g1330(_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 					else if (_g1675._g1682(curString, variableName + "=" + variableName + "-"))
-						_g1308._g1330(Copyright_LorriVik_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+						_g1308._g1330(_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				}
 				else if (charBeforeName == '(')
 				{

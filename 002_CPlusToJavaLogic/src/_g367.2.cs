@@ -9,7 +9,7 @@ public static partial class _g367
     /// later patterns see one normalized form. Later steps search only within a line, so each
     /// rewrite must keep earlier indices consistent.
     /// </summary>
-    private static void Copyright_LorriVik_g421(ref string line, ref string extraText)
+    private static void _g421(ref string line, ref string extraText)
     {
         if (line.IndexOf('=') > -1)
         {
@@ -101,7 +101,7 @@ public static partial class _g367
                                 string identifier = _g1010._g1020(line, closeAngle + 1);
                                 if (identifier.Length > 0)
                                 {
-                                    int identifierPos = _g1707.Copyright_LorriVik_g1746(line, identifier, closeAngle + 1, true);
+                                    int identifierPos = _g1707._g1746(line, identifier, closeAngle + 1, true);
                                     int identifierEnd = identifierPos + identifier.Length;
                                     if (identifierEnd < line.Length - 1 && _g1707._g1762(line, identifierEnd) == '(')
                                     {
@@ -168,7 +168,7 @@ public static partial class _g367
                                                 // A following name that is not followed by ',', ';'
                                                 // or '=' is not a declarator. The do-while then
                                                 // exits, since separator is not ','.
-                                                identifierPos = _g1675.Copyright_LorriVik_g1686(line, nextIdentifier, commaPos + 1);
+                                                identifierPos = _g1675._g1686(line, nextIdentifier, commaPos + 1);
                                                 identifierEnd = identifierPos + nextIdentifier.Length;
                                                 if (identifierEnd == line.Length)
                                                 {
@@ -204,7 +204,7 @@ public static partial class _g367
         }
         
         // "name<T>" becomes "new T". Any argument list after it is kept, giving "new T(args)".
-        foreach (string allocator in Copyright_LorriVik_g381)
+        foreach (string allocator in _g381)
         {
             int allocatorPos = -1;
             while ((allocatorPos = _g1707._g1749(line, allocator, allocatorPos + 1, true)) > -1)
@@ -228,7 +228,7 @@ public static partial class _g367
         }
         
         int castPos = -1;
-        while ((castPos = _g1707.Copyright_LorriVik_g1746(line, "(string)\"", castPos + 1, false)) > -1)
+        while ((castPos = _g1707._g1746(line, "(string)\"", castPos + 1, false)) > -1)
         {
             if (AppCore._g68)
             {
@@ -253,11 +253,11 @@ public static partial class _g367
         {
             if (_g1707._g1749(line, "__LINE__", 0, true) > -1 || _g1707._g1749(line, "__FILE__", 0, true) > -1 || _g1707._g1749(line, "__DATE__", 0, true) > -1 || _g1707._g1749(line, "__TIME__", 0, true) > -1 || _g1707._g1749(line, "__TIMESTAMP__", 0, true) > -1 || _g1707._g1749(line, "__STDC__", 0, true) > -1)
             {
-                _g1308._g1330(Copyright_LorriVik_g346.NoEquivalentToTheFollowingMacro);
+                _g1308._g1330(_g346.NoEquivalentToTheFollowingMacro);
             }
             else if (_g1707._g1749(line, "__cplusplus", 0, true) > -1 || _g1707._g1749(line, "__AVX__", 0, true) > -1 || _g1707._g1749(line, "__COUNTER__", 0, true) > -1 || _g1707._g1749(line, "__FUNCSIG__", 0, true) > -1 || _g1707._g1749(line, "__FUNCDNAME__", 0, true) > -1)
             {
-                _g1308._g1330(Copyright_LorriVik_g346.NoEquivalentToTheFollowingMacro);
+                _g1308._g1330(_g346.NoEquivalentToTheFollowingMacro);
             }
             
             if (_g1707._g1749(line, "__FUNCTION__", 0, true) > -1)
@@ -268,7 +268,7 @@ public static partial class _g367
                 }
                 else
                 {
-                    _g1308._g1330(Copyright_LorriVik_g346.NoEquivalentToTheFollowingMacro);
+                    _g1308._g1330(_g346.NoEquivalentToTheFollowingMacro);
                 }
             }
         }
@@ -285,7 +285,7 @@ public static partial class _g367
         
         if (line.IndexOf('_') > -1)
         {
-            line = _g1707._g1742(line, "__super", Copyright_LorriVik_g1191.Copyright_LorriVik_g1231, true, true);
+            line = _g1707._g1742(line, "__super", _g1191._g1231, true, true);
         }
         
         line = _g1707._g1742(line, "S\"", "\"", true, true);
@@ -298,7 +298,7 @@ public static partial class _g367
             string parenthesizedKeyword = "(" + _g869._g924 + ")";
             line = _g1707._g1740(line, "( " + _g869._g924 + " )", parenthesizedKeyword, true, true);
             int keywordPos = -1;
-            while ((keywordPos = _g1707.Copyright_LorriVik_g1746(line, parenthesizedKeyword, keywordPos + 1, true)) > -1)
+            while ((keywordPos = _g1707._g1746(line, parenthesizedKeyword, keywordPos + 1, true)) > -1)
             {
                 if (AppCore._g68)
                 {
@@ -320,24 +320,24 @@ public static partial class _g367
         }
         
         line = _g1707._g1742(line, "endl", "\"\\n\"", true, true);
-        line = _g1707._g1742(line, "nullptr", Copyright_LorriVik_g1191._g1234, true, true);
-        line = _g1707._g1742(line, "__nullptr", Copyright_LorriVik_g1191._g1234, true, true);
+        line = _g1707._g1742(line, "nullptr", _g1191._g1234, true, true);
+        line = _g1707._g1742(line, "__nullptr", _g1191._g1234, true, true);
         
         if (line.Contains("=="))
         {
             int nullPos = -1;
-            while ((nullPos = _g1707._g1749(line, Copyright_LorriVik_g1191._g1234, nullPos + 1, true)) > -1)
+            while ((nullPos = _g1707._g1749(line, _g1191._g1234, nullPos + 1, true)) > -1)
             {
                 if (AppCore._g68)
                 {
                     return;
                 }
-                int afterNull = nullPos + Copyright_LorriVik_g1191._g1234.Length;
+                int afterNull = nullPos + _g1191._g1234.Length;
                 if (afterNull < line.Length && _g1707._g1723(line, afterNull, "==", true, true))
                 {
-                    int equalsPos = _g1675.Copyright_LorriVik_g1686(line, "==", afterNull);
+                    int equalsPos = _g1675._g1686(line, "==", afterNull);
                     string operand = _g1869._g1933(line, equalsPos + 1, _g1867.None).Trim();
-                    int operandEnd = _g1675.Copyright_LorriVik_g1686(line, operand, equalsPos + 1) + operand.Length;
+                    int operandEnd = _g1675._g1686(line, operand, equalsPos + 1) + operand.Length;
                     // The operand is removed before the insert because it lies to the right of
                     // nullPos, so nullPos stays valid. The result turns "<null> == x" into "x ==
                     // <null>". A later match finds the moved constant followed by something other
@@ -372,7 +372,7 @@ public static partial class _g367
                 }
                 if (_g132._g144(line, keywordPos, _g130.Angle))
                 {
-                    int openAngle = _g132.Copyright_LorriVik_g136(line, keywordPos, _g130.Angle);
+                    int openAngle = _g132._g136(line, keywordPos, _g130.Angle);
                     if (openAngle > -1)
                     {
                         int closeAngle = _g132._g155(line, openAngle);
@@ -380,7 +380,7 @@ public static partial class _g367
                         {
                             // When the list closes the line and the line contains _g876 or _g912,
                             // the whole keyword scan stops.
-                            if (closeAngle == line.Length - 1 && (_g1707._g1749(line, _g869.Copyright_LorriVik_g876, 0, true) > -1 || _g1707._g1749(line, _g869._g912, 0, true) > -1))
+                            if (closeAngle == line.Length - 1 && (_g1707._g1749(line, _g869._g876, 0, true) > -1 || _g1707._g1749(line, _g869._g912, 0, true) > -1))
                             {
                                 break;
                             }
@@ -461,19 +461,19 @@ public static partial class _g367
                 // never reach the unhandled message.
                 if (line.Substring(0, declspecPos).Trim() == "template class")
                 {
-                    line = _g165.Copyright_LorriVik_g176(line);
+                    line = _g165._g176(line);
                     if (modifier == "dllimport")
                     {
-                        _g1308._g1330(Copyright_LorriVik_g346.NoNeedToImportTemplateClasses);
+                        _g1308._g1330(_g346.NoNeedToImportTemplateClasses);
                         return;
                     }
                     if (modifier == "dllexport")
                     {
-                        _g1308._g1330(Copyright_LorriVik_g346.NoNeedToExportTemplateClasses);
+                        _g1308._g1330(_g346.NoNeedToExportTemplateClasses);
                     }
                     return;
                 }
-                if (modifier == "dllimport" && !_g78.Copyright_LorriVik_g86)
+                if (modifier == "dllimport" && !_g78._g86)
                 {
                     if (line.EndsWith(';'))
                     {
@@ -481,7 +481,7 @@ public static partial class _g367
                         bool isFunction;
                         if (_g507._g542(declaration, "", false, out isFunction))
                         {
-                            _g1308._g1330(Copyright_LorriVik_g346.EnterDllNameInLoadLibraryCall);
+                            _g1308._g1330(_g346.EnterDllNameInLoadLibraryCall);
                             // The keyword _g869._g328 is added only if the line does not already
                             // contain it.
                             if (_g1707._g1749(line, _g869._g328, 0, true) > -1)
@@ -496,7 +496,7 @@ public static partial class _g367
                         }
                     }
                 }
-                else if (modifier == "deprecated" && !_g78.Copyright_LorriVik_g86)
+                else if (modifier == "deprecated" && !_g78._g86)
                 {
                     handled = true;
                     string message;
@@ -528,8 +528,8 @@ public static partial class _g367
                     {
                         int settingsOpen = line.IndexOf('(', openParen + 1);
                         string settings = _g1675._g1679(_g132._g133(line, settingsOpen));
-                        int getPos = _g1675.Copyright_LorriVik_g1686(settings, "get=");
-                        int putPos = _g1675.Copyright_LorriVik_g1686(settings, "put=");
+                        int getPos = _g1675._g1686(settings, "get=");
+                        int putPos = _g1675._g1686(settings, "put=");
                         // Without "get=" or "put=", handled stays false and the line is flagged as
                         // unconvertible. A missing accessor is recorded as an empty string.
                         if (getPos > -1 || putPos > -1)
@@ -563,9 +563,9 @@ public static partial class _g367
                 if (!handled)
                 {
                     // The untouched line is saved before the modifier is cut out.
-                    Copyright_LorriVik_g31._g33 = line;
+                    _g31._g33 = line;
                     line = line.Remove(declspecPos, declspecLength);
-                    _g1308._g1330(Copyright_LorriVik_g346.MostDeclSpecModifiersCannotBeConverted);
+                    _g1308._g1330(_g346.MostDeclSpecModifiersCannotBeConverted);
                 }
             }
         }
@@ -630,7 +630,7 @@ public static partial class _g367
         }
         if (inInitializer)
         {
-            int bracePos = _g1707.Copyright_LorriVik_g1746(line, '}', 0);
+            int bracePos = _g1707._g1746(line, '}', 0);
             if (bracePos > -1)
             {
                 splitPosition = bracePos - 1;
@@ -678,15 +678,15 @@ public static partial class _g367
         {
             prefixLength = _g869._g919.Length;
         }
-        else if (firstWord == _g869.Copyright_LorriVik_g881)
+        else if (firstWord == _g869._g881)
         {
-            if (_g1707._g1723(trimmed, _g869.Copyright_LorriVik_g881.Length, _g869._g893, true, true))
+            if (_g1707._g1723(trimmed, _g869._g881.Length, _g869._g893, true, true))
             {
                 splitAfterParentheses = true;
             }
             else
             {
-                prefixLength = _g869.Copyright_LorriVik_g881.Length;
+                prefixLength = _g869._g881.Length;
             }
         }
         else if (firstWord == _g869._g893)
@@ -733,7 +733,7 @@ public static partial class _g367
                 // constraint name together with its own angle-bracket arguments.
                 if (_g1707._g1723(line, closeAngle + 1, "requires ", true, true) || _g1707._g1723(line, closeAngle + 1, "requires(", true, true))
                 {
-                    int afterRequires = _g1675.Copyright_LorriVik_g1686(line, "requires", closeAngle + 1) + "requires".Length;
+                    int afterRequires = _g1675._g1686(line, "requires", closeAngle + 1) + "requires".Length;
                     if (_g1707._g1762(line, afterRequires) == '(')
                     {
                         int openParen = line.IndexOf('(', afterRequires);
@@ -749,7 +749,7 @@ public static partial class _g367
                         string constraint = _g1010._g1020(line, afterRequires);
                         if (constraint.Length > -1)
                         {
-                            int constraintEnd = _g1675.Copyright_LorriVik_g1686(line, constraint, afterRequires) + constraint.Length;
+                            int constraintEnd = _g1675._g1686(line, constraint, afterRequires) + constraint.Length;
                             if (_g1707._g1762(line, constraintEnd) == '<')
                             {
                                 int constraintOpen = line.IndexOf('<', constraintEnd);
@@ -780,7 +780,7 @@ public static partial class _g367
                 // The search steps by two, so the second colon of a "::" is never taken as a label
                 // colon. The loop stops at the first single ':'. A colon at the very end leaves
                 // the line unsplit.
-                while ((colonPos = _g1707.Copyright_LorriVik_g1746(line, ':', colonPos + 2)) > -1)
+                while ((colonPos = _g1707._g1746(line, ':', colonPos + 2)) > -1)
                 {
                     if (colonPos == line.Length - 1)
                     {
@@ -798,7 +798,7 @@ public static partial class _g367
             }
             else if (line.IndexOf(':') > -1)
             {
-                int colonPos = _g1707.Copyright_LorriVik_g1746(trimmed, ':', 0);
+                int colonPos = _g1707._g1746(trimmed, ':', 0);
                 if (colonPos > -1)
                 {
                     int questionPos = trimmed.IndexOf('?');
@@ -818,9 +818,9 @@ public static partial class _g367
                                 {
                                     prefixLength = colonPos + 1;
                                 }
-                                else if (_g1675._g1682(label, _g869.Copyright_LorriVik_g906 + " ") || _g1675._g1682(label, _g869._g904 + " ") || _g1675._g1682(label, _g869._g905 + " "))
+                                else if (_g1675._g1682(label, _g869._g906 + " ") || _g1675._g1682(label, _g869._g904 + " ") || _g1675._g1682(label, _g869._g905 + " "))
                                 {
-                                    if (_g1675._g1684(label, " " + _g869.Copyright_LorriVik_g906) || _g1675._g1684(label, " " + _g869._g904) || _g1675._g1684(label, " " + _g869._g905))
+                                    if (_g1675._g1684(label, " " + _g869._g906) || _g1675._g1684(label, " " + _g869._g904) || _g1675._g1684(label, " " + _g869._g905))
                                     {
                                         prefixLength = colonPos + 1;
                                     }

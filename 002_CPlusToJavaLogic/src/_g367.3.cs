@@ -17,7 +17,7 @@ public static partial class _g367
         // used to process this: "std::cout << "count = " << count << '\n';"
         if (_g1707._g1723(statement, 0, _g869._g909, true, true))
         {
-            int opIndex = _g1675.Copyright_LorriVik_g1686(statement, _g869._g909);
+            int opIndex = _g1675._g1686(statement, _g869._g909);
             if (_g1707._g1762(statement, opIndex + _g869._g909.Length) != '[')
             {
                 return false;
@@ -83,7 +83,7 @@ public static partial class _g367
                         return true;
                     }
 
-                    if (lastWord == Copyright_LorriVik_g1191._g1228)  // avoid this: "typedef std::vector<std::string> string_vector;"
+                    if (lastWord == _g1191._g1228)  // avoid this: "typedef std::vector<std::string> string_vector;"
                     {
                         return true;
                     }
@@ -107,11 +107,11 @@ public static partial class _g367
         return true;
     }
 
-    internal static void Copyright_LorriVik_g426(List<string> lines)
+    internal static void _g426(List<string> lines)
     {
         foreach (_g397 item in _g402)
         {
-            item.Copyright_LorriVik_g401(lines);
+            item._g401(lines);
         }
     }
 
@@ -156,7 +156,7 @@ public static partial class _g367
             string trimmed = lines[i].Trim();
             if (trimmed.Length >= 2 && !_g1675._g1682(trimmed, _g165._g168))
             {
-                int idx = _g1707.Copyright_LorriVik_g1746(trimmed, name, 0, true);
+                int idx = _g1707._g1746(trimmed, name, 0, true);
                 if (idx > -1 && _g1010._g1018(trimmed, idx) && _g817._g822(trimmed, lines, i))
                 {
                     if (_g507._g542(trimmed, "", true, out _))  // hi-level entity declaration
@@ -175,7 +175,7 @@ public static partial class _g367
     private static void _g429(ref string line, char op)
     {
         int i = 0;
-        while ((i = _g1707.Copyright_LorriVik_g1746(line, op, i)) > -1)
+        while ((i = _g1707._g1746(line, op, i)) > -1)
         {
             if (AppCore._g68)
                 return;
@@ -185,7 +185,7 @@ public static partial class _g367
                 if (_g1010._g1013(line[i - 1]) || char.IsDigit(line[i - 1]) || line[i - 1] == '_')
                 {
                     // currently a digit/letter before and after
-                    if (_g1010.Copyright_LorriVik_g1011(line[i + 1]) || char.IsDigit(line[i + 1]))
+                    if (_g1010._g1011(line[i + 1]) || char.IsDigit(line[i + 1]))
                     {
                         line = line.Insert(i, " ");
                     }
@@ -254,7 +254,7 @@ public static partial class _g367
 
     private static void _g432(ref string line)
     {
-        foreach (string findStr in Copyright_LorriVik_g431.Keys)
+        foreach (string findStr in _g431.Keys)
         {
             int idx = -1;
             while ((idx = _g1707._g1749(line, findStr, idx + 1, true)) > -1)
@@ -283,7 +283,7 @@ public static partial class _g367
 
                 if (idx != 0 && !string.IsNullOrWhiteSpace(line.Substring(0, idx)))
                 {
-                    line = _g1675._g1680(line, idx, findStr.Length, Copyright_LorriVik_g431[findStr]);
+                    line = _g1675._g1680(line, idx, findStr.Length, _g431[findStr]);
                 }
             }
         }
@@ -296,7 +296,7 @@ public static partial class _g367
 
         if (_g1707._g1723(line, 0, "STDMETHOD(", true, true))
         {
-            int occurrenceIndex = _g1675.Copyright_LorriVik_g1686(line, "STDMETHOD(");
+            int occurrenceIndex = _g1675._g1686(line, "STDMETHOD(");
             int openParenIndex = line.IndexOf('(');
             int closeParenIndex = _g132._g137(line, openParenIndex);
 
@@ -311,7 +311,7 @@ public static partial class _g367
         }
         else if (line.IndexOf('_') > -1 && _g1707._g1723(line, 0, "STDMETHOD_(", true, true))
         {
-            int occurrenceIndex = _g1675.Copyright_LorriVik_g1686(line, "STDMETHOD_(");
+            int occurrenceIndex = _g1675._g1686(line, "STDMETHOD_(");
             int openParenIndex = line.IndexOf('(');
             int closeParenIndex = _g132._g137(line, openParenIndex);
 
@@ -333,7 +333,7 @@ public static partial class _g367
         }
         else if (line.IndexOf('_') > -1 && _g1707._g1723(line, 0, "STDMETHODIMP_(", true, true))
         {
-            int occurrenceIndex = _g1675.Copyright_LorriVik_g1686(line, "STDMETHODIMP_(");
+            int occurrenceIndex = _g1675._g1686(line, "STDMETHODIMP_(");
             int openParenIndex = line.IndexOf('(');
             int closeParenIndex = _g132._g137(line, openParenIndex);
 
@@ -393,7 +393,7 @@ public static partial class _g367
 
             if (exceptionName.Length > 0 && _g1707._g1743(exceptionName, ',').Count == 1)
             {
-                if (_g78._g85 || _g78.Copyright_LorriVik_g86)
+                if (_g78._g85 || _g78._g86)
                 {
                     line = _g1707._g1718(line) + _g869._g875 + @" (Exception " + exceptionName + @")";
                 }
@@ -407,7 +407,7 @@ public static partial class _g367
         {
             if (_g1675._g1679(trimmed) == "THROW_LAST();")
             {
-                line = _g1707._g1718(line) + _g869.Copyright_LorriVik_g916 + ";";
+                line = _g1707._g1718(line) + _g869._g916 + ";";
             }
             else if (_g1675._g1682(trimmed, "THROW("))
             {
@@ -416,7 +416,7 @@ public static partial class _g367
 
                 if (exceptionName.Length > 0 && _g1707._g1743(exceptionName, ',').Count == 1)
                 {
-                    line = _g1707._g1718(line) + _g869.Copyright_LorriVik_g916 + " " + exceptionName + ";";
+                    line = _g1707._g1718(line) + _g869._g916 + " " + exceptionName + ";";
                 }
             }
         }
@@ -427,7 +427,7 @@ public static partial class _g367
         _g1869._g1893(ref line);
 
         int idx = -1;
-        while ((idx = _g1707.Copyright_LorriVik_g1746(line, "\"", idx + 1, true)) > -1)
+        while ((idx = _g1707._g1746(line, "\"", idx + 1, true)) > -1)
         {
             if (AppCore._g68)
                 return;
@@ -488,10 +488,10 @@ public static partial class _g367
         }
     }
 
-    private static void Copyright_LorriVik_g436(ref string line)
+    private static void _g436(ref string line)
     {
         int idx = -1;
-        while ((idx = _g1707.Copyright_LorriVik_g1746(line, "L'", idx + 1, true)) > -1)
+        while ((idx = _g1707._g1746(line, "L'", idx + 1, true)) > -1)
         {
             if (AppCore._g68)
                 return;
@@ -503,7 +503,7 @@ public static partial class _g367
         }
 
         idx = -1;
-        while ((idx = _g1707.Copyright_LorriVik_g1746(line, "u'", idx + 1, true)) > -1)
+        while ((idx = _g1707._g1746(line, "u'", idx + 1, true)) > -1)
         {
             if (AppCore._g68)
                 return;
@@ -515,7 +515,7 @@ public static partial class _g367
         }
 
         idx = -1;
-        while ((idx = _g1707.Copyright_LorriVik_g1746(line, "u8'", idx + 1, true)) > -1)
+        while ((idx = _g1707._g1746(line, "u8'", idx + 1, true)) > -1)
         {
             if (AppCore._g68)
                 return;
@@ -547,7 +547,7 @@ public static partial class _g367
                 ignoreFromHere = true;
                 removeLine = true;
             }
-            else if (hasStartedIgnoring && _g1675._g1684(line, Copyright_LorriVik_g371))
+            else if (hasStartedIgnoring && _g1675._g1684(line, _g371))
             {
                 hasStartedIgnoring = false;
                 ignoreFromHere = true;
@@ -587,14 +587,14 @@ public static partial class _g367
     private static void _g438(ref string line)
     {
         int idx = -1;
-        while ((idx = _g1707._g1749(line, Copyright_LorriVik_g1191._g1228 + " ", idx + 1, true)) > -1)  // to avoid using this: using typename
+        while ((idx = _g1707._g1749(line, _g1191._g1228 + " ", idx + 1, true)) > -1)  // to avoid using this: using typename
         {
             if (AppCore._g68)
                 return;
 
-            int afterUsingWord = idx + Copyright_LorriVik_g1191._g1228.Length;
+            int afterUsingWord = idx + _g1191._g1228.Length;
             string word1 = _g1010._g1020(line, afterUsingWord);
-            int afterWord1Pos = _g1675.Copyright_LorriVik_g1686(line, word1, afterUsingWord) + word1.Length;
+            int afterWord1Pos = _g1675._g1686(line, word1, afterUsingWord) + word1.Length;
 
             int pos;
 

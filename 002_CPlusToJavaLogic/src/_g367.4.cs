@@ -20,7 +20,7 @@ public static partial class _g367
 		if (text.IndexOf('*') > -1)
 		{
 			string objectType;
-			if (_g78._g84 || _g78.ElvaLin_g86)
+			if (_g78._g84 || _g78._g86)
 				objectType = "object";
 			else if (_g78._g85)
 				objectType = "Object";
@@ -151,7 +151,7 @@ public static partial class _g367
 			}
 
 
-			if ((_g78._g85) || (_g78.ElvaLin_g86))
+			if ((_g78._g85) || (_g78._g86))
 			{
 				if (text.IndexOf('_') > -1)
 				{
@@ -238,7 +238,7 @@ public static partial class _g367
 
 		// The option picks between the 64-bit placeholder and the unsigned int type. The same
 		// choice repeats for "unsigned long", "unsigned int" and bare "unsigned".
-		if (Options.ElvaLin_g1151._g1159)
+		if (Options._g1151._g1159)
 			text = _g1707._g1742(text, "unsigned long int", "templong", true, true);
 		else
 			text = _g1707._g1742(text, "unsigned long int", _g2128._g2195(_g184.UnsignedInt), true, true);
@@ -248,12 +248,12 @@ public static partial class _g367
 		text = _g1707._g1742(text, "signed int", _g2128._g2195(_g184.Int), true, true);
 		text = _g1707._g1742(text, "signed short", _g2128._g2195(_g184.Short), true, true);
 
-		if (Options.ElvaLin_g1151._g1159)
+		if (Options._g1151._g1159)
 			text = _g1707._g1742(text, "unsigned long", "templong", true, true);
 		else
 			text = _g1707._g1742(text, "unsigned long", _g2128._g2195(_g184.UnsignedInt), true, true);
 
-		if (Options.ElvaLin_g1151._g1159)
+		if (Options._g1151._g1159)
 			text = _g1707._g1742(text, "unsigned int", "templong", true, true);
 		else
 			text = _g1707._g1742(text, "unsigned int", _g2128._g2195(_g184.UnsignedInt), true, true);
@@ -270,7 +270,7 @@ public static partial class _g367
 		text = _g1707._g1742(text, "long", _g2128._g2195(_g184.Int), true, true);
 		text = _g1707._g1742(text, "signed", _g2128._g2195(_g184.Int), true, true);
 
-		if (Options.ElvaLin_g1151._g1159)
+		if (Options._g1151._g1159)
 			text = _g1707._g1742(text, "unsigned", "templong", true, true);
 		else
 			text = _g1707._g1742(text, "unsigned", _g2128._g2195(_g184.UnsignedInt), true, true);
@@ -293,7 +293,7 @@ public static partial class _g367
 	/// long", not to final types. Those spellings are converted only if the primitive-type pass
 	/// runs on the text afterwards.
 	/// </summary>
-	private static void ElvaLin_g441(ref string text)
+	private static void _g441(ref string text)
 	{
 
 		text = _g1707._g1742(text, "VOID", "void", true, true);
@@ -367,7 +367,7 @@ public static partial class _g367
 		text = _g1707._g1742(text, "INT16", "short", true, true);
 
 		// The option chooses whether BOOL becomes a real bool or stays an int.
-		if (Options.ElvaLin_g691._g697)
+		if (Options._g691._g697)
 			text = _g1707._g1742(text, "BOOL", "bool", true, true);
 		else
 			text = _g1707._g1742(text, "BOOL", "int", true, true);
@@ -499,7 +499,7 @@ public static partial class _g367
 	/// Only a line whose trimmed text is exactly "{" counts as an opening brace. A "{" at the end
 	/// of a declaration line does not change the depth or the stacks here.
 	/// </summary>
-	private static void _g445(ref string line, ElvaLin_g1591 tracker, ref int depth, _g389<ElvaLin_g386> outerStack, _g389<_g387> typedefStack, List<string> lines, int lineIndex)
+	private static void _g445(ref string line, _g1591 tracker, ref int depth, _g389<_g386> outerStack, _g389<_g387> typedefStack, List<string> lines, int lineIndex)
 	{
 		var trimmed = line.Trim();
 

@@ -5,7 +5,7 @@ public static partial class _g367
 {
 	private static void _g415(ref string line)
 	{
-		bool usingStd = _g507._g582(Options.Copyright_LorriVik_g1222);
+		bool usingStd = _g507._g582(Options._g1222);
 
 		// Qualified names are always replaced. Unqualified ones are replaced only when the option
 		// read into usingStd is set.
@@ -17,7 +17,7 @@ public static partial class _g367
 		}
 
 		// An empty target name skips this mapping entirely.
-		string anyType = _g78._g84 || _g78.Copyright_LorriVik_g86 ? "object" : _g78._g85 ? "Object" : "";
+		string anyType = _g78._g84 || _g78._g86 ? "object" : _g78._g85 ? "Object" : "";
 
 		if (anyType.Length > 0)
 		{
@@ -93,7 +93,7 @@ public static partial class _g367
 		}
 
 		string exceptionType = _g78._g85 ? "RuntimeException" :
-		_g78._g84 ? "System.Exception" : _g78.Copyright_LorriVik_g86 ? "Exception" : "";
+		_g78._g84 ? "System.Exception" : _g78._g86 ? "Exception" : "";
 
 		if (exceptionType.Length > 0)
 		{
@@ -118,7 +118,7 @@ public static partial class _g367
 		}
 
 		string runtimeErrorType = _g78._g85 ? "RuntimeException" :
-		_g78._g84 ? "System.Exception" : _g78.Copyright_LorriVik_g86 ? "RuntimeError" : "";
+		_g78._g84 ? "System.Exception" : _g78._g86 ? "RuntimeError" : "";
 
 		if (runtimeErrorType.Length > 0)
 		{
@@ -143,7 +143,7 @@ public static partial class _g367
 		}
 
 		string invalidArgumentType = _g78._g85 ? "IllegalArgumentException" :
-		_g78._g84 ? "System.ArgumentException" : _g78.Copyright_LorriVik_g86 ? "ValueError" : "";
+		_g78._g84 ? "System.ArgumentException" : _g78._g86 ? "ValueError" : "";
 
 		if (invalidArgumentType.Length > 0)
 		{
@@ -168,7 +168,7 @@ public static partial class _g367
 		}
 
 		string outOfRangeType = _g78._g85 ? "ArrayIndexOutOfBoundsException" :
-		_g78._g84 ? "System.IndexOutOfRangeException" : _g78.Copyright_LorriVik_g86 ? "IndexError" : "";
+		_g78._g84 ? "System.IndexOutOfRangeException" : _g78._g86 ? "IndexError" : "";
 
 		if (outOfRangeType.Length > 0)
 		{
@@ -192,7 +192,7 @@ public static partial class _g367
 			}
 		}
 
-		string overflowErrorType = _g78._g84 ? "System.OverflowException" : _g78.Copyright_LorriVik_g86 ? "OverflowError" : "";
+		string overflowErrorType = _g78._g84 ? "System.OverflowException" : _g78._g86 ? "OverflowError" : "";
 
 		if (overflowErrorType.Length > 0)
 		{
@@ -361,7 +361,7 @@ public static partial class _g367
 
 							if (equalsIndex > -1 && !_g132._g144(line, equalsIndex, _g130.Round) && _g1675._g1679(line.Substring(equalsIndex + 1).TrimStart()) == "array<" + arrayParts[0].Trim() + ',' + arrayParts[1].Trim() + ">();")
 							{
-								line = line.Substring(0, equalsIndex).TrimEnd() + " = " + Copyright_LorriVik_g1191._g1228 + " std::vector<" + arrayParts[0].Trim() + ">(" + arrayParts[1].Trim() + ");";
+								line = line.Substring(0, equalsIndex).TrimEnd() + " = " + _g1191._g1228 + " std::vector<" + arrayParts[0].Trim() + ">(" + arrayParts[1].Trim() + ");";
 							}
 						}
 						else if (!_g1675._g1684(_g1675._g1679(line), "};"))
@@ -370,7 +370,7 @@ public static partial class _g367
 
 							if (equalsIndex == -1 || _g132._g144(line, equalsIndex, _g130.Round))
 							{
-								line = line.TrimEnd(new[] { ';', ' ' }) + " = " + Copyright_LorriVik_g1191._g1228 + " std::vector<" + arrayParts[0].Trim() + ">(" + arrayParts[1].Trim() + ");";
+								line = line.TrimEnd(new[] { ';', ' ' }) + " = " + _g1191._g1228 + " std::vector<" + arrayParts[0].Trim() + ">(" + arrayParts[1].Trim() + ");";
 							}
 						}
 					}
@@ -408,10 +408,10 @@ public static partial class _g367
 	/// Returns true when a function-like macro definition was recorded or deliberately ignored.
 	/// Nothing is recorded when macros is null.
 	/// </summary>
-	public static bool Copyright_LorriVik_g416(string line, string macroName, Copyright_LorriVik_g1566 macros, bool flag,
+	public static bool _g416(string line, string macroName, _g1566 macros, bool flag,
 	                                                          int position, bool forceConversion)
 	{
-		int macroNameIndex = _g1707.Copyright_LorriVik_g1746(line, macroName, 0, true);
+		int macroNameIndex = _g1707._g1746(line, macroName, 0, true);
 
 		bool handled = false;
 
@@ -427,7 +427,7 @@ public static partial class _g367
 				{
 					// When conversion is neither forced nor enabled, the definition is still
 					// reported as handled, with an optional log entry.
-					if (forceConversion || Options.Copyright_LorriVik_g691.Copyright_LorriVik_g711)
+					if (forceConversion || Options._g691._g711)
 					{
 						string body = line.Substring(closeParen + 1).Trim();
 
@@ -493,8 +493,8 @@ public static partial class _g367
 
 					else
 					{
-						if (Options.Copyright_LorriVik_g691._g713)
-							_g1308._g1330(Copyright_LorriVik_g346.DefineMacroIgnored);
+						if (Options._g691._g713)
+							_g1308._g1330(_g346.DefineMacroIgnored);
 
 						handled = true;
 					}
@@ -509,7 +509,7 @@ public static partial class _g367
 	{
 		int markerIndex = -1;
 
-		while ((markerIndex = _g1675.Copyright_LorriVik_g1686(line, _g378, markerIndex + 1)) > -1)
+		while ((markerIndex = _g1675._g1686(line, _g378, markerIndex + 1)) > -1)
 		{
 			if (AppCore._g68)
 
@@ -538,7 +538,7 @@ public static partial class _g367
 
 		int braceIndex = -1;
 
-		while ((braceIndex = _g1707.Copyright_LorriVik_g1746(line, '{', braceIndex + 1)) > -1)
+		while ((braceIndex = _g1707._g1746(line, '{', braceIndex + 1)) > -1)
 		{
 			if (AppCore._g68)
 
@@ -565,8 +565,8 @@ public static partial class _g367
 					// instead of being wrapped.
 					if (afterAngle && _g1707._g1762(line, braceIndex + 1) != '{' && _g1675._g1684(_g1675._g1679(line.Substring(0, braceIndex).TrimEnd()), ">>"))
 					{
-						line = _g1675.Copyright_LorriVik_g1681(line, braceIndex, '(');
-						line = _g1675.Copyright_LorriVik_g1681(line, matchingBrace, ')');
+						line = _g1675._g1681(line, braceIndex, '(');
+						line = _g1675._g1681(line, matchingBrace, ')');
 					}
 					else
 					{
@@ -676,7 +676,7 @@ public static partial class _g367
 		{
 			int identifierIndex = -1;
 
-			while ((identifierIndex = _g1707.Copyright_LorriVik_g1746(line, "__identifier", identifierIndex + 1, true)) > -1)
+			while ((identifierIndex = _g1707._g1746(line, "__identifier", identifierIndex + 1, true)) > -1)
 			{
 				if (AppCore._g68)
 
@@ -704,7 +704,7 @@ public static partial class _g367
 
 							// The unwrapped name gets an '@' prefix when either keyword check
 							// holds, so "__identifier(class)" can become "@class".
-							if (Copyright_LorriVik_g1191.Copyright_LorriVik_g1221(identifier) || Copyright_LorriVik_g1191._g1215(identifier))
+							if (_g1191._g1221(identifier) || _g1191._g1215(identifier))
 
 								line = line.Substring(0, identifierIndex) + '@' + line.Substring(identifierIndex).TrimStart();
 						}

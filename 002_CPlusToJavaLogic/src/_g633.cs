@@ -59,7 +59,7 @@ public static class OrphanedMethods
                 code += "\r\n";
             }
             string commentBodyNonIndented = "";
-            _g1308._g1333(ref commentBodyNonIndented, Copyright_LorriVik_g346.MethodDeclarationNotFound);
+            _g1308._g1333(ref commentBodyNonIndented, _g346.MethodDeclarationNotFound);
 
             code += "\r\n" + commentBodyNonIndented;
             method.AppendBody(ref code, indent);
@@ -67,7 +67,7 @@ public static class OrphanedMethods
         }
     }
 
-    internal static bool IsMissingMethodDeclaration(Copyright_LorriVik_g506 lineType, string line)
+    internal static bool IsMissingMethodDeclaration(_g506 lineType, string line)
     {
         // Lines rejected here are never reported as missing declarations, whatever their line
         // type.
@@ -76,17 +76,17 @@ public static class OrphanedMethods
 
         switch (lineType)
         {
-            case Copyright_LorriVik_g506.DeclspecProperty:
-            case Copyright_LorriVik_g506.StandardMethodHeader:
-            case Copyright_LorriVik_g506.ConstructorMethodHeader:
+            case _g506.DeclspecProperty:
+            case _g506.StandardMethodHeader:
+            case _g506.ConstructorMethodHeader:
                 // Only the three header kinds above can be flagged; every other line type falls
                 // through to false.
-                if (_g507.Copyright_LorriVik_g521(line, _g2632._g2633._g1515))
+                if (_g507._g521(line, _g2632._g2633._g1515))
                 {
 
                     if (AppSettings._g40)
                     {
-                        _g1308._g1330(Copyright_LorriVik_g346.MethodDeclarationNotFound);
+                        _g1308._g1330(_g346.MethodDeclarationNotFound);
                     }
 
                     return true;
@@ -108,7 +108,7 @@ public static class OrphanedMethods
         {
             if (line.Contains(ImplementationNotFoundMarker))
             {
-                int index = _g1675.Copyright_LorriVik_g1686(line, ImplementationNotFoundMarker);
+                int index = _g1675._g1686(line, ImplementationNotFoundMarker);
                 string replacements = line.Substring(index + ImplementationNotFoundMarker.Length);
                 string ending;
                 // Splits any trailing part off the marker payload into ending so it can be
@@ -166,7 +166,7 @@ public static class OrphanedMethods
     /// </summary>
     internal static bool RecordOrphanedMethod(ref string methodHeader, ref string comment, List<string> lines, int lineIndex)
     {
-        int index = _g1675.Copyright_LorriVik_g1686(comment, OrphanedImplementationMarker);
+        int index = _g1675._g1686(comment, OrphanedImplementationMarker);
         string keyword_method_comment = comment.Substring(index + OrphanedImplementationMarker.Length);
         string method;
         string _namespace;
@@ -195,7 +195,7 @@ public static class OrphanedMethods
             comment = comment.Substring(0, index);
         }
 
-        int dot_location = _g1675.Copyright_LorriVik_g1686(methodHeader, "." + method);
+        int dot_location = _g1675._g1686(methodHeader, "." + method);
 
         if (dot_location > -1)
         {
@@ -226,12 +226,12 @@ public static class OrphanedMethods
                 {
                     if (TargetCore._g85)
                     {
-                        methodHeader = _g1707._g1718(methodHeader) + _g869.Copyright_LorriVik_g906 + " " + _g869._g924 + " close()";
+                        methodHeader = _g1707._g1718(methodHeader) + _g869._g906 + " " + _g869._g924 + " close()";
                     }
                     else if (TargetCore._g84)
                     {
                         bool has_IDisposable = _g1707._g1723(methodHeader, 0, _g869._g923, true, true);
-                        methodHeader = _g1707._g1718(methodHeader) + _g869.Copyright_LorriVik_g906 + " " + (has_IDisposable ? _g869._g923 + " " : "") + _g869._g924 + " Dispose()";
+                        methodHeader = _g1707._g1718(methodHeader) + _g869._g906 + " " + (has_IDisposable ? _g869._g923 + " " : "") + _g869._g924 + " Dispose()";
                     }
                 }
 
@@ -264,7 +264,7 @@ public static class OrphanedMethods
             lines.Insert(lineIndex, "");
 
             lineIndex++;
-            lines.Insert(lineIndex, _g869.Copyright_LorriVik_g906 + " " + _g869.Copyright_LorriVik_g876 + " " + key);
+            lines.Insert(lineIndex, _g869._g906 + " " + _g869._g876 + " " + key);
             lineIndex++;
             lines.Insert(lineIndex, "{");
 

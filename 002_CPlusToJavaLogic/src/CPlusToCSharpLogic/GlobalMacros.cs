@@ -140,7 +140,7 @@ namespace CPlusToCSharpLogic
                     foreach (ParameterMacro macro in parameterMacros[name])
                         if (macro.IsActive)
                             if (macro.FileIndex == -1 || macro.FileIndex == newMacro.FileIndex)
-                                if (macro.Body == newMacro.Body && _g2254.Copyright_LorriVik_g2286(macro.Parameters, newMacro.Parameters))
+                                if (macro.Body == newMacro.Body && _g2254._g2286(macro.Parameters, newMacro.Parameters))
                                     return;
                     if (removeOnConflict)
                     {
@@ -174,7 +174,7 @@ namespace CPlusToCSharpLogic
             foreach (string name in simpleMacros.Keys)
             {
                 if (expandedMacros is null || !expandedMacros.Contains(name))
-                    if (_g1707.Copyright_LorriVik_g1746(line, name, 0, true) > -1)
+                    if (_g1707._g1746(line, name, 0, true) > -1)
                     {
                         bool macroReplaced = false;
                         if (simpleMacros[name].Count > 1) // more than 1 value per key only when a macro is defined and then undefined or redefined on some logic branch
@@ -187,7 +187,7 @@ namespace CPlusToCSharpLogic
                             {
                                 // An ambiguous name, one with several active definitions or none,
                                 // is reported and left in the line unchanged.
-                                _g1308._g1330(Copyright_LorriVik_g346.DefineMacroDefinedInPreprocessorConditionalAndCannotBeReplaced, name);
+                                _g1308._g1330(_g346.DefineMacroDefinedInPreprocessorConditionalAndCannotBeReplaced, name);
                             }
                         }
                         else if (simpleMacros[name].Count > 0)
@@ -213,18 +213,18 @@ namespace CPlusToCSharpLogic
             int defineIndex;
             if (_g1707._g1723(line, 0, "#define ", true, true))
             {
-                defineIndex = _g1675.Copyright_LorriVik_g1686(line, "#define ");
+                defineIndex = _g1675._g1686(line, "#define ");
             }
             else
             {
                 defineIndex = -1;
             }
-            if (Options.Copyright_LorriVik_g691.Copyright_LorriVik_g711)
+            if (Options._g691._g711)
             {
                 foreach (string name in parameterMacros.Keys)
                 {
                     if (expandedMacros is null || !expandedMacros.Contains(name))
-                        if (_g1707.Copyright_LorriVik_g1746(line, name, 0, true) > -1)
+                        if (_g1707._g1746(line, name, 0, true) > -1)
                         {
                             bool macroReplaced = false;
                             if (parameterMacros[name].Count > 1) // more than 1 value per key only when a macro is defined and then undefined or redefined on some logic branch
@@ -235,7 +235,7 @@ namespace CPlusToCSharpLogic
                                 }
                                 else
                                 {
-                                    _g1308._g1330(Copyright_LorriVik_g346.DefineMacroDefinedInPreprocessorConditionalAndCannotBeReplaced, name);
+                                    _g1308._g1330(_g346.DefineMacroDefinedInPreprocessorConditionalAndCannotBeReplaced, name);
                                 }
                             }
                             else if (parameterMacros[name].Count > 0)
@@ -258,17 +258,17 @@ namespace CPlusToCSharpLogic
         private void ReplaceSimpleMacro(ref string line, string name, string value, bool isDefineLine, out bool replaced)
         {
             replaced = false;
-            if (_g1707.Copyright_LorriVik_g1746(line, name, 0, true) > -1)
+            if (_g1707._g1746(line, name, 0, true) > -1)
             {
                 // On a #define line only the value part is rewritten, so the name being defined is
                 // never replaced.
                 if (isDefineLine)
                 {
-                    int defineIndex = _g1675.Copyright_LorriVik_g1686(line, "#define ");
+                    int defineIndex = _g1675._g1686(line, "#define ");
                     string definition = line.Substring(defineIndex + "#define ".Length).Trim();
                     string definedName = _g1010._g1019(definition, 0);
                     string definedValue = definition.Substring(definedName.Length).Trim();
-                    if (_g1707.Copyright_LorriVik_g1746(definedValue, name, 0, true) > -1)
+                    if (_g1707._g1746(definedValue, name, 0, true) > -1)
                     {
                         definedValue = _g1707._g1740(definedValue, name, value, true, true);
                         line = _g1707._g1718(line) + "#define " + definedName + " " + definedValue;
@@ -361,8 +361,8 @@ namespace CPlusToCSharpLogic
                                     // "# p" and "#@ p" are first normalised to "#p" and "#@p" so
                                     // the checks just below only have to deal with the directive
                                     // right next to the name.
-                                    expansion = _g1707.Copyright_LorriVik_g1741(expansion, "# " + macro.Parameters[paramIndex], "#" + macro.Parameters[paramIndex], true, true);
-                                    expansion = _g1707.Copyright_LorriVik_g1741(expansion, "#@ " + macro.Parameters[paramIndex], "#@" + macro.Parameters[paramIndex], true, true);
+                                    expansion = _g1707._g1741(expansion, "# " + macro.Parameters[paramIndex], "#" + macro.Parameters[paramIndex], true, true);
+                                    expansion = _g1707._g1741(expansion, "#@ " + macro.Parameters[paramIndex], "#@" + macro.Parameters[paramIndex], true, true);
                                     int occurrence = -1;
                                     while ((occurrence = _g1707._g1748(expansion, macro.Parameters[paramIndex], occurrence + 1, true)) > -1)
                                     {

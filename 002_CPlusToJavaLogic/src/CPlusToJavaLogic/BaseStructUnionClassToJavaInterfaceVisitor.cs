@@ -46,13 +46,13 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
 
         if (ConversionSettings._g2633._g1515 == EnumConversionStyle.Default) {
             if (ConvertedClassCode._g1123(line) == false) {
-                line = ConversionHelperMethods._g1718(line) + KeywordReplacements.Copyright_LorriVik_g906 + " " + line.Trim();
+                line = ConversionHelperMethods._g1718(line) + KeywordReplacements._g906 + " " + line.Trim();
             }
         } else {
             TypeConverterBase._g2524(ref line, helpers._g2473, ConversionSettings._g2633._g1544, false);
         }
 
-        line = ConversionHelperMethods._g1740(line, KeywordReplacements._g883 + " " + KeywordReplacements.Copyright_LorriVik_g876, KeywordReplacements._g883, false, true);
+        line = ConversionHelperMethods._g1740(line, KeywordReplacements._g883 + " " + KeywordReplacements._g876, KeywordReplacements._g883, false, true);
         line = ConversionHelperMethods._g1740(line, KeywordReplacements._g883 + " " + KeywordReplacements._g912, KeywordReplacements._g883, false, true);
 
         // The last colon separates the underlying type, e.g. "enum Color : int" gives
@@ -79,7 +79,7 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
         // Pushed before the rename below, so the stack holds the name as it was before any rename.
         helpers._g2472.Push(new TypeLineStruct(DeclarationType.EnumBlock, _enumName));
 
-        if (Options.Copyright_LorriVik_g691._g707 && originStack.Count > 0) {
+        if (Options._g691._g707 && originStack.Count > 0) {
             originComment = "Type originates from: " + originStack.Peek();
         }
 
@@ -136,7 +136,7 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
                     continue;
 
                 if (param.StartsWith('[')) {
-                    TypeConverterBase.Copyright_LorriVik_g2526(ref param, out _);
+                    TypeConverterBase._g2526(ref param, out _);
                 }
 
                 int equalsSignIndex = param.IndexOf('=');
@@ -187,7 +187,7 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
                 if (GlobalEnumMethodRenames._g1057 != ResultState.None) {
                     int j = -1;
                     IdentifierRenamer._g2633._g2669(ref newParam, "", null, ref j, false, false);
-                    IdentifierRenamer._g2633.Copyright_LorriVik_g2666(ref newParam, _enumName);
+                    IdentifierRenamer._g2633._g2666(ref newParam, _enumName);
                 }
 
                 // Every piece but the last gets a comma, and the last piece gets one too when the

@@ -51,7 +51,7 @@ public static class LorriVikMain {
             }
 
             if (showTimingStats) {
-                TimingStatistics.Copyright_LorriVik_g941(fileLine, "FinalPass.Execute", writeToOutputDelegate, false);
+                TimingStatistics._g941(fileLine, "FinalPass.Execute", writeToOutputDelegate, false);
             }
 
             MessageLogger._g1322();
@@ -76,7 +76,7 @@ public static class LorriVikMain {
                             if (containsScopeOperator) {
                                 MessageLogger._g1330(ConverterOption.MethodImplementationNotFound);
                                 MessageLogger._g1323(converted);
-                                fileLine = ConversionHelperMethods.Copyright_LorriVik_g1771(fileLine);
+                                fileLine = ConversionHelperMethods._g1771(fileLine);
                                 lineFinished = true;
                             }
                         }
@@ -101,7 +101,7 @@ public static class LorriVikMain {
                             }
                             else {
                                 //log remaining meaningful lines in debug mode
-                                if (!skipProgressCheck && MethodImplementation.Copyright_LorriVik_g36) {
+                                if (!skipProgressCheck && MethodImplementation._g36) {
                                     // Breaking here ends the whole pass and returns what has been
                                     // converted so far.
                                     if (AppCore._g59(++progressCount)) {
@@ -122,12 +122,12 @@ public static class LorriVikMain {
                                     lineFinished = true;
                                 }
                                 else if (ConversionHelperMethods._g1723(fileLine, 0, "@Deprecated", true, true)) {
-                                    fileLine = ConversionHelperMethods.Copyright_LorriVik_g1771(fileLine);
+                                    fileLine = ConversionHelperMethods._g1771(fileLine);
                                     lineFinished = true;
                                 }
                                 else if (fileLine.Trim() == "FunctionalInterface") {
                                     fileLine = ConversionHelperMethods._g1718(fileLine) + "@FunctionalInterface";
-                                    fileLine = ConversionHelperMethods.Copyright_LorriVik_g1771(fileLine);
+                                    fileLine = ConversionHelperMethods._g1771(fileLine);
                                     lineFinished = true;
                                 }
                                 else {
@@ -151,17 +151,17 @@ public static class LorriVikMain {
                                     // same indentation, emitted before the declaration.
                                     if (ConversionHelperMethods._g1749(fileLine, KeywordReplacements._g902, 0, true) > -1) {
                                         fileLine = ConversionHelperMethods._g1742(fileLine, KeywordReplacements._g902 + " ", "", false, true); //removes the virtual modifier from the method declaration
-                                        converted.Append("\r\n" + ConversionHelperMethods.Copyright_LorriVik_g1771(ConversionHelperMethods._g1718(fileLine) + "@Override"));
+                                        converted.Append("\r\n" + ConversionHelperMethods._g1771(ConversionHelperMethods._g1718(fileLine) + "@Override"));
                                     }
 
-                                    LexerGenerator.Copyright_LorriVik_g1226(ref fileLine);
+                                    LexerGenerator._g1226(ref fileLine);
 
-                                    MethodCallFormatter.Copyright_LorriVik_g471(ref fileLine);
+                                    MethodCallFormatter._g471(ref fileLine);
 
                                     fileLine = fileLine.Replace(".dorbevo_method_reference.", "::");
 
                                     ConvertedClassCode._g1104(ref fileLine);
-                                    ConvertedClassCode.Copyright_LorriVik_g1126(ref fileLine);
+                                    ConvertedClassCode._g1126(ref fileLine);
                                     NumericLiteralHelper._g1417(ref fileLine);
                                     LineScanner._g1903(ref fileLine);
                                     ConvertedClassCode._g1103(ref fileLine);
@@ -175,7 +175,7 @@ public static class LorriVikMain {
                                     // leaves "<=>" alone. Both strings are two characters long, so
                                     // positions after the splice stay valid.
                                     int lambdaMetaPos = -1;
-                                    while ((lambdaMetaPos = ConversionHelperMethods.Copyright_LorriVik_g1746(fileLine, "=>", lambdaMetaPos + 1, true)) > -1) {
+                                    while ((lambdaMetaPos = ConversionHelperMethods._g1746(fileLine, "=>", lambdaMetaPos + 1, true)) > -1) {
                                         if (lambdaMetaPos == 0
                                         || fileLine[lambdaMetaPos - 1] != '<') {
                                             fileLine = StringSplicer._g1680(fileLine, lambdaMetaPos, "=>".Length, "->");
@@ -186,7 +186,7 @@ public static class LorriVikMain {
                                         continue;
                                     }
 
-                                    Options._g833.Copyright_LorriVik_g866(ref fileLine);
+                                    Options._g833._g866(ref fileLine);
                                     MessageLogger._g1323(converted);
                                 }
                             }
@@ -198,7 +198,7 @@ public static class LorriVikMain {
                             Options._g833._g848(ref fileLine, fileLines, j, false);
                         }
 
-                        fileLine = ConversionHelperMethods.Copyright_LorriVik_g1771(fileLine);
+                        fileLine = ConversionHelperMethods._g1771(fileLine);
                     }
                 }
 
@@ -217,7 +217,7 @@ public static class LorriVikMain {
                 UpdateRawStringLiteralBlocks(ref fileLine);
 
                 if (!executedLayoutPass) {
-                    if (Options._g833.Copyright_LorriVik_g841) {
+                    if (Options._g833._g841) {
                         Options._g833._g842(fileLine, fileLines, j);
                     }
 
@@ -275,7 +275,7 @@ public static class LorriVikMain {
         // A configured header goes after the package declaration, separated by a blank line, e.g.
         // "package a;\r\nclass X" becomes "package a;\r\n\r\n" + header + "class X". Without a
         // package line it goes at the very top.
-        if (!MethodImplementation._g40 && Options._g217.Copyright_LorriVik_g226.Length > 0) {
+        if (!MethodImplementation._g40 && Options._g217._g226.Length > 0) {
             string tempString = updatedString;
 
             if (ConversionHelperMethods._g1723(tempString, 0, "package ", true, true)) {
@@ -284,25 +284,25 @@ public static class LorriVikMain {
                     string className = tempString.Substring(0, semicolonIndex + 1);
 
                     if (semicolonIndex + 1 < tempString.Length) {
-                        tempString = className + "\r\n\r\n" + Options._g217.Copyright_LorriVik_g226 + tempString.Substring(semicolonIndex + 1).TrimStart();
+                        tempString = className + "\r\n\r\n" + Options._g217._g226 + tempString.Substring(semicolonIndex + 1).TrimStart();
                     }
                     else {
-                        tempString = className + "\r\n\r\n" + Options._g217.Copyright_LorriVik_g226;
+                        tempString = className + "\r\n\r\n" + Options._g217._g226;
                     }
                 }
                 else {
-                    tempString = Options._g217.Copyright_LorriVik_g226 + tempString;
+                    tempString = Options._g217._g226 + tempString;
                 }
             }
             else {
-                tempString = Options._g217.Copyright_LorriVik_g226 + tempString;
+                tempString = Options._g217._g226 + tempString;
             }
 
             updatedString = tempString;
         }
 
-        if (MethodImplementation.Copyright_LorriVik_g36 && !MethodImplementation._g40 && !string.IsNullOrWhiteSpace(updatedString)) {
-            return AppCore.Copyright_LorriVik_g61 + updatedString;
+        if (MethodImplementation._g36 && !MethodImplementation._g40 && !string.IsNullOrWhiteSpace(updatedString)) {
+            return AppCore._g61 + updatedString;
         }
 
         return updatedString;
@@ -319,21 +319,21 @@ public static class LorriVikMain {
         bool updatedRawStringConversions = false;
         int openTagIndex = -1;
 
-        while ((openTagIndex = StringSplicer.Copyright_LorriVik_g1686(line, "\"" + rawOpenTag, openTagIndex + 1)) > -1) {
+        while ((openTagIndex = StringSplicer._g1686(line, "\"" + rawOpenTag, openTagIndex + 1)) > -1) {
             if (AppCore._g68) {
                 return;
             }
 
             updatedRawStringConversions = true;
 
-            int closeTagIndex = StringSplicer.Copyright_LorriVik_g1686(line, rawCloseTag, openTagIndex + rawOpenTag.Length);
+            int closeTagIndex = StringSplicer._g1686(line, rawCloseTag, openTagIndex + rawOpenTag.Length);
             // A missing close tag or closing quote stops all processing, so the rest of the line
             // is left unchanged.
             if (closeTagIndex == -1) { //guard against potentially bad code conversions
                 break;
             }
 
-            int endingQuote = StringSplicer.Copyright_LorriVik_g1686(line, "\"", closeTagIndex);
+            int endingQuote = StringSplicer._g1686(line, "\"", closeTagIndex);
             if (endingQuote == -1) {
                 break;
             }
@@ -342,7 +342,7 @@ public static class LorriVikMain {
             int beginIndex = openTagIndex + "\"".Length + rawOpenTag.Length;
             string contentBy = line.Substring(beginIndex, closeTagIndex - beginIndex);
 
-            if (Options.Copyright_LorriVik_g1151._g1155) {
+            if (Options._g1151._g1155) {
                 contentBy = contentBy.Replace("DorbevoTempRawStringDoubleQuote", "\"");
 
                 int index = -1;
@@ -407,7 +407,7 @@ public static class LorriVikMain {
         }
 
         if (updatedRawStringConversions) {
-            if (!Options.Copyright_LorriVik_g1151._g1155) {
+            if (!Options._g1151._g1155) {
                 // Breaks the source line after each joined "\r\n" piece, so the concatenation
                 // keeps one line per original line.
                 line = line.Replace("\"\\r\\n\" + ", "\"\\r\\n\" + " + "\r\n");

@@ -11,7 +11,7 @@ namespace DrameRel_Port
 		/// <summary>
 		/// this method contains the conversion logic.  inputStr is the C++ code to be converted, and the converted code is returned.
 		/// </summary>
-		public static string Copyright_LorriVik_g411(string inputStr, bool addProgramOptionFlags, bool useHeaderFileProcess, string originalFilePath, ref bool useHeaderFileLogic, Copyright_LorriVik_g1591 regexKeywordCapitalization, Copyright_LorriVik_g1566 objectTypeDeclarationSwitcher)
+		public static string _g411(string inputStr, bool addProgramOptionFlags, bool useHeaderFileProcess, string originalFilePath, ref bool useHeaderFileLogic, _g1591 regexKeywordCapitalization, _g1566 objectTypeDeclarationSwitcher)
 		{
 			// Environment.TickCount is an int that wraps, but the default unchecked subtraction at
 			// the end still gives the elapsed milliseconds across a single wrap.
@@ -25,7 +25,7 @@ namespace DrameRel_Port
 			// so nothing from an earlier call carries over.
 			_g402 = new List<_g397>();
 
-			_g1553.Copyright_LorriVik_g1561();
+			_g1553._g1561();
 			// The builder's starting capacity is set to the input length.
 			StringBuilder outputStrBldr = new StringBuilder(inputStr.Length);
 
@@ -43,18 +43,18 @@ namespace DrameRel_Port
 			var namespaceNamesConverted = new HashSet<string>();
 			int inlineObjDeclarationNestingLevel = 0;
 
-			var namespaceNameBuffer = new _g389<Copyright_LorriVik_g386>();
+			var namespaceNameBuffer = new _g389<_g386>();
 			var methodTypeNameBuffer = new _g389<_g387>();
 
 			// Marker lines holding the source path are added at both ends before the loop, so they
 			// are converted like any other line.
-			if (Options.Copyright_LorriVik_g691._g707 && originalFilePath.Length > 0)
+			if (Options._g691._g707 && originalFilePath.Length > 0)
 			{
-				strFlines.Insert(0, _g165.Copyright_LorriVik_g166 + "Dorbevo Original File Option Start:" + originalFilePath);
-				strFlines.Add(_g165.Copyright_LorriVik_g166 + "Dorbevo Original File Option End:" + originalFilePath);
+				strFlines.Insert(0, _g165._g166 + "Dorbevo Original File Option Start:" + originalFilePath);
+				strFlines.Add(_g165._g166 + "Dorbevo Original File Option End:" + originalFilePath);
 			}
 
-			bool isPreProcessing = Copyright_LorriVik_g926._g937;
+			bool isPreProcessing = _g926._g937;
 
 			// i starts at -1 and is incremented as the first step inside the try, so every
 			// continue, and every exception caught below, still moves on to the next entry. The
@@ -95,7 +95,7 @@ namespace DrameRel_Port
 
 					if (isPreProcessing)
 					{
-						Copyright_LorriVik_g926.Copyright_LorriVik_g941(currentLineMod, "CleanupPassOne", originalFilePath, false);
+						_g926._g941(currentLineMod, "CleanupPassOne", originalFilePath, false);
 					}
 
 					_g2254._g2284(ref currentLineMod);
@@ -114,9 +114,9 @@ namespace DrameRel_Port
 						inMacroMultiLineContinuation = false;
 					}
 
-					if (_g1707._g1723(currentLineMod, 0, _g165.Copyright_LorriVik_g166, true, true))
+					if (_g1707._g1723(currentLineMod, 0, _g165._g166, true, true))
 					{
-						int tabIndex = _g1675.Copyright_LorriVik_g1686(currentLineMod, "\t");
+						int tabIndex = _g1675._g1686(currentLineMod, "\t");
 						if (tabIndex > -1)
 						{
 							//tabs in the leading whitespace of a comment/conversion warning are replaced
@@ -143,7 +143,7 @@ namespace DrameRel_Port
 					{
 						withinHashIfOrElif = true;
 					}
-					else if (hashIfResumePending && _g1675._g1684(currentLineMod, Copyright_LorriVik_g371))
+					else if (hashIfResumePending && _g1675._g1684(currentLineMod, _g371))
 					{
 						hashIfResumePending = false;
 						withinHashIfOrElif = true;
@@ -166,7 +166,7 @@ namespace DrameRel_Port
 
 					bool lineCompleted = false;
 
-					if (_g1707._g1723(currentLineMod, 0, _g165.Copyright_LorriVik_g166, true, true))
+					if (_g1707._g1723(currentLineMod, 0, _g165._g166, true, true))
 					{
 						if (_g78._g85 && _g1707._g1723(currentLineMod, 0, _g165._g167 + "#", true, true))
 						{
@@ -186,10 +186,10 @@ namespace DrameRel_Port
 						// first.
 						_g165._g174(ref currentLineMod, out strCommentLines);
 
-						Copyright_LorriVik_g31._g33 = currentLineMod;
-						Copyright_LorriVik_g31._g34 = currentLineMod;
+						_g31._g33 = currentLineMod;
+						_g31._g34 = currentLineMod;
 
-						_g1869.Copyright_LorriVik_g1956(ref currentLineMod, '\'', '_');
+						_g1869._g1956(ref currentLineMod, '\'', '_');
 
 						if (!inMacroMultiLineContinuation)
 						{
@@ -207,7 +207,7 @@ namespace DrameRel_Port
 									currentLineMod = savedCommentContents + currentLineMod;
 									if (_g1675._g1684(currentLineMod, "*/"))
 									{
-										int startSectionPosition = _g1707.Copyright_LorriVik_g1746(currentLineMod, "/*", 0, true);
+										int startSectionPosition = _g1707._g1746(currentLineMod, "/*", 0, true);
 										if (startSectionPosition > -1)
 										{
 											currentLineMod = currentLineMod.Remove(currentLineMod.Length - 2, 2);
@@ -234,7 +234,7 @@ namespace DrameRel_Port
 								cPassOneCommentLineStarted = false;
 								savedCommentContents = "";
 								multiLineCommentInProgress = false;
-								Copyright_LorriVik_g31._g33 = currentLineMod;
+								_g31._g33 = currentLineMod;
 							}
 
 							// C++ custom compiler attribute example: __attribute__((__nothrow__)) __attribute__((__leaf__))
@@ -303,7 +303,7 @@ namespace DrameRel_Port
 									}
 									else //preprocessor directive
 									{
-										Copyright_LorriVik_g2516._g2525(ref currentLineMod);
+										_g2516._g2525(ref currentLineMod);
 
 										if (currentLineMod == "ignore")
 										{
@@ -325,7 +325,7 @@ namespace DrameRel_Port
 								{
 									if (!_g1707._g1723(currentLineMod, 0, "#define ", true, true))
 									{
-										bool isUndefine = (_g78._g85 || _g78.Copyright_LorriVik_g86) && _g1707._g1723(currentLineMod, 0, "#undefine ", true, true);
+										bool isUndefine = (_g78._g85 || _g78._g86) && _g1707._g1723(currentLineMod, 0, "#undefine ", true, true);
 										if (!isUndefine && !_g1707._g1723(currentLineMod, 0, "#undef ", true, true) && !_g1707._g1723(currentLineMod, 0, "#if", true, true) && !_g1707._g1723(currentLineMod, 0, "#elif ", true, true))
 										{
 											string strBeforeUndefining = currentLineMod;
@@ -347,7 +347,7 @@ namespace DrameRel_Port
 														return "";
 													}
 
-													objectTypeDeclarationSwitcher.Copyright_LorriVik_g1586(ref currentLineMod, namespaceNamesConverted, out replacedValue);
+													objectTypeDeclarationSwitcher._g1586(ref currentLineMod, namespaceNamesConverted, out replacedValue);
 													if (replacedValue)
 													{
 														replacedSymbol = true;
@@ -366,7 +366,7 @@ namespace DrameRel_Port
 											{
 												if (_g1707._g1723(currentLineMod, 0, "typedef ", true, true))
 												{
-													currentLineMod = _g1707.Copyright_LorriVik_g1741(currentLineMod, "##", "", true, true);
+													currentLineMod = _g1707._g1741(currentLineMod, "##", "", true, true);
 												}
 
 												// The trailing comment was split off into
@@ -375,7 +375,7 @@ namespace DrameRel_Port
 												// on the re-read and is not lost.
 												if (strCommentLines.Length > 0)
 												{
-													strFlines[i] = currentLineMod + " " + _g165.Copyright_LorriVik_g166 + strCommentLines;
+													strFlines[i] = currentLineMod + " " + _g165._g166 + strCommentLines;
 												}
 												else
 												{
@@ -401,7 +401,7 @@ namespace DrameRel_Port
 									{
 										_g450(ref currentLineMod, withinInlineObjDeclaration);
 
-										currentLineMod = _g1707._g1742(currentLineMod, _g869.Copyright_LorriVik_g906 + " :", _g869.Copyright_LorriVik_g906 + ":", false, true);
+										currentLineMod = _g1707._g1742(currentLineMod, _g869._g906 + " :", _g869._g906 + ":", false, true);
 										currentLineMod = _g1707._g1742(currentLineMod, _g869._g904 + " :", _g869._g904 + ":", false, true);
 										currentLineMod = _g1707._g1742(currentLineMod, _g869._g905 + " :", _g869._g905 + ":", false, true);
 
@@ -420,10 +420,10 @@ namespace DrameRel_Port
 										{
 											if (nextOpenLine > -1 && _g1675._g1682(nextLine, "concept "))
 											{
-												_g1308._g1330(Copyright_LorriVik_g346.ConceptsNotConverted);
+												_g1308._g1330(_g346.ConceptsNotConverted);
 
-												currentLineMod = _g165.Copyright_LorriVik_g176(currentLineMod);
-												string combinedLines = _g165.Copyright_LorriVik_g166;
+												currentLineMod = _g165._g176(currentLineMod);
+												string combinedLines = _g165._g166;
 
 												// The concept text is merged into the nextOpenLine
 												// entry, and every later line it spans is set to
@@ -462,7 +462,7 @@ namespace DrameRel_Port
 											}
 											else
 											{
-												Copyright_LorriVik_g446(ref currentLineMod, strFlines, i, ref nextLine, ref nextOpenLine, ref strCommentLines);
+												_g446(ref currentLineMod, strFlines, i, ref nextLine, ref nextOpenLine, ref strCommentLines);
 											}
 										}
 
@@ -476,14 +476,14 @@ namespace DrameRel_Port
 											// start.
 											if (semicolonInLine && i == strFlines.Count - 1)
 											{
-												_g1308._g1330(Copyright_LorriVik_g346.InvalidSyntax);
-												currentLineMod = _g165.Copyright_LorriVik_g176(currentLineMod);
+												_g1308._g1330(_g346.InvalidSyntax);
+												currentLineMod = _g165._g176(currentLineMod);
 												semicolonInLine = false;
 											}
 
 											if (deleteIndex > -1)
 											{
-												Copyright_LorriVik_g786._g788(ref currentLineMod, deleteIndex, strFlines, i, ref parenDepthToIgnore, ref strCommentLines, objectMethodInvocationQualifierStack);
+												_g786._g788(ref currentLineMod, deleteIndex, strFlines, i, ref parenDepthToIgnore, ref strCommentLines, objectMethodInvocationQualifierStack);
 											}
 											else if (strFlines.Count > i + 1 && nextLine.Length > 0)
 											{
@@ -583,7 +583,7 @@ namespace DrameRel_Port
 
 									if (!lineCompleted)
 									{
-										Copyright_LorriVik_g31._g33 = currentLineMod;
+										_g31._g33 = currentLineMod;
 
 										if (!_g1707._g1723(currentLineMod, 0, "#define", true, true))
 										{
@@ -634,7 +634,7 @@ namespace DrameRel_Port
 											{
 												lineCompleted = true;
 
-												if (Options.Copyright_LorriVik_g691._g695)
+												if (Options._g691._g695)
 												{
 													// With this option set, lines that reduce through
 													// _g1675._g1679 to "#defineTRUE1" or "#defineFALSE0"
@@ -646,7 +646,7 @@ namespace DrameRel_Port
 													}
 												}
 
-												int defineStrLength = _g1675.Copyright_LorriVik_g1686(currentLineMod, "#define ");
+												int defineStrLength = _g1675._g1686(currentLineMod, "#define ");
 												// strCleanedUp is the trimmed text after "#define ".
 												// For "#define MAX 10" it is "MAX 10", and with
 												// symbol "MAX" the value below is "10".
@@ -654,11 +654,11 @@ namespace DrameRel_Port
 
 												string symbol = _g1010._g1020(strCleanedUp, 0);
 
-												if (Copyright_LorriVik_g416(strCleanedUp, symbol, objectTypeDeclarationSwitcher, withinHashIfOrElif, hashLevelIfOrElifUnconverted, false))
+												if (_g416(strCleanedUp, symbol, objectTypeDeclarationSwitcher, withinHashIfOrElif, hashLevelIfOrElifUnconverted, false))
 												{
-													if (currentLineMod != Copyright_LorriVik_g31._g33)
+													if (currentLineMod != _g31._g33)
 													{
-														currentLineMod = Copyright_LorriVik_g31._g33;
+														currentLineMod = _g31._g33;
 													}
 												}
 												else if (strCleanedUp == symbol)
@@ -680,7 +680,7 @@ namespace DrameRel_Port
 													{
 														bool ueNamespaceNameIsStringLiteral = false;
 
-														regexKeywordCapitalization.Copyright_LorriVik_g1606(ref defValue, false, _g409(namespaceNameBuffer, methodTypeNameBuffer), inlineObjDeclarationNestingLevel, namespaceNameBuffer._g395, methodTypeNameBuffer._g395);
+														regexKeywordCapitalization._g1606(ref defValue, false, _g409(namespaceNameBuffer, methodTypeNameBuffer), inlineObjDeclarationNestingLevel, namespaceNameBuffer._g395, methodTypeNameBuffer._g395);
 
 														// The classification order matters: string forms
 														// first, then character literals, then the
@@ -698,7 +698,7 @@ namespace DrameRel_Port
 																// Java
 																constStr = publicStr + " static final String " + symbol + " = " + defValue + ";";
 															}
-															else if (_g78.Copyright_LorriVik_g86)
+															else if (_g78._g86)
 															{
 																constStr = symbol + " = " + defValue;
 															}
@@ -714,7 +714,7 @@ namespace DrameRel_Port
 															{
 																constStr = publicStr + " static final char " + symbol + " = " + defValue + ";";
 															}
-															else if (_g78.Copyright_LorriVik_g86)
+															else if (_g78._g86)
 															{
 																constStr = symbol + " = " + defValue;
 															}
@@ -734,7 +734,7 @@ namespace DrameRel_Port
 															{
 																constStr = publicStr + " static final " + type2 + " " + symbol + " = " + defValue + ";";
 															}
-															else if (_g78.Copyright_LorriVik_g86)
+															else if (_g78._g86)
 															{
 																constStr = symbol + " = " + defValue;
 															}
@@ -852,9 +852,9 @@ namespace DrameRel_Port
 																	objectTypeDeclarationSwitcher._g1584(symbol, defValue, withinHashIfOrElif, hashLevelIfOrElifUnconverted, true, false);
 																}
 
-																if (currentLineMod != Copyright_LorriVik_g31._g33)
+																if (currentLineMod != _g31._g33)
 																{
-																	currentLineMod = Copyright_LorriVik_g31._g33;
+																	currentLineMod = _g31._g33;
 																}
 															}
 															else if (isUnaryNeg)
@@ -868,7 +868,7 @@ namespace DrameRel_Port
 																{
 																	constStr = publicStr + " static final float " + symbol + " = " + defValue + ";";
 																}
-																else if (_g78.Copyright_LorriVik_g86)
+																else if (_g78._g86)
 																{
 																	constStr = symbol + " = " + defValue;
 																}
@@ -884,7 +884,7 @@ namespace DrameRel_Port
 																{
 																	constStr = publicStr + " static final double " + symbol + " = " + defValue + ";";
 																}
-																else if (_g78.Copyright_LorriVik_g86)
+																else if (_g78._g86)
 																{
 																	constStr = symbol + " = " + defValue;
 																}
@@ -903,7 +903,7 @@ namespace DrameRel_Port
 																{
 																	constStr = publicStr + " static final long " + symbol + " = " + defValue + ";";
 																}
-																else if (_g78.Copyright_LorriVik_g86)
+																else if (_g78._g86)
 																{
 																	constStr = symbol + " = " + defValue;
 																}
@@ -919,7 +919,7 @@ namespace DrameRel_Port
 																{
 																	constStr = publicStr + " static final int " + symbol + " = " + defValue + ";";
 																}
-																else if (_g78.Copyright_LorriVik_g86)
+																else if (_g78._g86)
 																{
 																	constStr = symbol + " = " + defValue;
 																}
@@ -935,7 +935,7 @@ namespace DrameRel_Port
 																{
 																	constStr = publicStr + " static final long " + symbol + " = " + defValue + ";";
 																}
-																else if (_g78.Copyright_LorriVik_g86)
+																else if (_g78._g86)
 																{
 																	constStr = symbol + " = " + defValue;
 																}
@@ -953,7 +953,7 @@ namespace DrameRel_Port
 																{
 																	constStr = publicStr + " static final int " + symbol + " = " + defValue + ";";
 																}
-																else if (_g78.Copyright_LorriVik_g86)
+																else if (_g78._g86)
 																{
 																	constStr = symbol + " = " + defValue;
 																}
@@ -970,7 +970,7 @@ namespace DrameRel_Port
 																strCommentLines = "";
 															}
 
-															if (_g1023.Copyright_LorriVik_g1071(symbol, false, out string attributeType))
+															if (_g1023._g1071(symbol, false, out string attributeType))
 															{
 																constStr = _g1707._g1742(constStr, symbol, attributeType, true, true);
 															}
@@ -1008,7 +1008,7 @@ namespace DrameRel_Port
 												// pattern does not fit.
 												if (_g1707._g1723(currentLineMod, 0, cWhereKeyword, true, true))
 												{
-													int parenPos = _g1675.Copyright_LorriVik_g1686(currentLineMod, cWhereKeyword) + cWhereKeyword.Length;
+													int parenPos = _g1675._g1686(currentLineMod, cWhereKeyword) + cWhereKeyword.Length;
 													if (_g1707._g1762(currentLineMod, parenPos) != '(')
 													{
 														break;
@@ -1019,11 +1019,11 @@ namespace DrameRel_Port
 													int usingPos;
 													if (_g1707._g1723(currentLineMod, openParenPos + 1, "using ", true, true))
 													{
-														usingPos = _g1675.Copyright_LorriVik_g1686(currentLineMod, "using ");
+														usingPos = _g1675._g1686(currentLineMod, "using ");
 													}
 													else if (_g1707._g1723(currentLineMod, openParenPos + 1, "typedef ", true, true))
 													{
-														usingPos = _g1675.Copyright_LorriVik_g1686(currentLineMod, "typedef ");
+														usingPos = _g1675._g1686(currentLineMod, "typedef ");
 													}
 													else
 													{
@@ -1051,7 +1051,7 @@ namespace DrameRel_Port
 
 													currentLineMod = currentLineMod.Substring(usingPos, 1 + closePos - usingPos);
 
-													Copyright_LorriVik_g31._g33 = currentLineMod;
+													_g31._g33 = currentLineMod;
 
 													break;
 												}
@@ -1082,19 +1082,19 @@ namespace DrameRel_Port
 												// With this option set, a line equal to "typedef int
 												// BOOL;" after _g1675._g1679 on both sides produces
 												// no output.
-												if (Options.Copyright_LorriVik_g691._g697 && _g1675._g1679(currentLineMod) == _g1675._g1679("typedef int BOOL;"))
+												if (Options._g691._g697 && _g1675._g1679(currentLineMod) == _g1675._g1679("typedef int BOOL;"))
 												{
 													continue;
 												}
 
 												currentLineMod = currentLineMod.Replace(" [", "[");
 
-												if (_g507.Copyright_LorriVik_g566(currentLineMod))
+												if (_g507._g566(currentLineMod))
 												{
-													_g1308._g1330(Copyright_LorriVik_g346.ConditionalTypeDef);
+													_g1308._g1330(_g346.ConditionalTypeDef);
 													currentLineMod = _g165._g167 + currentLineMod;
 												}
-												else if (!Copyright_LorriVik_g2091._g2092(currentLineMod))
+												else if (!_g2091._g2092(currentLineMod))
 												{
 													string mIdentifier;
 
@@ -1104,19 +1104,19 @@ namespace DrameRel_Port
 													// out of the handling below.
 													if (!currentLineMod.EndsWith(';'))
 													{
-														if (_g1707.Copyright_LorriVik_g1746(currentLineMod, _g869.Copyright_LorriVik_g876, 0, true) > -1)
+														if (_g1707._g1746(currentLineMod, _g869._g876, 0, true) > -1)
 														{
-															mIdentifier = _g869.Copyright_LorriVik_g876;
+															mIdentifier = _g869._g876;
 														}
-														else if (_g1707.Copyright_LorriVik_g1746(currentLineMod, _g869._g912, 0, true) > -1)
+														else if (_g1707._g1746(currentLineMod, _g869._g912, 0, true) > -1)
 														{
 															mIdentifier = _g869._g912;
 														}
-														else if (_g1707.Copyright_LorriVik_g1746(currentLineMod, "union", 0, true) > -1)
+														else if (_g1707._g1746(currentLineMod, "union", 0, true) > -1)
 														{
 															mIdentifier = "union";
 														}
-														else if (_g1707.Copyright_LorriVik_g1746(currentLineMod, _g869._g883, 0, true) > -1)
+														else if (_g1707._g1746(currentLineMod, _g869._g883, 0, true) > -1)
 														{
 															mIdentifier = _g869._g883;
 														}
@@ -1137,9 +1137,9 @@ namespace DrameRel_Port
 														// One of three _g869 keywords after "typedef" is
 														// removed. Only the _g904 form sets isProtoSendEnum,
 														// which leaves the namespace qualifier empty.
-														if (_g1707._g1723(currentLineMod, 0, "typedef " + _g869.Copyright_LorriVik_g906 + " ", true, true))
+														if (_g1707._g1723(currentLineMod, 0, "typedef " + _g869._g906 + " ", true, true))
 														{
-															currentLineMod = _g1707._g1740(currentLineMod, "typedef " + _g869.Copyright_LorriVik_g906, "typedef", false, true);
+															currentLineMod = _g1707._g1740(currentLineMod, "typedef " + _g869._g906, "typedef", false, true);
 														}
 														else if (_g1707._g1723(currentLineMod, 0, "typedef " + _g869._g904 + " ", true, true))
 														{
@@ -1157,8 +1157,8 @@ namespace DrameRel_Port
 														{
 															currentLineMod = typeBuffer[0] + ";";
 
-															string attribute = Copyright_LorriVik_g2091._g2093(typeBuffer[0]);
-															int attributePos = _g1675.Copyright_LorriVik_g1691(typeBuffer[0], attribute);
+															string attribute = _g2091._g2093(typeBuffer[0]);
+															int attributePos = _g1675._g1691(typeBuffer[0], attribute);
 															string type = typeBuffer[0].Substring(0, attributePos);
 															// currentLine starts at i and rises before each
 															// insert, so the extra names land right after this
@@ -1189,7 +1189,7 @@ namespace DrameRel_Port
 															continue;
 														}
 
-														currentLineMod = Copyright_LorriVik_g31._g33;
+														currentLineMod = _g31._g33;
 														lineCompleted = true;
 													}
 												}
@@ -1216,8 +1216,8 @@ namespace DrameRel_Port
 															useHeaderFileLogic = true;
 														}
 
-														string namespaceName = _g507.Copyright_LorriVik_g526(currentLineMod);
-														namespaceNameBuffer.Copyright_LorriVik_g391(new Copyright_LorriVik_g386(namespaceName));
+														string namespaceName = _g507._g526(currentLineMod);
+														namespaceNameBuffer._g391(new _g386(namespaceName));
 													}
 													else
 													{
@@ -1238,7 +1238,7 @@ namespace DrameRel_Port
 															string pType;
 															if (classType)
 															{
-																pType = _g869.Copyright_LorriVik_g876;
+																pType = _g869._g876;
 															}
 															else
 															{
@@ -1257,7 +1257,7 @@ namespace DrameRel_Port
 																currentLineMod = _g1707._g1742(currentLineMod, "typedef ", "", false, true);
 															}
 
-															methodTypeNameBuffer.Copyright_LorriVik_g391(new _g387(symbol, typedefContainsClassOrStruct));
+															methodTypeNameBuffer._g391(new _g387(symbol, typedefContainsClassOrStruct));
 														}
 														else if (_g1707._g1749(currentLineMod, "int main(", 0, true) > -1)
 														{
@@ -1267,13 +1267,13 @@ namespace DrameRel_Port
 												}
 
 												string ueNamespaceName = _g409(namespaceNameBuffer, methodTypeNameBuffer);
-												regexKeywordCapitalization.Copyright_LorriVik_g1606(ref currentLineMod, false, ueNamespaceName, inlineObjDeclarationNestingLevel, namespaceNameBuffer._g395, methodTypeNameBuffer._g395);
+												regexKeywordCapitalization._g1606(ref currentLineMod, false, ueNamespaceName, inlineObjDeclarationNestingLevel, namespaceNameBuffer._g395, methodTypeNameBuffer._g395);
 
 												currentLineMod = currentLineMod.Replace("DorbevoTempFlag_", "");
 
-												if (!withinHashIfOrElif && _g1675.Copyright_LorriVik_g1686(currentLineMod, "\\?") > -1)
+												if (!withinHashIfOrElif && _g1675._g1686(currentLineMod, "\\?") > -1)
 												{
-													_g1308._g1330(Copyright_LorriVik_g346.NoEscapingQuestionMark);
+													_g1308._g1330(_g346.NoEscapingQuestionMark);
 												}
 												// Any non-empty originalFilePath sets the flag, so
 												// the import check matters only when no path is
@@ -1293,9 +1293,9 @@ namespace DrameRel_Port
 												// loop condition is > 0, so a '[' at index 0 ends
 												// the scan even if more follow.
 												int pos = -1;
-												while ((pos = _g1707.Copyright_LorriVik_g1746(currentLineMod, '[', pos + 1)) > 0)
+												while ((pos = _g1707._g1746(currentLineMod, '[', pos + 1)) > 0)
 												{
-													string identifier = _g1010.Copyright_LorriVik_g1016(currentLineMod, pos - 1);
+													string identifier = _g1010._g1016(currentLineMod, pos - 1);
 													if (identifier.Length > 0)
 													{
 														_g404.Add(identifier);
@@ -1345,18 +1345,18 @@ namespace DrameRel_Port
 				{
 					if (!withinHashIfOrElif)
 					{
-						_g1308.Copyright_LorriVik_g1331(outputStrBldr, Copyright_LorriVik_g346.LineCouldNotBeConverted);
-						outputStrBldr.Append("\r\n" + Copyright_LorriVik_g31._g33);
+						_g1308._g1331(outputStrBldr, _g346.LineCouldNotBeConverted);
+						outputStrBldr.Append("\r\n" + _g31._g33);
 					}
 				}
 			}
 
 			// This static value is cleared so it does not reach the next call.
-			Copyright_LorriVik_g31._g34 = "";
+			_g31._g34 = "";
 
 			if (isPreProcessing)
 			{
-				Copyright_LorriVik_g926._g940(originalFilePath, Environment.TickCount - startTime, "CP1");
+				_g926._g940(originalFilePath, Environment.TickCount - startTime, "CP1");
 			}
 
 			return outputStrBldr.ToString();
