@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using CPlusToCSharpLogic.CPlusPlusToCSharpLogic;
 
-public static partial class CPlusToCSharpTwo
+public static partial class _g367
 {
 	/// <summary>
 	/// Replaces every line after Index with "ignore" up to and including the first line ending in

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-public static partial class CPlusToJavaGeneralLogic
+public static partial class _g367
 {
 	private static bool ConvertInlineAssemblyLine(ref string line, System.Collections.Generic.List<string> outputLines, int lineIndex)
 	{
@@ -140,34 +140,45 @@ public static partial class CPlusToJavaGeneralLogic
 	/// BraceDepth counts braces opened inside this scope; the scope is popped when the count
 	/// returns to zero.
 	/// </summary>
-	private abstract class Enclosure
+	private abstract class _g384 // Enclosure
 	{
 		public int BraceDepth;
 		public string Name {get; }
+		public int _g385 => BraceDepth;
+		public string _g324 => Name;
 
-		protected Enclosure(string name)
+		protected _g384(string name)
 		{
 			Name = name;
 			BraceDepth = 0;
 		}
 	}
-	private sealed class NamespaceEnclosure : CPlusToJavaGeneralLogic.Enclosure
+	private sealed class _g386 : _g384 // NamespaceEnclosure
 	{
-		public NamespaceEnclosure(string name) : base(name)
+		public _g386(string name) : base(name)
 		{
 		}
 	}
-	private sealed class TypeEnclosure : CPlusToJavaGeneralLogic.Enclosure
+	private sealed class _g387 : _g384 // TypeEnclosure
 	{
 		public bool Flag {get; private set;}
+		public bool _g388 => Flag;
 
-		public TypeEnclosure(string name, bool flag) : base(name)
+		public _g387(string name, bool flag) : base(name)
 		{
 			Flag = flag;
 		}
 	}
-	private sealed class EnclosureStack<T> where T : CPlusToJavaGeneralLogic.Enclosure
+	private sealed class _g389<T> where T : _g384 // EnclosureStack<T>
 	{
+		public void _g391(T enclosure) => Push(enclosure);
+		public void _g392() => OpenBrace();
+		public bool _g393() => CloseBrace();
+		public void _g393(out T enclosure) => CloseBrace(out enclosure);
+		public bool _g394 => HasEnclosures;
+		public int _g395 => CurrentBraceDepth;
+		public string _g396 => QualifiedName;
+
 		private readonly System.Collections.Generic.Stack<T> enclosures = new System.Collections.Generic.Stack<T>();
 
 		public void Push(T enclosure)
@@ -274,13 +285,13 @@ public static partial class CPlusToJavaGeneralLogic
 			}
 		}
 	}
-	private sealed class PropertyAccessorConverter
+	private sealed class _g397 // PropertyAccessorConverter
 	{
 		private readonly string getterName;
 		private readonly string setterName;
 		private readonly string propertyName;
 
-		public PropertyAccessorConverter(string getter, string setter, string property)
+		public _g397(string getter, string setter, string property)
 		{
 			getterName = getter;
 			setterName = setter;
@@ -290,6 +301,8 @@ public static partial class CPlusToJavaGeneralLogic
 		/// <summary>
 		/// Getter and setter are handled independently; an empty name skips that accessor.
 		/// </summary>
+		public void _g401(System.Collections.Generic.List<string> lines) => ConvertAccessors(lines);
+
 		public void ConvertAccessors(System.Collections.Generic.List<string> lines)
 		{
 			int getterIndex;

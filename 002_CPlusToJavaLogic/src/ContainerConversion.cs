@@ -6,7 +6,7 @@ using System.Text;
 /// Static helpers used while converting C++ container types, template arguments
 /// and preprocessor directives to their Java equivalents.
 /// </summary>
-internal static class ContainerConversion
+internal static partial class ContainerConversion
 {
 	public const string ReadOnlyListTypeName = "java.util.List_readonly";
 	public const string ReadOnlyMapTypeName = "java.util.Map_readonly";

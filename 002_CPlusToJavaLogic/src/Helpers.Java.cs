@@ -100,7 +100,7 @@ internal static class Type_Conversion_Helpers
 /// Collects the array element types that need helper methods during a conversion and emits the Java
 /// "Arrays" helper class that holds those methods.
 /// </summary>
-internal static class Helper_Class_Utilities
+internal static partial class Helper_Class_Utilities
 {
     /// <summary>
     /// Each set holds the types for one kind of generated method. The sets are static, so they keep

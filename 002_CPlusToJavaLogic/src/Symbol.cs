@@ -10,7 +10,7 @@ using System;
 /// Describes one overloaded C++ operator and the Java method name its uses are rewritten to.
 /// Explicit casts also carry the target type text and its parsed form.
 /// </summary>
-internal sealed class Symbol
+internal sealed partial class Symbol
 {
   private readonly string OpExplicitCastTypeName;
 

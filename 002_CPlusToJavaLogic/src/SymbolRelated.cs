@@ -12,7 +12,7 @@ using System.Diagnostics;
         /// Reads, splits and infers template type argument lists held as text such as "&lt;A,
         /// B&gt;".
         /// </summary>
-        internal static class TemplateArgs
+        internal static partial class TemplateArgs
         {
         /// <summary>
         /// Returns "" for null or empty input. Otherwise returns, for example, ["int", "Foo"] as
@@ -641,7 +641,7 @@ internal sealed class TypeArgumentInfo
 /// Character and text scanning for C++ identifiers and qualified names joined by ".", "::" or
 /// "-&gt;".
 /// </summary>
-public static class Identifiers
+public static partial class Identifiers
 {
   [DebuggerStepThrough]
   internal static bool IsIdentifierStartChar(char Character)

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal static class TypeConversion
+internal static partial class TypeConversion
 {
 	/// <summary>
 	/// Holder class that one renamed member was moved into, paired with the namespace it was

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-internal sealed class VariableTypeInfo
+internal sealed partial class VariableTypeInfo
 {
 	public const string MethodReferenceMarker = "dorbevo_method_reference";
 

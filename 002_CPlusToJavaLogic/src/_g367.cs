@@ -1,3 +1,7 @@
+global using CppToJavaConverter = _g367;
+global using CPlusToJavaGeneralLogic = _g367;
+global using CPlusToCSharpTwo = _g367;
+global using FunctionConverter = _g367;
 using System;
 using System.Collections.Generic;
 

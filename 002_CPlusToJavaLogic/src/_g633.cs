@@ -7,7 +7,7 @@ using System.Linq;
 /// namespace-qualified), until they are spliced back into the output or emitted as generated
 /// classes.
 /// </summary>
-public static class OrphanedMethods
+public static partial class OrphanedMethods
 {
     internal const string OrphanedImplementationMarker = "Dorbevo Orphaned Method Implementation";
     internal const string ImplementationNotFoundMarker = "Dorbevo Method Implementation Not Found";

@@ -1,3 +1,5 @@
+global using _g1566 = CPlusToCSharpLogic.GlobalMacros;
+global using MacroTable = CPlusToCSharpLogic.GlobalMacros;
 using System;
 using System.Collections.Generic;
 
@@ -8,6 +10,18 @@ namespace CPlusToCSharpLogic
         private readonly Dictionary<string, List<ParameterMacro>> parameterMacros = new Dictionary<string, List<ParameterMacro>>();
         private readonly Dictionary<string, List<SimpleMacro>> simpleMacros = new Dictionary<string, List<SimpleMacro>>();
         private readonly HashSet<string> localMacroNames = new HashSet<string>();
+
+        /// <summary>The table of the file being converted (each file gets a new one).</summary>
+        internal static GlobalMacros Current { get; private set; }
+        public GlobalMacros() { Current = this; }
+        internal bool IsDefined(string name) => simpleMacros.ContainsKey(name) || parameterMacros.ContainsKey(name);
+        internal bool IsFunctionMacro(string name) => parameterMacros.ContainsKey(name);
+        public void _g1582(int fileIndex) => HaltSimpleMacros(fileIndex);
+        public void _g1583(int fileIndex) => HaltParameterMacros(fileIndex);
+        public void _g1584(string name, string value, bool removeOnConflict, int fileIndex, bool flagSelfReferences, bool isExpanderFile) => AddSimpleMacro(name, value, removeOnConflict, fileIndex, flagSelfReferences, isExpanderFile);
+        internal void _g1585(string name, IReadOnlyList<string> parameters, string body, bool isVariadic, bool removeOnConflict, int fileIndex, bool isExpanderFile) => AddParameterMacro(name, parameters, body, isVariadic, removeOnConflict, fileIndex, isExpanderFile);
+        public void _g1586(ref string line, HashSet<string> expandedMacros, out bool replaced) => ExpandSimpleMacros(ref line, expandedMacros, out replaced);
+        public void _g1587(ref string line, HashSet<string> expandedMacros, out bool replaced) => ExpandParameterMacros(ref line, expandedMacros, out replaced);
 
 
 

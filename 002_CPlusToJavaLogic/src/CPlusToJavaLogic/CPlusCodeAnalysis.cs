@@ -2,10 +2,8 @@ namespace CPlusToJavaLogic;
 
 using System;
 using System.Collections.Generic;
-using CPlusToCSharpLogic.Commonalities;
-using CSharpToCPlusLogic;
 
-internal static class CPlusCodeAnalysis
+internal static partial class CPlusCodeAnalysis
 {
     public static bool IsStdOptional(string typeName)
     {

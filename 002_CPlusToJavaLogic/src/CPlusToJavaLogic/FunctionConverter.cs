@@ -1,11 +1,8 @@
-using CPlusToAnotherLanguageConverter;
-using CsToCCommon;
+using CPlusToJavaLogic;
 using System;
 using System.Collections.Generic;
 
-namespace CPlusToJavaLogic
-{
-    public static partial class FunctionConverter
+    public static partial class _g367
     {
         /// <summary>
         /// Rewrites a template header so its concept constraints form one requires clause directly
@@ -1480,4 +1477,3 @@ namespace CPlusToJavaLogic
             }
         }
     }
-}

@@ -7,7 +7,7 @@ namespace CPlusToJavaLogic
     /// call; every source text begins with a package line built from
     /// AppCore.HelperClassPackageName.
     /// </summary>
-    static class HelperClasses
+    static partial class HelperClasses
     {
         public static string RefObjectClassName
         {

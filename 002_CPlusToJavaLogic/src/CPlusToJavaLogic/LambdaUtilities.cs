@@ -1,7 +1,8 @@
 namespace CPlusToJavaLogic;
 
+using System.Collections.Generic;
 using static AppCore;
-static class LambdaUtilities
+static partial class LambdaUtilities
 {
     public static int hasLambda(string text, int start, List<string> lines, int index, out bool opPushType)
     {
@@ -17,7 +18,7 @@ static class LambdaUtilities
                 return -1;
             }
             bool possibleLambda = false;
-            char prevChar = text.charAt(lastStartPos - 1);
+            char prevChar = text[lastStartPos - 1];
             if (prevChar == '=' || prevChar == '(' || prevChar == ',') // prevChar == ',' is for outlined polymorphic virtual methods having a lambda passed as a parameter
             {
                 possibleLambda = true;

@@ -1,11 +1,8 @@
-using DrameRel;
 using System;
 using System.Collections.Generic;
 using System.Text;
 
 
-namespace DrameRel_Port
-{
 	public static partial class _g367
 	{
 		/// <summary>
@@ -1362,4 +1359,3 @@ namespace DrameRel_Port
 			return outputStrBldr.ToString();
 		}
 	}
-}

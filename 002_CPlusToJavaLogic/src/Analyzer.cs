@@ -1,0 +1,52 @@
+/// <summary>The four analysis passes the program runs on each file, in this order.</summary>
+public enum AnalysisPass
+{
+    Types,
+    Members,
+    Bodies,
+    Usages
+}
+
+/// <summary>
+/// Runs the source-information passes (SourceInfoPass) for the program.
+/// </summary>
+public static class Analyzer
+{
+    /// <summary>
+    /// Runs the SourceInfoPass pass that does what the program's pass asks for. Types registers
+    /// the types (Translational); Members comes before the member pass and only re-reads
+    /// namespaces and using directives (Namespaces); Bodies reads headers, bodies, fields and
+    /// globals (Members, the only pass that reads registerGlobals, which the program passes to
+    /// Bodies alone); Usages, last, copies inherited members (BaseClassMembers).
+    /// </summary>
+    public static void Analyze(string code, AnalysisPass pass, bool startInsideMethod, bool registerGlobals, string fileName)
+    {
+        // Types->Translational, Members->Namespaces, Bodies->Members (reads bodies and the globals flag), Usages->BaseClassMembers (needs all members).
+        SourceInfoPass.AcquireSourceInfo(code, ToSourceInfoPass(pass), startInsideMethod, registerGlobals, fileName);
+    }
+
+    internal static _g0 ToSourceInfoPass(AnalysisPass pass) => pass switch
+    {
+        AnalysisPass.Types => _g0.Translational,
+        AnalysisPass.Members => _g0.Namespaces,
+        AnalysisPass.Bodies => _g0.Members,
+        _ => _g0.BaseClassMembers
+    };
+
+    /// <summary>
+    /// True when the code is a loose statement snippet rather than a full file. Only snippet
+    /// conversions ask, so the question also marks the input as a snippet.
+    /// </summary>
+    public static bool IsDeclarationOnly(string code)
+    {
+        ConversionInput.IsSnippet = true;
+        return SourceInfoPass.IsStatementSnippet(code);
+    }
+}
+
+/// <summary>What is known about the input being converted.</summary>
+internal static class ConversionInput
+{
+    /// <summary>True while a pasted snippet (not a file or folder) is being converted.</summary>
+    public static bool IsSnippet { get; set; }
+}

@@ -1,0 +1,15 @@
+global using ArrayHelper = Helper_Class_Utilities;
+
+/// <summary>
+/// The names SizedArrays and HelperFlags use for the "Arrays" helper class (ArrayHelper).
+/// </summary>
+internal static partial class Helper_Class_Utilities
+{
+    public static string ClassName => HelperClassName;
+
+    public static string ClassText => HelperClassInClassCode;
+
+    public static void RegisterType(string type) => AddInitializeWithDefaultType(type);
+
+    public static string MethodNameFor(string type) => BuildArrayInitializationMethodName(type);
+}

@@ -1,0 +1,51 @@
+global using _g339 = BaseTypeReference;
+global using _g754 = InheritanceKind;
+
+using System.Collections.Generic;
+
+/// <summary>
+/// One base type named in a class header ("class D : public B&lt;int&gt;"): its simple name, the
+/// name as written, its full converted name, its type arguments and whether it is inherited as
+/// an interface.
+/// </summary>
+public sealed class BaseTypeReference
+{
+    public BaseTypeReference(string name, string sourceName, string fullName, string typeArguments, bool isInterface)
+    {
+        Name = name ?? "";
+        SourceName = sourceName ?? "";
+        FullName = fullName ?? "";
+        TypeArguments = typeArguments ?? "";
+        TypeArgumentCount = TypeArguments.Length > 0 ? _g983._g992(TypeArguments) : 0;
+        IsInterface = isInterface;
+    }
+
+    /// <summary>Simple name, without qualifier or type arguments.</summary>
+    public string Name { get; }
+    /// <summary>The name as written in the header, without type arguments.</summary>
+    public string SourceName { get; }
+    /// <summary>The full (qualified, converted) name.</summary>
+    public string FullName { get; }
+    /// <summary>The type argument list as written, including the angle brackets ("" if none).</summary>
+    public string TypeArguments { get; }
+    public int TypeArgumentCount { get; }
+    /// <summary>True when the base is a type that is inherited as an interface.</summary>
+    public bool IsInterface { get; }
+
+    public string _fullName => FullName;
+    public string _g340 => Name;
+    public string _g341 => SourceName;
+    public string _g342 => FullName;
+    public string _g343 => TypeArguments;
+    public int _g344 => TypeArgumentCount;
+    public bool _g345 => IsInterface;
+}
+
+/// <summary>How a class inherits one of its bases.</summary>
+public enum InheritanceKind
+{
+    NotApplicable,
+    PublicInheritance,
+    ProtectedInheritance,
+    PrivateInheritance
+}

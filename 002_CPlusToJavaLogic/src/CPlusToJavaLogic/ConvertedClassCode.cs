@@ -1,0 +1,131 @@
+using System.Text;
+
+namespace CPlusToJavaLogic;
+
+/// <summary>
+/// Java code added to, or checked in, converted type declarations.
+/// </summary>
+internal static class ConvertedClassCode
+{
+    /// <summary>
+    /// Finishes a Java enum whose constants were given values ("RED(1)"): adds the value field,
+    /// the constructor, getValue() and forValue(), which map between constants and their C++
+    /// values. An enum without values needs nothing. The members are indented one level deeper
+    /// than enumBody's first line.
+    /// </summary>
+    public static void _g1098(StringBuilder output, string enumBody, string enumName, string underlyingType, bool hasExplicitValues)
+    {
+        if (!hasExplicitValues || enumName.Length == 0)
+            return;
+
+        string valueType = TypeHelper.TypeName(TypeHelper.TypeFromName(underlyingType)) == "long" ? "long" : "int";
+        string keyType = valueType == "long" ? "Long" : "Integer";
+        string mapType = "java.util.HashMap<" + keyType + ", " + enumName + ">";
+        string indent = ConversionHelperMethods._g1718(enumBody ?? "") + _g2254._g2269;
+        string inner = indent + _g2254._g2269;
+        string inner2 = inner + _g2254._g2269;
+        string inner3 = inner2 + _g2254._g2269;
+
+        output.Append("\r\n");
+        output.Append("\r\n" + indent + "private " + valueType + " intValue;");
+        output.Append("\r\n" + indent + "private static " + mapType + " mappings;");
+        output.Append("\r\n" + indent + "private static " + mapType + " getMappings()");
+        output.Append("\r\n" + indent + "{");
+        output.Append("\r\n" + inner + "if (mappings == null)");
+        output.Append("\r\n" + inner + "{");
+        output.Append("\r\n" + inner2 + "synchronized (" + enumName + ".class)");
+        output.Append("\r\n" + inner2 + "{");
+        output.Append("\r\n" + inner3 + "if (mappings == null)");
+        output.Append("\r\n" + inner3 + "{");
+        output.Append("\r\n" + inner3 + _g2254._g2269 + "mappings = new " + mapType + "();");
+        output.Append("\r\n" + inner3 + "}");
+        output.Append("\r\n" + inner2 + "}");
+        output.Append("\r\n" + inner + "}");
+        output.Append("\r\n" + inner + "return mappings;");
+        output.Append("\r\n" + indent + "}");
+        output.Append("\r\n");
+        output.Append("\r\n" + indent + "private " + enumName + "(" + valueType + " value)");
+        output.Append("\r\n" + indent + "{");
+        output.Append("\r\n" + inner + "intValue = value;");
+        output.Append("\r\n" + inner + "getMappings().put(value, this);");
+        output.Append("\r\n" + indent + "}");
+        output.Append("\r\n");
+        output.Append("\r\n" + indent + "public " + valueType + " getValue()");
+        output.Append("\r\n" + indent + "{");
+        output.Append("\r\n" + inner + "return intValue;");
+        output.Append("\r\n" + indent + "}");
+        output.Append("\r\n");
+        output.Append("\r\n" + indent + "public static " + enumName + " forValue(" + valueType + " value)");
+        output.Append("\r\n" + indent + "{");
+        output.Append("\r\n" + inner + "return getMappings().get(value);");
+        output.Append("\r\n" + indent + "}");
+    }
+
+    /// <summary>
+    /// True when the type header already starts with an access modifier.
+    /// </summary>
+    public static bool _g1123(string line)
+    {
+        return ConversionHelperMethods._g1723(line, 0, "public ", true, true)
+            || ConversionHelperMethods._g1723(line, 0, "protected ", true, true)
+            || ConversionHelperMethods._g1723(line, 0, "private ", true, true);
+    }
+
+    /// <summary>
+    /// A C++ "///" documentation comment line becomes a plain Java line comment.
+    /// </summary>
+    public static void _g1107(ref string line)
+    {
+        if (ConversionHelperMethods._g1723(line, 0, "///", true, true))
+            line = ConversionHelperMethods._g1718(line) + "//" + line.TrimStart().Substring(3);
+    }
+
+    /// <summary>
+    /// The C++ null pointer literals left in a line become Java's null.
+    /// </summary>
+    public static void _g1104(ref string line)
+    {
+        line = ConversionHelperMethods._g1742(line, "nullptr", "null", true, true);
+        line = ConversionHelperMethods._g1742(line, "NULL", "null", true, true);
+    }
+
+    /// <summary>
+    /// Java has no std namespace: a "std::" qualifier left in a line is dropped.
+    /// </summary>
+    public static void _g1126(ref string line)
+    {
+        line = ConversionHelperMethods._g1742(line, "std::", "", false, true);
+    }
+
+    /// <summary>
+    /// A scope operator left in a line becomes Java's member access.
+    /// </summary>
+    public static void _g1103(ref string line)
+    {
+        line = ConversionHelperMethods._g1742(line, "::", ".", false, true);
+    }
+
+    /// <summary>
+    /// C++'s bool type is Java's boolean.
+    /// </summary>
+    public static void _g1128(ref string line)
+    {
+        line = ConversionHelperMethods._g1742(line, "bool", "boolean", true, true);
+    }
+
+    /// <summary>
+    /// A "const" left on a local or field declaration becomes Java's final.
+    /// </summary>
+    public static void _g1129(ref string line)
+    {
+        line = ConversionHelperMethods._g1742(line, "const", "final", true, true);
+    }
+
+    /// <summary>
+    /// Java has no inline specifier: it is dropped.
+    /// </summary>
+    public static void _g1108(ref string line)
+    {
+        line = ConversionHelperMethods._g1742(line, "inline ", "", false, true);
+    }
+}

@@ -1,0 +1,124 @@
+using System.Collections.Generic;
+using System.Text;
+using MessageId = Convert_Program_Status.Conversion_Result_Codes_Enum;
+
+/// <summary>
+/// What the passes know about the code being converted: the current package, namespace and type,
+/// and the types and enum constants found by the analysis passes. The static members report
+/// conversion messages through MessageLogger.
+/// </summary>
+internal sealed class ConversionContext
+{
+    public static ConversionContext Instance { get; } = new ConversionContext();
+
+    public static ConversionContext Current => Instance;
+
+    private readonly Dictionary<(string Name, int TypeArgumentCount), DeclaredType> declaredTypes = new Dictionary<(string Name, int TypeArgumentCount), DeclaredType>();
+    private readonly Dictionary<string, ClassType> classTypes = new Dictionary<string, ClassType>();
+    private readonly HashSet<string> enumConstants = new HashSet<string>();
+
+    private static readonly HashSet<string> fundamentalTypes = new HashSet<string>
+    {
+        "bool", "char", "wchar_t", "char8_t", "char16_t", "char32_t", "short", "int", "long", "float", "double",
+        "signed", "unsigned", "void", "size_t", "int8_t", "int16_t", "int32_t", "int64_t",
+        "uint8_t", "uint16_t", "uint32_t", "uint64_t"
+    };
+
+    private ConversionContext()
+    {
+    }
+
+    /// <summary>
+    /// The package of the file being converted, or "" when there is none.
+    /// </summary>
+    public string PackageName { get; set; } = "";
+
+    public string CurrentNamespace { get; set; } = "";
+
+    /// <summary>
+    /// The type being converted, nested types joined with '.'.
+    /// </summary>
+    public string CurrentTypeName { get; set; } = "";
+
+    /// <summary>
+    /// The type being converted, qualified with its package.
+    /// </summary>
+    public string QualifiedClassName { get; set; } = "";
+
+    /// <summary>
+    /// Lines handled since the last Reset.
+    /// </summary>
+    public static int LinesProcessed { get; private set; }
+
+    public string GetCurrentTypeName() => CurrentTypeName;
+
+    public void AddType(string name, int typeArgumentCount, DeclaredType declaredType, ClassType kind)
+    {
+        declaredTypes[(name, typeArgumentCount)] = declaredType;
+        classTypes[name] = kind;
+    }
+
+    public void AddEnumConstant(string name)
+    {
+        enumConstants.Add(name);
+    }
+
+    public bool TryGetType(string name, int typeArgumentCount, out DeclaredType declaredType)
+    {
+        return declaredTypes.TryGetValue((name, typeArgumentCount), out declaredType);
+    }
+
+    /// <summary>
+    /// The kind of a type found by the analysis passes; C++ built-in types are fundamental.
+    /// </summary>
+    public ClassType GetClassType(string name)
+    {
+        if (classTypes.TryGetValue(name, out ClassType kind))
+        {
+            return kind;
+        }
+        return fundamentalTypes.Contains(name) ? ClassType.FundamentalType : default;
+    }
+
+    /// <summary>
+    /// True for an enum constant, named plainly or qualified by its enum ("Color.Red").
+    /// </summary>
+    public bool IsEnumConstant(string name)
+    {
+        return enumConstants.Contains(name.Replace("::", "."));
+    }
+
+    /// <summary>
+    /// Forgets everything learned from the previous file.
+    /// </summary>
+    public void Reset()
+    {
+        declaredTypes.Clear();
+        classTypes.Clear();
+        enumConstants.Clear();
+        PackageName = "";
+        CurrentNamespace = "";
+        CurrentTypeName = "";
+        QualifiedClassName = "";
+        LinesProcessed = 0;
+    }
+
+    public static void UpdateProgress()
+    {
+        LinesProcessed++;
+    }
+
+    public static void AddFlag(MessageId messageId) => MessageLogger._g1330(messageId);
+
+    public static void FinishUpLine(StringBuilder output) => MessageLogger._g1323(output);
+
+    public static void AppendNote(StringBuilder output, MessageId messageId) => MessageLogger._g1331(output, messageId);
+
+    /// <summary>
+    /// Inserts the comment line of one message into lines at index.
+    /// </summary>
+    public static void InsertNote(List<string> lines, int index, MessageId messageId)
+    {
+        lines.Insert(index, Convert_Program_Status.GetNoteLine(messageId, ""));
+    }
+}

@@ -1,0 +1,15 @@
+/// <summary>Text helpers used by Helpers.Java and Rule_Checks.Java.</summary>
+internal static class General_Utilities
+{
+    public static int FindWholeWord(string text, string word, int startIndex, bool flag) => ConversionHelperMethods._g1749(text, word, startIndex, flag);
+
+    public static string GetLeadingWhitespace(string text) => ConversionHelperMethods._g1718(text);
+
+    /// <summary>The name with its first letter upper-cased, e.g. "int" gives "Int".</summary>
+    public static string GetPascalCaseFromCamelCase(string name)
+    {
+        if (string.IsNullOrEmpty(name) || char.IsUpper(name[0]))
+            return name;
+        return char.ToUpperInvariant(name[0]) + name.Substring(1);
+    }
+}

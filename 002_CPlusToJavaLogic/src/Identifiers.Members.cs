@@ -1,0 +1,47 @@
+global using _g1010 = Identifiers;
+global using IdentifierHelper = Identifiers;
+global using Tokens = Identifiers;
+
+/// <summary>
+/// The names under which the callers use the identifier scanners of <see cref="Identifiers"/>.
+/// </summary>
+public static partial class Identifiers
+{
+    public static bool _g1011(char character) => IsIdentifierStartChar(character);
+    public static bool _g1013(char character) => IsLetterChar(character);
+    public static bool _g1015(string text) => IsIdentifier(text);
+    public static string _g1016(string source, int endIndex = -1) => GetIdentifierBeforeLeftAngleBracketEnd(source, endIndex);
+    public static string _g1017(string source, int endIndex) => GetQualifiedIdentifierAtEnd(source, endIndex);
+    public static bool _g1018(string source, int index) => IsPrecededByMemberAccess(source, index);
+    public static string _g1019(string source, int startIndex) => GetIdentifierAtStart(source, startIndex);
+    public static string _g1020(string source, int startIndex) => GetQualifiedIdentifierAtStart(source, startIndex);
+
+    public static bool IsIdentifierStart(char character) => IsIdentifierStartChar(character);
+    public static bool IsLetter(char character) => IsLetterChar(character);
+    public static bool IsQualifiedIdentifier(string text) => IsIdentifier(text);
+    public static bool IsLegalIdentifier(string text) => IsIdentifier(text);
+
+    public static string GetWordAfter(string source, int startIndex) => GetIdentifierAtStart(source, startIndex);
+    public static string GetLegalIdentifier(string source, int startIndex) => GetIdentifierAtStart(source, startIndex);
+    public static string GetQualifiedWordAfter(string source, int startIndex) => GetQualifiedIdentifierAtStart(source, startIndex);
+    public static string GetWordBefore(string source, int endIndex) => GetIdentifierBeforeLeftAngleBracketEnd(source, endIndex);
+    public static string GetQualifiedWordBefore(string source, int endIndex) => GetQualifiedIdentifierAtEnd(source, endIndex);
+
+    /// <summary>
+    /// The identifier ending at endIndex (trailing whitespace skipped); "" before the start of
+    /// the text.
+    /// </summary>
+    public static string PreviousWord(string source, int endIndex) => endIndex < 0 ? "" : GetIdentifierBeforeLeftAngleBracketEnd(source, endIndex);
+
+    /// <summary>
+    /// True when the name starting at index (after any whitespace before it) is preceded by
+    /// "::", "." or "-&gt;"; qualifierIndex is where that operator starts.
+    /// </summary>
+    public static bool IsPrecededByQualifier(string source, int index, out int qualifierIndex)
+    {
+        int i = index;
+        while (i > 0 && (source[i - 1] == ' ' || source[i - 1] == '\t'))
+            i--;
+        return IsPrecededByMemberAccess(source, i, out qualifierIndex);
+    }
+}

@@ -1,0 +1,10 @@
+global using CSharpMethodKind = MemberOrigin;
+
+/// <summary>
+/// Where a called member comes from: the code being converted, or a library.
+/// </summary>
+public enum MemberOrigin
+{
+    UserCode,
+    Library
+}

@@ -1,0 +1,322 @@
+using System.Collections.Generic;
+using System.Text;
+
+/// <summary>
+/// The options as the conversion passes read them. The dialog settings are read from the groups
+/// in Options.cs, so the passes see what the dialogs saved; options without a dialog are fixed
+/// values for a C++ to Java conversion.
+/// </summary>
+internal static partial class Options
+{
+	/// <summary>The C++ input options (Miscellaneous Options dialog).</summary>
+	internal static class _g691
+	{
+		/// <summary>"#define TRUE 1" and "#define FALSE 0" are dropped and TRUE/FALSE become true/false.</summary>
+		public static bool _g695 => CppInput.Convert_True_False_Macros_To_Bool_Literals_Always;
+
+		/// <summary>"typedef int BOOL;" makes BOOL a boolean.</summary>
+		public static bool _g697 => CppInput.Convert_BOOL_Typedef_To_Bool;
+
+		/// <summary>Character arrays become strings.</summary>
+		public static bool _g703 => CppInput.Convert_Character_Arrays_To_Strings;
+
+		/// <summary>Types and methods are marked with the file they come from.</summary>
+		public static bool _g707 => ProgramOptions.ShowOriginalFileNameForTypesAndMethods;
+
+		/// <summary>Copy construction and assignment of class objects become copies.</summary>
+		public static bool _g709 => CppInput.Detect_Copy_Assignment_Or_Construction;
+
+		/// <summary>Function-like macros are expanded where they are used.</summary>
+		public static bool _g711 => CppInput.Expand_Function_Macros_Inline;
+
+		/// <summary>A #define that is not converted stays in the output as a comment with a note.</summary>
+		public static bool _g713 => CppInput.Include_Commented_Define_Macro;
+	}
+
+	/// <summary>The Java output options (Miscellaneous and Package options dialogs).</summary>
+	internal static class _g1151
+	{
+		/// <summary>Raw string literals become Java 15 text blocks.</summary>
+		public static bool _g1155 => JavaOutput.Convert_Raw_String_Literals_To_Java_15_Text_Blocks;
+
+		/// <summary>Unsigned integer types become the next larger signed type.</summary>
+		public static bool _g1159 => JavaOutput.Convert_Unsigned_Integer_To_Next_Larger_Signed_Type;
+
+		/// <summary>Package names made from namespaces are lower case.</summary>
+		public static bool _g1169 => PackageAndFileOptions.LowerCasePackageNames;
+	}
+
+	/// <summary>
+	/// The name the first pass gives IsStdNamespaceAssumed: none, because it asks once for all the
+	/// std names it shortens (pair, any, type_info). That check reads the "assume using namespace
+	/// std" option itself (Settings.AssumeUsingNamespaceStd).
+	/// </summary>
+	public const string _g1222 = "";
+
+	internal static class Settings
+	{
+		public static bool CharPointersAsStrings => CppInput.Convert_Character_Pointers_To_Strings;
+		public static bool CharArraysAsStrings => _g691._g703;
+		public static bool AssumeUsingNamespaceStd => CppInput.Assume_Using_Namespace_Std_For_Snippet_Conversions;
+	}
+
+	internal static class ConversionSettings
+	{
+		/// <summary>TRUE and FALSE become true and false (else 1 and 0).</summary>
+		public static bool TrueFalseToBoolean => _g691._g695;
+	}
+
+	internal static class EnumSettings
+	{
+		/// <summary>Java has no anonymous enums: their enumerators become constants.</summary>
+		public const bool ConvertAnonymousEnums = true;
+	}
+
+	internal static class MacroSettings
+	{
+		/// <summary>#define lines are tracked.</summary>
+		public const bool IgnoreDefinitions = false;
+	}
+
+	internal static class Scoping
+	{
+		/// <summary>Template argument values of global types are left unqualified.</summary>
+		public const bool QualifyGlobalTypes = false;
+	}
+
+	internal static class CSharpSpecificOptions
+	{
+		/// <summary>The C# namespace for generated code: none for Java.</summary>
+		public const string NameSpaceName = "";
+	}
+
+	/// <summary>The options object that the member registry and the file pairing ask.</summary>
+	public static ConversionOptions Current { get; } = new ConversionOptions();
+
+	public static ConversionOptions Instance => Current;
+
+	internal sealed class ConversionOptions
+	{
+		/// <summary>A header is paired with the source file of the same name that includes it in any form.</summary>
+		public bool PairHeadersByAnyInclude => true;
+
+		/// <summary>Only '#include "..."' pairs a header with its source file.</summary>
+		public bool PairHeadersByQuotedIncludeOnly => false;
+
+		/// <summary>Assignments and copies of value-like class objects copy the object.</summary>
+		public bool CopyValueTypes => _g691._g709;
+
+		/// <summary>
+		/// The name a field gets in Java: convertedName (or the original name when convertedName is
+		/// ""), with the keyword tag when it is a Java keyword or the conflict tag when it conflicts.
+		/// The same rule serves methods and global functions; constants and operators get the same
+		/// tags.
+		/// </summary>
+		public string ResolveFieldName(string name, string convertedName, bool isConstant, bool hasConflict)
+		{
+			return ResolveName(name, convertedName, hasConflict);
+		}
+
+		public string ResolveMethodName(string name, string convertedName, bool isOperator, bool hasConflict)
+		{
+			return ResolveName(name, convertedName, hasConflict);
+		}
+
+		public string ResolveGlobalFunctionName(string name, string convertedName, bool hasConflict)
+		{
+			return ResolveName(name, convertedName, hasConflict);
+		}
+
+		private static string ResolveName(string name, string convertedName, bool hasConflict)
+		{
+			string result = convertedName.Length > 0 ? convertedName : name;
+			// "@word" is a C++ name that is a Java keyword, escaped by the first pass.
+			bool escapedKeyword = result.StartsWith('@');
+			if (escapedKeyword)
+			{
+				result = result.Substring(1);
+			}
+			if (escapedKeyword || TargetKeywords.IsReserved(result))
+			{
+				return TargetKeywords.RenameReservedWord(result);
+			}
+			if (hasConflict)
+			{
+				string tag = General.Conflict_Renaming_Tag;
+				return General.Conflict_Renaming_Is_Suffix ? result + tag : tag + result;
+			}
+			return result;
+		}
+	}
+
+	/// <summary>The line layout of the final pass.</summary>
+	internal static class _g833
+	{
+		private const string Indent = "    ";
+
+		private static readonly string[] ControlKeywords = { "if", "for", "while", "switch", "catch", "synchronized" };
+
+		/// <summary>Consecutive blank lines are reduced to one.</summary>
+		public const bool _g841 = true;
+
+		/// <summary>When the line is blank, the blank lines that follow it are dropped.</summary>
+		public static void _g842(string line, List<string> lines, int index)
+		{
+			if (!string.IsNullOrWhiteSpace(line))
+			{
+				return;
+			}
+			for (int i = index + 1; i < lines.Count && (lines[i] == "ignore" || string.IsNullOrWhiteSpace(lines[i])); i++)
+			{
+				lines[i] = "ignore";
+			}
+		}
+
+		/// <summary>
+		/// Writes a control keyword and its parenthesis with one space between, as Java code is
+		/// written: "if(x)" becomes "if (x)". Text in string and character literals and in a
+		/// trailing comment is left alone.
+		/// </summary>
+		public static void _g866(ref string line)
+		{
+			if (line.IndexOf('(') == -1)
+			{
+				return;
+			}
+			StringBuilder result = new StringBuilder(line.Length + 4);
+			int i = 0;
+			while (i < line.Length)
+			{
+				char c = line[i];
+				if (c == '"' || c == '\'')
+				{
+					int end = LiteralEnd(line, i);
+					result.Append(line, i, end - i);
+					i = end;
+				}
+				else if (c == '/' && i + 1 < line.Length && (line[i + 1] == '/' || line[i + 1] == '*'))
+				{
+					result.Append(line, i, line.Length - i);
+					break;
+				}
+				else if (char.IsLetter(c) && (i == 0 || !IsIdentifierChar(line[i - 1])))
+				{
+					int end = i;
+					while (end < line.Length && IsIdentifierChar(line[end]))
+					{
+						end++;
+					}
+					string word = line.Substring(i, end - i);
+					result.Append(word);
+					if (end < line.Length && line[end] == '(' && System.Array.IndexOf(ControlKeywords, word) > -1)
+					{
+						result.Append(' ');
+					}
+					i = end;
+				}
+				else
+				{
+					result.Append(c);
+					i++;
+				}
+			}
+			line = result.ToString();
+		}
+
+		/// <summary>Indents a code line with spaces: each tab of its indentation becomes four spaces.</summary>
+		public static void _g848(ref string line, List<string> lines, int index, bool keepIndentation)
+		{
+			if (!keepIndentation)
+			{
+				line = SpaceIndentation(line);
+			}
+		}
+
+		/// <summary>
+		/// Drops the blank lines before the first code line and after the last one; the pass adds
+		/// the final line break itself.
+		/// </summary>
+		public static void _g849(ref string line, List<string> lines, ref int index, out bool skipLine)
+		{
+			skipLine = false;
+			if (!string.IsNullOrWhiteSpace(line))
+			{
+				return;
+			}
+			skipLine = AllBlank(lines, 0, index) || AllBlank(lines, index + 1, lines.Count);
+		}
+
+		/// <summary>A comment line or trailing comment: indentation in spaces, no trailing whitespace.</summary>
+		public static string _g865(string text)
+		{
+			return SpaceIndentation(text).TrimEnd();
+		}
+
+		private static bool AllBlank(List<string> lines, int start, int end)
+		{
+			for (int i = start; i < end; i++)
+			{
+				if (lines[i] != "ignore" && !string.IsNullOrWhiteSpace(lines[i]))
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		private static string SpaceIndentation(string line)
+		{
+			int length = 0;
+			while (length < line.Length && (line[length] == ' ' || line[length] == '\t'))
+			{
+				length++;
+			}
+			if (line.IndexOf('\t', 0, length) == -1)
+			{
+				return line;
+			}
+			return line.Substring(0, length).Replace("\t", Indent) + line.Substring(length);
+		}
+
+		private static bool IsIdentifierChar(char c) => char.IsLetterOrDigit(c) || c == '_' || c == '$';
+
+		/// <summary>The index after the string or character literal that starts at start.</summary>
+		private static int LiteralEnd(string line, int start)
+		{
+			char quote = line[start];
+			if (quote == '"' && string.CompareOrdinal(line, start, "\"\"\"", 0, 3) == 0)
+			{
+				// a text block opening: the rest of the line belongs to it
+				return line.Length;
+			}
+			int i = start + 1;
+			while (i < line.Length)
+			{
+				if (line[i] == '\\')
+				{
+					i += 2;
+					continue;
+				}
+				if (line[i] == quote)
+				{
+					return i + 1;
+				}
+				i++;
+			}
+			return line.Length;
+		}
+	}
+
+	/// <summary>The file layout of the final pass.</summary>
+	internal static class _g217
+	{
+		/// <summary>The text put at the top of each file, after the package line: none.</summary>
+		public const string _g226 = "";
+
+		/// <summary>Removes the whitespace at the end of an output line.</summary>
+		public static void _g309(ref string line, List<string> lines, int index)
+		{
+			line = line.TrimEnd(' ', '\t');
+		}
+	}
+}

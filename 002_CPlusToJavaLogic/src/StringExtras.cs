@@ -1,0 +1,33 @@
+/// <summary>
+/// Text helpers used by AllocationRemoval, CastConversion and SizedArrays, under their own names.
+/// All but LastIndexOfWord forward to the shared helpers.
+/// </summary>
+internal static class StringExtras
+{
+    public static bool ContainsText(string text, string find) => StringSplicer._g1686(text, find) > -1;
+
+    public static bool StartsWithText(string text, string find) => StringSplicer._g1682(text, find);
+
+    /// <summary>The text with all whitespace removed, so spacing differences do not matter.</summary>
+    public static string Normalize(string text) => StringSplicer._g1679(text);
+
+    public static string ReplaceRange(string text, int startIndex, int length, string replacement) => StringSplicer._g1680(text, startIndex, length, replacement);
+
+    public static int IndexOfWord(string text, string word, int startIndex) => ConversionHelperMethods._g1749(text, word, startIndex, true);
+
+    public static int LastIndexOfWord(string text, string word) => LastIndexOfWord(text, word, int.MaxValue);
+
+    /// <summary>
+    /// The last whole-word occurrence of word that lies entirely at or before startIndex, or -1,
+    /// so "new" is not found in "renew", while "::" is found anywhere.
+    /// </summary>
+    public static int LastIndexOfWord(string text, string word, int startIndex)
+    {
+        if (string.IsNullOrEmpty(word))
+            return -1;
+        int position = StringSplicer._g1691(text, word, startIndex);
+        while (position > -1 && !ConversionHelperMethods.IsWholeWordMatch(text, position, word.Length))
+            position = position == 0 ? -1 : StringSplicer._g1691(text, word, position + word.Length - 2);
+        return position;
+    }
+}

@@ -1,0 +1,4 @@
+internal static class TextConstants
+{
+    public const string Space = " ";
+}

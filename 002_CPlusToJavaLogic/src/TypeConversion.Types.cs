@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+
+internal static partial class TypeConversion
+{
+    private static readonly Dictionary<string, string> boxedTypes = new Dictionary<string, string>
+    {
+        { "boolean", "Boolean" }, { "char", "Character" }, { "byte", "Byte" }, { "short", "Short" },
+        { "int", "Integer" }, { "long", "Long" }, { "float", "Float" }, { "double", "Double" }
+    };
+
+    /// <summary>
+    /// Converts a C++ type, or a template argument list such as "&lt;unsigned int, std::string&gt;",
+    /// to Java: built-in types take their Java spelling ("int", "String"), type arguments their
+    /// boxed form ("&lt;Integer, String&gt;"), and "::" becomes ".".
+    /// </summary>
+    public static void ConvertType(ref string typeText)
+    {
+        string text = typeText.Trim();
+        if (text.Length > 1 && text[0] == '<' && text[text.Length - 1] == '>')
+        {
+            List<string> arguments = ConversionHelperMethods._g1743(text.Substring(1, text.Length - 2), ',', true);
+            for (int i = 0; i < arguments.Count; i++)
+            {
+                string argument = arguments[i];
+                ConvertType(ref argument);
+                arguments[i] = boxedTypes.TryGetValue(argument, out string boxed) ? boxed : argument;
+            }
+            typeText = "<" + string.Join(", ", arguments) + ">";
+            return;
+        }
+
+        string javaName = TypeHelper.TypeName(TypeHelper.TypeFromName(text));
+        if (javaName.Length > 0)
+        {
+            typeText = javaName;
+            return;
+        }
+
+        int openAngle = text.IndexOf('<');
+        if (openAngle > 0 && text[text.Length - 1] == '>')
+        {
+            string arguments = text.Substring(openAngle);
+            ConvertType(ref arguments);
+            typeText = text.Substring(0, openAngle).Replace("::", ".") + arguments;
+            return;
+        }
+        typeText = text.Replace("::", ".");
+    }
+
+    /// <summary>
+    /// The Java method that parses text into the basic type, e.g. "Integer.parseInt"; "" when
+    /// there is none.
+    /// </summary>
+    public static string ParseMethodName(BasicType type) => Type_Conversion_Helpers.GetParseMethodForNumber(type);
+}

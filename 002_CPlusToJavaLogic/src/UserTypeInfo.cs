@@ -1,0 +1,338 @@
+global using _g2693 = UserTypeInfo;
+global using _g181 = NameSource;
+
+using System.Collections.Generic;
+
+/// <summary>Where a member name comes from.</summary>
+public enum NameSource
+{
+    UserCode,
+    Library,
+    Generated
+}
+
+/// <summary>
+/// What is known about one type declared in the code (class, struct, union, enum or delegate):
+/// its names, type parameters, bases and members, and the facts the conversion asks about it.
+/// </summary>
+internal sealed class UserTypeInfo
+{
+    /// <summary>A member of the type, as registered by the analysis.</summary>
+    public sealed class MemberInfo
+    {
+        public string Name;
+        public bool IsMethod;
+        public int MinArguments;
+        public int MaxArguments;
+        public bool IsOperator;
+        public NameSource Source;
+        public bool IsPublic;
+        public bool IsStatic;
+        public bool IsGeneric;
+        public string Access = "";
+        public string Declaration = "";
+    }
+
+    private readonly List<MemberInfo> members = new List<MemberInfo>();
+    private readonly List<UserTypeInfo> baseRecords = new List<UserTypeInfo>();
+    private readonly List<string> friends = new List<string>();
+    private readonly List<string> operators = new List<string>();
+    private int pureVirtualCount;
+    private int otherMethodCount;
+
+    public UserTypeInfo(string name, string qualifiedName, int typeParameterCount, UserDefinedTypeKind kind, List<_g339> baseTypes, IReadOnlyList<string> typeParameters)
+    {
+        Name = name ?? "";
+        QualifiedName = string.IsNullOrEmpty(qualifiedName) ? Name : qualifiedName.Replace("::", ".");
+        TypeParameterCount = typeParameterCount;
+        Kind = kind;
+        BaseTypes = baseTypes ?? new List<_g339>();
+        List<string> parameters = new List<string>();
+        if (typeParameters != null)
+        {
+            parameters.AddRange(typeParameters);
+        }
+        TypeParameters = parameters;
+        List<GenericParameter> generic = new List<GenericParameter>();
+        foreach (string parameter in parameters)
+        {
+            generic.Add(new GenericParameter(parameter));
+        }
+        GenericParameters = generic;
+    }
+
+    public string Name { get; }
+    public string QualifiedName { get; }
+    public int TypeParameterCount { get; }
+    public UserDefinedTypeKind Kind { get; }
+    public List<_g339> BaseTypes { get; private set; }
+    public IReadOnlyList<string> TypeParameters { get; }
+    public IReadOnlyList<GenericParameter> GenericParameters { get; }
+    public IReadOnlyList<MemberInfo> Members => members;
+    /// <summary>Type records of the bases whose members were inherited.</summary>
+    public IReadOnlyList<UserTypeInfo> BaseRecords => baseRecords;
+    public IReadOnlyList<string> Friends => friends;
+    public IReadOnlyList<string> OperatorDeclarations => operators;
+
+    public bool HasCopyConstructor { get; private set; }
+    public bool HasCopyMethod { get; private set; }
+    public bool IsAbstract { get; private set; }
+    public bool IsThrown { get; private set; }
+    public bool HasIndexer { get; private set; }
+    public string IndexerDeclaration { get; private set; } = "";
+    public string DelegateDeclaration { get; private set; } = "";
+    public bool IsDelegateTypedef { get; private set; }
+
+    /// <summary>
+    /// True when the type is inherited as an interface: all its methods seen so far are pure
+    /// virtual (and there is at least one).
+    /// </summary>
+    public bool IsInterface => pureVirtualCount > 0 && otherMethodCount == 0;
+
+    public string _g1494 => Name;
+    public string _g681 => QualifiedName;
+    public int _g344 => TypeParameterCount;
+    public IReadOnlyList<string> _g1610 => TypeParameters;
+    public List<_g339> _g1540 => BaseTypes;
+    public bool _g1626 => HasCopyConstructor;
+    public bool _g2697 => HasCopyMethod;
+    public bool _g1632 => IsInterface;
+    public bool _g1633 => IsAbstract;
+
+    public void SetBaseTypes(List<_g339> baseTypes)
+    {
+        if (baseTypes != null && baseTypes.Count > 0)
+        {
+            BaseTypes = baseTypes;
+        }
+    }
+
+    public MemberInfo FindMember(string name)
+    {
+        foreach (MemberInfo member in members)
+        {
+            if (member.Name == name)
+            {
+                return member;
+            }
+        }
+        foreach (UserTypeInfo baseRecord in baseRecords)
+        {
+            if (baseRecord != this)
+            {
+                MemberInfo inherited = baseRecord.FindMember(name);
+                if (inherited != null)
+                {
+                    return inherited;
+                }
+            }
+        }
+        return null;
+    }
+
+    public bool HasMember(string name) => FindMember(name) != null;
+
+    /// <summary>Adds a member name (once).</summary>
+    public void AddMemberName(string name, bool isMethod, NameSource source, bool isStatic)
+    {
+        if (string.IsNullOrEmpty(name))
+        {
+            return;
+        }
+        foreach (MemberInfo member in members)
+        {
+            if (member.Name == name && member.IsMethod == isMethod)
+            {
+                return;
+            }
+        }
+        members.Add(new MemberInfo { Name = name, IsMethod = isMethod, Source = source, IsStatic = isStatic, MinArguments = -1, MaxArguments = -1 });
+    }
+
+    /// <summary>Adds a static member.</summary>
+    public void _g1613(string name, bool isMethod, int minArguments, int maxArguments, bool isOperator, NameSource source, bool isPublic, bool isGeneric)
+    {
+        if (string.IsNullOrEmpty(name))
+        {
+            return;
+        }
+        members.Add(new MemberInfo { Name = name, IsMethod = isMethod, MinArguments = minArguments, MaxArguments = maxArguments, IsOperator = isOperator, Source = source, IsPublic = isPublic, IsStatic = true, IsGeneric = isGeneric });
+    }
+
+    /// <summary>Records one virtual method; pure ones make the type abstract.</summary>
+    public void _g1628(bool isPure)
+    {
+        if (isPure)
+        {
+            pureVirtualCount++;
+            IsAbstract = true;
+        }
+        else
+        {
+            otherMethodCount++;
+        }
+    }
+
+    /// <summary>Records the type's "operator []" declaration.</summary>
+    public void _g1629(string line, int operatorIndex)
+    {
+        HasIndexer = true;
+        IndexerDeclaration = operatorIndex >= 0 && operatorIndex <= line.Length ? line.Substring(0, operatorIndex).Trim() : line.Trim();
+    }
+
+    /// <summary>Marks the type as thrown somewhere (an exception type).</summary>
+    public void _g1635()
+    {
+        IsThrown = true;
+    }
+
+    /// <summary>A pure virtual declaration ("= 0"): the type is abstract.</summary>
+    public void _g1639(string line)
+    {
+        _g1628(true);
+        string name = _g507._g560(line);
+        if (name.Length > 0)
+        {
+            AddMemberName(name, true, NameSource.UserCode, false);
+        }
+    }
+
+    /// <summary>
+    /// Registers a method (or constructor) header; a constructor taking one parameter of the
+    /// type itself is its copy constructor.
+    /// </summary>
+    public void _g1640(string methodName, string line, string access)
+    {
+        if (string.IsNullOrEmpty(methodName))
+        {
+            return;
+        }
+        _g507._g544(line, out int total, out int required);
+        bool isStatic = _g1707._g1749(line, "static", 0, true) > -1;
+        foreach (MemberInfo member in members)
+        {
+            // The same method seen again (its static entry, or a later pass) is completed, not doubled.
+            if (member.Name == methodName && member.IsMethod && (member.Declaration == line.Trim() || member.Declaration.Length == 0 && (member.MaxArguments == -1 || member.IsStatic == isStatic && member.MaxArguments == total)))
+            {
+                member.Declaration = line.Trim();
+                member.Access = access ?? "";
+                member.IsPublic = access == "public";
+                return;
+            }
+        }
+        members.Add(new MemberInfo { Name = methodName, IsMethod = true, MinArguments = required, MaxArguments = total, Source = NameSource.UserCode, IsPublic = access == "public", IsStatic = isStatic, Access = access ?? "", Declaration = line.Trim() });
+        if (methodName == Name)
+        {
+            if (total == 1 && TakesOwnType(line))
+            {
+                HasCopyConstructor = true;
+            }
+        }
+        else if (!methodName.StartsWith("operator") && !_g507._g514(line))
+        {
+            otherMethodCount++;
+        }
+    }
+
+    /// <summary>Inherits the members of a base type.</summary>
+    public void _g1641(UserTypeInfo baseType)
+    {
+        if (baseType != null && baseType != this && !baseRecords.Contains(baseType))
+        {
+            baseRecords.Add(baseType);
+        }
+    }
+
+    /// <summary>Records the declaration of a delegate (function pointer) type.</summary>
+    public void _g2699(string line, bool isTypedef)
+    {
+        DelegateDeclaration = line.Trim();
+        IsDelegateTypedef = isTypedef;
+    }
+
+    /// <summary>
+    /// Records an operator declared by the type. Found is true for an operator method; a copy
+    /// assignment ("operator =" taking the type itself) gives the type a copy method.
+    /// </summary>
+    public void _g2700(string line, out bool operatorFound)
+    {
+        operatorFound = false;
+        int operatorIndex = _g1707._g1749(line, "operator", 0, true);
+        if (operatorIndex == -1)
+        {
+            return;
+        }
+        int openParen = line.IndexOf('(', operatorIndex + "operator".Length);
+        if (openParen == -1)
+        {
+            return;
+        }
+        // "operator()(...)" names the call operator: its parameter list is the second one.
+        string symbol = line.Substring(operatorIndex + "operator".Length, openParen - operatorIndex - "operator".Length).Trim();
+        if (symbol.Length == 0 && openParen + 1 < line.Length && line[openParen + 1] == ')')
+        {
+            symbol = "()";
+        }
+        operators.Add(line.Trim());
+        operatorFound = true;
+        if (symbol == "=" && TakesOwnType(line))
+        {
+            HasCopyMethod = true;
+        }
+        AddMemberName("operator" + symbol, true, NameSource.UserCode, false);
+    }
+
+    /// <summary>Adds a friend class name.</summary>
+    public void AddFriend(string name)
+    {
+        if (!string.IsNullOrEmpty(name) && !friends.Contains(name))
+        {
+            friends.Add(name);
+        }
+    }
+
+    /// <summary>True when this type is, or derives from, the named type.</summary>
+    public bool IsOrDerivesFrom(string typeName, int typeArgumentCount, int depth = 0)
+    {
+        if (depth > 32 || string.IsNullOrEmpty(typeName))
+        {
+            return false;
+        }
+        string dotted = typeName.Replace("::", ".");
+        if ((dotted == Name || dotted == QualifiedName) && (typeArgumentCount < 0 || typeArgumentCount == TypeParameterCount))
+        {
+            return true;
+        }
+        foreach (_g339 baseType in BaseTypes)
+        {
+            if (baseType.Name == dotted || baseType.FullName.Replace("::", ".") == dotted || baseType.SourceName.Replace("::", ".") == dotted)
+            {
+                return true;
+            }
+        }
+        foreach (UserTypeInfo baseRecord in baseRecords)
+        {
+            if (baseRecord != this && baseRecord.IsOrDerivesFrom(typeName, typeArgumentCount, depth + 1))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    private bool TakesOwnType(string line)
+    {
+        int openParen = line.IndexOf('(', System.Math.Max(0, line.IndexOf("operator", System.StringComparison.Ordinal) + 1));
+        if (openParen == -1)
+        {
+            return false;
+        }
+        int closeParen = line.LastIndexOf(')');
+        if (closeParen <= openParen)
+        {
+            return false;
+        }
+        string parameters = line.Substring(openParen + 1, closeParen - openParen - 1);
+        return _g1707._g1749(parameters, Name, 0, true) > -1 && parameters.IndexOf(',') == -1;
+    }
+}

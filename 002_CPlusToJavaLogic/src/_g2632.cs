@@ -1,0 +1,309 @@
+using System.Collections.Generic;
+
+/// <summary>The kind of an open type scope.</summary>
+public enum _g185
+{
+    ClassType,
+    EnumType,
+    FunctionType
+}
+
+/// <summary>
+/// Tracks where the reader is in the code: the open namespaces, the open types (with their
+/// template parameters and bases) and the template parameters of the member being read. The
+/// shared instance is _g2633; a copy (_g164) can be kept and restored (_g2637), so each branch of
+/// a conditional block starts from the same scope.
+/// </summary>
+public sealed class _g2632
+{
+    private sealed class TypeScope
+    {
+        public string Name;
+        public List<string> TemplateParameters;
+        public _g185 Kind;
+        public bool Modifier;
+        public bool Option;
+        public List<_g339> BaseTypes;
+        public bool ExplicitAccess;
+    }
+
+    private List<string> namespaces = new List<string>();
+    private List<TypeScope> types = new List<TypeScope>();
+    private List<string> memberTemplateParameters = new List<string>();
+
+    /// <summary>The shared scope of the code being read.</summary>
+    public static _g2632 _g2633 { get; private set; } = new _g2632();
+
+    /// <summary>A copy of this scope, to be restored later by _g2637.</summary>
+    public _g2632 _g164
+    {
+        get
+        {
+            _g2632 copy = new _g2632();
+            copy.namespaces = new List<string>(namespaces);
+            foreach (TypeScope type in types)
+            {
+                copy.types.Add(new TypeScope
+                {
+                    Name = type.Name,
+                    TemplateParameters = type.TemplateParameters == null ? null : new List<string>(type.TemplateParameters),
+                    Kind = type.Kind,
+                    Modifier = type.Modifier,
+                    Option = type.Option,
+                    BaseTypes = type.BaseTypes == null ? null : new List<_g339>(type.BaseTypes),
+                    ExplicitAccess = type.ExplicitAccess
+                });
+            }
+            copy.memberTemplateParameters = new List<string>(memberTemplateParameters);
+            return copy;
+        }
+    }
+
+    /// <summary>
+    /// Makes the shared scope a copy of the one saved on top of the stack (the scope at the
+    /// "#if"), so an "#else" or "#elif" branch starts where the "#if" branch started.
+    /// </summary>
+    public static void _g2637(Stack<_g2632> savedScopes)
+    {
+        if (savedScopes != null && savedScopes.Count > 0 && savedScopes.Peek() != null)
+        {
+            _g2633 = savedScopes.Peek()._g164;
+        }
+    }
+
+    /// <summary>Starts a new pass: no namespace, type or member template is open.</summary>
+    public void _g1541(bool clearNamespaces)
+    {
+        types.Clear();
+        memberTemplateParameters.Clear();
+        if (clearNamespaces)
+        {
+            namespaces.Clear();
+        }
+    }
+
+    /// <summary>Ends the current member: its template parameters no longer apply.</summary>
+    public void _g1500()
+    {
+        memberTemplateParameters.Clear();
+    }
+
+    /// <summary>Attaches the template parameters just read to the member that follows.</summary>
+    public void _g1536(List<string> templateParameters)
+    {
+        memberTemplateParameters.Clear();
+        if (templateParameters != null)
+        {
+            memberTemplateParameters.AddRange(templateParameters);
+        }
+    }
+
+    /// <summary>True when the current member or any open type has template parameters.</summary>
+    public bool _g1507
+    {
+        get
+        {
+            if (memberTemplateParameters.Count > 0)
+            {
+                return true;
+            }
+            foreach (TypeScope type in types)
+            {
+                if (type.TemplateParameters != null && type.TemplateParameters.Count > 0)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+
+    /// <summary>The number of template parameters of the current type (0 outside types).</summary>
+    public int _g1514
+    {
+        get
+        {
+            TypeScope current = Current;
+            return current == null || current.TemplateParameters == null ? 0 : current.TemplateParameters.Count;
+        }
+    }
+
+    /// <summary>The template parameters of the current type (empty outside types).</summary>
+    public IReadOnlyList<string> CurrentTypeTemplateParameters
+    {
+        get
+        {
+            TypeScope current = Current;
+            return current == null || current.TemplateParameters == null ? new List<string>() : current.TemplateParameters;
+        }
+    }
+
+    /// <summary>The template parameters in scope: those of the open types and of the member.</summary>
+    public IReadOnlyList<string> TemplateParametersInScope
+    {
+        get
+        {
+            List<string> result = new List<string>();
+            foreach (TypeScope type in types)
+            {
+                if (type.TemplateParameters != null)
+                {
+                    result.AddRange(type.TemplateParameters);
+                }
+            }
+            result.AddRange(memberTemplateParameters);
+            return result;
+        }
+    }
+
+    /// <summary>
+    /// True when the access of what is declared now was written explicitly (an access label was
+    /// met in the current type); set by the reader of access labels.
+    /// </summary>
+    public bool _g1544
+    {
+        get => Current != null && Current.ExplicitAccess;
+        set
+        {
+            if (Current != null)
+            {
+                Current.ExplicitAccess = value;
+            }
+        }
+    }
+
+    /// <summary>How many types are open around the current line (0 at namespace level).</summary>
+    public int _g1515 => types.Count;
+
+    /// <summary>Enters a type.</summary>
+    public void _g1545(string typeName, List<string> templateParameters, _g185 kind, bool modifier, bool option, List<_g339> baseTypes)
+    {
+        types.Add(new TypeScope
+        {
+            Name = typeName ?? "",
+            TemplateParameters = templateParameters == null ? null : new List<string>(templateParameters),
+            Kind = kind,
+            Modifier = modifier,
+            Option = option,
+            BaseTypes = baseTypes
+        });
+    }
+
+    /// <summary>Sets the base types of the current type.</summary>
+    public void _g1546(List<_g339> baseTypes)
+    {
+        TypeScope current = Current;
+        if (current != null)
+        {
+            current.BaseTypes = baseTypes;
+        }
+    }
+
+    /// <summary>The base types of the current type (empty outside types).</summary>
+    public IReadOnlyList<_g339> CurrentBaseTypes
+    {
+        get
+        {
+            TypeScope current = Current;
+            return current == null || current.BaseTypes == null ? new List<_g339>() : current.BaseTypes;
+        }
+    }
+
+    /// <summary>Leaves the current type.</summary>
+    public void _g1518()
+    {
+        if (types.Count > 0)
+        {
+            types.RemoveAt(types.Count - 1);
+        }
+    }
+
+    /// <summary>How many namespaces are open.</summary>
+    public int _g1519 => namespaces.Count;
+
+    /// <summary>Enters a namespace (an unnamed namespace counts too, with an empty name).</summary>
+    public void _g1520(string namespaceName)
+    {
+        namespaces.Add(namespaceName ?? "");
+    }
+
+    /// <summary>Leaves the innermost namespace.</summary>
+    public void _g1521()
+    {
+        if (namespaces.Count > 0)
+        {
+            namespaces.RemoveAt(namespaces.Count - 1);
+        }
+    }
+
+    /// <summary>The simple name of the current type ("" at namespace level).</summary>
+    public string _g1523()
+    {
+        TypeScope current = Current;
+        return current == null ? "" : current.Name;
+    }
+
+    /// <summary>The open namespaces as a dotted package name ("A::B" parts become "A.B").</summary>
+    public string _g1525
+    {
+        get
+        {
+            List<string> parts = new List<string>();
+            foreach (string name in namespaces)
+            {
+                if (name.Length > 0)
+                {
+                    parts.Add(name.Replace("::", "."));
+                }
+            }
+            return string.Join(".", parts);
+        }
+    }
+
+    /// <summary>The open types as a dotted name ("Outer.Inner"), without the namespace.</summary>
+    public string _g1526
+    {
+        get
+        {
+            List<string> parts = new List<string>();
+            foreach (TypeScope type in types)
+            {
+                parts.Add(type.Name);
+            }
+            return string.Join(".", parts);
+        }
+    }
+
+    /// <summary>The name of the innermost open namespace ("" when none is open).</summary>
+    public string _g1528()
+    {
+        return namespaces.Count == 0 ? "" : namespaces[namespaces.Count - 1];
+    }
+
+    /// <summary>The namespace (package) that members declared here belong to.</summary>
+    public string _g1529 => _g1525;
+
+    /// <summary>
+    /// The qualifier of the current position: namespace and open types, dotted ("ns.Outer").
+    /// Names declared here are qualified with it.
+    /// </summary>
+    public string _g1532
+    {
+        get
+        {
+            string namespacePart = _g1525;
+            string typePart = _g1526;
+            if (namespacePart.Length == 0)
+            {
+                return typePart;
+            }
+            if (typePart.Length == 0)
+            {
+                return namespacePart;
+            }
+            return namespacePart + "." + typePart;
+        }
+    }
+
+    private TypeScope Current => types.Count == 0 ? null : types[types.Count - 1];
+}

@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using System.Linq;
+
+public static partial class _g367
+{
+	/// <summary>The property accessor pairs found by the first cleanup pass, converted at the end of it.</summary>
+	private static List<_g397> _g402 = new List<_g397>();
+
+	/// <summary>Java keywords that are not C++ keywords: as names in C++ code they are escaped with '@'.</summary>
+	private static readonly List<string> _g403 = Keywords.JavaKeywords.Where(keyword => !Keywords.CppKeywords.Contains(keyword)).ToList();
+
+	/// <summary>The names seen directly before '[' (array variables and indexed objects).</summary>
+	internal static readonly HashSet<string> _g404 = new HashSet<string>();
+
+	/// <summary>Set by the second cleanup pass when the code says "using namespace std;".</summary>
+	internal static bool UsingStdNamespace;
+
+	/// <summary>The indentation in front of the multi-line comment being converted ("" when it does not start its line).</summary>
+	private static string fileOpenKeep = "";
+
+	private static void _g412(string currentLine, List<string> lines, int index) => SkipPreprocessorInterruptedStatement(currentLine, lines, index);
+
+	private static void _g446(ref string line, List<string> lines, int index, ref string nextLine, ref int nextLineIndex, ref string comment) => FinishConceptFix(ref line, lines, index, ref nextLine, ref nextLineIndex, ref comment);
+
+	private static void _g450(ref string line, bool moveToStart) => ConvertBracketAttributes(ref line, moveToStart);
+
+	private static void _g457(ref string line, List<string> lines, int index) => RawStrings(ref line, lines, index);
+}

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// A stack of brace counters, one per open type or namespace scope: _g815 opens a scope, "{" and
+/// "}" count in the innermost one, and _g816 drops it once its count is back to zero. Unlike the
+/// named enclosure stacks of the first cleanup pass, nothing is popped automatically.
+/// </summary>
+public sealed class _g389
+{
+	private readonly Stack<int> depths = new Stack<int>();
+
+	public void _g815() => depths.Push(0);
+
+	public void _g816()
+	{
+		if (depths.Count > 0)
+			depths.Pop();
+	}
+
+	public void _g392()
+	{
+		if (depths.Count > 0)
+			depths.Push(depths.Pop() + 1);
+	}
+
+	public void _g393()
+	{
+		if (depths.Count > 0)
+			depths.Push(depths.Pop() - 1);
+	}
+
+	/// <summary>The innermost scope's count, -1 with no open scope.</summary>
+	public int _g395 => depths.Count > 0 ? depths.Peek() : -1;
+}

@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+
+/// <summary>Block-level line operations: block headers, next code lines, moving or commenting out a block.</summary>
+public static class _g817
+{
+	/// <summary>
+	/// Comments out an "asm" line together with the block that follows it ("asm" then "{ ... }"),
+	/// so the unsupported assembly instructions stay visible as comments.
+	/// </summary>
+	public static void _g820(ref string line, List<string> lines, int lineIndex)
+	{
+		if (StatementSearch.IsFollowedByOpeningBrace(line, lines, lineIndex, out int openBraceIndex))
+		{
+			int closeBraceIndex = StatementSearch.FindClosingBrace(lines, openBraceIndex);
+			int last = closeBraceIndex == -1 ? openBraceIndex : closeBraceIndex;
+			for (int index = System.Math.Max(openBraceIndex, lineIndex + 1); index <= last; index++)
+				lines[index] = CommentWriter.CommentOut(lines[index]);
+		}
+		line = CommentWriter.CommentOut(line);
+	}
+
+	/// <summary>True when the line opens a block: it ends with '{' or the next code line starts with '{'.</summary>
+	public static bool _g822(string line, IReadOnlyList<string> lines, int lineIndex) =>
+		StatementSearch.IsFollowedByOpeningBrace(line, lines as List<string> ?? new List<string>(lines), lineIndex, out _);
+
+	/// <summary>The index of the next line at or after start that holds code, or -1.</summary>
+	public static int _g823(IReadOnlyList<string> lines, int start) => CodeParsing.NextCodeLineIndex(lines, start, true);
+
+	/// <summary>
+	/// Moves the body of the function whose header is at lineIndex into body: the lines from its
+	/// opening brace to the matching closing brace (a '{' ending the header is split off into
+	/// body first). The moved lines become "ignore" in lines.
+	/// </summary>
+	public static void _g830(ref string header, List<string> lines, int lineIndex, List<string> body)
+	{
+		if (!StatementSearch.IsFollowedByOpeningBrace(header, lines, lineIndex, out int openBraceIndex))
+			return;
+		int first = openBraceIndex;
+		if (openBraceIndex == lineIndex)
+		{
+			// "void f() {" keeps the header and moves the brace.
+			int brace = header.LastIndexOf('{');
+			string rest = header.Substring(brace + 1).Trim();
+			body.Add(_g1707._g1718(header) + "{");
+			if (rest.Length > 0)
+				body.Add(rest);
+			header = header.Substring(0, brace).TrimEnd();
+			if (rest.EndsWith("}"))
+				return;
+			first = lineIndex + 1;
+		}
+		int closeBraceIndex = StatementSearch.FindClosingBrace(lines, openBraceIndex);
+		if (closeBraceIndex == -1)
+			closeBraceIndex = lines.Count - 1;
+		for (int index = first; index <= closeBraceIndex; index++)
+		{
+			body.Add(lines[index]);
+			lines[index] = "ignore";
+		}
+	}
+}

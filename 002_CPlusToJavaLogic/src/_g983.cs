@@ -1,0 +1,134 @@
+using System.Collections.Generic;
+using System.Text;
+
+/// <summary>Helpers for type argument lists ("&lt;A, B&lt;C&gt;&gt;") and qualified type names.</summary>
+internal static class _g983
+{
+    /// <summary>
+    /// Looks up the type that declares a member: the class named definingClassName, else the
+    /// interface named definingInterfaceName, else the candidate class passed in. On success the
+    /// candidates receive the type's qualified name and its first base name.
+    /// </summary>
+    public static bool _g987<TFlags>(string definingClassName, TFlags flags, string definingInterfaceName, ref string className, ref string typeSuffix, ref string baseName, bool exactArity)
+    {
+        int arity = exactArity ? _g992(typeSuffix) : -1;
+        UserTypeInfo found = null;
+        foreach (string candidate in new[] { definingClassName, definingInterfaceName, className })
+        {
+            if (!string.IsNullOrEmpty(candidate))
+            {
+                found = CPlusToJavaLogic.ClassMembers.Instance._g1795(candidate, arity);
+                if (found != null)
+                {
+                    break;
+                }
+            }
+        }
+        if (found == null)
+        {
+            return false;
+        }
+        className = found.QualifiedName;
+        if (found.BaseTypes.Count > 0)
+        {
+            baseName = found.BaseTypes[0].FullName;
+        }
+        return true;
+    }
+
+    /// <summary>The class part of a dotted member name: "A.B.m" gives "A.B"; no dot gives "".</summary>
+    public static string _g988(string name)
+    {
+        int dot = name.LastIndexOf('.');
+        return dot > 0 ? name.Substring(0, dot) : "";
+    }
+
+    /// <summary>
+    /// Counts the top-level type arguments of an argument list, with or without its angle
+    /// brackets: "&lt;int, long&gt;" gives 2, "" gives 0.
+    /// </summary>
+    public static int _g992(string typeArguments)
+    {
+        return _g1000(typeArguments).Count;
+    }
+
+    /// <summary>
+    /// The element type of an array type: the text without its last "[...]" rank, or "" when the
+    /// text does not end with one ("int[][]" gives "int[]").
+    /// </summary>
+    public static string _g998(string typeText)
+    {
+        if (string.IsNullOrEmpty(typeText))
+        {
+            return "";
+        }
+        string trimmed = typeText.TrimEnd();
+        if (!trimmed.EndsWith(']'))
+        {
+            return "";
+        }
+        int depth = 0;
+        for (int i = trimmed.Length - 1; i >= 0; i--)
+        {
+            if (trimmed[i] == ']')
+            {
+                depth++;
+            }
+            else if (trimmed[i] == '[')
+            {
+                depth--;
+                if (depth == 0)
+                {
+                    return trimmed.Substring(0, i).TrimEnd();
+                }
+            }
+        }
+        return "";
+    }
+
+    /// <summary>
+    /// Splits a type argument list at its top-level commas: "&lt;A, B&lt;C, D&gt;&gt;" gives "A" and
+    /// "B&lt;C, D&gt;".
+    /// </summary>
+    public static IReadOnlyList<string> _g1000(string typeArguments)
+    {
+        List<string> result = new List<string>();
+        if (string.IsNullOrWhiteSpace(typeArguments))
+        {
+            return result;
+        }
+        string text = typeArguments.Trim();
+        if (text.StartsWith('<') && text.EndsWith('>'))
+        {
+            text = text.Substring(1, text.Length - 2);
+        }
+        if (text.Trim().Length == 0)
+        {
+            return result;
+        }
+        int depth = 0;
+        StringBuilder current = new StringBuilder();
+        foreach (char c in text)
+        {
+            if (c == '<' || c == '(' || c == '[' || c == '{')
+            {
+                depth++;
+            }
+            else if (c == '>' || c == ')' || c == ']' || c == '}')
+            {
+                depth--;
+            }
+            if (c == ',' && depth == 0)
+            {
+                result.Add(current.ToString().Trim());
+                current.Clear();
+            }
+            else
+            {
+                current.Append(c);
+            }
+        }
+        result.Add(current.ToString().Trim());
+        return result;
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using Avalonia;
+using Avalonia.Headless;
+
+[assembly: AvaloniaTestApplication(typeof(TestApp))]
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Runs the program's own Avalonia application headless, with the user settings kept in a folder
+/// of the test run's own.
+/// </summary>
+public static class TestApp
+{
+    [ModuleInitializer]
+    internal static void UseOwnSettingsFolder()
+    {
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "dorbevo-tests-" + Environment.ProcessId));
+    }
+
+    public static AppBuilder BuildAvaloniaApp()
+    {
+        return AppBuilder.Configure<Dorbevo.App>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
+    }
+
+    /// <summary>
+    /// Starts from the defaults, as on a first run.
+    /// </summary>
+    internal static void ClearSettings()
+    {
+        if (File.Exists(UserSettings.FilePath))
+        {
+            File.Delete(UserSettings.FilePath);
+        }
+        UserSettings.Reload();
+    }
+}
