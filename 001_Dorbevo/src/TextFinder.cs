@@ -22,9 +22,9 @@ internal class TextFinder
         UseRegex = useRegex;
         if (useRegex)
         {
-            // The regex is rebuilt only when useRegex is true; otherwise the previous one is kept
-            // but not used.
-            _regex = new Regex(FindText, MatchCase ? RegexOptions.None : RegexOptions.IgnoreCase);
+            // The regex is built by the next FindNext, so that a pattern that does not parse is
+            // reported there.
+            _regex = null;
         }
     }
 
@@ -48,6 +48,7 @@ internal class TextFinder
         {
             try
             {
+                _regex ??= new Regex(FindText, MatchCase ? RegexOptions.None : RegexOptions.IgnoreCase);
                 match = _regex.Match(text, startIndex);
                 if (match.Success)
                 {

@@ -1,4 +1,6 @@
+using System;
 using Avalonia.Controls;
+using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Media;
 
@@ -6,6 +8,9 @@ namespace Dorbevo
 {
     internal partial class MainWindow : Window
     {
+        private FileDetail fileDetail;
+        private CodeVersion findIn;
+
         public MainWindow()
         {
             InitializeComponent();
@@ -16,11 +21,110 @@ namespace Dorbevo
             mnuPackageAndFileOptions.IsVisible = OptionCategories.IsAvailable(OptionCategories.PackageAndFileOptions);
 
             FontSettings.GetSnippetSourceFont(out string family, out float size);
-            txtSnippetSource.FontFamily = new FontFamily(family);
-            txtSnippetSource.FontSize = size;
+            SetFont(txtSnippetSource, family, size);
             FontSettings.GetSnippetTargetFont(out family, out size);
-            txtSnippetTarget.FontFamily = new FontFamily(family);
-            txtSnippetTarget.FontSize = size;
+            SetFont(txtSnippetTarget, family, size);
+            FontSettings.GetOriginalCodeFont(out family, out size);
+            SetFont(txtOriginalCode, family, size);
+            FontSettings.GetConvertedCodeFont(out family, out size);
+            SetFont(txtConvertedCode, family, size);
+            Closed += (_, _) => fileDetail?.DeleteTempFile();
+        }
+
+        private static void SetFont(TextBox box, string family, float size)
+        {
+            box.FontFamily = new FontFamily(family);
+            box.FontSize = size;
+        }
+
+        /// <summary>
+        /// Shows a converted file beside its original; the original can be edited and saved to a
+        /// temporary file beside the converted one, which goes when another file opens.
+        /// </summary>
+        public void OpenConvertedFile(string sourcePath, string targetPath)
+        {
+            fileDetail?.DeleteTempFile();
+            fileDetail = new FileDetail(sourcePath, targetPath);
+            txtOriginalCode.Text = fileDetail.Text;
+            FileUtilities.ReadFile(targetPath, out string convertedText);
+            txtConvertedCode.Text = convertedText;
+            tabFile.Header = fileDetail.SourceFileName + " / " + fileDetail.TargetFileName;
+            tabFile.IsVisible = true;
+            tabMain.SelectedItem = tabFile;
+        }
+
+        private void cmdSaveOriginal_Click(object sender, RoutedEventArgs e)
+        {
+            fileDetail.SaveText(txtOriginalCode.Text ?? "");
+            lblFindStatus.Text = "Saved.";
+        }
+
+        private TextBox CodeBox => findIn == CodeVersion.OriginalCode ? txtOriginalCode : txtConvertedCode;
+
+        private void CodeBox_GotFocus(object sender, GotFocusEventArgs e)
+        {
+            findIn = sender == txtOriginalCode ? CodeVersion.OriginalCode : CodeVersion.ConvertedCode;
+            cmdReplace.IsEnabled = !CodeBox.IsReadOnly;
+        }
+
+        private async void cmdOpenFolder_Click(object sender, RoutedEventArgs e)
+        {
+            await ShellLauncher.OpenContainingFolder(fileDetail.TargetPath);
+        }
+
+        private void cmdFindNext_Click(object sender, RoutedEventArgs e)
+        {
+            FindInCode(false);
+        }
+
+        private void cmdReplace_Click(object sender, RoutedEventArgs e)
+        {
+            FindInCode(true);
+        }
+
+        /// <summary>
+        /// Selects the next match after the selection in the code box last used; a replace first
+        /// replaces the match at or after the selection's start.
+        /// </summary>
+        private void FindInCode(bool replace)
+        {
+            TextBox codeBox = CodeBox;
+            CodeFinder finder = new CodeFinder(new FindRequest(FindScope.CurrentFile, txtFind.Text ?? "", txtReplace.Text ?? "", null, null, null, codeBox.SelectedText),
+                chkMatchCase.IsChecked == true, chkWholeWord.IsChecked == true, chkRegex.IsChecked == true);
+            if (!TextFinder.HasFindText)
+            {
+                lblFindStatus.Text = "Type the text to find.";
+                return;
+            }
+            string text = codeBox.Text ?? "";
+            int selectionStart = Math.Min(codeBox.SelectionStart, codeBox.SelectionEnd);
+            int selectionEnd = Math.Max(codeBox.SelectionStart, codeBox.SelectionEnd);
+            int index = finder.Find(text, replace ? selectionStart : selectionEnd, out int length, out bool regexFailed);
+            if (replace && index > -1)
+            {
+                string replacement = finder.Replacement;
+                codeBox.Text = text = text.Remove(index, length).Insert(index, replacement);
+                index = finder.Find(text, index + replacement.Length, out length, out regexFailed);
+            }
+            lblFindStatus.Text = regexFailed ? "The regular expression does not parse." : index == -1 ? "Not found." : "";
+            if (index > -1)
+            {
+                codeBox.Focus();
+                codeBox.SelectionStart = index;
+                codeBox.SelectionEnd = index + length;
+            }
+        }
+
+        private async void mnuFolderHelp_Click(object sender, RoutedEventArgs e)
+        {
+            // The lead puts FolderConverter.FolderTabHelpText for "" once FolderConverter.cs
+            // compiles (issue 9).
+            await new winHelp("Folder Converter", "").ShowDialog(this);
+        }
+
+        private void mnuProductPage_Click(object sender, RoutedEventArgs e)
+        {
+            ShellLauncher.OpenProductPage();
         }
 
         public bool FolderConversionEnabled

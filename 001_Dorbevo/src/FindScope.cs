@@ -1,0 +1,7 @@
+/// <summary>
+/// Where a FindRequest searches.
+/// </summary>
+internal enum FindScope
+{
+    CurrentFile
+}

@@ -1,0 +1,95 @@
+using System.IO;
+using System.Text;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
+using Avalonia.Threading;
+using Dorbevo;
+using Xunit;
+
+public class FileDetailAndFinderTests
+{
+    private static readonly byte[] Bom = { 0xEF, 0xBB, 0xBF };
+
+    private static (string source, string target) WriteConvertedPair()
+    {
+        string folder = Directory.CreateTempSubdirectory("dorbevo-file-").FullName;
+        string source = Path.Combine(folder, "a.cpp");
+        string target = Path.Combine(folder, "out", "a.java");
+        File.WriteAllText(source, "int count = 1;\n", new UTF8Encoding(true));
+        Directory.CreateDirectory(Path.GetDirectoryName(target));
+        File.WriteAllText(target, "int count = 1;\n", new UTF8Encoding(false));
+        return (source, target);
+    }
+
+    private static void Click(Button button)
+    {
+        button.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+        Dispatcher.UIThread.RunJobs();
+    }
+
+    [AvaloniaFact]
+    public void MainWindow_ConvertedFile_ShowsBothInTheirFonts_FindsReplacesAndSavesBesideTarget()
+    {
+        TestApp.ClearSettings();
+        FontSettings.SaveOriginalCodeFont("DejaVu Sans Mono", 11);
+        (string source, string target) = WriteConvertedPair();
+        string tempFile = Path.Combine(Path.GetDirectoryName(target), "ConvTemp_a.tmp");
+        MainWindow window = new MainWindow();
+        window.Show();
+        window.OpenConvertedFile(source, target);
+
+        Assert.Same(window.tabFile, window.tabMain.SelectedItem);
+        Assert.Equal("int count = 1;\n", window.txtOriginalCode.Text);
+        Assert.Equal("int count = 1;\n", window.txtConvertedCode.Text);
+        Assert.Equal("DejaVu Sans Mono", window.txtOriginalCode.FontFamily.Name);
+        Assert.Equal(11, window.txtOriginalCode.FontSize);
+        Click(window.cmdFindNext);
+        Assert.Equal("Type the text to find.", window.lblFindStatus.Text);
+
+        window.txtFind.Text = "count";
+        window.txtReplace.Text = "total";
+        Click(window.cmdReplace);
+        Assert.Equal("int total = 1;\n", window.txtOriginalCode.Text);
+        Assert.Equal("Not found.", window.lblFindStatus.Text);
+        Click(window.cmdSaveOriginal);
+        Assert.Equal([.. Bom, .. Encoding.UTF8.GetBytes("int total = 1;\n")], File.ReadAllBytes(tempFile));
+        Assert.Equal("int count = 1;\n", File.ReadAllText(source));
+
+        window.Close();
+        Assert.False(File.Exists(tempFile));
+    }
+
+    [Fact]
+    public void FileDetail_Text_ReadsTheSourceUntilSaved_ThenTheSavedText()
+    {
+        (string source, string target) = WriteConvertedPair();
+        FileDetail detail = new FileDetail(source, target);
+
+        Assert.Equal("int count = 1;\n", detail.Text);
+        detail.SaveText("int total;");
+        Assert.Equal("int total;", detail.Text);
+        detail.DeleteTempFile();
+        Assert.Equal("", detail.Text);
+    }
+
+    [Theory]
+    [InlineData("", false, false, false, 0, -1, false)]
+    [InlineData("count", false, false, false, 0, 4, false)]
+    [InlineData("count", true, false, false, 0, 12, false)]
+    [InlineData("count", false, true, false, 13, 32, false)]
+    [InlineData("count", true, true, false, 13, 12, false)]
+    [InlineData("co+unter", false, false, true, 0, 20, false)]
+    [InlineData("count(", false, false, true, 0, -1, true)]
+    public void CodeFinder_Find_FollowsTheMatchRules(string find, bool matchCase, bool wholeWord, bool regex, int start, int expected, bool expectedRegexFailed)
+    {
+        CodeFinder finder = new CodeFinder(new FindRequest(FindScope.CurrentFile, find, "", null, null, null, ""), matchCase, wholeWord, regex);
+
+        Assert.Equal(find.Length > 0, TextFinder.HasFindText);
+        if (TextFinder.HasFindText)
+        {
+            Assert.Equal(expected, finder.Find("int Count = count + counter; // COUNT", start, out int length, out bool regexFailed));
+            Assert.Equal(expectedRegexFailed, regexFailed);
+        }
+    }
+}
