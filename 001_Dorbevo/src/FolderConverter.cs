@@ -20,13 +20,13 @@ internal static class FolderConverter
 	/// Writes every converted file, preferring a package folder when that option is on and falling
 	/// back to the file's own target path otherwise.
 	/// </summary>
-	public static void ConvertFolder(FolderConversion conversionLogic, string targetFolder)
+	public static void ConvertFolder(ProjectConverter conversionLogic, string targetFolder)
 	{
 		// Shared across all files so that package folders already created by one write are known
 		// to the following ones.
 		List<string> dirNames = new List<string>();
 
-		foreach (SourceFileInfo sourceFile in conversionLogic.SourceFiles)
+		foreach (SourceFileInfo sourceFile in conversionLogic.ConvertedFiles)
 		{
 			bool written = false;
 
@@ -145,7 +145,7 @@ internal static class FolderConverter
 			// conversion logic takes whatever it holds afterwards.
 			SourcePreprocessor.Preprocess(sourceCodes, ref convertedSourceCodes);
 
-			FolderConversion conversionLogic = new FolderConversion(sourceFolder, targetFolder, sourceCodes, originalEncodingDict, convertedSourceCodes);
+			ProjectConverter conversionLogic = new ProjectConverter(sourceFolder, targetFolder, sourceCodes, originalEncodingDict, convertedSourceCodes);
 
 			// In background mode no dialog is shown; otherwise the wait dialog stays modal over
 			// the main window until the conversion task finishes.
@@ -168,7 +168,7 @@ internal static class FolderConverter
 			// along with the converted sources, as UTF-8 with a BOM only when the user setting
 			// asks for one.
 			foreach (HelperClasses.HelperClass fileData in HelperClasses.Generated)
-				conversionLogic.SourceFiles.Add(new SourceFileInfo(fileData.Text, new System.Text.UTF8Encoding(UserSettings.WriteUtf8Bom), Path.Combine(helperFolder, fileData.FileName)));
+				conversionLogic.ConvertedFiles.Add(new SourceFileInfo(fileData.Text, new System.Text.UTF8Encoding(UserSettings.WriteByteOrderMark), Path.Combine(helperFolder, fileData.FileName)));
 
 			ConvertFolder(conversionLogic, targetFolder);
 
@@ -176,7 +176,7 @@ internal static class FolderConverter
 			if (Options.Packages.UsePackageFolders && Options.Packages.PostProcessFolders)
 				FileUtilities.PostProcessFolders(targetFolder);
 
-			if (Options.General.CopyInSupportFiles)
+			if (Options.General.Copy_Non_Code_Files_In_Folder_Conversions)
 				FileUtilities.CopySupportFiles(sourceFolder, targetFolder, sourceFilesList);
 
 			if (AppCore.ShowPostConversionNotice)

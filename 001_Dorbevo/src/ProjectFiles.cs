@@ -45,7 +45,7 @@ internal static class ProjectFiles
                 if (!FileTypes.IsHeaderFile(filePath))
                 {
                     string fileText;
-                    FileReader.ReadText(filePath, out fileText);
+                    FileUtilities.ReadFile(filePath, out fileText);
                     int includePosition = -1;
                     // Starting each search one past the last hit keeps the loop moving forward
                     // through the text.

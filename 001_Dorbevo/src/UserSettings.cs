@@ -77,4 +77,34 @@ internal static class UserSettings
     {
         SetString(key, value.ToString());
     }
+
+    /// <summary>Converted files are written as UTF-8 with a byte order mark (also called WriteUtf8Bom).</summary>
+    public static bool WriteByteOrderMark => GetBool("write_utf8_bom", false);
+
+    /// <summary>The files of the folder that the user left out of its last conversion.</summary>
+    public static List<string> GetOmittedFiles(string folder)
+    {
+        return JsonSerializer.Deserialize<List<string>>(GetString("omitted_files:" + folder, "[]"));
+    }
+
+    public static void SetOmittedFiles(string folder, List<string> files)
+    {
+        SetString("omitted_files:" + folder, JsonSerializer.Serialize(files));
+    }
+
+    /// <summary>The folder conversions done, the latest first.</summary>
+    public static List<ConversionHistoryEntry> ConversionHistory => JsonSerializer.Deserialize<List<ConversionHistoryEntry>>(GetString("conversion_history", "[]"));
+
+    public static void AddConversionHistory(string sourceFolder, string targetFolder, int noteCount, int warningCount, int taskCount)
+    {
+        List<ConversionHistoryEntry> history = ConversionHistory;
+        history.Insert(0, new ConversionHistoryEntry(sourceFolder, targetFolder, noteCount, warningCount, taskCount));
+        SetString("conversion_history", JsonSerializer.Serialize(history));
+    }
+}
+
+/// <summary>One folder conversion, with the converter's comments left in its files.</summary>
+internal sealed record ConversionHistoryEntry(string SourceFolder, string TargetFolder, int NoteCount, int WarningCount, int TaskCount)
+{
+    public override string ToString() => SourceFolder + " -> " + TargetFolder + " (" + NoteCount + " notes, " + WarningCount + " warnings, " + TaskCount + " tasks)";
 }

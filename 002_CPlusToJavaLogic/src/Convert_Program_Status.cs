@@ -156,14 +156,17 @@ internal static class Convert_Program_Status
     public static string GetNoteLine(Conversion_Result_Codes_Enum resultCode, string detail)
     {
         Conversion_Result_Code_Properties_Struct properties = resultCodesToProperties[resultCode];
-        string prefix = properties.Category switch
-        {
-            Conversion_Result_Categories_Enum.Task => "// TODO TASK: ",
-            Conversion_Result_Categories_Enum.Warning => "// WARNING: ",
-            _ => "// NOTE: "
-        };
+        string prefix = GetCommentPrefix(properties.Category);
         return string.IsNullOrEmpty(detail) ? prefix + properties.Message : prefix + properties.Message + " " + detail;
     }
+
+    /// <summary>The start of the comment line of a message of the category, e.g. "// WARNING: ".</summary>
+    public static string GetCommentPrefix(Conversion_Result_Categories_Enum category) => category switch
+    {
+        Conversion_Result_Categories_Enum.Task => "// TODO TASK: ",
+        Conversion_Result_Categories_Enum.Warning => "// WARNING: ",
+        _ => "// NOTE: "
+    };
 
     /// <summary>
     /// Messages about the conversion itself rather than about a C++ feature.

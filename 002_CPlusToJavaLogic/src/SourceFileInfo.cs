@@ -1,3 +1,4 @@
+global using ConvertedFile = SourceFileInfo;
 using System.Text;
 
 /// <summary>

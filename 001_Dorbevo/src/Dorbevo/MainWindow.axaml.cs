@@ -21,6 +21,9 @@ namespace Dorbevo
             FontSettings.GetSnippetTargetFont(out family, out size);
             txtSnippetTarget.FontFamily = new FontFamily(family);
             txtSnippetTarget.FontSize = size;
+
+            txtFolderSource.Text = RecentFolders.LastSourceFolder;
+            lstConversionHistory.ItemsSource = UserSettings.ConversionHistory;
         }
 
         public bool FolderConversionEnabled
@@ -39,6 +42,18 @@ namespace Dorbevo
         {
             tabMain.SelectedIndex = 1;
             txtFolderTarget.Focus();
+        }
+
+        private async void cmdConvertFolder_Click(object sender, RoutedEventArgs e)
+        {
+            if (await FolderConverter.ConvertFolderAsync(txtFolderSource.Text?.Trim() ?? "", txtFolderTarget.Text?.Trim() ?? "", false))
+                lstConversionHistory.ItemsSource = UserSettings.ConversionHistory;
+        }
+
+        private async void cmdOpenConvertedFolder_Click(object sender, RoutedEventArgs e)
+        {
+            if (lstConversionHistory.SelectedItem is ConversionHistoryEntry entry)
+                await ShellLauncher.OpenFolder(entry.TargetFolder);
         }
 
         private async void mnuMiscOptions_Click(object sender, RoutedEventArgs e)
