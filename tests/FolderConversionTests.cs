@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
+using Avalonia.LogicalTree;
+using Avalonia.Threading;
+using Dorbevo;
+using Xunit;
+
+public class FolderConversionTests
+{
+    private static string NewFolder()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "dorbevo-folder-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        return folder;
+    }
+
+    private static MainWindow ShowMainWindow()
+    {
+        TestApp.ClearSettings();
+        MainUI.MainWindow = new MainWindow();
+        MainUI.MainWindow.Show();
+        return MainUI.MainWindow;
+    }
+
+    private static void Click(Button button) => button.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+
+    /// <summary>
+    /// Runs the UI until the task ends (or no window is left to answer): continues in the file
+    /// selection dialog and closes each message box, whose texts it returns. The main window is
+    /// closed at the end.
+    /// </summary>
+    private static List<string> Answer(MainWindow main, Task task)
+    {
+        List<string> messages = new List<string>();
+        for (DateTime end = DateTime.Now.AddSeconds(60); !task.IsCompleted && DateTime.Now < end; Thread.Sleep(5))
+        {
+            Dispatcher.UIThread.RunJobs();
+            foreach (Window owned in main.OwnedWindows.ToList())
+            {
+                if (owned is winCPlusSourceFileSelection)
+                    Click(owned.GetLogicalDescendants().OfType<Button>().Single(b => (string)b.Content == "Continue"));
+                else if (owned.GetLogicalDescendants().OfType<SelectableTextBlock>().FirstOrDefault() is SelectableTextBlock message)
+                {
+                    messages.Add(message.Text);
+                    owned.Close();
+                }
+            }
+        }
+        Dispatcher.UIThread.RunJobs();
+        main.Close();
+        return messages;
+    }
+
+    [AvaloniaFact]
+    public void ConvertFolderAsync_WritesJavaFilesConstantsCopiesAndHistory()
+    {
+        MainWindow main = ShowMainWindow();
+        License.LicenseAccepted = true;
+        Options.General.Copy_Non_Code_Files_In_Folder_Conversions = true;
+        string source = NewFolder(), target = source + "-java";
+        Directory.CreateDirectory(Path.Combine(source, "util"));
+        File.WriteAllText(Path.Combine(source, "Shapes.h"), "#define MAX_SHAPES 10\nnamespace Geometry\n{\nclass Circle\n{\npublic:\n\tdouble Area();\nprivate:\n\tdouble radius;\n};\n}\n");
+        File.WriteAllText(Path.Combine(source, "Shapes.cpp"), "#include \"Shapes.h\"\nnamespace Geometry\n{\ndouble Circle::Area()\n{\n\t// TODO TASK: check the radius\n\treturn 3.14 * radius * radius;\n}\n}\n");
+        File.WriteAllText(Path.Combine(source, "util", "Counter.h"), "class Counter\n{\npublic:\n\tint count;\n};\n");
+        File.WriteAllText(Path.Combine(source, "util", "notes.txt"), "not code");
+
+        Task<bool> conversion = FolderConverter.ConvertFolderAsync(source, target, false);
+        List<string> messages = Answer(main, conversion);
+
+        Assert.True(conversion.Result);
+        Assert.Equal(new[] { "The converted source code files have been saved." }, messages);
+        // The header and its paired source file give one file, named after the class.
+        string circle = Assert.Single(Directory.GetFiles(target, "*.java", SearchOption.AllDirectories), f => f.EndsWith("Circle.java"));
+        Assert.Contains("Area()", File.ReadAllText(circle));
+        Assert.Contains("3.14 * radius * radius", File.ReadAllText(circle));
+        Assert.True(File.Exists(Path.Combine(target, "util", "Counter.java")));
+        Assert.Contains("public static final int MAX_SHAPES = 10;", File.ReadAllText(Path.Combine(target, "DefineConstants.java")));
+        Assert.Equal("not code", File.ReadAllText(Path.Combine(target, "util", "notes.txt")));
+        // The history entry counts the converter's comments left in the written files.
+        string written = string.Concat(Directory.GetFiles(target, "*.java", SearchOption.AllDirectories).Select(File.ReadAllText));
+        ConversionHistoryEntry entry = UserSettings.ConversionHistory.First();
+        Assert.Equal((source, target, Regex.Matches(written, "// NOTE: ").Count, Regex.Matches(written, "// WARNING: ").Count, Regex.Matches(written, "// TODO TASK: ").Count),
+            (entry.SourceFolder, entry.TargetFolder, entry.NoteCount, entry.WarningCount, entry.TaskCount));
+        Assert.True(entry.TaskCount > 0);
+    }
+
+    [AvaloniaTheory]
+    [InlineData("blank", "Select a folder for the C++ source files.")]
+    [InlineData("missing", "The C++ source folder specified was not found.")]
+    [InlineData("no C++ files", "No C++ source files were found in the folder specified.")]
+    [InlineData("target inside source", "The target folder cannot be the source folder or a folder inside it.")]
+    [InlineData("blank target", "Select a target folder for the converted files.")]
+    public void ConvertFolderAsync_RefusesWithItsMessage(string folders, string expectedMessage)
+    {
+        MainWindow main = ShowMainWindow();
+        License.LicenseAccepted = true;
+        string source = NewFolder(), target = source + "-java";
+        File.WriteAllText(Path.Combine(source, folders == "no C++ files" ? "notes.txt" : "a.cpp"), "int a;");
+        if (folders == "blank")
+            source = "";
+        else if (folders == "missing")
+            source += "-missing";
+        else if (folders == "target inside source")
+            target = Path.Combine(source, "java");
+        else if (folders == "blank target")
+            target = "";
+
+        Task<bool> conversion = FolderConverter.ConvertFolderAsync(source, target, false);
+
+        Assert.Equal(new[] { expectedMessage }, Answer(main, conversion));
+        Assert.False(conversion.Result);
+        Assert.Empty(UserSettings.ConversionHistory);
+    }
+
+    [AvaloniaFact]
+    public void MainWindowConvert_RefusesWhileTheLicenseIsNotAccepted()
+    {
+        MainWindow main = ShowMainWindow();
+        License.LicenseAccepted = false;
+        string source = NewFolder();
+        File.WriteAllText(Path.Combine(source, "a.cpp"), "int a;");
+        main.FindControl<TextBox>("txtFolderSource").Text = source;
+        main.FindControl<TextBox>("txtFolderTarget").Text = source + "-java";
+
+        Click(main.FindControl<Button>("cmdConvertFolder"));
+
+        Assert.Equal(new[] { Messages.LicenseNotAccepted }, Answer(main, Task.Delay(500)));
+        Assert.False(Directory.Exists(source + "-java"));
+    }
+
+    [Theory]
+    [InlineData(true, true, "geometry/shapes/Circle.java;geometry/shapes/Kind.java;util/Counter.java")]
+    [InlineData(true, false, "Geometry/Shapes/Circle.java;Geometry/Shapes/Kind.java;util/Counter.java")]
+    [InlineData(false, true, "Shapes.java;util/Counter.java")]
+    public void ConvertFolder_PlacesTypesAsThePackageOptionsSay(bool filePerType, bool lowerCase, string expectedFiles)
+    {
+        TestApp.ClearSettings();
+        Options.PackageAndFileOptions.FilePerType = filePerType;
+        Options.PackageAndFileOptions.LowerCasePackageNames = lowerCase;
+        string target = NewFolder();
+        ProjectConverter conversion = new ProjectConverter("", target, new Dictionary<string, string>(), new Dictionary<string, Encoding>(), null);
+        conversion.ConvertedFiles.Add(new SourceFileInfo("package Geometry.Shapes;\n\nimport java.util.List;\n\n/** A circle. */\npublic class Circle\n{\n\tList<Integer> sizes;\n}\n\nenum Kind\n{\n\tROUND\n}\n", Encoding.UTF8, Path.Combine(target, "Shapes.java")));
+        conversion.ConvertedFiles.Add(new SourceFileInfo("class Counter\n{\n}\n", Encoding.UTF8, Path.Combine(target, "util", "Counter.java")));
+
+        FolderConverter.ConvertFolder(conversion, target);
+
+        Assert.Equal(expectedFiles.Split(';'), Directory.GetFiles(target, "*", SearchOption.AllDirectories).Select(f => Path.GetRelativePath(target, f).Replace('\\', '/')).Order());
+        if (filePerType && lowerCase)
+        {
+            Assert.Equal("package geometry.shapes;\n\nimport java.util.List;\n\n/** A circle. */\npublic class Circle\n{\n\tList<Integer> sizes;\n}\n", File.ReadAllText(Path.Combine(target, "geometry", "shapes", "Circle.java")));
+            Assert.Equal("package geometry.shapes;\n\nimport java.util.List;\n\nenum Kind\n{\n\tROUND\n}\n", File.ReadAllText(Path.Combine(target, "geometry", "shapes", "Kind.java")));
+        }
+    }
+}
