@@ -1,8 +1,10 @@
 /// <summary>What a C++ source line is, as classified by CPlusCodeAnalysis.GetLineType.</summary>
 public enum LineType
 {
-    NoCodeConversion,
+    /// <summary>A statement of a method body (GetLineType's answer for any other line).</summary>
     MethodLogic,
+    /// <summary>The analysis pass's name for MethodLogic.</summary>
+    NoCodeConversion = MethodLogic,
     FieldDeclaration,
     ClassHeader,
     StructureHeader,
