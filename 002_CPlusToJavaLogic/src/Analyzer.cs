@@ -17,7 +17,9 @@ public static class Analyzer
     /// the types (Translational); Members comes before the member pass and only re-reads
     /// namespaces and using directives (Namespaces); Bodies reads headers, bodies, fields and
     /// globals (Members, the only pass that reads registerGlobals, which the program passes to
-    /// Bodies alone); Usages, last, copies inherited members (BaseClassMembers).
+    /// Bodies alone); Usages, last, copies inherited members (BaseClassMembers). A second
+    /// Translational or Members run in place of Namespaces would file operators, static members,
+    /// enum constants and the "this"/"super" entries twice.
     /// </summary>
     public static void Analyze(string code, AnalysisPass pass, bool startInsideMethod, bool registerGlobals, string fileName)
     {

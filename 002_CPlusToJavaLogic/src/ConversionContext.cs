@@ -29,21 +29,22 @@ internal sealed class ConversionContext
     }
 
     /// <summary>
-    /// The package of the file being converted, or "" when there is none.
+    /// The package of the code being read (its open namespaces), or "" when there is none. This
+    /// and the three below follow the shared scope tracker (_g2632._g2633).
     /// </summary>
-    public string PackageName { get; set; } = "";
+    public string PackageName => _g2632._g2633._g1529;
 
-    public string CurrentNamespace { get; set; } = "";
-
-    /// <summary>
-    /// The type being converted, nested types joined with '.'.
-    /// </summary>
-    public string CurrentTypeName { get; set; } = "";
+    public string CurrentNamespace => _g2632._g2633._g1528();
 
     /// <summary>
-    /// The type being converted, qualified with its package.
+    /// The type being read, nested types joined with '.'.
     /// </summary>
-    public string QualifiedClassName { get; set; } = "";
+    public string CurrentTypeName => _g2632._g2633._g1526;
+
+    /// <summary>
+    /// The type being read, qualified with its package ("" outside types).
+    /// </summary>
+    public string QualifiedClassName => _g2632._g2633._g1515 == 0 ? "" : _g2632._g2633._g1532;
 
     /// <summary>
     /// Lines handled since the last Reset.
@@ -96,10 +97,6 @@ internal sealed class ConversionContext
         declaredTypes.Clear();
         classTypes.Clear();
         enumConstants.Clear();
-        PackageName = "";
-        CurrentNamespace = "";
-        CurrentTypeName = "";
-        QualifiedClassName = "";
         LinesProcessed = 0;
     }
 

@@ -117,8 +117,13 @@ internal static partial class Options
 			return ResolveName(name, convertedName, hasConflict);
 		}
 
+		/// <summary>Operators (and the "this"/"super" entries filed as operators) keep their name.</summary>
 		public string ResolveMethodName(string name, string convertedName, bool isOperator, bool hasConflict)
 		{
+			if (isOperator)
+			{
+				return name;
+			}
 			return ResolveName(name, convertedName, hasConflict);
 		}
 

@@ -214,6 +214,10 @@ internal sealed class UserTypeInfo
             // The same method seen again (its static entry, or a later pass) is completed, not doubled.
             if (member.Name == methodName && member.IsMethod && (member.Declaration == line.Trim() || member.Declaration.Length == 0 && (member.MaxArguments == -1 || member.IsStatic == isStatic && member.MaxArguments == total)))
             {
+                if (member.Declaration.Length == 0)
+                {
+                    AddToClassMembers(methodName, line.Trim(), access, isStatic, total);
+                }
                 member.Declaration = line.Trim();
                 member.Access = access ?? "";
                 member.IsPublic = access == "public";
@@ -221,6 +225,7 @@ internal sealed class UserTypeInfo
             }
         }
         members.Add(new MemberInfo { Name = methodName, IsMethod = true, MinArguments = required, MaxArguments = total, Source = NameSource.UserCode, IsPublic = access == "public", IsStatic = isStatic, Access = access ?? "", Declaration = line.Trim() });
+        AddToClassMembers(methodName, line.Trim(), access, isStatic, total);
         if (methodName == Name)
         {
             if (total == 1 && TakesOwnType(line))
@@ -232,6 +237,26 @@ internal sealed class UserTypeInfo
         {
             otherMethodCount++;
         }
+    }
+
+    /// <summary>
+    /// Files a new method or constructor in the member registry (ClassMembers) under this type.
+    /// </summary>
+    private void AddToClassMembers(string methodName, string declaration, string access, bool isStatic, int parameterCount)
+    {
+        int nameIndex = _g1707._g1749(declaration, methodName, 0, true);
+        if (methodName == Name)
+        {
+            CPlusToJavaLogic.ClassMembers.Instance.AddConstructor(declaration, access == "private", !declaration.EndsWith(';'), nameIndex - 1, nameIndex, null);
+            return;
+        }
+        int openParen = declaration.IndexOf('(', System.Math.Max(0, nameIndex));
+        int closeParen = openParen > -1 ? _g187.MatchingClose(declaration, openParen, '(', ')') : -1;
+        string parameters = closeParen > openParen ? declaration.Substring(openParen + 1, closeParen - openParen - 1).Trim() : "";
+        string trailing = closeParen > -1 ? declaration.Substring(closeParen + 1) : "";
+        string returnType = _g187.StripLeadingSpecifiers(declaration.Substring(0, System.Math.Max(0, nameIndex)).Trim());
+        CPlusToJavaLogic.ClassMembers.Instance.AddMethod(methodName, methodName.StartsWith("operator"), _g1707._g1749(declaration, "virtual", 0, true) > -1, Name, returnType, isStatic,
+            _g1707._g1749(trailing, "const", 0, true) > -1, _g1707._g1749(declaration, "inline", 0, true) > -1, _g505.None, TypeParameterCount > 0, parameters, "", parameterCount, false);
     }
 
     /// <summary>Inherits the members of a base type.</summary>

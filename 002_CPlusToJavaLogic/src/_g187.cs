@@ -175,7 +175,7 @@ internal static class _g187
         return text.EndsWith("= default") || text.EndsWith("=default") || text.EndsWith("= delete") || text.EndsWith("=delete");
     }
 
-    private static string StripLeadingSpecifiers(string header)
+    internal static string StripLeadingSpecifiers(string header)
     {
         string text = header;
         bool changed = true;
@@ -446,6 +446,33 @@ internal static class _g2711
             return;
         }
         fieldName = qualifiedName;
+        if (className.Length > 0)
+        {
+            // The fields of a type are filed in the member registry under that type, one entry per
+            // declarator ("int width, height;" declares two).
+            string typeText = nameStart == 0 ? pendingDeclaratorType : declarator.Substring(0, nameStart).Trim();
+            bool isStatic = _g1707._g1749(typeText, "static", 0, true) > -1;
+            bool isFinal = _g1707._g1749(typeText, "const", 0, true) > -1;
+            bool isConstant = _g1707._g1749(typeText, "constexpr", 0, true) > -1 || isStatic && isFinal;
+            List<string> declarators = _g1707._g1743(text.Substring(nameStart), ',', true);
+            for (int i = 0; i < declarators.Count; i++)
+            {
+                string part = declarators[i];
+                int partEnd = DeclaratorEnd(part);
+                string name = part.Substring(0, partEnd).Trim();
+                bool isArray = name.EndsWith(']');
+                if (isArray)
+                {
+                    name = name.Substring(0, name.IndexOf('[')).TrimEnd();
+                }
+                bool isPointer = typeText.EndsWith('*') || name.StartsWith('*');
+                bool isReference = typeText.EndsWith('&') || name.StartsWith('&');
+                name = name.TrimStart('*', '&', ' ');
+                string initializer = partEnd < part.Length && part[partEnd] == '=' ? part.Substring(partEnd + 1).Trim() : "";
+                CPlusToJavaLogic.ClassMembers.Instance.AddField(name, className, isConstant, isFinal, isStatic, lineIndex, lastLineIndex, null, isArray, typeText, typeText,
+                    initializer, isPointer, false, isReference, access == "public", _g505.None, "", false, false, false);
+            }
+        }
     }
 
     /// <summary>The end of the first declarator: before its initializer or the next declarator.</summary>

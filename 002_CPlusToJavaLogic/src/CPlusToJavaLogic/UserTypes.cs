@@ -171,6 +171,11 @@ namespace CPlusToJavaLogic
 			return _fieldsByClass.TryGetValue(QualifiedClassName, out List<FieldDeclaration> fields) ? fields : new List<FieldDeclaration>();
 		}
 
+		public IReadOnlyList<ClassConstructorDeclaration> GetConstructors(string QualifiedClassName)
+		{
+			return _constructorsByClass.TryGetValue(QualifiedClassName, out List<ClassConstructorDeclaration> constructors) ? constructors : new List<ClassConstructorDeclaration>();
+		}
+
 		public IReadOnlyList<MethodDeclaration> GlobalFunctions => _globalFunctions;
 
 		// The ids the analysis uses.
