@@ -268,7 +268,7 @@ namespace CPlusToJavaLogic
 		/// <summary>
 		/// Copies the methods and fields registered for a base type to the derived type, replacing
 		/// the base's type parameters with the type arguments it was named with. Members the
-		/// derived type declares itself are kept. Private inheritance copies nothing public.
+		/// derived type declares itself are kept.
 		/// </summary>
 		public void _g781(string BaseQualifiedName, IReadOnlyList<string> TypeParameters, IReadOnlyList<string> TypeArguments, string DerivedName, int DerivedTypeParameterCount, string DerivedTypePath, string NamespaceName, _g754 Inheritance)
 		{
