@@ -223,13 +223,49 @@ internal static partial class Options
 			line = result.ToString();
 		}
 
-		/// <summary>Indents a code line with spaces: each tab of its indentation becomes four spaces.</summary>
+		private static readonly string[] BodyKeywords = { "if", "else", "for", "while", "do" };
+
+		private static List<string> scannedLines;
+		private static int scannedCount;
+		private static int depth;
+		private static int pending;
+
+		/// <summary>
+		/// Indents a code line, which the first pass left without indentation: one level per brace
+		/// open before it, and one more per control header without braces ("if (x)", "else") that
+		/// it belongs to. keepIndentation keeps the line's own indentation, in spaces.
+		/// </summary>
 		public static void _g848(ref string line, List<string> lines, int index, bool keepIndentation)
 		{
-			if (!keepIndentation)
+			line = keepIndentation ? SpaceIndentation(line) : IndentationAt(lines, index, line.Trim()) + line.Trim();
+		}
+
+		/// <summary>The indentation of the code line at index (code is its text, for its braces).</summary>
+		public static string IndentationAt(List<string> lines, int index, string code)
+		{
+			if (lines != scannedLines || index < scannedCount)
 			{
-				line = SpaceIndentation(line);
+				scannedLines = lines;
+				scannedCount = depth = pending = 0;
 			}
+			for (; scannedCount < index; scannedCount++)
+			{
+				string scanned = CommentWriter._g176(lines[scannedCount]).Trim();
+				if (scanned.Length == 0 || scanned == "ignore")
+				{
+					continue;
+				}
+				depth = System.Math.Max(0, depth + _g187.Depth(scanned, '{', '}'));
+				pending = IsBodyHeader(scanned) ? pending + 1 : 0;
+			}
+			int level = code.StartsWith('}') ? depth - 1 : code.StartsWith('{') ? depth : depth + pending;
+			return ConversionHelperMethods._g1768(level, Indent);
+		}
+
+		private static bool IsBodyHeader(string code)
+		{
+			string word = Identifiers.GetWordAfter(code, 0);
+			return System.Array.IndexOf(BodyKeywords, word) > -1 && !code.EndsWith(';') && !code.EndsWith('{') && !code.EndsWith('}');
 		}
 
 		/// <summary>

@@ -27,28 +27,33 @@ public static class _g817
 	public static int _g823(IReadOnlyList<string> lines, int start) => CodeParsing.NextCodeLineIndex(lines, start, true);
 
 	/// <summary>
-	/// Moves the body of the function whose header is at lineIndex into body: the lines from its
-	/// opening brace to the matching closing brace (a '{' ending the header is split off into
-	/// body first). The moved lines become "ignore" in lines.
+	/// Moves the function whose header is at lineIndex into body: the header, then the lines from
+	/// its opening brace to the matching closing brace (a '{' ending the header is split off).
+	/// The moved lines become "ignore" in lines.
 	/// </summary>
 	public static void _g830(ref string header, List<string> lines, int lineIndex, List<string> body)
 	{
 		if (!StatementSearch.IsFollowedByOpeningBrace(header, lines, lineIndex, out int openBraceIndex))
 			return;
 		int first = openBraceIndex;
+		lines[lineIndex] = "ignore";
 		if (openBraceIndex == lineIndex)
 		{
 			// "void f() {" keeps the header and moves the brace.
 			int brace = header.LastIndexOf('{');
 			string rest = header.Substring(brace + 1).Trim();
-			body.Add(_g1707._g1718(header) + "{");
+			string indentation = _g1707._g1718(header);
+			header = header.Substring(0, brace).TrimEnd();
+			body.Add(header);
+			body.Add(indentation + "{");
 			if (rest.Length > 0)
 				body.Add(rest);
-			header = header.Substring(0, brace).TrimEnd();
 			if (rest.EndsWith("}"))
 				return;
 			first = lineIndex + 1;
 		}
+		else
+			body.Add(header);
 		int closeBraceIndex = StatementSearch.FindClosingBrace(lines, openBraceIndex);
 		if (closeBraceIndex == -1)
 			closeBraceIndex = lines.Count - 1;

@@ -98,11 +98,20 @@ internal static class ConvertedClassCode
     }
 
     /// <summary>
-    /// A scope operator left in a line becomes Java's member access.
+    /// A scope operator left in a line before a call or a further qualifier ("Base::init()",
+    /// "Outer::Inner::f") becomes Java's member access. Any other "Type::name" is a Java method
+    /// reference (the final pass has just written them) and stays.
     /// </summary>
     public static void _g1103(ref string line)
     {
-        line = ConversionHelperMethods._g1742(line, "::", ".", false, true);
+        int scope = -1;
+        while ((scope = ConversionHelperMethods._g1746(line, "::", scope + 1)) > -1)
+        {
+            string name = Identifiers.GetWordAfter(line, scope + 2);
+            string rest = line.Substring(scope + 2 + name.Length).TrimStart();
+            if (name.Length > 0 && (rest.StartsWith('(') || rest.StartsWith('.') || rest.StartsWith("::")))
+                line = StringSplicer._g1680(line, scope, 2, ".");
+        }
     }
 
     /// <summary>
@@ -126,6 +135,6 @@ internal static class ConvertedClassCode
     /// </summary>
     public static void _g1108(ref string line)
     {
-        line = ConversionHelperMethods._g1742(line, "inline ", "", false, true);
+        line = ConversionHelperMethods._g1742(line, "inline ", "", true, true);
     }
 }

@@ -151,7 +151,7 @@ public static class LorriVikMain {
                                     // same indentation, emitted before the declaration.
                                     if (ConversionHelperMethods._g1749(fileLine, KeywordReplacements._g902, 0, true) > -1) {
                                         fileLine = ConversionHelperMethods._g1742(fileLine, KeywordReplacements._g902 + " ", "", false, true); //removes the virtual modifier from the method declaration
-                                        converted.Append("\r\n" + ConversionHelperMethods._g1771(ConversionHelperMethods._g1718(fileLine) + "@Override"));
+                                        converted.Append("\r\n" + Options._g833.IndentationAt(fileLines, j, fileLine.Trim()) + "@Override");
                                     }
 
                                     LexerGenerator._g1226(ref fileLine);
