@@ -1,6 +1,7 @@
 /// <summary>
 /// What the conversion passes collect over a whole folder conversion (the Globals classes, the
-/// helper classes needed, the method bodies of undeclared classes) and its cancel request.
+/// helper classes needed, the method bodies of undeclared classes, the registered types and
+/// globals) and its cancel request.
 /// </summary>
 internal static class ConversionCache
 {
@@ -9,6 +10,14 @@ internal static class ConversionCache
         GlobalMembers.ClearGlobalsCode();
         HelperFlags.turnAllFlagsOff();
         StubClasses.Clear();
+        Helper_Class_Utilities.ClearArrayMetaData();
+        ClassMembers.Instance.Clear();
+        GlobalMembers.Reset();
+        _g1173.Clear();
+        _g1616.Clear();
+        _g158.Clear();
+        _g358.Clear();
+        ConversionInput.IsSnippet = false;
         AppCore.IsCancelled = false;
     }
 }
