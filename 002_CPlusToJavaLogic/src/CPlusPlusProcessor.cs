@@ -7,7 +7,7 @@ internal static class CPlusPlusProcessor
 	/// Turns "typedef struct [Tag] { ... } Name, *PName;" into a plain type definition followed
 	/// by typedefs: the "typedef" goes, an unnamed type takes the first declarator as its name,
 	/// the closing line becomes "};", and every other declarator becomes "typedef Type decl;"
-	/// right after it. declarationString is the class-key ("class", "struct", "union", "enum").
+	/// right after it (declarators on the line after a lone "}" count too). declarationString is the class-key ("class", "struct", "union", "enum").
 	/// </summary>
 	internal static void FormatClassStructOrEnum(ref string line, List<string> lines, int index, string declarationString)
 	{
@@ -37,6 +37,16 @@ internal static class CPlusPlusProcessor
 		string closingText = closing.Trim();
 		int bracePos = closingText.IndexOf('}');
 		string declarators = closingText.Substring(bracePos + 1).Trim().TrimEnd(';').Trim();
+		// The first cleanup pass leaves the declarators on the line after a lone "}".
+		if (declarators.Length == 0 && closingText == "}" && closeBraceIndex + 1 < lines.Count && lines[closeBraceIndex + 1].TrimEnd().EndsWith(';'))
+		{
+			string next = lines[closeBraceIndex + 1].Trim().TrimEnd(';').Trim();
+			if (IdentifierHelper.IsLegalIdentifier(StringUtility.GetParts(next, ',', false)[0].Trim().TrimStart('*').Trim()))
+			{
+				declarators = next;
+				lines[closeBraceIndex + 1] = "ignore";
+			}
+		}
 		List<string> names = declarators.Length > 0 ? StringUtility.GetParts(declarators, ',', false) : new List<string>();
 
 		if (typeName.Length == 0)

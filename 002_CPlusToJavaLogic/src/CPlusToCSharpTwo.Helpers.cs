@@ -110,7 +110,7 @@ public static partial class _g367
 	}
 
 	/// <summary>
-	/// Attaches '*' or '&amp;' to the type in declarations: "int *p" and "int * p" become "int* p".
+	/// Attaches '*' or '&amp;' to the type in declarations: "int *p" becomes "int* p".
 	/// Only a sign between a name (or '&gt;') and a name is moved, outside literals.
 	/// </summary>
 	private static void FormatPointer(ref string line, char symbol)

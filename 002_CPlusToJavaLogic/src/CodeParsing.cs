@@ -973,15 +973,16 @@ internal static class CodeParsing
 
     /// <summary>
     /// The index of the first line at or after startIndex holding code (not blank, not
-    /// "ignore" and, with skipComments, not a comment-only line), or -1.
+    /// "ignore" and, with skipComments, not a comment-only line; with skipDirectives, not a
+    /// preprocessor directive), or -1.
     /// </summary>
-    public static int NextCodeLineIndex(IReadOnlyList<string> lines, int startIndex, bool skipComments)
+    public static int NextCodeLineIndex(IReadOnlyList<string> lines, int startIndex, bool skipComments, bool skipDirectives = false)
     {
         bool inBlockComment = false;
         for (int i = Math.Max(startIndex, 0); i < lines.Count; i++)
         {
             string trimmed = lines[i].Trim();
-            if (trimmed.Length == 0 || trimmed == "ignore")
+            if (trimmed.Length == 0 || trimmed == "ignore" || skipDirectives && trimmed[0] == '#')
                 continue;
             if (skipComments)
             {
@@ -1104,7 +1105,8 @@ internal static class CodeParsing
     public static string _g1918(string name) => GetSimpleName(name);
     public static bool _g1920(IReadOnlyList<string> lines, int startIndex) => HasAlternativeBranch(lines, startIndex);
     public static int _g1922(IReadOnlyList<string> lines, int startIndex) => NextNonBlankLine(lines, startIndex);
-    public static int _g1924(IReadOnlyList<string> lines, int startIndex, bool skipComments) => NextCodeLineIndex(lines, startIndex, skipComments);
+    /// <summary>The next line a statement can continue on: directive lines are passed over too.</summary>
+    public static int _g1924(IReadOnlyList<string> lines, int startIndex, bool skipComments) => NextCodeLineIndex(lines, startIndex, skipComments, true);
     public static string _g1932(string text, int position, ExpressionOptions options) => GetFollowingExpression(text, position, options);
     public static string _g1933(string text, int position, ExpressionOptions options) => GetExpressionAfter(text, position, options);
     public static bool _g1940(string statement, out bool hasInitializer, out bool isArray) => IsVariableDeclaration(statement, out hasInitializer, out isArray);

@@ -31,6 +31,9 @@ internal static class ConversionHelperMethods
             return false;
         if (index > 0 && IsIdentifierChar(text[index]) && IsIdentifierChar(text[index - 1]))
             return false;
+        // A qualified name does not match inside a longer one: "string::npos" in "std::string::npos".
+        if (index > 1 && text[index - 1] == ':' && text[index - 2] == ':' && text.IndexOf("::", index, length, StringComparison.Ordinal) > -1)
+            return false;
         int after = index + length;
         if (after < text.Length && IsIdentifierChar(text[after - 1]) && IsIdentifierChar(text[after]))
             return false;

@@ -99,7 +99,8 @@ public static class _g1553
 			if (order.Count == 0)
 				return "";
 			var code = new StringBuilder();
-			code.Append("public final class ").Append(ClassName).Append("\r\n{\r\n");
+			// It is appended to the converted code, so it starts on a line of its own after a blank line.
+			code.Append("\r\n\r\npublic final class ").Append(ClassName).Append("\r\n{\r\n");
 			foreach (string symbol in order)
 				code.Append('\t').Append(constants[symbol]).Append("\r\n");
 			code.Append("}\r\n");

@@ -484,7 +484,7 @@ public static partial class _g367
 						{
 							// The macro's own name inside its body gets a suffix, so it no longer
 							// matches that name.
-							body = _g1707._g1742(body, macroName, macroName + "ConverterTempFlag_", true, true);
+							body = _g1707._g1742(body, macroName, macroName + "DorbevoTempFlag_", true, true);
 
 							if (macros != null)
 							{

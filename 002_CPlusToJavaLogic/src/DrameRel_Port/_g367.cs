@@ -17,6 +17,7 @@ using System.Text;
 			int hashLevelIfOrElifUnconverted = 0;
 
 			List<string> strFlines = _g1707._g1722(inputStr);
+			_g419(strFlines);
 
 			// _g402 belongs to this static class and is replaced at the start of each conversion,
 			// so nothing from an earlier call carries over.
@@ -77,7 +78,8 @@ using System.Text;
 					int currentLine = i;
 
 					// Trailing zero-width spaces (U+200B) are removed before any matching. The
-					// "ignore" marker is written into strFlines by the concept handling below.
+					// "ignore" marker is written into strFlines by _g419 (the lines it joins to the one
+					// before) and by the concept handling below.
 					string currentLineMod = strFlines[i].TrimEnd('\u200B');
 
 					if (currentLineMod == "ignore")
@@ -530,6 +532,7 @@ using System.Text;
 													// is dropped.
 													cPassOneCommentLineStarted = true;
 													savedCommentContents = currentLineMod;
+													multiLineCommentInProgress = _g1707._g1746(currentLineMod, "/*", 0) > -1;
 
 													if (strCommentLines.Length > 0)
 													{
@@ -1153,6 +1156,7 @@ using System.Text;
 														if (typeBuffer.Count > 1)
 														{
 															currentLineMod = typeBuffer[0] + ";";
+															_g31._g33 = currentLineMod;
 
 															string attribute = _g2091._g2093(typeBuffer[0]);
 															int attributePos = _g1675._g1691(typeBuffer[0], attribute);
