@@ -255,7 +255,9 @@ internal static partial class Options
 			}
 			for (; scannedCount < index; scannedCount++)
 			{
-				string scanned = CommentWriter._g176(lines[scannedCount]).Trim();
+				string scanned = lines[scannedCount];
+				CommentWriter._g174(ref scanned, out _);
+				scanned = scanned.Trim();
 				if (scanned.Length == 0 || scanned == "ignore")
 				{
 					continue;
