@@ -21,6 +21,8 @@ internal static partial class FileUtilities
 
     public static void WriteFile(string path, string text, Encoding encoding)
     {
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
         File.WriteAllText(path, text, encoding);
+        ConverterComments.Count(text);
     }
 }

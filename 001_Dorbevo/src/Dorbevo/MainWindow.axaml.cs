@@ -29,6 +29,9 @@ namespace Dorbevo
             FontSettings.GetConvertedCodeFont(out family, out size);
             SetFont(txtConvertedCode, family, size);
             Closed += (_, _) => fileDetail?.DeleteTempFile();
+
+            txtFolderSource.Text = RecentFolders.LastSourceFolder;
+            lstConversionHistory.ItemsSource = UserSettings.ConversionHistory;
         }
 
         private static void SetFont(TextBox box, string family, float size)
@@ -117,9 +120,7 @@ namespace Dorbevo
 
         private async void mnuFolderHelp_Click(object sender, RoutedEventArgs e)
         {
-            // The lead puts FolderConverter.FolderTabHelpText for "" once FolderConverter.cs
-            // compiles (issue 9).
-            await new winHelp("Folder Converter", "").ShowDialog(this);
+            await new winHelp("Folder Converter", FolderConverter.FolderTabHelpText).ShowDialog(this);
         }
 
         private void mnuProductPage_Click(object sender, RoutedEventArgs e)
@@ -143,6 +144,18 @@ namespace Dorbevo
         {
             tabMain.SelectedIndex = 1;
             txtFolderTarget.Focus();
+        }
+
+        private async void cmdConvertFolder_Click(object sender, RoutedEventArgs e)
+        {
+            if (await FolderConverter.ConvertFolderAsync(txtFolderSource.Text?.Trim() ?? "", txtFolderTarget.Text?.Trim() ?? "", false))
+                lstConversionHistory.ItemsSource = UserSettings.ConversionHistory;
+        }
+
+        private async void cmdOpenConvertedFolder_Click(object sender, RoutedEventArgs e)
+        {
+            if (lstConversionHistory.SelectedItem is ConversionHistoryEntry entry)
+                await ShellLauncher.OpenFolder(entry.TargetFolder);
         }
 
         private async void mnuMiscOptions_Click(object sender, RoutedEventArgs e)
