@@ -14,10 +14,11 @@ public class FileDetailAndFinderTests
     private static (string source, string target) WriteConvertedPair()
     {
         string folder = Directory.CreateTempSubdirectory("dorbevo-file-").FullName;
-        string source = Path.Combine(folder, "a.cpp");
+        string source = Path.Combine(folder, "src", "a.cpp");
         string target = Path.Combine(folder, "out", "a.java");
-        File.WriteAllText(source, "int count = 1;\n", new UTF8Encoding(true));
+        Directory.CreateDirectory(Path.GetDirectoryName(source));
         Directory.CreateDirectory(Path.GetDirectoryName(target));
+        File.WriteAllText(source, "int count = 1;\n", new UTF8Encoding(true));
         File.WriteAllText(target, "int count = 1;\n", new UTF8Encoding(false));
         return (source, target);
     }
@@ -29,15 +30,19 @@ public class FileDetailAndFinderTests
     }
 
     [AvaloniaFact]
-    public void MainWindow_ConvertedFile_ShowsBothInTheirFonts_FindsReplacesAndSavesBesideTarget()
+    public void MainWindow_ConvertedFileOfAConversion_ShowsBothInTheirFonts_FindsReplacesAndSavesBesideTarget()
     {
         TestApp.ClearSettings();
         FontSettings.SaveOriginalCodeFont("DejaVu Sans Mono", 11);
         (string source, string target) = WriteConvertedPair();
         string tempFile = Path.Combine(Path.GetDirectoryName(target), "ConvTemp_a.tmp");
+        UserSettings.AddConversionHistory(Path.GetDirectoryName(source), Path.GetDirectoryName(target), 0, 0, 0);
         MainWindow window = new MainWindow();
         window.Show();
-        window.OpenConvertedFile(source, target);
+        window.lstConversionHistory.SelectedIndex = 0;
+        Assert.Equal([source], window.lstConvertedFiles.Items);
+        window.lstConvertedFiles.SelectedIndex = 0;
+        Click(window.cmdCompareFile);
 
         Assert.Same(window.tabFile, window.tabMain.SelectedItem);
         Assert.Equal("int count = 1;\n", window.txtOriginalCode.Text);

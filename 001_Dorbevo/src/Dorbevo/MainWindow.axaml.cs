@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
@@ -149,7 +151,37 @@ namespace Dorbevo
         private async void cmdConvertFolder_Click(object sender, RoutedEventArgs e)
         {
             if (await FolderConverter.ConvertFolderAsync(txtFolderSource.Text?.Trim() ?? "", txtFolderTarget.Text?.Trim() ?? "", false))
+            {
                 lstConversionHistory.ItemsSource = UserSettings.ConversionHistory;
+                lstConversionHistory.SelectedIndex = 0;
+            }
+        }
+
+        /// <summary>
+        /// Lists the source files of the conversion selected whose converted file (at the path the
+        /// conversion gives it) is there.
+        /// </summary>
+        private void lstConversionHistory_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            List<string> sourceFiles = new List<string>();
+            if (lstConversionHistory.SelectedItem is ConversionHistoryEntry entry && Directory.Exists(entry.SourceFolder))
+            {
+                foreach (string extension in Options.Source.FileExtensions)
+                    FileUtilities.FindFiles(entry.SourceFolder, "*" + extension, sourceFiles);
+                sourceFiles.RemoveAll(sourcePath => !File.Exists(ConvertedPath(entry, sourcePath)));
+            }
+            lstConvertedFiles.ItemsSource = sourceFiles;
+        }
+
+        private static string ConvertedPath(ConversionHistoryEntry entry, string sourcePath)
+        {
+            return ProjectFiles.GetTargetPath(sourcePath, entry.SourceFolder, entry.TargetFolder, new List<string>());
+        }
+
+        private void cmdCompareFile_Click(object sender, RoutedEventArgs e)
+        {
+            if (lstConvertedFiles.SelectedItem is string sourcePath && lstConversionHistory.SelectedItem is ConversionHistoryEntry entry)
+                OpenConvertedFile(sourcePath, ConvertedPath(entry, sourcePath));
         }
 
         private async void cmdOpenConvertedFolder_Click(object sender, RoutedEventArgs e)
