@@ -417,29 +417,8 @@ internal static class CollectionConversions
     /// "x[i]" after end becomes "x.get(i)", and a whole assignment "x[i] = v" becomes
     /// "x.set(i, v)" (or put for maps).
     /// </summary>
-    private static void ConvertIndexing(ref string line, int end, string getter, string setter)
-    {
-        int open = StatementScan.NextNonSpace(line, end);
-        if (open == -1 || line[open] != '[')
-            return;
-        int close = Brackets.FindClosing(line, open);
-        if (close == -1)
-            return;
-        string index = line.Substring(open + 1, close - open - 1).Trim();
-        int afterClose = StatementScan.NextNonSpace(line, close + 1);
-        if (afterClose > -1 && StatementScan.IsPlainAssignment(line, afterClose))
-        {
-            int valueStart = StatementScan.NextNonSpace(line, afterClose + 1);
-            if (valueStart > -1)
-            {
-                int valueEnd = StatementScan.ExpressionEnd(line, valueStart);
-                string value = line.Substring(valueStart, valueEnd - valueStart).Trim();
-                line = StatementScan.Replace(line, open, valueEnd - open, "." + setter + "(" + index + ", " + value + ")");
-                return;
-            }
-        }
-        line = StatementScan.Replace(line, open, close + 1 - open, "." + getter + "(" + index + ")");
-    }
+    private static void ConvertIndexing(ref string line, int end, string getter, string setter) =>
+        IndexerConversions.ConvertAccessor(ref line, end, "", getter, setter);
 
     /// <summary>
     /// "x.count(k) > 0", "!= 0" and "== 0" comparisons become the boolean test (negated for
