@@ -80,43 +80,9 @@ internal sealed class _g124
     /// </summary>
     public bool _g128(string line, out bool complete)
     {
-        bool inString = false;
-        char quote = '\0';
-        for (int i = 0; i < line.Length; i++)
-        {
-            char c = line[i];
-            if (inString)
-            {
-                if (c == '\\')
-                {
-                    i++;
-                }
-                else if (c == quote)
-                {
-                    inString = false;
-                }
-                continue;
-            }
-            if (c == '"' || c == '\'')
-            {
-                inString = true;
-                quote = c;
-            }
-            else if (c == '/' && i + 1 < line.Length && line[i + 1] == '/')
-            {
-                break;
-            }
-            else if (c == '{')
-            {
-                depth++;
-                braceSeen = true;
-            }
-            else if (c == '}')
-            {
-                depth--;
-                braceSeen = true;
-            }
-        }
+        depth += _g187.Depth(line, '{', '}');
+        if (_g187.Depth(line, '{', '{') > 0 || _g187.Depth(line, '}', '}') > 0)
+            braceSeen = true;
         if (braceSeen)
         {
             complete = depth <= 0;
