@@ -509,10 +509,7 @@ public static partial class _g367
 			}
 			if (c == '"' || c == '\'')
 			{
-				int end = i + 1;
-				while (end < line.Length && line[end] != c)
-					end += line[end] == '\\' ? 2 : 1;
-				end = Math.Min(end + 1, line.Length);
+				int end = StatementScan.SkipLiteral(line, i) + 1;
 				result.Append(line, i, end - i);
 				i = end;
 				continue;
@@ -791,10 +788,7 @@ internal static class DefineTracker
 			char c = line[i];
 			if (c == '"' || c == '\'')
 			{
-				int end = i + 1;
-				while (end < line.Length && line[end] != c)
-					end += line[end] == '\\' ? 2 : 1;
-				i = end + 1;
+				i = StatementScan.SkipLiteral(line, i) + 1;
 				continue;
 			}
 			if (char.IsLetter(c) || c == '_')

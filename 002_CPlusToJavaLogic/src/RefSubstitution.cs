@@ -33,10 +33,7 @@ internal static class RefSubstitution
 			char c = text[i];
 			if (c == '"' || c == '\'')
 			{
-				int end = i + 1;
-				while (end < text.Length && text[end] != c)
-					end += text[end] == '\\' ? 2 : 1;
-				end = System.Math.Min(end, text.Length - 1);
+				int end = StatementScan.SkipLiteral(text, i);
 				result.Append(text, i, end - i + 1);
 				i = end + 1;
 				continue;

@@ -208,7 +208,8 @@ internal static class StatementScan
         return index > 0 && IsIdentifierChar(text[index - 1]) && text.IndexOf('>', index) > -1;
     }
 
-    private static int SkipLiteral(string text, int quoteIndex)
+    /// <summary>The index of the quote closing the literal opened at quoteIndex (the last index when it is not closed).</summary>
+    internal static int SkipLiteral(string text, int quoteIndex)
     {
         char quote = text[quoteIndex];
         int i = quoteIndex + 1;

@@ -37,10 +37,7 @@ public static class _g1023
 			char c = line[i];
 			if (c == '"' || c == '\'')
 			{
-				int end = i + 1;
-				while (end < line.Length && line[end] != c)
-					end += line[end] == '\\' ? 2 : 1;
-				end = Math.Min(end + 1, line.Length);
+				int end = StatementScan.SkipLiteral(line, i) + 1;
 				result.Append(line, i, end - i);
 				i = end;
 				continue;

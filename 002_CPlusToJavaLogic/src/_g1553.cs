@@ -60,10 +60,7 @@ public static class _g1553
 			}
 			else if (c == '"' || c == '\'')
 			{
-				int end = i + 1;
-				while (end < line.Length && line[end] != c)
-					end += line[end] == '\\' ? 2 : 1;
-				end = System.Math.Min(end + 1, line.Length);
+				int end = StatementScan.SkipLiteral(line, i) + 1;
 				result.Append(line, i, end - i);
 				i = end;
 			}

@@ -143,10 +143,7 @@ public sealed class _g1591
 			char c = text[i];
 			if (c == '"' || c == '\'')
 			{
-				int end = i + 1;
-				while (end < text.Length && text[end] != c)
-					end += text[end] == '\\' ? 2 : 1;
-				end = Math.Min(end + 1, text.Length);
+				int end = StatementScan.SkipLiteral(text, i) + 1;
 				result.Append(text, i, end - i);
 				i = end;
 				continue;

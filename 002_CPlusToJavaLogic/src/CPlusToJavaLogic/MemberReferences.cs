@@ -148,25 +148,7 @@ namespace CPlusToJavaLogic
 			return -1;
 		}
 
-		private static int SkipLiteral(string text, int quoteIndex)
-		{
-			char quote = text[quoteIndex];
-			int i = quoteIndex + 1;
-			while (i < text.Length)
-			{
-				if (text[i] == '\\')
-				{
-					i += 2;
-					continue;
-				}
-				if (text[i] == quote)
-				{
-					return i + 1;
-				}
-				i++;
-			}
-			return text.Length;
-		}
+		private static int SkipLiteral(string text, int quoteIndex) => StatementScan.SkipLiteral(text, quoteIndex) + 1;
 
 		private static bool IsQualified(string text, int index)
 		{
