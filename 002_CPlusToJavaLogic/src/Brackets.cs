@@ -501,6 +501,19 @@ internal static class Brackets
     }
 
     /// <summary>
+    /// Appends the literal opening at index (the rest of the text when it is not closed) to result
+    /// and returns the index of its last character.
+    /// </summary>
+    internal static int AppendLiteral(System.Text.StringBuilder result, string text, int index)
+    {
+        int end = LiteralEnd(text, index);
+        if (end == -1)
+            end = text.Length - 1;
+        result.Append(text, index, end - index + 1);
+        return end;
+    }
+
+    /// <summary>
     /// The index of the quote that opens the literal closing at index, or -1.
     /// </summary>
     internal static int LiteralStart(string text, int index)

@@ -824,11 +824,7 @@ internal static class CodeParsing
         {
             if (Brackets.IsLiteralStart(line, i))
             {
-                int end = Brackets.LiteralEnd(line, i);
-                if (end == -1)
-                    end = line.Length - 1;
-                result.Append(line, i, end - i + 1);
-                i = end;
+                i = Brackets.AppendLiteral(result, line, i);
                 continue;
             }
             if (line[i] == ':' && i + 1 < line.Length && line[i + 1] == ':')
@@ -890,11 +886,7 @@ internal static class CodeParsing
         {
             if (Brackets.IsLiteralStart(line, i))
             {
-                int end = Brackets.LiteralEnd(line, i);
-                if (end == -1)
-                    end = line.Length - 1;
-                result.Append(line, i, end - i + 1);
-                i = end;
+                i = Brackets.AppendLiteral(result, line, i);
             }
             else if (line[i] == '/' && i + 1 < line.Length && (line[i + 1] == '/' || line[i + 1] == '*'))
             {

@@ -24,11 +24,7 @@ internal static class MethodCallFormatter
             char c = line[i];
             if (Brackets.IsLiteralStart(line, i))
             {
-                int end = Brackets.LiteralEnd(line, i);
-                if (end == -1)
-                    end = line.Length - 1;
-                result.Append(line, i, end - i + 1);
-                i = end;
+                i = Brackets.AppendLiteral(result, line, i);
                 continue;
             }
             if (c == '/' && i + 1 < line.Length && (line[i + 1] == '/' || line[i + 1] == '*'))

@@ -17,11 +17,7 @@ internal static class ParenGroups
         {
             if (Brackets.IsLiteralStart(code, i))
             {
-                int end = Brackets.LiteralEnd(code, i);
-                if (end == -1)
-                    end = code.Length - 1;
-                rest.Append(code, i, end - i + 1);
-                i = end;
+                i = Brackets.AppendLiteral(rest, code, i);
             }
             else if (code[i] == '(')
             {

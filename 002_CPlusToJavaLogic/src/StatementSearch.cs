@@ -140,11 +140,7 @@ internal static class StatementSearch
             char c = text[i];
             if (Brackets.IsLiteralStart(text, i))
             {
-                int end = Brackets.LiteralEnd(text, i);
-                if (end == -1)
-                    end = text.Length - 1;
-                result.Append(text, i, end - i + 1);
-                i = end;
+                i = Brackets.AppendLiteral(result, text, i);
             }
             else if (char.IsWhiteSpace(c))
             {
