@@ -304,54 +304,7 @@ internal static class TypeAdjuster
     /// Tidies a line before it is classified: runs of spaces and tabs outside literals become one
     /// space, and trailing spaces go.
     /// </summary>
-    public static void Normalize(ref string line)
-    {
-        if (line.IndexOf("  ", System.StringComparison.Ordinal) == -1 && line.IndexOf('\t') == -1)
-        {
-            line = line.TrimEnd();
-            return;
-        }
-        string indentation = line.Substring(0, line.Length - line.TrimStart().Length);
-        System.Text.StringBuilder result = new System.Text.StringBuilder();
-        bool inString = false;
-        char quote = '\0';
-        string text = line.TrimStart();
-        for (int i = 0; i < text.Length; i++)
-        {
-            char c = text[i];
-            if (inString)
-            {
-                result.Append(c);
-                if (c == '\\' && i + 1 < text.Length)
-                {
-                    result.Append(text[++i]);
-                }
-                else if (c == quote)
-                {
-                    inString = false;
-                }
-                continue;
-            }
-            if (c == '"' || c == '\'')
-            {
-                inString = true;
-                quote = c;
-                result.Append(c);
-            }
-            else if (c == ' ' || c == '\t')
-            {
-                if (result.Length > 0 && result[result.Length - 1] != ' ')
-                {
-                    result.Append(' ');
-                }
-            }
-            else
-            {
-                result.Append(c);
-            }
-        }
-        line = indentation + result.ToString().TrimEnd();
-    }
+    public static void Normalize(ref string line) => StringHelper.NormalizeSpacing(ref line);
 
     /// <summary>
     /// The Java type of a (single) type argument list's element: "&lt;std::string&gt;" gives
