@@ -556,25 +556,9 @@ internal static class Brackets
         _ => '>'
     };
 
-    private static int NextNonSpace(string text, int index)
-    {
-        for (int i = System.Math.Max(index, 0); i < text.Length; i++)
-        {
-            if (!char.IsWhiteSpace(text[i]))
-                return i;
-        }
-        return -1;
-    }
+    private static int NextNonSpace(string text, int index) => StatementScan.NextNonSpace(text, index);
 
-    private static int PreviousNonSpace(string text, int index)
-    {
-        for (int i = System.Math.Min(index, text.Length - 1); i >= 0; i--)
-        {
-            if (!char.IsWhiteSpace(text[i]))
-                return i;
-        }
-        return -1;
-    }
+    private static int PreviousNonSpace(string text, int index) => StatementScan.PreviousNonSpace(text, index);
 
     // ---- the same operations under the names the callers use ----
 

@@ -216,27 +216,15 @@ internal static class ConversionHelperMethods
     /// <summary>Next non-whitespace character at or after index, or '\0'.</summary>
     public static char _g1762(string text, int index)
     {
-        if (text == null)
-            return '\0';
-        for (int i = Math.Max(0, index); i < text.Length; i++)
-        {
-            if (!char.IsWhiteSpace(text[i]))
-                return text[i];
-        }
-        return '\0';
+        int i = text == null ? -1 : StatementScan.NextNonSpace(text, index);
+        return i == -1 ? '\0' : text[i];
     }
 
     /// <summary>Previous non-whitespace character at or before index, or '\0'.</summary>
     public static char _g1764(string text, int index)
     {
-        if (text == null)
-            return '\0';
-        for (int i = Math.Min(index, text.Length - 1); i >= 0; i--)
-        {
-            if (!char.IsWhiteSpace(text[i]))
-                return text[i];
-        }
-        return '\0';
+        int i = text == null ? -1 : StatementScan.PreviousNonSpace(text, index);
+        return i == -1 ? '\0' : text[i];
     }
 
     /// <summary>Number of non-overlapping occurrences of find.</summary>
