@@ -211,7 +211,7 @@ internal static class _g782
         {
             return false;
         }
-        int closeParen = MatchingClose(trimmed, openParen);
+        int closeParen = _g187.MatchingClose(trimmed, openParen, '(', ')');
         if (closeParen == -1)
         {
             return false;
@@ -251,27 +251,6 @@ internal static class _g782
         lines.RemoveAt(lineIndex);
         lines.InsertRange(lineIndex, replacement);
         return true;
-    }
-
-    private static int MatchingClose(string text, int openIndex)
-    {
-        int depth = 0;
-        for (int i = openIndex; i < text.Length; i++)
-        {
-            if (text[i] == '(')
-            {
-                depth++;
-            }
-            else if (text[i] == ')')
-            {
-                depth--;
-                if (depth == 0)
-                {
-                    return i;
-                }
-            }
-        }
-        return -1;
     }
 
     private static List<string> SplitStatements(string body)

@@ -22,7 +22,7 @@ internal static class CPlusConversionValueTypesHelper
                 depth--;
             else if (depth == 0 && c == '<')
             {
-                int close = FindClosingAngle(typeText, i);
+                int close = _g187.MatchingClose(typeText, i, '<', '>');
                 subType = typeText.Substring(0, i).Trim();
                 separator = '<';
                 if (close == -1)
@@ -83,22 +83,5 @@ internal static class CPlusConversionValueTypesHelper
                 name += char.ToUpperInvariant(words[i][0]) + words[i].Substring(1);
         }
         return name;
-    }
-
-    private static int FindClosingAngle(string text, int openIndex)
-    {
-        int depth = 0;
-        for (int i = openIndex; i < text.Length; i++)
-        {
-            if (text[i] == '<')
-                depth++;
-            else if (text[i] == '>')
-            {
-                depth--;
-                if (depth == 0)
-                    return i;
-            }
-        }
-        return -1;
     }
 }

@@ -46,7 +46,7 @@ internal sealed class TemplateParameter
     public static TemplateParameter FromDeclaration(string declaration, IReadOnlyList<string> templateParameterNames)
     {
         string text = (declaration ?? "").Trim();
-        int equals = IndexOfTopLevel(text, '=');
+        int equals = _g187.IndexOfTopLevel(text, '=', 0);
         if (equals > -1)
         {
             text = text.Substring(0, equals).Trim();
@@ -189,26 +189,4 @@ internal sealed class TemplateParameter
     }
     /// <summary>The parameter's type as a type descriptor.</summary>
     public TypeDescriptor TypeInfo => TypeName.Length == 0 ? null : new TypeDescriptor(TypeName, TemplateArguments, Modifiers, false);
-
-    private static int IndexOfTopLevel(string text, char wanted)
-    {
-        int depth = 0;
-        for (int i = 0; i < text.Length; i++)
-        {
-            char c = text[i];
-            if (c == '<' || c == '(' || c == '[' || c == '{')
-            {
-                depth++;
-            }
-            else if (c == '>' || c == ')' || c == ']' || c == '}')
-            {
-                depth--;
-            }
-            else if (c == wanted && depth == 0)
-            {
-                return i;
-            }
-        }
-        return -1;
-    }
 }
