@@ -26,7 +26,7 @@ internal static class IdentifierConversion
         string newModifiers = modifiers;
         foreach (string word in new[] { "const", "volatile" })
         {
-            int index = IndexOfWord(newModifiers, word);
+            int index = StatementSearch.WordIndex(newModifiers, word);
             if (index > -1)
                 newModifiers = (newModifiers.Substring(0, index) + newModifiers.Substring(index + word.Length)).Trim();
         }
@@ -58,17 +58,5 @@ internal static class IdentifierConversion
         if (!keepQualifiers)
             result = result.Replace("::", ".");
         return result;
-    }
-
-    private static int IndexOfWord(string text, string word)
-    {
-        int index = -1;
-        while ((index = text.IndexOf(word, index + 1, StringComparison.Ordinal)) > -1)
-        {
-            int after = index + word.Length;
-            if ((index == 0 || !Identifiers.IsIdentifierChar(text[index - 1])) && (after >= text.Length || !Identifiers.IsIdentifierChar(text[after])))
-                return index;
-        }
-        return -1;
     }
 }

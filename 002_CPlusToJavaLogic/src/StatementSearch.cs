@@ -350,7 +350,7 @@ internal static class StatementSearch
     private static bool StartsWithWord(string text, string word)
         => text.StartsWith(word, StringComparison.Ordinal) && (text.Length == word.Length || !Identifiers.IsIdentifierChar(text[word.Length]));
 
-    private static int WordIndex(string text, string word) => WordIndex(text, word, 0);
+    internal static int WordIndex(string text, string word) => WordIndex(text, word, 0);
 
     private static int WordIndex(string text, string word, int startIndex)
     {
