@@ -19,10 +19,7 @@ internal static class CSharpHelperFunctions
 			char c = text[end];
 			if (c == '"' || c == '\'')
 			{
-				int close = end + 1;
-				while (close < text.Length && text[close] != c)
-					close += text[close] == '\\' ? 2 : 1;
-				end = close;
+				end = StatementScan.SkipLiteral(text, end);
 				continue;
 			}
 			if (c == '(' || c == '[' || c == '<')

@@ -17,10 +17,7 @@ internal static class CommonConverter
 			char c = text[i];
 			if (c == '"' || c == '\'')
 			{
-				int close = i + 1;
-				while (close < text.Length && text[close] != c)
-					close += text[close] == '\\' ? 2 : 1;
-				i = close;
+				i = StatementScan.SkipLiteral(text, i);
 				continue;
 			}
 			if (c == '/' && text[i + 1] == '*')

@@ -429,11 +429,7 @@ internal static class TypeHelper
             char c = text[i];
             if (c == '"' || c == '\'')
             {
-                // skip a literal
-                int end = i + 1;
-                while (end < text.Length && text[end] != c)
-                    end += text[end] == '\\' ? 2 : 1;
-                i = end;
+                i = StatementScan.SkipLiteral(text, i);
                 continue;
             }
             if (c == open)
