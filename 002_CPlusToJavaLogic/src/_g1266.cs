@@ -26,7 +26,7 @@ internal sealed class _g1266
 	{
 		string text = (declaration ?? "").Trim();
 		string defaultValue = "";
-		int equals = FindTopLevelEquals(text);
+		int equals = _g187.IndexOfTopLevel(text, '=', 0);
 		if (equals > -1)
 		{
 			defaultValue = text.Substring(equals + 1).Trim();
@@ -54,22 +54,6 @@ internal sealed class _g1266
 			name = "";
 		}
 		return new _g1266(type + arraySuffix, name, defaultValue);
-	}
-
-	private static int FindTopLevelEquals(string text)
-	{
-		int depth = 0;
-		for (int i = 0; i < text.Length; i++)
-		{
-			char c = text[i];
-			if (c == '(' || c == '<' || c == '[' || c == '{')
-				depth++;
-			else if (c == ')' || c == '>' || c == ']' || c == '}')
-				depth--;
-			else if (c == '=' && depth == 0)
-				return i;
-		}
-		return -1;
 	}
 
 	public override string ToString() => (TypeName + " " + Name).Trim() + (DefaultValue.Length > 0 ? " = " + DefaultValue : "");

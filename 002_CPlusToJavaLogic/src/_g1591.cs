@@ -270,7 +270,7 @@ public sealed class _g1591
 		string before = line.Substring(0, nameStart).Trim();
 		if (fullName.Length == 0 || before.Length == 0 || before.EndsWith(",") || before.EndsWith("(") || before.EndsWith("=") || before.EndsWith("return"))
 			return;
-		int close = MatchingParen(line, open);
+		int close = _g187.MatchingClose(line, open, '(', ')');
 		if (close == -1)
 			return;
 		string after = line.Substring(close + 1).Trim();
@@ -289,19 +289,6 @@ public sealed class _g1591
 		string parameters = line.Substring(open + 1, close - open - 1).Trim();
 		int count = parameters.Length == 0 || parameters == "void" ? 0 : CountTopLevelCommas(parameters) + 1;
 		methods.Add(new Method { Name = methodName, ClassName = className, ParameterCount = count });
-	}
-
-	private static int MatchingParen(string text, int open)
-	{
-		int depth = 0;
-		for (int index = open; index < text.Length; index++)
-		{
-			if (text[index] == '(')
-				depth++;
-			else if (text[index] == ')' && --depth == 0)
-				return index;
-		}
-		return -1;
 	}
 
 	private static int CountTopLevelCommas(string text)
