@@ -42,7 +42,7 @@ public static class CommentWriter
             char c = line[i];
             if (c == '"' || (c == '\'' && !Brackets.IsDigitSeparator(line, i)))
             {
-                int end = LiteralEnd(line, i);
+                int end = StatementScan.SkipLiteral(line, i);
                 code.Append(line, i, end - i + 1);
                 i = end;
                 continue;
@@ -98,18 +98,5 @@ public static class CommentWriter
     {
         string body = line.TrimStart();
         return line.Substring(0, line.Length - body.Length) + LineComment + body;
-    }
-
-    private static int LiteralEnd(string line, int start)
-    {
-        char quote = line[start];
-        for (int i = start + 1; i < line.Length; i++)
-        {
-            if (line[i] == '\\')
-                i++;
-            else if (line[i] == quote)
-                return i;
-        }
-        return line.Length - 1;
     }
 }
