@@ -257,28 +257,13 @@ internal static class _g782
     {
         List<string> statements = new List<string>();
         int depth = 0;
-        bool inString = false;
-        char quote = '\0';
         int start = 0;
         for (int i = 0; i < body.Length; i++)
         {
             char c = body[i];
-            if (inString)
-            {
-                if (c == '\\')
-                {
-                    i++;
-                }
-                else if (c == quote)
-                {
-                    inString = false;
-                }
-                continue;
-            }
             if (c == '"' || c == '\'')
             {
-                inString = true;
-                quote = c;
+                i = StatementScan.SkipLiteral(body, i);
             }
             else if (c == '(')
             {

@@ -118,23 +118,14 @@ public static partial class _g367
 		if (line.IndexOf(symbol) == -1)
 			return;
 		var result = new StringBuilder(line.Length);
-		char quote = '\0';
 		for (int i = 0; i < line.Length; i++)
 		{
 			char c = line[i];
-			if (quote != '\0')
-			{
-				result.Append(c);
-				if (c == '\\' && i + 1 < line.Length)
-					result.Append(line[++i]);
-				else if (c == quote)
-					quote = '\0';
-				continue;
-			}
 			if (c == '"' || c == '\'')
 			{
-				quote = c;
-				result.Append(c);
+				int end = StatementScan.SkipLiteral(line, i);
+				result.Append(line, i, end - i + 1);
+				i = end;
 				continue;
 			}
 			if (c == ' ' && i + 1 < line.Length && line[i + 1] == symbol)
@@ -261,24 +252,15 @@ public static partial class _g367
 		if (line.IndexOf("<<", StringComparison.Ordinal) == -1 && line.IndexOf(">>", StringComparison.Ordinal) == -1)
 			return;
 		var result = new StringBuilder(line.Length + 8);
-		char quote = '\0';
 		int openAngles = 0;
 		for (int i = 0; i < line.Length; i++)
 		{
 			char c = line[i];
-			if (quote != '\0')
-			{
-				result.Append(c);
-				if (c == '\\' && i + 1 < line.Length)
-					result.Append(line[++i]);
-				else if (c == quote)
-					quote = '\0';
-				continue;
-			}
 			if (c == '"' || c == '\'')
 			{
-				quote = c;
-				result.Append(c);
+				int end = StatementScan.SkipLiteral(line, i);
+				result.Append(line, i, end - i + 1);
+				i = end;
 				continue;
 			}
 			bool shift = (c == '<' || c == '>') && i + 1 < line.Length && line[i + 1] == c;
@@ -736,23 +718,18 @@ internal static class ConversionUtility
 			return;
 		var result = new StringBuilder(line.Length + 8);
 		bool leading = true;
-		char quote = '\0';
 		for (int i = 0; i < line.Length; i++)
 		{
 			char c = line[i];
 			if (c != '\t' && c != ' ')
 				leading = false;
-			if (quote != '\0')
+			if (c == '"' || c == '\'')
 			{
-				result.Append(c);
-				if (c == '\\' && i + 1 < line.Length)
-					result.Append(line[++i]);
-				else if (c == quote)
-					quote = '\0';
+				int end = StatementScan.SkipLiteral(line, i);
+				result.Append(line, i, end - i + 1);
+				i = end;
 				continue;
 			}
-			if (c == '"' || c == '\'')
-				quote = c;
 			if (c == '\t')
 				result.Append(leading ? "    " : " ");
 			else

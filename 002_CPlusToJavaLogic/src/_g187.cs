@@ -205,27 +205,12 @@ internal static class _g187
     internal static int Depth(string text, char open, char close)
     {
         int depth = 0;
-        bool inString = false;
-        char quote = '\0';
         for (int i = 0; i < text.Length; i++)
         {
             char c = text[i];
-            if (inString)
-            {
-                if (c == '\\')
-                {
-                    i++;
-                }
-                else if (c == quote)
-                {
-                    inString = false;
-                }
-                continue;
-            }
             if (c == '"' || c == '\'')
             {
-                inString = true;
-                quote = c;
+                i = StatementScan.SkipLiteral(text, i);
             }
             else if (c == '/' && i + 1 < text.Length && text[i + 1] == '/')
             {
