@@ -80,43 +80,9 @@ internal sealed class _g124
     /// </summary>
     public bool _g128(string line, out bool complete)
     {
-        bool inString = false;
-        char quote = '\0';
-        for (int i = 0; i < line.Length; i++)
-        {
-            char c = line[i];
-            if (inString)
-            {
-                if (c == '\\')
-                {
-                    i++;
-                }
-                else if (c == quote)
-                {
-                    inString = false;
-                }
-                continue;
-            }
-            if (c == '"' || c == '\'')
-            {
-                inString = true;
-                quote = c;
-            }
-            else if (c == '/' && i + 1 < line.Length && line[i + 1] == '/')
-            {
-                break;
-            }
-            else if (c == '{')
-            {
-                depth++;
-                braceSeen = true;
-            }
-            else if (c == '}')
-            {
-                depth--;
-                braceSeen = true;
-            }
-        }
+        depth += _g187.Depth(line, '{', '}');
+        if (_g187.Depth(line, '{', '{') > 0 || _g187.Depth(line, '}', '}') > 0)
+            braceSeen = true;
         if (braceSeen)
         {
             complete = depth <= 0;
@@ -245,7 +211,7 @@ internal static class _g782
         {
             return false;
         }
-        int closeParen = MatchingClose(trimmed, openParen);
+        int closeParen = _g187.MatchingClose(trimmed, openParen, '(', ')');
         if (closeParen == -1)
         {
             return false;
@@ -287,53 +253,17 @@ internal static class _g782
         return true;
     }
 
-    private static int MatchingClose(string text, int openIndex)
-    {
-        int depth = 0;
-        for (int i = openIndex; i < text.Length; i++)
-        {
-            if (text[i] == '(')
-            {
-                depth++;
-            }
-            else if (text[i] == ')')
-            {
-                depth--;
-                if (depth == 0)
-                {
-                    return i;
-                }
-            }
-        }
-        return -1;
-    }
-
     private static List<string> SplitStatements(string body)
     {
         List<string> statements = new List<string>();
         int depth = 0;
-        bool inString = false;
-        char quote = '\0';
         int start = 0;
         for (int i = 0; i < body.Length; i++)
         {
             char c = body[i];
-            if (inString)
-            {
-                if (c == '\\')
-                {
-                    i++;
-                }
-                else if (c == quote)
-                {
-                    inString = false;
-                }
-                continue;
-            }
             if (c == '"' || c == '\'')
             {
-                inString = true;
-                quote = c;
+                i = StatementScan.SkipLiteral(body, i);
             }
             else if (c == '(')
             {

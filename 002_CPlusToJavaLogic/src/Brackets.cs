@@ -501,6 +501,19 @@ internal static class Brackets
     }
 
     /// <summary>
+    /// Appends the literal opening at index (the rest of the text when it is not closed) to result
+    /// and returns the index of its last character.
+    /// </summary>
+    internal static int AppendLiteral(System.Text.StringBuilder result, string text, int index)
+    {
+        int end = LiteralEnd(text, index);
+        if (end == -1)
+            end = text.Length - 1;
+        result.Append(text, index, end - index + 1);
+        return end;
+    }
+
+    /// <summary>
     /// The index of the quote that opens the literal closing at index, or -1.
     /// </summary>
     internal static int LiteralStart(string text, int index)
@@ -543,25 +556,9 @@ internal static class Brackets
         _ => '>'
     };
 
-    private static int NextNonSpace(string text, int index)
-    {
-        for (int i = System.Math.Max(index, 0); i < text.Length; i++)
-        {
-            if (!char.IsWhiteSpace(text[i]))
-                return i;
-        }
-        return -1;
-    }
+    private static int NextNonSpace(string text, int index) => StatementScan.NextNonSpace(text, index);
 
-    private static int PreviousNonSpace(string text, int index)
-    {
-        for (int i = System.Math.Min(index, text.Length - 1); i >= 0; i--)
-        {
-            if (!char.IsWhiteSpace(text[i]))
-                return i;
-        }
-        return -1;
-    }
+    private static int PreviousNonSpace(string text, int index) => StatementScan.PreviousNonSpace(text, index);
 
     // ---- the same operations under the names the callers use ----
 

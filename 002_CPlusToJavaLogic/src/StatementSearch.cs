@@ -140,11 +140,7 @@ internal static class StatementSearch
             char c = text[i];
             if (Brackets.IsLiteralStart(text, i))
             {
-                int end = Brackets.LiteralEnd(text, i);
-                if (end == -1)
-                    end = text.Length - 1;
-                result.Append(text, i, end - i + 1);
-                i = end;
+                i = Brackets.AppendLiteral(result, text, i);
             }
             else if (char.IsWhiteSpace(c))
             {
@@ -354,7 +350,7 @@ internal static class StatementSearch
     private static bool StartsWithWord(string text, string word)
         => text.StartsWith(word, StringComparison.Ordinal) && (text.Length == word.Length || !Identifiers.IsIdentifierChar(text[word.Length]));
 
-    private static int WordIndex(string text, string word) => WordIndex(text, word, 0);
+    internal static int WordIndex(string text, string word) => WordIndex(text, word, 0);
 
     private static int WordIndex(string text, string word, int startIndex)
     {
