@@ -961,7 +961,7 @@ using System.Collections.Generic;
             return false;
         }
 
-        private static void ConvertMultilineComments(List<string> lines)
+        internal static void ConvertMultilineComments(List<string> lines)
         {
             // Clean runs over all lines before the per-line pass.
             CommentCleaner.Clean(lines);

@@ -1,0 +1,409 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using CPlusToJavaLogic;
+
+/// <summary>
+/// The conversion pass between analysis and formatting: walks the analysed lines, keeps the scope
+/// (namespace as package, type, method body) and hands each declaration line to its converter.
+/// </summary>
+internal static partial class CodeConverter
+{
+	public static string Convert(string code, bool isGlobalsCode, bool isStubCode, bool declarationOnly, bool hasDirectives, string fileName, SymbolTable symbols, MacroTable macros)
+	{
+		List<string> lines = _g1707._g1722(code);
+		_g367.PreprocessLines(lines);
+		_g367.ConvertMultilineComments(lines);
+		ConversionContext context = ConversionContext.Instance;
+		_g2632._g2633._g1541(true);
+		StringBuilder output = new StringBuilder();
+		StringBuilder target = output;
+		// One entry per open brace: 'n' namespace, 't' type, 'e' enum, 'm' method body, 'b' block.
+		Stack<char> braces = new Stack<char>();
+		char pendingBrace = declarationOnly ? 'm' : 'b';
+		if (declarationOnly)
+			braces.Push('m');
+		Stack<string> access = new Stack<string>();
+		var enumVisitor = new BaseStructUnionClassToJavaInterfaceVisitor();
+		var helpers = new ConversionHelpersClasses();
+		StringBuilder enumBody = null;
+		string templateText = "", package = "", typeKeyword = "";
+		List<string> templateParameters = null;
+		bool commentedPart = false;
+
+		for (int i = 0; i < lines.Count; i++)
+		{
+			if (AppCore._g68)
+				return "";
+			string line = lines[i];
+			if (line == "ignore")
+				continue;
+			string comment;
+			_g165._g174(ref line, out comment);
+			string trimmed = line.Trim();
+			bool inMethod = braces.Contains('m');
+			bool keep = true;
+
+			if (trimmed.Length == 0 || trimmed.StartsWith('#'))
+			{
+				if (trimmed.Length > 0 && !_g367.IfndefDefineGuard(line, lines, i, ref commentedPart))
+					line = _g165._g167 + line;
+				else if (trimmed.Length > 0)
+					keep = false;
+			}
+			else if (trimmed.StartsWith('{'))
+			{
+				braces.Push(pendingBrace);
+				keep = pendingBrace != 'n';
+				pendingBrace = 'b';
+			}
+			else if (trimmed.StartsWith('}'))
+			{
+				char closed = braces.Count > 0 ? braces.Pop() : 'b';
+				keep = closed != 'n';
+				if (closed == 'n')
+					_g2632._g2633._g1521();
+				else if (closed == 't')
+				{
+					_g2632._g2633._g1518();
+					access.Pop();
+					line = _g1707._g1718(line) + "}";
+					SetCurrentType(context);
+				}
+				else if (closed == 'e')
+				{
+					enumVisitor.FinishEnum(enumBody.ToString(), output);
+					enumBody = null;
+					line = _g1707._g1718(line) + "}";
+				}
+				else if (closed == 'm' && target != output)
+				{
+					target.Append("\r\n" + line);
+					target = output;
+					keep = false;
+				}
+			}
+			else if (enumBody != null)
+			{
+				enumVisitor.ProcessEnumBodyLine(line, helpers, lines, i, enumBody, "", ref comment, out bool handled);
+				keep = !handled;
+			}
+			else if (inMethod)
+			{
+				// Issue 6: each statement line inside a function body is handed over here:
+				// StatementConversion.ConvertLine(ref line, lines, i);
+				ConvertReferences(ref line);
+			}
+			else if (_g507._g519(line))
+			{
+				_g507._g591(line, out templateText, out templateParameters, out _);
+				keep = false;
+			}
+			else if (_g507._g571(line, out string accessLabel))
+			{
+				access.Pop();
+				access.Push(accessLabel);
+				keep = false;
+			}
+			else
+			{
+				bool isBlockHeader = _g817._g822(line, lines, i);
+				if (_g1707._g1723(line, 0, "typedef ", true, true) && !ConvertTypedef(ref line, lines, i, isBlockHeader))
+				{
+					continue;
+				}
+				_g506 lineType = _g507._g511(line, isBlockHeader, _g2632._g2633._g1523(), lines, i, braces.Count > 0 && braces.Peek() == 't', "");
+				switch (lineType)
+				{
+				case _g506.NamespaceStatement:
+					_g2632._g2633._g1520(_g507._g526(line));
+					pendingBrace = 'n';
+					keep = SetPackage(ref line, ref package, context);
+					break;
+				case _g506.EnumHeader:
+					string originComment = "";
+					enumVisitor.ProcessEnumHeader(ref line, helpers, new Stack<string>(), ref originComment);
+					enumBody = new StringBuilder();
+					pendingBrace = 'e';
+					break;
+				case _g506.ClassHeader:
+				case _g506.StructureHeader:
+				case _g506.UnionHeader:
+					ConvertTypeHeader(ref line, lineType, i, access, templateText, templateParameters);
+					templateText = "";
+					templateParameters = null;
+					pendingBrace = 't';
+					SetCurrentType(context);
+					break;
+				case _g506.StandardMethodHeader:
+				case _g506.ConstructorMethodHeader:
+				case _g506.DeclspecProperty:
+				case _g506.StandardMethodHeaderDeclaration:
+				case _g506.ConstructorMethodHeaderDeclaration:
+				case _g506.APIDeclaration:
+					keep = ConvertMethodHeader(ref line, ref lineType, lines, i, access, templateText);
+					templateText = "";
+					if (line == "ignore")
+					{
+						i--;
+						continue;
+					}
+					if (lineType == _g506.StandardMethodHeader || lineType == _g506.ConstructorMethodHeader || lineType == _g506.DeclspecProperty)
+					{
+						pendingBrace = 'm';
+						if (keep && braces.Count(b => b == 't') == 0 && !isStubCode)
+							GlobalMembers.GetMainNamespaceCode(ref target);
+					}
+					break;
+				case _g506.FieldDeclaration:
+					ConvertField(ref line, access);
+					if (braces.Count(b => b == 't') == 0 && !isGlobalsCode)
+					{
+						StringBuilder globals = null;
+						GlobalMembers.GetMainNamespaceCode(ref globals);
+						globals.Append("\r\n" + line);
+						keep = false;
+					}
+					break;
+				case _g506.FunctionPointer:
+				case _g506.NamespaceAlias:
+				case _g506.AccessRedeclaration:
+					_g1308._g1330(_g346.LineCouldNotBeConverted);
+					line = _g165._g167 + line;
+					break;
+				}
+			}
+
+			_g1308._g1323(target);
+			if (keep)
+				target.Append((target.Length > 0 ? "\r\n" : "") + line + (comment.Length > 0 ? " " + _g165._g167 + comment : ""));
+		}
+		return output.ToString();
+	}
+
+	/// <summary>
+	/// The renamings that apply to any code line: members known to the registries, globals reached
+	/// through Globals, shortened namespace references and renamed classes.
+	/// </summary>
+	private static void ConvertReferences(ref string line)
+	{
+		string className = ConversionContext.Instance.CurrentTypeName;
+		int insertionIndex = 0;
+		_g2654._g2633.ConvertMethodReferences(ref line, className, false, null, ref insertionIndex, false, false);
+		_g2654._g2633.ConvertFieldReferences(ref line, className, false, null, null, ref insertionIndex, false, false, ConversionState.Instance);
+		_g2654._g2633.ConvertGlobalFunctionReferences(ref line, null, ref insertionIndex, false, false);
+		if (className.Length > 0)
+			GlobalMembers.ApplyReplacements(ref line, className);
+		NamespaceUsings.ShortenReferences(ref line);
+		TypeConversion.UseRenamedClasses(ref line, ConversionContext.Instance.CurrentNamespace, className);
+		_g367.GenericConversions(ref line, false);
+		line = _g1707._g1742(line, "::", ".", true, true);
+	}
+
+	private static bool SetPackage(ref string line, ref string package, ConversionContext context)
+	{
+		string name = _g2632._g2633._g1525;
+		if (Options._g1151._g1169)
+			name = name.ToLowerInvariant();
+		context.CurrentNamespace = _g2632._g2633._g1525;
+		context.PackageName = name;
+		if (name == package || name.Length == 0)
+			return false;
+		package = name;
+		line = "package " + name + ";";
+		return true;
+	}
+
+	private static void SetCurrentType(ConversionContext context)
+	{
+		context.CurrentTypeName = _g2632._g2633._g1526;
+		context.QualifiedClassName = _g2632._g2633._g1532;
+	}
+
+	/// <summary>
+	/// A typedef of a block type loses its keyword and gets its alias as the type name; a typedef of
+	/// a function type has no Java equivalent; any other typedef was already applied by the
+	/// preprocessing (SymbolTable) and is dropped (false).
+	/// </summary>
+	private static bool ConvertTypedef(ref string line, List<string> lines, int i, bool isBlockHeader)
+	{
+		if (_g2091._g2092(line))
+			return true;
+		if (!isBlockHeader)
+			return false;
+		foreach (string keyword in new[] { _g869._g876, _g869._g912, "union", _g869._g883 })
+		{
+			if (_g1707._g1749(line, keyword, 0, true) > -1)
+			{
+				TypedefConverter.ConvertTypedefDeclaration(ref line, lines, i, keyword);
+				return true;
+			}
+		}
+		return true;
+	}
+
+	private static void ConvertTypeHeader(ref string line, _g506 lineType, int i, Stack<string> access, string templateText, List<string> templateParameters)
+	{
+		_g507._g552(line, lineType, out bool isClass, out _, out string keyword, out string typeName);
+		ClassDeclarationConverter.RemoveTypeModifiers(ref line);
+		var parents = new List<_g339>();
+		ClassDeclarationConverter.ConvertBaseTypes(ref line, !isClass, parents, out _);
+		if (keyword != _g869._g876)
+			line = _g1707._g1742(line, keyword + " ", _g869._g876 + " ", true, true);
+		bool nested = _g2632._g2633._g1515 > 0;
+		ClassDeclarationConverter.ConvertClassHeader(ref line, typeName, i, _g869._g876, nested, access.Count > 0 ? access.Peek() : "", _g2632._g2633._g1544);
+		line = line.TrimEnd() + templateText;
+		string extends = "", implements = "";
+		foreach (_g339 parent in parents)
+		{
+			if (!parent.IsInterface && extends.Length == 0)
+				extends = " extends " + parent.Name + parent.TypeArguments;
+			else
+			{
+				if (!parent.IsInterface)
+					_g1308._g1330(_g346.MultipleInheritance);
+				implements += (implements.Length == 0 ? " implements " : ", ") + parent.Name + parent.TypeArguments;
+			}
+		}
+		line += extends + implements;
+		_g2632._g2633._g1545(typeName, templateParameters, _g185.ClassType, false, false, parents);
+		access.Push(isClass ? _g869._g904 : _g869._g906);
+	}
+
+	private static void ConvertField(ref string line, Stack<string> access)
+	{
+		line = _g1707._g1742(line, _g869._g877 + " ", _g869._g887 + " ", true, true);
+		AddModifiers(ref line, access);
+		ConvertReferences(ref line);
+	}
+
+	/// <summary>
+	/// Fields and methods get their access (inside a type) or become public static members of
+	/// Globals (outside every type).
+	/// </summary>
+	private static void AddModifiers(ref string line, Stack<string> access)
+	{
+		if (_g2632._g2633._g1515 > 0)
+			line = _g1707._g1718(line) + access.Peek() + " " + line.TrimStart();
+		else if (_g1707._g1749(line, _g869._g328, 0, true) == -1)
+			line = _g1707._g1718(line) + _g869._g906 + " " + _g869._g328 + " " + line.TrimStart();
+	}
+
+	/// <summary>
+	/// Converts a method header. A declaration whose implementation follows outside the class takes
+	/// that implementation's place (line becomes "ignore" and the moved header is read next); an
+	/// implementation whose class is not in this code is marked as orphaned for the final pass.
+	/// Returns false when the line is dropped.
+	/// </summary>
+	private static bool ConvertMethodHeader(ref string line, ref _g506 lineType, List<string> lines, int i, Stack<string> access, string templateText)
+	{
+		_g187._g206(ref line, ref lineType, lines, i);
+		_g187._g209(lines, i);
+		line = _g165._g176(lines[i]);
+		string name = _g507._g560(line);
+		string className = _g2632._g2633._g1523();
+		bool isDeclaration = lineType == _g506.StandardMethodHeaderDeclaration || lineType == _g506.ConstructorMethodHeaderDeclaration || lineType == _g506.APIDeclaration;
+		if (isDeclaration && className.Length > 0 && MoveImplementation(lines, i, className, name))
+		{
+			line = "ignore";
+			return false;
+		}
+		if (_g187.IsDefaultedOrDeleted(line))
+		{
+			_g1308._g1330(line.Contains("delete") ? _g346.NoEquivalentToEqualsDelete : _g346.NoEquivalentToEqualsDefault);
+			line = _g165._g167 + line;
+			return true;
+		}
+		string initializers = "";
+		if (lineType == _g506.ConstructorMethodHeader)
+			_g187._g190(ref line, lineType, true, lines, ref i, out initializers, null, className, _g2632._g2633._g1525, "", out _, out _, out _, null, out _, null);
+		if (initializers.Length > 0)
+		{
+			line = line.Substring(0, _g187.IndexOfTopLevel(line, ':', _g187.MatchingClose(line, line.IndexOf('('), '(', ')') + 1)).TrimEnd();
+			InsertInitializers(lines, i, initializers);
+		}
+		string qualifier = "";
+		int scope = line.LastIndexOf("::", line.IndexOf('('));
+		if (scope > -1)
+		{
+			qualifier = _g1010._g1017(line, scope - 1);
+			line = _g1707._g1742(line, qualifier + "::", qualifier + ".", true, true);
+		}
+		if (name.StartsWith('~'))
+		{
+			if (isDeclaration)
+				return false;
+			line = _g1707._g1718(line) + _g869._g924 + " close()";
+		}
+		if (_g507._g514(line))
+		{
+			line = line.Substring(0, line.LastIndexOf('=')).TrimEnd() + ";";
+			line = _g1707._g1718(line) + "abstract " + line.TrimStart();
+			lineType = _g506.StandardMethodHeaderDeclaration;
+		}
+		if (qualifier.Length == 0)
+			AddModifiers(ref line, access);
+		if (templateText.Length > 0)
+			line = _g1707._g1718(line) + (_g1707._g1723(line, 0, access.Count > 0 ? access.Peek() : _g869._g906, true, true) ? "" : "") + templateText + " " + line.TrimStart();
+		ConvertReferences(ref line);
+		if (qualifier.Length > 0)
+			line += " " + _g165._g167 + OrphanedMethods.OrphanedImplementationMarker + (name.StartsWith('~') ? "~" + qualifier : name) + (_g2632._g2633._g1525.Length > 0 ? ":" + _g2632._g2633._g1525 : "");
+		return true;
+	}
+
+	/// <summary>
+	/// Finds "Class::name(" heading a body further down and moves it, with its body, to index i in
+	/// place of the declaration.
+	/// </summary>
+	private static bool MoveImplementation(List<string> lines, int i, string className, string name)
+	{
+		string qualified = className + "::" + name + "(";
+		for (int d = i + 1; d < lines.Count; d++)
+		{
+			if (lines[d].Replace(" (", "(").Contains(qualified) && _g817._g822(lines[d], lines, d))
+			{
+				_g187._g209(lines, d);
+				var moved = new List<string>();
+				int depth = 0;
+				for (int m = d; m < lines.Count; m++)
+				{
+					moved.Add(lines[m]);
+					lines[m] = "ignore";
+					string t = lines[m] == "ignore" ? moved[moved.Count - 1].Trim() : "";
+					depth += t.StartsWith('{') ? 1 : t.StartsWith('}') ? -1 : 0;
+					if (depth == 0 && m > d && t.StartsWith('}'))
+						break;
+				}
+				string indent = _g1707._g1718(lines[i]);
+				moved[0] = indent + moved[0].Trim().Replace(className + "::" + name, name);
+				lines[i] = "ignore";
+				for (int m = 0; m < moved.Count; m++)
+					lines.Insert(i + 1 + m, m == 0 ? moved[m] : indent + moved[m].TrimStart());
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// A constructor's member initializer list becomes the first statements of its body: "super(...)"
+	/// for a base type, "this.member = value;" for a member.
+	/// </summary>
+	private static void InsertInitializers(List<string> lines, int i, string initializers)
+	{
+		int brace = i + 1;
+		while (brace < lines.Count && !lines[brace].Trim().StartsWith('{'))
+			brace++;
+		string indent = _g1707._g1718(lines[brace]) + _g2254._g2269;
+		List<string> items = _g1707._g1743(initializers, ',');
+		for (int k = items.Count - 1; k >= 0; k--)
+		{
+			string item = items[k].Trim();
+			int open = item.IndexOfAny(new[] { '(', '{' });
+			string member = item.Substring(0, open).Trim();
+			string value = item.Substring(open + 1, item.Length - open - 2).Trim();
+			bool isBase = _g2632._g2633.CurrentBaseTypes.Any(b => b.Name == member || b.SourceName == member);
+			lines.Insert(brace + 1, indent + (isBase ? "super(" + value + ");" : "this." + member + " = " + value + ";"));
+		}
+	}
+}
