@@ -9,7 +9,11 @@ using CPlusToJavaLogic;
 /// </summary>
 internal static partial class CodeConverter
 {
-	public static string Convert(string code, bool isGlobalsCode, bool isStubCode, bool declarationOnly, bool hasDirectives, string fileName, SymbolTable symbols, MacroTable macros)
+	/// <summary>
+	/// The program passes false for both unnamed switches (second and third parameters); they are
+	/// not read.
+	/// </summary>
+	public static string Convert(string code, bool switch1, bool switch2, bool declarationOnly, bool hasDirectives, string fileName, SymbolTable symbols, MacroTable macros)
 	{
 		List<string> lines = _g1707._g1722(code);
 		_g367.PreprocessLines(lines);
@@ -26,7 +30,7 @@ internal static partial class CodeConverter
 		Stack<string> access = new Stack<string>();
 		var enumVisitor = new BaseStructUnionClassToJavaInterfaceVisitor();
 		var helpers = new ConversionHelpersClasses();
-		StringBuilder enumBody = null;
+		string enumBody = null;
 		string templateText = "", package = "", typeKeyword = "";
 		List<string> templateParameters = null;
 		bool commentedPart = false;
@@ -72,7 +76,7 @@ internal static partial class CodeConverter
 				}
 				else if (closed == 'e')
 				{
-					enumVisitor.FinishEnum(enumBody.ToString(), output);
+					enumVisitor.FinishEnum(enumBody, target);
 					enumBody = null;
 					line = _g1707._g1718(line) + "}";
 				}
@@ -85,7 +89,8 @@ internal static partial class CodeConverter
 			}
 			else if (enumBody != null)
 			{
-				enumVisitor.ProcessEnumBodyLine(line, helpers, lines, i, enumBody, "", ref comment, out bool handled);
+				enumVisitor.ProcessEnumBodyLine(line, helpers, lines, i, target, "", ref comment, out bool handled);
+				enumBody = enumBody.Length == 0 && handled ? line : enumBody;
 				keep = !handled;
 			}
 			else if (inMethod)
@@ -123,7 +128,7 @@ internal static partial class CodeConverter
 				case _g506.EnumHeader:
 					string originComment = "";
 					enumVisitor.ProcessEnumHeader(ref line, helpers, new Stack<string>(), ref originComment);
-					enumBody = new StringBuilder();
+					enumBody = "";
 					pendingBrace = 'e';
 					break;
 				case _g506.ClassHeader:
@@ -151,13 +156,13 @@ internal static partial class CodeConverter
 					if (lineType == _g506.StandardMethodHeader || lineType == _g506.ConstructorMethodHeader || lineType == _g506.DeclspecProperty)
 					{
 						pendingBrace = 'm';
-						if (keep && braces.Count(b => b == 't') == 0 && !isStubCode)
+						if (keep && braces.Count(b => b == 't') == 0)
 							GlobalMembers.GetMainNamespaceCode(ref target);
 					}
 					break;
 				case _g506.FieldDeclaration:
 					ConvertField(ref line, access);
-					if (braces.Count(b => b == 't') == 0 && !isGlobalsCode)
+					if (braces.Count(b => b == 't') == 0)
 					{
 						StringBuilder globals = null;
 						GlobalMembers.GetMainNamespaceCode(ref globals);
@@ -185,6 +190,8 @@ internal static partial class CodeConverter
 	/// The renamings that apply to any code line: members known to the registries, globals reached
 	/// through Globals, shortened namespace references and renamed classes.
 	/// </summary>
+	private static string currentMember = "";
+
 	private static void ConvertReferences(ref string line)
 	{
 		string className = ConversionContext.Instance.CurrentTypeName;
@@ -192,8 +199,7 @@ internal static partial class CodeConverter
 		_g2654._g2633.ConvertMethodReferences(ref line, className, false, null, ref insertionIndex, false, false);
 		_g2654._g2633.ConvertFieldReferences(ref line, className, false, null, null, ref insertionIndex, false, false, ConversionState.Instance);
 		_g2654._g2633.ConvertGlobalFunctionReferences(ref line, null, ref insertionIndex, false, false);
-		if (className.Length > 0)
-			GlobalMembers.ApplyReplacements(ref line, className);
+		GlobalMembers.ApplyReplacements(ref line, currentMember);
 		NamespaceUsings.ShortenReferences(ref line);
 		TypeConversion.UseRenamedClasses(ref line, ConversionContext.Instance.CurrentNamespace, className);
 		_g367.GenericConversions(ref line, false);
@@ -244,10 +250,10 @@ internal static partial class CodeConverter
 
 	private static void ConvertTypeHeader(ref string line, _g506 lineType, int i, Stack<string> access, string templateText, List<string> templateParameters)
 	{
-		_g507._g552(line, lineType, out bool isClass, out _, out string keyword, out string typeName);
+		_g507._g552(line, lineType, out _, out _, out string keyword, out string typeName);
 		ClassDeclarationConverter.RemoveTypeModifiers(ref line);
 		var parents = new List<_g339>();
-		ClassDeclarationConverter.ConvertBaseTypes(ref line, !isClass, parents, out _);
+		ClassDeclarationConverter.ConvertBaseTypes(ref line, lineType != _g506.ClassHeader, parents, out _);
 		if (keyword != _g869._g876)
 			line = _g1707._g1742(line, keyword + " ", _g869._g876 + " ", true, true);
 		bool nested = _g2632._g2633._g1515 > 0;
@@ -267,7 +273,7 @@ internal static partial class CodeConverter
 		}
 		line += extends + implements;
 		_g2632._g2633._g1545(typeName, templateParameters, _g185.ClassType, false, false, parents);
-		access.Push(isClass ? _g869._g904 : _g869._g906);
+		access.Push(lineType == _g506.ClassHeader ? _g869._g904 : _g869._g906);
 	}
 
 	private static void ConvertField(ref string line, Stack<string> access)
@@ -301,6 +307,7 @@ internal static partial class CodeConverter
 		_g187._g209(lines, i);
 		line = _g165._g176(lines[i]);
 		string name = _g507._g560(line);
+		currentMember = name;
 		string className = _g2632._g2633._g1523();
 		bool isDeclaration = lineType == _g506.StandardMethodHeaderDeclaration || lineType == _g506.ConstructorMethodHeaderDeclaration || lineType == _g506.APIDeclaration;
 		if (isDeclaration && className.Length > 0 && MoveImplementation(lines, i, className, name))
@@ -324,11 +331,18 @@ internal static partial class CodeConverter
 		}
 		string qualifier = "";
 		int scope = line.LastIndexOf("::", line.IndexOf('('));
-		if (scope > -1)
+		if (scope > -1 && _g507._g521(line, _g2632._g2633._g1515))
 		{
 			qualifier = _g1010._g1017(line, scope - 1);
 			line = _g1707._g1742(line, qualifier + "::", qualifier + ".", true, true);
 		}
+		string returnType = "";
+		_g187._g193(ref line, lineType, true, lines, i, className, out _, ref returnType, out bool constMethod, false, out bool isOverride, out _, out _);
+		if (constMethod)
+			line = line.Remove(line.LastIndexOf(" " + _g869._g877), _g869._g877.Length + 1);
+		// The final pass turns an "override" modifier into an @Override line.
+		if (isOverride && _g1707._g1749(line, _g869._g902, line.LastIndexOf(')'), true) > -1)
+			line = _g1707._g1718(line) + _g869._g902 + " " + _g1707._g1742(line, " " + _g869._g902, "", true, true).TrimStart();
 		if (name.StartsWith('~'))
 		{
 			if (isDeclaration)

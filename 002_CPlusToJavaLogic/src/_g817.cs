@@ -23,8 +23,8 @@ public static class _g817
 	public static bool _g822(string line, IReadOnlyList<string> lines, int lineIndex) =>
 		StatementSearch.IsFollowedByOpeningBrace(line, lines as List<string> ?? new List<string>(lines), lineIndex, out _);
 
-	/// <summary>The index of the next line at or after start that holds code, or -1.</summary>
-	public static int _g823(IReadOnlyList<string> lines, int start) => CodeParsing.NextCodeLineIndex(lines, start, true);
+	/// <summary>The index of the line that closes the block opened at or after start, or -1.</summary>
+	public static int _g823(IReadOnlyList<string> lines, int start) => StatementSearch.FindClosingBrace(lines as List<string> ?? new List<string>(lines), start);
 
 	/// <summary>
 	/// Moves the body of the function whose header is at lineIndex into body: the lines from its
