@@ -31,7 +31,7 @@ internal static partial class CodeConverter
 		var enumVisitor = new BaseStructUnionClassToJavaInterfaceVisitor();
 		var helpers = new ConversionHelpersClasses();
 		string enumBody = null;
-		string templateText = "", package = "", typeKeyword = "";
+		string templateText = "", package = "";
 		List<string> templateParameters = null;
 		bool commentedPart = false;
 
@@ -104,6 +104,11 @@ internal static partial class CodeConverter
 				_g507._g591(line, out templateText, out templateParameters, out _);
 				keep = false;
 			}
+			else if (_g507._g540(line))
+			{
+				ClassDeclarationConverter.ConvertForwardDeclaration(ref line, lines, i, "", out bool moved);
+				keep = !moved;
+			}
 			else if (_g507._g571(line, out string accessLabel))
 			{
 				access.Pop();
@@ -156,7 +161,7 @@ internal static partial class CodeConverter
 					if (lineType == _g506.StandardMethodHeader || lineType == _g506.ConstructorMethodHeader || lineType == _g506.DeclspecProperty)
 					{
 						pendingBrace = 'm';
-						if (keep && braces.Count(b => b == 't') == 0)
+						if (keep && braces.Count(b => b == 't') == 0 && !line.Contains(OrphanedMethods.OrphanedImplementationMarker))
 							GlobalMembers.GetMainNamespaceCode(ref target);
 					}
 					break;
@@ -186,12 +191,13 @@ internal static partial class CodeConverter
 		return output.ToString();
 	}
 
+	/// <summary>The method being converted: globals are not qualified inside their own definition.</summary>
+	private static string currentMember = "";
+
 	/// <summary>
 	/// The renamings that apply to any code line: members known to the registries, globals reached
 	/// through Globals, shortened namespace references and renamed classes.
 	/// </summary>
-	private static string currentMember = "";
-
 	private static void ConvertReferences(ref string line)
 	{
 		string className = ConversionContext.Instance.CurrentTypeName;
@@ -305,7 +311,8 @@ internal static partial class CodeConverter
 	{
 		_g187._g206(ref line, ref lineType, lines, i);
 		_g187._g209(lines, i);
-		line = _g165._g176(lines[i]);
+		line = lines[i];
+		_g165._g174(ref line, out _);
 		string name = _g507._g560(line);
 		currentMember = name;
 		string className = _g2632._g2633._g1523();

@@ -85,14 +85,8 @@ public static class CommentWriter
         comment = text.ToString().TrimEnd();
     }
 
-    /// <summary>
-    /// The line without its comments (see <see cref="_g174"/>).
-    /// </summary>
-    public static string _g176(string line)
-    {
-        _g174(ref line, out _);
-        return line;
-    }
+    /// <summary>The line commented out (see <see cref="CommentOut"/>).</summary>
+    public static string _g176(string line) => CommentOut(line);
 
     public static void RemoveTrailingComment(ref string line, out string comment) => _g174(ref line, out comment);
     public static void StripComment(ref string line, out string comment) => _g174(ref line, out comment);
