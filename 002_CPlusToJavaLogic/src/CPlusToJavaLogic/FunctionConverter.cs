@@ -1240,7 +1240,7 @@ using System.Collections.Generic;
         /// Converts C++ asserts into the target language's asserts.
         /// </summary>
         /// <returns>Whether converted.</returns>
-        private static bool AssertConversions(ref string mainText)
+        internal static bool AssertConversions(ref string mainText)
         {
             //Replaces asserts:
             if (ProgramConstants.ToVB || ProgramConstants.ToJava)
