@@ -259,12 +259,12 @@ internal static partial class CodeConverter
 	{
 		_g507._g552(line, lineType, out _, out _, out string keyword, out string typeName);
 		ClassDeclarationConverter.RemoveTypeModifiers(ref line);
-		var parents = new List<_g339>();
-		ClassDeclarationConverter.ConvertBaseTypes(ref line, lineType != _g506.ClassHeader, parents, out _);
 		if (keyword != _g869._g876)
 			line = _g1707._g1742(line, keyword + " ", _g869._g876 + " ", true, true);
 		bool nested = _g2632._g2633._g1515 > 0;
 		ClassDeclarationConverter.ConvertClassHeader(ref line, typeName, i, _g869._g876, nested, access.Count > 0 ? access.Peek() : "", _g2632._g2633._g1544);
+		var parents = new List<_g339>();
+		ClassDeclarationConverter.ConvertBaseTypes(ref line, lineType != _g506.ClassHeader, parents, out _);
 		line = line.TrimEnd() + templateText;
 		string extends = "", implements = "";
 		foreach (_g339 parent in parents)
