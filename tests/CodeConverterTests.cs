@@ -94,4 +94,124 @@ namespace geo
         Assert.DoesNotContain(file, l => l.Contains("Shape::"));
         Assert.Equal(new[] { "package geo;", "public class Globals", "{", "public static int total = 0;", "public static int twice(int a)", "{", "return a * 2;", "}", "}" }, globals);
     }
+
+    /// <summary>The message comments queued by the last conversion.</summary>
+    private static string Messages()
+    {
+        var output = new StringBuilder();
+        MessageLogger._g1323(output);
+        return output.ToString().Trim();
+    }
+
+    [Theory]
+    [InlineData("class A<int>", "public class A", "// TODO TASK: C++ template specialization is removed, since Java generics cannot be specialized:")]
+    [InlineData("class A : public std::enable_shared_from_this<A>", "public class A", "")]
+    [InlineData("class A : public B, public std::enable_shared_from_this<A>", "public class A : public B", "")]
+    public void ClassHeaders(string header, string expected, string message)
+    {
+        Messages();
+        ClassDeclarationConverter.ConvertClassHeader(ref header, "A", 0, "class", false, "", false);
+        Assert.Equal(expected, header);
+        Assert.Equal(message, Messages());
+    }
+
+    [Theory]
+    [InlineData("class A : private B", false, "PrivateInheritance", "// WARNING: Java has no concept of private inheritance:")]
+    [InlineData("class A : protected B", false, "ProtectedInheritance", "// WARNING: Java has no concept of protected inheritance:")]
+    [InlineData("class A : B", false, "PrivateInheritance", "")]
+    [InlineData("class A : B", true, "PublicInheritance", "")]
+    public void BaseTypes(string header, bool defaultIsPublic, string inheritance, string message)
+    {
+        Messages();
+        var parents = new List<BaseTypeReference>();
+        ClassDeclarationConverter.ConvertBaseTypes(ref header, defaultIsPublic, parents, out var result);
+        Assert.Equal(("class A", inheritance, "B"), (header, result.ToString(), parents.Single().Name));
+        Assert.Equal(message, Messages());
+    }
+
+    [Theory]
+    [InlineData("A, B", "A,|B;")]
+    [InlineData("A = 5, B", "A(5),|B(6);|private int intValue;")]
+    [InlineData("A,|B = 3", "A(0),|B(3);|private int intValue;")]
+    [InlineData("A = 0x10,|B", "A(0x10),|B(17);|private int intValue;")]
+    public void EnumBodies(string body, string expected)
+    {
+        var visitor = new BaseStructUnionClassToJavaInterfaceVisitor();
+        var helpers = new ConversionHelpersClasses();
+        string header = "enum E", origin = "";
+        visitor.ProcessEnumHeader(ref header, helpers, new Stack<string>(), ref origin);
+        var lines = new List<string> { header, "{" };
+        lines.AddRange(body.Split('|'));
+        lines.Add("};");
+        var output = new StringBuilder();
+        for (int i = 2; i < lines.Count - 1; i++)
+        {
+            string comment = "";
+            visitor.ProcessEnumBodyLine(lines[i], helpers, lines, i, output, "", ref comment, out _);
+        }
+        visitor.FinishEnum(lines[2], output);
+        Assert.Equal("public enum E", header);
+        Assert.Equal(expected.Split('|'), Lines(output.ToString()).Take(expected.Split('|').Length));
+    }
+
+    [Theory]
+    [InlineData("typedef struct", "struct", "struct Pair")]
+    [InlineData("typedef enum Tag", "enum", "enum Tag")]
+    public void TypedefBlocks(string header, string keyword, string expected)
+    {
+        var lines = new List<string> { header, "{", "int a;", "}", "Pair;" };
+        TypedefConverter.ConvertTypedefDeclaration(ref header, lines, 0, keyword);
+        Assert.Equal((expected, "};", "ignore"), (header, lines[3], lines[4]));
+    }
+
+    [Theory]
+    [InlineData("#ifndef X_H|#define X_H|#endif|int a;", true, "#ifndef X_H|ignore|ignore|int a;")]
+    [InlineData("#ifndef X_H|#define X_H|int a;|#endif", false, "#ifndef X_H|#define X_H|int a;|#endif")]
+    [InlineData("#if !defined(X_H)|#define X_H 1|#endif", true, "#if !defined(X_H)|#define X_H 1|ignore")]
+    public void IncludeGuards(string text, bool removed, string expected)
+    {
+        var lines = text.Split('|').ToList();
+        bool commentedPart = false;
+        Assert.Equal(removed, _g367.IfndefDefineGuard(lines[0], lines, 0, ref commentedPart));
+        Assert.True(commentedPart);
+        Assert.Equal(expected, string.Join("|", lines));
+    }
+
+    [Theory]
+    [InlineData("x = TRUE OR FALSE;", "x = true | false;")]
+    [InlineData("p = NULL; f(NULL(1));", "p = null; f(NULL(1));")]
+    [InlineData("@assert(x > 0);", "assert x > 0;")]
+    [InlineData("@assert(x, y);", "@assert(x, y);")]
+    public void GenericConversionsAndAsserts(string text, string expected)
+    {
+        TestApp.ClearSettings();
+        _g367.GenericConversions(ref text, false);
+        _g367.AssertConversions(ref text);
+        Assert.Equal(expected, text);
+    }
+
+    [Theory]
+    [InlineData("x = helper(1);", "run", "x = app.Globals.helper(1);")]
+    [InlineData("x = app::helper(1);", "run", "x = app.Globals.helper(1);")]
+    [InlineData("helper(1, 2);", "run", "helper(1, 2);")]
+    [InlineData("x = helper(1);", "helper", "x = helper(1);")]
+    public void GlobalsReachedThroughGlobals(string text, string member, string expected)
+    {
+        GlobalMembers.Reset();
+        GlobalMembers.AddReplacement("helper", "app", true, 1, 1);
+        GlobalMembers.ApplyReplacements(ref text, member);
+        Assert.Equal(expected, text);
+    }
+
+    [Theory]
+    [InlineData("b::T x = b::T();", "a::b::T x = a::b::T();")]
+    [InlineData("b::U z;", "b::U z;")]
+    public void PartialNamespaceReferences(string text, string expected)
+    {
+        NamespaceUsings.Reset();
+        NamespaceUsings.AddType("a.b", "T");
+        NamespaceUsings.AddUsing("a");
+        NamespaceUsings.ShortenReferences(ref text);
+        Assert.Equal(expected, text);
+    }
 }

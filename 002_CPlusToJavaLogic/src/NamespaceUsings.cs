@@ -176,6 +176,7 @@ internal static class NamespaceUsings
                     {
                         code = _g1675._g1680(code, instance, subNamespace.Replace(".", "::").Length,
                             fullNamespace.Replace(".", "::"));
+                        instance += fullNamespace.Replace(".", "::").Length - subNamespace.Replace(".", "::").Length;
                     }
                 }
             }
