@@ -95,6 +95,19 @@ namespace geo
         Assert.Equal(new[] { "package geo;", "public class Globals", "{", "public static int total = 0;", "public static int twice(int a)", "{", "return a * 2;", "}", "}" }, globals);
     }
 
+    [Theory]
+    [InlineData("namespace Geo::Shapes\n{\nclass A\n{\n};\n}", "", "package geo.shapes;")]
+    [InlineData("namespace Geo\n{\nnamespace Shapes\n{\nclass A\n{\n};\n}\n}", "", "package geo.shapes;")]
+    [InlineData("class A\n{\n};", "my.pkg", "package my.pkg;")]
+    [InlineData("class A\n{\n};", "", "public class A")]
+    public void NamespacesAsPackages(string source, string packageIfNoNamespace, string firstLine)
+    {
+        TestApp.ClearSettings();
+        Options.PackageAndFileOptions.PackageNameIfNoNamespaces = packageIfNoNamespace;
+        Assert.Equal(firstLine, ConvertAsProgram(source).File[0]);
+        TestApp.ClearSettings();
+    }
+
     /// <summary>The message comments queued by the last conversion.</summary>
     private static string Messages()
     {

@@ -20,6 +20,8 @@ internal static partial class CodeConverter
 		_g367.ConvertMultilineComments(lines);
 		ConversionContext context = ConversionContext.Instance;
 		_g2632._g2633._g1541(true);
+		SetPackage(context);
+		SetCurrentType(context);
 		StringBuilder output = new StringBuilder();
 		StringBuilder target = output;
 		// One entry per open brace: 'n' namespace, 't' type, 'e' enum, 'm' method body, 'b' block.
@@ -66,7 +68,10 @@ internal static partial class CodeConverter
 				char closed = braces.Count > 0 ? braces.Pop() : 'b';
 				keep = closed != 'n';
 				if (closed == 'n')
+				{
 					_g2632._g2633._g1521();
+					SetPackage(context);
+				}
 				else if (closed == 't')
 				{
 					_g2632._g2633._g1518();
@@ -124,12 +129,20 @@ internal static partial class CodeConverter
 					continue;
 				}
 				_g506 lineType = _g507._g511(line, isBlockHeader, _g2632._g2633._g1523(), lines, i, braces.Count > 0 && braces.Peek() == 't', "");
+				// The package line comes with the first declaration of a namespace, so nested
+				// namespaces give one package.
+				if (lineType != _g506.NamespaceStatement && context.PackageName != package && context.PackageName.Length > 0)
+				{
+					package = context.PackageName;
+					output.Append((output.Length > 0 ? "\r\n" : "") + "package " + package + ";");
+				}
 				switch (lineType)
 				{
 				case _g506.NamespaceStatement:
 					_g2632._g2633._g1520(_g507._g526(line));
 					pendingBrace = 'n';
-					keep = SetPackage(ref line, ref package, context);
+					SetPackage(context);
+					keep = false;
 					break;
 				case _g506.EnumHeader:
 					string originComment = "";
@@ -189,6 +202,10 @@ internal static partial class CodeConverter
 			if (keep)
 				target.Append((target.Length > 0 ? "\r\n" : "") + line + (comment.Length > 0 ? " " + _g165._g167 + comment : ""));
 		}
+		// Code outside every namespace goes into the package named in the Package and File Options.
+		string defaultPackage = Options.PackageAndFileOptions.PackageNameIfNoNamespaces;
+		if (package.Length == 0 && defaultPackage.Length > 0)
+			output.Insert(0, "package " + defaultPackage + ";\r\n\r\n");
 		return output.ToString();
 	}
 
@@ -206,6 +223,7 @@ internal static partial class CodeConverter
 		_g2654._g2633.ConvertMethodReferences(ref line, className, false, null, ref insertionIndex, false, false);
 		_g2654._g2633.ConvertFieldReferences(ref line, className, false, null, null, ref insertionIndex, false, false, ConversionState.Instance);
 		_g2654._g2633.ConvertGlobalFunctionReferences(ref line, null, ref insertionIndex, false, false);
+		_g2654._g2633.ConvertConstructorCalls(ref line, _g2632._g2633.CurrentBaseTypes, null, null, ref insertionIndex, false, ConversionState.Instance);
 		GlobalMembers.ApplyReplacements(ref line, currentMember);
 		NamespaceUsings.ShortenReferences(ref line);
 		TypeConversion.UseRenamedClasses(ref line, ConversionContext.Instance.CurrentNamespace, className);
@@ -213,18 +231,10 @@ internal static partial class CodeConverter
 		line = _g1707._g1742(line, "::", ".", true, true);
 	}
 
-	private static bool SetPackage(ref string line, ref string package, ConversionContext context)
+	private static void SetPackage(ConversionContext context)
 	{
-		string name = _g2632._g2633._g1525;
-		if (Options._g1151._g1169)
-			name = name.ToLowerInvariant();
 		context.CurrentNamespace = _g2632._g2633._g1525;
-		context.PackageName = name;
-		if (name == package || name.Length == 0)
-			return false;
-		package = name;
-		line = "package " + name + ";";
-		return true;
+		context.PackageName = Options._g1151._g1169 ? context.CurrentNamespace.ToLowerInvariant() : context.CurrentNamespace;
 	}
 
 	private static void SetCurrentType(ConversionContext context)
