@@ -124,11 +124,15 @@ internal static partial class CodeConverter
 			else
 			{
 				bool isBlockHeader = _g817._g822(line, lines, i);
-				if (_g1707._g1723(line, 0, "typedef ", true, true) && !ConvertTypedef(ref line, lines, i, isBlockHeader))
-				{
+				bool isTypedef = _g1707._g1723(line, 0, "typedef ", true, true);
+				// A typedef other than of a block or a function type was applied by the preprocessing
+				// (SymbolTable), so its line is dropped.
+				if (isTypedef && !isBlockHeader && !_g2091._g2092(line))
 					continue;
-				}
-				_g506 lineType = _g507._g511(line, isBlockHeader, _g2632._g2633._g1523(), lines, i, braces.Count > 0 && braces.Peek() == 't', "");
+				if (isTypedef)
+					ConvertTypedef(ref line, lines, i);
+				bool isFunctionPointer = !isBlockHeader && (isTypedef || _g507._g517(line));
+				_g506 lineType = isFunctionPointer ? _g506.FunctionPointer : _g507._g511(line, isBlockHeader, _g2632._g2633._g1523(), lines, i, braces.Count > 0 && braces.Peek() == 't', "");
 				// The package line comes with the first declaration of a namespace, so nested
 				// namespaces give one package.
 				if (lineType != _g506.NamespaceStatement && context.PackageName != package && context.PackageName.Length > 0)
@@ -175,13 +179,13 @@ internal static partial class CodeConverter
 					if (lineType == _g506.StandardMethodHeader || lineType == _g506.ConstructorMethodHeader || lineType == _g506.DeclspecProperty)
 					{
 						pendingBrace = 'm';
-						if (keep && braces.Count(b => b == 't') == 0 && !line.Contains(OrphanedMethods.OrphanedImplementationMarker))
+						if (keep && _g2632._g2633._g1515 == 0 && !line.Contains(OrphanedMethods.OrphanedImplementationMarker))
 							GlobalMembers.GetMainNamespaceCode(ref target);
 					}
 					break;
 				case _g506.FieldDeclaration:
 					ConvertField(ref line, access);
-					if (braces.Count(b => b == 't') == 0)
+					if (_g2632._g2633._g1515 == 0)
 					{
 						StringBuilder globals = null;
 						GlobalMembers.GetMainNamespaceCode(ref globals);
@@ -192,7 +196,7 @@ internal static partial class CodeConverter
 				case _g506.FunctionPointer:
 				case _g506.NamespaceAlias:
 				case _g506.AccessRedeclaration:
-					_g1308._g1330(_g346.LineCouldNotBeConverted);
+					_g1308._g1330(lineType == _g506.NamespaceAlias ? _g346.NoEquivalentToNamespaceAliases : _g346.LineCouldNotBeConverted);
 					line = _g165._g167 + line;
 					break;
 				}
@@ -243,26 +247,17 @@ internal static partial class CodeConverter
 		context.QualifiedClassName = _g2632._g2633._g1532;
 	}
 
-	/// <summary>
-	/// A typedef of a block type loses its keyword and gets its alias as the type name; a typedef of
-	/// a function type has no Java equivalent; any other typedef was already applied by the
-	/// preprocessing (SymbolTable) and is dropped (false).
-	/// </summary>
-	private static bool ConvertTypedef(ref string line, List<string> lines, int i, bool isBlockHeader)
+	/// <summary>A typedef of a block type loses its keyword and gets its alias as the type name.</summary>
+	private static void ConvertTypedef(ref string line, List<string> lines, int i)
 	{
-		if (_g2091._g2092(line))
-			return true;
-		if (!isBlockHeader)
-			return false;
 		foreach (string keyword in new[] { _g869._g876, _g869._g912, "union", _g869._g883 })
 		{
 			if (_g1707._g1749(line, keyword, 0, true) > -1)
 			{
 				TypedefConverter.ConvertTypedefDeclaration(ref line, lines, i, keyword);
-				return true;
+				return;
 			}
 		}
-		return true;
 	}
 
 	private static void ConvertTypeHeader(ref string line, _g506 lineType, int i, Stack<string> access, string templateText, List<string> templateParameters)
@@ -373,10 +368,10 @@ internal static partial class CodeConverter
 			line = _g1707._g1718(line) + "abstract " + line.TrimStart();
 			lineType = _g506.StandardMethodHeaderDeclaration;
 		}
+		if (templateText.Length > 0)
+			line = _g1707._g1718(line) + templateText + " " + line.TrimStart();
 		if (qualifier.Length == 0)
 			AddModifiers(ref line, access);
-		if (templateText.Length > 0)
-			line = _g1707._g1718(line) + (_g1707._g1723(line, 0, access.Count > 0 ? access.Peek() : _g869._g906, true, true) ? "" : "") + templateText + " " + line.TrimStart();
 		ConvertReferences(ref line);
 		if (qualifier.Length > 0)
 			line += " " + _g165._g167 + OrphanedMethods.OrphanedImplementationMarker + (name.StartsWith('~') ? "~" + qualifier : name) + (_g2632._g2633._g1525.Length > 0 ? ":" + _g2632._g2633._g1525 : "");
@@ -401,7 +396,7 @@ internal static partial class CodeConverter
 				{
 					moved.Add(lines[m]);
 					lines[m] = "ignore";
-					string t = lines[m] == "ignore" ? moved[moved.Count - 1].Trim() : "";
+					string t = moved[moved.Count - 1].Trim();
 					depth += t.StartsWith('{') ? 1 : t.StartsWith('}') ? -1 : 0;
 					if (depth == 0 && m > d && t.StartsWith('}'))
 						break;
