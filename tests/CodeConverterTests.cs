@@ -26,6 +26,7 @@ namespace geo
         virtual double area() const = 0;
     private:
         int id;
+        static int count;
     };
     class Circle : public Shape
     {
@@ -49,6 +50,7 @@ namespace geo
     Shape::~Shape()
     {
     }
+    int Shape::count = 0;
 }
 #endif
 ";
@@ -86,8 +88,8 @@ namespace geo
         Assert.Equal(new[] { "public class Point", "{", "public int x;", "}" }, file.SkipWhile(l => l != "public class Point").Take(4));
         // The implementations outside the class take the place of their declarations.
         Assert.Equal(new[] { "public abstract class Shape", "{", "public Shape(int id)", "{", "this.id = id;", "}",
-            "public void close()", "{", "}", "public abstract virtual double area();", "private int id;", "}" },
-            file.SkipWhile(l => l != "public abstract class Shape").Take(12));
+            "public void close()", "{", "}", "public abstract virtual double area();", "private int id;", "private static int count = 0;", "}" },
+            file.SkipWhile(l => l != "public abstract class Shape").Take(13));
         Assert.Contains("public override double area()", file);
         Assert.Contains("return geo.Globals.twice(1);", file);
         Assert.Contains("public class Box<T>", file);

@@ -184,7 +184,7 @@ internal static partial class CodeConverter
 					}
 					break;
 				case _g506.FieldDeclaration:
-					ConvertField(ref line, access);
+					ConvertField(ref line, lines, i, access);
 					if (_g2632._g2633._g1515 == 0)
 					{
 						StringBuilder globals = null;
@@ -288,8 +288,25 @@ internal static partial class CodeConverter
 		access.Push(lineType == _g506.ClassHeader ? _g869._g904 : _g869._g906);
 	}
 
-	private static void ConvertField(ref string line, Stack<string> access)
+	/// <summary>
+	/// A static field takes the initializer of its definition outside the class ("int A::n = 1;"),
+	/// whose line is dropped.
+	/// </summary>
+	private static void ConvertField(ref string line, List<string> lines, int i, Stack<string> access)
 	{
+		string name = _g1010._g1016(line.TrimEnd(';'));
+		for (int d = i + 1; d < lines.Count && _g2632._g2633._g1515 > 0 && _g1707._g1749(line, _g869._g328, 0, true) > -1; d++)
+		{
+			int definition = lines[d].IndexOf(_g2632._g2633._g1523() + "::" + name);
+			if (definition > -1 && lines[d].TrimEnd().EndsWith(';'))
+			{
+				int equals = lines[d].IndexOf('=', definition);
+				if (equals > -1)
+					line = line.TrimEnd().TrimEnd(';') + " =" + lines[d].Substring(equals + 1).TrimEnd();
+				lines[d] = "ignore";
+				break;
+			}
+		}
 		line = _g1707._g1742(line, _g869._g877 + " ", _g869._g887 + " ", true, true);
 		AddModifiers(ref line, access);
 		ConvertReferences(ref line);
