@@ -20,8 +20,6 @@ internal static partial class CodeConverter
 		_g367.ConvertMultilineComments(lines);
 		ConversionContext context = ConversionContext.Instance;
 		_g2632._g2633._g1541(true);
-		SetPackage(context);
-		SetCurrentType(context);
 		StringBuilder output = new StringBuilder();
 		StringBuilder target = output;
 		// One entry per open brace: 'n' namespace, 't' type, 'e' enum, 'm' method body, 'b' block.
@@ -68,16 +66,12 @@ internal static partial class CodeConverter
 				char closed = braces.Count > 0 ? braces.Pop() : 'b';
 				keep = closed != 'n';
 				if (closed == 'n')
-				{
 					_g2632._g2633._g1521();
-					SetPackage(context);
-				}
 				else if (closed == 't')
 				{
 					_g2632._g2633._g1518();
 					access.Pop();
 					line = _g1707._g1718(line) + "}";
-					SetCurrentType(context);
 				}
 				else if (closed == 'e')
 				{
@@ -135,9 +129,10 @@ internal static partial class CodeConverter
 				_g506 lineType = isFunctionPointer ? _g506.FunctionPointer : _g507._g511(line, isBlockHeader, _g2632._g2633._g1523(), lines, i, braces.Count > 0 && braces.Peek() == 't', "");
 				// The package line comes with the first declaration of a namespace, so nested
 				// namespaces give one package.
-				if (lineType != _g506.NamespaceStatement && context.PackageName != package && context.PackageName.Length > 0)
+				string packageName = Options._g1151._g1169 ? context.PackageName.ToLowerInvariant() : context.PackageName;
+				if (lineType != _g506.NamespaceStatement && packageName != package && packageName.Length > 0)
 				{
-					package = context.PackageName;
+					package = packageName;
 					output.Append((output.Length > 0 ? "\r\n" : "") + "package " + package + ";");
 				}
 				switch (lineType)
@@ -145,7 +140,6 @@ internal static partial class CodeConverter
 				case _g506.NamespaceStatement:
 					_g2632._g2633._g1520(_g507._g526(line));
 					pendingBrace = 'n';
-					SetPackage(context);
 					keep = false;
 					break;
 				case _g506.EnumHeader:
@@ -161,7 +155,6 @@ internal static partial class CodeConverter
 					templateText = "";
 					templateParameters = null;
 					pendingBrace = 't';
-					SetCurrentType(context);
 					break;
 				case _g506.StandardMethodHeader:
 				case _g506.ConstructorMethodHeader:
@@ -233,18 +226,6 @@ internal static partial class CodeConverter
 		TypeConversion.UseRenamedClasses(ref line, ConversionContext.Instance.CurrentNamespace, className);
 		_g367.GenericConversions(ref line, false);
 		line = _g1707._g1742(line, "::", ".", true, true);
-	}
-
-	private static void SetPackage(ConversionContext context)
-	{
-		context.CurrentNamespace = _g2632._g2633._g1525;
-		context.PackageName = Options._g1151._g1169 ? context.CurrentNamespace.ToLowerInvariant() : context.CurrentNamespace;
-	}
-
-	private static void SetCurrentType(ConversionContext context)
-	{
-		context.CurrentTypeName = _g2632._g2633._g1526;
-		context.QualifiedClassName = _g2632._g2633._g1532;
 	}
 
 	/// <summary>A typedef of a block type loses its keyword and gets its alias as the type name.</summary>
