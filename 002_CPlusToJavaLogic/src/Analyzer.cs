@@ -36,12 +36,10 @@ public static class Analyzer
     };
 
     /// <summary>
-    /// True when the code is a loose statement snippet rather than a full file. Only snippet
-    /// conversions ask, so the question also marks the input as a snippet.
+    /// True when the code is a loose statement snippet rather than a full file.
     /// </summary>
     public static bool IsDeclarationOnly(string code)
     {
-        ConversionInput.IsSnippet = true;
         return SourceInfoPass.IsStatementSnippet(code);
     }
 }

@@ -148,6 +148,21 @@ namespace Dorbevo
             txtFolderTarget.Focus();
         }
 
+        /// <summary>
+        /// Converts the snippet as one fragment, from a clean state, under the wait window whose
+        /// Cancel stops it; a cancelled run leaves the Java box as it was.
+        /// </summary>
+        private async void cmdConvertSnippet_Click(object sender, RoutedEventArgs e)
+        {
+            ConversionCache.Reset();
+            FileConversionState.Reset();
+            ConversionInput.IsSnippet = true;
+            SnippetConverter converter = new SnippetConverter(txtSnippetSource.Text ?? "", true, "", false);
+            await new winWait("Converting...", "", true, () => System.Threading.Tasks.Task.Run(converter.Convert)).ShowDialog(this);
+            if (!AppCore.IsCancelled)
+                txtSnippetTarget.Text = converter.Result;
+        }
+
         private async void cmdConvertFolder_Click(object sender, RoutedEventArgs e)
         {
             if (await FolderConverter.ConvertFolderAsync(txtFolderSource.Text?.Trim() ?? "", txtFolderTarget.Text?.Trim() ?? "", false))
