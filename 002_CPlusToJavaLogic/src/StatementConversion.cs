@@ -1,0 +1,254 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Converts one statement line of a function body. The variables the body declares (and the
+/// function's parameters) are kept with their types, so the expression converters know what
+/// each name is; the line then goes through the converters in the order their markers need:
+/// allocations and declarations, casts, C library calls, array initializers, the uses of each
+/// known variable, overloaded operators and lambdas.
+/// </summary>
+internal static class StatementConversion
+{
+	private static readonly Dictionary<string, VariableTypeInfo> variables = new Dictionary<string, VariableTypeInfo>();
+	private static readonly Dictionary<string, string> userTypeNames = new Dictionary<string, string>();
+	private static int headerIndex = -1;
+
+	private static readonly (string Symbol, OperatorKind Kind)[] binaryOperators = { ("==", OperatorKind.OpEquality), ("!=", OperatorKind.OpInequality), ("+", OperatorKind.OpAddition) };
+
+	public static void ConvertLine(ref string line, List<string> lines, int lineIndex)
+	{
+		string code = line.Trim();
+		if (code.Length == 0 || code.StartsWith("//") || code.StartsWith("#"))
+		{
+			return;
+		}
+		EnterFunction(lines, lineIndex);
+
+		ConvertDeclaration(ref line, lines, lineIndex);
+
+		CastConversion.ConvertDynamicCasts(ref line);
+		CastConversion.ConvertCasts(ref line);
+		CastConversion.ConvertFunctionStyleCasts(ref line);
+		CastConversion.RemoveRedundantEnumCasts(ref line);
+
+		CPlusHelperMethods.ProcessMemoryFunctions(ref line);
+		CPlusHelperMethods.ProcessStringCopyFunctions(ref line);
+		CPlusHelperMethods.Process_sprintf(ref line);
+		string callee = Identifiers.GetIdentifierAtStart(line.TrimStart(), 0);
+		if (callee == "scanf" || callee == "sscanf")
+		{
+			int index = lineIndex;
+			CPlusHelperMethods.ProcessScanfOrSscanf(ref line, callee, lines, ref index);
+		}
+		else if (!CPlusHelperMethods.ProcessGetsOrFgets(ref line, "gets"))
+		{
+			CPlusHelperMethods.ProcessGetline(ref line, "getline");
+		}
+		CPlusHelperMethods.ProcessMangleCandidateInvocations(ref line);
+		CPlusHelperMethods.ProcessUndefinedEnumeratedReplacementFunctionNames(ref line, false);
+		SizedArrays.ConvertInitializationListIfNeeded(ref line);
+
+		ConvertVariableUses(ref line);
+		ConvertLambdas(ref line, lines, lineIndex);
+	}
+
+	/// <summary>
+	/// When the line belongs to another function than the last one, forgets the old variables and
+	/// registers the parameters of the function whose body holds the line.
+	/// </summary>
+	private static void EnterFunction(List<string> lines, int lineIndex)
+	{
+		int depth = 0;
+		for (int i = lineIndex - 1; i > 0; i--)
+		{
+			depth += lines[i].Split('}').Length - lines[i].Split('{').Length;
+			if (depth < 0)
+			{
+				string header = lines[i].Trim() == "{" ? lines[i - 1] : lines[i];
+				if (!CPlusCodeAnalysis.IsControlStatement(header) && CPlusCodeAnalysis.IsMethodHeader(header, "", true, out _) && CPlusToJavaLogic.LambdaUtilities.hasLambda(header, 0, null, 0, out _) == -1)
+				{
+					if (i != headerIndex)
+					{
+						headerIndex = i;
+						variables.Clear();
+						CPlusCodeAnalysis.GetParameterTypes(header, out List<string> types, out List<string> names, out _);
+						for (int p = 0; p < types.Count && p < names.Count; p++)
+						{
+							AddVariable(names[p], types[p]);
+						}
+					}
+					return;
+				}
+				depth = 0;
+			}
+		}
+	}
+
+	private static VariableTypeInfo AddVariable(string name, string type)
+	{
+		string core = type.Replace("const ", "").Replace("static ", "").Replace("struct ", "").Trim();
+		bool isReference = core.EndsWith('&');
+		core = core.TrimEnd('&', ' ');
+		bool isPointer = core.EndsWith('*');
+		core = core.TrimEnd('*', ' ');
+		CodeParsing.SplitType(core, out string typeName, out string typeArguments, out string arraySuffix);
+		ClassType kind = ConversionContext.Current.GetClassType(typeName);
+		if (_g2654._g2633._g1795(typeName) != null)
+		{
+			kind = ClassType.ClassicUserDefinedType;
+			userTypeNames[name] = _g2654._g2633._g1795(typeName).QualifiedName;
+		}
+		else
+		{
+			userTypeNames.Remove(name);
+		}
+		VariableTypeInfo info = new VariableTypeInfo(typeName, isPointer, isReference, kind, isPointer && CPlusCodeAnalysis.IsCharPointerString(typeName), typeArguments, arraySuffix);
+		variables[name] = info;
+		return info;
+	}
+
+	/// <summary>
+	/// A local declaration gets its Java type: sized arrays and pointers used as arrays become
+	/// array types with their allocation, malloc becomes an array allocation, char arrays become
+	/// strings, and a constructor argument list becomes a new expression.
+	/// </summary>
+	private static void ConvertDeclaration(ref string line, List<string> lines, int lineIndex)
+	{
+		CodeParsing.Parse(line, true, true, out string name, out string type, out string value, out _, out _);
+		if (name.Length == 0 || type.Trim() == "return")
+		{
+			return;
+		}
+		string indent = ConversionHelperMethods._g1718(line);
+		bool constructed = ConversionHelperMethods._g1762(line, StringHelper.IndexOfWholeWord(line, name, 0, true) + name.Length) == '(';
+		string statement = type.Replace("const ", "").TrimEnd('&', ' ') + " " + name + (value.Length > 0 && !constructed ? " = " + value : "") + ";";
+		SizedArrays.MoveAllocationFromSizeInit(ref statement, out string allocation, out string emptyAllocation);
+		VariableTypeInfo info = AddVariable(name, allocation.Length > 0 ? type.Replace(allocation, emptyAllocation) : type);
+		CodeParsing.SplitType(type.Replace("const ", "").TrimEnd('&', '*', ' '), out string cppType, out _, out _);
+		string javaType = CollectionTypes.ToTargetName(info.TypeName);
+		string javaArguments = info.TypeArguments;
+		if (javaType.Length == 0)
+		{
+			javaType = info.TypeName;
+			TypeConversion.ConvertType(ref javaType);
+		}
+		if (javaArguments.Length > 0)
+		{
+			TypeConversion.ConvertType(ref javaArguments);
+		}
+		javaType += javaArguments;
+		int nameStart = statement.IndexOf(" " + name) + 1;
+		string arraySuffix = info.ArraySuffix;
+		if (info.IsPointer && SizedArrays.IsUsedAsArray(name, lines, lineIndex, cppType, line, false, out int rank))
+		{
+			arraySuffix = SizedArrays.BuildAllocation(System.Math.Max(rank, 1)) + "[]";
+		}
+		if (VariableConversionHelper.ConvertAllocationToArray(ref statement, name, cppType, nameStart) && arraySuffix.Length == 0)
+		{
+			arraySuffix = "[]";
+		}
+		if (arraySuffix != info.ArraySuffix)
+		{
+			info = new VariableTypeInfo(info.TypeName, false, false, info.Kind, false, info.TypeArguments, arraySuffix);
+			variables[name] = info;
+		}
+		statement = statement.Substring(nameStart);
+		if (allocation.Length > 0)
+		{
+			statement = statement.TrimEnd(';') + " = " + Keywords.New + " " + javaType + allocation + ";";
+			if (CPlusCodeAnalysis.IsCharArrayString(cppType))
+			{
+				int nameEnd = name.Length;
+				VariableConversionHelper.ConvertCharArrayToString(ref statement, ref nameStart, ref nameEnd);
+				AddVariable(name, "std::string");
+			}
+		}
+		else if (constructed && !info.IsPointer)
+		{
+			statement = statement.TrimEnd(';') + " = " + Keywords.New + " " + javaType + value + ";";
+		}
+		line = indent + (info.IsCharPointer || CPlusCodeAnalysis.IsCharArrayString(cppType) ? "String" : javaType + info.ArraySuffix) + " " + statement;
+	}
+
+	private static void ConvertVariableUses(ref string line)
+	{
+		List<string> names = new List<string>(variables.Keys);
+		foreach (string name in names)
+		{
+			int start = -1;
+			while ((start = StringHelper.IndexOfWholeWord(line, name, start + 1, true)) > -1)
+			{
+				int end = start + name.Length;
+				int position = start;
+				if (start > 0 && (StringHelper.PreviousNonWhitespaceChar(line, start - 1) == '.'))
+				{
+					continue;
+				}
+				VariableTypeInfo.ConvertVariable(variables[name], ref line, false, names, ref position, ref start, ref end, false);
+				if (userTypeNames.TryGetValue(name, out string typeName) && start > -1 && end <= line.Length)
+				{
+					ConvertOperator(ref line, name, typeName, start, end);
+				}
+				if (start < 0)
+				{
+					break;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// A binary operator after a variable whose class overloads it becomes a call of the
+	/// operator's method on the variable ("a + b" gives "a.add(b)").
+	/// </summary>
+	private static void ConvertOperator(ref string line, string name, string typeName, int start, int end)
+	{
+		string after = line.Substring(end).TrimStart();
+		foreach ((string symbol, OperatorKind kind) in binaryOperators)
+		{
+			if (after.StartsWith(symbol) && !after.StartsWith(symbol + "=") && !after.StartsWith("++"))
+			{
+				foreach (CPlusToJavaLogic.MethodDeclaration method in _g2654._g2633.GetMethods(typeName))
+				{
+					if (method._isOperator && method._name.Replace(" ", "") == "operator" + symbol)
+					{
+						new Symbol(kind).ConvertBinaryOperator(ref line, symbol, method._finalName, name, start, end);
+						return;
+					}
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// "[captures](params) {" becomes "(params) =>" (the formatting pass writes Java's "->"),
+	/// after the lambda's captures are checked and its template, constexpr, noexcept and trailing
+	/// return type are removed.
+	/// </summary>
+	private static void ConvertLambdas(ref string line, List<string> lines, int lineIndex)
+	{
+		line = StringHelper.ReplaceAll(StringHelper.ReplaceAll(line, "= [", "=[", true, true), ", [", ",[", true, true);
+		int position;
+		while ((position = CPlusToJavaLogic.LambdaUtilities.hasLambda(line, 0, lines, lineIndex, out bool noParameters)) > -1)
+		{
+			CPlusToJavaLogic.LambdaUtilities.getCaptures(line, position);
+			CPlusToJavaLogic.LambdaUtilities.removeLambdaTemplate(ref line, position);
+			int close = MiscUtilities.findMatchingEndBracket(line, position);
+			line = line.Remove(position, close + 1 - position).Insert(position, noParameters ? "()" : "");
+			int parametersEnd = MiscUtilities.findMatchingEndBracket(line, position);
+			string rest = line.Substring(parametersEnd + 1);
+			int brace = rest.IndexOf('{');
+			string specifiers = brace > -1 ? rest.Substring(0, brace) : rest;
+			int noexcept = specifiers.IndexOf("noexcept");
+			if (noexcept > -1 && specifiers.IndexOf('(', noexcept) > -1)
+			{
+				CPlusToJavaLogic.LambdaUtilities.removeNoexcept(ref specifiers, noexcept);
+			}
+			specifiers = specifiers.Replace("noexcept", "").Replace("mutable", "").Trim();
+			int unused = 0;
+			CPlusToJavaLogic.LambdaUtilities.fixConstexpr(ref specifiers, ref unused);
+			CPlusToJavaLogic.LambdaUtilities.removeTrailingReturnStatement(ref specifiers, 0);
+			line = line.Substring(0, parametersEnd + 1) + " =>" + (specifiers.Trim().Length > 0 ? " " + specifiers.Trim() : "") + (brace > -1 ? " " + rest.Substring(brace) : "");
+		}
+	}
+}
