@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 /// <summary>
 /// Converts one statement line of a function body. The variables the body declares (and the
@@ -10,8 +11,9 @@ using System.Collections.Generic;
 internal static class StatementConversion
 {
 	private static readonly Dictionary<string, VariableTypeInfo> variables = new Dictionary<string, VariableTypeInfo>();
-	private static readonly Dictionary<string, string> userTypeNames = new Dictionary<string, string>();
+	private static readonly Dictionary<string, UserTypeInfo> userTypes = new Dictionary<string, UserTypeInfo>();
 	private static int headerIndex = -1;
+	private static string declaredName = "";
 
 	private static readonly (string Symbol, OperatorKind Kind)[] binaryOperators = { ("==", OperatorKind.OpEquality), ("!=", OperatorKind.OpInequality), ("+", OperatorKind.OpAddition) };
 
@@ -35,10 +37,12 @@ internal static class StatementConversion
 		CPlusHelperMethods.ProcessStringCopyFunctions(ref line);
 		CPlusHelperMethods.Process_sprintf(ref line);
 		string callee = Identifiers.GetIdentifierAtStart(line.TrimStart(), 0);
-		if (callee == "scanf" || callee == "sscanf")
+		int index = lineIndex;
+		if ((callee == "scanf" || callee == "sscanf") && CPlusHelperMethods.ProcessScanfOrSscanf(ref line, callee, lines, ref index))
 		{
-			int index = lineIndex;
-			CPlusHelperMethods.ProcessScanfOrSscanf(ref line, callee, lines, ref index);
+			line = "";
+			HelperClasses.Require(HelperClass.ConsoleInput);
+			return;
 		}
 		else if (!CPlusHelperMethods.ProcessGetsOrFgets(ref line, "gets"))
 		{
@@ -71,10 +75,14 @@ internal static class StatementConversion
 					{
 						headerIndex = i;
 						variables.Clear();
-						CPlusCodeAnalysis.GetParameterTypes(header, out List<string> types, out List<string> names, out _);
-						for (int p = 0; p < types.Count && p < names.Count; p++)
+						string parameters = Brackets.GetContents(header, CPlusCodeAnalysis.IndexOfParameterList(header));
+						foreach (string parameter in StringSearch.SplitOutsideBrackets(parameters, ',', false))
 						{
-							AddVariable(names[p], types[p]);
+							CodeParsing.Parse(parameter + ";", true, true, out string name, out string type, out _, out _, out _);
+							if (name.Length > 0)
+							{
+								AddVariable(name, type);
+							}
 						}
 					}
 					return;
@@ -93,14 +101,17 @@ internal static class StatementConversion
 		core = core.TrimEnd('*', ' ');
 		CodeParsing.SplitType(core, out string typeName, out string typeArguments, out string arraySuffix);
 		ClassType kind = ConversionContext.Current.GetClassType(typeName);
+		if (type.TrimStart().StartsWith("const ") && CollectionTypes.IsCollection(typeName))
+		{
+			string readOnlyName = CollectionTypes.GetFullTypeName(CollectionTypes.GetStlKind(typeName));
+			ContainerConversion.ConvertToReadOnlyContainer(ref readOnlyName, out string converted);
+			typeName = converted.Length > 0 ? converted : typeName;
+		}
+		userTypes.Remove(name);
 		if (_g2654._g2633._g1795(typeName) != null)
 		{
 			kind = ClassType.ClassicUserDefinedType;
-			userTypeNames[name] = _g2654._g2633._g1795(typeName).QualifiedName;
-		}
-		else
-		{
-			userTypeNames.Remove(name);
+			userTypes[name] = _g2654._g2633._g1795(typeName);
 		}
 		VariableTypeInfo info = new VariableTypeInfo(typeName, isPointer, isReference, kind, isPointer && CPlusCodeAnalysis.IsCharPointerString(typeName), typeArguments, arraySuffix);
 		variables[name] = info;
@@ -115,7 +126,8 @@ internal static class StatementConversion
 	private static void ConvertDeclaration(ref string line, List<string> lines, int lineIndex)
 	{
 		CodeParsing.Parse(line, true, true, out string name, out string type, out string value, out _, out _);
-		if (name.Length == 0 || type.Trim() == "return")
+		declaredName = name;
+		if (name.Length == 0)
 		{
 			return;
 		}
@@ -125,18 +137,8 @@ internal static class StatementConversion
 		SizedArrays.MoveAllocationFromSizeInit(ref statement, out string allocation, out string emptyAllocation);
 		VariableTypeInfo info = AddVariable(name, allocation.Length > 0 ? type.Replace(allocation, emptyAllocation) : type);
 		CodeParsing.SplitType(type.Replace("const ", "").TrimEnd('&', '*', ' '), out string cppType, out _, out _);
-		string javaType = CollectionTypes.ToTargetName(info.TypeName);
-		string javaArguments = info.TypeArguments;
-		if (javaType.Length == 0)
-		{
-			javaType = info.TypeName;
-			TypeConversion.ConvertType(ref javaType);
-		}
-		if (javaArguments.Length > 0)
-		{
-			TypeConversion.ConvertType(ref javaArguments);
-		}
-		javaType += javaArguments;
+		string javaType = info.TypeName + info.TypeArguments;
+		TypeConversion.ConvertType(ref javaType);
 		int nameStart = statement.IndexOf(" " + name) + 1;
 		string arraySuffix = info.ArraySuffix;
 		if (info.IsPointer && SizedArrays.IsUsedAsArray(name, lines, lineIndex, cppType, line, false, out int rank))
@@ -165,35 +167,52 @@ internal static class StatementConversion
 		}
 		else if (constructed && !info.IsPointer)
 		{
-			statement = statement.TrimEnd(';') + " = " + Keywords.New + " " + javaType + value + ";";
+			statement = statement.TrimEnd(';') + " = " + Keywords.New + " " + (CollectionTypes.IsCollection(cppType) ? type.Replace("const ", "").Trim() : javaType) + value + ";";
 		}
 		line = indent + (info.IsCharPointer || CPlusCodeAnalysis.IsCharArrayString(cppType) ? "String" : javaType + info.ArraySuffix) + " " + statement;
 	}
 
+	/// <summary>
+	/// Converts each use of a known variable, from the last to the first, so that a conversion
+	/// that takes in the operand to its right ("s < t") sees that operand already converted and
+	/// no text is converted twice.
+	/// </summary>
 	private static void ConvertVariableUses(ref string line)
 	{
 		List<string> names = new List<string>(variables.Keys);
-		foreach (string name in names)
+		int limit = line.Length;
+		while (true)
 		{
+			string name = null;
 			int start = -1;
-			while ((start = StringHelper.IndexOfWholeWord(line, name, start + 1, true)) > -1)
+			foreach (string candidate in names)
 			{
-				int end = start + name.Length;
-				int position = start;
-				if (start > 0 && (StringHelper.PreviousNonWhitespaceChar(line, start - 1) == '.'))
+				int found = -1;
+				while ((found = StringHelper.IndexOfWholeWord(line, candidate, found + 1, true)) > -1 && found < limit)
 				{
-					continue;
-				}
-				VariableTypeInfo.ConvertVariable(variables[name], ref line, false, names, ref position, ref start, ref end, false);
-				if (userTypeNames.TryGetValue(name, out string typeName) && start > -1 && end <= line.Length)
-				{
-					ConvertOperator(ref line, name, typeName, start, end);
-				}
-				if (start < 0)
-				{
-					break;
+					string head = line.Substring(0, found).TrimEnd();
+					if (found > start && !head.EndsWith('.') && !head.EndsWith("->") && !head.EndsWith("::"))
+					{
+						start = found;
+						name = candidate;
+					}
 				}
 			}
+			if (name == null)
+			{
+				return;
+			}
+			int end = start + name.Length;
+			int position = start;
+			limit = start;
+			CPlusHelperMethods.ProcessBeginEndFunctions(ref line, name, ref start, ref end);
+			CPlusHelperMethods.ProcessReverseSort(ref line, name, start, end);
+			VariableTypeInfo.ConvertVariable(variables[name], ref line, name == declaredName, names, ref position, ref start, ref end, false);
+			if (userTypes.TryGetValue(name, out UserTypeInfo type) && start > -1 && end <= line.Length)
+			{
+				ConvertOperator(ref line, name, type, start, end);
+			}
+			limit = System.Math.Min(limit, start);
 		}
 	}
 
@@ -201,18 +220,18 @@ internal static class StatementConversion
 	/// A binary operator after a variable whose class overloads it becomes a call of the
 	/// operator's method on the variable ("a + b" gives "a.add(b)").
 	/// </summary>
-	private static void ConvertOperator(ref string line, string name, string typeName, int start, int end)
+	private static void ConvertOperator(ref string line, string name, UserTypeInfo type, int start, int end)
 	{
 		string after = line.Substring(end).TrimStart();
 		foreach ((string symbol, OperatorKind kind) in binaryOperators)
 		{
 			if (after.StartsWith(symbol) && !after.StartsWith(symbol + "=") && !after.StartsWith("++"))
 			{
-				foreach (CPlusToJavaLogic.MethodDeclaration method in _g2654._g2633.GetMethods(typeName))
+				foreach (UserTypeInfo.MemberInfo member in type.Members)
 				{
-					if (method._isOperator && method._name.Replace(" ", "") == "operator" + symbol)
+					if (member.Name.Replace(" ", "") == "operator" + symbol)
 					{
-						new Symbol(kind).ConvertBinaryOperator(ref line, symbol, method._finalName, name, start, end);
+						new Symbol(kind).ConvertBinaryOperator(ref line, symbol, member.Name, name, start, end);
 						return;
 					}
 				}
@@ -227,14 +246,15 @@ internal static class StatementConversion
 	/// </summary>
 	private static void ConvertLambdas(ref string line, List<string> lines, int lineIndex)
 	{
-		line = StringHelper.ReplaceAll(StringHelper.ReplaceAll(line, "= [", "=[", true, true), ", [", ",[", true, true);
+		line = Regex.Replace(line, @"([=(,])\s*(\[[^\[\]]*\])\s*", "$1$2");
 		int position;
 		while ((position = CPlusToJavaLogic.LambdaUtilities.hasLambda(line, 0, lines, lineIndex, out bool noParameters)) > -1)
 		{
 			CPlusToJavaLogic.LambdaUtilities.getCaptures(line, position);
 			CPlusToJavaLogic.LambdaUtilities.removeLambdaTemplate(ref line, position);
 			int close = MiscUtilities.findMatchingEndBracket(line, position);
-			line = line.Remove(position, close + 1 - position).Insert(position, noParameters ? "()" : "");
+			line = line.Remove(position, close + 1 - position).Insert(position, (line[position - 1] == '=' ? " " : "") + (noParameters ? "()" : ""));
+			position += line[position] == ' ' ? 1 : 0;
 			int parametersEnd = MiscUtilities.findMatchingEndBracket(line, position);
 			string rest = line.Substring(parametersEnd + 1);
 			int brace = rest.IndexOf('{');
@@ -242,7 +262,7 @@ internal static class StatementConversion
 			int noexcept = specifiers.IndexOf("noexcept");
 			if (noexcept > -1 && specifiers.IndexOf('(', noexcept) > -1)
 			{
-				CPlusToJavaLogic.LambdaUtilities.removeNoexcept(ref specifiers, noexcept);
+				CPlusToJavaLogic.LambdaUtilities.removeNoexcept(ref specifiers, specifiers.IndexOf('(', noexcept));
 			}
 			specifiers = specifiers.Replace("noexcept", "").Replace("mutable", "").Trim();
 			int unused = 0;

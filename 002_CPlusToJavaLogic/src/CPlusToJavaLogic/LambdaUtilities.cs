@@ -164,7 +164,7 @@ static partial class LambdaUtilities
             // The return type is dropped only when the text after the arrow's '>' trims to the
             // same text as the type, so the "->" lies at the end and everything after it is its
             // type.
-            if (text.Substring(arrow + ("->".Length - 1), text.Length - (arrow + ("->".Length - 1))).Trim() == retType)
+            if (text.Substring(arrow + "->".Length, text.Length - (arrow + "->".Length)).Trim() == retType)
             {
                 text = text.Remove(arrow).TrimEnd();
             }
