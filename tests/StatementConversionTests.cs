@@ -26,14 +26,13 @@ public class StatementConversionTests
         }
         List<string> lines = code.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None).ToList();
         int first = lines.FindIndex(l => l.StartsWith("void run(")) + 2;
-        int last = lines.FindLastIndex(l => l == "}");
-        for (int i = first; i < last; i++)
+        for (int i = first; i < lines.FindLastIndex(l => l == "}"); i++)
         {
             string line = lines[i];
             StatementConversion.ConvertLine(ref line, lines, i);
             lines[i] = line;
         }
-        return lines.GetRange(first, last - first).Where(l => l.Length > 0).ToList();
+        return lines.GetRange(first, lines.FindLastIndex(l => l == "}") - first).Where(l => l.Length > 0).ToList();
     }
 
     [Fact]
@@ -46,8 +45,8 @@ public class StatementConversionTests
             + "int n = v[0];\ndouble d = (double)n;\nint k = static_cast<int>(d);\nint j = int(d);\n"
             + "Shape* s = new Circle();\nCircle* c = dynamic_cast<Circle*>(s);\n"
             + "int arr[10];\nint* dyn = new int[n];\nVec* vs = new Vec[4];\nchar buf[20];\nstrcpy(buf, \"hi\");\n"
-            + "int* q = (int*)malloc(sizeof(int) * 5);\nfree(q);\nVec t = r + r;\nauto f = [&](int z) { return z + n; };\n"
-            + "std::vector<int> w(5, 0);\na[0] = 'x';");
+            + "int* q = (int*)malloc(sizeof(int) * 5);\nfree(s);\nVec t = r + r;\nauto f = [&](int z) { return z + n; };\n"
+            + "std::vector<int> w(5, 0);\na[0] = 'x';\nscanf(\"%d\", &n);");
         Assert.Equal(new[]
         {
             "String a = \"abc\";",
@@ -70,7 +69,7 @@ public class StatementConversionTests
             "String buf = new String(new char[19]);",
             "buf = \"hi\";",
             "int[] q = new int[5];",
-            "q = null;",
+            "s = null;",
             "Vec t = r.add(r);",
             "auto f = (int z) =>",
             "{",
@@ -78,8 +77,58 @@ public class StatementConversionTests
             "    };",
             "ArrayList<Integer> w = helpers.VectorHelper.initializedArrayList(5, 0);",
             "a = helpers.StringFunctions.changeCharacter(a, 0, 'x');",
+            "String tempVar = ConsoleInput.scanfRead();",
+            "if (tempVar != null)",
+            "    n = Integer.parseInt(tempVar);",
         }, lines);
-        Assert.Equal(new[] { "Arrays.java", "VectorHelper.java", "StringFunctions.java" }, HelperClasses.Generated.Select(h => h.FileName));
+        Assert.Equal(new[] { "Arrays.java", "VectorHelper.java", "StringFunctions.java", "ConsoleInput.java" }, HelperClasses.Generated.Select(h => h.FileName));
         Assert.Contains("initializeWithDefaultVecInstances(", HelperClasses.Generated.First().Text);
+    }
+
+    [Theory]
+    // VariableTypeInfo (strings, char pointers, containers) and Symbol (operators)
+    [InlineData("std::string s, std::string t", "if (s < t)", "if (s.compareTo(t) < 0)")]
+    [InlineData("std::string s", "if (s != \"q\")", "if ( ! s.equals(\"q\"))")]
+    [InlineData("std::string s", "if (\"q\" == s)", "if (s.equals(\"q\"))")]
+    [InlineData("const char* text", "const char* p = text + 1;", "String p = text.substring(1);")]
+    [InlineData("char* p", "p[0] = 0;", "p = \"\";")]
+    [InlineData("const std::vector<int>& cv", "int x = cv[0];", "int x = cv.get(0);")]
+    [InlineData("std::map<std::string, int>& m", "int x = m[\"a\"];", "int x = m.get(\"a\");")]
+    [InlineData("Vec a, Vec b", "if (a == b)", "if (a == b)")]
+    [InlineData("Vec a, Vec b", "Vec c = a + b;", "Vec c = a.add(b);")]
+    // CastConversion
+    [InlineData("double d", "int k = static_cast<int>(d);", "int k = (int)d;")]
+    [InlineData("int i", "Color c = static_cast<Color>(i);", "Color c = (Color)i;")]
+    [InlineData("const void* p", "const Vec* v = (const Vec*)p;", "Vec v = (Vec)p;")]
+    [InlineData("void* p", "char* c = (char*)p;", "String c = (String)p;")]
+    [InlineData("Shape* s", "if (dynamic_cast<Circle*>(s) != 0)", "if (s instanceof Circle)")]
+    [InlineData("Shape* s", "bool b = dynamic_cast<Circle*>(s) == 0;", "boolean b = !(s instanceof Circle);")]
+    [InlineData("int i", "float f = float(i) / 2;", "float f = (float)(i) / 2;")]
+    // SizedArrays, VariableConversionHelper, CPlusHelperMethods
+    [InlineData("int n", "int m[3][4];", "int[][] m = new int[3][4];")]
+    [InlineData("int n", "std::string names[2];", "String[] names = Arrays.initializeWithDefaultStringInstances(2);")]
+    [InlineData("int n", "int* q = (int*)calloc(n, sizeof(int));", "int[] q = new int[n];")]
+    [InlineData("int n", "Vec* v = (Vec*)malloc(sizeof(Vec));", "Vec v = new Vec();")]
+    [InlineData("int n", "Vec v(1);", "Vec v = new Vec(1);")]
+    [InlineData("char* buf, const char* src", "strcat(buf, src);", "buf = buf + src;")]
+    [InlineData("char* buf, const char* src", "char* d = strdup(src);", "String d = src;")]
+    [InlineData("char* buf, const char* src", "strncpy(buf, src, 3);", "buf = src.substring(0, 3);")]
+    [InlineData("char* buf", "gets(buf);", "buf = new Scanner(System.in).nextLine();")]
+    [InlineData("std::vector<int>& v", "std::sort(v.rbegin(), v.rend());", "std::sort(v.begin(), v.end(), std::greater<int>());")]
+    [InlineData("std::vector<int>& v", "std::sort(std::begin(v), std::end(v));", "std::sort(v.begin(), v.end());")]
+    [InlineData("int n", "std::vector<std::vector<int>> g(3, std::vector<int>(4, 0));", "ArrayList<ArrayList<Integer>> g = helpers.VectorHelper.initializedArrayList(3, helpers.VectorHelper.initializedArrayList(4, 0));")]
+    public void ConvertsEachStatementByItsConverters(string parameters, string body, string expected)
+    {
+        Assert.Equal(expected, ConvertBody(parameters, body)[0]);
+    }
+
+    [Theory]
+    [InlineData("auto g = [] { return 1; };", "auto g = () => { return 1; };")]
+    [InlineData("auto h = [&](int x) -> int { return x * 2; };", "auto h = (int x) =>")]
+    [InlineData("auto h = [&](int x) mutable noexcept { return x; };", "auto h = (int x) =>")]
+    [InlineData("std::function<int(int)> h = [&](int x) { return x; };", "std::function<int(int)> h = (int x) =>")]
+    public void Lambdas(string body, string expected)
+    {
+        Assert.Equal(expected, ConvertBody("int n", body)[0]);
     }
 }

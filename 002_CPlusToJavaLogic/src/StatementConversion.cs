@@ -13,6 +13,7 @@ internal static class StatementConversion
 	private static readonly Dictionary<string, VariableTypeInfo> variables = new Dictionary<string, VariableTypeInfo>();
 	private static readonly Dictionary<string, UserTypeInfo> userTypes = new Dictionary<string, UserTypeInfo>();
 	private static int headerIndex = -1;
+	private static List<string> headerLines;
 	private static string declaredName = "";
 
 	private static readonly (string Symbol, OperatorKind Kind)[] binaryOperators = { ("==", OperatorKind.OpEquality), ("!=", OperatorKind.OpInequality), ("+", OperatorKind.OpAddition) };
@@ -71,9 +72,10 @@ internal static class StatementConversion
 				string header = lines[i].Trim() == "{" ? lines[i - 1] : lines[i];
 				if (!CPlusCodeAnalysis.IsControlStatement(header) && CPlusCodeAnalysis.IsMethodHeader(header, "", true, out _) && CPlusToJavaLogic.LambdaUtilities.hasLambda(header, 0, null, 0, out _) == -1)
 				{
-					if (i != headerIndex)
+					if (i != headerIndex || lines != headerLines)
 					{
 						headerIndex = i;
+						headerLines = lines;
 						variables.Clear();
 						string parameters = Brackets.GetContents(header, CPlusCodeAnalysis.IndexOfParameterList(header));
 						foreach (string parameter in StringSearch.SplitOutsideBrackets(parameters, ',', false))
@@ -81,7 +83,7 @@ internal static class StatementConversion
 							CodeParsing.Parse(parameter + ";", true, true, out string name, out string type, out _, out _, out _);
 							if (name.Length > 0)
 							{
-								AddVariable(name, type);
+								AddVariable(name, type, i);
 							}
 						}
 					}
@@ -92,7 +94,11 @@ internal static class StatementConversion
 		}
 	}
 
-	private static VariableTypeInfo AddVariable(string name, string type)
+	/// <summary>
+	/// Registers a variable with its type, here and in the symbol table (where TypeHelper reads
+	/// the types of names).
+	/// </summary>
+	private static VariableTypeInfo AddVariable(string name, string type, int lineIndex)
 	{
 		string core = type.Replace("const ", "").Replace("static ", "").Replace("struct ", "").Trim();
 		bool isReference = core.EndsWith('&');
@@ -113,6 +119,7 @@ internal static class StatementConversion
 			kind = ClassType.ClassicUserDefinedType;
 			userTypes[name] = _g2654._g2633._g1795(typeName);
 		}
+		SymbolTable.Instance.AddVariable(name, typeName, lineIndex, type.Contains("const "), false, kind, arraySuffix.Length > 0, typeArguments, arraySuffix, false);
 		VariableTypeInfo info = new VariableTypeInfo(typeName, isPointer, isReference, kind, isPointer && CPlusCodeAnalysis.IsCharPointerString(typeName), typeArguments, arraySuffix);
 		variables[name] = info;
 		return info;
@@ -120,7 +127,8 @@ internal static class StatementConversion
 
 	/// <summary>
 	/// A local declaration gets its Java type: sized arrays and pointers used as arrays become
-	/// array types with their allocation, malloc becomes an array allocation, char arrays become
+	/// array types with their allocation, malloc of built-in types becomes an array allocation
+	/// (malloc of a class is left to ProcessMemoryFunctions: "new T()"), char arrays become
 	/// strings, and a constructor argument list becomes a new expression.
 	/// </summary>
 	private static void ConvertDeclaration(ref string line, List<string> lines, int lineIndex)
@@ -135,7 +143,7 @@ internal static class StatementConversion
 		bool constructed = ConversionHelperMethods._g1762(line, StringHelper.IndexOfWholeWord(line, name, 0, true) + name.Length) == '(';
 		string statement = type.Replace("const ", "").TrimEnd('&', ' ') + " " + name + (value.Length > 0 && !constructed ? " = " + value : "") + ";";
 		SizedArrays.MoveAllocationFromSizeInit(ref statement, out string allocation, out string emptyAllocation);
-		VariableTypeInfo info = AddVariable(name, allocation.Length > 0 ? type.Replace(allocation, emptyAllocation) : type);
+		VariableTypeInfo info = AddVariable(name, allocation.Length > 0 ? type.Replace(allocation, emptyAllocation) : type, lineIndex);
 		CodeParsing.SplitType(type.Replace("const ", "").TrimEnd('&', '*', ' '), out string cppType, out _, out _);
 		string javaType = info.TypeName + info.TypeArguments;
 		TypeConversion.ConvertType(ref javaType);
@@ -145,7 +153,7 @@ internal static class StatementConversion
 		{
 			arraySuffix = SizedArrays.BuildAllocation(System.Math.Max(rank, 1)) + "[]";
 		}
-		if (VariableConversionHelper.ConvertAllocationToArray(ref statement, name, cppType, nameStart) && arraySuffix.Length == 0)
+		if ((arraySuffix.Length > 0 || info.Kind == ClassType.FundamentalType) && VariableConversionHelper.ConvertAllocationToArray(ref statement, name, cppType, nameStart) && arraySuffix.Length == 0)
 		{
 			arraySuffix = "[]";
 		}
@@ -162,7 +170,7 @@ internal static class StatementConversion
 			{
 				int nameEnd = name.Length;
 				VariableConversionHelper.ConvertCharArrayToString(ref statement, ref nameStart, ref nameEnd);
-				AddVariable(name, "std::string");
+				AddVariable(name, "std::string", lineIndex);
 			}
 		}
 		else if (constructed && !info.IsPointer)
