@@ -10,7 +10,7 @@ using Xunit;
 /// </summary>
 public class StatementConversionTests
 {
-    private const string Types = "enum Color { Red, Green };\nstruct Vec\n{\n    int x;\n    Vec operator+(const Vec& o) const;\n};\nclass Shape\n{\npublic:\n    virtual void draw() const = 0;\n};\nclass Circle : public Shape\n{\n};\n";
+    private const string Types = "typedef void (*Handler)(int);\nenum Color { Red, Green };\nstruct Vec\n{\n    int x;\n    Vec operator+(const Vec& o) const;\n    Vec& operator+=(const Vec& o);\n    Vec& operator++();\n    operator int() const;\n    int operator*() const;\n};\nclass Shape\n{\npublic:\n    virtual void draw() const = 0;\n};\nclass Circle : public Shape\n{\n};\n";
 
     /// <summary>Converts the body of "void run(parameters) { body }" and returns its lines.</summary>
     private static List<string> ConvertBody(string parameters, string body)
@@ -86,7 +86,7 @@ public class StatementConversionTests
     }
 
     [Theory]
-    // VariableTypeInfo (strings, char pointers, containers) and Symbol (operators)
+    // VariableTypeInfo (strings, char pointers, containers, enums, function pointers) and Symbol (operators)
     [InlineData("std::string s, std::string t", "if (s < t)", "if (s.compareTo(t) < 0)")]
     [InlineData("std::string s", "if (s != \"q\")", "if ( ! s.equals(\"q\"))")]
     [InlineData("std::string s", "if (\"q\" == s)", "if (s.equals(\"q\"))")]
@@ -96,6 +96,13 @@ public class StatementConversionTests
     [InlineData("std::map<std::string, int>& m", "int x = m[\"a\"];", "int x = m.get(\"a\");")]
     [InlineData("Vec a, Vec b", "if (a == b)", "if (a == b)")]
     [InlineData("Vec a, Vec b", "Vec c = a + b;", "Vec c = a.add(b);")]
+    [InlineData("Vec a, Vec b", "a += b;", "a.addAssign(b);")]
+    [InlineData("Vec a", "++a;", "a.increment();")]
+    [InlineData("Vec a", "int i = (int)a;", "int i = a.toInt();")]
+    [InlineData("Color c, int arr[]", "int k = arr[c];", "int k = arr[(int)c];")]
+    [InlineData("Handler h", "h(2);", "h.invoke(2);")]
+    [InlineData("Handler h", "h = onEvent;", "h =this.dorbevo_method_reference.onEvent;")]
+    [InlineData("std::function<int(int)> fn", "int x = fn(3);", "int x = fn.invoke(3);")]
     // CastConversion
     [InlineData("double d", "int k = static_cast<int>(d);", "int k = (int)d;")]
     [InlineData("int i", "Color c = static_cast<Color>(i);", "Color c = (Color)i;")]

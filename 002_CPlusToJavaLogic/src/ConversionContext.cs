@@ -63,13 +63,45 @@ internal sealed class ConversionContext
         enumConstants.Add(name);
     }
 
+    /// <summary>
+    /// A type added here, or else one the analysis passes registered in ClassMembers, with the
+    /// operators its members overload and, for a function pointer type, its signature.
+    /// </summary>
     public bool TryGetType(string name, int typeArgumentCount, out DeclaredType declaredType)
     {
-        return declaredTypes.TryGetValue((name, typeArgumentCount), out declaredType);
+        if (declaredTypes.TryGetValue((name, typeArgumentCount), out declaredType))
+        {
+            return true;
+        }
+        UserTypeInfo type = _g2654._g2633.GetUserType(name, typeArgumentCount);
+        if (type == null || type.TypeParameterCount != typeArgumentCount)
+        {
+            return false;
+        }
+        declaredType = new DeclaredType(name, name, typeArgumentCount, type.Kind);
+        foreach (UserTypeInfo.MemberInfo member in type.Members)
+        {
+            if (member.IsMethod && member.Name.Replace(" ", "") == "operator()")
+            {
+                declaredType.HasTypeConversion = true;
+            }
+            else if (member.IsMethod && member.Name.StartsWith("operator") && OperatorMethods.FromMemberName(member.Name, member.MaxArguments) is OperatorOverload overload)
+            {
+                declaredType.AddOperatorOverload(overload);
+            }
+        }
+        if (type.DelegateDeclaration.Length > 0)
+        {
+            string declaration = type.DelegateDeclaration.TrimEnd(';', ' ');
+            declaredType.FunctionPointerReturnsVoid = declaration.Replace("typedef ", "").TrimStart().StartsWith("void ");
+            declaredType.FunctionPointerParameters = Brackets.GetContents(declaration, Brackets.FindOpening(declaration, declaration.Length - 1));
+        }
+        return true;
     }
 
     /// <summary>
-    /// The kind of a type found by the analysis passes; C++ built-in types are fundamental.
+    /// The kind of a type added here or found by the analysis passes; C++ built-in types are
+    /// fundamental.
     /// </summary>
     public ClassType GetClassType(string name)
     {
@@ -77,15 +109,29 @@ internal sealed class ConversionContext
         {
             return kind;
         }
+        if (_g2654._g2633.GetUserType(name, -1) is UserTypeInfo type)
+        {
+            return type.Kind;
+        }
         return fundamentalTypes.Contains(name) ? ClassType.FundamentalType : default;
     }
 
     /// <summary>
-    /// True for an enum constant, named plainly or qualified by its enum ("Color.Red").
+    /// True for an enum constant, named plainly or qualified by its enum ("Color.Red"), added
+    /// here or found by the analysis passes.
     /// </summary>
     public bool IsEnumConstant(string name)
     {
-        return enumConstants.Contains(name.Replace("::", "."));
+        string qualified = name.Replace("::", ".");
+        int dot = qualified.LastIndexOf('.');
+        foreach (UserTypeInfo type in _g2654._g2633.AllTypes)
+        {
+            if (type.Kind == UserDefinedTypeKind.EnumType && type.HasMember(qualified.Substring(dot + 1)) && (dot == -1 || type.Name == qualified.Substring(0, dot) || type.QualifiedName == qualified.Substring(0, dot)))
+            {
+                return true;
+            }
+        }
+        return enumConstants.Contains(qualified);
     }
 
     /// <summary>

@@ -30,7 +30,7 @@ internal sealed class DeclaredType
 
     public DeclaredTypeKind Kind { get; }
 
-    /// <summary>True when the type declares a conversion operator ("operator T()").</summary>
+    /// <summary>True when the type declares a function call operator ("operator()"), so its objects are called through the functor method.</summary>
     public bool HasTypeConversion { get; set; }
 
     /// <summary>The base types from the class header, or null when it has none.</summary>
@@ -48,8 +48,6 @@ internal sealed class DeclaredType
     public void AddOperatorOverload(OperatorOverload overload)
     {
         operatorOverloads.Add(overload);
-        if (overload.Kind == OperatorKind.OpExplicitCast)
-            HasTypeConversion = true;
     }
 
     public void AddIndexer(IndexerInfo indexer) => indexers.Add(indexer);

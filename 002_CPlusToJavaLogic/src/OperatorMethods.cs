@@ -103,4 +103,34 @@ internal static class OperatorMethods
                 return OperatorAssociativity.LeftToRight;
         }
     }
+
+    public static readonly (string Symbol, OperatorKind Kind)[] Symbols =
+    {
+        ("==", OperatorKind.OpEquality), ("!=", OperatorKind.OpInequality), ("+=", OperatorKind.OpPlusEquals),
+        ("-=", OperatorKind.OpMinusEquals), ("*=", OperatorKind.OpMultiplyEquals), ("/=", OperatorKind.OpDivideEquals),
+        ("%=", OperatorKind.OpModulusEquals), ("=", OperatorKind.OpAssignment), ("+", OperatorKind.OpAddition),
+        ("->", OperatorKind.OpIndirection)
+    };
+
+    /// <summary>
+    /// The overload a C++ operator member declares ("operator+=", "operator int"), or null for an
+    /// operator with no Java method. "++" and "--" with a parameter are the postfix forms, a "*"
+    /// without one is the dereference.
+    /// </summary>
+    public static OperatorOverload FromMemberName(string memberName, int parameterCount)
+    {
+        string symbol = memberName.Substring("operator".Length).Trim();
+        if (symbol.Length > 0 && Identifiers.IsIdentifierStart(symbol[0]))
+            return new OperatorOverload(symbol);
+        if (symbol == "++" || symbol == "--")
+            return new OperatorOverload(parameterCount == 1 ? (symbol == "++" ? OperatorKind.OpPostIncrement : OperatorKind.OpPostDecrement) : (symbol == "++" ? OperatorKind.OpPreIncrement : OperatorKind.OpPreDecrement));
+        if (symbol == "*" && parameterCount == 0)
+            return new OperatorOverload(OperatorKind.OpDereference);
+        foreach ((string text, OperatorKind kind) in Symbols)
+        {
+            if (text == symbol)
+                return new OperatorOverload(kind);
+        }
+        return null;
+    }
 }

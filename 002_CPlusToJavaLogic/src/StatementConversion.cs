@@ -11,12 +11,9 @@ using System.Text.RegularExpressions;
 internal static class StatementConversion
 {
 	private static readonly Dictionary<string, VariableTypeInfo> variables = new Dictionary<string, VariableTypeInfo>();
-	private static readonly Dictionary<string, UserTypeInfo> userTypes = new Dictionary<string, UserTypeInfo>();
 	private static int headerIndex = -1;
 	private static List<string> headerLines;
 	private static string declaredName = "";
-
-	private static readonly (string Symbol, OperatorKind Kind)[] binaryOperators = { ("==", OperatorKind.OpEquality), ("!=", OperatorKind.OpInequality), ("+", OperatorKind.OpAddition) };
 
 	public static void ConvertLine(ref string line, List<string> lines, int lineIndex)
 	{
@@ -112,12 +109,6 @@ internal static class StatementConversion
 			string readOnlyName = CollectionTypes.GetFullTypeName(CollectionTypes.GetStlKind(typeName));
 			ContainerConversion.ConvertToReadOnlyContainer(ref readOnlyName, out string converted);
 			typeName = converted.Length > 0 ? converted : typeName;
-		}
-		userTypes.Remove(name);
-		if (_g2654._g2633._g1795(typeName) != null)
-		{
-			kind = ClassType.ClassicUserDefinedType;
-			userTypes[name] = _g2654._g2633._g1795(typeName);
 		}
 		SymbolTable.Instance.AddVariable(name, typeName, lineIndex, type.Contains("const "), false, kind, arraySuffix.Length > 0, typeArguments, arraySuffix, false);
 		VariableTypeInfo info = new VariableTypeInfo(typeName, isPointer, isReference, kind, isPointer && CPlusCodeAnalysis.IsCharPointerString(typeName), typeArguments, arraySuffix);
@@ -215,8 +206,11 @@ internal static class StatementConversion
 			limit = start;
 			CPlusHelperMethods.ProcessBeginEndFunctions(ref line, name, ref start, ref end);
 			CPlusHelperMethods.ProcessReverseSort(ref line, name, start, end);
-			VariableTypeInfo.ConvertVariable(variables[name], ref line, name == declaredName, names, ref position, ref start, ref end, false);
-			if (userTypes.TryGetValue(name, out UserTypeInfo type) && start > -1 && end <= line.Length)
+			VariableTypeInfo info = variables[name];
+			info.ConvertMethodReferenceAssignment(ref line, name, start, end);
+			info.ConvertFunctionPointerCall(ref line, new VariableEntry(name, ConversionContext.Instance.CurrentTypeName, ConversionContext.Instance.CurrentNamespace, false), StaticSupport.Instance, false, ConversionContext.Instance.CurrentTypeName);
+			VariableTypeInfo.ConvertVariable(info, ref line, name == declaredName, names, ref position, ref start, ref end, false);
+			if (start > -1 && end <= line.Length && ConversionContext.Current.TryGetType(info.TypeName, 0, out DeclaredType type))
 			{
 				ConvertOperator(ref line, name, type, start, end);
 			}
@@ -228,20 +222,17 @@ internal static class StatementConversion
 	/// A binary operator after a variable whose class overloads it becomes a call of the
 	/// operator's method on the variable ("a + b" gives "a.add(b)").
 	/// </summary>
-	private static void ConvertOperator(ref string line, string name, UserTypeInfo type, int start, int end)
+	private static void ConvertOperator(ref string line, string name, DeclaredType type, int start, int end)
 	{
 		string after = line.Substring(end).TrimStart();
-		foreach ((string symbol, OperatorKind kind) in binaryOperators)
+		foreach (OperatorOverload overload in type.OperatorOverloads)
 		{
-			if (after.StartsWith(symbol) && !after.StartsWith(symbol + "=") && !after.StartsWith("++"))
+			if (overload.Kind == OperatorKind.OpAddition || overload.Kind == OperatorKind.OpEquality || overload.Kind == OperatorKind.OpInequality)
 			{
-				foreach (UserTypeInfo.MemberInfo member in type.Members)
+				string symbol = System.Array.Find(OperatorMethods.Symbols, entry => entry.Kind == overload.Kind).Symbol;
+				if (after.StartsWith(symbol) && !after.StartsWith(symbol + "=") && !after.StartsWith("++") && overload.ConvertBinaryOperator(ref line, symbol, overload.MethodName, name, start, end))
 				{
-					if (member.Name.Replace(" ", "") == "operator" + symbol)
-					{
-						new Symbol(kind).ConvertBinaryOperator(ref line, symbol, member.Name, name, start, end);
-						return;
-					}
+					return;
 				}
 			}
 		}
