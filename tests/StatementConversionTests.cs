@@ -51,7 +51,7 @@ public class StatementConversionTests
         {
             "String a = \"abc\";",
             "String b = a + name;",
-            "if (b.equals(a))",
+            "if (a.equals(b))",
             "printf(\"%s\\n\", a);",
             "TreeMap<String, Integer> m;",
             "m.put(\"one\", 1);",

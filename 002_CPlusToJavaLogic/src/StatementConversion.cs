@@ -172,25 +172,24 @@ internal static class StatementConversion
 	}
 
 	/// <summary>
-	/// Converts each use of a known variable, from the last to the first, so that a conversion
-	/// that takes in the operand to its right ("s < t") sees that operand already converted and
-	/// no text is converted twice.
+	/// Converts each use of a known variable, from the first to the last. The search goes on after
+	/// the text a conversion rewrote, so an operand it took in ("t" in "s &lt; t") is not
+	/// converted again.
 	/// </summary>
 	private static void ConvertVariableUses(ref string line)
 	{
 		List<string> names = new List<string>(variables.Keys);
-		int limit = line.Length;
+		int from = 0;
 		while (true)
 		{
 			string name = null;
-			int start = -1;
+			int start = line.Length;
 			foreach (string candidate in names)
 			{
-				int found = -1;
-				while ((found = StringHelper.IndexOfWholeWord(line, candidate, found + 1, true)) > -1 && found < limit)
+				for (int found = StringHelper.IndexOfWholeWord(line, candidate, from, true); found > -1 && found < start; found = StringHelper.IndexOfWholeWord(line, candidate, found + 1, true))
 				{
 					string head = line.Substring(0, found).TrimEnd();
-					if (found > start && !head.EndsWith('.') && !head.EndsWith("->") && !head.EndsWith("::"))
+					if (!head.EndsWith('.') && !head.EndsWith("->") && !head.EndsWith("::"))
 					{
 						start = found;
 						name = candidate;
@@ -201,9 +200,10 @@ internal static class StatementConversion
 			{
 				return;
 			}
+			string original = line;
+			int first = start;
 			int end = start + name.Length;
 			int position = start;
-			limit = start;
 			CPlusHelperMethods.ProcessBeginEndFunctions(ref line, name, ref start, ref end);
 			CPlusHelperMethods.ProcessReverseSort(ref line, name, start, end);
 			VariableTypeInfo info = variables[name];
@@ -214,7 +214,12 @@ internal static class StatementConversion
 			{
 				ConvertOperator(ref line, name, type, start, end);
 			}
-			limit = System.Math.Min(limit, start);
+			int unchanged = 0;
+			while (unchanged < line.Length && unchanged < original.Length && line[line.Length - 1 - unchanged] == original[original.Length - 1 - unchanged])
+			{
+				unchanged++;
+			}
+			from = System.Math.Max(first + 1, line.Length - unchanged);
 		}
 	}
 
