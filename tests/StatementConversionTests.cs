@@ -10,7 +10,7 @@ using Xunit;
 /// </summary>
 public class StatementConversionTests
 {
-    private const string Types = "typedef void (*Handler)(int);\nenum Color { Red, Green };\nstruct Vec\n{\n    int x;\n    Vec operator+(const Vec& o) const;\n    Vec& operator+=(const Vec& o);\n    Vec& operator++();\n    operator int() const;\n    int operator*() const;\n};\nclass Shape\n{\npublic:\n    virtual void draw() const = 0;\n};\nclass Circle : public Shape\n{\n};\n";
+    private const string Types = "void swapValues(int& a, int& b);\ntypedef void (*Handler)(int);\nenum Color { Red, Green };\nstruct Vec\n{\n    int x;\n    Vec operator+(const Vec& o) const;\n    Vec& operator+=(const Vec& o);\n    Vec& operator++();\n    operator int() const;\n    int operator*() const;\n};\nclass Shape\n{\npublic:\n    virtual void draw() const = 0;\n};\nclass Circle : public Shape\n{\n};\n";
 
     /// <summary>Converts the body of "void run(parameters) { body }" and returns its lines.</summary>
     private static List<string> ConvertBody(string parameters, string body)
@@ -39,14 +39,14 @@ public class StatementConversionTests
     public void ConvertsAFunctionBodyAndRecordsItsHelperClasses()
     {
         HelperFlags.turnAllFlagsOff();
-        List<string> lines = ConvertBody("std::vector<int>& v, const std::string& name, Shape* sh, Vec& r",
+        List<string> lines = ConvertBody("std::vector<int>& v, const std::string& name, Shape* sh, Vec& r, int& total",
             "std::string a = \"abc\";\nstd::string b = a + name;\nif (a == b)\n    printf(\"%s\\n\", a.c_str());\n"
             + "std::map<std::string, int> m;\nm[\"one\"] = 1;\nv.push_back(3);\nsh->draw();\n"
             + "int n = v[0];\ndouble d = (double)n;\nint k = static_cast<int>(d);\nint j = int(d);\n"
             + "Shape* s = new Circle();\nCircle* c = dynamic_cast<Circle*>(s);\n"
             + "int arr[10];\nint* dyn = new int[n];\nVec* vs = new Vec[4];\nchar buf[20];\nstrcpy(buf, \"hi\");\n"
             + "int* q = (int*)malloc(sizeof(int) * 5);\nfree(s);\nVec t = r + r;\nauto f = [&](int z) { return z + n; };\n"
-            + "std::vector<int> w(5, 0);\na[0] = 'x';\nscanf(\"%d\", &n);");
+            + "std::vector<int> w(5, 0);\na[0] = 'x';\nscanf(\"%d\", &n);\ntotal = n;\nswapValues(n, total);");
         Assert.Equal(new[]
         {
             "String a = \"abc\";",
@@ -80,8 +80,10 @@ public class StatementConversionTests
             "String tempVar = ConsoleInput.scanfRead();",
             "if (tempVar != null)",
             "    n = Integer.parseInt(tempVar);",
+            "total.argValue = n;",
+            "helpers.RefObject<Integer> tempRef_n = new helpers.RefObject<Integer>(n);\r\nswapValues(tempRef_n, total);\r\nn = tempRef_n.argValue;",
         }, lines);
-        Assert.Equal(new[] { "Arrays.java", "VectorHelper.java", "StringFunctions.java", "ConsoleInput.java" }, HelperClasses.Generated.Select(h => h.FileName));
+        Assert.Equal(new[] { "Arrays.java", "VectorHelper.java", "RefObject.java", "StringFunctions.java", "ConsoleInput.java" }, HelperClasses.Generated.Select(h => h.FileName));
         Assert.Contains("initializeWithDefaultVecInstances(", HelperClasses.Generated.First().Text);
     }
 

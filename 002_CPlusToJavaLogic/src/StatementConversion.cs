@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text;
 using System.Text.RegularExpressions;
 
 /// <summary>
@@ -14,6 +15,9 @@ internal static class StatementConversion
 	private static int headerIndex = -1;
 	private static List<string> headerLines;
 	private static string declaredName = "";
+	private static ConversionArguments arguments = new ConversionArguments();
+	private static readonly Dictionary<string, List<string>> functionDeclarations = new Dictionary<string, List<string>>();
+	private static List<string> declarationLines;
 
 	public static void ConvertLine(ref string line, List<string> lines, int lineIndex)
 	{
@@ -52,6 +56,65 @@ internal static class StatementConversion
 
 		ConvertVariableUses(ref line);
 		ConvertLambdas(ref line, lines, lineIndex);
+		line = RefSubstitution.ConvertSubstitutableRefs(line, false, arguments);
+		ConvertReferenceArguments(ref line, lines);
+	}
+
+	/// <summary>
+	/// A non-const reference to a built-in type can't be passed by reference in Java: the
+	/// parameter is a RefObject holder, whose value its uses read and write ("x.argValue").
+	/// </summary>
+	private static bool IsHeldByReference(TemplateParameter parameter) => parameter.IsReference && !parameter.IsConst && parameter.IsBuiltIn;
+
+	/// <summary>
+	/// A call of a function declared in the file's lines that takes such references gets its
+	/// arguments through RefObject temporaries, declared before the call and written back after
+	/// it. The declarations are read once per line list.
+	/// </summary>
+	private static void ConvertReferenceArguments(ref string line, List<string> lines)
+	{
+		for (int open = line.IndexOf('('); open > 0; open = line.IndexOf('(', open + 1))
+		{
+			string callee = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(line.Substring(0, open).TrimEnd(), -1);
+			string callArguments = Brackets.GetContents(line, open);
+			int count = callArguments.Trim().Length == 0 ? 0 : StringSearch.SplitOutsideBrackets(callArguments, ',', false).Count;
+			if (lines != declarationLines)
+			{
+				declarationLines = lines;
+				functionDeclarations.Clear();
+				foreach (string candidate in lines)
+				{
+					if (candidate.IndexOf('(') > 0 && CPlusCodeAnalysis.IsMethodHeader(candidate, "", false, out _))
+					{
+						string name = CPlusCodeAnalysis.GetMethodName(candidate);
+						if (!functionDeclarations.TryGetValue(name, out List<string> overloads))
+						{
+							functionDeclarations[name] = overloads = new List<string>();
+						}
+						overloads.Add(candidate);
+					}
+				}
+			}
+			string declaration = functionDeclarations.TryGetValue(callee, out List<string> declarations) ? declarations.Find(candidate => CPlusCodeAnalysis.GetParameterCount(candidate) == count) : null;
+			if (declaration == null)
+			{
+				continue;
+			}
+			List<TemplateParameter> parameters = new List<TemplateParameter>();
+			foreach (string parameter in StringSearch.SplitOutsideBrackets(Brackets.GetContents(declaration, CPlusCodeAnalysis.IndexOfParameterList(declaration)), ',', false))
+			{
+				parameters.Add(TemplateParameter.FromDeclaration(parameter, null));
+			}
+			if (parameters.Exists(IsHeldByReference))
+			{
+				int conversionNumber = 0;
+				string call = line.Substring(0, Brackets.FindClosing(line, open) + 1);
+				string converted = ContainerConversion.ConvertTemplateArguments(ref line, callArguments, parameters, ConversionContext.Instance.QualifiedClassName, "", arguments, null, ref conversionNumber, new StringBuilder(), out _);
+				line = line.Replace(call, call.Substring(0, open + 1) + converted + ")");
+				HelperClasses.Require(HelperClass.RefObject);
+				return;
+			}
+		}
 	}
 
 	/// <summary>
@@ -74,6 +137,7 @@ internal static class StatementConversion
 						headerIndex = i;
 						headerLines = lines;
 						variables.Clear();
+						arguments = new ConversionArguments();
 						string parameters = Brackets.GetContents(header, CPlusCodeAnalysis.IndexOfParameterList(header));
 						foreach (string parameter in StringSearch.SplitOutsideBrackets(parameters, ',', false))
 						{
@@ -81,6 +145,10 @@ internal static class StatementConversion
 							if (name.Length > 0)
 							{
 								AddVariable(name, type, i);
+							}
+							if (IsHeldByReference(TemplateParameter.FromDeclaration(parameter, null)))
+							{
+								arguments.SubstitutedRefNames.Add(name);
 							}
 						}
 					}
