@@ -222,7 +222,7 @@ internal static class StatementConversion
 			variables[name] = info;
 		}
 		statement = statement.Substring(nameStart);
-		if (allocation.Length > 0)
+		if (allocation.Length > 0 && value.Length == 0)
 		{
 			statement = statement.TrimEnd(';') + " = " + Keywords.New + " " + javaType + allocation + ";";
 			if (CPlusCodeAnalysis.IsCharArrayString(cppType))
