@@ -118,11 +118,18 @@ internal static class StatementConversion
 	}
 
 	/// <summary>
-	/// When the line belongs to another function than the last one, forgets the old variables and
-	/// registers the parameters of the function whose body holds the line.
+	/// When the line belongs to another file (line list) or function than the last one, forgets
+	/// the old variables and registers the parameters of the function whose body holds the line.
 	/// </summary>
 	private static void EnterFunction(List<string> lines, int lineIndex)
 	{
+		if (lines != headerLines)
+		{
+			headerLines = lines;
+			headerIndex = -1;
+			variables.Clear();
+			arguments = new ConversionArguments();
+		}
 		int depth = 0;
 		for (int i = lineIndex - 1; i > 0; i--)
 		{
@@ -132,10 +139,9 @@ internal static class StatementConversion
 				string header = lines[i].Trim() == "{" ? lines[i - 1] : lines[i];
 				if (!CPlusCodeAnalysis.IsControlStatement(header) && CPlusCodeAnalysis.IsMethodHeader(header, "", true, out _) && CPlusToJavaLogic.LambdaUtilities.hasLambda(header, 0, null, 0, out _) == -1)
 				{
-					if (i != headerIndex || lines != headerLines)
+					if (i != headerIndex)
 					{
 						headerIndex = i;
-						headerLines = lines;
 						variables.Clear();
 						arguments = new ConversionArguments();
 						string parameters = Brackets.GetContents(header, CPlusCodeAnalysis.IndexOfParameterList(header));
