@@ -10,7 +10,7 @@ using Xunit;
 /// </summary>
 public class StatementConversionTests
 {
-    private const string Types = "void swapValues(int& a, int& b);\ntypedef void (*Handler)(int);\nenum Color { Red, Green };\nstruct Vec\n{\n    int x;\n    Vec operator+(const Vec& o) const;\n    Vec& operator+=(const Vec& o);\n    Vec& operator++();\n    operator int() const;\n    int operator*() const;\n};\nclass Shape\n{\npublic:\n    virtual void draw() const = 0;\n};\nclass Circle : public Shape\n{\n};\n";
+    private const string Types = "void swapValues(int& a, int& b);\nvoid fill(int* data, int n, int& filled);\ntypedef void (*Handler)(int);\nenum Color { Red, Green };\nstruct Vec\n{\n    int x;\n    Vec operator+(const Vec& o) const;\n    Vec& operator+=(const Vec& o);\n    Vec& operator++();\n    operator int() const;\n    int operator*() const;\n};\nclass Shape\n{\npublic:\n    virtual void draw() const = 0;\n};\nclass Circle : public Shape\n{\n};\n";
 
     /// <summary>Converts the body of "void run(parameters) { body }" and returns its lines.</summary>
     private static List<string> ConvertBody(string parameters, string body)
@@ -105,6 +105,7 @@ public class StatementConversionTests
     [InlineData("Handler h", "h(2);", "h.invoke(2);")]
     [InlineData("Handler h", "h = onEvent;", "h =this.dorbevo_method_reference.onEvent;")]
     [InlineData("std::function<int(int)> fn", "int x = fn(3);", "int x = fn.invoke(3);")]
+    [InlineData("int n, int* data", "fill(data, n + 1, n);", "helpers.RefObject<Integer> tempRef_n = new helpers.RefObject<Integer>(n);\r\nfill(data, n + 1, tempRef_n);\r\nn = tempRef_n.argValue;")]
     // CastConversion
     [InlineData("double d", "int k = static_cast<int>(d);", "int k = (int)d;")]
     [InlineData("int i", "Color c = static_cast<Color>(i);", "Color c = (Color)i;")]

@@ -73,28 +73,28 @@ internal static class StatementConversion
 	/// </summary>
 	private static void ConvertReferenceArguments(ref string line, List<string> lines)
 	{
+		if (lines != declarationLines)
+		{
+			declarationLines = lines;
+			functionDeclarations.Clear();
+			foreach (string candidate in lines)
+			{
+				if (candidate.IndexOf('(') > 0 && CPlusCodeAnalysis.IsMethodHeader(candidate, "", false, out _))
+				{
+					string name = CPlusCodeAnalysis.GetMethodName(candidate);
+					if (!functionDeclarations.TryGetValue(name, out List<string> overloads))
+					{
+						functionDeclarations[name] = overloads = new List<string>();
+					}
+					overloads.Add(candidate);
+				}
+			}
+		}
 		for (int open = line.IndexOf('('); open > 0; open = line.IndexOf('(', open + 1))
 		{
 			string callee = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(line.Substring(0, open).TrimEnd(), -1);
 			string callArguments = Brackets.GetContents(line, open);
 			int count = callArguments.Trim().Length == 0 ? 0 : StringSearch.SplitOutsideBrackets(callArguments, ',', false).Count;
-			if (lines != declarationLines)
-			{
-				declarationLines = lines;
-				functionDeclarations.Clear();
-				foreach (string candidate in lines)
-				{
-					if (candidate.IndexOf('(') > 0 && CPlusCodeAnalysis.IsMethodHeader(candidate, "", false, out _))
-					{
-						string name = CPlusCodeAnalysis.GetMethodName(candidate);
-						if (!functionDeclarations.TryGetValue(name, out List<string> overloads))
-						{
-							functionDeclarations[name] = overloads = new List<string>();
-						}
-						overloads.Add(candidate);
-					}
-				}
-			}
 			string declaration = functionDeclarations.TryGetValue(callee, out List<string> declarations) ? declarations.Find(candidate => CPlusCodeAnalysis.GetParameterCount(candidate) == count) : null;
 			if (declaration == null)
 			{
