@@ -12,7 +12,11 @@ public class StatementConversionTests
 {
     private const string Types = "void swapValues(int& a, int& b);\nvoid fill(int* data, int n, int& filled);\ntypedef void (*Handler)(int);\nenum Color { Red, Green };\nstruct Vec\n{\n    int x;\n    Vec operator+(const Vec& o) const;\n    Vec& operator+=(const Vec& o);\n    Vec& operator++();\n    operator int() const;\n    int operator*() const;\n};\nclass Shape\n{\npublic:\n    virtual void draw() const = 0;\n};\nclass Circle : public Shape\n{\n};\n";
 
-    /// <summary>Converts the body of "void run(parameters) { body }" and returns its lines.</summary>
+    /// <summary>
+    /// Converts the body of "void run(parameters) { body }" and returns its lines; like the
+    /// conversion pass, it leaves the analysed lines as they are (statements a converter inserts
+    /// after a line come next).
+    /// </summary>
     private static List<string> ConvertBody(string parameters, string body)
     {
         string code = Types + "void run(" + parameters + ")\n{\n" + body + "\n}\n";
@@ -25,14 +29,14 @@ public class StatementConversionTests
             Analyzer.Analyze(code, pass, declarationOnly, pass == AnalysisPass.Bodies && directives, "t.cpp");
         }
         List<string> lines = code.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None).ToList();
-        int first = lines.FindIndex(l => l.StartsWith("void run(")) + 2;
-        for (int i = first; i < lines.FindLastIndex(l => l == "}"); i++)
+        List<string> converted = new List<string>();
+        for (int i = lines.FindIndex(l => l.StartsWith("void run(")) + 2; i < lines.FindLastIndex(l => l == "}"); i++)
         {
             string line = lines[i];
             StatementConversion.ConvertLine(ref line, lines, i);
-            lines[i] = line;
+            converted.Add(line);
         }
-        return lines.GetRange(first, lines.FindLastIndex(l => l == "}") - first).Where(l => l.Length > 0).ToList();
+        return converted.Where(l => l.Length > 0).ToList();
     }
 
     [Fact]
