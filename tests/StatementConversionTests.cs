@@ -10,7 +10,7 @@ using Xunit;
 /// </summary>
 public class StatementConversionTests
 {
-    private const string Types = "void swapValues(int& a, int& b);\nvoid fill(int* data, int n, int& filled);\ntypedef void (*Handler)(int);\nenum Color { Red, Green };\nstruct Vec\n{\n    int x;\n    Vec operator+(const Vec& o) const;\n    Vec& operator+=(const Vec& o);\n    Vec& operator++();\n    operator int() const;\n    int operator*() const;\n};\nclass Shape\n{\npublic:\n    virtual void draw() const = 0;\n};\nclass Circle : public Shape\n{\n};\n";
+    private const string Types = "using namespace std;\nvoid swapValues(int& a, int& b);\nvoid fill(int* data, int n, int& filled);\ntypedef void (*Handler)(int);\nenum Color { Red, Green };\nstruct Vec\n{\n    int x;\n    Vec operator+(const Vec& o) const;\n    Vec& operator+=(const Vec& o);\n    Vec& operator++();\n    operator int() const;\n    int operator*() const;\n};\nclass Shape\n{\npublic:\n    virtual void draw() const = 0;\n};\nclass Circle : public Shape\n{\n};\n";
 
     /// <summary>
     /// Converts the body of "void run(parameters) { body }" and returns its lines; like the
@@ -19,6 +19,8 @@ public class StatementConversionTests
     /// </summary>
     private static List<string> ConvertBody(string parameters, string body)
     {
+        TestApp.ClearSettings();
+        FileConversionState.Reset();
         string code = Types + "void run(" + parameters + ")\n{\n" + body + "\n}\n";
         bool directives = false;
         code = Preprocessor.Process(code, true, false, "t.cpp", ref directives, new _g1591(), new CPlusToCSharpLogic.GlobalMacros());
