@@ -1,0 +1,352 @@
+using System.Collections.Generic;
+using System.Text;
+using System.Text.RegularExpressions;
+
+/// <summary>
+/// Converts one statement line of a function body. The variables the body declares (and the
+/// function's parameters) are kept with their types, so the expression converters know what
+/// each name is; the line then goes through the converters in the order their markers need:
+/// allocations and declarations, casts, C library calls, array initializers, the uses of each
+/// known variable, overloaded operators and lambdas.
+/// </summary>
+internal static class StatementConversion
+{
+	private static readonly Dictionary<string, VariableTypeInfo> variables = new Dictionary<string, VariableTypeInfo>();
+	private static int headerIndex = -1;
+	private static List<string> headerLines;
+	private static string declaredName = "";
+	private static ConversionArguments arguments = new ConversionArguments();
+	private static readonly Dictionary<string, List<string>> functionDeclarations = new Dictionary<string, List<string>>();
+	private static List<string> declarationLines;
+
+	public static void ConvertLine(ref string line, List<string> lines, int lineIndex)
+	{
+		string code = line.Trim();
+		if (code.Length == 0 || code.StartsWith("//") || code.StartsWith("#"))
+		{
+			return;
+		}
+		EnterFunction(lines, lineIndex);
+
+		ConvertDeclaration(ref line, lines, lineIndex);
+
+		CastConversion.ConvertDynamicCasts(ref line);
+		CastConversion.ConvertCasts(ref line);
+		CastConversion.ConvertFunctionStyleCasts(ref line);
+		CastConversion.RemoveRedundantEnumCasts(ref line);
+
+		CPlusHelperMethods.ProcessMemoryFunctions(ref line);
+		CPlusHelperMethods.ProcessStringCopyFunctions(ref line);
+		CPlusHelperMethods.Process_sprintf(ref line);
+		string callee = Identifiers.GetIdentifierAtStart(line.TrimStart(), 0);
+		int index = lineIndex;
+		if ((callee == "scanf" || callee == "sscanf") && CPlusHelperMethods.ProcessScanfOrSscanf(ref line, callee, lines, ref index))
+		{
+			line = "";
+			HelperClasses.Require(HelperClass.ConsoleInput);
+			return;
+		}
+		else if (!CPlusHelperMethods.ProcessGetsOrFgets(ref line, "gets"))
+		{
+			CPlusHelperMethods.ProcessGetline(ref line, "getline");
+		}
+		CPlusHelperMethods.ProcessMangleCandidateInvocations(ref line);
+		CPlusHelperMethods.ProcessUndefinedEnumeratedReplacementFunctionNames(ref line, false);
+		SizedArrays.ConvertInitializationListIfNeeded(ref line);
+
+		ConvertVariableUses(ref line);
+		ConvertLambdas(ref line, lines, lineIndex);
+		line = RefSubstitution.ConvertSubstitutableRefs(line, false, arguments);
+		ConvertReferenceArguments(ref line, lines);
+	}
+
+	/// <summary>
+	/// A non-const reference to a built-in type can't be passed by reference in Java: the
+	/// parameter is a RefObject holder, whose value its uses read and write ("x.argValue").
+	/// </summary>
+	private static bool IsHeldByReference(TemplateParameter parameter) => parameter.IsReference && !parameter.IsConst && parameter.IsBuiltIn;
+
+	/// <summary>
+	/// A call of a function declared in the file's lines that takes such references gets its
+	/// arguments through RefObject temporaries, declared before the call and written back after
+	/// it. The declarations are read once per line list.
+	/// </summary>
+	private static void ConvertReferenceArguments(ref string line, List<string> lines)
+	{
+		if (lines != declarationLines)
+		{
+			declarationLines = lines;
+			functionDeclarations.Clear();
+			foreach (string candidate in lines)
+			{
+				if (candidate.IndexOf('(') > 0 && CPlusCodeAnalysis.IsMethodHeader(candidate, "", false, out _))
+				{
+					string name = CPlusCodeAnalysis.GetMethodName(candidate);
+					if (!functionDeclarations.TryGetValue(name, out List<string> overloads))
+					{
+						functionDeclarations[name] = overloads = new List<string>();
+					}
+					overloads.Add(candidate);
+				}
+			}
+		}
+		for (int open = line.IndexOf('('); open > 0; open = line.IndexOf('(', open + 1))
+		{
+			string callee = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(line.Substring(0, open).TrimEnd(), -1);
+			string callArguments = Brackets.GetContents(line, open);
+			int count = callArguments.Trim().Length == 0 ? 0 : StringSearch.SplitOutsideBrackets(callArguments, ',', false).Count;
+			string declaration = functionDeclarations.TryGetValue(callee, out List<string> declarations) ? declarations.Find(candidate => CPlusCodeAnalysis.GetParameterCount(candidate) == count) : null;
+			if (declaration == null)
+			{
+				continue;
+			}
+			List<TemplateParameter> parameters = new List<TemplateParameter>();
+			foreach (string parameter in StringSearch.SplitOutsideBrackets(Brackets.GetContents(declaration, CPlusCodeAnalysis.IndexOfParameterList(declaration)), ',', false))
+			{
+				parameters.Add(TemplateParameter.FromDeclaration(parameter, null));
+			}
+			if (parameters.Exists(IsHeldByReference))
+			{
+				int conversionNumber = 0;
+				string call = line.Substring(0, Brackets.FindClosing(line, open) + 1);
+				string converted = ContainerConversion.ConvertTemplateArguments(ref line, callArguments, parameters, ConversionContext.Instance.QualifiedClassName, "", arguments, null, ref conversionNumber, new StringBuilder(), out _);
+				line = line.Replace(call, call.Substring(0, open + 1) + converted + ")");
+				HelperClasses.Require(HelperClass.RefObject);
+				return;
+			}
+		}
+	}
+
+	/// <summary>
+	/// When the line belongs to another file (line list) or function than the last one, forgets
+	/// the old variables and registers the parameters of the function whose body holds the line.
+	/// </summary>
+	private static void EnterFunction(List<string> lines, int lineIndex)
+	{
+		if (lines != headerLines)
+		{
+			headerLines = lines;
+			headerIndex = -1;
+			variables.Clear();
+			arguments = new ConversionArguments();
+		}
+		int depth = 0;
+		for (int i = lineIndex - 1; i > 0; i--)
+		{
+			depth += lines[i].Split('}').Length - lines[i].Split('{').Length;
+			if (depth < 0)
+			{
+				string header = lines[i].Trim() == "{" ? lines[i - 1] : lines[i];
+				if (!CPlusCodeAnalysis.IsControlStatement(header) && CPlusCodeAnalysis.IsMethodHeader(header, "", true, out _) && CPlusToJavaLogic.LambdaUtilities.hasLambda(header, 0, null, 0, out _) == -1)
+				{
+					if (i != headerIndex)
+					{
+						headerIndex = i;
+						variables.Clear();
+						arguments = new ConversionArguments();
+						string parameters = Brackets.GetContents(header, CPlusCodeAnalysis.IndexOfParameterList(header));
+						foreach (string parameter in StringSearch.SplitOutsideBrackets(parameters, ',', false))
+						{
+							CodeParsing.Parse(parameter + ";", true, true, out string name, out string type, out _, out _, out _);
+							if (name.Length > 0)
+							{
+								AddVariable(name, type, i);
+							}
+							if (IsHeldByReference(TemplateParameter.FromDeclaration(parameter, null)))
+							{
+								arguments.SubstitutedRefNames.Add(name);
+							}
+						}
+					}
+					return;
+				}
+				depth = 0;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Registers a variable with its type, here and in the symbol table (where TypeHelper reads
+	/// the types of names).
+	/// </summary>
+	private static VariableTypeInfo AddVariable(string name, string type, int lineIndex)
+	{
+		string core = type.Replace("const ", "").Replace("static ", "").Replace("struct ", "").Trim();
+		bool isReference = core.EndsWith('&');
+		core = core.TrimEnd('&', ' ');
+		bool isPointer = core.EndsWith('*');
+		core = core.TrimEnd('*', ' ');
+		CodeParsing.SplitType(core, out string typeName, out string typeArguments, out string arraySuffix);
+		ClassType kind = ConversionContext.Current.GetClassType(typeName);
+		if (type.TrimStart().StartsWith("const ") && CollectionTypes.IsCollection(typeName))
+		{
+			string readOnlyName = CollectionTypes.GetFullTypeName(CollectionTypes.GetStlKind(typeName));
+			ContainerConversion.ConvertToReadOnlyContainer(ref readOnlyName, out string converted);
+			typeName = converted.Length > 0 ? converted : typeName;
+		}
+		SymbolTable.Instance.AddVariable(name, typeName, lineIndex, type.Contains("const "), false, kind, arraySuffix.Length > 0, typeArguments, arraySuffix, false);
+		VariableTypeInfo info = new VariableTypeInfo(typeName, isPointer, isReference, kind, isPointer && CPlusCodeAnalysis.IsCharPointerString(typeName), typeArguments, arraySuffix);
+		variables[name] = info;
+		return info;
+	}
+
+	/// <summary>
+	/// A local declaration gets its Java type: sized arrays and pointers used as arrays become
+	/// array types with their allocation, malloc of built-in types becomes an array allocation
+	/// (malloc of a class is left to ProcessMemoryFunctions: "new T()"), char arrays become
+	/// strings, and a constructor argument list becomes a new expression.
+	/// </summary>
+	private static void ConvertDeclaration(ref string line, List<string> lines, int lineIndex)
+	{
+		CodeParsing.Parse(line, true, true, out string name, out string type, out string value, out _, out _);
+		declaredName = name;
+		if (name.Length == 0)
+		{
+			return;
+		}
+		string indent = ConversionHelperMethods._g1718(line);
+		bool constructed = ConversionHelperMethods._g1762(line, StringHelper.IndexOfWholeWord(line, name, 0, true) + name.Length) == '(';
+		string statement = type.Replace("const ", "").TrimEnd('&', ' ') + " " + name + (value.Length > 0 && !constructed ? " = " + value : "") + ";";
+		SizedArrays.MoveAllocationFromSizeInit(ref statement, out string allocation, out string emptyAllocation);
+		VariableTypeInfo info = AddVariable(name, allocation.Length > 0 ? type.Replace(allocation, emptyAllocation) : type, lineIndex);
+		CodeParsing.SplitType(type.Replace("const ", "").TrimEnd('&', '*', ' '), out string cppType, out _, out _);
+		string javaType = info.TypeName + info.TypeArguments;
+		TypeConversion.ConvertType(ref javaType);
+		int nameStart = statement.IndexOf(" " + name) + 1;
+		string arraySuffix = info.ArraySuffix;
+		if (info.IsPointer && SizedArrays.IsUsedAsArray(name, lines, lineIndex, cppType, line, false, out int rank))
+		{
+			arraySuffix = SizedArrays.BuildAllocation(System.Math.Max(rank, 1)) + "[]";
+		}
+		if ((arraySuffix.Length > 0 || info.Kind == ClassType.FundamentalType) && VariableConversionHelper.ConvertAllocationToArray(ref statement, name, cppType, nameStart) && arraySuffix.Length == 0)
+		{
+			arraySuffix = "[]";
+		}
+		if (arraySuffix != info.ArraySuffix)
+		{
+			info = new VariableTypeInfo(info.TypeName, false, false, info.Kind, false, info.TypeArguments, arraySuffix);
+			variables[name] = info;
+		}
+		statement = statement.Substring(nameStart);
+		if (allocation.Length > 0 && value.Length == 0)
+		{
+			statement = statement.TrimEnd(';') + " = " + Keywords.New + " " + javaType + allocation + ";";
+			if (CPlusCodeAnalysis.IsCharArrayString(cppType))
+			{
+				int nameEnd = name.Length;
+				VariableConversionHelper.ConvertCharArrayToString(ref statement, ref nameStart, ref nameEnd);
+				AddVariable(name, "std::string", lineIndex);
+			}
+		}
+		else if (constructed && !info.IsPointer)
+		{
+			statement = statement.TrimEnd(';') + " = " + Keywords.New + " " + (CollectionTypes.IsCollection(cppType) ? type.Replace("const ", "").Trim() : javaType) + value + ";";
+		}
+		line = indent + (info.IsCharPointer || CPlusCodeAnalysis.IsCharArrayString(cppType) ? "String" : javaType + info.ArraySuffix) + " " + statement;
+	}
+
+	/// <summary>
+	/// Converts each use of a known variable, from the first to the last. The search goes on after
+	/// the text a conversion rewrote, so an operand it took in ("t" in "s &lt; t") is not
+	/// converted again.
+	/// </summary>
+	private static void ConvertVariableUses(ref string line)
+	{
+		List<string> names = new List<string>(variables.Keys);
+		int from = 0;
+		while (true)
+		{
+			string name = null;
+			int start = line.Length;
+			foreach (string candidate in names)
+			{
+				for (int found = StringHelper.IndexOfWholeWord(line, candidate, from, true); found > -1 && found < start; found = StringHelper.IndexOfWholeWord(line, candidate, found + 1, true))
+				{
+					string head = line.Substring(0, found).TrimEnd();
+					if (!head.EndsWith('.') && !head.EndsWith("->") && !head.EndsWith("::"))
+					{
+						start = found;
+						name = candidate;
+					}
+				}
+			}
+			if (name == null)
+			{
+				return;
+			}
+			string original = line;
+			int first = start;
+			int end = start + name.Length;
+			int position = start;
+			CPlusHelperMethods.ProcessBeginEndFunctions(ref line, name, ref start, ref end);
+			CPlusHelperMethods.ProcessReverseSort(ref line, name, start, end);
+			VariableTypeInfo info = variables[name];
+			info.ConvertMethodReferenceAssignment(ref line, name, start, end);
+			info.ConvertFunctionPointerCall(ref line, new VariableEntry(name, ConversionContext.Instance.CurrentTypeName, ConversionContext.Instance.CurrentNamespace, false), StaticSupport.Instance, false, ConversionContext.Instance.CurrentTypeName);
+			VariableTypeInfo.ConvertVariable(info, ref line, name == declaredName, names, ref position, ref start, ref end, false);
+			if (start > -1 && end <= line.Length && ConversionContext.Current.TryGetType(info.TypeName, 0, out DeclaredType type))
+			{
+				ConvertOperator(ref line, name, type, start, end);
+			}
+			int unchanged = 0;
+			while (unchanged < line.Length && unchanged < original.Length && line[line.Length - 1 - unchanged] == original[original.Length - 1 - unchanged])
+			{
+				unchanged++;
+			}
+			from = System.Math.Max(first + 1, line.Length - unchanged);
+		}
+	}
+
+	/// <summary>
+	/// A binary operator after a variable whose class overloads it becomes a call of the
+	/// operator's method on the variable ("a + b" gives "a.add(b)").
+	/// </summary>
+	private static void ConvertOperator(ref string line, string name, DeclaredType type, int start, int end)
+	{
+		string after = line.Substring(end).TrimStart();
+		foreach (OperatorOverload overload in type.OperatorOverloads)
+		{
+			if (overload.Kind == OperatorKind.OpAddition || overload.Kind == OperatorKind.OpEquality || overload.Kind == OperatorKind.OpInequality)
+			{
+				string symbol = System.Array.Find(OperatorMethods.Symbols, entry => entry.Kind == overload.Kind).Symbol;
+				if (after.StartsWith(symbol) && !after.StartsWith(symbol + "=") && !after.StartsWith("++") && overload.ConvertBinaryOperator(ref line, symbol, overload.MethodName, name, start, end))
+				{
+					return;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// "[captures](params) {" becomes "(params) =>" (the formatting pass writes Java's "->"),
+	/// after the lambda's captures are checked and its template, constexpr, noexcept and trailing
+	/// return type are removed.
+	/// </summary>
+	private static void ConvertLambdas(ref string line, List<string> lines, int lineIndex)
+	{
+		line = Regex.Replace(line, @"([=(,])\s*(\[[^\[\]]*\])\s*", "$1$2");
+		int position;
+		while ((position = CPlusToJavaLogic.LambdaUtilities.hasLambda(line, 0, lines, lineIndex, out bool noParameters)) > -1)
+		{
+			CPlusToJavaLogic.LambdaUtilities.getCaptures(line, position);
+			CPlusToJavaLogic.LambdaUtilities.removeLambdaTemplate(ref line, position);
+			int close = MiscUtilities.findMatchingEndBracket(line, position);
+			line = line.Remove(position, close + 1 - position).Insert(position, (line[position - 1] == '=' ? " " : "") + (noParameters ? "()" : ""));
+			position += line[position] == ' ' ? 1 : 0;
+			int parametersEnd = MiscUtilities.findMatchingEndBracket(line, position);
+			string rest = line.Substring(parametersEnd + 1);
+			int brace = rest.IndexOf('{');
+			string specifiers = brace > -1 ? rest.Substring(0, brace) : rest;
+			int noexcept = specifiers.IndexOf("noexcept");
+			if (noexcept > -1 && specifiers.IndexOf('(', noexcept) > -1)
+			{
+				CPlusToJavaLogic.LambdaUtilities.removeNoexcept(ref specifiers, specifiers.IndexOf('(', noexcept));
+			}
+			specifiers = specifiers.Replace("noexcept", "").Replace("mutable", "").Trim();
+			int unused = 0;
+			CPlusToJavaLogic.LambdaUtilities.fixConstexpr(ref specifiers, ref unused);
+			CPlusToJavaLogic.LambdaUtilities.removeTrailingReturnStatement(ref specifiers, 0);
+			line = line.Substring(0, parametersEnd + 1) + " =>" + (specifiers.Trim().Length > 0 ? " " + specifiers.Trim() : "") + (brace > -1 ? " " + rest.Substring(brace) : "");
+		}
+	}
+}
