@@ -95,8 +95,7 @@ internal static partial class CodeConverter
 			else if (inMethod)
 			{
 				_g367.AssertConversions(ref line);
-				// Issue 6: each statement line inside a function body is handed over here:
-				// StatementConversion.ConvertLine(ref line, lines, i);
+				StatementConversion.ConvertLine(ref line, lines, i);
 				ConvertReferences(ref line);
 			}
 			else if (_g507._g519(line))
