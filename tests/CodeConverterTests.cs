@@ -229,4 +229,15 @@ namespace geo
         NamespaceUsings.ShortenReferences(ref text);
         Assert.Equal(expected, text);
     }
+
+    /// <summary>Every C++ type becomes a Java class, so a base is extended; a second base cannot be.</summary>
+    [Fact]
+    public void BasesAreExtended()
+    {
+        TestApp.ClearSettings();
+        var file = ConvertAsProgram("class Shape { public: Shape(int id) : id(id) {} virtual double area() const = 0; private: int id; };\n"
+            + "class Square : public Shape { };\nclass I { public: virtual void f() = 0; };\nclass K : public I, public Shape { };\n").File;
+        Assert.Contains("public class Square extends Shape", file);
+        Assert.Equal(new[] { "// TODO TASK: Multiple inheritance is not available in Java:", "public class K extends I" }, file.SkipWhile(l => !l.Contains("Multiple")).Take(2));
+    }
 }

@@ -252,19 +252,10 @@ internal static partial class CodeConverter
 		var parents = new List<_g339>();
 		ClassDeclarationConverter.ConvertBaseTypes(ref line, lineType != _g506.ClassHeader, parents, out _);
 		line = line.TrimEnd() + templateText;
-		string extends = "", implements = "";
-		foreach (_g339 parent in parents)
-		{
-			if (!parent.IsInterface && extends.Length == 0)
-				extends = " extends " + parent.Name + parent.TypeArguments;
-			else
-			{
-				if (!parent.IsInterface)
-					_g1308._g1330(_g346.MultipleInheritance);
-				implements += (implements.Length == 0 ? " implements " : ", ") + parent.Name + parent.TypeArguments;
-			}
-		}
-		line += extends + implements;
+		if (parents.Count > 1)
+			_g1308._g1330(_g346.MultipleInheritance);
+		if (parents.Count > 0)
+			line += " extends " + parents[0].Name + parents[0].TypeArguments;
 		_g2632._g2633._g1545(typeName, templateParameters, _g185.ClassType, false, false, parents);
 		access.Push(lineType == _g506.ClassHeader ? _g869._g904 : _g869._g906);
 	}

@@ -37,8 +37,6 @@ internal sealed class UserTypeInfo
     private readonly List<UserTypeInfo> baseRecords = new List<UserTypeInfo>();
     private readonly List<string> friends = new List<string>();
     private readonly List<string> operators = new List<string>();
-    private int pureVirtualCount;
-    private int otherMethodCount;
 
     public UserTypeInfo(string name, string qualifiedName, int typeParameterCount, UserDefinedTypeKind kind, List<_g339> baseTypes, IReadOnlyList<string> typeParameters)
     {
@@ -84,10 +82,10 @@ internal sealed class UserTypeInfo
     public bool IsDelegateTypedef { get; private set; }
 
     /// <summary>
-    /// True when the type is inherited as an interface: all its methods seen so far are pure
-    /// virtual (and there is at least one).
+    /// True when the type is inherited as an interface. No C++ type is converted to a Java
+    /// interface (ClassDeclarationConverter.ConvertClassHeader only makes a class abstract).
     /// </summary>
-    public bool IsInterface => pureVirtualCount > 0 && otherMethodCount == 0;
+    public bool IsInterface => false;
 
     public string _g1494 => Name;
     public string _g681 => QualifiedName;
@@ -164,12 +162,7 @@ internal sealed class UserTypeInfo
     {
         if (isPure)
         {
-            pureVirtualCount++;
             IsAbstract = true;
-        }
-        else
-        {
-            otherMethodCount++;
         }
     }
 
@@ -232,10 +225,6 @@ internal sealed class UserTypeInfo
             {
                 HasCopyConstructor = true;
             }
-        }
-        else if (!methodName.StartsWith("operator") && !_g507._g514(line))
-        {
-            otherMethodCount++;
         }
     }
 
