@@ -81,7 +81,8 @@ namespace geo
         TestApp.ClearSettings();
         var (file, globals) = ConvertAsProgram(Source);
 
-        Assert.Equal("package geo;", file.First(l => !l.StartsWith("//")));
+        // The include guard is removed.
+        Assert.Equal("package geo;", file[0]);
         Assert.DoesNotContain(file, l => l.Contains("typedef") || l.Contains("namespace"));
         Assert.Equal(new[] { "public enum Color", "{", "Red,", "Green,", "Blue;", "}" }, file.SkipWhile(l => l != "public enum Color").Take(6));
         Assert.Equal(new[] { "Low(1),", "Mid(2),", "High(10);", "private int intValue;" }, file.SkipWhile(l => l != "Low(1),").Take(4));
@@ -181,7 +182,8 @@ namespace geo
 
     [Theory]
     [InlineData("#ifndef X_H|#define X_H|#endif|int a;", true, "#ifndef X_H|ignore|ignore|int a;")]
-    [InlineData("#ifndef X_H|#define X_H|int a;|#endif", false, "#ifndef X_H|#define X_H|int a;|#endif")]
+    [InlineData("#ifndef X_H|#define X_H|int a;|#endif // X_H", true, "#ifndef X_H|ignore|int a;|ignore")]
+    [InlineData("#ifndef X_H|#define X_H|int a;|#endif|int b;", false, "#ifndef X_H|#define X_H|int a;|#endif|int b;")]
     [InlineData("#if !defined(X_H)|#define X_H 1|#endif", true, "#if !defined(X_H)|#define X_H 1|ignore")]
     public void IncludeGuards(string text, bool removed, string expected)
     {

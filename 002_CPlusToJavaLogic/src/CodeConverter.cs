@@ -33,7 +33,6 @@ internal static partial class CodeConverter
 		string enumBody = null;
 		string templateText = "", package = "";
 		List<string> templateParameters = null;
-		bool commentedPart = false;
 
 		for (int i = 0; i < lines.Count; i++)
 		{
@@ -50,10 +49,8 @@ internal static partial class CodeConverter
 
 			if (trimmed.Length == 0 || trimmed.StartsWith('#'))
 			{
-				if (trimmed.Length > 0 && !_g367.IfndefDefineGuard(line, lines, i, ref commentedPart))
+				if (trimmed.Length > 0)
 					line = _g165._g167 + line;
-				else if (trimmed.Length > 0)
-					keep = false;
 			}
 			else if (trimmed.StartsWith('{'))
 			{

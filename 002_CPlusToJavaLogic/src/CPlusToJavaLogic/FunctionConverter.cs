@@ -933,9 +933,9 @@ using System.Collections.Generic;
                             commentedPart = true;
 
                             // The guard is removed only when the #endif directly follows the
-                            // #define, no #endif exists, or no code follows the define.
+                            // #define, no #endif exists, or no code follows the #endif.
                             if (nextNextActiveLine == (nextLine + 1) || nextNextActiveLine == -1 ||
-                                !CSharpHelperFunctions.LinesHaveCodeAfter(transcribed, nextLine + 1))
+                                !CSharpHelperFunctions.LinesHaveCodeAfter(transcribed, nextNextActiveLine + 1))
                             {
                                 //Clear both lines.
                                 if (nextNextActiveLine != -1)

@@ -302,6 +302,12 @@ using System.Text;
 									}
 									else //preprocessor directive
 									{
+										bool guardMatched = false;
+										if (IfndefDefineGuard(currentLineMod, strFlines, i, ref guardMatched))
+										{
+											continue;
+										}
+
 										_g2516._g2525(ref currentLineMod);
 
 										if (currentLineMod == "ignore")
