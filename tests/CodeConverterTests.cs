@@ -31,7 +31,7 @@ namespace geo
     class Circle : public Shape
     {
     public:
-        double area() const override { return twice(1); }
+        double area() const override { total++; return twice(1); }
     };
     template <typename T>
     class Box
@@ -92,7 +92,7 @@ namespace geo
             "public void close()", "{", "}", "public abstract virtual double area();", "private int id;", "private static int count = 0;", "}" },
             file.SkipWhile(l => l != "public abstract class Shape").Take(13));
         Assert.Contains("public override double area()", file);
-        Assert.Contains("return geo.Globals.twice(1);", file);
+        Assert.Equal(new[] { "geo.Globals.total++;", "return geo.Globals.twice(1);" }, file.SkipWhile(l => l != "public override double area()").Skip(2).Take(2));
         Assert.Contains("public class Box<T>", file);
         Assert.DoesNotContain(file, l => l.Contains("Shape::"));
         Assert.Equal(new[] { "package geo;", "public class Globals", "{", "public static int total = 0;", "public static int twice(int a)", "{", "return a * 2;", "}", "}" }, globals);

@@ -94,7 +94,7 @@ internal static partial class CodeConverter
 				_g367.AssertConversions(ref line);
 				// Issue 6: each statement line inside a function body is handed over here:
 				// StatementConversion.ConvertLine(ref line, lines, i);
-				ConvertReferences(ref line);
+				ConvertReferences(ref line, "");
 			}
 			else if (_g507._g519(line))
 			{
@@ -203,14 +203,13 @@ internal static partial class CodeConverter
 		return output.ToString();
 	}
 
-	/// <summary>The method being converted: globals are not qualified inside their own definition.</summary>
-	private static string currentMember = "";
-
 	/// <summary>
 	/// The renamings that apply to any code line: members known to the registries, globals reached
-	/// through Globals, shortened namespace references and renamed classes.
+	/// through Globals, shortened namespace references and renamed classes. member is the name a
+	/// declaration line declares (a global is not qualified in its own declaration), "" for a
+	/// statement.
 	/// </summary>
-	private static void ConvertReferences(ref string line)
+	private static void ConvertReferences(ref string line, string member)
 	{
 		string className = ConversionContext.Instance.CurrentTypeName;
 		int insertionIndex = 0;
@@ -218,7 +217,7 @@ internal static partial class CodeConverter
 		_g2654._g2633.ConvertFieldReferences(ref line, className, false, null, null, ref insertionIndex, false, false, ConversionState.Instance);
 		_g2654._g2633.ConvertGlobalFunctionReferences(ref line, null, ref insertionIndex, false, false);
 		_g2654._g2633.ConvertConstructorCalls(ref line, _g2632._g2633.CurrentBaseTypes, null, null, ref insertionIndex, false, ConversionState.Instance);
-		GlobalMembers.ApplyReplacements(ref line, currentMember);
+		GlobalMembers.ApplyReplacements(ref line, member);
 		NamespaceUsings.ShortenReferences(ref line);
 		TypeConversion.UseRenamedClasses(ref line, ConversionContext.Instance.CurrentNamespace, className);
 		_g367.GenericConversions(ref line, false);
@@ -287,7 +286,7 @@ internal static partial class CodeConverter
 		}
 		line = _g1707._g1742(line, _g869._g877 + " ", _g869._g887 + " ", true, true);
 		AddModifiers(ref line, access);
-		ConvertReferences(ref line);
+		ConvertReferences(ref line, name);
 	}
 
 	/// <summary>
@@ -315,7 +314,6 @@ internal static partial class CodeConverter
 		line = lines[i];
 		_g165._g174(ref line, out _);
 		string name = _g507._g560(line);
-		currentMember = name;
 		string className = _g2632._g2633._g1523();
 		bool isDeclaration = lineType == _g506.StandardMethodHeaderDeclaration || lineType == _g506.ConstructorMethodHeaderDeclaration || lineType == _g506.APIDeclaration;
 		if (isDeclaration && className.Length > 0 && MoveImplementation(lines, i, className, name))
@@ -367,7 +365,7 @@ internal static partial class CodeConverter
 			line = _g1707._g1718(line) + templateText + " " + line.TrimStart();
 		if (qualifier.Length == 0)
 			AddModifiers(ref line, access);
-		ConvertReferences(ref line);
+		ConvertReferences(ref line, name);
 		if (qualifier.Length > 0)
 			line += " " + _g165._g167 + OrphanedMethods.OrphanedImplementationMarker + (name.StartsWith('~') ? "~" + qualifier : name) + (_g2632._g2633._g1525.Length > 0 ? ":" + _g2632._g2633._g1525 : "");
 		return true;
