@@ -38,6 +38,10 @@ namespace geo
     {
     public:
         T value;
+        class Node
+        {
+        };
+        enum Mode { On };
     };
     int total = 0;
     int twice(int a)
@@ -94,6 +98,7 @@ namespace geo
         Assert.Contains("public override double area()", file);
         Assert.Equal(new[] { "geo.Globals.total++;", "return geo.Globals.twice(1);" }, file.SkipWhile(l => l != "public override double area()").Skip(2).Take(2));
         Assert.Contains("public class Box<T>", file);
+        Assert.Equal(new[] { "public class Node", "{", "}", "public enum Mode" }, file.SkipWhile(l => l != "public class Node").Take(4));
         Assert.DoesNotContain(file, l => l.Contains("Shape::"));
         Assert.Equal(new[] { "package geo;", "public class Globals", "{", "public static int total = 0;", "public static int twice(int a)", "{", "return a * 2;", "}", "}" }, globals);
     }

@@ -141,6 +141,7 @@ internal static partial class CodeConverter
 					break;
 				case _g506.EnumHeader:
 					string originComment = "";
+					helpers._g2473 = access.Count > 0 ? access.Peek() : "";
 					enumVisitor.ProcessEnumHeader(ref line, helpers, new Stack<string>(), ref originComment);
 					enumBody = "";
 					pendingBrace = 'e';

@@ -6,7 +6,6 @@ global using Code_Utilities = CodeParsing;
 global using ExpressionText = CodeParsing;
 global using ExpressionTests = CodeParsing;
 global using DeclarationParser = CodeParsing;
-global using DeclarationTests = CodeParsing;
 global using QualifiedAccess = CodeParsing;
 global using _g1867 = ExpressionOptions;
 global using ArgumentOptions = ExpressionOptions;
@@ -699,12 +698,6 @@ internal static class CodeParsing
         isArray = arraySuffix.Length > 0;
         isReference = typeText.TrimEnd().EndsWith('&');
         isConst = firstWord == "const" || typeText.Contains(" const", StringComparison.Ordinal);
-    }
-
-    public static bool IsDeclaration(string statement)
-    {
-        string text = statement.Trim();
-        return IsVariableDeclaration(text.EndsWith(';') ? text : text + ";", out _, out _);
     }
 
     // ---- text ----

@@ -231,14 +231,13 @@ internal static partial class ContainerConversion
 	}
 
 	/// <summary>
-	/// Inserts a type name before the code, keeping its leading whitespace.
-	/// If <paramref name="aggregateTypeSpecString"/> is not empty, it is inserted;
-	/// otherwise a struct type name is inserted, depending on whether the code is a member variable definition.
-	/// Nothing is done if the code is already a declaration.
+	/// Inserts the access modifier before a nested type's header, keeping its leading whitespace.
+	/// If <paramref name="aggregateTypeSpecString"/> (the access) is not empty, it is inserted;
+	/// otherwise a default word is inserted, depending on the two flags.
+	/// Nothing is done if the header already starts with an access modifier.
 	/// </summary>
 	public static void InsertAggregateTypeSpec(ref string code, string aggregateTypeSpecString, bool nonStaticMemberVarDefResult, bool staticMemberVarDefResult)
 	{
-		// Code that already is a declaration has a type, so adding another would duplicate it.
 		if (!DeclarationTests.IsDeclaration(code))
 		{
 			if (aggregateTypeSpecString.Length > 0)

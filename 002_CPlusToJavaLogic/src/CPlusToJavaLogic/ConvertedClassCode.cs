@@ -1,3 +1,4 @@
+global using DeclarationTests = CPlusToJavaLogic.ConvertedClassCode;
 using System.Text;
 
 namespace CPlusToJavaLogic;
@@ -70,6 +71,9 @@ internal static class ConvertedClassCode
             || ConversionHelperMethods._g1723(line, 0, "protected ", true, true)
             || ConversionHelperMethods._g1723(line, 0, "private ", true, true);
     }
+
+    /// <summary>The name ContainerConversion._g2524 (access of a nested type) uses for _g1123.</summary>
+    public static bool IsDeclaration(string line) => _g1123(line);
 
     /// <summary>
     /// A C++ "///" documentation comment line becomes a plain Java line comment.
