@@ -31,13 +31,17 @@ namespace geo
     class Circle : public Shape
     {
     public:
-        double area() const override { return twice(1); }
+        double area() const override { total++; return twice(1); }
     };
     template <typename T>
     class Box
     {
     public:
         T value;
+        class Node
+        {
+        };
+        enum Mode { On };
     };
     int total = 0;
     int twice(int a)
@@ -81,7 +85,8 @@ namespace geo
         TestApp.ClearSettings();
         var (file, globals) = ConvertAsProgram(Source);
 
-        Assert.Equal("package geo;", file.First(l => !l.StartsWith("//")));
+        // The include guard is removed.
+        Assert.Equal("package geo;", file[0]);
         Assert.DoesNotContain(file, l => l.Contains("typedef") || l.Contains("namespace"));
         Assert.Equal(new[] { "public enum Color", "{", "Red,", "Green,", "Blue;", "}" }, file.SkipWhile(l => l != "public enum Color").Take(6));
         Assert.Equal(new[] { "Low(1),", "Mid(2),", "High(10);", "private int intValue;" }, file.SkipWhile(l => l != "Low(1),").Take(4));
@@ -91,8 +96,9 @@ namespace geo
             "public void close()", "{", "}", "public abstract virtual double area();", "private int id;", "private static int count = 0;", "}" },
             file.SkipWhile(l => l != "public abstract class Shape").Take(13));
         Assert.Contains("public override double area()", file);
-        Assert.Contains("return geo.Globals.twice(1);", file);
+        Assert.Equal(new[] { "geo.Globals.total++;", "return geo.Globals.twice(1);" }, file.SkipWhile(l => l != "public override double area()").Skip(2).Take(2));
         Assert.Contains("public class Box<T>", file);
+        Assert.Equal(new[] { "public class Node", "{", "}", "public enum Mode" }, file.SkipWhile(l => l != "public class Node").Take(4));
         Assert.DoesNotContain(file, l => l.Contains("Shape::"));
         Assert.Equal(new[] { "package geo;", "public class Globals", "{", "public static int total = 0;", "public static int twice(int a)", "{", "return a * 2;", "}", "}" }, globals);
     }
@@ -181,7 +187,8 @@ namespace geo
 
     [Theory]
     [InlineData("#ifndef X_H|#define X_H|#endif|int a;", true, "#ifndef X_H|ignore|ignore|int a;")]
-    [InlineData("#ifndef X_H|#define X_H|int a;|#endif", false, "#ifndef X_H|#define X_H|int a;|#endif")]
+    [InlineData("#ifndef X_H|#define X_H|int a;|#endif // X_H", true, "#ifndef X_H|ignore|int a;|ignore")]
+    [InlineData("#ifndef X_H|#define X_H|int a;|#endif|int b;", false, "#ifndef X_H|#define X_H|int a;|#endif|int b;")]
     [InlineData("#if !defined(X_H)|#define X_H 1|#endif", true, "#if !defined(X_H)|#define X_H 1|ignore")]
     public void IncludeGuards(string text, bool removed, string expected)
     {
