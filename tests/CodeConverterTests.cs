@@ -230,6 +230,16 @@ namespace geo
         Assert.Equal(expected, text);
     }
 
+    /// <summary>Java has no prototypes: a global function's declaration is dropped; its definition goes to Globals.</summary>
+    [Fact]
+    public void GlobalPrototypesAreDropped()
+    {
+        TestApp.ClearSettings();
+        var (file, globals) = ConvertAsProgram("namespace geo\n{\nvoid reset();\nclass A\n{\n};\nvoid reset()\n{\n}\n}\n");
+        Assert.DoesNotContain(file, l => l.Contains("reset"));
+        Assert.Contains("public static void reset()", globals);
+    }
+
     /// <summary>Every C++ type becomes a Java class, so a base is extended; a second base cannot be.</summary>
     [Fact]
     public void BasesAreExtended()

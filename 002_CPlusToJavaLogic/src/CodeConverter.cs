@@ -316,6 +316,9 @@ internal static partial class CodeConverter
 			line = "ignore";
 			return false;
 		}
+		// Java has no prototypes: a global function's definition goes to Globals.
+		if (isDeclaration && className.Length == 0)
+			return false;
 		if (_g187.IsDefaultedOrDeleted(line))
 		{
 			_g1308._g1330(line.Contains("delete") ? _g346.NoEquivalentToEqualsDelete : _g346.NoEquivalentToEqualsDefault);
