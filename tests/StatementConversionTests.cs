@@ -59,7 +59,7 @@ public class StatementConversionTests
             "String b = a + name;",
             "if (a.equals(b))",
             "printf(\"%s\\n\", a);",
-            "TreeMap<String, Integer> m;",
+            "TreeMap<String, Integer> m = new TreeMap<String, Integer>();",
             "m.put(\"one\", 1);",
             "v.add(3);",
             "sh.draw();",
@@ -128,6 +128,7 @@ public class StatementConversionTests
     [InlineData("int n", "int* q = (int*)calloc(n, sizeof(int));", "int[] q = new int[n];")]
     [InlineData("int n", "Vec* v = (Vec*)malloc(sizeof(Vec));", "Vec v = new Vec();")]
     [InlineData("int n", "Vec v(1);", "Vec v = new Vec(1);")]
+    [InlineData("int n", "std::vector<int> v;", "ArrayList<Integer> v = new ArrayList<Integer>();")]
     [InlineData("char* buf, const char* src", "strcat(buf, src);", "buf = buf + src;")]
     [InlineData("char* buf, const char* src", "char* d = strdup(src);", "String d = src;")]
     [InlineData("char* buf, const char* src", "strncpy(buf, src, 3);", "buf = src.substring(0, 3);")]

@@ -194,7 +194,8 @@ internal static class StatementConversion
 	/// A local declaration gets its Java type: sized arrays and pointers used as arrays become
 	/// array types with their allocation, malloc of built-in types becomes an array allocation
 	/// (malloc of a class is left to ProcessMemoryFunctions: "new T()"), char arrays become
-	/// strings, and a constructor argument list becomes a new expression.
+	/// strings, and a constructor argument list becomes a new expression; a container declared
+	/// without one is default-constructed.
 	/// </summary>
 	private static void ConvertDeclaration(ref string line, List<string> lines, int lineIndex)
 	{
@@ -241,6 +242,10 @@ internal static class StatementConversion
 		else if (constructed && !info.IsPointer)
 		{
 			statement = statement.TrimEnd(';') + " = " + Keywords.New + " " + (CollectionTypes.IsCollection(cppType) ? type.Replace("const ", "").Trim() : javaType) + value + ";";
+		}
+		else if (value.Length == 0 && !info.IsPointer && arraySuffix.Length == 0 && CollectionTypes.GetJavaKind(javaType) != CollectionKind.None)
+		{
+			statement = statement.TrimEnd(';') + " = " + Keywords.New + " " + javaType + "();";
 		}
 		line = indent + (info.IsCharPointer || CPlusCodeAnalysis.IsCharArrayString(cppType) ? "String" : javaType + info.ArraySuffix) + " " + statement;
 	}
