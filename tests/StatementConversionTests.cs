@@ -59,7 +59,7 @@ public class StatementConversionTests
             "String b = a + name;",
             "if (a.equals(b))",
             "printf(\"%s\\n\", a);",
-            "TreeMap<String, Integer> m = new TreeMap<String, Integer>();",
+            "java.util.TreeMap<String, Integer> m = new java.util.TreeMap<String, Integer>();",
             "m.put(\"one\", 1);",
             "v.add(3);",
             "sh.draw();",
@@ -81,7 +81,7 @@ public class StatementConversionTests
             "{",
             "    return z + n;",
             "    };",
-            "ArrayList<Integer> w = helpers.VectorHelper.initializedArrayList(5, 0);",
+            "java.util.ArrayList<Integer> w = helpers.VectorHelper.initializedArrayList(5, 0);",
             "a = helpers.StringFunctions.changeCharacter(a, 0, 'x');",
             "String tempVar = ConsoleInput.scanfRead();",
             "if (tempVar != null)",
@@ -128,14 +128,14 @@ public class StatementConversionTests
     [InlineData("int n", "int* q = (int*)calloc(n, sizeof(int));", "int[] q = new int[n];")]
     [InlineData("int n", "Vec* v = (Vec*)malloc(sizeof(Vec));", "Vec v = new Vec();")]
     [InlineData("int n", "Vec v(1);", "Vec v = new Vec(1);")]
-    [InlineData("int n", "std::vector<int> v;", "ArrayList<Integer> v = new ArrayList<Integer>();")]
+    [InlineData("int n", "std::vector<int> v;", "java.util.ArrayList<Integer> v = new java.util.ArrayList<Integer>();")]
     [InlineData("char* buf, const char* src", "strcat(buf, src);", "buf = buf + src;")]
     [InlineData("char* buf, const char* src", "char* d = strdup(src);", "String d = src;")]
     [InlineData("char* buf, const char* src", "strncpy(buf, src, 3);", "buf = src.substring(0, 3);")]
     [InlineData("char* buf", "gets(buf);", "buf = new Scanner(System.in).nextLine();")]
     [InlineData("std::vector<int>& v", "std::sort(v.rbegin(), v.rend());", "std::sort(v.begin(), v.end(), std::greater<int>());")]
     [InlineData("std::vector<int>& v", "std::sort(std::begin(v), std::end(v));", "std::sort(v.begin(), v.end());")]
-    [InlineData("int n", "std::vector<std::vector<int>> g(3, std::vector<int>(4, 0));", "ArrayList<ArrayList<Integer>> g = helpers.VectorHelper.initializedArrayList(3, helpers.VectorHelper.initializedArrayList(4, 0));")]
+    [InlineData("int n", "std::vector<std::vector<int>> g(3, std::vector<int>(4, 0));", "java.util.ArrayList<java.util.ArrayList<Integer>> g = helpers.VectorHelper.initializedArrayList(3, helpers.VectorHelper.initializedArrayList(4, 0));")]
     public void ConvertsEachStatementByItsConverters(string parameters, string body, string expected)
     {
         Assert.Equal(expected, ConvertBody(parameters, body)[0]);

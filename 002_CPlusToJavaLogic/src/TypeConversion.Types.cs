@@ -11,7 +11,8 @@ internal static partial class TypeConversion
     /// <summary>
     /// Converts a C++ type, or a template argument list such as "&lt;unsigned int, std::string&gt;",
     /// to Java: built-in types take their Java spelling ("int", "String"), type arguments their
-    /// boxed form ("&lt;Integer, String&gt;"), containers their Java collection ("ArrayList"), and
+    /// boxed form ("&lt;Integer, String&gt;"), containers their qualified Java collection
+    /// ("java.util.ArrayList": the converters qualify java.util types and add no imports), and
     /// "::" becomes ".".
     /// </summary>
     public static void ConvertType(ref string typeText)
@@ -43,7 +44,7 @@ internal static partial class TypeConversion
             string arguments = text.Substring(openAngle);
             ConvertType(ref arguments);
             string collection = CollectionTypes.ToTargetName(text.Substring(0, openAngle).Trim());
-            typeText = (collection.Length > 0 ? collection : text.Substring(0, openAngle).Replace("::", ".")) + arguments;
+            typeText = (collection.Length > 0 ? "java.util." + collection : text.Substring(0, openAngle).Replace("::", ".")) + arguments;
             return;
         }
         typeText = text.Replace("::", ".");
