@@ -128,6 +128,11 @@ public class StatementConversionTests
     [InlineData("int n", "int* q = (int*)calloc(n, sizeof(int));", "int[] q = new int[n];")]
     [InlineData("int n", "Vec* v = (Vec*)malloc(sizeof(Vec));", "Vec v = new Vec();")]
     [InlineData("int n", "Vec v(1);", "Vec v = new Vec(1);")]
+    // CPlusCodeAnalysis.TryGetDefaultInitializer: a local object is default-constructed, unless enum or function pointer
+    [InlineData("int n", "Vec v;", "Vec v = new Vec();")]
+    [InlineData("int n", "std::string s;", "String s = \"\";")]
+    [InlineData("int n", "Color c;", "Color c;")]
+    [InlineData("int n", "Handler h;", "Handler h;")]
     [InlineData("int n", "std::vector<int> v;", "java.util.ArrayList<Integer> v = new java.util.ArrayList<Integer>();")]
     [InlineData("char* buf, const char* src", "strcat(buf, src);", "buf = buf + src;")]
     [InlineData("char* buf, const char* src", "char* d = strdup(src);", "String d = src;")]

@@ -194,8 +194,8 @@ internal static class StatementConversion
 	/// A local declaration gets its Java type: sized arrays and pointers used as arrays become
 	/// array types with their allocation, malloc of built-in types becomes an array allocation
 	/// (malloc of a class is left to ProcessMemoryFunctions: "new T()"), char arrays become
-	/// strings, and a constructor argument list becomes a new expression; a container declared
-	/// without one is default-constructed.
+	/// strings, and a constructor argument list becomes a new expression; a container or class
+	/// object declared without one is default-constructed.
 	/// </summary>
 	private static void ConvertDeclaration(ref string line, List<string> lines, int lineIndex)
 	{
@@ -246,6 +246,10 @@ internal static class StatementConversion
 		else if (value.Length == 0 && !info.IsPointer && arraySuffix.Length == 0 && CollectionTypes.GetJavaKind(javaType) != CollectionKind.None)
 		{
 			statement = statement.TrimEnd(';') + " = " + Keywords.New + " " + javaType + "();";
+		}
+		else if (CPlusCodeAnalysis.TryGetDefaultInitializer(javaType, "", info.IsPointer, arraySuffix.Length > 0, info.IsReference, value.Length > 0 || constructed, out string initializer) && initializer.Length > 0)
+		{
+			statement = statement.TrimEnd(';') + " = " + initializer + ";";
 		}
 		line = indent + (info.IsCharPointer || CPlusCodeAnalysis.IsCharArrayString(cppType) ? "String" : javaType + info.ArraySuffix) + " " + statement;
 	}

@@ -351,10 +351,11 @@ public sealed class _g1591
 		return null;
 	}
 
+	/// <summary>The kind of a type; one the table does not hold (a function pointer type) has the kind the analysis passes registered.</summary>
 	internal TypeKind GetTypeKind(string typeName)
 	{
 		TypeEntry entry = FindType(typeName);
-		return entry == null ? default : entry.Kind;
+		return entry == null ? CPlusToJavaLogic.ClassMembers.Instance.GetUserType(typeName, -1)?.Kind ?? default : entry.Kind;
 	}
 
 	public bool HasMethod(string methodName, int parameterCount, string className)
