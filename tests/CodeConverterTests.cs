@@ -257,4 +257,15 @@ namespace geo
         Assert.Contains("public class Square extends Shape", file);
         Assert.Equal(new[] { "// TODO TASK: Multiple inheritance is not available in Java:", "public class K extends I" }, file.SkipWhile(l => !l.Contains("Multiple")).Take(2));
     }
+
+    /// <summary>Fields, parameters and return types take their Java types: const and references go, pointers are references.</summary>
+    [Fact]
+    public void DeclaredTypesAreJavaTypes()
+    {
+        TestApp.ClearSettings();
+        var file = ConvertAsProgram("class Vec { };\nclass Bag\n{\npublic:\n    std::vector<int> items;\n    static const int N = 5;\n"
+            + "    std::map<std::string, Vec*> index;\n    char* label;\n    const std::string& name(const std::vector<int>& xs, Vec* v, Vec&, unsigned int n) const;\n};\n").File;
+        Assert.Equal(new[] { "public java.util.ArrayList<Integer> items;", "public static final int N = 5;", "public java.util.TreeMap<String, Vec> index;",
+            "public String label;", "public String name(java.util.ArrayList<Integer> xs, Vec v, Vec, int n);" }, file.Skip(5).Take(5));
+    }
 }

@@ -276,8 +276,25 @@ internal static partial class CodeConverter
 			}
 		}
 		line = _g1707._g1742(line, _g869._g877 + " ", _g869._g887 + " ", true, true);
+		CodeParsing.Parse(line, true, true, out string declared, out _, out _, out _, out _);
+		if (declared.Length > 0)
+			ConvertDeclaredType(ref line, StringHelper.IndexOfWholeWord(line, declared, 0, true));
 		AddModifiers(ref line, access);
 		ConvertReferences(ref line, name);
+	}
+
+	/// <summary>
+	/// Writes the type before the name declared at nameIndex (the end of an unnamed parameter) in
+	/// its Java form (TypeConversion); the specifiers before the type stay.
+	/// </summary>
+	private static void ConvertDeclaredType(ref string text, int nameIndex)
+	{
+		string head = text.Substring(0, System.Math.Max(nameIndex, 0)).TrimEnd();
+		string type = _g187.StripLeadingSpecifiers(CodeParsing.GetTypeBefore(head, -1, ExpressionOptions.None));
+		string javaType = type;
+		TypeConversion.ConvertType(ref javaType);
+		if (type.Length > 0)
+			text = (head.Substring(0, head.Length - type.Length) + javaType + " " + text.Substring(nameIndex)).TrimEnd();
 	}
 
 	/// <summary>
@@ -336,6 +353,17 @@ internal static partial class CodeConverter
 			qualifier = _g1010._g1017(line, scope - 1);
 			line = _g1707._g1742(line, qualifier + "::", qualifier + ".", true, true);
 		}
+		int open = _g507.IndexOfParameterList(line);
+		List<string> parameters = StringSearch.SplitOutsideBrackets(Brackets.RawContents(line, open), ',', false);
+		for (int p = 0; p < parameters.Count; p++)
+		{
+			string parameter = parameters[p];
+			CodeParsing.Parse(parameter + ";", true, true, out string parameterName, out _, out _, out _, out _);
+			ConvertDeclaredType(ref parameter, parameterName.Length > 0 ? StringHelper.IndexOfWholeWord(parameter, parameterName, 0, true) : parameter.Length);
+			parameters[p] = parameter;
+		}
+		line = line.Substring(0, open + 1) + string.Join(",", parameters) + line.Substring(open + 1 + Brackets.RawContents(line, open).Length);
+		ConvertDeclaredType(ref line, line.LastIndexOf((qualifier.Length > 0 ? qualifier + "." : "") + (name.StartsWith("operator") ? "operator" : name), System.Math.Max(open, 0)));
 		string returnType = "";
 		_g187._g193(ref line, lineType, true, lines, i, className, out _, ref returnType, out bool constMethod, false, out bool isOverride, out _, out _);
 		if (constMethod)

@@ -13,7 +13,8 @@ internal static partial class TypeConversion
     /// to Java: built-in types take their Java spelling ("int", "String"), type arguments their
     /// boxed form ("&lt;Integer, String&gt;"), containers their qualified Java collection
     /// ("java.util.ArrayList": the converters qualify java.util types and add no imports), and
-    /// "::" becomes ".".
+    /// "::" becomes "."; const and references go, a pointer is a plain reference (a char pointer
+    /// a String when char pointers are strings).
     /// </summary>
     public static void ConvertType(ref string typeText)
     {
@@ -31,6 +32,13 @@ internal static partial class TypeConversion
             return;
         }
 
+        bool isPointer = text.EndsWith('*');
+        text = (text.StartsWith("const ") ? text.Substring("const ".Length) : text).TrimEnd('*', '&', ' ');
+        if (isPointer && CPlusToJavaLogic.CPlusCodeAnalysis.IsCharPointerString(text))
+        {
+            typeText = "String";
+            return;
+        }
         string javaName = TypeHelper.TypeName(TypeHelper.TypeFromName(text));
         if (javaName.Length > 0)
         {
