@@ -40,8 +40,6 @@ public static partial class _g367
 	// Names Java reserves in declarations although they are ordinary identifiers in C++.
 	private static readonly string[] JavaContextualKeywords = { "var", "record", "yield", "sealed", "permits" };
 
-	private static readonly string[] BuiltInTypes = { "int", "long", "short", "char", "float", "double", "bool", "unsigned", "signed" };
-
 	/// <summary>Drops qualifiers with no Java meaning (register, restrict, calling conventions).</summary>
 	private static void NormalizeQualifiers(ref string line)
 	{
@@ -107,101 +105,6 @@ public static partial class _g367
 		trimmed = StringUtility.Replace(trimmed, "constexpr const", "const", true, true);
 		trimmed = StringUtility.Replace(trimmed, "constexpr", "const", true, true);
 		line = indent + trimmed;
-	}
-
-	/// <summary>
-	/// Attaches '*' or '&amp;' to the type in declarations: "int *p" becomes "int* p".
-	/// Only a sign between a name (or '&gt;') and a name is moved, outside literals.
-	/// </summary>
-	private static void FormatPointer(ref string line, char symbol)
-	{
-		if (line.IndexOf(symbol) == -1)
-			return;
-		var result = new StringBuilder(line.Length);
-		for (int i = 0; i < line.Length; i++)
-		{
-			char c = line[i];
-			if (c == '"' || c == '\'')
-			{
-				int end = StatementScan.SkipLiteral(line, i);
-				result.Append(line, i, end - i + 1);
-				i = end;
-				continue;
-			}
-			if (c == ' ' && i + 1 < line.Length && line[i + 1] == symbol)
-			{
-				// Run of signs, e.g. "**".
-				int end = i + 1;
-				while (end < line.Length && line[end] == symbol)
-					end++;
-				char before = i > 0 ? line[i - 1] : '\0';
-				bool typeBefore = char.IsLetterOrDigit(before) || before == '_' || before == '>';
-				bool single = end - i - 1 == 1 || symbol == '*';
-				int nameStart = end;
-				while (nameStart < line.Length && line[nameStart] == ' ')
-					nameStart++;
-				bool nameAfter = nameStart < line.Length && (char.IsLetter(line[nameStart]) || line[nameStart] == '_');
-				bool isKeywordBefore = !TypeStartsDeclaration(result);
-				// Only the declaration spelling "Type *name" (sign attached to the name) is moved, so
-				// an expression such as "a * b" keeps its spacing.
-				if (typeBefore && single && nameAfter && nameStart == end && !isKeywordBefore && (symbol != '&' || end - i - 1 == 1))
-				{
-					result.Append(symbol, end - i - 1).Append(' ');
-					i = nameStart - 1;
-					continue;
-				}
-			}
-			result.Append(c);
-		}
-		line = result.ToString();
-	}
-
-	/// <summary>
-	/// True when the type that ends the text (a name, possibly qualified or with template
-	/// arguments) starts a declaration: it opens the line or follows '(', ',', ';', '{', '}' or a
-	/// specifier word, not an operator or a word such as "return".
-	/// </summary>
-	private static bool TypeStartsDeclaration(StringBuilder text)
-	{
-		int i = text.Length - 1;
-		int wordStart = i;
-		while (wordStart > -1 && (char.IsLetterOrDigit(text[wordStart]) || text[wordStart] == '_'))
-			wordStart--;
-		if (NonDeclarationWords.Contains(text.ToString(wordStart + 1, i - wordStart)))
-			return false;
-		while (i > -1)
-		{
-			char c = text[i];
-			if (char.IsLetterOrDigit(c) || c == '_' || c == ':')
-				i--;
-			else if (c == '>')
-			{
-				int depth = 0;
-				for (; i > -1; i--)
-				{
-					if (text[i] == '>')
-						depth++;
-					else if (text[i] == '<' && --depth == 0)
-						break;
-				}
-				i--;
-			}
-			else
-				break;
-		}
-		while (i > -1 && text[i] == ' ')
-			i--;
-		if (i < 0)
-			return true;
-		char previous = text[i];
-		if ("(,;{}".IndexOf(previous) > -1)
-			return true;
-		if (!(char.IsLetterOrDigit(previous) || previous == '_'))
-			return false;
-		int end = i + 1;
-		while (i > -1 && (char.IsLetterOrDigit(text[i]) || text[i] == '_'))
-			i--;
-		return !NonDeclarationWords.Contains(text.ToString(i + 1, end - i - 1));
 	}
 
 	private static bool EndsWithWord(StringBuilder text, string word)
@@ -510,68 +413,6 @@ public static partial class _g367
 		line = StringUtility.ReplaceSymbols(line, "= =", "==", true, true);
 		line = StringUtility.ReplaceSymbols(line, "! =", "!=", true, true);
 		line = StringUtility.ReplaceSymbols(line, "| |", "||", true, true);
-	}
-
-	/// <summary>
-	/// A functional cast of a built-in type, "int(x)", becomes the C-style cast "(int)(x)" that the
-	/// cast conversion understands; a "void(x)" discard keeps only the expression, with the
-	/// original spelling noted in the trailing comment.
-	/// </summary>
-	private static void ReplaceCasts(ref string line, ref string trailingComment)
-	{
-		foreach (string type in BuiltInTypes)
-		{
-			int pos = -1;
-			while ((pos = StringUtility.IndexOfWord(line, type, pos + 1, true)) > -1)
-			{
-				int open = pos + type.Length;
-				if (open >= line.Length || line[open] != '(')
-					continue;
-				// "int(*fp)(int)" declares a function pointer; "function<int(int)>" and "f(a, int(x))"
-				// are signatures or arguments, left to the later passes.
-				char inside = open + 1 < line.Length ? StringUtility.NextNonSpaceCharacter(line, open + 1) : '\0';
-				char previousChar = pos > 0 ? StringUtility.PreviousNonSpaceCharacter(line, pos - 1) : '\0';
-				if (inside == '*' || inside == '&' || inside == ')' || previousChar == '<' || previousChar == ',')
-					continue;
-				// After a name or a type keyword this is a declaration ("int f(int)"), not a cast.
-				string before = line.Substring(0, pos).TrimEnd();
-				bool afterKeyword = before.EndsWith("return") || before.EndsWith("case") || before.EndsWith("throw");
-				if (before.Length > 0 && !afterKeyword && (char.IsLetterOrDigit(before[before.Length - 1]) || before[before.Length - 1] == '_' || before[before.Length - 1] == '>' || before[before.Length - 1] == '*' || before[before.Length - 1] == '&'))
-					continue;
-				if (before.Length == 0 && line.TrimEnd().EndsWith(")") == false && line.TrimEnd().EndsWith(");") == false)
-					continue;
-				line = line.Substring(0, pos) + "(" + type + ")" + line.Substring(open);
-				pos += type.Length + 2;
-			}
-		}
-		int voidPos = StringUtility.IndexOfWord(line, "void", 0, true);
-		if (voidPos > -1 && voidPos + 4 < line.Length && line[voidPos + 4] == '(' && line.Substring(0, voidPos).Trim().Length == 0 && line.TrimEnd().EndsWith(");"))
-		{
-			trailingComment = (trailingComment.Length > 0 ? trailingComment + " " : " ") + "was: " + line.Trim();
-			line = line.Substring(0, voidPos) + line.Substring(voidPos + 4);
-		}
-	}
-
-	/// <summary>
-	/// A line that is only ";" or only a closing ")" part of the previous statement is appended
-	/// to the previous output line, and this line becomes "ignore".
-	/// </summary>
-	private static void MergeWithPreviousOutput(ref string line, StringBuilder builtLines)
-	{
-		string trimmed = line.Trim();
-		if (builtLines.Length == 0 || !(trimmed == ";" || trimmed == ");" || trimmed == ")"))
-			return;
-		int end = builtLines.Length;
-		while (end > 0 && char.IsWhiteSpace(builtLines[end - 1]))
-			end--;
-		// A previous line that ends a block or a statement, or a comment, takes nothing more.
-		int lineStart = builtLines.ToString().LastIndexOf('\n', Math.Max(0, end - 1)) + 1;
-		string previous = builtLines.ToString(lineStart, end - lineStart);
-		if (end == 0 || previous.TrimStart().StartsWith("#") || previous.Contains("//") || previous.EndsWith(";") || previous.EndsWith("{") || previous.EndsWith("}"))
-			return;
-		builtLines.Length = end;
-		builtLines.Append(trimmed);
-		line = "ignore";
 	}
 
 	/// <summary>

@@ -25,4 +25,10 @@ public static partial class _g367
 	private static void _g450(ref string line, bool moveToStart) => ConvertBracketAttributes(ref line, moveToStart);
 
 	private static void _g457(ref string line, List<string> lines, int index) => RawStrings(ref line, lines, index);
+
+	private static void FormatPointer(ref string line, char symbol) => _g429(ref line, symbol);
+
+	private static void ReplaceCasts(ref string line, ref string trailingComment) => _g421(ref line, ref trailingComment);
+
+	private static void MergeWithPreviousOutput(ref string line, System.Text.StringBuilder builtLines) => _g422(ref line, builtLines);
 }
