@@ -3,91 +3,42 @@ using System.Collections.Generic;
 public static partial class _g367
 {
 	/// <summary>
-	/// The built-in line transforms of PreprocessLines: a line ending in '\' is joined with the
-	/// next one (the joined-away line is left empty so line numbers keep their places), and the
-	/// names declared by class, struct, union, enum, typedef and alias lines are noted as known
-	/// names with their type entries.
+	/// The built-in line transforms of PreprocessLines, run over each code line with its trailing
+	/// comment set aside. The Win32, Windows and string typedef names become C spellings (_g430,
+	/// _g441, _g442) before the primitive-type pass _g440, and _g443 runs after it, as its list
+	/// holds "std::basic_string&lt;byte&gt;".
 	/// </summary>
 	private static void ApplyLineTransforms(List<string> lines)
 	{
-		typeEntries ??= new List<TypeEntry>();
 		for (int i = 0; i < lines.Count; i++)
 		{
 			string line = lines[i];
-			if (pendingText.Length > 0)
-			{
-				line = pendingText + line.TrimStart();
-				pendingText = "";
-			}
-			string trimmedEnd = line.TrimEnd();
-			if (trimmedEnd.EndsWith('\\') && !trimmedEnd.TrimStart().StartsWith("//"))
-			{
-				pendingText = trimmedEnd.Substring(0, trimmedEnd.Length - 1).TrimEnd() + " ";
-				lines[i] = "";
+			if (line == "ignore" || _g1707._g1723(line, 0, _g165._g166, true, true))
 				continue;
-			}
-			lines[i] = line;
-			NoteDeclaredName(line);
+			_g165._g174(ref line, out string comment);
+			_g415(ref line);
+			_g418(ref line);
+			_g420(ref line);
+			_g421(ref line, ref comment);
+			_g430(ref line);
+			_g432(ref line);
+			_g433(ref line);
+			_g434(ref line);
+			_g435(ref line);
+			_g436(ref line);
+			_g438(ref line);
+			_g441(ref line);
+			_g442(ref line);
+			_g440(ref line);
+			_g443(ref line);
+			lines[i] = comment.Length > 0 ? line + " " + _g165._g167 + comment : line;
 		}
 	}
 
-	/// <summary>
-	/// Ends PreprocessLines: a continuation still pending at the end of the text becomes the last
-	/// line, and trailing whitespace is removed from every line.
-	/// </summary>
+	/// <summary>Ends PreprocessLines: trailing whitespace is removed from every line.</summary>
 	private static void FinalizeLines(List<string> lines)
 	{
-		if (pendingText.Length > 0)
-		{
-			lines.Add(pendingText.TrimEnd());
-			pendingText = "";
-		}
 		for (int i = 0; i < lines.Count; i++)
 			lines[i] = lines[i].TrimEnd();
-	}
-
-	private static void NoteDeclaredName(string line)
-	{
-		string text = line.Trim();
-		if (text.Length == 0 || text[0] == '#' || text.StartsWith("//"))
-			return;
-		string name = "";
-		string aliased = "";
-		TypeKind kind = TypeKind.ClassicUserDefinedType;
-		if (text.StartsWith("typedef ") && text.EndsWith(";") && text.IndexOf('(') == -1)
-		{
-			string body = text.Substring("typedef ".Length, text.Length - "typedef ".Length - 1).Trim();
-			int start = body.Length;
-			while (start > 0 && (char.IsLetterOrDigit(body[start - 1]) || body[start - 1] == '_'))
-				start--;
-			name = body.Substring(start);
-			aliased = body.Substring(0, start).Trim();
-		}
-		else if (text.StartsWith("using ") && text.IndexOf('=') > -1 && !text.StartsWith("using namespace "))
-		{
-			name = text.Substring("using ".Length, text.IndexOf('=') - "using ".Length).Trim();
-			aliased = text.Substring(text.IndexOf('=') + 1).Trim().TrimEnd(';').Trim();
-		}
-		else
-		{
-			foreach (string key in new[] { "class ", "struct ", "union ", "enum class ", "enum struct ", "enum " })
-			{
-				if (!text.StartsWith(key))
-					continue;
-				string rest = text.Substring(key.Length).TrimStart();
-				int end = 0;
-				while (end < rest.Length && (char.IsLetterOrDigit(rest[end]) || rest[end] == '_'))
-					end++;
-				name = rest.Substring(0, end);
-				if (key.StartsWith("enum"))
-					kind = TypeKind.EnumType;
-				break;
-			}
-		}
-		// C++-only keywords ("final", "alignas", ...) after a class-key are no names.
-		if (name.Length == 0 || filteredKeywords.Contains(name) || !IdentifierHelper.IsLegalIdentifier(name))
-			return;
-		if (knownNames.Add(name))
-			typeEntries.Add(new TypeEntry(name, aliased, kind, ""));
 	}
 }
