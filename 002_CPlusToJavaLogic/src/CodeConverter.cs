@@ -16,6 +16,8 @@ internal static partial class CodeConverter
 	public static string Convert(string code, bool switch1, bool switch2, bool declarationOnly, bool hasDirectives, string fileName, SymbolTable symbols, MacroTable macros)
 	{
 		List<string> lines = _g1707._g1722(code);
+		// The process-only code was there for the analysis; none of it is converted.
+		_g367._g437(lines);
 		_g367.PreprocessLines(lines);
 		_g367.ConvertMultilineComments(lines);
 		ConversionContext context = ConversionContext.Instance;
