@@ -5,8 +5,7 @@ public static partial class _g367
 	/// <summary>
 	/// The built-in line transforms of PreprocessLines, run over each code line with its trailing
 	/// comment set aside. The Win32, Windows and string typedef names become C spellings (_g430,
-	/// _g441, _g442) before the primitive-type pass _g440, and _g443 runs after it, as its list
-	/// holds "std::basic_string&lt;byte&gt;".
+	/// _g441, _g442) that the declaration converters map to Java types (TypeConversion.ConvertType).
 	/// </summary>
 	private static void ApplyLineTransforms(List<string> lines)
 	{
@@ -18,7 +17,6 @@ public static partial class _g367
 			_g165._g174(ref line, out string comment);
 			_g415(ref line);
 			_g418(ref line);
-			_g420(ref line);
 			_g421(ref line, ref comment);
 			_g430(ref line);
 			_g432(ref line);
@@ -29,7 +27,6 @@ public static partial class _g367
 			_g438(ref line);
 			_g441(ref line);
 			_g442(ref line);
-			_g440(ref line);
 			_g443(ref line);
 			lines[i] = comment.Length > 0 ? line + " " + _g165._g167 + comment : line;
 		}
