@@ -97,6 +97,22 @@ namespace geo
         Assert.Equal(new[] { "package geo;", "public class Globals", "{", "public static int total = 0;", "public static int twice(int a)", "{", "return a * 2;", "}", "}" }, globals);
     }
 
+    /// <summary>
+    /// The process-only code is not converted, and PreprocessLines' line transforms (_g415.._g443)
+    /// run before the statements are converted.
+    /// </summary>
+    [Fact]
+    public void LineTransformsRunBeforeConversion()
+    {
+        TestApp.ClearSettings();
+        var (file, globals) = ConvertAsProgram("//Dorbevo Process Only Start\nclass Imported\n{\n};\n//Dorbevo Process Only End\n"
+            + "namespace geo\n{\nint run(int a, int b)\n{\n    auto q = std::make_shared<Box>(2);\n"
+            + "    if (q==nullptr and a) throw std::runtime_error(\"none\");\n    return a;\n}\n}");
+        Assert.DoesNotContain(file, l => l.Contains("Imported"));
+        Assert.Equal(new[] { "auto q = new Box(2);", "if (q == null && a)" }, globals.Skip(5).Take(2));
+        Assert.Contains(globals, l => l.EndsWith("RuntimeException(\"none\");"));
+    }
+
     [Theory]
     [InlineData("namespace Geo::Shapes\n{\nclass A\n{\n};\n}", "", "package geo.shapes;")]
     [InlineData("namespace Geo\n{\nnamespace Shapes\n{\nclass A\n{\n};\n}\n}", "", "package geo.shapes;")]
