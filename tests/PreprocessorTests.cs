@@ -74,7 +74,7 @@ public class PreprocessorTests
             {
             float r = ((w) * (w)) + ((w) + (h));
             long id = DefineConstants.SHARED_LIMIT;
-            unsigned int *none = nullptr;
+            unsigned int *none = null;
             const char* raw = "DorbevoTempRawStringOpenTaga DorbevoTempRawStringDoubleQuotequotedDorbevoTempRawStringDoubleQuote wordDorbevoTempRawStringCloseTag";
             return r * DefineConstants.PI + DefineConstants.MAX_SIZE;
             }

@@ -66,7 +66,7 @@ public class StatementConversionTests
             "int n = v.get(0);",
             "double d = (double)n;",
             "int k = (int)d;",
-            "int j = (int)(d);",
+            "int j = (int)d;",
             "Shape s = new Circle();",
             "Circle c = s instanceof Circle ? (Circle)s : null;",
             "int[] arr = new int[10];",
@@ -119,7 +119,7 @@ public class StatementConversionTests
     [InlineData("void* p", "char* c = (char*)p;", "String c = (String)p;")]
     [InlineData("Shape* s", "if (dynamic_cast<Circle*>(s) != 0)", "if (s instanceof Circle)")]
     [InlineData("Shape* s", "bool b = dynamic_cast<Circle*>(s) == 0;", "boolean b = !(s instanceof Circle);")]
-    [InlineData("int i", "float f = float(i) / 2;", "float f = (float)(i) / 2;")]
+    [InlineData("int i", "float f = float(i) / 2;", "float f = (float)i / 2;")]
     // SizedArrays, VariableConversionHelper, CPlusHelperMethods
     [InlineData("int n", "int m[3][4];", "int[][] m = new int[3][4];")]
     [InlineData("int n", "int a[2][2] = {{1, 2}, {3, 4}};", "int[][] a = {{1, 2}, {3, 4}};")]

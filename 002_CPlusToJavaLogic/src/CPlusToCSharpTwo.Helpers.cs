@@ -40,8 +40,6 @@ public static partial class _g367
 	// Names Java reserves in declarations although they are ordinary identifiers in C++.
 	private static readonly string[] JavaContextualKeywords = { "var", "record", "yield", "sealed", "permits" };
 
-	private static readonly string[] BuiltInTypes = { "int", "long", "short", "char", "float", "double", "bool", "unsigned", "signed" };
-
 	/// <summary>Drops qualifiers with no Java meaning (register, restrict, calling conventions).</summary>
 	private static void NormalizeQualifiers(ref string line)
 	{
@@ -415,46 +413,6 @@ public static partial class _g367
 		line = StringUtility.ReplaceSymbols(line, "= =", "==", true, true);
 		line = StringUtility.ReplaceSymbols(line, "! =", "!=", true, true);
 		line = StringUtility.ReplaceSymbols(line, "| |", "||", true, true);
-	}
-
-	/// <summary>
-	/// A functional cast of a built-in type, "int(x)", becomes the C-style cast "(int)(x)" that the
-	/// cast conversion understands; a "void(x)" discard keeps only the expression, with the
-	/// original spelling noted in the trailing comment.
-	/// </summary>
-	private static void ReplaceCasts(ref string line, ref string trailingComment)
-	{
-		foreach (string type in BuiltInTypes)
-		{
-			int pos = -1;
-			while ((pos = StringUtility.IndexOfWord(line, type, pos + 1, true)) > -1)
-			{
-				int open = pos + type.Length;
-				if (open >= line.Length || line[open] != '(')
-					continue;
-				// "int(*fp)(int)" declares a function pointer; "function<int(int)>" and "f(a, int(x))"
-				// are signatures or arguments, left to the later passes.
-				char inside = open + 1 < line.Length ? StringUtility.NextNonSpaceCharacter(line, open + 1) : '\0';
-				char previousChar = pos > 0 ? StringUtility.PreviousNonSpaceCharacter(line, pos - 1) : '\0';
-				if (inside == '*' || inside == '&' || inside == ')' || previousChar == '<' || previousChar == ',')
-					continue;
-				// After a name or a type keyword this is a declaration ("int f(int)"), not a cast.
-				string before = line.Substring(0, pos).TrimEnd();
-				bool afterKeyword = before.EndsWith("return") || before.EndsWith("case") || before.EndsWith("throw");
-				if (before.Length > 0 && !afterKeyword && (char.IsLetterOrDigit(before[before.Length - 1]) || before[before.Length - 1] == '_' || before[before.Length - 1] == '>' || before[before.Length - 1] == '*' || before[before.Length - 1] == '&'))
-					continue;
-				if (before.Length == 0 && line.TrimEnd().EndsWith(")") == false && line.TrimEnd().EndsWith(");") == false)
-					continue;
-				line = line.Substring(0, pos) + "(" + type + ")" + line.Substring(open);
-				pos += type.Length + 2;
-			}
-		}
-		int voidPos = StringUtility.IndexOfWord(line, "void", 0, true);
-		if (voidPos > -1 && voidPos + 4 < line.Length && line[voidPos + 4] == '(' && line.Substring(0, voidPos).Trim().Length == 0 && line.TrimEnd().EndsWith(");"))
-		{
-			trailingComment = (trailingComment.Length > 0 ? trailingComment + " " : " ") + "was: " + line.Trim();
-			line = line.Substring(0, voidPos) + line.Substring(voidPos + 4);
-		}
 	}
 
 	/// <summary>

@@ -17,7 +17,6 @@ public static partial class _g367
 			_g165._g174(ref line, out string comment);
 			_g415(ref line);
 			_g418(ref line);
-			_g421(ref line, ref comment);
 			_g430(ref line);
 			_g432(ref line);
 			_g433(ref line);

@@ -28,5 +28,7 @@ public static partial class _g367
 
 	private static void FormatPointer(ref string line, char symbol) => _g429(ref line, symbol);
 
+	private static void ReplaceCasts(ref string line, ref string trailingComment) => _g421(ref line, ref trailingComment);
+
 	private static void MergeWithPreviousOutput(ref string line, System.Text.StringBuilder builtLines) => _g422(ref line, builtLines);
 }
