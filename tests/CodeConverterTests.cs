@@ -98,8 +98,9 @@ namespace geo
     }
 
     /// <summary>
-    /// The process-only code is not converted, and PreprocessLines' line transforms (_g415.._g443)
-    /// run before the statements are converted.
+    /// The process-only code is not converted, and the first commit's per-line transforms run before
+    /// the statements are converted: _g421 in ExpandMacros (make_shared, nullptr), _g432 and _g415 in
+    /// PreprocessLines (alternative operator tokens, std exception types).
     /// </summary>
     [Fact]
     public void LineTransformsRunBeforeConversion()
