@@ -39,8 +39,8 @@ public static class _g1653
 	}
 
 	/// <summary>
-	/// Replaces "std::vector&lt;" and the other standard containers by their Java collection
-	/// type; with usingStd the unqualified "vector&lt;" forms too.
+	/// Replaces "std::vector&lt;" and the other standard containers by their qualified Java
+	/// collection type; with usingStd the unqualified "vector&lt;" forms too.
 	/// </summary>
 	public static void _g1664(ref string line, bool usingStd)
 	{
@@ -53,6 +53,7 @@ public static class _g1653
 			string target = CollectionTypes.ToTargetName("std::" + container);
 			if (target.Length == 0)
 				continue;
+			target = "java.util." + target;
 			line = _g1707._g1742(line, "std::" + container + "<", target + "<", true, true);
 			if (usingStd)
 				line = _g1707._g1742(line, container + "<", target + "<", true, true);
