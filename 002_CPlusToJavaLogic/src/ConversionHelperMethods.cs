@@ -279,8 +279,8 @@ internal static class ConversionHelperMethods
     public static bool _g1723(string text, int index, char find, bool ignoreWhitespace) => _g1723(text, index, find.ToString(), ignoreWhitespace, true);
 
     /// <summary>
-    /// True when find ends at index (inclusive); with ignoreWhitespace, whitespace at index is
-    /// skipped backwards first.
+    /// True when find ends at index (inclusive) and starting with a name character starts a word;
+    /// with ignoreWhitespace, whitespace at index is skipped backwards first.
     /// </summary>
     public static bool _g1724(string text, int index, string find, bool ignoreWhitespace, bool caseSensitive = true)
     {
@@ -294,7 +294,7 @@ internal static class ConversionHelperMethods
                 index--;
         }
         int start = index - find.Length + 1;
-        if (index < 0 || start < 0)
+        if (index < 0 || start < 0 || start > 0 && start <= index && IsIdentifierChar(text[start]) && IsIdentifierChar(text[start - 1]))
             return false;
         return string.Compare(text, start, find, 0, find.Length, caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase) == 0;
     }
