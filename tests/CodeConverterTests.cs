@@ -285,4 +285,16 @@ namespace geo
         Assert.Equal(new[] { "public java.util.ArrayList<Integer> items;", "public static final int N = 5;", "public java.util.TreeMap<String, Vec> index;",
             "public String label;", "public String name(java.util.ArrayList<Integer> xs, Vec v, Vec, int n);" }, file.Skip(5).Take(5));
     }
+
+    /// <summary>A field is final only when the field itself is const, not what it points to.</summary>
+    [Theory]
+    [InlineData("const char* label;", "public String label;")]
+    [InlineData("char* const p;", "public final String p;")]
+    [InlineData("const Vec& r;", "public Vec r;")]
+    [InlineData("int const m = 2;", "public final int m = 2;")]
+    public void Fields(string field, string expected)
+    {
+        TestApp.ClearSettings();
+        Assert.Equal(expected, ConvertAsProgram("class Vec { };\nclass Bag\n{\npublic:\n    " + field + "\n};\n").File[5]);
+    }
 }

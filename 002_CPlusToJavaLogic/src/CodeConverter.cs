@@ -277,26 +277,31 @@ internal static partial class CodeConverter
 				break;
 			}
 		}
-		line = _g1707._g1742(line, _g869._g877 + " ", _g869._g887 + " ", true, true);
-		CodeParsing.Parse(line, true, true, out string declared, out _, out _, out _, out _);
+		string plain = _g1707._g1742(line, _g869._g877 + " ", "", true, true);
+		CodeParsing.Parse(plain, true, true, out string declared, out _, out _, out _, out _);
 		if (declared.Length > 0)
-			ConvertDeclaredType(ref line, StringHelper.IndexOfWholeWord(line, declared, 0, true));
+		{
+			// The field itself is final only for a const after its last '*' or '&' ("char* const p", "const int n").
+			string head = line.Substring(0, System.Math.Max(StringHelper.IndexOfWholeWord(line, declared, 0, true), 0));
+			line = plain;
+			ConvertDeclaredType(ref line, StringHelper.IndexOfWholeWord(line, declared, 0, true), _g1707._g1749(head, _g869._g877, head.LastIndexOfAny(new[] { '*', '&' }) + 1, true) > -1 ? _g869._g887 + " " : "");
+		}
 		AddModifiers(ref line, access);
 		ConvertReferences(ref line, name);
 	}
 
 	/// <summary>
 	/// Writes the type before the name declared at nameIndex (the end of an unnamed parameter) in
-	/// its Java form (TypeConversion); the specifiers before the type stay.
+	/// its Java form (TypeConversion), after the given modifier; the specifiers before the type stay.
 	/// </summary>
-	private static void ConvertDeclaredType(ref string text, int nameIndex)
+	private static void ConvertDeclaredType(ref string text, int nameIndex, string modifier = "")
 	{
 		string head = text.Substring(0, System.Math.Max(nameIndex, 0)).TrimEnd();
 		string type = _g187.StripLeadingSpecifiers(CodeParsing.GetTypeBefore(head, -1, ExpressionOptions.None));
 		string javaType = type;
 		TypeConversion.ConvertType(ref javaType);
 		if (type.Length > 0)
-			text = (head.Substring(0, head.Length - type.Length) + javaType + " " + text.Substring(nameIndex)).TrimEnd();
+			text = (head.Substring(0, head.Length - type.Length) + modifier + javaType + " " + text.Substring(nameIndex)).TrimEnd();
 	}
 
 	/// <summary>
