@@ -278,13 +278,16 @@ internal static partial class CodeConverter
 			}
 		}
 		string plain = _g1707._g1742(line, _g869._g877 + " ", "", true, true);
-		CodeParsing.Parse(plain, true, true, out string declared, out _, out _, out _, out _);
+		SizedArrays.MoveAllocationFromSizeInit(ref plain, out string allocation, out string emptyAllocation);
+		CodeParsing.Parse(plain, true, true, out string declared, out _, out string value, out _, out _);
 		if (declared.Length > 0)
 		{
 			// The field itself is final only for a const after its last '*' or '&' ("char* const p", "const int n").
 			string head = line.Substring(0, System.Math.Max(StringHelper.IndexOfWholeWord(line, declared, 0, true), 0));
 			line = plain;
-			ConvertDeclaredType(ref line, StringHelper.IndexOfWholeWord(line, declared, 0, true), _g1707._g1749(head, _g869._g877, head.LastIndexOfAny(new[] { '*', '&' }) + 1, true) > -1 ? _g869._g887 + " " : "");
+			string javaType = ConvertDeclaredType(ref line, StringHelper.IndexOfWholeWord(line, declared, 0, true), _g1707._g1749(head, _g869._g877, head.LastIndexOfAny(new[] { '*', '&' }) + 1, true) > -1 ? _g869._g887 + " " : "", emptyAllocation);
+			if (allocation.Length > 0 && value.Length == 0)
+				line = line.TrimEnd(';') + " = " + _g869._g897 + " " + javaType + allocation + ";";
 		}
 		AddModifiers(ref line, access);
 		ConvertReferences(ref line, name);
@@ -292,16 +295,18 @@ internal static partial class CodeConverter
 
 	/// <summary>
 	/// Writes the type before the name declared at nameIndex (the end of an unnamed parameter) in
-	/// its Java form (TypeConversion), after the given modifier; the specifiers before the type stay.
+	/// its Java form (TypeConversion), between the given modifier and array brackets; the specifiers
+	/// before the type stay. Returns the Java type.
 	/// </summary>
-	private static void ConvertDeclaredType(ref string text, int nameIndex, string modifier = "")
+	private static string ConvertDeclaredType(ref string text, int nameIndex, string modifier = "", string arrayBrackets = "")
 	{
 		string head = text.Substring(0, System.Math.Max(nameIndex, 0)).TrimEnd();
 		string type = _g187.StripLeadingSpecifiers(CodeParsing.GetTypeBefore(head, -1, ExpressionOptions.None));
 		string javaType = type;
 		TypeConversion.ConvertType(ref javaType);
 		if (type.Length > 0)
-			text = (head.Substring(0, head.Length - type.Length) + modifier + javaType + " " + text.Substring(nameIndex)).TrimEnd();
+			text = (head.Substring(0, head.Length - type.Length) + modifier + javaType + arrayBrackets + " " + text.Substring(nameIndex)).TrimEnd();
+		return javaType;
 	}
 
 	/// <summary>
