@@ -286,7 +286,7 @@ namespace geo
             "public String label;", "public String name(java.util.ArrayList<Integer> xs, Vec v, Vec, int n);" }, file.Skip(5).Take(5));
     }
 
-    /// <summary>A field is final only when the field itself is const, not what it points to; a sized array field is allocated.</summary>
+    /// <summary>A field is final only when the field itself is const, not what it points to; a sized array field is allocated, a pointer to pointers is an array.</summary>
     [Theory]
     [InlineData("const char* label;", "public String label;")]
     [InlineData("char* const p;", "public final String p;")]
@@ -294,6 +294,7 @@ namespace geo
     [InlineData("int const m = 2;", "public final int m = 2;")]
     [InlineData("int a[2][3];", "public int[][] a = new int[2][3];")]
     [InlineData("int b[2] = {1, 2};", "public int[] b = {1, 2};")]
+    [InlineData("Vec** pp;", "public Vec[][] pp;")]
     public void Fields(string field, string expected)
     {
         TestApp.ClearSettings();

@@ -14,7 +14,7 @@ internal static partial class TypeConversion
     /// boxed form ("&lt;Integer, String&gt;"), containers their qualified Java collection
     /// ("java.util.ArrayList": the converters qualify java.util types and add no imports), and
     /// "::" becomes "."; const and references go, a pointer is a plain reference (a char pointer
-    /// a String when char pointers are strings).
+    /// a String when char pointers are strings), a pointer to pointers an array ("Vec[][]").
     /// </summary>
     public static void ConvertType(ref string typeText)
     {
@@ -33,10 +33,18 @@ internal static partial class TypeConversion
         }
 
         bool isPointer = text.EndsWith('*');
+        string stars = text.Substring(text.TrimEnd('*').Length);
         text = (text.StartsWith("const ") ? text.Substring("const ".Length) : text).TrimEnd('*', '&', ' ');
         if (isPointer && CPlusToJavaLogic.CPlusCodeAnalysis.IsCharPointerString(text))
         {
             typeText = "String";
+            return;
+        }
+        string brackets = CPlusToJavaLogic.CPlusCodeAnalysis.ConvertMultiplePointers(stars, text, 0);
+        if (brackets.StartsWith('['))
+        {
+            ConvertType(ref text);
+            typeText = text + brackets;
             return;
         }
         string javaName = TypeHelper.TypeName(TypeHelper.TypeFromName(text));
