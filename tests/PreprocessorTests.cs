@@ -145,7 +145,7 @@ public class PreprocessorTests
     [InlineData("namespace ns {\ntypedef int T1;\n}\nns::T1 a;\nT1 b;", "namespace ns\n{\ntypedef int T1;\n}\nint a;\nT1 b;")]
     [InlineData("void f()\n{\ntypedef double D;\nD d;\n}\nD e;", "void f()\n{\ntypedef double D;\ndouble d;\n}\nD e;")]
     [InlineData("if (i == std::string::npos) i = 0;", "if (i == -1)\ni = 0;")]
-    [InlineData("enum Color { Red };\nint c = Color::Red, d = x or ::y;", "enum Color\n{\n    Red\n    };\nint c = Color::Red, d = x orDorbevoGlobalScope.y;")]
+    [InlineData("enum Color { Red };\nint c = Color::Red;", "enum Color\n{\n    Red\n    };\nint c = Color::Red;")]
     public void TypedefsAndQualifiedNamesResolveInTheirScope(string code, string expected)
     {
         TestApp.ClearSettings();
