@@ -61,15 +61,15 @@ public class FolderConversionTests
     }
 
     [AvaloniaFact]
-    public void ConvertFolderAsync_WritesJavaFilesConstantsCopiesAndHistory()
+    public void ConvertFolderAsync_WritesPackagesGlobalsHelpersConstantsCopiesAndHistory()
     {
         MainWindow main = ShowMainWindow();
         License.LicenseAccepted = true;
         Options.General.Copy_Non_Code_Files_In_Folder_Conversions = true;
         string source = NewFolder(), target = source + "-java";
         Directory.CreateDirectory(Path.Combine(source, "util"));
-        File.WriteAllText(Path.Combine(source, "Shapes.h"), "#define MAX_SHAPES 10\nnamespace Geometry\n{\nclass Circle\n{\npublic:\n\tdouble Area();\nprivate:\n\tdouble radius;\n};\n}\n");
-        File.WriteAllText(Path.Combine(source, "Shapes.cpp"), "#include \"Shapes.h\"\nnamespace Geometry\n{\ndouble Circle::Area()\n{\n\t// TODO TASK: check the radius\n\treturn 3.14 * radius * radius;\n}\n}\n");
+        File.WriteAllText(Path.Combine(source, "Shapes.h"), "#define MAX_SHAPES 10\nnamespace Geometry\n{\nclass Circle\n{\npublic:\n\tdouble Area();\nprivate:\n\tdouble radius;\n};\nint shapeCount = 0;\nvoid grow(int& n);\n}\n");
+        File.WriteAllText(Path.Combine(source, "Shapes.cpp"), "#include \"Shapes.h\"\nnamespace Geometry\n{\ndouble Circle::Area()\n{\n\t// TODO TASK: check the radius\n\tgrow(shapeCount);\n\treturn 3.14 * radius * radius;\n}\nvoid grow(int& n) { n++; }\n}\n");
         File.WriteAllText(Path.Combine(source, "util", "Counter.h"), "class Counter\n{\npublic:\n\tint count;\n};\n");
         File.WriteAllText(Path.Combine(source, "util", "notes.txt"), "not code");
 
@@ -78,10 +78,16 @@ public class FolderConversionTests
 
         Assert.True(conversion.Result);
         Assert.Equal(new[] { "The converted source code files have been saved." }, messages);
-        // The header and its paired source file give one file, named after the class.
-        string circle = Assert.Single(Directory.GetFiles(target, "*.java", SearchOption.AllDirectories), f => f.EndsWith("Circle.java"));
-        Assert.Contains("Area()", File.ReadAllText(circle));
-        Assert.Contains("3.14 * radius * radius", File.ReadAllText(circle));
+        // The header and its paired source file give one file, named after the class, in the
+        // folder of its lowercased package, beside the package's Globals class; the helper class
+        // that the converted code calls is written to the helper package's folder.
+        string circle = File.ReadAllText(Path.Combine(target, "geometry", "Circle.java"));
+        Assert.StartsWith("package geometry;", circle);
+        Assert.Contains("public double Area()", circle);
+        Assert.Contains("return 3.14 * radius * radius;", circle);
+        Assert.Contains("geometry.Globals.grow(tempRef_shapeCount);", circle);
+        Assert.Contains("public static int shapeCount = 0;", File.ReadAllText(Path.Combine(target, "geometry", "Globals.java")));
+        Assert.Contains("public final class RefObject<T>", File.ReadAllText(Path.Combine(target, "helpers", "RefObject.java")));
         Assert.True(File.Exists(Path.Combine(target, "util", "Counter.java")));
         Assert.Contains("public static final int MAX_SHAPES = 10;", File.ReadAllText(Path.Combine(target, "DefineConstants.java")));
         Assert.Equal("not code", File.ReadAllText(Path.Combine(target, "util", "notes.txt")));
