@@ -300,4 +300,13 @@ namespace geo
         TestApp.ClearSettings();
         Assert.Equal(expected, ConvertAsProgram("class Vec { };\nclass Bag\n{\npublic:\n    " + field + "\n};\n").File[5]);
     }
+
+    /// <summary>A non-const reference to a built-in type is a RefObject holder in the header as in the body and the calls.</summary>
+    [Fact]
+    public void ReferenceParametersAreHolders()
+    {
+        TestApp.ClearSettings();
+        var globals = ConvertAsProgram("namespace geo\n{\nint shapeCount = 0;\nvoid grow(int& n, const int& k)\n{\n    n++;\n}\nvoid run()\n{\n    grow(shapeCount, 1);\n}\n}\n").Globals;
+        Assert.Equal(new[] { "public static void grow(helpers.RefObject<Integer> n, int k)", "{", "n.argValue++;" }, globals.SkipWhile(l => !l.Contains("grow(")).Take(3));
+    }
 }

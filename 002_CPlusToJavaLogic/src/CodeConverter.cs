@@ -296,14 +296,15 @@ internal static partial class CodeConverter
 	/// <summary>
 	/// Writes the type before the name declared at nameIndex (the end of an unnamed parameter) in
 	/// its Java form (TypeConversion), between the given modifier and array brackets; the specifiers
-	/// before the type stay. Returns the Java type.
+	/// before the type stay. A given holderType is written as it is. Returns the Java type.
 	/// </summary>
-	private static string ConvertDeclaredType(ref string text, int nameIndex, string modifier = "", string arrayBrackets = "")
+	private static string ConvertDeclaredType(ref string text, int nameIndex, string modifier = "", string arrayBrackets = "", string holderType = null)
 	{
 		string head = text.Substring(0, System.Math.Max(nameIndex, 0)).TrimEnd();
 		string type = _g187.StripLeadingSpecifiers(CodeParsing.GetTypeBefore(head, -1, ExpressionOptions.None));
-		string javaType = type;
-		TypeConversion.ConvertType(ref javaType);
+		string javaType = holderType ?? type;
+		if (holderType == null)
+			TypeConversion.ConvertType(ref javaType);
 		if (type.Length > 0)
 			text = (head.Substring(0, head.Length - type.Length) + modifier + javaType + arrayBrackets + " " + text.Substring(nameIndex)).TrimEnd();
 		return javaType;
@@ -371,7 +372,12 @@ internal static partial class CodeConverter
 		{
 			string parameter = parameters[p];
 			CodeParsing.Parse(parameter + ";", true, true, out string parameterName, out _, out _, out _, out _);
-			ConvertDeclaredType(ref parameter, parameterName.Length > 0 ? StringHelper.IndexOfWholeWord(parameter, parameterName, 0, true) : parameter.Length);
+			// The body and the calls hold a non-const reference to a built-in type in a RefObject (StatementConversion).
+			TemplateParameter declared = TemplateParameter.FromDeclaration(parameter, null);
+			bool held = StatementConversion.IsHeldByReference(declared);
+			if (held)
+				HelperClasses.Require(HelperClass.RefObject);
+			ConvertDeclaredType(ref parameter, parameterName.Length > 0 ? StringHelper.IndexOfWholeWord(parameter, parameterName, 0, true) : parameter.Length, "", "", held ? declared.HolderTypeName : null);
 			parameters[p] = parameter;
 		}
 		line = line.Substring(0, open + 1) + string.Join(",", parameters) + line.Substring(open + 1 + Brackets.RawContents(line, open).Length);

@@ -81,7 +81,7 @@ internal static partial class ContainerConversion
 						if (c == StatementContext.None || c == StatementContext.IfBlock || c == StatementContext.ElseIfBlock || c == StatementContext.ForBlock || c == StatementContext.WhileBlock)
 						{
 							string outerTempVarName = ContainerConversion.GetTempVarName(tpNoBraces, true, arguments.TempVarNameCounts);
-							string tempVarDefnRef = HelperClasses.RefObjectClassNamePackageQualified + "<" + typeParams[i].ReferencedTypeName + "> " + outerTempVarName + " = new " + HelperClasses.RefObjectClassNamePackageQualified + "<" + typeParams[i].ReferencedTypeName + ">(" + tpNoBraces + ");";
+							string tempVarDefnRef = typeParams[i].HolderTypeName + " " + outerTempVarName + " = new " + typeParams[i].HolderTypeName + "(" + tpNoBraces + ");";
 							// convert substitutable refs, because may have been initially obtained from an owner class
 							tempVarDefnRef = RefSubstitution.ConvertSubstitutableRefs(tempVarDefnRef, true, arguments);
 							bool tempVarDefnInserted;

@@ -64,7 +64,7 @@ internal static class StatementConversion
 	/// A non-const reference to a built-in type can't be passed by reference in Java: the
 	/// parameter is a RefObject holder, whose value its uses read and write ("x.argValue").
 	/// </summary>
-	private static bool IsHeldByReference(TemplateParameter parameter) => parameter.IsReference && !parameter.IsConst && parameter.IsBuiltIn;
+	internal static bool IsHeldByReference(TemplateParameter parameter) => parameter.IsReference && !parameter.IsConst && parameter.IsBuiltIn;
 
 	/// <summary>
 	/// A call of a function declared in the file's lines that takes such references gets its

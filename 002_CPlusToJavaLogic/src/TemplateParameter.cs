@@ -146,6 +146,8 @@ internal sealed class TemplateParameter
     public string BoxedTypeName => boxedNames.TryGetValue(TypeName.Replace("unsigned ", "").Replace("signed ", "").Trim(), out string boxed) ? boxed : TypeName;
     /// <summary>The type a reference parameter refers to, in its boxed form.</summary>
     public string ReferencedTypeName => IsBuiltIn ? BoxedTypeName : TypeName + TemplateArguments;
+    /// <summary>The RefObject holder type through which a reference parameter is passed.</summary>
+    public string HolderTypeName => HelperClasses.RefObjectClassNamePackageQualified + "<" + ReferencedTypeName + ">";
     /// <summary>True for a standard container of a built-in element type ("std::vector&lt;int&gt;").</summary>
     public bool IsValueTypeContainer
     {
