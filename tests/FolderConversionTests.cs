@@ -86,7 +86,9 @@ public class FolderConversionTests
         Assert.Contains("public double Area()", circle);
         Assert.Contains("return 3.14 * radius * radius;", circle);
         Assert.Contains("geometry.Globals.grow(tempRef_shapeCount);", circle);
-        Assert.Contains("public static int shapeCount = 0;", File.ReadAllText(Path.Combine(target, "geometry", "Globals.java")));
+        string globals = File.ReadAllText(Path.Combine(target, "geometry", "Globals.java"));
+        Assert.Contains("public static int shapeCount = 0;", globals);
+        Assert.Contains("public static void grow(helpers.RefObject<Integer> n)", globals);
         Assert.Contains("public final class RefObject<T>", File.ReadAllText(Path.Combine(target, "helpers", "RefObject.java")));
         Assert.True(File.Exists(Path.Combine(target, "util", "Counter.java")));
         Assert.Contains("public static final int MAX_SHAPES = 10;", File.ReadAllText(Path.Combine(target, "DefineConstants.java")));
