@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
 
 /// <summary>
 /// The per-line steps of the second cleanup pass (CleanupPassTwo). Each normalises one kind of C++
@@ -470,80 +471,30 @@ public static partial class _g367
 	}
 
 	/// <summary>
-	/// Declarations with no Java counterpart: forward declarations ("class X;", "enum class E;",
-	/// "friend class X;") and explicit template instantiations ("template class X&lt;int&gt;;").
+	/// An explicit template instantiation ("template class X&lt;int&gt;;", "extern template struct
+	/// Y&lt;T&gt;;") has no Java counterpart and is dropped (_g422 comments out those with __declspec);
+	/// otherwise _g367's SplitParenthesizedCommaAssignment splits "x=(a, b);" into the lines after.
 	/// </summary>
 	private static bool IsSkippableDeclaration(string line, List<string> lines, int index)
 	{
 		string trimmed = line.Trim();
-		if (!trimmed.EndsWith(";"))
-			return false;
-		string body = trimmed.TrimEnd(';').Trim();
-		foreach (string prefix in new[] { "extern template ", "template ", "friend " })
-		{
-			if (body.StartsWith(prefix, StringComparison.Ordinal))
-			{
-				string rest = body.Substring(prefix.Length).TrimStart();
-				if (prefix != "friend " && !(rest.StartsWith("class ") || rest.StartsWith("struct ")))
-					return false;
-				body = rest;
-				break;
-			}
-		}
-		foreach (string keyword in new[] { "class ", "struct ", "union ", "enum class ", "enum struct " })
-		{
-			if (body.StartsWith(keyword, StringComparison.Ordinal))
-			{
-				string name = body.Substring(keyword.Length).Trim();
-				// Only a name (possibly qualified or with template arguments) may follow.
-				return name.Length > 0 && name.IndexOfAny(new[] { '{', '=', '(', ' ', '*', '&' }) == -1 || name.IndexOf('<') > -1 && name.IndexOfAny(new[] { '{', '=', '(' }) == -1;
-			}
-		}
-		return false;
+		trimmed = trimmed.StartsWith("extern ", StringComparison.Ordinal) ? trimmed.Substring("extern ".Length) : trimmed;
+		return (trimmed.StartsWith("template class ", StringComparison.Ordinal) || trimmed.StartsWith("template struct ", StringComparison.Ordinal)) && trimmed.EndsWith(';')
+			|| SplitParenthesizedCommaAssignment(line, lines, index);
 	}
 
+	private static readonly Regex ElaboratedTypeDeclaration = new Regex(@"^(\s*(?:(?:static|const|extern)\s+)*)(?:struct|class|union|enum)\s+(?!class\b|struct\b)(?=[\w:]+(?:\s+[A-Za-z_]|\s*[*&]))");
+
 	/// <summary>
-	/// An elaborated type in a variable declaration, "struct Point p;" or "enum Color c = RED;",
-	/// loses the class-key: C++ and Java name the type alone.
+	/// ConvertInlineAssemblyLine for "asm" lines; in other declarations an elaborated type, "struct
+	/// Point p;" or "enum Color c = RED;", loses its class-key: Java names the type alone. A class
+	/// header (neither ';' nor '(', or a body or base list on the line) keeps it.
 	/// </summary>
 	private static void ConvertDeclarationLine(ref string line, List<string> lines, int index)
 	{
-		string trimmed = line.TrimStart();
-		string indent = line.Substring(0, line.Length - trimmed.Length);
-		string prefix = "";
-		foreach (string specifier in new[] { "static ", "const ", "extern " })
-		{
-			if (trimmed.StartsWith(specifier, StringComparison.Ordinal))
-			{
-				prefix += specifier;
-				trimmed = trimmed.Substring(specifier.Length).TrimStart();
-			}
-		}
-		foreach (string keyword in new[] { "struct ", "class ", "union ", "enum " })
-		{
-			if (!trimmed.StartsWith(keyword, StringComparison.Ordinal))
-				continue;
-			string rest = trimmed.Substring(keyword.Length).TrimStart();
-			int nameEnd = 0;
-			while (nameEnd < rest.Length && (char.IsLetterOrDigit(rest[nameEnd]) || rest[nameEnd] == '_' || rest[nameEnd] == ':'))
-				nameEnd++;
-			if (nameEnd == 0)
-				return;
-			// A class header whose body starts on a later line is no variable declaration.
-			if (rest.IndexOf('(') == -1 && !rest.TrimEnd().EndsWith(";"))
-				return;
-			int next = nameEnd;
-			while (next < rest.Length && rest[next] == ' ')
-				next++;
-			// A variable follows the type name: another name, or a pointer/reference sign.
-			if (next < rest.Length && next > nameEnd && (char.IsLetter(rest[next]) || rest[next] == '_' || rest[next] == '*' || rest[next] == '&') || nameEnd < rest.Length && (rest[nameEnd] == '*' || rest[nameEnd] == '&'))
-			{
-				if (rest.IndexOf('{') > -1 || rest.IndexOf(':') > -1 && rest.IndexOf("::", StringComparison.Ordinal) == -1)
-					return;
-				line = indent + prefix + rest;
-			}
-			return;
-		}
+		string trimmed = line.TrimEnd();
+		if (!ConvertInlineAssemblyLine(ref line, lines, index) && (trimmed.EndsWith(';') || trimmed.IndexOf('(') > -1) && trimmed.IndexOf('{') == -1 && trimmed.Replace("::", "").IndexOf(':') == -1)
+			line = ElaboratedTypeDeclaration.Replace(line, "$1");
 	}
 }
 

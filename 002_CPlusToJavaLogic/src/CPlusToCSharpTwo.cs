@@ -829,8 +829,8 @@ public static partial class _g367
 											}
 										}
 
-										// Declarations judged skippable by IsSkippableDeclaration
-										// produce no output at all.
+										// A line that IsSkippableDeclaration drops, or splits into
+										// the lines after it, produces no output itself.
 										if (IsSkippableDeclaration(originalLine, lines, index))
 										{
 											continue;

@@ -102,6 +102,8 @@ internal static partial class CodeConverter
 				_g507._g591(line, out templateText, out templateParameters, out _);
 				keep = false;
 			}
+			else if (_g507.IsFriendDeclaration(line))
+				keep = false;
 			else if (_g507._g540(line))
 			{
 				ClassDeclarationConverter.ConvertForwardDeclaration(ref line, lines, i, "", out bool moved);
