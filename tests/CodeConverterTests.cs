@@ -105,8 +105,8 @@ namespace geo
 
     /// <summary>
     /// The process-only code is not converted, and the first commit's per-line transforms run before
-    /// the statements are converted: _g421 in ExpandMacros (make_shared, nullptr), _g432 and _g415 in
-    /// PreprocessLines (alternative operator tokens, std exception types).
+    /// the statements are converted: _g421 and _g432 in ExpandMacros (make_shared, nullptr, alternative
+    /// operator tokens), _g415 in PreprocessLines (std exception types).
     /// </summary>
     [Fact]
     public void LineTransformsRunBeforeConversion()

@@ -64,7 +64,7 @@ public class PreprocessorTests
             #define SQUARE(x) ((x) * (x))
             #define ADD(a, b) ((a) + (b))
             typedef unsigned int u32;
-            using Int = int;
+            using int = int;
             #if WIDE
             typedef double real;
             #else

@@ -13,21 +13,6 @@ public static partial class _g367
 
 	private static readonly string[] IgnoredSpecifiers = { "inline", "__inline__", "forceinline", "explicit", "mutable", "constinit" };
 
-	// C and Windows type names and their standard C++ spelling (plain C++ facts).
-	private static readonly string[,] TypeNameReplacements =
-	{
-		{ "std::int8_t", "signed char" }, { "std::uint8_t", "unsigned char" }, { "std::int16_t", "short" }, { "std::uint16_t", "unsigned short" },
-		{ "std::int32_t", "int" }, { "std::uint32_t", "unsigned int" }, { "std::int64_t", "long long" }, { "std::uint64_t", "unsigned long long" },
-		{ "int8_t", "signed char" }, { "uint8_t", "unsigned char" }, { "int16_t", "short" }, { "uint16_t", "unsigned short" },
-		{ "int32_t", "int" }, { "uint32_t", "unsigned int" }, { "int64_t", "long long" }, { "uint64_t", "unsigned long long" },
-		{ "__int8", "signed char" }, { "__int16", "short" }, { "__int32", "int" }, { "__int64", "long long" },
-		{ "BYTE", "unsigned char" }, { "WORD", "unsigned short" }, { "DWORD", "unsigned int" }, { "UINT", "unsigned int" },
-		{ "ULONG", "unsigned long" }, { "LONG", "long" }, { "INT", "int" }, { "SHORT", "short" }, { "USHORT", "unsigned short" },
-		{ "CHAR", "char" }, { "UCHAR", "unsigned char" }, { "WCHAR", "wchar_t" }, { "FLOAT", "float" }, { "DOUBLE", "double" },
-		{ "VOID", "void" }, { "LPSTR", "char*" }, { "LPCSTR", "const char*" }, { "LPWSTR", "wchar_t*" }, { "LPCWSTR", "const wchar_t*" },
-		{ "signed int", "int" }, { "long long int", "long long" }, { "long int", "long" }, { "short int", "short" }
-	};
-
 	// Standard macros with a fixed value (C/C++ facts).
 	private static readonly string[,] StandardMacroValues =
 	{
@@ -346,15 +331,15 @@ public static partial class _g367
 			line = StringUtility.Replace(line, "__null", "nullptr", true, true);
 	}
 
-	/// <summary>Fixed-width, Windows and long-form type names become their standard C++ spelling.</summary>
+	/// <summary>
+	/// The Win32 pointer, Windows and string typedef names become C spellings (_g430, _g441, _g442),
+	/// which the analysis reads and the declaration converters map to Java types.
+	/// </summary>
 	private static void CleanupTypeNames(ref string line)
 	{
-		for (int index = 0; index < TypeNameReplacements.GetLength(0); index++)
-		{
-			string name = TypeNameReplacements[index, 0];
-			if (line.IndexOf(name, StringComparison.Ordinal) > -1)
-				line = StringUtility.Replace(line, name, TypeNameReplacements[index, 1], true, true);
-		}
+		_g430(ref line);
+		_g441(ref line);
+		_g442(ref line);
 	}
 
 	/// <summary>
@@ -372,54 +357,17 @@ public static partial class _g367
 			RemoveWord(ref line, "noexcept");
 	}
 
-	/// <summary>
-	/// Literal spellings Java lacks: string and character prefixes (L, u, U, u8) are dropped, and
-	/// the numeric literals are fixed by _g1384._g1417 (digit separators, unsigned suffixes).
-	/// </summary>
+	/// <summary>String and character literal prefixes and the _T/TEXT wrappers go (_g435, _g436).</summary>
 	private static void CleanupLiterals(ref string line)
 	{
-		var result = new StringBuilder(line.Length);
-		int i = 0;
-		while (i < line.Length)
-		{
-			char c = line[i];
-			bool wordStart = i == 0 || !(char.IsLetterOrDigit(line[i - 1]) || line[i - 1] == '_');
-			if (wordStart && (c == 'L' || c == 'u' || c == 'U'))
-			{
-				int prefixEnd = c == 'u' && i + 2 < line.Length && line[i + 1] == '8' ? i + 2 : i + 1;
-				if (prefixEnd < line.Length && (line[prefixEnd] == '"' || line[prefixEnd] == '\''))
-				{
-					i = prefixEnd;
-					continue;
-				}
-			}
-			if (c == '"' || c == '\'')
-			{
-				int end = StatementScan.SkipLiteral(line, i) + 1;
-				result.Append(line, i, end - i);
-				i = end;
-				continue;
-			}
-			result.Append(c);
-			i++;
-		}
-		line = result.ToString();
-		_g1384._g1417(ref line);
+		_g435(ref line);
+		_g436(ref line);
 	}
 
-	/// <summary>Rejoins operators split by spaces: "- &gt;" to "-&gt;", "= =" to "==", "! =" to "!=".</summary>
-	private static void CleanupOperators(ref string line)
-	{
-		line = StringUtility.ReplaceSymbols(line, "- >", "->", true, true);
-		line = StringUtility.ReplaceSymbols(line, "= =", "==", true, true);
-		line = StringUtility.ReplaceSymbols(line, "! =", "!=", true, true);
-		line = StringUtility.ReplaceSymbols(line, "| |", "||", true, true);
-	}
+	/// <summary>The alternative operator tokens ("and", "not_eq", ...) become operators (_g432).</summary>
+	private static void CleanupOperators(ref string line) => _g432(ref line);
 
-	/// <summary>
-	/// Standard macros with fixed values become those values, and the string wrappers _T(...),
-	/// TEXT(...) and _TEXT(...) leave only their argument.
-	/// </summary>
+	/// <summary>Standard macros with fixed values become those values.</summary>
 	private static void ConvertMacros(ref string line)
 	{
 		for (int index = 0; index < StandardMacroValues.GetLength(0); index++)
@@ -427,23 +375,6 @@ public static partial class _g367
 			string name = StandardMacroValues[index, 0];
 			if (line.IndexOf(name, StringComparison.Ordinal) > -1)
 				line = StringUtility.Replace(line, name, StandardMacroValues[index, 1], true, true);
-		}
-		foreach (string wrapper in new[] { "_T", "TEXT", "_TEXT" })
-		{
-			int pos = -1;
-			while ((pos = StringUtility.IndexOfWord(line, wrapper, pos + 1, true)) > -1)
-			{
-				int open = pos + wrapper.Length;
-				while (open < line.Length && line[open] == ' ')
-					open++;
-				if (open >= line.Length || line[open] != '(')
-					continue;
-				int close = StringHelpers.GetPositionOfCloseCharacter(line, open);
-				if (close == -1)
-					continue;
-				string argument = line.Substring(open + 1, close - open - 1).Trim();
-				line = line.Substring(0, pos) + argument + line.Substring(close + 1);
-			}
 		}
 	}
 

@@ -4,8 +4,8 @@ public static partial class _g367
 {
 	/// <summary>
 	/// The built-in line transforms of PreprocessLines, run over each code line with its trailing
-	/// comment set aside. The Win32, Windows and string typedef names become C spellings (_g430,
-	/// _g441, _g442) that the declaration converters map to Java types (TypeConversion.ConvertType).
+	/// comment set aside. The type names, literals and operator tokens were cleaned up in the
+	/// second pass (CleanupTypeNames, CleanupLiterals, CleanupOperators).
 	/// </summary>
 	private static void ApplyLineTransforms(List<string> lines)
 	{
@@ -17,15 +17,9 @@ public static partial class _g367
 			_g165._g174(ref line, out string comment);
 			_g415(ref line);
 			_g418(ref line);
-			_g430(ref line);
-			_g432(ref line);
 			_g433(ref line);
 			_g434(ref line);
-			_g435(ref line);
-			_g436(ref line);
 			_g438(ref line);
-			_g441(ref line);
-			_g442(ref line);
 			_g443(ref line);
 			lines[i] = comment.Length > 0 ? line + " " + _g165._g167 + comment : line;
 		}
