@@ -10,7 +10,8 @@ internal static partial class TypeConversion
 
     /// <summary>
     /// Converts a C++ type, or a template argument list such as "&lt;unsigned int, std::string&gt;",
-    /// to Java: built-in types take their Java spelling ("int", "String"), type arguments their
+    /// to Java: built-in types take their Java spelling ("int", "String") by the first commit's
+    /// rules (_g367.ConvertTypeName), or by TypeHelper for names those leave alone, type arguments their
     /// boxed form ("&lt;Integer, String&gt;"), containers their qualified Java collection
     /// ("java.util.ArrayList": the converters qualify java.util types and add no imports), and
     /// "::" becomes "."; const and references go, a pointer is a plain reference (a char pointer
@@ -32,14 +33,17 @@ internal static partial class TypeConversion
             return;
         }
 
+        string cppText = text;
+        _g367.ConvertTypeName(ref text);
         bool isPointer = text.EndsWith('*');
+        bool renamed = text != cppText;
         text = (text.StartsWith("const ") ? text.Substring("const ".Length) : text).TrimEnd('*', '&', ' ');
         if (isPointer && CPlusToJavaLogic.CPlusCodeAnalysis.IsCharPointerString(text))
         {
             typeText = "String";
             return;
         }
-        string javaName = TypeHelper.TypeName(TypeHelper.TypeFromName(text));
+        string javaName = renamed ? "" : TypeHelper.TypeName(TypeHelper.TypeFromName(text));
         if (javaName.Length > 0)
         {
             typeText = javaName;

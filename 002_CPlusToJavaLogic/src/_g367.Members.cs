@@ -31,4 +31,17 @@ public static partial class _g367
 	private static void ReplaceCasts(ref string line, ref string trailingComment) => _g421(ref line, ref trailingComment);
 
 	private static void MergeWithPreviousOutput(ref string line, System.Text.StringBuilder builtLines) => _g422(ref line, builtLines);
+
+	/// <summary>
+	/// The first commit's type-name rules applied to one type: the primitive types (_g440), for a
+	/// type without template arguments (TypeConversion.ConvertType converts those one by one), then
+	/// the std string types (_g443).
+	/// </summary>
+	internal static void ConvertTypeName(ref string type)
+	{
+		if (type.IndexOf('<') == -1)
+			_g440(ref type);
+		_g443(ref type);
+		type = type.Trim();
+	}
 }
