@@ -349,7 +349,11 @@ public static partial class _g367
 	private static void CleanupKeywords(ref string line)
 	{
 		foreach (string keyword in IgnoredSpecifiers)
-			RemoveWord(ref line, keyword);
+		{
+			// An inline namespace is flagged and handled later in the pass.
+			if (keyword != "inline" || StringUtility.IndexOfWord(line, "inline namespace", 0, true) == -1)
+				RemoveWord(ref line, keyword);
+		}
 		if (line.IndexOf("throw", StringComparison.Ordinal) > -1)
 			line = StringUtility.ReplaceSymbols(line, ") throw()", ")", true, true);
 		int noexceptPos = StringUtility.IndexOfWord(line, "noexcept", 0, true);
