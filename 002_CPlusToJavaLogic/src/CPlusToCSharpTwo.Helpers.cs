@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
 
 /// <summary>
 /// The per-line steps of the second cleanup pass (CleanupPassTwo). Each normalises one kind of C++
@@ -11,21 +12,6 @@ public static partial class _g367
 	private static readonly string[] IgnoredQualifiers = { "register", "__restrict", "__restrict__", "restrict", "__cdecl", "__stdcall", "__fastcall", "__thiscall", "__vectorcall", "__clrcall", "_cdecl", "_stdcall" };
 
 	private static readonly string[] IgnoredSpecifiers = { "inline", "__inline__", "forceinline", "explicit", "mutable", "constinit" };
-
-	// C and Windows type names and their standard C++ spelling (plain C++ facts).
-	private static readonly string[,] TypeNameReplacements =
-	{
-		{ "std::int8_t", "signed char" }, { "std::uint8_t", "unsigned char" }, { "std::int16_t", "short" }, { "std::uint16_t", "unsigned short" },
-		{ "std::int32_t", "int" }, { "std::uint32_t", "unsigned int" }, { "std::int64_t", "long long" }, { "std::uint64_t", "unsigned long long" },
-		{ "int8_t", "signed char" }, { "uint8_t", "unsigned char" }, { "int16_t", "short" }, { "uint16_t", "unsigned short" },
-		{ "int32_t", "int" }, { "uint32_t", "unsigned int" }, { "int64_t", "long long" }, { "uint64_t", "unsigned long long" },
-		{ "__int8", "signed char" }, { "__int16", "short" }, { "__int32", "int" }, { "__int64", "long long" },
-		{ "BYTE", "unsigned char" }, { "WORD", "unsigned short" }, { "DWORD", "unsigned int" }, { "UINT", "unsigned int" },
-		{ "ULONG", "unsigned long" }, { "LONG", "long" }, { "INT", "int" }, { "SHORT", "short" }, { "USHORT", "unsigned short" },
-		{ "CHAR", "char" }, { "UCHAR", "unsigned char" }, { "WCHAR", "wchar_t" }, { "FLOAT", "float" }, { "DOUBLE", "double" },
-		{ "VOID", "void" }, { "LPSTR", "char*" }, { "LPCSTR", "const char*" }, { "LPWSTR", "wchar_t*" }, { "LPCWSTR", "const wchar_t*" },
-		{ "signed int", "int" }, { "long long int", "long long" }, { "long int", "long" }, { "short int", "short" }
-	};
 
 	// Standard macros with a fixed value (C/C++ facts).
 	private static readonly string[,] StandardMacroValues =
@@ -345,15 +331,15 @@ public static partial class _g367
 			line = StringUtility.Replace(line, "__null", "nullptr", true, true);
 	}
 
-	/// <summary>Fixed-width, Windows and long-form type names become their standard C++ spelling.</summary>
+	/// <summary>
+	/// The Win32 pointer, Windows and string typedef names become C spellings (_g430, _g441, _g442),
+	/// which the analysis reads and the declaration converters map to Java types.
+	/// </summary>
 	private static void CleanupTypeNames(ref string line)
 	{
-		for (int index = 0; index < TypeNameReplacements.GetLength(0); index++)
-		{
-			string name = TypeNameReplacements[index, 0];
-			if (line.IndexOf(name, StringComparison.Ordinal) > -1)
-				line = StringUtility.Replace(line, name, TypeNameReplacements[index, 1], true, true);
-		}
+		_g430(ref line);
+		_g441(ref line);
+		_g442(ref line);
 	}
 
 	/// <summary>
@@ -363,7 +349,11 @@ public static partial class _g367
 	private static void CleanupKeywords(ref string line)
 	{
 		foreach (string keyword in IgnoredSpecifiers)
-			RemoveWord(ref line, keyword);
+		{
+			// An inline namespace is flagged and handled later in the pass.
+			if (keyword != "inline" || StringUtility.IndexOfWord(line, "inline namespace", 0, true) == -1)
+				RemoveWord(ref line, keyword);
+		}
 		if (line.IndexOf("throw", StringComparison.Ordinal) > -1)
 			line = StringUtility.ReplaceSymbols(line, ") throw()", ")", true, true);
 		int noexceptPos = StringUtility.IndexOfWord(line, "noexcept", 0, true);
@@ -371,54 +361,17 @@ public static partial class _g367
 			RemoveWord(ref line, "noexcept");
 	}
 
-	/// <summary>
-	/// Literal spellings Java lacks: string and character prefixes (L, u, U, u8) are dropped, and
-	/// the numeric literals are fixed by _g1384._g1417 (digit separators, unsigned suffixes).
-	/// </summary>
+	/// <summary>String and character literal prefixes and the _T/TEXT wrappers go (_g435, _g436).</summary>
 	private static void CleanupLiterals(ref string line)
 	{
-		var result = new StringBuilder(line.Length);
-		int i = 0;
-		while (i < line.Length)
-		{
-			char c = line[i];
-			bool wordStart = i == 0 || !(char.IsLetterOrDigit(line[i - 1]) || line[i - 1] == '_');
-			if (wordStart && (c == 'L' || c == 'u' || c == 'U'))
-			{
-				int prefixEnd = c == 'u' && i + 2 < line.Length && line[i + 1] == '8' ? i + 2 : i + 1;
-				if (prefixEnd < line.Length && (line[prefixEnd] == '"' || line[prefixEnd] == '\''))
-				{
-					i = prefixEnd;
-					continue;
-				}
-			}
-			if (c == '"' || c == '\'')
-			{
-				int end = StatementScan.SkipLiteral(line, i) + 1;
-				result.Append(line, i, end - i);
-				i = end;
-				continue;
-			}
-			result.Append(c);
-			i++;
-		}
-		line = result.ToString();
-		_g1384._g1417(ref line);
+		_g435(ref line);
+		_g436(ref line);
 	}
 
-	/// <summary>Rejoins operators split by spaces: "- &gt;" to "-&gt;", "= =" to "==", "! =" to "!=".</summary>
-	private static void CleanupOperators(ref string line)
-	{
-		line = StringUtility.ReplaceSymbols(line, "- >", "->", true, true);
-		line = StringUtility.ReplaceSymbols(line, "= =", "==", true, true);
-		line = StringUtility.ReplaceSymbols(line, "! =", "!=", true, true);
-		line = StringUtility.ReplaceSymbols(line, "| |", "||", true, true);
-	}
+	/// <summary>The alternative operator tokens ("and", "not_eq", ...) become operators (_g432).</summary>
+	private static void CleanupOperators(ref string line) => _g432(ref line);
 
-	/// <summary>
-	/// Standard macros with fixed values become those values, and the string wrappers _T(...),
-	/// TEXT(...) and _TEXT(...) leave only their argument.
-	/// </summary>
+	/// <summary>Standard macros with fixed values become those values.</summary>
 	private static void ConvertMacros(ref string line)
 	{
 		for (int index = 0; index < StandardMacroValues.GetLength(0); index++)
@@ -426,23 +379,6 @@ public static partial class _g367
 			string name = StandardMacroValues[index, 0];
 			if (line.IndexOf(name, StringComparison.Ordinal) > -1)
 				line = StringUtility.Replace(line, name, StandardMacroValues[index, 1], true, true);
-		}
-		foreach (string wrapper in new[] { "_T", "TEXT", "_TEXT" })
-		{
-			int pos = -1;
-			while ((pos = StringUtility.IndexOfWord(line, wrapper, pos + 1, true)) > -1)
-			{
-				int open = pos + wrapper.Length;
-				while (open < line.Length && line[open] == ' ')
-					open++;
-				if (open >= line.Length || line[open] != '(')
-					continue;
-				int close = StringHelpers.GetPositionOfCloseCharacter(line, open);
-				if (close == -1)
-					continue;
-				string argument = line.Substring(open + 1, close - open - 1).Trim();
-				line = line.Substring(0, pos) + argument + line.Substring(close + 1);
-			}
 		}
 	}
 
@@ -470,80 +406,30 @@ public static partial class _g367
 	}
 
 	/// <summary>
-	/// Declarations with no Java counterpart: forward declarations ("class X;", "enum class E;",
-	/// "friend class X;") and explicit template instantiations ("template class X&lt;int&gt;;").
+	/// An explicit template instantiation ("template class X&lt;int&gt;;", "extern template struct
+	/// Y&lt;T&gt;;") has no Java counterpart and is dropped (_g422 comments out those with __declspec);
+	/// otherwise _g367's SplitParenthesizedCommaAssignment splits "x=(a, b);" into the lines after.
 	/// </summary>
 	private static bool IsSkippableDeclaration(string line, List<string> lines, int index)
 	{
 		string trimmed = line.Trim();
-		if (!trimmed.EndsWith(";"))
-			return false;
-		string body = trimmed.TrimEnd(';').Trim();
-		foreach (string prefix in new[] { "extern template ", "template ", "friend " })
-		{
-			if (body.StartsWith(prefix, StringComparison.Ordinal))
-			{
-				string rest = body.Substring(prefix.Length).TrimStart();
-				if (prefix != "friend " && !(rest.StartsWith("class ") || rest.StartsWith("struct ")))
-					return false;
-				body = rest;
-				break;
-			}
-		}
-		foreach (string keyword in new[] { "class ", "struct ", "union ", "enum class ", "enum struct " })
-		{
-			if (body.StartsWith(keyword, StringComparison.Ordinal))
-			{
-				string name = body.Substring(keyword.Length).Trim();
-				// Only a name (possibly qualified or with template arguments) may follow.
-				return name.Length > 0 && name.IndexOfAny(new[] { '{', '=', '(', ' ', '*', '&' }) == -1 || name.IndexOf('<') > -1 && name.IndexOfAny(new[] { '{', '=', '(' }) == -1;
-			}
-		}
-		return false;
+		trimmed = trimmed.StartsWith("extern ", StringComparison.Ordinal) ? trimmed.Substring("extern ".Length) : trimmed;
+		return (trimmed.StartsWith("template class ", StringComparison.Ordinal) || trimmed.StartsWith("template struct ", StringComparison.Ordinal)) && trimmed.EndsWith(';')
+			|| SplitParenthesizedCommaAssignment(line, lines, index);
 	}
 
+	private static readonly Regex ElaboratedTypeDeclaration = new Regex(@"^(\s*(?:(?:static|const|extern)\s+)*)(?:struct|class|union|enum)\s+(?!class\b|struct\b)(?=[\w:]+(?:\s+[A-Za-z_]|\s*[*&]))");
+
 	/// <summary>
-	/// An elaborated type in a variable declaration, "struct Point p;" or "enum Color c = RED;",
-	/// loses the class-key: C++ and Java name the type alone.
+	/// ConvertInlineAssemblyLine for "asm" lines; in other declarations an elaborated type, "struct
+	/// Point p;" or "enum Color c = RED;", loses its class-key: Java names the type alone. A class
+	/// header (neither ';' nor '(', or a body or base list on the line) keeps it.
 	/// </summary>
 	private static void ConvertDeclarationLine(ref string line, List<string> lines, int index)
 	{
-		string trimmed = line.TrimStart();
-		string indent = line.Substring(0, line.Length - trimmed.Length);
-		string prefix = "";
-		foreach (string specifier in new[] { "static ", "const ", "extern " })
-		{
-			if (trimmed.StartsWith(specifier, StringComparison.Ordinal))
-			{
-				prefix += specifier;
-				trimmed = trimmed.Substring(specifier.Length).TrimStart();
-			}
-		}
-		foreach (string keyword in new[] { "struct ", "class ", "union ", "enum " })
-		{
-			if (!trimmed.StartsWith(keyword, StringComparison.Ordinal))
-				continue;
-			string rest = trimmed.Substring(keyword.Length).TrimStart();
-			int nameEnd = 0;
-			while (nameEnd < rest.Length && (char.IsLetterOrDigit(rest[nameEnd]) || rest[nameEnd] == '_' || rest[nameEnd] == ':'))
-				nameEnd++;
-			if (nameEnd == 0)
-				return;
-			// A class header whose body starts on a later line is no variable declaration.
-			if (rest.IndexOf('(') == -1 && !rest.TrimEnd().EndsWith(";"))
-				return;
-			int next = nameEnd;
-			while (next < rest.Length && rest[next] == ' ')
-				next++;
-			// A variable follows the type name: another name, or a pointer/reference sign.
-			if (next < rest.Length && next > nameEnd && (char.IsLetter(rest[next]) || rest[next] == '_' || rest[next] == '*' || rest[next] == '&') || nameEnd < rest.Length && (rest[nameEnd] == '*' || rest[nameEnd] == '&'))
-			{
-				if (rest.IndexOf('{') > -1 || rest.IndexOf(':') > -1 && rest.IndexOf("::", StringComparison.Ordinal) == -1)
-					return;
-				line = indent + prefix + rest;
-			}
-			return;
-		}
+		string trimmed = line.TrimEnd();
+		if (!ConvertInlineAssemblyLine(ref line, lines, index) && (trimmed.EndsWith(';') || trimmed.IndexOf('(') > -1) && trimmed.IndexOf('{') == -1 && trimmed.Replace("::", "").IndexOf(':') == -1)
+			line = ElaboratedTypeDeclaration.Replace(line, "$1");
 	}
 }
 

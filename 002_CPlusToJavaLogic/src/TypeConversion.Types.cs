@@ -10,7 +10,8 @@ internal static partial class TypeConversion
 
     /// <summary>
     /// Converts a C++ type, or a template argument list such as "&lt;unsigned int, std::string&gt;",
-    /// to Java: built-in types take their Java spelling ("int", "String"), type arguments their
+    /// to Java: built-in types take their Java spelling ("int", "String") by the first commit's
+    /// rules (_g367.ConvertTypeName), or by TypeHelper for names those leave alone, type arguments their
     /// boxed form ("&lt;Integer, String&gt;"), containers their qualified Java collection
     /// ("java.util.ArrayList": the converters qualify java.util types and add no imports), and
     /// "::" becomes "."; const and references go, a pointer is a plain reference (a char pointer
@@ -32,8 +33,11 @@ internal static partial class TypeConversion
             return;
         }
 
+        string cppText = text;
+        _g367.ConvertTypeName(ref text);
         bool isPointer = text.EndsWith('*');
         string stars = text.Substring(text.TrimEnd('*').Length);
+        bool renamed = text != cppText;
         text = (text.StartsWith("const ") ? text.Substring("const ".Length) : text).TrimEnd('*', '&', ' ');
         if (isPointer && CPlusToJavaLogic.CPlusCodeAnalysis.IsCharPointerString(text))
         {
@@ -43,11 +47,12 @@ internal static partial class TypeConversion
         string brackets = CPlusToJavaLogic.CPlusCodeAnalysis.ConvertMultiplePointers(stars, text, 0);
         if (brackets.StartsWith('['))
         {
-            ConvertType(ref text);
+            if (!renamed)
+                ConvertType(ref text);
             typeText = text + brackets;
             return;
         }
-        string javaName = TypeHelper.TypeName(TypeHelper.TypeFromName(text));
+        string javaName = renamed ? "" : TypeHelper.TypeName(TypeHelper.TypeFromName(text));
         if (javaName.Length > 0)
         {
             typeText = javaName;
