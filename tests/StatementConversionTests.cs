@@ -124,6 +124,8 @@ public class StatementConversionTests
     [InlineData("int n", "int m[3][4];", "int[][] m = new int[3][4];")]
     [InlineData("int n", "int a[2][2] = {{1, 2}, {3, 4}};", "int[][] a = {{1, 2}, {3, 4}};")]
     [InlineData("int n", "char name[10] = \"abc\";", "String name = \"abc\";")]
+    [InlineData("int n", "const wchar_t* w = L\"hi\";", "String w = \"hi\";")]
+    [InlineData("int n", "char c = 'a';", "char c = 'a';")]
     [InlineData("int n", "std::string names[2];", "String[] names = Arrays.initializeWithDefaultStringInstances(2);")]
     [InlineData("int n", "int* q = (int*)calloc(n, sizeof(int));", "int[] q = new int[n];")]
     [InlineData("int n", "Vec* v = (Vec*)malloc(sizeof(Vec));", "Vec v = new Vec();")]

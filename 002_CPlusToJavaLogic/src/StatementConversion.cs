@@ -185,7 +185,9 @@ internal static class StatementConversion
 			typeName = converted.Length > 0 ? converted : typeName;
 		}
 		SymbolTable.Instance.AddVariable(name, typeName, lineIndex, type.Contains("const "), false, kind, arraySuffix.Length > 0, typeArguments, arraySuffix, false);
-		VariableTypeInfo info = new VariableTypeInfo(typeName, isPointer, isReference, kind, isPointer && CPlusCodeAnalysis.IsCharPointerString(typeName), typeArguments, arraySuffix);
+		string javaName = typeName;
+		_g367.ConvertTypeName(ref javaName);
+		VariableTypeInfo info = new VariableTypeInfo(typeName, isPointer, isReference, kind, isPointer && CPlusCodeAnalysis.IsCharPointerString(javaName), typeArguments, arraySuffix);
 		variables[name] = info;
 		return info;
 	}
@@ -251,7 +253,7 @@ internal static class StatementConversion
 		{
 			statement = statement.TrimEnd(';') + " = " + initializer + ";";
 		}
-		line = indent + (info.IsCharPointer || CPlusCodeAnalysis.IsCharArrayString(cppType) ? "String" : javaType + info.ArraySuffix) + " " + statement;
+		line = indent + (info.IsCharPointer || CPlusCodeAnalysis.IsCharArrayString(cppType) && arraySuffix.Length > 0 ? "String" : javaType + info.ArraySuffix) + " " + statement;
 	}
 
 	/// <summary>
