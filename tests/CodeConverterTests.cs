@@ -12,6 +12,7 @@ public class CodeConverterTests
 namespace geo
 {
     typedef int Count;
+    using Size = int;
     enum Color { Red, Green, Blue };
     enum Level { Low = 1, Mid, High = 10 };
     struct Point

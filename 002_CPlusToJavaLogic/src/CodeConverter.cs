@@ -119,9 +119,9 @@ internal static partial class CodeConverter
 			{
 				bool isBlockHeader = _g817._g822(line, lines, i);
 				bool isTypedef = _g1707._g1723(line, 0, "typedef ", true, true);
-				// A typedef other than of a block or a function type was applied by the preprocessing
-				// (SymbolTable), so its line is dropped.
-				if (isTypedef && !isBlockHeader && !_g2091._g2092(line))
+				// A typedef other than of a block or a function type, and an alias the preprocessing
+				// read as a typedef ("using X = Y;"), was applied by it (SymbolTable), so its line is dropped.
+				if (isTypedef && !isBlockHeader && !_g2091._g2092(line) || _g507.IsUsingStatement(line) && line.Contains('=') && !line.Contains('(') && templateText.Length == 0)
 					continue;
 				if (isTypedef)
 					ConvertTypedef(ref line, lines, i);
