@@ -126,6 +126,7 @@ namespace geo
     [InlineData("namespace Geo\n{\nnamespace Shapes\n{\nclass A\n{\n};\n}\n}", "", "package geo.shapes;")]
     [InlineData("class A\n{\n};", "my.pkg", "package my.pkg;")]
     [InlineData("class A\n{\n};", "", "public class A")]
+    [InlineData("namespace Geo\n{\nint f()\n{\nreturn 1;\n}\n}\nclass A\n{\n};", "", "public class A")]
     public void NamespacesAsPackages(string source, string packageIfNoNamespace, string firstLine)
     {
         TestApp.ClearSettings();

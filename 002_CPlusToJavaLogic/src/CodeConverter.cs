@@ -127,14 +127,6 @@ internal static partial class CodeConverter
 					ConvertTypedef(ref line, lines, i);
 				bool isFunctionPointer = !isBlockHeader && (isTypedef || _g507._g517(line));
 				_g506 lineType = isFunctionPointer ? _g506.FunctionPointer : _g507._g511(line, isBlockHeader, _g2632._g2633._g1523(), lines, i, braces.Count > 0 && braces.Peek() == 't', "");
-				// The package line comes with the first declaration of a namespace, so nested
-				// namespaces give one package.
-				string packageName = Options._g1151._g1169 ? context.PackageName.ToLowerInvariant() : context.PackageName;
-				if (lineType != _g506.NamespaceStatement && packageName != package && packageName.Length > 0)
-				{
-					package = packageName;
-					output.Append((output.Length > 0 ? "\r\n" : "") + "package " + package + ";");
-				}
 				switch (lineType)
 				{
 				case _g506.NamespaceStatement:
@@ -196,6 +188,14 @@ internal static partial class CodeConverter
 				}
 			}
 
+			// The package line comes with the first line of a namespace that the file keeps, so nested
+			// namespaces give one package, and a namespace of globals only gives none (Globals has its own).
+			string packageName = Options._g1151._g1169 ? context.PackageName.ToLowerInvariant() : context.PackageName;
+			if (keep && target == output && trimmed.Length > 0 && packageName != package && packageName.Length > 0)
+			{
+				package = packageName;
+				output.Append((output.Length > 0 ? "\r\n" : "") + "package " + package + ";");
+			}
 			_g1308._g1323(target);
 			if (keep)
 				target.Append((target.Length > 0 ? "\r\n" : "") + line + (comment.Length > 0 ? " " + _g165._g167 + comment : ""));
