@@ -200,9 +200,10 @@ internal static partial class CodeConverter
 			if (keep)
 				target.Append((target.Length > 0 ? "\r\n" : "") + line + (comment.Length > 0 ? " " + _g165._g167 + comment : ""));
 		}
-		// Code outside every namespace goes into the package named in the Package and File Options.
+		// Code outside every namespace goes into the package named in the Package and File Options,
+		// when the file keeps any (a file of globals only gives no package line and so no file).
 		string defaultPackage = Options.PackageAndFileOptions.PackageNameIfNoNamespaces;
-		if (package.Length == 0 && defaultPackage.Length > 0)
+		if (package.Length == 0 && defaultPackage.Length > 0 && !string.IsNullOrWhiteSpace(output.ToString()))
 			output.Insert(0, "package " + defaultPackage + ";\r\n\r\n");
 		return output.ToString();
 	}
