@@ -36,11 +36,11 @@ public class FileDetailAndFinderTests
         FontSettings.SaveOriginalCodeFont("DejaVu Sans Mono", 11);
         (string source, string target) = WriteConvertedPair();
         string tempFile = Path.Combine(Path.GetDirectoryName(target), "ConvTemp_a.tmp");
-        UserSettings.AddConversionHistory(Path.GetDirectoryName(source), Path.GetDirectoryName(target), 0, 0, 0);
+        UserSettings.AddConversionHistory(Path.GetDirectoryName(source), Path.GetDirectoryName(target), 0, 0, 0, [new ConvertedFilePair(source, target)]);
         MainWindow window = new MainWindow();
         window.Show();
         window.lstConversionHistory.SelectedIndex = 0;
-        Assert.Equal([source], window.lstConvertedFiles.Items);
+        Assert.Equal([new ConvertedFilePair("a.cpp", "a.java")], window.lstConvertedFiles.Items);
         window.lstConvertedFiles.SelectedIndex = 0;
         Click(window.cmdCompareFile);
 

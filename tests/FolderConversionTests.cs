@@ -60,6 +60,35 @@ public class FolderConversionTests
         return messages;
     }
 
+    private const string CounterCode = "#define LIMIT 10\nstatic int count = 0;\nvoid bump()\n{\n\tif (count < LIMIT)\n\t\tcount++;\n}\nint current()\n{\n\treturn count;\n}\n";
+
+    /// <summary>
+    /// Converts, with the package and file options given, a folder of shape.h (class Shape in
+    /// namespace geom), geom/circle.h and geom/circle.cpp (class Circle, a constant of geom) and
+    /// util/counter.cpp (globals only); returns the source and target folders.
+    /// </summary>
+    private static (string source, string target) ConvertShapesFolder(bool filePerType, bool packageFolders, string defaultPackage)
+    {
+        MainWindow main = ShowMainWindow();
+        License.LicenseAccepted = true;
+        Options.PackageAndFileOptions.FilePerType = filePerType;
+        Options.PackageAndFileOptions.BaseOutputFolderStructureOnPackageStructure = packageFolders;
+        Options.PackageAndFileOptions.PackageNameIfNoNamespaces = defaultPackage;
+        string source = NewFolder(), target = source + "-java";
+        Directory.CreateDirectory(Path.Combine(source, "geom"));
+        Directory.CreateDirectory(Path.Combine(source, "util"));
+        File.WriteAllText(Path.Combine(source, "shape.h"), "namespace geom\n{\nclass Shape\n{\npublic:\n\tvirtual double Area() = 0;\n};\n}\n");
+        File.WriteAllText(Path.Combine(source, "geom", "circle.h"), "#include \"../shape.h\"\nnamespace geom\n{\nconst double PI = 3.14;\nclass Circle : public Shape\n{\npublic:\n\tdouble Area();\nprivate:\n\tdouble r;\n};\n}\n");
+        File.WriteAllText(Path.Combine(source, "geom", "circle.cpp"), "#include \"circle.h\"\nnamespace geom\n{\ndouble Circle::Area()\n{\n\treturn PI * r * r;\n}\n}\n");
+        File.WriteAllText(Path.Combine(source, "util", "counter.cpp"), CounterCode);
+        Task<bool> conversion = FolderConverter.ConvertFolderAsync(source, target, true);
+        Answer(main, conversion);
+        Assert.True(conversion.Result);
+        return (source, target);
+    }
+
+    private static IEnumerable<string> WrittenFiles(string target) => Directory.GetFiles(target, "*", SearchOption.AllDirectories).Select(f => Path.GetRelativePath(target, f).Replace('\\', '/')).Order();
+
     [AvaloniaFact]
     public void ConvertFolderAsync_WritesPackagesGlobalsHelpersConstantsCopiesAndHistory()
     {
@@ -167,5 +196,48 @@ public class FolderConversionTests
             Assert.Equal("package geometry.shapes;\n\nimport java.util.List;\n\n/** A circle. */\npublic class Circle\n{\n\tList<Integer> sizes;\n}\n", File.ReadAllText(Path.Combine(target, "geometry", "shapes", "Circle.java")));
             Assert.Equal("package geometry.shapes;\n\nimport java.util.List;\n\nenum Kind\n{\n\tROUND\n}\n", File.ReadAllText(Path.Combine(target, "geometry", "shapes", "Kind.java")));
         }
+    }
+
+    [AvaloniaTheory]
+    [InlineData(true, false, "DefineConstants.java;geom/Circle.java;geom/Globals.java;Globals.java;Shape.java")]
+    [InlineData(true, true, "DefineConstants.java;geom/Circle.java;geom/Globals.java;geom/Shape.java;Globals.java")]
+    [InlineData(false, false, "DefineConstants.java;geom/circle.java;geom/Globals.java;Globals.java;shape.java")]
+    public void ConvertFolderAsync_WritesAFilePerTypeInItsSourceFolderOrItsPackageFolder(bool filePerType, bool packageFolders, string expectedFiles)
+    {
+        (_, string target) = ConvertShapesFolder(filePerType, packageFolders, "");
+
+        Assert.Equal(expectedFiles.Split(';'), WrittenFiles(target));
+    }
+
+    [AvaloniaFact]
+    public void ConvertFolderAsync_WritesNoFileNorPackageLineForAFileOfGlobalsOnly()
+    {
+        (_, string target) = ConvertShapesFolder(true, true, "demo.app");
+
+        Assert.DoesNotContain("util/counter.java", WrittenFiles(target));
+        Assert.Contains("public static void bump()", File.ReadAllText(Path.Combine(target, "Globals.java")));
+        ConversionCache.Reset();
+        FileConversionState.Reset();
+        ConversionInput.IsSnippet = true;
+        SnippetConverter snippet = new SnippetConverter(CounterCode, true, "", false);
+        snippet.Convert();
+        Assert.StartsWith("public class Globals", snippet.Result);
+    }
+
+    [AvaloniaFact]
+    public void MainWindow_ListsEachSourceFileWithTheFilesItsCodeWentTo_AndComparesThem()
+    {
+        (string source, string target) = ConvertShapesFolder(true, true, "");
+        UserSettings.Reload();
+        MainWindow main = new MainWindow();
+        main.Show();
+        main.lstConversionHistory.SelectedIndex = 0;
+
+        Assert.Equal(new[] { "shape.h -> geom/Shape.java", "geom/circle.h -> geom/Circle.java", "geom/circle.cpp -> geom/Circle.java", "util/counter.cpp -> Globals.java", "geom/circle.h -> geom/Globals.java", "geom/circle.cpp -> geom/Globals.java" },
+            main.lstConvertedFiles.Items.Select(file => file.ToString().Replace('\\', '/')));
+        main.lstConvertedFiles.SelectedIndex = 0;
+        Click(main.cmdCompareFile);
+        Assert.Equal((File.ReadAllText(Path.Combine(source, "shape.h")), File.ReadAllText(Path.Combine(target, "geom", "Shape.java"))), (main.txtOriginalCode.Text, main.txtConvertedCode.Text));
+        main.Close();
     }
 }

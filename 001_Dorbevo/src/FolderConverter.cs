@@ -17,33 +17,40 @@ using Dorbevo;
 internal static class FolderConverter
 {
 	/// <summary>
-	/// Writes every converted file, preferring a package folder when that option is on and falling
-	/// back to the file's own target path otherwise.
+	/// Writes every converted file, one file per type when that option is on (in a package folder
+	/// when that option is on too) and falling back to the file's own target path otherwise.
+	/// Returns each source file with each file written from its code.
 	/// </summary>
-	public static void ConvertFolder(ProjectConverter conversionLogic, string targetFolder)
+	public static List<ConvertedFilePair> ConvertFolder(ProjectConverter conversionLogic, string targetFolder)
 	{
 		// Shared across all files so that package folders already created by one write are known
 		// to the following ones.
 		List<string> dirNames = new List<string>();
+		List<ConvertedFilePair> convertedFiles = new List<ConvertedFilePair>();
 
 		foreach (SourceFileInfo sourceFile in conversionLogic.ConvertedFiles)
 		{
 			bool written = false;
+			List<string> targetPaths = new List<string>();
 
-			if (Options.Packages.UsePackageFolders)
-			{
-				string dir = Path.GetDirectoryName(sourceFile.TargetPath);
+			string dir = Path.GetDirectoryName(sourceFile.TargetPath);
 
-				// A false return means the text could not be placed in a package folder, so the
-				// plain write below still happens.
-				if (JavaPackages.WriteToPackageFolder(sourceFile.Text, dir, targetFolder, dirNames, sourceFile.FileEncoding))
-					written = true;
-			}
+			// A false return means the text could not be placed in files of its types, so the
+			// plain write below still happens.
+			if (JavaPackages.WriteToPackageFolder(sourceFile.Text, dir, targetFolder, dirNames, sourceFile.FileEncoding, targetPaths))
+				written = true;
 
-			// Each file is written exactly once, either to a package folder or to its target path.
+			// Each file is written exactly once, either to files of its types or to its target path.
 			if (!written)
+			{
 				FileUtilities.WriteFile(sourceFile.TargetPath, sourceFile.Text, sourceFile.FileEncoding);
+				targetPaths.Add(sourceFile.TargetPath);
+			}
+			foreach (string sourcePath in sourceFile.SourcePaths)
+				foreach (string targetPath in targetPaths)
+					convertedFiles.Add(new ConvertedFilePair(sourcePath, targetPath));
 		}
+		return convertedFiles;
 	}
 
 	public static string FolderTabHelpText => ProductInfo.IsInstantCSharp ? "The Project & Folder Converter tab allows you to convert all VB code within a project, solution, or folder. Once the conversion is finished, you can then view Instant C# comments, compare converted code files to original code files, and view the new project or solution folder.\n\nThe folder conversion option allows you to convert all VB code within a folder hierarchy.\n\nThe Conversion History listview displays previously converted projects and allows you view remaining Instant C# comments and view the project folder.\n\nProject conversions will never copy the bin, obj, or vs folders.\n\nProject conversions will never copy assemblies from outside of the project folder. Any assembly dlls outside of the original project folder that you also want in the converted project folder need to be copied manually.\n\nProject conversions never produce auto-generated files, such as the Resources.Designer.cs or Settings.Designer.cs files. For .NET Core projects, these should be automatically re-generated (may require saving the resources or settings), but for .NET Framework projects, after conversion you will need to right-click on the 'Settings.settings' file within Visual Studio and select 'Run Custom Tool' to force auto-generation of the Settings.Designer.cs code file. Similarly, you will need to right-click on the 'Resources.resx' file within Visual Studio and select 'Run Custom Tool' to force auto-generation of the Resources.Designer.cs file." : (ProductInfo.IsInstantVB ? "The Project & Folder Converter tab allows you to convert all C# code within a project, solution, or folder. Once the conversion is finished, you can then view Instant VB comments, compare converted code files to original code files, and view the new project or solution folder.\n\nThe folder conversion option allows you to convert all C# code within a folder hierarchy.\n\nThe Conversion History listview displays previously converted projects and allows you to view remaining Instant VB comments and view the project folder.\n\nProject conversions will never copy the bin, obj, or vs folders.\n\nProject conversions will never copy assemblies from outside of the project folder. Any assembly dlls outside of the original project folder that you also want in the converted project folder need to be copied manually.\n\nProject conversions never produce auto-generated files, such as the Resources.Designer.vb or Settings.Designer.vb files. For .NET Core projects, these should be automatically re-generated (may require saving the resources or settings), but for .NET Framework projects, after conversion you will need to right-click on the 'Settings.settings' file within Visual Studio and select 'Run Custom Tool' to force auto-generation of the Settings.Designer.vb code file. Similarly, you will need to right-click on the 'Resources.resx' file within Visual Studio and select 'Run Custom Tool' to force auto-generation of the Resources.Designer.vb file." : (ProductInfo.IsCSharpToJava ? "The Project & Folder Converter tab allows you to convert all C# code within a project or folder. Once the files are converted, you can then view C# to Java Converter comments, compare converted code files to original code files, and view the converted code folder.\n\nThe Conversion History listview displays previously converted sources and allows you to view remaining C# to Java Converter comments and view the converted code folder.\n\nNote that due to the lack of similarity between C# and Java project types and project files, C# to Java Converter does not generate Java project files. You need to assemble the resulting .java files generated by C# to Java Converter into a new Java project." : (ProductInfo.IsCSharpToCPlus ? "The Project & Folder Converter tab allows you to convert all C# code within a project or folder. Once the files are converted, you can then view C# to C++ Converter comments, compare converted code files to original code files, and view the converted code folder.\n\nThe Conversion History listview displays previously converted sources and allows you to view remaining C# to C++ Converter comments and view the converted code folder.\n\nNote that due to the lack of similarity between C# and C++ project types and project files, C# to C++ Converter does not generate C++ project files. You need to assemble the resulting header and .cpp files generated by C# to C++ Converter.\n\nThe default output of the conversion is the traditional .h and .cpp file separation, but you can select the option of outputting to just header files (with combined declaration and implementation details)." :
@@ -170,7 +177,7 @@ internal static class FolderConverter
 			foreach (HelperClasses.HelperClass fileData in HelperClasses.Generated)
 				conversionLogic.ConvertedFiles.Add(new SourceFileInfo(fileData.Text, new System.Text.UTF8Encoding(UserSettings.WriteByteOrderMark), Path.Combine(helperFolder, fileData.FileName)));
 
-			ConvertFolder(conversionLogic, targetFolder);
+			List<ConvertedFilePair> convertedFiles = ConvertFolder(conversionLogic, targetFolder);
 
 			// Folder post-processing applies only when package folders are used.
 			if (Options.Packages.UsePackageFolders && Options.Packages.PostProcessFolders)
@@ -189,7 +196,7 @@ internal static class FolderConverter
 			// converter comments.
 			int noteCount = 0, warningCount = 0, taskCount = 0;
 			ConverterComments.GetCounts(ref noteCount, ref warningCount, ref taskCount);
-			UserSettings.AddConversionHistory(sourceFolder, targetFolder, noteCount, warningCount, taskCount);
+			UserSettings.AddConversionHistory(sourceFolder, targetFolder, noteCount, warningCount, taskCount, convertedFiles);
 
 			if (License.IsFreeEdition && License.NagPending)
 			{

@@ -19,11 +19,12 @@ internal static class JavaPackages
     private static string PackageFolder(string packageName) => packageName.Replace('.', Path.DirectorySeparatorChar);
 
     /// <summary>
-    /// Writes each type of the code to its own file in the folder of its package under the target
-    /// folder (code without a package line stays in dir, its own folder). Returns false, writing
+    /// Writes each type of the code to its own file, adding its path to writtenPaths, in the folder
+    /// of its package under the target folder when output folders follow packages (code without a
+    /// package line, or with that option off, stays in dir, its own folder). Returns false, writing
     /// nothing, when types are not to have files of their own or the code holds no type.
     /// </summary>
-    public static bool WriteToPackageFolder(string text, string dir, string targetFolder, List<string> dirNames, Encoding encoding)
+    public static bool WriteToPackageFolder(string text, string dir, string targetFolder, List<string> dirNames, Encoding encoding, List<string> writtenPaths)
     {
         if (!Options.PackageAndFileOptions.FilePerType)
             return false;
@@ -37,7 +38,8 @@ internal static class JavaPackages
                 packageName = packageName.ToLowerInvariant();
                 text = text.Remove(package.Groups[1].Index, package.Groups[1].Length).Insert(package.Groups[1].Index, packageName);
             }
-            folder = Path.Combine(targetFolder, PackageFolder(packageName));
+            if (Options.Packages.UsePackageFolders)
+                folder = Path.Combine(targetFolder, PackageFolder(packageName));
         }
         int headerEnd = 0;
         foreach (Match line in HeaderLine.Matches(text))
@@ -52,7 +54,10 @@ internal static class JavaPackages
             dirNames.Add(folder);
         }
         foreach (KeyValuePair<string, string> type in types)
-            FileUtilities.WriteFile(Path.Combine(folder, type.Key + Product.TargetExtension), header + type.Value, encoding);
+        {
+            writtenPaths.Add(Path.Combine(folder, type.Key + Product.TargetExtension));
+            FileUtilities.WriteFile(writtenPaths[^1], header + type.Value, encoding);
+        }
         return true;
     }
 

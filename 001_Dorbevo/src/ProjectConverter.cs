@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -35,6 +36,8 @@ internal sealed class ProjectConverter
         // Shared by source files and stub classes, so both go through the same target path naming
         // in GetTargetPath.
         List<string> usedTargetPaths = new List<string>();
+        // Each package whose Globals class a source file's code went into, with that file.
+        List<KeyValuePair<string, string>> globalsSources = new List<KeyValuePair<string, string>>();
         try
         {
             foreach (string sourcePath in sourceFiles.Keys)
@@ -52,6 +55,7 @@ internal sealed class ProjectConverter
                 FileConversionState.Reset();
                 string fileName = Path.GetFileName(sourcePath);
                 string code = sourceFiles[sourcePath];
+                Dictionary<string, string> globalsBefore = Globals.Packages.ToDictionary(package => package, Globals.GetCode);
                 string processOnlyCode = Preprocessor.GetProcessOnlyCode(code, processOnlyDefinitions);
                 // The process-only code is prepended between marker comments so it runs through
                 // the same passes as the file it belongs to.
@@ -101,10 +105,19 @@ internal sealed class ProjectConverter
                     return;
                 }
                 code = CodeFormatter.Format(code, fileName, false).TrimStart('\n', '\r');
+                List<string> sourcePaths = SourceReader.JoinedHeaders.TryGetValue(sourcePath, out string header) ? new List<string> { header, sourcePath } : new List<string> { sourcePath };
+                foreach (string package in Globals.Packages)
+                {
+                    if (globalsBefore.GetValueOrDefault(package) != Globals.GetCode(package))
+                    {
+                        globalsSources.AddRange(sourcePaths.Select(path => new KeyValuePair<string, string>(package, path)));
+                    }
+                }
                 // A file whose converted code is empty or whitespace produces no output file.
                 if (!string.IsNullOrWhiteSpace(code))
                 {
                     ConvertedFiles.Add(new ConvertedFile(code, GetEncoding(sourceEncodings, sourcePath), ProjectFiles.GetTargetPath(sourcePath, sourceFolder, targetFolder, usedTargetPaths)));
+                    ConvertedFiles[^1].SourcePaths.AddRange(sourcePaths);
                 }
             }
             // Clearing empties the caller's dictionary, since the reference is shared.
@@ -127,6 +140,7 @@ internal sealed class ProjectConverter
                         globalsPath = targetFolder + Path.DirectorySeparatorChar + package + Path.DirectorySeparatorChar + "Globals" + Product.TargetExtension;
                     }
                     ConvertedFiles.Add(new ConvertedFile(globalsClass.ToString(), new UTF8Encoding(UserSettings.WriteByteOrderMark), globalsPath));
+                    ConvertedFiles[^1].SourcePaths.AddRange(globalsSources.Where(source => source.Key == package).Select(source => source.Value));
                 }
             }
 

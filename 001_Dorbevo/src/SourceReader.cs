@@ -15,11 +15,17 @@ internal static class SourceReader
     public static List<string> PairedHeaders = new List<string>();
 
     private static readonly Dictionary<string, string> pairedHeaderCode = new Dictionary<string, string>();
+    private static readonly Dictionary<string, string> pairedHeaderFiles = new Dictionary<string, string>();
+
+    /// <summary>The paired header joined to each source file, by the source file's path.</summary>
+    public static readonly Dictionary<string, string> JoinedHeaders = new Dictionary<string, string>();
 
     public static void Reset()
     {
         PairedHeaders = new List<string>();
         pairedHeaderCode.Clear();
+        pairedHeaderFiles.Clear();
+        JoinedHeaders.Clear();
     }
 
     /// <summary>
@@ -49,10 +55,14 @@ internal static class SourceReader
             if (!implementationFiles && PairedHeaders.Contains(baseName))
             {
                 pairedHeaderCode[baseName] = text;
+                pairedHeaderFiles[baseName] = file;
                 continue;
             }
             if (implementationFiles && pairedHeaderCode.TryGetValue(baseName, out string headerCode))
+            {
                 text = headerCode + "\r\n" + text;
+                JoinedHeaders[file] = pairedHeaderFiles[baseName];
+            }
             encodings[file] = encoding;
             sourceCodes[file] = text;
         }

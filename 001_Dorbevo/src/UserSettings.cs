@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 
 /// <summary>
@@ -95,16 +96,23 @@ internal static class UserSettings
     /// <summary>The folder conversions done, the latest first.</summary>
     public static List<ConversionHistoryEntry> ConversionHistory => JsonSerializer.Deserialize<List<ConversionHistoryEntry>>(GetString("conversion_history", "[]"));
 
-    public static void AddConversionHistory(string sourceFolder, string targetFolder, int noteCount, int warningCount, int taskCount)
+    /// <summary>Records a conversion, with its converted files' paths made relative to its folders.</summary>
+    public static void AddConversionHistory(string sourceFolder, string targetFolder, int noteCount, int warningCount, int taskCount, List<ConvertedFilePair> convertedFiles)
     {
         List<ConversionHistoryEntry> history = ConversionHistory;
-        history.Insert(0, new ConversionHistoryEntry(sourceFolder, targetFolder, noteCount, warningCount, taskCount));
+        history.Insert(0, new ConversionHistoryEntry(sourceFolder, targetFolder, noteCount, warningCount, taskCount, convertedFiles.Select(file => new ConvertedFilePair(Path.GetRelativePath(sourceFolder, file.SourcePath), Path.GetRelativePath(targetFolder, file.TargetPath))).ToList()));
         SetString("conversion_history", JsonSerializer.Serialize(history));
     }
 }
 
 /// <summary>One folder conversion, with the converter's comments left in its files.</summary>
-internal sealed record ConversionHistoryEntry(string SourceFolder, string TargetFolder, int NoteCount, int WarningCount, int TaskCount)
+internal sealed record ConversionHistoryEntry(string SourceFolder, string TargetFolder, int NoteCount, int WarningCount, int TaskCount, List<ConvertedFilePair> ConvertedFiles)
 {
     public override string ToString() => SourceFolder + " -> " + TargetFolder + " (" + NoteCount + " notes, " + WarningCount + " warnings, " + TaskCount + " tasks)";
+}
+
+/// <summary>A source file and a file written with its code (relative to the folders, in a history entry).</summary>
+internal sealed record ConvertedFilePair(string SourcePath, string TargetPath)
+{
+    public override string ToString() => SourcePath + " -> " + TargetPath;
 }

@@ -1,4 +1,5 @@
 global using ConvertedFile = SourceFileInfo;
+using System.Collections.Generic;
 using System.Text;
 
 /// <summary>
@@ -17,6 +18,8 @@ public sealed class SourceFileInfo
     public string Text { get; }
     public Encoding FileEncoding { get; }
     public string TargetPath { get; }
+    /// <summary>The source files whose code this file holds (none for a helper or stub class).</summary>
+    public List<string> SourcePaths { get; } = new List<string>();
 
     /// <summary>True when the current code has a "using namespace std" directive.</summary>
     public static bool HasUsingNamespaceStd => NamespaceUsings.HasUsing("std");

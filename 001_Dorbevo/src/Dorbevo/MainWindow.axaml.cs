@@ -173,30 +173,21 @@ namespace Dorbevo
         }
 
         /// <summary>
-        /// Lists the source files of the conversion selected whose converted file (at the path the
-        /// conversion gives it) is there.
+        /// Lists each source file of the conversion selected with each file written from its code
+        /// that is there.
         /// </summary>
         private void lstConversionHistory_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            List<string> sourceFiles = new List<string>();
+            List<ConvertedFilePair> convertedFiles = new List<ConvertedFilePair>();
             if (lstConversionHistory.SelectedItem is ConversionHistoryEntry entry && Directory.Exists(entry.SourceFolder))
-            {
-                foreach (string extension in Options.Source.FileExtensions)
-                    FileUtilities.FindFiles(entry.SourceFolder, "*" + extension, sourceFiles);
-                sourceFiles.RemoveAll(sourcePath => !File.Exists(ConvertedPath(entry, sourcePath)));
-            }
-            lstConvertedFiles.ItemsSource = sourceFiles;
-        }
-
-        private static string ConvertedPath(ConversionHistoryEntry entry, string sourcePath)
-        {
-            return ProjectFiles.GetTargetPath(sourcePath, entry.SourceFolder, entry.TargetFolder, new List<string>());
+                convertedFiles = entry.ConvertedFiles?.FindAll(file => File.Exists(Path.Combine(entry.TargetFolder, file.TargetPath))) ?? convertedFiles;
+            lstConvertedFiles.ItemsSource = convertedFiles;
         }
 
         private void cmdCompareFile_Click(object sender, RoutedEventArgs e)
         {
-            if (lstConvertedFiles.SelectedItem is string sourcePath && lstConversionHistory.SelectedItem is ConversionHistoryEntry entry)
-                OpenConvertedFile(sourcePath, ConvertedPath(entry, sourcePath));
+            if (lstConvertedFiles.SelectedItem is ConvertedFilePair file && lstConversionHistory.SelectedItem is ConversionHistoryEntry entry)
+                OpenConvertedFile(Path.Combine(entry.SourceFolder, file.SourcePath), Path.Combine(entry.TargetFolder, file.TargetPath));
         }
 
         private async void cmdOpenConvertedFolder_Click(object sender, RoutedEventArgs e)
