@@ -170,6 +170,9 @@ internal static partial class CodeConverter
 					}
 					break;
 				case _g506.FieldDeclaration:
+					// An extern declaration names a variable defined elsewhere, where it is converted.
+					if (_g507.IsExternDeclaration(line))
+						continue;
 					ConvertField(ref line, lines, i, access);
 					if (_g2632._g2633._g1515 == 0)
 					{
@@ -219,6 +222,7 @@ internal static partial class CodeConverter
 		int insertionIndex = 0;
 		_g2654._g2633.ConvertMethodReferences(ref line, className, false, null, ref insertionIndex, false, false);
 		_g2654._g2633.ConvertFieldReferences(ref line, className, false, null, null, ref insertionIndex, false, false, ConversionState.Instance);
+		_g2654._g2633.ConvertQualifiedFieldReferences(ref line, className, null, null, ref insertionIndex, false, false, ConversionState.Instance);
 		_g2654._g2633.ConvertGlobalFunctionReferences(ref line, null, ref insertionIndex, false, false);
 		_g2654._g2633.ConvertConstructorCalls(ref line, _g2632._g2633.CurrentBaseTypes, null, null, ref insertionIndex, false, ConversionState.Instance);
 		GlobalMembers.ApplyReplacements(ref line, member);
@@ -252,6 +256,7 @@ internal static partial class CodeConverter
 		var parents = new List<_g339>();
 		ClassDeclarationConverter.ConvertBaseTypes(ref line, lineType != _g506.ClassHeader, parents, out _);
 		line = line.TrimEnd() + templateText;
+		_g507.WarnIfInheritingFromTypeParameter(templateParameters?.ConvertAll(name => new TemplateParameter(name)), parents.ConvertAll(parent => parent.Name));
 		if (parents.Count > 1)
 			_g1308._g1330(_g346.MultipleInheritance);
 		if (parents.Count > 0)
@@ -363,7 +368,7 @@ internal static partial class CodeConverter
 		}
 		string qualifier = "";
 		int scope = line.LastIndexOf("::", line.IndexOf('('));
-		if (scope > -1 && _g507._g521(line, _g2632._g2633._g1515))
+		if (scope > -1 && OrphanedMethods.IsMissingMethodDeclaration(lineType, line))
 		{
 			qualifier = _g1010._g1017(line, scope - 1);
 			line = _g1707._g1742(line, qualifier + "::", qualifier + ".", true, true);
@@ -373,6 +378,7 @@ internal static partial class CodeConverter
 		for (int p = 0; p < parameters.Count; p++)
 		{
 			string parameter = parameters[p];
+			_g507.DefinesStructInParameterList(parameter.Trim());
 			CodeParsing.Parse(parameter + ";", true, true, out string parameterName, out _, out _, out _, out _);
 			// The body and the calls hold a non-const reference to a built-in type in a RefObject (StatementConversion).
 			TemplateParameter declared = TemplateParameter.FromDeclaration(parameter, null);

@@ -30,6 +30,7 @@ internal static class StatementConversion
 
 		ConvertDeclaration(ref line, lines, lineIndex);
 
+		CPlusCodeAnalysis.WarnAboutUnsupportedCasts(line);
 		CastConversion.ConvertDynamicCasts(ref line);
 		CastConversion.ConvertCasts(ref line);
 		CastConversion.ConvertFunctionStyleCasts(ref line);
@@ -289,9 +290,15 @@ internal static class StatementConversion
 			int first = start;
 			int end = start + name.Length;
 			int position = start;
+			VariableTypeInfo info = variables[name];
+			// A static member reached through an object is reached through its class.
+			if (VariableConversionHelper.QualifyStaticMemberAccess(info, ref line, name, start, end))
+			{
+				from = start + info.TypeName.Length;
+				continue;
+			}
 			CPlusHelperMethods.ProcessBeginEndFunctions(ref line, name, ref start, ref end);
 			CPlusHelperMethods.ProcessReverseSort(ref line, name, start, end);
-			VariableTypeInfo info = variables[name];
 			info.ConvertMethodReferenceAssignment(ref line, name, start, end);
 			info.ConvertFunctionPointerCall(ref line, new VariableEntry(name, ConversionContext.Instance.CurrentTypeName, ConversionContext.Instance.CurrentNamespace, false), StaticSupport.Instance, false, ConversionContext.Instance.CurrentTypeName);
 			VariableTypeInfo.ConvertVariable(info, ref line, name == declaredName, names, ref position, ref start, ref end, false);
@@ -342,6 +349,7 @@ internal static class StatementConversion
 			CPlusToJavaLogic.LambdaUtilities.getCaptures(line, position);
 			CPlusToJavaLogic.LambdaUtilities.removeLambdaTemplate(ref line, position);
 			int close = MiscUtilities.findMatchingEndBracket(line, position);
+			noParameters |= CPlusToJavaLogic.LambdaUtilities.fixAddrOfOperatorForOutlinePolymorphicVirtualMethods(ref line, close);
 			line = line.Remove(position, close + 1 - position).Insert(position, (line[position - 1] == '=' ? " " : "") + (noParameters ? "()" : ""));
 			position += line[position] == ' ' ? 1 : 0;
 			int parametersEnd = MiscUtilities.findMatchingEndBracket(line, position);
