@@ -29,6 +29,17 @@ internal static class StatementConversion
 		EnterFunction(lines, lineIndex);
 
 		ConvertDeclaration(ref line, lines, lineIndex);
+		// A lock guard (its type is converted by now: "std.lock_guard<Object>") holds its mutex to the end of
+		// its block: the rest of the block becomes a synchronized block.
+		if (CPlusCodeAnalysis.IsLockGuard(line.Trim().Replace(".", "::")))
+		{
+			string indent = ConversionHelperMethods._g1718(line);
+			lines.Insert(lineIndex + 1, indent + "{");
+			int close = StatementSearch.FindClosingBrace(lines, lineIndex + 1);
+			lines.Insert(close > -1 ? close : lines.Count, indent + "}");
+			line = indent + "synchronized (" + Brackets.GetContents(line, line.LastIndexOf('(')) + ")";
+			return;
+		}
 
 		CPlusCodeAnalysis.WarnAboutUnsupportedCasts(line);
 		CastConversion.ConvertDynamicCasts(ref line);
