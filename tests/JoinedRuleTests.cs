@@ -21,12 +21,13 @@ public class JoinedRuleTests
     public void DeclarationRulesAndWarnings()
     {
         string java = ConvertSnippet("extern int counter;\ntemplate <typename T>\nclass Wrapper : public T\n{\n};\nstruct Opts\n{\n    int native;\n};\n"
-            + "void move(struct Pos { int a; } p, int d)\n{\n}\nvoid Foo::bar(int a)\n{\n    int b = a;\n}\n");
+            + "void move(struct Pos { int a; } p, int d)\n{\n}\nvoid Foo::bar(int a)\n{\n    int b = a;\n}\nnamespace ui\n{\nclass Widget;\n}\nclass ui::Widget\n{\n};\n");
 
         Assert.DoesNotContain("extern", java);
         Assert.Contains("// TODO TASK: A Java class cannot inherit from its type parameter:\r\npublic class Wrapper<T> extends T", java);
         Assert.Contains("// TODO TASK: There is no equivalent in Java to defining a struct in a parameter list:\r\n    public static void move(", java);
         Assert.Contains("// TODO TASK: The declaration of the following method implementation was not found:", java);
+        Assert.Contains("public class Widget\r\n{", java);
     }
 
     [Fact]

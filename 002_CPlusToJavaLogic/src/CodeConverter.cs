@@ -248,6 +248,13 @@ internal static partial class CodeConverter
 	private static void ConvertTypeHeader(ref string line, _g506 lineType, int i, Stack<string> access, string templateText, List<string> templateParameters)
 	{
 		_g507._g552(line, lineType, out _, out _, out string keyword, out string typeName);
+		// A type defined with its scope ("class ui::Widget") is declared by its own name.
+		string name = _g507.GetNameAfterKeyword(line, keyword, out string qualifier);
+		if (qualifier.Length > 0)
+		{
+			typeName = name;
+			line = line.Replace(qualifier + "::" + name, name);
+		}
 		ClassDeclarationConverter.RemoveTypeModifiers(ref line);
 		if (keyword != _g869._g876)
 			line = _g1707._g1742(line, keyword + " ", _g869._g876 + " ", true, true);
