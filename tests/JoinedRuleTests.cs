@@ -35,12 +35,13 @@ public class JoinedRuleTests
     {
         string java = ConvertSnippet("class Counter\n{\npublic:\n    static int count;\n    int native;\n};\nclass Worker\n{\npublic:\n    void run(int n)\n    {\n"
             + "        int* p = reinterpret_cast<int*>(n);\n        Counter c;\n        int k = c.count;\n        c.native = 2;\n        auto f = [] -> int { return 1; };\n"
-            + "        std::lock_guard<std::mutex> guard(mtx);\n        k++;\n    }\n    std::mutex mtx;\n};\n");
+            + "        switch (n)\n        {\n        case 1:\n            return;\n            break;\n        }\n        std::lock_guard<std::mutex> guard(mtx);\n        k++;\n    }\n    std::mutex mtx;\n};\n");
 
         Assert.Contains("// TODO TASK: There is no equivalent in Java to 'reinterpret_cast':", java);
         Assert.Contains("int k = Counter.count;", java);
         Assert.Contains("c.native_Keyword = 2;", java);
         Assert.Contains("auto f = () -> { return 1; };", java);
+        Assert.DoesNotContain("break;", java);
         Assert.Contains("synchronized (mtx)\r\n        {\r\n            k++;\r\n        }\r\n    }", java);
     }
 }

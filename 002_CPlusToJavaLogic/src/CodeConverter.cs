@@ -96,6 +96,7 @@ internal static partial class CodeConverter
 				_g367.AssertConversions(ref line);
 				StatementConversion.ConvertLine(ref line, lines, i);
 				ConvertReferences(ref line, "");
+				keep = line.Length > 0;
 			}
 			else if (_g507._g519(line))
 			{

@@ -27,6 +27,12 @@ internal static class StatementConversion
 			return;
 		}
 		EnterFunction(lines, lineIndex);
+		// Java refuses a statement after a jump as unreachable: "return 10; break;" in a case loses its break.
+		if (code == Keywords.Break + ";" && lineIndex > 1 && CPlusCodeAnalysis.IsJumpStatement(lines[lineIndex - 1].Trim()) && !CPlusCodeAnalysis.IsControlStatement(lines[lineIndex - 2]))
+		{
+			line = "";
+			return;
+		}
 
 		ConvertDeclaration(ref line, lines, lineIndex);
 		// A lock guard (its type is converted by now: "std.lock_guard<Object>") holds its mutex to the end of
