@@ -96,6 +96,7 @@ internal static partial class CodeConverter
 				_g367.AssertConversions(ref line);
 				StatementConversion.ConvertLine(ref line, lines, i);
 				ConvertReferences(ref line, "");
+				keep = line.Length > 0;
 			}
 			else if (_g507._g519(line))
 			{
@@ -170,6 +171,9 @@ internal static partial class CodeConverter
 					}
 					break;
 				case _g506.FieldDeclaration:
+					// An extern declaration names a variable defined elsewhere, where it is converted.
+					if (_g507.IsExternDeclaration(line))
+						continue;
 					ConvertField(ref line, lines, i, access);
 					if (_g2632._g2633._g1515 == 0)
 					{
@@ -220,6 +224,7 @@ internal static partial class CodeConverter
 		int insertionIndex = 0;
 		_g2654._g2633.ConvertMethodReferences(ref line, className, false, null, ref insertionIndex, false, false);
 		_g2654._g2633.ConvertFieldReferences(ref line, className, false, null, null, ref insertionIndex, false, false, ConversionState.Instance);
+		_g2654._g2633.ConvertQualifiedFieldReferences(ref line, className, null, null, ref insertionIndex, false, false, ConversionState.Instance);
 		_g2654._g2633.ConvertGlobalFunctionReferences(ref line, null, ref insertionIndex, false, false);
 		_g2654._g2633.ConvertConstructorCalls(ref line, _g2632._g2633.CurrentBaseTypes, null, null, ref insertionIndex, false, ConversionState.Instance);
 		GlobalMembers.ApplyReplacements(ref line, member);
@@ -245,6 +250,13 @@ internal static partial class CodeConverter
 	private static void ConvertTypeHeader(ref string line, _g506 lineType, int i, Stack<string> access, string templateText, List<string> templateParameters)
 	{
 		_g507._g552(line, lineType, out _, out _, out string keyword, out string typeName);
+		// A type defined with its scope ("class ui::Widget") is declared by its own name.
+		string name = _g507.GetNameAfterKeyword(line, keyword, out string qualifier);
+		if (qualifier.Length > 0)
+		{
+			typeName = name;
+			line = line.Replace(qualifier + "::" + name, name);
+		}
 		ClassDeclarationConverter.RemoveTypeModifiers(ref line);
 		if (keyword != _g869._g876)
 			line = _g1707._g1742(line, keyword + " ", _g869._g876 + " ", true, true);
@@ -253,6 +265,7 @@ internal static partial class CodeConverter
 		var parents = new List<_g339>();
 		ClassDeclarationConverter.ConvertBaseTypes(ref line, lineType != _g506.ClassHeader, parents, out _);
 		line = line.TrimEnd() + templateText;
+		_g507.WarnIfInheritingFromTypeParameter(templateParameters?.ConvertAll(name => new TemplateParameter(name)), parents.ConvertAll(parent => parent.Name));
 		if (parents.Count > 1)
 			_g1308._g1330(_g346.MultipleInheritance);
 		if (parents.Count > 0)
@@ -364,7 +377,7 @@ internal static partial class CodeConverter
 		}
 		string qualifier = "";
 		int scope = line.LastIndexOf("::", line.IndexOf('('));
-		if (scope > -1 && _g507._g521(line, _g2632._g2633._g1515))
+		if (scope > -1 && OrphanedMethods.IsMissingMethodDeclaration(lineType, line))
 		{
 			qualifier = _g1010._g1017(line, scope - 1);
 			line = _g1707._g1742(line, qualifier + "::", qualifier + ".", true, true);
@@ -374,6 +387,7 @@ internal static partial class CodeConverter
 		for (int p = 0; p < parameters.Count; p++)
 		{
 			string parameter = parameters[p];
+			_g507.DefinesStructInParameterList(parameter.Trim());
 			CodeParsing.Parse(parameter + ";", true, true, out string parameterName, out _, out _, out _, out _);
 			// The body and the calls hold a non-const reference to a built-in type in a RefObject (StatementConversion).
 			TemplateParameter declared = TemplateParameter.FromDeclaration(parameter, null);
