@@ -94,8 +94,8 @@ namespace geo
         Assert.Equal(new[] { "public class Point", "{", "public int x;", "}" }, file.SkipWhile(l => l != "public class Point").Take(4));
         // The implementations outside the class take the place of their declarations.
         Assert.Equal(new[] { "public abstract class Shape", "{", "public Shape(int id)", "{", "this.id = id;", "}",
-            "public void close()", "{", "}", "public abstract virtual double area();", "private int id;", "private static int count = 0;", "}" },
-            file.SkipWhile(l => l != "public abstract class Shape").Take(13));
+            "public abstract virtual double area();", "private int id;", "private static int count = 0;", "}" },
+            file.SkipWhile(l => l != "public abstract class Shape").Take(10));
         Assert.Contains("public override double area()", file);
         Assert.Equal(new[] { "geo.Globals.total++;", "return geo.Globals.twice(1);" }, file.SkipWhile(l => l != "public override double area()").Skip(2).Take(2));
         Assert.Contains("public class Box<T>", file);
@@ -117,7 +117,7 @@ namespace geo
             + "namespace geo\n{\nint run(int a, int b)\n{\n    auto q = std::make_shared<Box>(2);\n"
             + "    if (q==nullptr and a) throw std::runtime_error(\"none\");\n    return a;\n}\n}");
         Assert.DoesNotContain(file, l => l.Contains("Imported"));
-        Assert.Equal(new[] { "auto q = new Box(2);", "if (q == null && a)" }, globals.Skip(5).Take(2));
+        Assert.Equal(new[] { "Box q = new Box(2);", "if (q == null && a)" }, globals.Skip(5).Take(2));
         Assert.Contains(globals, l => l.EndsWith("RuntimeException(\"none\");"));
     }
 

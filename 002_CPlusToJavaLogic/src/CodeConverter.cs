@@ -93,6 +93,16 @@ internal static partial class CodeConverter
 			}
 			else if (inMethod)
 			{
+				// An if or switch with an init statement ("if (init; cond)") gets it as a line of its own before it.
+				BlockType block = StatementInsertion.GetContext(line);
+				bool moved = false;
+				if (block == BlockType.IfBlock || block == BlockType.ElseIfBlock || block == BlockType.SwitchBlock)
+					_g507.MoveInitStatement(line, lines, i, block, out moved);
+				if (moved)
+				{
+					i--;
+					continue;
+				}
 				_g367.AssertConversions(ref line);
 				StatementConversion.ConvertLine(ref line, lines, i);
 				ConvertReferences(ref line, "");
@@ -347,6 +357,12 @@ internal static partial class CodeConverter
 		// Java has no prototypes: a global function's definition goes to Globals.
 		if (isDeclaration && className.Length == 0)
 			return false;
+		// An empty destructor of a type the preprocessing knows is dropped with its body.
+		if (name.StartsWith('~') && _g507.RemoveEmptyDestructor(className.Length > 0 ? className + "::" + name : line, lines, i))
+		{
+			line = "ignore";
+			return false;
+		}
 		if (_g187.IsDefaultedOrDeleted(line))
 		{
 			_g1308._g1330(line.Contains("delete") ? _g346.NoEquivalentToEqualsDelete : _g346.NoEquivalentToEqualsDefault);
@@ -367,6 +383,14 @@ internal static partial class CodeConverter
 		{
 			qualifier = _g1010._g1017(line, scope - 1);
 			line = _g1707._g1742(line, qualifier + "::", qualifier + ".", true, true);
+		}
+		// An auto function returns the type its first typed return statement gives.
+		int auto = _g1707._g1749(line, _g869._g871, 0, true);
+		if (auto > -1 && auto < _g507.IndexOfParameterList(line))
+		{
+			_g507.FindReturnedNewType(lines, i, out string returned, out string returnedArguments, out string returnedArray);
+			if (returned.Length > 0)
+				line = _g1675._g1680(line, auto, _g869._g871.Length, returned + returnedArguments + returnedArray);
 		}
 		int open = _g507.IndexOfParameterList(line);
 		List<string> parameters = StringSearch.SplitOutsideBrackets(Brackets.RawContents(line, open), ',', false);

@@ -28,6 +28,16 @@ internal static class StatementConversion
 		}
 		EnterFunction(lines, lineIndex);
 
+		// Java names an enum constant in a case label without its enum ("case Red:").
+		string label = code.StartsWith(Keywords.Case + " ") ? code.Substring(Keywords.Case.Length).Trim().TrimEnd(':', ' ') : "";
+		if (label.Contains("::") && ConversionContext.Instance.IsEnumConstant(label))
+		{
+			line = line.Replace(label, label.Substring(label.LastIndexOf(':') + 1));
+		}
+		if (StatementInsertion.GetContext(code) == BlockType.ForBlock)
+		{
+			ConvertForHeader(ref line, lines, lineIndex);
+		}
 		ConvertDeclaration(ref line, lines, lineIndex);
 
 		CastConversion.ConvertDynamicCasts(ref line);
@@ -207,6 +217,11 @@ internal static class StatementConversion
 		{
 			return;
 		}
+		string inferred = value.Length > 0 && ConversionHelperMethods._g1749(type, Keywords.Auto, 0, true) > -1 ? InferType(value) : "";
+		if (inferred.Length > 0)
+		{
+			type = ConversionHelperMethods._g1742(type, Keywords.Auto, inferred, true, true);
+		}
 		string indent = ConversionHelperMethods._g1718(line);
 		bool constructed = ConversionHelperMethods._g1762(line, StringHelper.IndexOfWholeWord(line, name, 0, true) + name.Length) == '(';
 		string statement = type.Replace("const ", "").TrimEnd('&', ' ') + " " + name + (value.Length > 0 && !constructed ? " = " + value : "") + ";";
@@ -215,7 +230,7 @@ internal static class StatementConversion
 		CodeParsing.SplitType(type.Replace("const ", "").TrimEnd('&', '*', ' '), out string cppType, out _, out _);
 		string javaType = info.TypeName + info.TypeArguments;
 		TypeConversion.ConvertType(ref javaType);
-		int nameStart = statement.IndexOf(" " + name) + 1;
+		int nameStart = StringHelper.IndexOfWholeWord(statement, name, 0, true);
 		string arraySuffix = info.ArraySuffix;
 		if (info.IsPointer && SizedArrays.IsUsedAsArray(name, lines, lineIndex, cppType, line, false, out int rank))
 		{
@@ -254,6 +269,42 @@ internal static class StatementConversion
 			statement = statement.TrimEnd(';') + " = " + initializer + ";";
 		}
 		line = indent + (info.IsCharPointer || CPlusCodeAnalysis.IsCharArrayString(cppType) && arraySuffix.Length > 0 ? "String" : javaType + info.ArraySuffix) + " " + statement;
+	}
+
+	/// <summary>
+	/// A for header over a container's iterators becomes a for-each loop (TryConvertIteratorLoop);
+	/// otherwise the variable its first clause declares gets its Java type as a local does.
+	/// </summary>
+	private static void ConvertForHeader(ref string line, List<string> lines, int lineIndex)
+	{
+		int open = line.IndexOf('(');
+		List<string> parts = StringSearch.SplitOutsideBrackets(Brackets.RawContents(line, open), ';', false);
+		if (CPlusCodeAnalysis.TryConvertIteratorLoop(line, parts, lineIndex, lines, lineIndex, out bool converted, out string newLine, out _) && converted)
+		{
+			line = newLine + line.Substring(Brackets.FindClosing(line, open) + 1);
+		}
+		else if (parts.Count == 3)
+		{
+			string declaration = parts[0] + ";";
+			ConvertDeclaration(ref declaration, lines, lineIndex);
+			line = line.Remove(open + 1, parts[0].Length).Insert(open + 1, declaration.Trim().TrimEnd(';'));
+		}
+	}
+
+	/// <summary>
+	/// The type of an auto variable's initializer by the first commit's rules: an iterator of a
+	/// known container or a map pair's element (TryGetIteratorType), else the type of a new
+	/// expression, a variable or a char-returning call (GetNewExpressionType) in its C++ spelling
+	/// (GetCPlusTypeName); "" when none is found.
+	/// </summary>
+	private static string InferType(string value)
+	{
+		if (CPlusCodeAnalysis.TryGetIteratorType(value, out string typeName, out string typeArguments, out string arrayPart))
+		{
+			return typeName.EndsWith("Iterator") ? typeName + typeArguments : typeArguments.Substring(1, typeArguments.Length - 2);
+		}
+		CPlusCodeAnalysis.GetNewExpressionType(value, out typeName, out typeArguments, out arrayPart);
+		return CPlusCodeAnalysis.GetCPlusTypeName(typeName, "", out _) + typeArguments + arrayPart;
 	}
 
 	/// <summary>

@@ -235,7 +235,7 @@ internal static class TypeResolver
                 return false;
             }
         }
-        string declared = SymbolTable.Instance.GetVariableType(name);
+        string declared = SymbolTable.Instance.GetVariableType(name, true);
         if (declared.Length == 0)
         {
             return false;
@@ -262,9 +262,9 @@ internal static class TypeResolver
         {
             type = type.Substring("const ".Length).Trim();
         }
-        if (type.StartsWith("std::"))
+        if (type.StartsWith("std::") || type.StartsWith("java.util."))
         {
-            string target = CollectionTypes.ToTargetName(type);
+            string target = CollectionTypes.ToTargetName(type.StartsWith("std::") ? type : CollectionTypes.ToCPlusName(type));
             type = target.Length > 0 ? target : type;
         }
         typeName = type;

@@ -317,12 +317,12 @@ public sealed class _g1591
 		variables.Add(new Variable { Name = name, Type = type, LineIndex = lineIndex, IsConst = isConst, Kind = kind, TypeArguments = typeArguments ?? "", ArrayPart = arrayPart ?? "" });
 	}
 
-	/// <summary>The type of the latest declaration of the variable, or "".</summary>
-	public string GetVariableType(string name)
+	/// <summary>The type of the latest declaration of the variable, or "" (with its type arguments and array part when asked).</summary>
+	public string GetVariableType(string name, bool whole = false)
 	{
 		for (int index = variables.Count - 1; index > -1; index--)
 			if (variables[index].Name == name)
-				return variables[index].Type;
+				return variables[index].Type + (whole ? variables[index].TypeArguments + variables[index].ArrayPart : "");
 		return "";
 	}
 

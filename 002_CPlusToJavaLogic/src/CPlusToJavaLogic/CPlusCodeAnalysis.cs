@@ -1875,7 +1875,7 @@ internal static partial class CPlusCodeAnalysis
                 return;
             }
             // "if (Type x = value)" with a known type is rewritten so that the declaration comes
-            // first and the condition becomes the value alone.
+            // first and the condition becomes the variable alone (the value is evaluated once).
             if (CodeParsing.IsVariableDeclaration(condition + ";", out firstFlag, out secondFlag))
             {
                 string typeName = Identifiers.GetQualifiedWordAfter(condition, 0);
@@ -1888,7 +1888,7 @@ internal static partial class CPlusCodeAnalysis
                         {
                             string value = condition.Substring(equalsIndex + 1).TrimStart();
                             string declaration = condition.Substring(0, equalsIndex).TrimEnd() + " = " + value + ";";
-                            line = TextUtils.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, value);
+                            line = TextUtils.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, Identifiers.GetQualifiedWordBefore(condition.Substring(0, equalsIndex), -1));
                             lines[index] = line;
                             if (blockType == BlockType.ElseIfBlock)
                             {
