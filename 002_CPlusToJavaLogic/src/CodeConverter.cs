@@ -93,7 +93,8 @@ internal static partial class CodeConverter
 			}
 			else if (inMethod)
 			{
-				// An if or switch with an init statement ("if (init; cond)") gets it as a line of its own before it.
+				// An if or switch with an init statement ("if (init; cond)") or a declaration as its
+				// condition gets it as a line of its own before it.
 				BlockType block = StatementInsertion.GetContext(line);
 				bool moved = false;
 				if (block == BlockType.IfBlock || block == BlockType.ElseIfBlock || block == BlockType.SwitchBlock)
