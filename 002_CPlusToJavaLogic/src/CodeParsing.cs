@@ -684,9 +684,7 @@ internal static class CodeParsing
             return;
         // every word of the type must be a name, a modifier, or part of template arguments
         string outside = core;
-        int angle = outside.IndexOf('<');
-        if (angle > -1)
-            outside = outside.Substring(0, angle);
+        TemplateArgs.RemoveIndexingTemplate(ref outside);
         foreach (char c in outside)
         {
             if (!(Identifiers.IsIdentifierChar(c) || char.IsWhiteSpace(c) || c == ':' || c == '.' || c == '$'))

@@ -115,11 +115,7 @@ internal static class CollectionTypes
             return null;
         }
         string name = cPlusName.Trim();
-        int angle = name.IndexOf('<');
-        if (angle > -1)
-        {
-            name = name.Substring(0, angle).TrimEnd();
-        }
+        TemplateArgs.RemoveIndexingTemplate(ref name);
         name = name.Replace(".", "::");
         if (!name.StartsWith("std::"))
         {
@@ -142,11 +138,7 @@ internal static class CollectionTypes
     private static string SimpleName(string typeName)
     {
         string name = (typeName ?? "").Trim();
-        int angle = name.IndexOf('<');
-        if (angle > -1)
-        {
-            name = name.Substring(0, angle).TrimEnd();
-        }
+        TemplateArgs.RemoveIndexingTemplate(ref name);
         int dot = name.LastIndexOf('.');
         return dot > -1 ? name.Substring(dot + 1) : name;
     }

@@ -63,9 +63,7 @@ internal static class MemberConversions
 		string name = (typeName ?? "").Trim();
 		if (name.StartsWith("std::"))
 			name = name.Substring("std::".Length);
-		int angle = name.IndexOf('<');
-		if (angle > -1)
-			name = name.Substring(0, angle).Trim();
+		TemplateArgs.RemoveIndexingTemplate(ref name);
 
 		switch (name)
 		{

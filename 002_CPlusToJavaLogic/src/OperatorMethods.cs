@@ -55,9 +55,7 @@ internal static class OperatorMethods
     public static string GetCastMethodName(string typeName)
     {
         string simpleName = CPlusConversionValueTypesHelper.GetSimpleTypeName(typeName);
-        int angle = simpleName.IndexOf('<');
-        if (angle > -1)
-            simpleName = simpleName.Substring(0, angle).Trim();
+        TemplateArgs.RemoveIndexingTemplate(ref simpleName);
         if (simpleName.Length == 0)
             return "toValue";
         return "to" + char.ToUpperInvariant(simpleName[0]) + simpleName.Substring(1);

@@ -10,16 +10,6 @@ using System.Collections.Generic;
 /// </summary>
 internal sealed class TemplateParameter
 {
-    /// <summary>Where the parameter's type refers to a template parameter of the function.</summary>
-    public sealed class TypeArgumentInfo
-    {
-        /// <summary>Index of the template parameter that is the parameter's type (-1 if none).</summary>
-        public int TypeIndex { get; init; } = -1;
-        /// <summary>Index of the template parameter used as a type argument of the parameter's type (-1 if none).</summary>
-        public int TypeArgIndex { get; init; } = -1;
-        public bool HasTypeIndex => TypeIndex > -1 || TypeArgIndex > -1;
-    }
-
     private static readonly HashSet<string> builtInTypes = new HashSet<string>
     {
         "bool", "char", "wchar_t", "char8_t", "char16_t", "char32_t", "short", "int", "long", "float", "double",
@@ -101,30 +91,9 @@ internal sealed class TemplateParameter
         TypeName = typeName ?? "";
         TemplateArguments = typeArguments ?? "";
         Modifiers = modifiers ?? "";
-        int typeIndex = -1;
-        int typeArgIndex = -1;
-        if (templateParameterNames != null)
-        {
-            for (int i = 0; i < templateParameterNames.Count; i++)
-            {
-                if (templateParameterNames[i] == TypeName)
-                {
-                    typeIndex = i;
-                }
-                else if (typeArgIndex == -1 && TemplateArguments.Length > 0)
-                {
-                    foreach (string argument in _g983._g1000(TemplateArguments))
-                    {
-                        if (argument == templateParameterNames[i])
-                        {
-                            typeArgIndex = i;
-                            break;
-                        }
-                    }
-                }
-            }
-        }
-        ArgumentInfo = new TypeArgumentInfo { TypeIndex = typeIndex, TypeArgIndex = typeArgIndex };
+        // Where the parameter's type refers to a template parameter of the function.
+        TemplateArgs.MatchTemplateArg(templateParameterNames, TypeName, TemplateArguments, out int typeIndex, out int typeArgIndex);
+        ArgumentInfo = new TypeArgumentInfo(typeIndex, typeArgIndex, -1, -1);
     }
 
     /// <summary>The parameter name (for a generic parameter, the type parameter's name).</summary>

@@ -6,8 +6,6 @@ using System.Collections.Generic;
 /// </summary>
 internal static class TypeArgumentHelper
 {
-    public static int CountTypeArguments(string typeArguments) => _g983._g992(typeArguments);
-
     /// <summary>The last argument (a map's value type, a vector's element type), or "".</summary>
     public static string GetLastTypeArgument(string typeArguments)
     {

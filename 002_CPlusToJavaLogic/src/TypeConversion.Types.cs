@@ -29,7 +29,7 @@ internal static partial class TypeConversion
                 ConvertType(ref argument);
                 arguments[i] = boxedTypes.TryGetValue(argument, out string boxed) ? boxed : argument;
             }
-            typeText = "<" + string.Join(", ", arguments) + ">";
+            typeText = TemplateArgs.JoinTypeArgs(arguments);
             return;
         }
 

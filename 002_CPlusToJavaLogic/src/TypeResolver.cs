@@ -77,11 +77,7 @@ internal static class TypeResolver
     public static bool IsOptionalType(string typeName)
     {
         string name = (typeName ?? "").Trim();
-        int angle = name.IndexOf('<');
-        if (angle > -1)
-        {
-            name = name.Substring(0, angle).TrimEnd();
-        }
+        TemplateArgs.RemoveIndexingTemplate(ref name);
         return name == "std.optional" || name == "boost.optional" || name == "Optional" || name == "java.util.Optional";
     }
 
@@ -95,11 +91,7 @@ internal static class TypeResolver
     public static string GetBaseTypeName(string typeText)
     {
         string name = (typeText ?? "").Trim();
-        int angle = name.IndexOf('<');
-        if (angle > -1)
-        {
-            name = name.Substring(0, angle);
-        }
+        TemplateArgs.RemoveIndexingTemplate(ref name);
         name = name.TrimEnd('*', '&', ' ', '[', ']');
         int separator = System.Math.Max(name.LastIndexOf('.'), name.LastIndexOf(':'));
         return separator > -1 ? name.Substring(separator + 1).Trim() : name.Trim();
@@ -278,11 +270,7 @@ internal static class TypeResolver
         {
             name = name.Substring("const ".Length).Trim();
         }
-        int angle = name.IndexOf('<');
-        if (angle > -1)
-        {
-            name = name.Substring(0, angle).TrimEnd();
-        }
+        TemplateArgs.RemoveIndexingTemplate(ref name);
         return name.TrimEnd('*', '&', ' ');
     }
 }

@@ -100,7 +100,7 @@ internal sealed partial class VariableTypeInfo
 		TypeArguments = typeArguments;
 
 		if (TypeArguments.Length > 0)
-			typeArgumentCount = TypeArgumentHelper.CountTypeArguments(TypeArguments);
+			typeArgumentCount = TemplateArgs.GetTemplateArgCount(TypeArguments);
 
 		if (arraySuffix.Length > 0)
 		{
@@ -306,7 +306,7 @@ internal sealed partial class VariableTypeInfo
 
 				if (isStringIterator)
 					iteratedType = new VariableTypeInfo("char", false, false, ClassType.FundamentalType, false, "", "");
-				else if (isJavaCollection && TypeArguments.Length > 0 && TypeArgumentHelper.CountTypeArguments(TypeArguments) == 1)
+				else if (isJavaCollection && TypeArguments.Length > 0 && TemplateArgs.GetTemplateArgCount(TypeArguments) == 1)
 				{
 					string elementTypeName = TypeArgumentHelper.GetSingleTypeArgument(TypeArguments);
 					iteratedType = new VariableTypeInfo(elementTypeName, false, false, ConversionContext.Current.GetClassType(elementTypeName), false, "", "");

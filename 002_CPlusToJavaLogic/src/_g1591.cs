@@ -60,9 +60,7 @@ public sealed class TypeEntry
 		string text = type.Trim();
 		if (text.StartsWith("const "))
 			text = text.Substring("const ".Length).TrimStart();
-		int angle = text.IndexOf('<');
-		if (angle > -1)
-			text = text.Substring(0, angle);
+		TemplateArgs.RemoveIndexingTemplate(ref text);
 		text = text.TrimEnd('*', '&', ' ');
 		if (text.StartsWith("std::"))
 			text = text.Substring("std::".Length);

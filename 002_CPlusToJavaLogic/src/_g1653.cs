@@ -26,9 +26,7 @@ public static class _g1653
 	public static bool _g1662(string typeName)
 	{
 		string name = typeName.Trim();
-		int angle = name.IndexOf('<');
-		if (angle > -1)
-			name = name.Substring(0, angle).TrimEnd();
+		TemplateArgs.RemoveIndexingTemplate(ref name);
 		int dot = name.LastIndexOf('.');
 		if (dot > -1)
 			name = name.Substring(dot + 1);

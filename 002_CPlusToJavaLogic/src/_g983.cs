@@ -47,10 +47,7 @@ internal static class _g983
     /// Counts the top-level type arguments of an argument list, with or without its angle
     /// brackets: "&lt;int, long&gt;" gives 2, "" gives 0.
     /// </summary>
-    public static int _g992(string typeArguments)
-    {
-        return _g1000(typeArguments).Count;
-    }
+    public static int _g992(string typeArguments) => TemplateArgs.GetTemplateArgCount(typeArguments);
 
     /// <summary>
     /// The element type of an array type: the text without its last "[...]" rank, or "" when the
@@ -92,43 +89,7 @@ internal static class _g983
     /// </summary>
     public static IReadOnlyList<string> _g1000(string typeArguments)
     {
-        List<string> result = new List<string>();
-        if (string.IsNullOrWhiteSpace(typeArguments))
-        {
-            return result;
-        }
-        string text = typeArguments.Trim();
-        if (text.StartsWith('<') && text.EndsWith('>'))
-        {
-            text = text.Substring(1, text.Length - 2);
-        }
-        if (text.Trim().Length == 0)
-        {
-            return result;
-        }
-        int depth = 0;
-        StringBuilder current = new StringBuilder();
-        foreach (char c in text)
-        {
-            if (c == '<' || c == '(' || c == '[' || c == '{')
-            {
-                depth++;
-            }
-            else if (c == '>' || c == ')' || c == ']' || c == '}')
-            {
-                depth--;
-            }
-            if (c == ',' && depth == 0)
-            {
-                result.Add(current.ToString().Trim());
-                current.Clear();
-            }
-            else
-            {
-                current.Append(c);
-            }
-        }
-        result.Add(current.ToString().Trim());
-        return result;
+        string text = (typeArguments ?? "").Trim();
+        return text.Trim('<', '>').Trim().Length == 0 ? new List<string>() : TemplateArgs.GetTypeArgs(text.StartsWith('<') ? text : "<" + text + ">");
     }
 }

@@ -181,11 +181,7 @@ namespace CPlusToJavaLogic
 		public static bool IsSameType(string TypeText, string QualifiedClassName)
 		{
 			string text = (TypeText ?? "").Replace("::", ".").Trim();
-			int angle = text.IndexOf('<');
-			if (angle > -1)
-			{
-				text = text.Substring(0, angle).Trim();
-			}
+			TemplateArgs.RemoveIndexingTemplate(ref text);
 			if (text.Length == 0)
 			{
 				return false;
