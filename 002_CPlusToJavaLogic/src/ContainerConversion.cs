@@ -184,6 +184,8 @@ internal static partial class ContainerConversion
 			{
 				tempVarNameTypeReference = outgoingValInitializer;
 			}
+			// Only identifier characters make a name ("arr[2]" gives tempRef_arr2).
+			tempVarNameTypeReference = Identifiers.GetIdentifierChars(tempVarNameTypeReference);
 		}
 		else
 		{

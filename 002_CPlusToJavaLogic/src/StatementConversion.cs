@@ -18,6 +18,11 @@ internal static class StatementConversion
 	private static ConversionArguments arguments = new ConversionArguments();
 	private static readonly Dictionary<string, List<string>> functionDeclarations = new Dictionary<string, List<string>>();
 	private static List<string> declarationLines;
+	private static readonly Dictionary<string, string> stringFunctions = new Dictionary<string, string>
+	{
+		{ "isxdigit", "isXDigit" }, { "iswxdigit", "isXDigit" }, { "strchr", "strChr" }, { "wcschr", "strChr" }, { "strrchr", "strRChr" },
+		{ "wcsrchr", "strRChr" }, { "strstr", "strStr" }, { "wcsstr", "strStr" }, { "strtok", "strTok" }, { "wcstok", "strTok" }
+	};
 
 	public static void ConvertLine(ref string line, List<string> lines, int lineIndex)
 	{
@@ -38,6 +43,7 @@ internal static class StatementConversion
 		CPlusHelperMethods.ProcessMemoryFunctions(ref line);
 		CPlusHelperMethods.ProcessStringCopyFunctions(ref line);
 		CPlusHelperMethods.Process_sprintf(ref line);
+		ConvertStringFunctions(ref line);
 		string callee = Identifiers.GetIdentifierAtStart(line.TrimStart(), 0);
 		int index = lineIndex;
 		if ((callee == "scanf" || callee == "sscanf") && CPlusHelperMethods.ProcessScanfOrSscanf(ref line, callee, lines, ref index))
@@ -58,6 +64,20 @@ internal static class StatementConversion
 		ConvertLambdas(ref line, lines, lineIndex);
 		line = RefSubstitution.ConvertSubstitutableRefs(line, false, arguments);
 		ConvertReferenceArguments(ref line, lines);
+	}
+
+	/// <summary>
+	/// A C string function that Java lacks ("strtok(s, \" \")", "isxdigit(c)") becomes a call of
+	/// its replica in the StringFunctions helper class.
+	/// </summary>
+	private static void ConvertStringFunctions(ref string line)
+	{
+		string converted = Regex.Replace(line, @"(?<![\w.>:])(?:std::)?(isw?xdigit|strr?chr|wcsr?chr|strstr|wcsstr|strtok|wcstok)\s*\(", match => HelperClasses.StringFunctionsClassNamePackageQualified + "." + stringFunctions[match.Groups[1].Value] + "(");
+		if (converted != line)
+		{
+			line = converted;
+			HelperClasses.Require(HelperClass.StringFunctionsHelper);
+		}
 	}
 
 	/// <summary>
@@ -92,6 +112,17 @@ internal static class StatementConversion
 		}
 		for (int open = line.IndexOf('('); open > 0; open = line.IndexOf('(', open + 1))
 		{
+			// Java infers the type arguments of a call of a function the file declares ("maxOf<int>(1, 2)").
+			string typeArguments = TemplateArgs.GetLastTemplateArgSection(line.Substring(0, Brackets.FindClosing(line, open) + 1));
+			string head = line.Substring(0, open - typeArguments.Length);
+			string named = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(head, -1);
+			if (typeArguments.Length > 0 && head.EndsWith(named) && functionDeclarations.ContainsKey(named))
+			{
+				string call = named + typeArguments;
+				TemplateArgs.RemoveMethodTemplateArgs(ref call);
+				line = head.Substring(0, head.Length - named.Length) + call + line.Substring(open);
+				open = head.Length - named.Length + call.Length;
+			}
 			string callee = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(line.Substring(0, open).TrimEnd(), -1);
 			string callArguments = Brackets.GetContents(line, open);
 			int count = callArguments.Trim().Length == 0 ? 0 : StringSearch.SplitOutsideBrackets(callArguments, ',', false).Count;
