@@ -95,6 +95,8 @@ internal sealed class SnippetConverter
             // Result is set only when the run finishes; a cancelled run leaves the previous
             // Result.
             ConversionCleanup.Apply(ref result);
+            // The helper classes the converted code calls follow it, as the folder conversion writes them beside it.
+            HelperFlags.appendActiveHelperFilesToOutput(ref result);
             Result = result;
         }
         finally
