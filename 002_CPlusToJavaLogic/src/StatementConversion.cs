@@ -40,10 +40,12 @@ internal static class StatementConversion
 		CastConversion.ConvertFunctionStyleCasts(ref line);
 		CastConversion.RemoveRedundantEnumCasts(ref line);
 
+		ConvertRealloc(ref line);
 		CPlusHelperMethods.ProcessMemoryFunctions(ref line);
 		CPlusHelperMethods.ProcessStringCopyFunctions(ref line);
 		CPlusHelperMethods.Process_sprintf(ref line);
 		ConvertStringFunctions(ref line);
+		ConvertConsoleInput(ref line);
 		string callee = Identifiers.GetIdentifierAtStart(line.TrimStart(), 0);
 		int index = lineIndex;
 		if ((callee == "scanf" || callee == "sscanf") && CPlusHelperMethods.ProcessScanfOrSscanf(ref line, callee, lines, ref index))
@@ -64,6 +66,61 @@ internal static class StatementConversion
 		ConvertLambdas(ref line, lines, lineIndex);
 		line = RefSubstitution.ConvertSubstitutableRefs(line, false, arguments);
 		ConvertReferenceArguments(ref line, lines);
+	}
+
+	/// <summary>
+	/// "p = (T*)realloc(p, n * sizeof(T));" (its cast already converted) grows the array through
+	/// the Arrays helper class: the new elements of a class or string type get default instances, the others Java's default.
+	/// </summary>
+	private static void ConvertRealloc(ref string line)
+	{
+		Match match = Regex.Match(line, @"(?:\(\s*[\w:<>.]+\s*\**\s*\)\s*)?(?:std::)?realloc\s*\(\s*([\w.]+)\s*,\s*(?:sizeof\s*\(\s*([\w:<> ]+?)\s*\)\s*\*\s*([^;]+?)|([^;]+?)\s*\*\s*sizeof\s*\(\s*([\w:<> ]+?)\s*\))\s*\)");
+		if (!match.Success)
+		{
+			return;
+		}
+		string type = match.Groups[2].Value + match.Groups[5].Value;
+		bool instances = !TypeNames.IsSpecialType(type);
+		TypeConversion.ConvertType(ref type);
+		if (instances)
+		{
+			ArrayHelper.AddPadWithDefaultArrayType(type);
+		}
+		else
+		{
+			ArrayHelper.AddPadArrayType(type);
+		}
+		HelperClasses.Require(HelperClass.ArrayHelper);
+		string method = instances ? ArrayHelper.BuildPadWithDefaultMethodName(type) : ArrayHelper.BuildArrayPadWithNullMethodName(type);
+		line = line.Remove(match.Index, match.Length).Insert(match.Index, ArrayHelper.ClassName + "." + method + "(" + match.Groups[3].Value + match.Groups[4].Value + ", " + match.Groups[1].Value + ")");
+	}
+
+	/// <summary>
+	/// "cin &gt;&gt; a &gt;&gt; b;" reads each target through the ConsoleInput helper class, parsed
+	/// by its type as scanf's reads are; the stream's checks "cin.good()" and "cin.fail()" ask
+	/// whether that read was good.
+	/// </summary>
+	private static void ConvertConsoleInput(ref string line)
+	{
+		string indent = ConversionHelperMethods._g1718(line);
+		string read = HelperClasses.ConsoleInputClassName + ".readToWhiteSpace(true)";
+		string converted = Regex.Replace(line, @"(?<![\w.])(?:std::)?cin\s*\.\s*(good|fail)\s*\(\s*\)", match => (match.Groups[1].Value == "fail" ? "!" : "") + HelperClasses.ConsoleInputClassName + ".lastReadWasGood()");
+		if (Regex.IsMatch(line.Trim(), @"^(?:std::)?cin\s*>>.*;$"))
+		{
+			List<string> reads = new List<string>();
+			foreach (string target in line.Trim().TrimEnd(';').Split(">>")[1..])
+			{
+				BasicType type = TypeHelper.ExpressionType(target);
+				string parse = type == BasicType.None || type == BasicType.String || type == BasicType.Char ? "" : TypeConversion.ParseMethodName(type);
+				reads.Add(target.Trim() + " = " + (type == BasicType.Char ? read + ".charAt(0)" : parse.Length > 0 ? parse + "(" + read + ")" : read) + ";");
+			}
+			converted = indent + string.Join("\r\n" + indent, reads);
+		}
+		if (converted != line)
+		{
+			line = converted;
+			HelperClasses.Require(HelperClass.ConsoleInput);
+		}
 	}
 
 	/// <summary>
