@@ -109,6 +109,16 @@ internal static partial class CodeConverter
 				ClassDeclarationConverter.ConvertForwardDeclaration(ref line, lines, i, "", out bool moved);
 				keep = !moved;
 			}
+			else if (_g507.IsUsingStatement(trimmed) && !trimmed.Contains('='))
+			{
+				// The analysis read the directive or declaration (NamespaceUsings): a namespace of the
+				// converted code is imported as its package, any other (std, a library's, a base class) is dropped.
+				string used = trimmed.Substring("using ".Length).TrimEnd(';', ' ').Replace("::", ".");
+				bool directive = _g1707._g1723(used, 0, "namespace ", true, true);
+				string imported = directive ? used.Substring(used.IndexOf("namespace ") + "namespace ".Length).Trim() : _g983._g988(used);
+				keep = NamespaceUsings.IsKnownNamespace(imported);
+				line = _g1707._g1718(line) + "import " + (Options._g1151._g1169 ? imported.ToLowerInvariant() : imported) + (directive ? ".*" : used.Substring(imported.Length)) + ";";
+			}
 			else if (_g507._g571(line, out string accessLabel))
 			{
 				access.Pop();
