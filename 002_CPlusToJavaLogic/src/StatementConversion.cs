@@ -70,7 +70,8 @@ internal static class StatementConversion
 
 	/// <summary>
 	/// "p = (T*)realloc(p, n * sizeof(T));" (its cast already converted) grows the array through
-	/// the Arrays helper class: the new elements of a class or string type get default instances, the others Java's default.
+	/// the Arrays helper class: the new elements of a class or string type get default instances,
+	/// the others Java's default.
 	/// </summary>
 	private static void ConvertRealloc(ref string line)
 	{
