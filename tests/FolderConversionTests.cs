@@ -16,14 +16,14 @@ using Xunit;
 
 public class FolderConversionTests
 {
-    private static string NewFolder()
+    internal static string NewFolder()
     {
         string folder = Path.Combine(Path.GetTempPath(), "dorbevo-folder-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         return folder;
     }
 
-    private static MainWindow ShowMainWindow()
+    internal static MainWindow ShowMainWindow()
     {
         TestApp.ClearSettings();
         MainUI.MainWindow = new MainWindow();
@@ -38,7 +38,7 @@ public class FolderConversionTests
     /// selection dialog and closes each message box, whose texts it returns. The main window is
     /// closed at the end.
     /// </summary>
-    private static List<string> Answer(MainWindow main, Task task)
+    internal static List<string> Answer(MainWindow main, Task task)
     {
         List<string> messages = new List<string>();
         for (DateTime end = DateTime.Now.AddSeconds(60); !task.IsCompleted && DateTime.Now < end; Thread.Sleep(5))

@@ -30,6 +30,8 @@ internal static partial class CodeConverter
 		if (declarationOnly)
 			braces.Push('m');
 		Stack<string> access = new Stack<string>();
+		// The files the lines come from, by the first pass's markers (Show the original file name).
+		Stack<string> origins = new Stack<string>();
 		var enumVisitor = new BaseStructUnionClassToJavaInterfaceVisitor();
 		var helpers = new ConversionHelpersClasses();
 		string enumBody = null;
@@ -45,6 +47,10 @@ internal static partial class CodeConverter
 				continue;
 			string comment;
 			_g165._g174(ref line, out comment);
+			if (comment.StartsWith("Dorbevo Original File Option Start:"))
+				origins.Push(comment.Substring("Dorbevo Original File Option Start:".Length));
+			else if (comment.StartsWith("Dorbevo Original File Option End:"))
+				origins.Pop();
 			string trimmed = line.Trim();
 			bool inMethod = braces.Contains('m');
 			bool keep = true;
@@ -127,6 +133,7 @@ internal static partial class CodeConverter
 					ConvertTypedef(ref line, lines, i);
 				bool isFunctionPointer = !isBlockHeader && (isTypedef || _g507._g517(line));
 				_g506 lineType = isFunctionPointer ? _g506.FunctionPointer : _g507._g511(line, isBlockHeader, _g2632._g2633._g1523(), lines, i, braces.Count > 0 && braces.Peek() == 't', "");
+				string originComment = "";
 				switch (lineType)
 				{
 				case _g506.NamespaceStatement:
@@ -135,9 +142,8 @@ internal static partial class CodeConverter
 					keep = false;
 					break;
 				case _g506.EnumHeader:
-					string originComment = "";
 					helpers._g2473 = access.Count > 0 ? access.Peek() : "";
-					enumVisitor.ProcessEnumHeader(ref line, helpers, new Stack<string>(), ref originComment);
+					enumVisitor.ProcessEnumHeader(ref line, helpers, origins, ref originComment);
 					enumBody = "";
 					pendingBrace = 'e';
 					break;
@@ -145,6 +151,7 @@ internal static partial class CodeConverter
 				case _g506.StructureHeader:
 				case _g506.UnionHeader:
 					ConvertTypeHeader(ref line, lineType, i, access, templateText, templateParameters);
+					originComment = Options._g691._g707 && origins.Count > 0 ? "Type originates from: " + origins.Peek() : "";
 					templateText = "";
 					templateParameters = null;
 					pendingBrace = 't';
@@ -165,6 +172,7 @@ internal static partial class CodeConverter
 					if (lineType == _g506.StandardMethodHeader || lineType == _g506.ConstructorMethodHeader || lineType == _g506.DeclspecProperty)
 					{
 						pendingBrace = 'm';
+						originComment = Options._g691._g707 && origins.Count > 0 ? "Method originates from: " + origins.Peek() : "";
 						if (keep && _g2632._g2633._g1515 == 0 && !line.Contains(OrphanedMethods.OrphanedImplementationMarker))
 							GlobalMembers.GetMainNamespaceCode(ref target);
 					}
@@ -186,6 +194,8 @@ internal static partial class CodeConverter
 					line = _g165._g167 + line;
 					break;
 				}
+				if (originComment.Length > 0)
+					line = _g1707._g1718(line) + _g165._g167 + " " + originComment + "\r\n" + line;
 			}
 
 			// The package line comes with the first line of a namespace that the file keeps, so nested
@@ -370,9 +380,14 @@ internal static partial class CodeConverter
 		}
 		int open = _g507.IndexOfParameterList(line);
 		List<string> parameters = StringSearch.SplitOutsideBrackets(Brackets.RawContents(line, open), ',', false);
+		List<string> defaults = new List<string>();
 		for (int p = 0; p < parameters.Count; p++)
 		{
 			string parameter = parameters[p];
+			// Java has no default values: overloads or the calls give them (OverloadsForDefaults, StatementConversion).
+			int equals = _g187.IndexOfTopLevel(parameter, '=', 0);
+			defaults.Add(equals > -1 ? parameter.Substring(equals + 1).Trim() : "");
+			parameter = equals > -1 ? parameter.Substring(0, equals).TrimEnd() : parameter;
 			CodeParsing.Parse(parameter + ";", true, true, out string parameterName, out _, out _, out _, out _);
 			// The body and the calls hold a non-const reference to a built-in type in a RefObject (StatementConversion).
 			TemplateParameter declared = TemplateParameter.FromDeclaration(parameter, null);
@@ -383,7 +398,7 @@ internal static partial class CodeConverter
 			parameters[p] = parameter;
 		}
 		line = line.Substring(0, open + 1) + string.Join(",", parameters) + line.Substring(open + 1 + Brackets.RawContents(line, open).Length);
-		ConvertDeclaredType(ref line, line.LastIndexOf((qualifier.Length > 0 ? qualifier + "." : "") + (name.StartsWith("operator") ? "operator" : name), System.Math.Max(open, 0)));
+		string javaReturnType = ConvertDeclaredType(ref line, line.LastIndexOf((qualifier.Length > 0 ? qualifier + "." : "") + (name.StartsWith("operator") ? "operator" : name), System.Math.Max(open, 0)));
 		string returnType = "";
 		_g187._g193(ref line, lineType, true, lines, i, className, out _, ref returnType, out bool constMethod, false, out bool isOverride, out _, out _);
 		if (constMethod)
@@ -407,10 +422,34 @@ internal static partial class CodeConverter
 			line = _g1707._g1718(line) + templateText + " " + line.TrimStart();
 		if (qualifier.Length == 0)
 			AddModifiers(ref line, access);
+		if (Options.JavaOutput.Use_Method_Overloads_For_Optional_Parameters && (lineType == _g506.StandardMethodHeader || lineType == _g506.ConstructorMethodHeader))
+			line = OverloadsForDefaults(line, lineType == _g506.ConstructorMethodHeader ? "this" : name, javaReturnType, defaults) + line;
 		ConvertReferences(ref line, name);
 		if (qualifier.Length > 0)
 			line += " " + _g165._g167 + OrphanedMethods.OrphanedImplementationMarker + (name.StartsWith('~') ? "~" + qualifier : name) + (_g2632._g2633._g1525.Length > 0 ? ":" + _g2632._g2633._g1525 : "");
 		return true;
+	}
+
+	/// <summary>
+	/// One overload per omitted trailing default value of the header's parameters, each calling
+	/// the method (callee) with the default values, then the note that they were inserted; "" when
+	/// no parameter has a default.
+	/// </summary>
+	private static string OverloadsForDefaults(string header, string callee, string returnType, List<string> defaults)
+	{
+		int open = _g507.IndexOfParameterList(header);
+		List<string> parameters = StringSearch.SplitOutsideBrackets(Brackets.RawContents(header, open), ',', false);
+		List<string> names = _g507.GetParameterNames(header).ToList();
+		string indent = _g1707._g1718(header), text = "";
+		for (int count = defaults.FindIndex(d => d.Length > 0); count > -1 && count < defaults.Count; count++)
+		{
+			string call = callee + "(" + string.Join(", ", names.Take(count).Concat(defaults.Skip(count))) + ");";
+			text += (text.Length > 0 ? "\r\n" : "") + header.Substring(0, open + 1) + string.Join(",", parameters.Take(count)) + header.Substring(open + 1 + Brackets.RawContents(header, open).Length)
+				+ "\r\n" + indent + "{\r\n" + indent + _g2254._g2269 + (returnType.Length > 0 && returnType != "void" && callee != "this" ? "return " : "") + call + "\r\n" + indent + "}";
+		}
+		if (text.Length > 0)
+			_g1308._g1333(ref text, _g346.OverloadedMethodsCreated);
+		return text.Length > 0 ? text + "\r\n" : "";
 	}
 
 	/// <summary>
@@ -438,6 +477,13 @@ internal static partial class CodeConverter
 				}
 				string indent = _g1707._g1718(lines[i]);
 				moved[0] = indent + moved[0].Trim().Replace(className + "::" + name, name);
+				// The implementation takes the declaration's default values (OverloadsForDefaults).
+				List<string> declared = StringSearch.SplitOutsideBrackets(Brackets.RawContents(lines[i], _g507.IndexOfParameterList(lines[i])), ',', false);
+				int open = _g507.IndexOfParameterList(moved[0]);
+				List<string> parameters = StringSearch.SplitOutsideBrackets(Brackets.RawContents(moved[0], open), ',', false);
+				for (int p = 0; p < parameters.Count && p < declared.Count; p++)
+					parameters[p] += _g187.IndexOfTopLevel(declared[p], '=', 0) > -1 ? " " + declared[p].Substring(_g187.IndexOfTopLevel(declared[p], '=', 0)) : "";
+				moved[0] = moved[0].Substring(0, open + 1) + string.Join(",", parameters) + moved[0].Substring(open + 1 + Brackets.RawContents(moved[0], open).Length);
 				lines[i] = "ignore";
 				for (int m = 0; m < moved.Count; m++)
 					lines.Insert(i + 1 + m, m == 0 ? moved[m] : indent + moved[m].TrimStart());

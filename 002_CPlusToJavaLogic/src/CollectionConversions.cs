@@ -171,10 +171,13 @@ internal static class CollectionConversions
     /// <summary>
     /// std::optional as java.util.Optional: has_value() → isPresent(), value() → get(),
     /// value_or(x) → orElse(x); assignments wrap the value: "o = x;" → "o = Optional.of(x);",
-    /// "o = std::nullopt;" and "o.reset();" → "o = Optional.empty();"; "*o" → "o.get()".
+    /// "o = std::nullopt;" and "o.reset();" → "o = Optional.empty();"; "*o" → "o.get()". A wrapper
+    /// type (TypeConversion.IsOptionalWrapper: "Integer o") holds the value itself, or null.
     /// </summary>
     public static void ConvertNullableWrapper(ref string line, string variableName, string wrappedTypeName, ref int start, ref int end)
     {
+        bool wrapper = TypeConversion.IsOptionalWrapper(wrappedTypeName);
+        string empty = wrapper ? "null" : "java.util.Optional.empty()";
         int next = StatementScan.NextNonSpace(line, end);
         if (next > -1 && StatementScan.IsPlainAssignment(line, next))
         {
@@ -185,8 +188,8 @@ internal static class CollectionConversions
                 string value = line.Substring(valueStart, valueEnd - valueStart).Trim();
                 string replacement;
                 if (value == "std::nullopt" || value == "nullopt" || value == "{}")
-                    replacement = "java.util.Optional.empty()";
-                else if (value.StartsWith("java.util.Optional.") || value.StartsWith("Optional."))
+                    replacement = empty;
+                else if (wrapper || value.StartsWith("java.util.Optional.") || value.StartsWith("Optional."))
                     replacement = value;
                 else
                     replacement = "java.util.Optional.of(" + value + ")";
@@ -198,7 +201,7 @@ internal static class CollectionConversions
         int before = StatementScan.PreviousNonSpace(line, start - 1);
         if (before > -1 && line[before] == '*' && TypeNames.IsDereferenceAt(line, before))
         {
-            line = StatementScan.Replace(line, before, end - before, variableName + ".get()");
+            line = StatementScan.Replace(line, before, end - before, variableName + (wrapper ? "" : ".get()"));
             start = before;
             end = start + variableName.Length;
             return;
@@ -210,11 +213,11 @@ internal static class CollectionConversions
                 return null;
             switch (member)
             {
-                case "has_value": return args.Count == 0 ? ".isPresent()" : null;
-                case "value": return args.Count == 0 ? ".get()" : null;
-                case "value_or": return args.Count == 1 ? ".orElse(" + args[0] + ")" : null;
-                case "reset": return args.Count == 0 ? " = java.util.Optional.empty()" : null;
-                case "emplace": return args.Count == 1 ? " = java.util.Optional.of(" + args[0] + ")" : null;
+                case "has_value": return args.Count == 0 ? (wrapper ? " != null" : ".isPresent()") : null;
+                case "value": return args.Count == 0 ? (wrapper ? "" : ".get()") : null;
+                case "value_or": return args.Count == 1 && !wrapper ? ".orElse(" + args[0] + ")" : null;
+                case "reset": return args.Count == 0 ? " = " + empty : null;
+                case "emplace": return args.Count == 1 ? (wrapper ? " = " + args[0] : " = java.util.Optional.of(" + args[0] + ")") : null;
                 default: return null;
             }
         });

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -95,13 +96,20 @@ internal static class StatementConversion
 			string callee = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(line.Substring(0, open).TrimEnd(), -1);
 			string callArguments = Brackets.GetContents(line, open);
 			int count = callArguments.Trim().Length == 0 ? 0 : StringSearch.SplitOutsideBrackets(callArguments, ',', false).Count;
-			string declaration = functionDeclarations.TryGetValue(callee, out List<string> declarations) ? declarations.Find(candidate => CPlusCodeAnalysis.GetParameterCount(candidate) == count) : null;
+			string declaration = functionDeclarations.TryGetValue(callee, out List<string> declarations) ? declarations.Find(candidate => { CPlusCodeAnalysis.GetParameterCounts(candidate, out int total, out int required); return required <= count && count <= total; }) : null;
 			if (declaration == null)
 			{
 				continue;
 			}
+			List<string> declared = StringSearch.SplitOutsideBrackets(Brackets.GetContents(declaration, CPlusCodeAnalysis.IndexOfParameterList(declaration)), ',', false);
+			// Without overloads for default values (Miscellaneous Options), the call gives the values it leaves out.
+			if (!Options.JavaOutput.Use_Method_Overloads_For_Optional_Parameters && count < declared.Count)
+			{
+				line = line.Insert(Brackets.FindClosing(line, open), (count > 0 ? ", " : "") + string.Join(", ", declared.Skip(count).Select(parameter => _g1266.Parse(parameter).DefaultValue)));
+				callArguments = Brackets.GetContents(line, open);
+			}
 			List<TemplateParameter> parameters = new List<TemplateParameter>();
-			foreach (string parameter in StringSearch.SplitOutsideBrackets(Brackets.GetContents(declaration, CPlusCodeAnalysis.IndexOfParameterList(declaration)), ',', false))
+			foreach (string parameter in declared)
 			{
 				parameters.Add(TemplateParameter.FromDeclaration(parameter, null));
 			}
@@ -252,6 +260,12 @@ internal static class StatementConversion
 		else if (CPlusCodeAnalysis.TryGetDefaultInitializer(javaType, "", info.IsPointer, arraySuffix.Length > 0, info.IsReference, value.Length > 0 || constructed, out string initializer) && initializer.Length > 0)
 		{
 			statement = statement.TrimEnd(';') + " = " + initializer + ";";
+		}
+		// Diamond syntax (Miscellaneous Options): the constructed generic type leaves its type arguments to the declaration.
+		int angle = statement.IndexOf('<');
+		if (Options.JavaOutput.Use_Diamond_Syntax && statement.StartsWith(name + " = " + Keywords.New + " ") && angle > -1 && angle < statement.IndexOf('('))
+		{
+			statement = statement.Remove(angle + 1, _g187.MatchingClose(statement, angle, '<', '>') - angle - 1);
 		}
 		line = indent + (info.IsCharPointer || CPlusCodeAnalysis.IsCharArrayString(cppType) && arraySuffix.Length > 0 ? "String" : javaType + info.ArraySuffix) + " " + statement;
 	}

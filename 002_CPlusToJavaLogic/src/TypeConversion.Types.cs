@@ -66,10 +66,18 @@ internal static partial class TypeConversion
             ConvertType(ref arguments);
             string collection = CollectionTypes.ToTargetName(text.Substring(0, openAngle).Trim());
             typeText = (collection.Length > 0 ? "java.util." + collection : text.Substring(0, openAngle).Replace("::", ".")) + arguments;
+            if (CPlusToJavaLogic.CPlusCodeAnalysis.IsStdOptional(text.Substring(0, openAngle).Trim()))
+                typeText = IsOptionalWrapper(arguments.Trim('<', '>')) ? arguments.Trim('<', '>') : "java.util.Optional" + arguments;
             return;
         }
         typeText = text.Replace("::", ".");
     }
+
+    /// <summary>
+    /// std::optional of a primitive type becomes its wrapper type ("Integer", holding the value or
+    /// null) when the Miscellaneous Options say so; any other std::optional is a java.util.Optional.
+    /// </summary>
+    public static bool IsOptionalWrapper(string boxedTypeName) => Options.StdOptional.Convert_Primitive_Args_To_Wrapper_Types && boxedTypes.ContainsValue(boxedTypeName);
 
     /// <summary>
     /// The Java method that parses text into the basic type, e.g. "Integer.parseInt"; "" when
