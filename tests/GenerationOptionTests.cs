@@ -47,11 +47,12 @@ public class GenerationOptionTests
         TestApp.ClearSettings();
         SetMiscOptions(dialog => dialog.chkGenericTypeInference.IsChecked = true);
 
-        string java = SnippetConverterTests.ConvertInMainWindow("void g()\n{\n\tstd::vector<int> v;\n\tstd::map<int, std::vector<int>> m;\n\tstd::vector<int>* p = new std::vector<int>();\n}\n");
+        string java = SnippetConverterTests.ConvertInMainWindow("void g()\n{\n\tstd::vector<int> v;\n\tstd::map<int, std::vector<int>> m;\n\tstd::vector<int>* p = new std::vector<int>();\n\tstd::pair<int, int> q = std::make_pair(1, 2);\n}\n");
 
         Assert.Contains("java.util.ArrayList<Integer> v = new java.util.ArrayList<>();", java);
         Assert.Contains("java.util.TreeMap<Integer, java.util.ArrayList<Integer>> m = new java.util.TreeMap<>();", java);
         Assert.Contains("java.util.ArrayList<Integer> p = new java.util.ArrayList<>();", java);
+        Assert.Contains("helpers.Pair<Integer, Integer> q = new helpers.Pair<>(1, 2);", java);
         TestApp.ClearSettings();
     }
 

@@ -225,7 +225,8 @@ internal static class CollectionConversions
 
     /// <summary>
     /// std::pair as the Pair helper class: "p = std::make_pair(a, b)" and "p = {a, b}" become
-    /// "p = new Pair&lt;A, B&gt;(a, b)"; the members first and second keep their names.
+    /// "p = new Pair&lt;A, B&gt;(a, b)" (with diamond syntax "new Pair&lt;&gt;(a, b)"); the members
+    /// first and second keep their names.
     /// </summary>
     public static void ConvertPair(ref string line, string variableName, string typeArguments, ref int start, ref int end)
     {
@@ -239,7 +240,7 @@ internal static class CollectionConversions
         string value = line.Substring(valueStart, valueEnd - valueStart).Trim();
         if (TryGetPairArguments(value, out string first, out string second))
         {
-            string replacement = "new " + HelperClasses.PairTupleClassNamePackageQualified + (typeArguments.Length > 0 ? typeArguments : "<>") + "(" + first + ", " + second + ")";
+            string replacement = "new " + HelperClasses.PairTupleClassNamePackageQualified + (typeArguments.Length > 0 && !Options.JavaOutput.Use_Diamond_Syntax ? typeArguments : "<>") + "(" + first + ", " + second + ")";
             line = StatementScan.Replace(line, valueStart, valueEnd - valueStart, replacement);
             HelperClasses.Require(HelperFlagWhich.PairTuple);
         }
