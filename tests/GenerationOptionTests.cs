@@ -58,18 +58,20 @@ public class GenerationOptionTests
 
     [AvaloniaTheory]
     [InlineData(true, "    public static int add(int a)\r\n    {\r\n        return add(a, 2, 3);\r\n    }\r\n    public static int add(int a, int b)\r\n    {\r\n        return add(a, b, 3);\r\n    }\r\n// NOTE: Java does not allow default values for parameters. Overloaded methods are inserted above:\r\n    public static int add(int a, int b, int c)",
-        "int x = add(1);", "int y = add(1, 5);")]
-    [InlineData(false, "{\r\n    public static int add(int a, int b, int c)", "int x = add(1, 2, 3);", "int y = add(1, 5, 3);")]
+        "int x = add(1);", "int y = add(1, 5);", "    public Calc()\r\n    {\r\n        this(0);\r\n    }\r\n// NOTE")]
+    [InlineData(false, "{\r\n    public static int add(int a, int b, int c)", "int x = add(1, 2, 3);", "int y = add(1, 5, 3);", "{\r\n    public Calc(int start)")]
     public void DefaultParameterValues_BecomeOverloadsOrArgumentsOfTheCalls(bool overloads, params string[] expected)
     {
         TestApp.ClearSettings();
         SetMiscOptions(dialog => dialog.chkMethodOverloadsForOptionalParameters.IsChecked = overloads);
 
-        string java = SnippetConverterTests.ConvertInMainWindow("int add(int a, int b = 2, int c = 3)\n{\n\treturn a + b + c;\n}\nvoid h()\n{\n\tint x = add(1);\n\tint y = add(1, 5);\n}\n");
+        string java = SnippetConverterTests.ConvertInMainWindow("class Calc\n{\npublic:\n\tCalc(int start = 0);\n};\nCalc::Calc(int start)\n{\n}\nint add(int a, int b = 2, int c = 3)\n{\n\treturn a + b + c;\n}\nvoid h()\n{\n\tint x = add(1);\n\tint y = add(1, 5);\n}\n");
 
         foreach (string text in expected)
             Assert.Contains(text, java);
+        // A declaration's default values go with the implementation that takes its place.
         Assert.DoesNotContain("= 2", java);
+        Assert.DoesNotContain("= 0", java);
         TestApp.ClearSettings();
     }
 
