@@ -532,7 +532,7 @@ public static class CPlusHelperMethods
             return;
 
         bool stdNamespaceInScope = UsingDirectives.IsStdNamespaceInScope("");
-        foreach (string candidate in _mangleCandidateFunctions)
+        foreach (string candidate in System.Linq.Enumerable.Concat(_mangleCandidateFunctions, SymbolTable.Instance.DeclaredClassNames))
         {
             int candidateIndex = -1;
             while ((candidateIndex = StringEx.IndexOfCode(outerBlockText, candidate, candidateIndex + 1, true)) > -1)

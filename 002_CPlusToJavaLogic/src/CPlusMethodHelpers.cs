@@ -14,8 +14,12 @@ internal static class CPlusMethodHelpers
         // "list", "map", "set", "stack" and "queue" are left out: they are common names of user
         // functions and variables, which must not get "new".
         StlType[] constructibleTypes = { StlType.STLVector, StlType.STLDeque, StlType.STLUnorderedMap, StlType.STLUnorderedSet };
+        // The preprocessing has written a std-qualified container as the Java collection ("java.util.ArrayList").
         foreach (StlType type in constructibleTypes)
+        {
             AddOnce(candidates, StlTypeName(type));
+            AddOnce(candidates, CollectionTypes.GetFullTypeName(type));
+        }
 
         foreach (UserDefinedMethodReplacement replacement in CSharpUserDefinedMethodsReplacement.All)
         {

@@ -383,6 +383,14 @@ internal static partial class CodeConverter
 			parameters[p] = parameter;
 		}
 		line = line.Substring(0, open + 1) + string.Join(",", parameters) + line.Substring(open + 1 + Brackets.RawContents(line, open).Length);
+		// An overloaded operator is the method its uses call ("a + b" is "a.add(b)").
+		OperatorOverload overload = name.StartsWith("operator") ? OperatorMethods.FromMemberName(name, _g507.GetParameterCount(line)) : null;
+		if (overload != null)
+		{
+			int operatorIndex = line.LastIndexOf("operator", open);
+			line = line.Substring(0, operatorIndex) + (overload.Kind == OperatorKind.OpExplicitCast ? name.Substring("operator".Length).Trim() + " " : "") + overload.MethodName + line.Substring(open);
+			name = overload.MethodName;
+		}
 		ConvertDeclaredType(ref line, line.LastIndexOf((qualifier.Length > 0 ? qualifier + "." : "") + (name.StartsWith("operator") ? "operator" : name), System.Math.Max(open, 0)));
 		string returnType = "";
 		_g187._g193(ref line, lineType, true, lines, i, className, out _, ref returnType, out bool constMethod, false, out bool isOverride, out _, out _);

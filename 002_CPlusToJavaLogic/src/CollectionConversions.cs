@@ -382,7 +382,7 @@ internal static class CollectionConversions
                 case "reserve": return args.Count == 1 ? ".ensureCapacity(" + args[0] + ")" : null;
                 case "shrink_to_fit": return args.Count == 0 ? ".trimToSize()" : null;
                 case "capacity": return args.Count == 0 ? ".size()" : null;
-                default: return CommonMember(name, args);
+                default: return CommonMember(member, args);
             }
         });
     }

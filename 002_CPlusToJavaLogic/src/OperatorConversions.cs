@@ -124,20 +124,19 @@ internal static class OperatorConversions
 		if (isPrefix && (kind == OperatorKind.OpPostIncrement || kind == OperatorKind.OpPostDecrement))
 			return false;
 
-		string call = "." + method + "()";
-		if (isPostfix)
+		if (!isPostfix && !isPrefix)
+			return false;
+		// Symbol's rule: a postfix use inside an expression is called in a statement after it, on the same line.
+		string name = line.Substring(start, end - start);
+		var statements = new System.Collections.Generic.List<string>();
+		int statementIndex = -1;
+		bool converted = new OperatorOverload(op == "++" ? OperatorKind.OpIncrement : OperatorKind.OpDecrement, method).ConvertUnaryUsage(ref line, op, isPrefix, method, name, statements, ref statementIndex, start, end);
+		line += string.Concat(statements);
+		if (converted && isPrefix)
 		{
-			line = StatementScan.Replace(line, end, after + 2 - end, call);
-			return true;
-		}
-		if (isPrefix)
-		{
-			string name = line.Substring(start, end - start);
-			line = StatementScan.Replace(line, before - 1, end - (before - 1), name + call);
 			start = before - 1;
 			end = start + name.Length;
-			return true;
 		}
-		return false;
+		return converted;
 	}
 }

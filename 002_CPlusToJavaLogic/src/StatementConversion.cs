@@ -27,6 +27,17 @@ internal static class StatementConversion
 			return;
 		}
 		EnterFunction(lines, lineIndex);
+		// A catch's exception is a variable of its block, declared without its '&'.
+		if (code.StartsWith(Keywords.Catch))
+		{
+			string parameter = Brackets.GetContents(line, line.IndexOf('('));
+			CodeParsing.Parse(parameter + ";", true, true, out string name, out string type, out _, out _, out _);
+			if (name.Length > 0)
+			{
+				AddVariable(name, type, lineIndex);
+				line = line.Replace(parameter, type.TrimEnd('&', ' ') + " " + name);
+			}
+		}
 
 		ConvertDeclaration(ref line, lines, lineIndex);
 
@@ -51,6 +62,17 @@ internal static class StatementConversion
 			CPlusHelperMethods.ProcessGetline(ref line, "getline");
 		}
 		CPlusHelperMethods.ProcessMangleCandidateInvocations(ref line);
+		// A new expression's type arguments are Java types ("new java.util.ArrayList<Integer>()").
+		for (int at = StringHelper.IndexOfWholeWord(line, Keywords.New, 0, true); at > -1; at = StringHelper.IndexOfWholeWord(line, Keywords.New, at + 1, true))
+		{
+			int angle = line.IndexOf('<', at), close = angle > -1 ? Brackets.FindClosingAngleBracket(line, angle) : -1;
+			if (close > -1 && line.IndexOfAny(new[] { '(', '[', ';' }, at) > close)
+			{
+				string typeArguments = line.Substring(angle, close + 1 - angle);
+				TypeConversion.ConvertType(ref typeArguments);
+				line = line.Remove(angle, close + 1 - angle).Insert(angle, typeArguments);
+			}
+		}
 		CPlusHelperMethods.ProcessUndefinedEnumeratedReplacementFunctionNames(ref line, false);
 		SizedArrays.ConvertInitializationListIfNeeded(ref line);
 
@@ -144,6 +166,10 @@ internal static class StatementConversion
 						headerIndex = i;
 						variables.Clear();
 						arguments = new ConversionArguments();
+						foreach (CPlusToJavaLogic.FieldDeclaration field in CPlusToJavaLogic.ClassMembers.Instance.GetFields(ConversionContext.Instance.QualifiedClassName))
+						{
+							AddVariable(field._qualifiersAndSpecifiers._name, field._typeName, field._declarationStart);
+						}
 						string parameters = Brackets.GetContents(header, CPlusCodeAnalysis.IndexOfParameterList(header));
 						foreach (string parameter in StringSearch.SplitOutsideBrackets(parameters, ',', false))
 						{
@@ -187,7 +213,9 @@ internal static class StatementConversion
 		SymbolTable.Instance.AddVariable(name, typeName, lineIndex, type.Contains("const "), false, kind, arraySuffix.Length > 0, typeArguments, arraySuffix, false);
 		string javaName = typeName;
 		_g367.ConvertTypeName(ref javaName);
-		VariableTypeInfo info = new VariableTypeInfo(typeName, isPointer, isReference, kind, isPointer && CPlusCodeAnalysis.IsCharPointerString(javaName), typeArguments, arraySuffix);
+		// The preprocessing wrote a standard container's type in Java: its uses are converted as the container's.
+		string container = typeName.StartsWith("java.util.") ? CollectionTypes.ToCPlusName(typeName) : "";
+		VariableTypeInfo info = new VariableTypeInfo(container.Length > 0 ? container : typeName, isPointer, isReference, kind, isPointer && CPlusCodeAnalysis.IsCharPointerString(javaName), typeArguments, arraySuffix);
 		variables[name] = info;
 		return info;
 	}

@@ -106,7 +106,7 @@ internal sealed partial class Symbol
       // expression, so the text is left alone.
       if (lastChar != '.' && lastChar != '[' && !(lastChar == '-' && Source.RegionEquals(RightIndex, "->", true, true)))
       {
-        int leftIndex = StringSearch.IndexOfEndingAt(Source, Operand, OperatorIndex);
+        int leftIndex = StringSearch.IndexOfEndingAt(Source, Operand, OperatorIndex - 1);
         Source = StringSearch.ReplaceRange(Source, leftIndex, RightIndex - leftIndex, FirstName + "." + methodNamePart + "()");
         return true;
       }
@@ -126,7 +126,7 @@ internal sealed partial class Symbol
         Source = Source.GetIndentation() + FirstName + "." + methodNamePart + "();";
         return true;
       }
-      else if (Source.RegionEquals(0, "for", true, true) && Source.GetCharAt(OperatorIndex - 1) == ';')
+      else if (Source.RegionEquals(0, "for", true, true) && StringSearch.PreviousNonSpaceChar(Source, OperatorIndex - 1) == ';')
       {
         int rightIndex2 = rightIndex + Operand.Length;
         Source = StringSearch.ReplaceRange(Source, OperatorIndex, rightIndex2 - OperatorIndex, FirstName + "." + methodNamePart + "()");

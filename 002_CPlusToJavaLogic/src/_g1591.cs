@@ -376,6 +376,9 @@ public sealed class _g1591
 
 	public bool IsDeclaredType(string name) => declaredTypes.ContainsKey(name.Replace(".", "::"));
 
+	/// <summary>The classes, structs and unions declared in the file (plain and qualified names).</summary>
+	internal IEnumerable<string> DeclaredClassNames => System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(declaredTypes, entry => entry.Value.Kind != TypeKind.EnumType), entry => entry.Key);
+
 	public bool IsKnownType(string name) => FindType(name) != null;
 
 	public bool IsUserType(string name) => IsKnownType(name);
