@@ -30,12 +30,21 @@ public class StatementRuleTests
     [Fact]
     public void OperatorDeclarationsTakeTheNamesTheirUsesCall()
     {
-        string java = Convert("class Money { public: Money operator+(const Money& o) const; bool operator==(const Money& o) const; Money& operator++(); Money operator++(int); operator int() const; int cents; };\n"
-            + "void f() { Money a; Money b; Money c = a + b; bool q = a == b; ++a; b = a++; for (int i = 0; i < 3; a++) { } int n = (int)a; }");
+        string java = Convert("class Money { public: Money operator+(const Money& o) const; bool operator==(const Money& o) const; Money& operator++(); Money operator++(int); operator int() const; int& operator[](int i); int cents; };\n"
+            + "void f() { Money a; Money b; Money c = a + b; bool q = a == b; ++a; b = a++; for (int i = 0; i < 3; a++) { } int n = (int)a + a[1]; }");
 
         foreach (string expected in new[] { "public Money add(Money o);", "public boolean equalsTo(Money o);", "public Money increment();", "public int toInt();",
-            "Money c = a.add(b);", "boolean q = a.equalsTo(b);", "        a.increment();\r\n", "b = a; a.increment();", "for (int i = 0; i < 3; a.increment())", "int n = a.toInt();" })
+            "Money c = a.add(b);", "boolean q = a.equalsTo(b);", "        a.increment();\r\n", "b = a; a.increment();", "for (int i = 0; i < 3; a.increment())", "public int get(int i);", "int n = a.toInt() + a.get(1);" })
             Assert.Contains(expected, java);
+    }
+
+    [Fact]
+    public void OverloadDefinitionsTakeTheirOwnDeclarationsPlace()
+    {
+        string java = Convert("class P { public: void f(int a); private: void f(double b); };\nvoid P::f(double b) { }\nvoid P::f(int a) { }");
+
+        Assert.Contains("public void f(int a)", java);
+        Assert.Contains("private void f(double b)", java);
     }
 
     [Fact]

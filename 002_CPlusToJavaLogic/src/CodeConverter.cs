@@ -383,13 +383,15 @@ internal static partial class CodeConverter
 			parameters[p] = parameter;
 		}
 		line = line.Substring(0, open + 1) + string.Join(",", parameters) + line.Substring(open + 1 + Brackets.RawContents(line, open).Length);
-		// An overloaded operator is the method its uses call ("a + b" is "a.add(b)").
+		// An overloaded operator is the method its uses call ("a + b" is "a.add(b)", "r[i]" is "r.get(i)").
 		OperatorOverload overload = name.StartsWith("operator") ? OperatorMethods.FromMemberName(name, _g507.GetParameterCount(line)) : null;
-		if (overload != null)
+		if (overload != null || _g507.IsIndexerOperator(line))
 		{
 			int operatorIndex = line.LastIndexOf("operator", open);
-			line = line.Substring(0, operatorIndex) + (overload.Kind == OperatorKind.OpExplicitCast ? name.Substring("operator".Length).Trim() + " " : "") + overload.MethodName + line.Substring(open);
-			name = overload.MethodName;
+			name = overload?.MethodName ?? "get";
+			string castType = overload?.Kind == OperatorKind.OpExplicitCast ? line.Substring(operatorIndex + "operator".Length, open - operatorIndex - "operator".Length).Trim() + " " : "";
+			line = line.Substring(0, operatorIndex) + castType + name + line.Substring(open);
+			open = operatorIndex + castType.Length + name.Length;
 		}
 		ConvertDeclaredType(ref line, line.LastIndexOf((qualifier.Length > 0 ? qualifier + "." : "") + (name.StartsWith("operator") ? "operator" : name), System.Math.Max(open, 0)));
 		string returnType = "";
@@ -422,15 +424,15 @@ internal static partial class CodeConverter
 	}
 
 	/// <summary>
-	/// Finds "Class::name(" heading a body further down and moves it, with its body, to index i in
-	/// place of the declaration.
+	/// Finds "Class::name(" heading a body further down, with the declaration's parameter types (an
+	/// overload's own), and moves it, with its body, to index i in place of the declaration.
 	/// </summary>
 	private static bool MoveImplementation(List<string> lines, int i, string className, string name)
 	{
 		string qualified = className + "::" + name + "(";
 		for (int d = i + 1; d < lines.Count; d++)
 		{
-			if (lines[d].Replace(" (", "(").Contains(qualified) && _g817._g822(lines[d], lines, d))
+			if (lines[d].Replace(" (", "(").Contains(qualified) && _g817._g822(lines[d], lines, d) && _g507.ParameterTypesMatch(_g507.GetParameterTypeNames(lines[i]), _g507.GetParameterTypeNames(lines[d])))
 			{
 				_g187._g209(lines, d);
 				var moved = new List<string>();

@@ -86,6 +86,11 @@ internal sealed class ConversionContext
             {
                 declaredType.HasTypeConversion = true;
             }
+            else if (member.IsMethod && CPlusToJavaLogic.CPlusCodeAnalysis.IsIndexerOperator(member.Declaration))
+            {
+                // Its uses call the method its declaration becomes: "r[i]" is "r.get(i)".
+                declaredType.AddIndexer(new IndexerInfo("this", type.IndexerDeclaration.TrimEnd('&', ' ')));
+            }
             else if (member.IsMethod && member.Name.StartsWith("operator") && OperatorMethods.FromMemberName(member.Name, member.MaxArguments) is OperatorOverload overload)
             {
                 declaredType.AddOperatorOverload(overload);

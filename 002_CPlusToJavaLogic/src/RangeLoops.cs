@@ -15,11 +15,11 @@ internal static class RangeLoops
         if (text[0] == '{' || text[0] == '"')
             return true;
 
+        if (CPlusToJavaLogic.CPlusCodeAnalysis.IsCollectionVariable(text, int.MaxValue - 1))
+            return true;
         TypeEntry entry = SymbolTable.Instance?.FindType(text, int.MaxValue - 1);
         if (entry == null)
             return false;
-        if (entry.IsCollection)
-            return true;
         string type = entry.Type.Trim();
         return type.EndsWith("]") || TypeHelper.TypeFromName(type) == BasicType.String;
     }
