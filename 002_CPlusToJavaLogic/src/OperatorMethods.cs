@@ -115,7 +115,8 @@ internal static class OperatorMethods
     /// <summary>
     /// The overload a C++ operator member declares ("operator+=", "operator int"), or null for an
     /// operator with no Java method. "++" and "--" with a parameter are the postfix forms, a "*"
-    /// without one is the dereference.
+    /// without one is the dereference; another takes the parameters of a member (a friend
+    /// "operator+(a, b)" is none).
     /// </summary>
     public static OperatorOverload FromMemberName(string memberName, int parameterCount)
     {
@@ -128,7 +129,7 @@ internal static class OperatorMethods
             return new OperatorOverload(OperatorKind.OpDereference);
         foreach ((string text, OperatorKind kind) in Symbols)
         {
-            if (text == symbol)
+            if (text == symbol && CPlusToJavaLogic.CPlusCodeAnalysis.IsValidOperatorParameterCount(symbol, parameterCount))
                 return new OperatorOverload(kind);
         }
         return null;

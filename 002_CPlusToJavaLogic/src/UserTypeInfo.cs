@@ -212,6 +212,8 @@ internal sealed class UserTypeInfo
                     AddToClassMembers(methodName, line.Trim(), access, isStatic, total);
                 }
                 member.Declaration = line.Trim();
+                member.MinArguments = required;
+                member.MaxArguments = total;
                 member.Access = access ?? "";
                 member.IsPublic = access == "public";
                 return;
