@@ -30,11 +30,11 @@ public class StatementRuleTests
     [Fact]
     public void OperatorDeclarationsTakeTheNamesTheirUsesCall()
     {
-        string java = Convert("class Money { public: Money operator+(const Money& o) const; bool operator==(const Money& o) const; Money& operator++(); Money operator++(int); operator int() const; int& operator[](int i); int cents; };\n"
-            + "void f() { Money a; Money b; Money c = a + b; bool q = a == b; ++a; b = a++; for (int i = 0; i < 3; a++) { } int n = (int)a + a[1]; }");
+        string java = Convert("class Money { public: Money operator+(const Money& o) const; bool operator==(const Money& o) const; Money& operator++(); Money operator++(int); operator int() const; int& operator[](int i); int operator*() const; int cents; };\n"
+            + "void f() { Money a; Money b; Money c = a + b; bool q = a == b; ++a; b = a++; for (int i = 0; i < 3; a++) { } int n = (int)a + a[1]; int k = *a; }");
 
         foreach (string expected in new[] { "public Money add(Money o);", "public boolean equalsTo(Money o);", "public Money increment();", "public int toInt();",
-            "Money c = a.add(b);", "boolean q = a.equalsTo(b);", "        a.increment();\r\n", "b = a; a.increment();", "for (int i = 0; i < 3; a.increment())", "public int get(int i);", "int n = a.toInt() + a.get(1);" })
+            "Money c = a.add(b);", "boolean q = a.equalsTo(b);", "        a.increment();\r\n", "b = a; a.increment();", "for (int i = 0; i < 3; a.increment())", "public int get(int i);", "int n = a.toInt() + a.get(1);", "int k = a.dereference();" })
             Assert.Contains(expected, java);
     }
 

@@ -338,13 +338,21 @@ internal static class StatementConversion
 
 	/// <summary>
 	/// A binary operator after a variable whose class overloads it becomes a call of the
-	/// operator's method on the variable ("a + b" gives "a.add(b)").
+	/// operator's method on the variable ("a + b" gives "a.add(b)"), and so does a unary '*'
+	/// before it ("*it" gives "it.dereference()").
 	/// </summary>
 	private static void ConvertOperator(ref string line, string name, DeclaredType type, int start, int end)
 	{
 		string after = line.Substring(end).TrimStart();
+		int before = StatementScan.PreviousNonSpace(line, start - 1);
 		foreach (OperatorOverload overload in type.OperatorOverloads)
 		{
+			if (overload.Kind == OperatorKind.OpDereference && before > -1 && line[before] == '*' && CPlusCodeAnalysis.IsUnaryContext(line, before))
+			{
+				int statementIndex = -1;
+				overload.ConvertUnaryUsage(ref line, "*", true, overload.MethodName, name, null, ref statementIndex, start, end);
+				return;
+			}
 			if (overload.Kind == OperatorKind.OpAddition || overload.Kind == OperatorKind.OpEquality || overload.Kind == OperatorKind.OpInequality)
 			{
 				string symbol = System.Array.Find(OperatorMethods.Symbols, entry => entry.Kind == overload.Kind).Symbol;
