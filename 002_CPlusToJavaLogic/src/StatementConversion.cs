@@ -28,7 +28,7 @@ internal static class StatementConversion
 		}
 		EnterFunction(lines, lineIndex);
 		// A catch's exception is a variable of its block, declared without its '&'.
-		if (code.StartsWith(Keywords.Catch))
+		if (Identifiers.GetIdentifierAtStart(code, 0) == Keywords.Catch)
 		{
 			string parameter = Brackets.GetContents(line, line.IndexOf('('));
 			CodeParsing.Parse(parameter + ";", true, true, out string name, out string type, out _, out _, out _);
