@@ -39,6 +39,17 @@ internal static class StatementConversion
 			line = "";
 			return;
 		}
+		// A catch's exception is a variable of its block, declared without its '&'.
+		if (Identifiers.GetIdentifierAtStart(code, 0) == Keywords.Catch)
+		{
+			string parameter = Brackets.GetContents(line, line.IndexOf('('));
+			CodeParsing.Parse(parameter + ";", true, true, out string name, out string type, out _, out _, out _);
+			if (name.Length > 0)
+			{
+				AddVariable(name, type, lineIndex);
+				line = line.Replace(parameter, type.TrimEnd('&', ' ') + " " + name);
+			}
+		}
 
 		// Java names an enum constant in a case label without its enum ("case Red:").
 		string label = code.StartsWith(Keywords.Case + " ") ? code.Substring(Keywords.Case.Length).Trim().TrimEnd(':', ' ') : "";
@@ -88,6 +99,17 @@ internal static class StatementConversion
 			CPlusHelperMethods.ProcessGetline(ref line, "getline");
 		}
 		CPlusHelperMethods.ProcessMangleCandidateInvocations(ref line);
+		// A new expression's type arguments are Java types ("new java.util.ArrayList<Integer>()").
+		for (int at = StringHelper.IndexOfWholeWord(line, Keywords.New, 0, true); at > -1; at = StringHelper.IndexOfWholeWord(line, Keywords.New, at + 1, true))
+		{
+			int angle = line.IndexOf('<', at), close = angle > -1 ? Brackets.FindClosingAngleBracket(line, angle) : -1;
+			if (close > -1 && line.IndexOfAny(new[] { '(', '[', ';' }, at) > close)
+			{
+				string typeArguments = line.Substring(angle, close + 1 - angle);
+				TypeConversion.ConvertType(ref typeArguments);
+				line = line.Remove(angle, close + 1 - angle).Insert(angle, typeArguments);
+			}
+		}
 		CPlusHelperMethods.ProcessUndefinedEnumeratedReplacementFunctionNames(ref line, false);
 		SizedArrays.ConvertInitializationListIfNeeded(ref line);
 
@@ -269,6 +291,10 @@ internal static class StatementConversion
 						headerIndex = i;
 						variables.Clear();
 						arguments = new ConversionArguments();
+						foreach (CPlusToJavaLogic.FieldDeclaration field in CPlusToJavaLogic.ClassMembers.Instance.GetFields(ConversionContext.Instance.QualifiedClassName))
+						{
+							AddVariable(field._qualifiersAndSpecifiers._name, field._typeName, field._declarationStart);
+						}
 						string parameters = Brackets.GetContents(header, CPlusCodeAnalysis.IndexOfParameterList(header));
 						foreach (string parameter in StringSearch.SplitOutsideBrackets(parameters, ',', false))
 						{
@@ -312,7 +338,9 @@ internal static class StatementConversion
 		SymbolTable.Instance.AddVariable(name, typeName, lineIndex, type.Contains("const "), false, kind, arraySuffix.Length > 0, typeArguments, arraySuffix, false);
 		string javaName = typeName;
 		_g367.ConvertTypeName(ref javaName);
-		VariableTypeInfo info = new VariableTypeInfo(typeName, isPointer, isReference, kind, isPointer && CPlusCodeAnalysis.IsCharPointerString(javaName), typeArguments, arraySuffix);
+		// The preprocessing wrote a standard container's type in Java: its uses are converted as the container's.
+		string container = typeName.StartsWith("java.util.") ? CollectionTypes.ToCPlusName(typeName) : "";
+		VariableTypeInfo info = new VariableTypeInfo(container.Length > 0 ? container : typeName, isPointer, isReference, kind, isPointer && CPlusCodeAnalysis.IsCharPointerString(javaName), typeArguments, arraySuffix);
 		variables[name] = info;
 		return info;
 	}
@@ -488,13 +516,21 @@ internal static class StatementConversion
 
 	/// <summary>
 	/// A binary operator after a variable whose class overloads it becomes a call of the
-	/// operator's method on the variable ("a + b" gives "a.add(b)").
+	/// operator's method on the variable ("a + b" gives "a.add(b)"), and so does a unary '*'
+	/// before it ("*it" gives "it.dereference()").
 	/// </summary>
 	private static void ConvertOperator(ref string line, string name, DeclaredType type, int start, int end)
 	{
 		string after = line.Substring(end).TrimStart();
+		int before = StatementScan.PreviousNonSpace(line, start - 1);
 		foreach (OperatorOverload overload in type.OperatorOverloads)
 		{
+			if (overload.Kind == OperatorKind.OpDereference && before > -1 && line[before] == '*' && CPlusCodeAnalysis.IsUnaryContext(line, before))
+			{
+				int statementIndex = -1;
+				overload.ConvertUnaryUsage(ref line, "*", true, overload.MethodName, name, null, ref statementIndex, start, end);
+				return;
+			}
 			if (overload.Kind == OperatorKind.OpAddition || overload.Kind == OperatorKind.OpEquality || overload.Kind == OperatorKind.OpInequality)
 			{
 				string symbol = System.Array.Find(OperatorMethods.Symbols, entry => entry.Kind == overload.Kind).Symbol;
