@@ -28,18 +28,18 @@ public class DeclarationRuleTests
     }
 
     /// <summary>
-    /// An auto variable or function takes the type of a new expression or a known variable, and
-    /// an iterator loop over a vector becomes a for-each loop.
+    /// An auto variable or function takes the type of a new expression, a known variable or an
+    /// arithmetic expression of elements, and an iterator loop over a vector becomes a for-each loop.
     /// </summary>
     [AvaloniaFact]
     public void AutoTakesTheInferredType()
     {
         TestApp.ClearSettings();
         string java = SnippetConverterTests.ConvertInMainWindow("class Foo\n{\n};\nauto make()\n{\n    return new Foo();\n}\n"
-            + "int f(std::vector<int> v, int count)\n{\n    auto p = new Foo();\n    auto n = count;\n    auto w = v;\n"
+            + "int f(std::vector<int> v, int count)\n{\n    auto p = new Foo();\n    auto n = count;\n    auto w = v;\n    auto total = v[0] + v[1];\n"
             + "    for (auto it = v.begin(); it != v.end(); ++it)\n    {\n        n++;\n    }\n    return n;\n}\n");
         Assert.Contains("    public static Foo make()", java);
-        Assert.Contains("        Foo p = new Foo();\r\n        int n = count;\r\n        java.util.ArrayList<Integer> w = v;\r\n        for (int it : v)", java);
+        Assert.Contains("        Foo p = new Foo();\r\n        int n = count;\r\n        java.util.ArrayList<Integer> w = v;\r\n        int total = v.get(0) + v.get(1);\r\n        for (int it : v)", java);
     }
 
     [AvaloniaFact]

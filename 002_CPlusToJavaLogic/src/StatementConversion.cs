@@ -444,7 +444,8 @@ internal static class StatementConversion
 	/// The type of an auto variable's initializer by the first commit's rules: an iterator of a
 	/// known container or a map pair's element (TryGetIteratorType), else the type of a new
 	/// expression, a variable or a char-returning call (GetNewExpressionType) in its C++ spelling
-	/// (GetCPlusTypeName); "" when none is found.
+	/// (GetCPlusTypeName), else the basic type of an arithmetic expression ("v[0] + 1");
+	/// "" when none is found.
 	/// </summary>
 	private static string InferType(string value)
 	{
@@ -453,7 +454,8 @@ internal static class StatementConversion
 			return typeName.EndsWith("Iterator") ? typeName + typeArguments : typeArguments.Substring(1, typeArguments.Length - 2);
 		}
 		CPlusCodeAnalysis.GetNewExpressionType(value, out typeName, out typeArguments, out arrayPart);
-		return CPlusCodeAnalysis.GetCPlusTypeName(typeName, "", out _) + typeArguments + arrayPart;
+		BasicType basicType = typeName.Length == 0 ? TypeHelper.GetExpressionType(value, true) : BasicType.None;
+		return basicType != BasicType.None ? TypeHelper.TypeName(basicType) : CPlusCodeAnalysis.GetCPlusTypeName(typeName, "", out _) + typeArguments + arrayPart;
 	}
 
 	/// <summary>

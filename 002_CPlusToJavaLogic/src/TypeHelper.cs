@@ -141,6 +141,14 @@ internal static class TypeHelper
             if (variableType.Length > 0)
                 return TypeFromName(variableType);
         }
+        // An element of an array or container variable ("v[0]") has its element type.
+        int square = text.IndexOf('[');
+        if (square > 0 && FindClosing(text, square) == text.Length - 1 && IsIdentifierText(text.Substring(0, square)))
+        {
+            string declared = SymbolTable.Instance?.GetVariableType(text.Substring(0, square), true) ?? "";
+            int angle = declared.IndexOf('<');
+            return TypeFromName(angle > -1 ? declared.Substring(angle + 1, declared.LastIndexOf('>') - angle - 1) : declared.Split('[')[0].TrimEnd('*', ' '));
+        }
         return BasicType.None;
     }
 
