@@ -74,11 +74,11 @@ public class AnalyzerTests
         Assert.Equal(new[] { "this", "super", "area" }, MethodNames("geometry.Square"));
         Assert.Single(members.GetConstructors("geometry.Shape"));
         Assert.Single(members.GetConstructors("geometry.Square"));
-        // A Java keyword is renamed; the base's fields are inherited.
-        Assert.Equal(new[] { "sideCount", "native_Keyword" }, FieldNames("geometry.Shape"));
-        Assert.Equal(new[] { "side", "sideCount", "native_Keyword" }, FieldNames("geometry.Square"));
+        // A Java keyword keeps the first pass's mark (the final pass renames it); the base's fields are inherited.
+        Assert.Equal(new[] { "sideCount", "@native" }, FieldNames("geometry.Shape"));
+        Assert.Equal(new[] { "side", "sideCount", "@native" }, FieldNames("geometry.Square"));
         Assert.Equal("area", members._g1864("Square.area()", true)._finalName);
-        Assert.Equal("native_Keyword", members._g1865("Square.native")._finalName);
+        Assert.Equal("@native", members._g1865("Square.@native")._finalName);
         string use = "total = shape_count + count_shapes(3);";
         GlobalMembers.ApplyReplacements(ref use, "");
         Assert.Equal("total = geometry.Globals.shape_count + geometry.Globals.count_shapes(3);", use);
@@ -113,9 +113,9 @@ public class AnalyzerTests
         }
         Assert.Equal(new[] { true, false }, ClassMembers.Instance.GetFields("Pair").Select(f => f._isPublic));
         Assert.Equal(new[] { false, true }, ClassMembers.Instance.GetFields("Outer").Select(f => f._isPublic));
-        // A method named as a nested type gets the conflict tag, a Java keyword the keyword tag.
+        // A method named as a nested type gets the conflict tag; a Java keyword is renamed by the final pass only.
         Assert.Equal(new[] { "this", "Inner_Renamed" }, MethodNames("Outer"));
-        Assert.Equal(new[] { "hidden", "native_Keyword" }, FieldNames("Outer"));
+        Assert.Equal(new[] { "hidden", "native" }, FieldNames("Outer"));
     }
 
     [Theory]

@@ -44,7 +44,7 @@ int main()
     /// <summary>
     /// Types the code into the main window's snippet box and clicks Convert, as a user does.
     /// </summary>
-    private static string ConvertInMainWindow(string code)
+    internal static string ConvertInMainWindow(string code)
     {
         MainWindow main = new MainWindow();
         main.Show();

@@ -108,7 +108,7 @@ internal static partial class Options
 
 		/// <summary>
 		/// The name a field gets in Java: convertedName (or the original name when convertedName is
-		/// ""), with the keyword tag when it is a Java keyword or the conflict tag when it conflicts.
+		/// ""), with the conflict tag when it conflicts.
 		/// The same rule serves methods and global functions; constants and operators get the same
 		/// tags.
 		/// </summary>
@@ -134,17 +134,9 @@ internal static partial class Options
 
 		private static string ResolveName(string name, string convertedName, bool hasConflict)
 		{
+			// A C++ name that is a Java keyword comes marked "@word" from the first pass and keeps
+			// the mark: the final pass renames it wherever it stands (TargetKeywords._g1226).
 			string result = convertedName.Length > 0 ? convertedName : name;
-			// "@word" is a C++ name that is a Java keyword, escaped by the first pass.
-			bool escapedKeyword = result.StartsWith('@');
-			if (escapedKeyword)
-			{
-				result = result.Substring(1);
-			}
-			if (escapedKeyword || TargetKeywords.IsReserved(result))
-			{
-				return TargetKeywords.RenameReservedWord(result);
-			}
 			if (hasConflict)
 			{
 				string tag = General.Conflict_Renaming_Tag;
