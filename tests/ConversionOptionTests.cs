@@ -43,4 +43,35 @@ public class ConversionOptionTests
         Assert.Contains("Kw_final += Kw_boolean;", java);
         TestApp.ClearSettings();
     }
+
+    [AvaloniaFact]
+    public void IncludeCommentedDefineMacros_Off_DropsTheOriginalDefines()
+    {
+        const string code = "#define SQ(x) ((x)*(x))\n#define DEBUG\nint h(int a) { return SQ(a); }\n";
+        TestApp.ClearSettings();
+        Assert.Contains("//#define SQ(x) ((x)*(x))\r\n//#define DEBUG", SnippetConverterTests.ConvertInMainWindow(code));
+
+        SetMiscOptions(dialog => dialog.chkIncludeCommentedDefineMacro.IsChecked = false);
+        Assert.False(Options.CppInput.Include_Commented_Define_Macro);
+        string java = SnippetConverterTests.ConvertInMainWindow(code);
+        Assert.DoesNotContain("#define", java);
+        Assert.Contains("return ((a)*(a));", java);
+        TestApp.ClearSettings();
+    }
+
+    [AvaloniaFact]
+    public void TrueFalseMacrosToLiterals_Off_KeepsTheirCValues()
+    {
+        const string code = "#define TRUE 1\n#define FALSE 0\nint ok = TRUE;\nint bad = FALSE;\n";
+        TestApp.ClearSettings();
+        Assert.Contains("int ok = true;", SnippetConverterTests.ConvertInMainWindow(code));
+
+        SetMiscOptions(dialog => dialog.chkTrueFalseMacrosToBoolLiterals.IsChecked = false);
+        Assert.False(Options.CppInput.Convert_True_False_Macros_To_Bool_Literals_Always);
+        string java = SnippetConverterTests.ConvertInMainWindow(code);
+        Assert.Contains("int ok = DefineConstants.TRUE;", java);
+        Assert.Contains("int bad = DefineConstants.FALSE;", java);
+        Assert.Contains("public static final int TRUE = 1;", java);
+        TestApp.ClearSettings();
+    }
 }

@@ -53,6 +53,8 @@ internal static partial class CodeConverter
 			{
 				if (trimmed.Length > 0)
 					line = _g165._g167 + line;
+				// The commented original #define is written only with its option.
+				keep = Options._g691._g713 || !_g1707._g1723(trimmed, 0, "#define", true, true);
 			}
 			else if (trimmed.StartsWith('{'))
 			{

@@ -37,6 +37,9 @@ public static class _g1553
 		definedInFile.Add(symbol);
 	}
 
+	/// <summary>True when "#define symbol value" became a constant of the class.</summary>
+	public static bool IsConstant(string symbol) => constants.ContainsKey(symbol);
+
 	/// <summary>
 	/// Qualifies each whole-word use of a collected constant with the class name, outside string
 	/// and character literals and comments. Preprocessor directive lines are left alone.

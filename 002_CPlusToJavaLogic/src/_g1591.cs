@@ -380,6 +380,6 @@ public sealed class _g1591
 
 	public bool IsUserType(string name) => IsKnownType(name);
 
-	/// <summary>True when the current file's macro table defines the name.</summary>
-	public bool IsUserMacro(string name) => CPlusToCSharpLogic.GlobalMacros.Current?.IsDefined(name) == true;
+	/// <summary>True when the current file's macro table defines the name or its #define made a DefineConstants constant.</summary>
+	public bool IsUserMacro(string name) => CPlusToCSharpLogic.GlobalMacros.Current?.IsDefined(name) == true || DefineConstants.IsConstant(name);
 }
