@@ -65,6 +65,7 @@ namespace geo
     {
         GlobalMembers.ClearGlobalsCode();
         GlobalMembers.Reset();
+        FileConversionState.Reset();
         var symbols = new _g1591();
         var macros = new CPlusToCSharpLogic.GlobalMacros();
         bool directives = false;
@@ -285,7 +286,8 @@ namespace geo
         var file = ConvertAsProgram("class Vec { };\nclass Bag\n{\npublic:\n    std::vector<int> items;\n    static const int N = 5;\n"
             + "    std::map<std::string, Vec*> index;\n    char* label;\n    const std::string& name(const std::vector<int>& xs, Vec* v, Vec&, unsigned int n) const;\n};\n").File;
         Assert.Equal(new[] { "public java.util.ArrayList<Integer> items;", "public static final int N = 5;", "public java.util.TreeMap<String, Vec> index;",
-            "public String label;", "public String name(java.util.ArrayList<Integer> xs, Vec v, Vec, int n);" }, file.Skip(5).Take(5));
+            "public String label;", Convert_Program_Status.GetNoteLine(Convert_Program_Status.Conversion_Result_Codes_Enum.BitwiseNotOrShiftRightOperationsYieldDifferentResults, ""),
+            "public String name(java.util.ArrayList<Integer> xs, Vec v, Vec, int n);" }, file.Skip(5).Take(6));
     }
 
     /// <summary>A field is final only when the field itself is const, not what it points to; a sized array field is allocated, a pointer to pointers is an array.</summary>

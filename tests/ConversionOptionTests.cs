@@ -74,4 +74,24 @@ public class ConversionOptionTests
         Assert.Contains("public static final int TRUE = 1;", java);
         TestApp.ClearSettings();
     }
+
+    [AvaloniaFact]
+    public void UnsignedIntegerTypes_WarnByDefault_MaskReadsWithBitmasking()
+    {
+        const string code = "int f(unsigned short s, unsigned char b, unsigned int u, unsigned long long w)\n{\n    unsigned short t = s;\n    t += 1;\n    long long y = u >> 2;\n    return s + ~b + (int)(w + y) + t;\n}\n";
+        string warning = Convert_Program_Status.GetNoteLine(Convert_Program_Status.Conversion_Result_Codes_Enum.BitwiseNotOrShiftRightOperationsYieldDifferentResults, "");
+        TestApp.ClearSettings();
+        string java = SnippetConverterTests.ConvertInMainWindow(code);
+        Assert.Contains(warning, java);
+        Assert.Contains("return s + ~b + (int)(w + y) + t;", java);
+
+        SetMiscOptions(dialog => dialog.optUnsignedTypeToSignedWithBitmasking.IsChecked = true);
+        Assert.True(Options.JavaOutput.Convert_Unsigned_Integer_To_Smallest_Signed_Type_With_Bitmasking);
+        java = SnippetConverterTests.ConvertInMainWindow(code);
+        Assert.DoesNotContain(warning, java);
+        // A copy, an assignment and unsigned long long are not masked.
+        Assert.Contains("short t = s;\r\n        t += 1;\r\n        long y = (u & 0xFFFFFFFFL) >> 2;", java);
+        Assert.Contains("return (s & 0xFFFF) + ~(b & 0xFF) + (int)(w + y) + (t & 0xFFFF);", java);
+        TestApp.ClearSettings();
+    }
 }

@@ -11,6 +11,7 @@ public class PreprocessorTests
     {
         // Reading the constants hands them over, so no test sees those of another.
         _ = _g1553.ConvertedCode;
+        FileConversionState.Reset();
         bool hasDirectives = false;
         symbols = new _g1591();
         string firstPass = Preprocessor.Process(code, true, false, "", ref hasDirectives, symbols, new CPlusToCSharpLogic.GlobalMacros());
@@ -63,6 +64,7 @@ public class PreprocessorTests
              // * Geometry helpers.
             #define SQUARE(x) ((x) * (x))
             #define ADD(a, b) ((a) + (b))
+            // WARNING: Java has no unsigned integer types, so bitwise complement and right shift operations on values of unsigned C++ types may yield different results.
             typedef unsigned int u32;
             using int = int;
             #if WIDE

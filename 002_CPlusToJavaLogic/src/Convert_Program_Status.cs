@@ -134,13 +134,14 @@ internal static class Convert_Program_Status
 
     /// <summary>
     /// Records a result that applies to the whole conversion rather than to one line; repeats are
-    /// ignored.
+    /// ignored. Its note is written once, before the line being converted.
     /// </summary>
     public static void AddConversionResult(Conversion_Result_Codes_Enum resultCode)
     {
         if (!conversionResults.Contains(resultCode))
         {
             conversionResults.Add(resultCode);
+            MessageLogger._g1330(resultCode);
         }
     }
 

@@ -132,6 +132,36 @@ internal static class IntegralConversions
 	}
 
 	/// <summary>
+	/// With the "smallest signed type with bitmasking" option a read of an unsigned char, short or
+	/// int variable in an expression gives its unsigned value: "s + 1" becomes "(s &amp; 0xFFFF) + 1"
+	/// ("b &amp; 0xFF", "u &amp; 0xFFFFFFFFL"). A value copied as it is ("t = s;", "f(s)", "return
+	/// s;") keeps its bits; a variable assigned, incremented or decremented there is left, and so is
+	/// unsigned long long, which has no larger type. start and end cover the masked read.
+	/// </summary>
+	public static bool MaskUnsignedRead(ref string line, string typeName, ref int start, ref int end)
+	{
+		BasicType type = TypeHelper.TypeFromName(typeName);
+		string mask = type == BasicType.Byte ? "0xFF" : type == BasicType.UnsignedShort ? "0xFFFF" : type == BasicType.UnsignedInt ? "0xFFFFFFFFL" : "";
+		if (mask.Length == 0 || !Options.JavaOutput.Convert_Unsigned_Integer_To_Smallest_Signed_Type_With_Bitmasking)
+			return false;
+		int next = StatementScan.NextNonSpace(line, end);
+		int previous = StatementScan.PreviousNonSpace(line, start - 1);
+		int op = next;
+		while (op > -1 && op < line.Length && "+-*/%&|^<>".IndexOf(line[op]) > -1)
+			op++;
+		string assignment = op > -1 && op < line.Length && line[op] == '=' && !StatementScan.IsAt(line, op, "==") ? line.Substring(next, op - next) : null;
+		if (assignment != null && (assignment.Length == 0 || assignment.Length == 1 && "<>".IndexOf(assignment) == -1 || assignment == "<<" || assignment == ">>")
+			|| next > -1 && (StatementScan.IsAt(line, next, "++") || StatementScan.IsAt(line, next, "--"))
+			|| previous > 0 && (StatementScan.IsAt(line, previous - 1, "++") || StatementScan.IsAt(line, previous - 1, "--"))
+			|| line[start] == '(' || (previous == -1 || "(,{".IndexOf(line[previous]) > -1 || StatementScan.IsPlainAssignment(line, previous) || line.Substring(0, previous + 1).EndsWith(Keywords.Return)) && (next == -1 || ";),}".IndexOf(line[next]) > -1))
+			return false;
+		string masked = "(" + line.Substring(start, end - start) + " & " + mask + ")";
+		line = StatementScan.Replace(line, start, end - start, masked);
+		end = start + masked.Length;
+		return true;
+	}
+
+	/// <summary>
 	/// A string compared with a character literal ("s == 'a'") is compared with the one-character
 	/// string instead ("s == \"a\""), which the string equality rewrite then turns into equals.
 	/// </summary>

@@ -890,7 +890,8 @@ internal sealed partial class VariableTypeInfo
 								IndexerConversions.ConvertAccessor(ref line, end, indexer.Name, "get", "set");
 							}
 						}
-						if (typeInfo.hasIntegralWrapper)
+						bool masked = typeInfo.isIntegral && !typeInfo.IsPointer && !isDeclaration && IntegralConversions.MaskUnsignedRead(ref line, typeInfo.TypeName, ref start, ref end);
+						if (typeInfo.hasIntegralWrapper && !masked)
 						{
 							IntegralConversions.ConvertWrapper(ref line, typeInfo.integralWrapper, variableName, ref start, ref end);
 						}

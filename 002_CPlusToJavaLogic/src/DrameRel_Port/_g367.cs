@@ -205,6 +205,11 @@ using System.Text;
 								_g420(ref code);
 								currentLineMod = System.Text.RegularExpressions.Regex.Replace(code, @"(\b(?:class|struct|union)\s+\w+\s+|\)(?:\s*(?:const|volatile|noexcept|override|&&?))*\s*)@final\b(?=\s*(?:$|[:{;]|override|=\s*(?:0|default|delete)\b))", "$1final") + openComment;
 							}
+							// With the default choice for unsigned integer types, only a warning.
+							if (!Options.JavaOutput.Convert_Unsigned_Integer_To_Smallest_Signed_Type_With_Bitmasking && !Options._g1151._g1159)
+							{
+								Type_Conversion_Helpers.CheckCPlusUnsignedTypesForBitwiseNotOrShiftRight(currentLineMod);
+							}
 
 							if (cPassOneCommentLineStarted)
 							{
