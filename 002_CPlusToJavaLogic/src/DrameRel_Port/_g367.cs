@@ -196,14 +196,15 @@ using System.Text;
 							// Java-only keywords used as names are marked '@' once per line (a line
 							// read again after a macro substitution is already marked), not in a block
 							// comment; the final pass gives them the keyword renaming tag. 'final' as
-							// C++ class or member specifier is no name and stays for the analysis.
+							// C++ class or member specifier and std::byte are no names and stay for the
+							// analysis.
 							if (!multiLineCommentInProgress && currentLineMod.IndexOf('@') == -1)
 							{
 								int blockComment = _g1707._g1746(currentLineMod, "/*", 0);
 								string code = blockComment > -1 ? currentLineMod.Substring(0, blockComment) : currentLineMod;
 								string openComment = currentLineMod.Substring(code.Length);
 								_g420(ref code);
-								currentLineMod = System.Text.RegularExpressions.Regex.Replace(code, @"(\b(?:class|struct|union)\s+\w+\s+|\)(?:\s*(?:const|volatile|noexcept|override|&&?))*\s*)@final\b(?=\s*(?:$|[:{;]|override|=\s*(?:0|default|delete)\b))", "$1final") + openComment;
+								currentLineMod = System.Text.RegularExpressions.Regex.Replace(code, @"(\b(?:class|struct|union)\s+\w+\s+|\)(?:\s*(?:const|volatile|noexcept|override|&&?))*\s*)@final\b(?=\s*(?:$|[:{;]|override|=\s*(?:0|default|delete)\b))", "$1final").Replace("std::@byte", "std::byte") + openComment;
 							}
 							// With the default choice for unsigned integer types, only a warning.
 							if (!Options.JavaOutput.Convert_Unsigned_Integer_To_Smallest_Signed_Type_With_Bitmasking && !Options._g1151._g1159)
