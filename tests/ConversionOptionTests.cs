@@ -78,7 +78,8 @@ public class ConversionOptionTests
     [AvaloniaFact]
     public void UnsignedIntegerTypes_WarnByDefault_MaskReadsWithBitmasking()
     {
-        const string code = "int f(unsigned short s, unsigned char b, unsigned int u, unsigned long long w)\n{\n    unsigned short t = s;\n    t += 1;\n    long long y = u >> 2;\n    return s + ~b + (int)(w + y) + t;\n}\n";
+        const string code = "int f(unsigned short s, unsigned char b, unsigned int u, unsigned long long w)\n{\n    unsigned short t = s;\n    t += 1;\n    long long y = u >> 2;\n    return s + ~b + (int)(w + y) + t;\n}\n"
+            + "struct R { unsigned char code; int next() { return code + 1; } };\n";
         string warning = Convert_Program_Status.GetNoteLine(Convert_Program_Status.Conversion_Result_Codes_Enum.BitwiseNotOrShiftRightOperationsYieldDifferentResults, "");
         TestApp.ClearSettings();
         string java = SnippetConverterTests.ConvertInMainWindow(code);
@@ -92,6 +93,7 @@ public class ConversionOptionTests
         // A copy, an assignment and unsigned long long are not masked.
         Assert.Contains("short t = s;\r\n        t += 1;\r\n        long y = (u & 0xFFFFFFFFL) >> 2;", java);
         Assert.Contains("return (s & 0xFFFF) + ~(b & 0xFF) + (int)(w + y) + (t & 0xFFFF);", java);
+        Assert.Contains("return (code & 0xFF) + 1;", java);
         TestApp.ClearSettings();
     }
 }

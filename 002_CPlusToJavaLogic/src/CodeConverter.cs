@@ -98,6 +98,7 @@ internal static partial class CodeConverter
 				_g367.AssertConversions(ref line);
 				StatementConversion.ConvertLine(ref line, lines, i);
 				ConvertReferences(ref line, "");
+				StatementConversion.MaskUnsignedFieldReads(ref line);
 			}
 			else if (_g507._g519(line))
 			{
