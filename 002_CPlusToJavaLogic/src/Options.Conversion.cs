@@ -135,9 +135,10 @@ internal static partial class Options
 		private static string ResolveName(string name, string convertedName, bool hasConflict)
 		{
 			// A C++ name that is a Java keyword comes marked "@word" from the first pass and keeps
-			// the mark: the final pass renames it wherever it stands (TargetKeywords._g1226).
+			// the mark: the final pass gives it the keyword tag wherever it stands
+			// (TargetKeywords._g1226), which takes the place of the conflict tag.
 			string result = convertedName.Length > 0 ? convertedName : name;
-			if (hasConflict)
+			if (hasConflict && !result.StartsWith('@'))
 			{
 				string tag = General.Conflict_Renaming_Tag;
 				return General.Conflict_Renaming_Is_Suffix ? result + tag : tag + result;
