@@ -23,14 +23,17 @@ public class ConversionOptionTests
     [AvaloniaFact]
     public void KeywordRenamingTag_RenamesJavaKeywordsUsedAsNames()
     {
-        const string code = "int final = 1;\nvoid native(int boolean) { final += boolean; }\nclass A final { void f() const final; };\n";
+        const string code = "int final = 1;\nvoid native(int boolean) { final += boolean; }\nclass A final { void f() const final; };\n"
+            + "struct S { int abstract; };\nint g(S s) { std::byte b; return s.abstract; }\n";
         TestApp.ClearSettings();
         string java = SnippetConverterTests.ConvertInMainWindow(code);
         Assert.Contains("public static int final_Keyword = 1;", java);
         Assert.Contains("public static void native_Keyword(int boolean_Keyword)", java);
         Assert.Contains("final_Keyword += boolean_Keyword;", java);
-        // 'final' as C++ specifier is no name.
+        Assert.Contains("return s.abstract_Keyword;", java);
+        // 'final' as C++ specifier and std::byte are no names.
         Assert.Contains("class A final", java);
+        Assert.Contains("byte b;", java);
 
         SetMiscOptions(dialog =>
         {
