@@ -6,21 +6,10 @@ using Xunit;
 /// </summary>
 public class JoinedHelperRuleTests
 {
-    private static string ConvertSnippet(string code)
-    {
-        TestApp.ClearSettings();
-        ConversionCache.Reset();
-        FileConversionState.Reset();
-        ConversionInput.IsSnippet = true;
-        SnippetConverter converter = new SnippetConverter(code, true, "", false);
-        converter.Convert();
-        return converter.Result;
-    }
-
     [Fact]
     public void TemplateCallsAndReferenceTemporaries_UseTheTemplateArgumentAndIdentifierRules()
     {
-        string java = ConvertSnippet("template <typename T>\nT maxOf(T a, T b)\n{\n    return a > b ? a : b;\n}\nvoid bump(int& v)\n{\n    v++;\n}\n"
+        string java = TestApp.ConvertSnippet("template <typename T>\nT maxOf(T a, T b)\n{\n    return a > b ? a : b;\n}\nvoid bump(int& v)\n{\n    v++;\n}\n"
             + "void g(int arr[])\n{\n    int m = maxOf<int>(1, 2);\n    bump(arr[2]);\n}\n");
         Assert.Contains("int m = maxOf(1, 2);", java);
         Assert.Contains("helpers.RefObject<Integer> tempRef_arr2 = new helpers.RefObject<Integer>(arr[2]);", java);
@@ -29,7 +18,7 @@ public class JoinedHelperRuleTests
     [Fact]
     public void CLibraryCallsAndReads_CallTheHelperClassesTheSnippetAppends()
     {
-        string java = ConvertSnippet("struct Vec { int x; };\nvoid f(char* buf, int n)\n{\n    char* tok = strtok(buf, \" \");\n    if (isxdigit(buf[0]))\n        tok = strtok(nullptr, \" \");\n"
+        string java = TestApp.ConvertSnippet("struct Vec { int x; };\nvoid f(char* buf, int n)\n{\n    char* tok = strtok(buf, \" \");\n    if (isxdigit(buf[0]))\n        tok = strtok(nullptr, \" \");\n"
             + "    int k;\n    std::cin >> k;\n    if (std::cin.fail())\n        return;\n    int* data = (int*)malloc(sizeof(int) * 4);\n    data[0] = k;\n"
             + "    data = (int*)realloc(data, n * sizeof(int));\n    Vec* vs = new Vec[2];\n    vs = (Vec*)realloc(vs, sizeof(Vec) * n);\n}\n");
         Assert.Contains("String tok = helpers.StringFunctions.strTok(buf, \" \");", java);
@@ -47,7 +36,7 @@ public class JoinedHelperRuleTests
     [Fact]
     public void UsingLines_ImportAKnownNamespaceAndDropOthers()
     {
-        string java = ConvertSnippet("using namespace std;\nnamespace geo\n{\n    class Pt\n    {\n    public:\n        int x;\n    };\n}\nusing namespace geo;\nusing geo::Pt;\nusing std::cout;\n"
+        string java = TestApp.ConvertSnippet("using namespace std;\nnamespace geo\n{\n    class Pt\n    {\n    public:\n        int x;\n    };\n}\nusing namespace geo;\nusing geo::Pt;\nusing std::cout;\n"
             + "void use()\n{\n    Pt p;\n}\n");
         Assert.Contains("import geo.*;", java);
         Assert.Contains("import geo.Pt;", java);

@@ -6,21 +6,10 @@ using Xunit;
 /// </summary>
 public class JoinedRuleTests
 {
-    private static string ConvertSnippet(string code)
-    {
-        TestApp.ClearSettings();
-        ConversionCache.Reset();
-        FileConversionState.Reset();
-        ConversionInput.IsSnippet = true;
-        SnippetConverter converter = new SnippetConverter(code, true, "", false);
-        converter.Convert();
-        return converter.Result;
-    }
-
     [Fact]
     public void DeclarationRulesAndWarnings()
     {
-        string java = ConvertSnippet("extern int counter;\ntemplate <typename T>\nclass Wrapper : public T\n{\n};\nstruct Opts\n{\n    int native;\n};\n"
+        string java = TestApp.ConvertSnippet("extern int counter;\ntemplate <typename T>\nclass Wrapper : public T\n{\n};\nstruct Opts\n{\n    int native;\n};\n"
             + "void move(struct Pos { int a; } p, int d)\n{\n}\nvoid Foo::bar(int a)\n{\n    int b = a;\n}\nnamespace ui\n{\nclass Widget;\n}\nclass ui::Widget\n{\n};\n");
 
         Assert.DoesNotContain("extern", java);
@@ -33,7 +22,7 @@ public class JoinedRuleTests
     [Fact]
     public void StatementRules()
     {
-        string java = ConvertSnippet("class Counter\n{\npublic:\n    static int count;\n    int native;\n};\nclass Worker\n{\npublic:\n    void run(int n)\n    {\n"
+        string java = TestApp.ConvertSnippet("class Counter\n{\npublic:\n    static int count;\n    int native;\n};\nclass Worker\n{\npublic:\n    void run(int n)\n    {\n"
             + "        int* p = reinterpret_cast<int*>(n);\n        Counter c;\n        int k = c.count;\n        c.native = 2;\n        auto f = [] -> int { return 1; };\n"
             + "        switch (n)\n        {\n        case 1:\n            return;\n            break;\n        }\n        std::lock_guard<std::mutex> guard(mtx);\n        k++;\n    }\n    std::mutex mtx;\n};\n");
 

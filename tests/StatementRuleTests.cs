@@ -6,21 +6,10 @@ using Xunit;
 /// </summary>
 public class StatementRuleTests
 {
-    private static string Convert(string code)
-    {
-        TestApp.ClearSettings();
-        ConversionCache.Reset();
-        FileConversionState.Reset();
-        ConversionInput.IsSnippet = true;
-        SnippetConverter converter = new SnippetConverter(code, true, "", false);
-        converter.Convert();
-        return converter.Result;
-    }
-
     [Fact]
     public void StandardContainerCallsBecomeJavaCollectionCalls()
     {
-        string java = Convert("class Bag { void fill() { std::vector<int> v; std::map<std::string, int> m; v.push_back(3); int first = v[0]; m[\"k\"] = 4; items.push_back(first); bool e = v.empty(); }"
+        string java = TestApp.ConvertSnippet("class Bag { void fill() { std::vector<int> v; std::map<std::string, int> m; v.push_back(3); int first = v[0]; m[\"k\"] = 4; items.push_back(first); bool e = v.empty(); }"
             + " void take(std::vector<int>& p) { p.push_back(1); } std::vector<int> items; };");
 
         foreach (string expected in new[] { "v.add(3);", "int first = v.get(0);", "m.put(\"k\", 4);", "items.add(first);", "boolean e = v.isEmpty();", "p.add(1);" })
@@ -30,7 +19,7 @@ public class StatementRuleTests
     [Fact]
     public void OperatorDeclarationsTakeTheNamesTheirUsesCall()
     {
-        string java = Convert("class Money { public: Money operator+(const Money& o) const; bool operator==(const Money& o) const; Money& operator++(); Money operator++(int); operator int() const; int& operator[](int i); int operator*() const; int cents; };\n"
+        string java = TestApp.ConvertSnippet("class Money { public: Money operator+(const Money& o) const; bool operator==(const Money& o) const; Money& operator++(); Money operator++(int); operator int() const; int& operator[](int i); int operator*() const; int cents; };\n"
             + "void f() { Money a; Money b; Money c = a + b; bool q = a == b; ++a; b = a++; for (int i = 0; i < 3; a++) { } int n = (int)a + a[1]; int k = *a; }");
 
         foreach (string expected in new[] { "public Money add(Money o);", "public boolean equalsTo(Money o);", "public Money increment();", "public int toInt();",
@@ -41,7 +30,7 @@ public class StatementRuleTests
     [Fact]
     public void OverloadDefinitionsTakeTheirOwnDeclarationsPlace()
     {
-        string java = Convert("class P { public: void f(int a); private: void f(double b); };\nvoid P::f(double b) { }\nvoid P::f(int a) { }");
+        string java = TestApp.ConvertSnippet("class P { public: void f(int a); private: void f(double b); };\nvoid P::f(double b) { }\nvoid P::f(int a) { }");
 
         Assert.Contains("public void f(int a)", java);
         Assert.Contains("private void f(double b)", java);
@@ -50,7 +39,7 @@ public class StatementRuleTests
     [Fact]
     public void TemporaryObjectsAreCreatedWithNew()
     {
-        string java = Convert("class Money { public: Money(int c) { cents = c; } Money twice() const { return Money(cents * 2); } int cents; };\n"
+        string java = TestApp.ConvertSnippet("class Money { public: Money(int c) { cents = c; } Money twice() const { return Money(cents * 2); } int cents; };\n"
             + "void f() { std::vector<int> w = std::vector<int>(); std::vector<Money> ms; ms.push_back(Money(4)); }");
 
         Assert.Contains("return new Money(cents * 2);", java);
@@ -61,7 +50,7 @@ public class StatementRuleTests
     [Fact]
     public void CaughtReferenceIsAPlainJavaVariable()
     {
-        string java = Convert("void f() { try { g(); } catch (const std::exception& e) { log(e.what()); } }");
+        string java = TestApp.ConvertSnippet("void f() { try { g(); } catch (const std::exception& e) { log(e.what()); } }");
 
         Assert.Contains("catch (final RuntimeException e)", java);
         Assert.Contains("log(e.getMessage());", java);

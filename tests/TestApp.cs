@@ -35,4 +35,19 @@ public static class TestApp
         }
         UserSettings.Reload();
     }
+
+    /// <summary>
+    /// Converts a snippet from the default options and a clean state, as the main window's Convert
+    /// button does.
+    /// </summary>
+    internal static string ConvertSnippet(string code)
+    {
+        ClearSettings();
+        ConversionCache.Reset();
+        FileConversionState.Reset();
+        ConversionInput.IsSnippet = true;
+        SnippetConverter converter = new SnippetConverter(code, true, "", false);
+        converter.Convert();
+        return converter.Result;
+    }
 }
