@@ -1,7 +1,4 @@
-using System;
 using Avalonia.Headless.XUnit;
-using Avalonia.Interactivity;
-using Avalonia.Threading;
 using Dorbevo;
 using Xunit;
 
@@ -11,15 +8,6 @@ using Xunit;
 /// </summary>
 public class ConversionOptionTests
 {
-    private static void SetMiscOptions(Action<winMiscOptions> set)
-    {
-        winMiscOptions dialog = new winMiscOptions();
-        dialog.Show();
-        set(dialog);
-        dialog.cmdOK.RaiseEvent(new RoutedEventArgs(Avalonia.Controls.Button.ClickEvent));
-        Dispatcher.UIThread.RunJobs();
-    }
-
     [AvaloniaFact]
     public void KeywordRenamingTag_RenamesJavaKeywordsUsedAsNames()
     {
@@ -35,7 +23,7 @@ public class ConversionOptionTests
         Assert.Contains("class A final", java);
         Assert.Contains("byte b;", java);
 
-        SetMiscOptions(dialog =>
+        GenerationOptionTests.SetMiscOptions(dialog =>
         {
             dialog.txtKeywordRenamingTag.Text = "Kw_";
             dialog.optKeywordRenamingPrefix.IsChecked = true;
@@ -54,7 +42,7 @@ public class ConversionOptionTests
         TestApp.ClearSettings();
         Assert.Contains("//#define SQ(x) ((x)*(x))\r\n//#define DEBUG", SnippetConverterTests.ConvertInMainWindow(code));
 
-        SetMiscOptions(dialog => dialog.chkIncludeCommentedDefineMacro.IsChecked = false);
+        GenerationOptionTests.SetMiscOptions(dialog => dialog.chkIncludeCommentedDefineMacro.IsChecked = false);
         Assert.False(Options.CppInput.Include_Commented_Define_Macro);
         string java = SnippetConverterTests.ConvertInMainWindow(code);
         Assert.DoesNotContain("#define", java);
@@ -69,7 +57,7 @@ public class ConversionOptionTests
         TestApp.ClearSettings();
         Assert.Contains("int ok = true;", SnippetConverterTests.ConvertInMainWindow(code));
 
-        SetMiscOptions(dialog => dialog.chkTrueFalseMacrosToBoolLiterals.IsChecked = false);
+        GenerationOptionTests.SetMiscOptions(dialog => dialog.chkTrueFalseMacrosToBoolLiterals.IsChecked = false);
         Assert.False(Options.CppInput.Convert_True_False_Macros_To_Bool_Literals_Always);
         string java = SnippetConverterTests.ConvertInMainWindow(code);
         Assert.Contains("int ok = DefineConstants.TRUE;", java);
@@ -89,7 +77,7 @@ public class ConversionOptionTests
         Assert.Contains(warning, java);
         Assert.Contains("return s + ~b + (int)(w + y) + t;", java);
 
-        SetMiscOptions(dialog => dialog.optUnsignedTypeToSignedWithBitmasking.IsChecked = true);
+        GenerationOptionTests.SetMiscOptions(dialog => dialog.optUnsignedTypeToSignedWithBitmasking.IsChecked = true);
         Assert.True(Options.JavaOutput.Convert_Unsigned_Integer_To_Smallest_Signed_Type_With_Bitmasking);
         java = SnippetConverterTests.ConvertInMainWindow(code);
         Assert.DoesNotContain(warning, java);

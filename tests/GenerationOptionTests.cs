@@ -18,7 +18,7 @@ public class GenerationOptionTests
     }
 
     /// <summary>Sets options in the Miscellaneous Options dialog and clicks OK, as a user does.</summary>
-    private static void SetMiscOptions(Action<winMiscOptions> set)
+    internal static void SetMiscOptions(Action<winMiscOptions> set)
     {
         winMiscOptions dialog = new winMiscOptions();
         dialog.Show();
