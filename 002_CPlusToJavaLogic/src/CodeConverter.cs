@@ -115,7 +115,6 @@ internal static partial class CodeConverter
 				_g367.AssertConversions(ref line);
 				StatementConversion.ConvertLine(ref line, lines, i);
 				ConvertReferences(ref line, "");
-				StatementConversion.MaskUnsignedFieldReads(ref line);
 				keep = line.Length > 0;
 			}
 			else if (_g507._g519(line))

@@ -517,28 +517,6 @@ internal static class StatementConversion
 	}
 
 	/// <summary>
-	/// The unsigned fields of the current class read in a statement are masked as variables are
-	/// (IntegralConversions.MaskUnsignedRead), unless a variable of the body hides them. Global
-	/// variables are registered without their types, so they are left.
-	/// </summary>
-	internal static void MaskUnsignedFieldReads(ref string line)
-	{
-		foreach (CPlusToJavaLogic.FieldDeclaration field in CPlusToJavaLogic.ClassMembers.Instance.GetFields(ConversionContext.Instance.QualifiedClassName))
-		{
-			int from = variables.ContainsKey(field._finalName) ? line.Length : 0;
-			for (int start; from < line.Length && (start = StringHelper.IndexOfWholeWord(line, field._finalName, from, true)) > -1;)
-			{
-				int end = start + field._finalName.Length;
-				if (!line.Substring(0, start).TrimEnd().EndsWith('.'))
-				{
-					IntegralConversions.MaskUnsignedRead(ref line, field._typeName, ref start, ref end);
-				}
-				from = end;
-			}
-		}
-	}
-
-	/// <summary>
 	/// A binary operator after a variable whose class overloads it becomes a call of the
 	/// operator's method on the variable ("a + b" gives "a.add(b)"), and so does a unary '*'
 	/// before it ("*it" gives "it.dereference()").
