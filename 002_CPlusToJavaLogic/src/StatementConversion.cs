@@ -34,7 +34,8 @@ internal static class StatementConversion
 		}
 		EnterFunction(lines, lineIndex);
 		// Java refuses a statement after a jump as unreachable: "return 10; break;" in a case loses its break.
-		if (code == Keywords.Break + ";" && lineIndex > 1 && CPlusCodeAnalysis.IsJumpStatement(lines[lineIndex - 1].Trim()) && !CPlusCodeAnalysis.IsControlStatement(lines[lineIndex - 2]))
+		CPlusCodeAnalysis.ClassifyKeywordLine(code, false, out _, out _, out _, out _, out bool isBreak, out _, out _, out _);
+		if (isBreak && lineIndex > 1 && CPlusCodeAnalysis.IsJumpStatement(lines[lineIndex - 1].Trim()) && !CPlusCodeAnalysis.IsControlStatement(lines[lineIndex - 2]))
 		{
 			line = "";
 			return;

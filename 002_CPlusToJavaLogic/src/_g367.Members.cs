@@ -10,7 +10,7 @@ public static partial class _g367
 	private static readonly List<string> _g403 = Keywords.JavaKeywords.Where(keyword => !Keywords.CppKeywords.Contains(keyword)).ToList();
 
 	/// <summary>The names seen directly before '[' (array variables and indexed objects).</summary>
-	internal static readonly HashSet<string> _g404 = new HashSet<string>();
+	internal static HashSet<string> _g404 => knownNames;
 
 	/// <summary>Set by the second cleanup pass when the code says "using namespace std;".</summary>
 	internal static bool UsingStdNamespace;
