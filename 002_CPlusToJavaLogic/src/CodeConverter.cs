@@ -299,7 +299,7 @@ internal static partial class CodeConverter
 		var parents = new List<_g339>();
 		ClassDeclarationConverter.ConvertBaseTypes(ref line, lineType != _g506.ClassHeader, parents, out _);
 		line = line.TrimEnd() + templateText;
-		_g507.WarnIfInheritingFromTypeParameter(templateParameters?.ConvertAll(name => new TemplateParameter(name)), parents.ConvertAll(parent => parent.Name));
+		_g507.WarnIfInheritingFromTypeParameter(_g2654._g2633.GetGenericParameters(typeName, templateParameters?.Count ?? 0), parents.ConvertAll(parent => parent.Name));
 		if (parents.Count > 1)
 			_g1308._g1330(_g346.MultipleInheritance);
 		if (parents.Count > 0)
