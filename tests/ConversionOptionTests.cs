@@ -74,7 +74,7 @@ public class ConversionOptionTests
         string warning = Convert_Program_Status.GetNoteLine(Convert_Program_Status.Conversion_Result_Codes_Enum.BitwiseNotOrShiftRightOperationsYieldDifferentResults, "");
         TestApp.ClearSettings();
         string java = SnippetConverterTests.ConvertInMainWindow(code);
-        Assert.Contains(warning, java);
+        Assert.StartsWith(warning, java);
         Assert.Contains("return s + ~b + (int)(w + y) + t;", java);
 
         GenerationOptionTests.SetMiscOptions(dialog => dialog.optUnsignedTypeToSignedWithBitmasking.IsChecked = true);

@@ -235,7 +235,7 @@ internal static partial class CodeConverter
 			}
 			_g1308._g1323(target);
 			if (keep)
-				target.Append((target.Length > 0 ? "\r\n" : "") + line + (comment.Length > 0 ? " " + _g165._g167 + comment : ""));
+				target.Append((target.Length > 0 ? "\r\n" : "") + (line.Length > 0 || comment.Length == 0 ? line : _g1707._g1718(lines[i])) + (comment.Length > 0 ? (line.Length > 0 ? " " : "") + _g165._g167 + comment : ""));
 		}
 		// Code outside every namespace goes into the package named in the Package and File Options,
 		// when the file keeps any (a file of globals only gives no package line and so no file).
