@@ -11,19 +11,13 @@ using Xunit;
 
 public class GenerationOptionTests
 {
-    private static void Click(Button button)
-    {
-        button.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
-        Dispatcher.UIThread.RunJobs();
-    }
-
     /// <summary>Sets options in the Miscellaneous Options dialog and clicks OK, as a user does.</summary>
     internal static void SetMiscOptions(Action<winMiscOptions> set)
     {
         winMiscOptions dialog = new winMiscOptions();
         dialog.Show();
         set(dialog);
-        Click(dialog.cmdOK);
+        OptionDialogTests.Click(dialog.cmdOK);
     }
 
     [AvaloniaTheory]
@@ -83,7 +77,7 @@ public class GenerationOptionTests
         winPackageAndFileOptions dialog = new winPackageAndFileOptions();
         dialog.Show();
         dialog.chkShowOriginalFileNameForTypesAndMethodDefinitions.IsChecked = true;
-        Click(dialog.cmdOK);
+        OptionDialogTests.Click(dialog.cmdOK);
         string source = FolderConversionTests.NewFolder(), target = source + "-java";
         File.WriteAllText(Path.Combine(source, "Shapes.h"), "enum Color { Red, Green };\nclass Circle\n{\npublic:\n\tdouble Area();\n};\n");
         File.WriteAllText(Path.Combine(source, "Shapes.cpp"), "#include \"Shapes.h\"\ndouble Circle::Area()\n{\n\treturn 1.0;\n}\nint twice(int x)\n{\n\treturn x * 2;\n}\n");

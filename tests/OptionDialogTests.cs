@@ -8,7 +8,7 @@ using Xunit;
 
 public class OptionDialogTests
 {
-    private static void Click(Button button)
+    internal static void Click(Button button)
     {
         button.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
         Dispatcher.UIThread.RunJobs();
