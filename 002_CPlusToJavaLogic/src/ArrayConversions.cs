@@ -42,18 +42,17 @@ internal static class ArrayConversions
 	}
 
 	/// <summary>
-	/// A declaration or assignment "p = &amp;x" (address of a variable) becomes "p = x". Returns true
-	/// when the variable is assigned another variable's value ("p = q", "s = other.name"), which
-	/// makes the variable a copy target.
+	/// A declaration or assignment "p = &amp;x" (address of a variable) becomes "p = x". Assigning
+	/// a pointer copies nothing ("p = q", "p = q->next"); only "*p = v" does.
 	/// </summary>
-	public static bool TryConvertDeclaration(ref string line, string variableName, bool isStringOrArray, ref int start, ref int end)
+	public static void ConvertAddressOf(ref string line, int end)
 	{
 		int equals = StatementScan.NextNonSpace(line, end);
 		if (equals == -1 || !StatementScan.IsPlainAssignment(line, equals))
-			return false;
+			return;
 		int valueStart = StatementScan.NextNonSpace(line, equals + 1);
 		if (valueStart == -1)
-			return false;
+			return;
 		int valueEnd = StatementScan.ExpressionEnd(line, valueStart);
 		string value = line.Substring(valueStart, valueEnd - valueStart).Trim();
 
@@ -66,11 +65,8 @@ internal static class ArrayConversions
 			if (IsLValue(target))
 			{
 				line = StatementScan.Replace(line, valueStart, valueEnd - valueStart, target);
-				return isStringOrArray;
 			}
-			return false;
 		}
-		return IsLValue(value) && value != variableName;
 	}
 
 	/// <summary>

@@ -51,6 +51,27 @@ internal static class IndexerConversions
                 return;
             }
         }
+        // "[i] += v" and "[i]++" set the element to a value computed from it: ".set(i, x.get(i) + v)".
+        string element = TypeResolver.GetQualifierBefore(line, end, QualifierOptions.None) + "." + getter + "(" + index + ")";
+        if (afterClose > -1 && (StatementScan.IsAt(line, afterClose, "++") || StatementScan.IsAt(line, afterClose, "--")))
+        {
+            line = StatementScan.Replace(line, replaceStart, afterClose + 2 - replaceStart, "." + setter + "(" + index + ", " + element + " " + line[afterClose] + " 1)");
+            return;
+        }
+        foreach (string compound in new[] { "<<=", ">>=", "+=", "-=", "*=", "/=", "%=", "&=", "|=", "^=" })
+        {
+            if (afterClose == -1 || !StatementScan.IsAt(line, afterClose, compound))
+                continue;
+            int valueStart = StatementScan.NextNonSpace(line, afterClose + compound.Length);
+            if (valueStart == -1)
+                return;
+            int valueEnd = StatementScan.ExpressionEnd(line, valueStart);
+            string value = line.Substring(valueStart, valueEnd - valueStart).Trim();
+            if (CodeParsing.NeedsParentheses(value))
+                value = "(" + value + ")";
+            line = StatementScan.Replace(line, replaceStart, valueEnd - replaceStart, "." + setter + "(" + index + ", " + element + " " + compound.TrimEnd('=') + " " + value + ")");
+            return;
+        }
         line = StatementScan.Replace(line, replaceStart, close + 1 - replaceStart, "." + getter + "(" + index + ")");
     }
 }

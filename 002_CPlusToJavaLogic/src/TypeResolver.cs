@@ -115,6 +115,7 @@ internal static class TypeResolver
             if (c == ')' || c == ']' || c == '>')
             {
                 char open = c == ')' ? '(' : c == ']' ? '[' : '<';
+                int close = i;
                 int depth = 0;
                 while (i >= 0)
                 {
@@ -131,6 +132,12 @@ internal static class TypeResolver
                         }
                     }
                     i--;
+                }
+                if (i < 0)
+                {
+                    // No opening bracket: the qualifier ends at the closing one ("it->second").
+                    i = close;
+                    break;
                 }
                 i--;
                 continue;

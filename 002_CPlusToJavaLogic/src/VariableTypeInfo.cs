@@ -985,17 +985,10 @@ internal sealed partial class VariableTypeInfo
 			ArrayConversions.ConvertInitializer(ref line, variableName, ref start, ref end);
 		}
 
-		if (pointerConverted)
+		isCopyTarget = pointerConverted;
+		if (!pointerConverted && (typeInfo.IsPointer || typeInfo.isString || typeInfo.isArray))
 		{
-			isCopyTarget = true;
-		}
-		else if (typeInfo.IsPointer || typeInfo.isString || typeInfo.isArray)
-		{
-			isCopyTarget = ArrayConversions.TryConvertDeclaration(ref line, variableName, typeInfo.isString || typeInfo.isArray, ref start, ref end);
-		}
-		else
-		{
-			isCopyTarget = false;
+			ArrayConversions.ConvertAddressOf(ref line, end);
 		}
 
 		if (typeInfo.isArray)
