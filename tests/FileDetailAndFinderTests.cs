@@ -1,6 +1,9 @@
 using System.IO;
 using System.Text;
+using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Input;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
@@ -63,6 +66,42 @@ public class FileDetailAndFinderTests
 
         window.Close();
         Assert.False(File.Exists(tempFile));
+    }
+
+    private static void MouseClick(Window window, Control control)
+    {
+        Point centre = control.TranslatePoint(new Point(control.Bounds.Width / 2, control.Bounds.Height / 2), window).Value;
+        window.MouseDown(centre, MouseButton.Left);
+        window.MouseUp(centre, MouseButton.Left);
+        Dispatcher.UIThread.RunJobs();
+    }
+
+    [AvaloniaFact]
+    public void MainWindow_FindNextAndReplaceClicked_GoFromMatchToMatch()
+    {
+        TestApp.ClearSettings();
+        (string source, string target) = WriteConvertedPair();
+        File.WriteAllText(source, "class Circle : public Shape { public: Circle(double r); };");
+        MainWindow window = new MainWindow();
+        window.Show();
+        window.OpenConvertedFile(source, target);
+        window.UpdateLayout();
+        MouseClick(window, window.txtOriginalCode);
+        window.txtOriginalCode.CaretIndex = 0;
+        MouseClick(window, window.txtFind);
+        window.KeyTextInput("Circle");
+        window.txtReplace.Text = "Round";
+
+        MouseClick(window, window.cmdFindNext);
+        Assert.Equal((6, 12), (window.txtOriginalCode.SelectionStart, window.txtOriginalCode.SelectionEnd));
+        MouseClick(window, window.cmdFindNext);
+        Assert.Equal((38, 44), (window.txtOriginalCode.SelectionStart, window.txtOriginalCode.SelectionEnd));
+        MouseClick(window, window.cmdFindNext);
+        Assert.Equal((6, 12), (window.txtOriginalCode.SelectionStart, window.txtOriginalCode.SelectionEnd));
+        MouseClick(window, window.cmdReplace);
+        Assert.Equal("class Round : public Shape { public: Circle(double r); };", window.txtOriginalCode.Text);
+        Assert.Equal((37, 43), (window.txtOriginalCode.SelectionStart, window.txtOriginalCode.SelectionEnd));
+        window.Close();
     }
 
     [Fact]

@@ -1,7 +1,10 @@
+using System;
+using System.IO;
 using System.Linq;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
+using Avalonia.LogicalTree;
 using Avalonia.Threading;
 using Dorbevo;
 using Xunit;
@@ -165,5 +168,27 @@ public class OptionDialogTests
 
         Assert.Collection(main.OwnedWindows, w => Assert.IsType<winMiscOptions>(w), w => Assert.IsType<winPackageAndFileOptions>(w));
         CloseAll(main);
+    }
+
+    [AvaloniaFact]
+    public void MainWindow_ProductPage_WithoutAnOpener_SaysSoAndTheProgramGoesOn()
+    {
+        string path = Environment.GetEnvironmentVariable("PATH");
+        MainUI.MainWindow = new MainWindow();
+        MainUI.MainWindow.Show();
+        Environment.SetEnvironmentVariable("PATH", Directory.CreateTempSubdirectory("dorbevo-path-").FullName);
+        try
+        {
+            MainUI.MainWindow.GetLogicalDescendants().OfType<MenuItem>().Single(m => (string)m.Header == "Product Page").RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+            Dispatcher.UIThread.RunJobs();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("PATH", path);
+        }
+
+        Assert.Equal("A default browser was not found.", ShownMessage(MainUI.MainWindow));
+        Assert.True(MainUI.MainWindow.IsVisible);
+        CloseAll(MainUI.MainWindow);
     }
 }

@@ -125,9 +125,9 @@ namespace Dorbevo
             await new winHelp("Folder Converter", FolderConverter.FolderTabHelpText).ShowDialog(this);
         }
 
-        private void mnuProductPage_Click(object sender, RoutedEventArgs e)
+        private async void mnuProductPage_Click(object sender, RoutedEventArgs e)
         {
-            ShellLauncher.OpenProductPage();
+            await ShellLauncher.OpenUrl(WebLinks.ProductPage);
         }
 
         public bool FolderConversionEnabled
