@@ -55,4 +55,27 @@ public class StatementRuleTests
         Assert.Contains("catch (final RuntimeException e)", java);
         Assert.Contains("log(e.getMessage());", java);
     }
+
+    [Fact]
+    public void ExplicitIteratorTypesAreTheirContainersIterators()
+    {
+        string java = TestApp.ConvertSnippet("struct Point { int x; };\nint sum(const std::vector<Point>& pts, std::map<int, std::string*>& names) { int total = 0;"
+            + " for (std::vector<Point>::const_iterator it = pts.begin(); it != pts.end(); ++it) total += it->x;"
+            + " for (std::map<int, std::string*>::iterator it = names.begin(); it != names.end(); ++it) { } return total; }");
+
+        Assert.Contains("for (ArrayListIterator<Point> it = pts.begin();", java);
+        Assert.Contains("for (TreeMapIterator<Integer, String> it = names.begin();", java);
+    }
+
+    [Fact]
+    public void RangeForVariableIsDeclaredWithItsType()
+    {
+        string java = TestApp.ConvertSnippet("int count(const std::vector<std::string>& names) { int n = 0;"
+            + " for (const std::string& s : names) n += s.size(); for (const auto& t : names) n += t.size(); return n; }");
+
+        Assert.Contains("for (final String s : names)", java);
+        Assert.Contains("for (final String t : names)", java);
+        Assert.Contains("n += s.length();", java);
+        Assert.Contains("n += t.length();", java);
+    }
 }

@@ -366,6 +366,13 @@ internal static class StatementConversion
 		{
 			type = ConversionHelperMethods._g1742(type, Keywords.Auto, inferred, true, true);
 		}
+		// An iterator type, its container written in Java by the preprocessing ("java.util.ArrayList<Point>::const_iterator"),
+		// is the container's iterator as an auto iterator's is ("ArrayListIterator<Point>", GetTargetTypeName).
+		int containerEnd = type.IndexOf('<');
+		if (type.StartsWith("java.util.") && containerEnd > -1 && (type.EndsWith("::iterator") || type.EndsWith("::const_iterator")))
+		{
+			type = CPlusCodeAnalysis.GetTargetTypeName(CollectionTypes.ToCPlusName(type.Substring(0, containerEnd)) + type.Substring(containerEnd));
+		}
 		string indent = ConversionHelperMethods._g1718(line);
 		bool constructed = ConversionHelperMethods._g1762(line, StringHelper.IndexOfWholeWord(line, name, 0, true) + name.Length) == '(';
 		string statement = type.Replace("const ", "").TrimEnd('&', ' ') + " " + name + (value.Length > 0 && !constructed ? " = " + value : "") + ";";
@@ -423,7 +430,7 @@ internal static class StatementConversion
 
 	/// <summary>
 	/// A for header over a container's iterators becomes a for-each loop (TryConvertIteratorLoop);
-	/// otherwise the variable its first clause declares gets its Java type as a local does.
+	/// otherwise the variable its first clause (or a range-based for's variable) declares gets its Java type as a local does.
 	/// </summary>
 	private static void ConvertForHeader(ref string line, List<string> lines, int lineIndex)
 	{
@@ -438,6 +445,17 @@ internal static class StatementConversion
 			string declaration = parts[0] + ";";
 			ConvertDeclaration(ref declaration, lines, lineIndex);
 			line = line.Remove(open + 1, parts[0].Length).Insert(open + 1, declaration.Trim().TrimEnd(';'));
+		}
+		else if (parts.Count == 1 && Regex.Match(parts[0], "(?<!:):(?!:)") is Match colon && colon.Success)
+		{
+			// A range-based for's variable is declared as a local taking an element of its range ("names[0]",
+			// which types an auto); its const stays to become final.
+			string declaration = parts[0].Substring(0, colon.Index).TrimEnd() + " = " + parts[0].Substring(colon.Index + 1).Trim() + "[0];";
+			ConvertDeclaration(ref declaration, lines, lineIndex);
+			if (declaredName.Length > 0)
+			{
+				line = line.Remove(open + 1, colon.Index).Insert(open + 1, (parts[0].TrimStart().StartsWith("const ") ? "const " : "") + declaration.Substring(0, declaration.IndexOf(" = ")).Trim() + " ");
+			}
 		}
 	}
 

@@ -2106,6 +2106,19 @@ internal static partial class CPlusCodeAnalysis
     }
     public static string GetTargetTypeName(string typeName)
     {
+        // "vector<int>::iterator" becomes the target collection name followed by "Iterator<int>".
+        // It is checked first: the collection lookup below reads only the name before '<'. A
+        // collection with no mapping falls through.
+        if (TextUtils.EndsWithOrdinal(typeName, ">::iterator") || TextUtils.EndsWithOrdinal(typeName, ">::const_iterator"))
+        {
+            int angleOpen = typeName.IndexOf('<');
+            string typeArguments = Brackets.GetContents(typeName, angleOpen);
+            string iteratedCollection = CollectionTypes.ToTargetName(typeName.Substring(0, angleOpen).TrimEnd());
+            if (iteratedCollection.Length > 0)
+            {
+                return iteratedCollection + "Iterator<" + typeArguments + ">";
+            }
+        }
         bool isWildcard = TextUtils.EndsWithOrdinal(typeName, "<?>");
         string collectionName;
         if (isWildcard)
@@ -2140,18 +2153,6 @@ internal static partial class CPlusCodeAnalysis
             if (typeName == "std::complex" || typeName == "complex")
             {
                 return "System.Numerics.Complex";
-            }
-        }
-        // "vector<int>::iterator" becomes the target collection name followed by "Iterator<int>".
-        // A collection with no mapping falls through unchanged.
-        if (TextUtils.EndsWithOrdinal(typeName, ">::iterator") || TextUtils.EndsWithOrdinal(typeName, ">::const_iterator"))
-        {
-            int angleOpen = typeName.IndexOf('<');
-            string typeArguments = Brackets.GetContents(typeName, angleOpen);
-            string iteratedCollection = CollectionTypes.ToTargetName(typeName.Substring(0, angleOpen).TrimEnd());
-            if (iteratedCollection.Length > 0)
-            {
-                return iteratedCollection + "Iterator<" + typeArguments + ">";
             }
         }
         return typeName;
