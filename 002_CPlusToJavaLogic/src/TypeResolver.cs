@@ -114,32 +114,13 @@ internal static class TypeResolver
             char c = text[i];
             if (c == ')' || c == ']' || c == '>')
             {
-                char open = c == ')' ? '(' : c == ']' ? '[' : '<';
-                int close = i;
-                int depth = 0;
-                while (i >= 0)
+                // The arrow of "it->second", and a bracket with no opening one, end the qualifier.
+                int open = c == '>' && i > 0 && text[i - 1] == '-' ? -1 : Brackets.FindOpening(text, i);
+                if (open < 0)
                 {
-                    if (text[i] == c)
-                    {
-                        depth++;
-                    }
-                    else if (text[i] == open)
-                    {
-                        depth--;
-                        if (depth == 0)
-                        {
-                            break;
-                        }
-                    }
-                    i--;
-                }
-                if (i < 0)
-                {
-                    // No opening bracket: the qualifier ends at the closing one ("it->second").
-                    i = close;
                     break;
                 }
-                i--;
+                i = open - 1;
                 continue;
             }
             if (char.IsLetterOrDigit(c) || c == '_' || c == '.' || c == ':')

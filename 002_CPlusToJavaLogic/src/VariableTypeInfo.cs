@@ -969,8 +969,6 @@ internal sealed partial class VariableTypeInfo
 
 	private static void ConvertAssignments(ref string line, VariableTypeInfo typeInfo, string variableName, bool pointerConverted, ref int start, ref int end)
 	{
-		bool isCopyTarget;
-
 		ExpressionHelper.NormalizeVariable(ref line, variableName);
 
 		if (typeInfo.isArray)
@@ -985,7 +983,6 @@ internal sealed partial class VariableTypeInfo
 			ArrayConversions.ConvertInitializer(ref line, variableName, ref start, ref end);
 		}
 
-		isCopyTarget = pointerConverted;
 		if (!pointerConverted && (typeInfo.IsPointer || typeInfo.isString || typeInfo.isArray))
 		{
 			ArrayConversions.ConvertAddressOf(ref line, end);
@@ -999,8 +996,8 @@ internal sealed partial class VariableTypeInfo
 		if (!typeInfo.isString && !typeInfo.isArray && !typeInfo.IsReference && !typeInfo.IsCharPointer)
 		{
 			// Value-type copy handling applies to non-pointer variables, to this and super, and to
-			// pointers just found to be copy targets.
-			if (isCopyTarget || !typeInfo.IsPointer || variableName == "this" || variableName == "super")
+			// a dereferenced pointer assigned as a whole ("*p = v;").
+			if (pointerConverted || !typeInfo.IsPointer || variableName == "this" || variableName == "super")
 			{
 				if (Options.Instance.CopyValueTypes)
 				{
@@ -1008,7 +1005,7 @@ internal sealed partial class VariableTypeInfo
 					// an assignment to the variable.
 					if (string.IsNullOrWhiteSpace(line.Substring(0, start)) && StringHelper.StartsWithAt(StringOps.TrimWhitespace(line), 0, variableName + "=", false, true))
 					{
-						MemberConversions.ConvertValueTypeAssignment(ref line, variableName, typeInfo.Kind, typeInfo.IsPointer, typeInfo.TypeName, typeInfo.TypeArguments, isCopyTarget);
+						MemberConversions.ConvertValueTypeAssignment(ref line, variableName, typeInfo.Kind, typeInfo.IsPointer, typeInfo.TypeName, typeInfo.TypeArguments, pointerConverted);
 					}
 					else if (line.Substring(0, start).Trim() == Keywords.Return && StringHelper.NextNonWhitespaceChar(line, end) == ';')
 					{
