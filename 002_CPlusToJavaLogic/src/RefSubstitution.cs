@@ -57,7 +57,7 @@ internal static class RefSubstitution
 		return result.ToString();
 	}
 
-	private static int FindAssignment(string text)
+	internal static int FindAssignment(string text)
 	{
 		int depth = 0;
 		for (int i = 0; i < text.Length; i++)

@@ -480,16 +480,24 @@ internal static class StatementConversion
 	/// <summary>
 	/// Converts each use of a known variable, from the first to the last. The search goes on after
 	/// the text a conversion rewrote, so an operand it took in ("t" in "s &lt; t") is not
-	/// converted again.
+	/// converted again. The value of an assignment is converted first, since its target's
+	/// conversion may take it in whole ("v[i] = w[i]" gives "v.set(i, w.get(i))"); the search
+	/// then stops before it.
 	/// </summary>
-	private static void ConvertVariableUses(ref string line)
+	private static void ConvertVariableUses(ref string line, int from = 0)
 	{
+		int assignment = RefSubstitution.FindAssignment(line.Substring(from));
+		int valueLength = 0;
+		if (assignment > -1)
+		{
+			ConvertVariableUses(ref line, from + assignment + 1);
+			valueLength = line.Length - (from + assignment + 1);
+		}
 		List<string> names = new List<string>(variables.Keys);
-		int from = 0;
 		while (true)
 		{
 			string name = null;
-			int start = line.Length;
+			int start = line.Length - valueLength;
 			foreach (string candidate in names)
 			{
 				for (int found = StringHelper.IndexOfWholeWord(line, candidate, from, true); found > -1 && found < start; found = StringHelper.IndexOfWholeWord(line, candidate, found + 1, true))

@@ -436,7 +436,7 @@ internal static partial class CPlusCodeAnalysis
         }
         // The do, else and try forms are checked without the round-bracket split, because they
         // take no condition.
-        if (StringSearch.StartsWithAt(trimmed, 0, Keywords.Do, false, true) || StringSearch.StartsWithAt(trimmed, 0, Keywords.Else, false, true) || StringSearch.StartsWithAt(trimmed, 0, Keywords.Try, false, true))
+        if (StringHelper.StartsWithToken(trimmed, 0, Keywords.Do) || StringHelper.StartsWithToken(trimmed, 0, Keywords.Else) || StringHelper.StartsWithToken(trimmed, 0, Keywords.Try))
         {
             return true;
         }
@@ -444,7 +444,7 @@ internal static partial class CPlusCodeAnalysis
     }
     public static bool IsJumpStatement(string line)
     {
-        if (StringSearch.StartsWithAt(line, 0, Keywords.Break, true, true) || StringSearch.StartsWithAt(line, 0, Keywords.Throw, true, true) || StringSearch.StartsWithAt(line, 0, Keywords.Continue, true, true) || StringSearch.StartsWithAt(line, 0, Keywords.Return, true, true) || StringSearch.StartsWithAt(line, 0, Keywords.Goto, true, true))
+        if (StringHelper.StartsWithToken(line, 0, Keywords.Break) || StringHelper.StartsWithToken(line, 0, Keywords.Throw) || StringHelper.StartsWithToken(line, 0, Keywords.Continue) || StringHelper.StartsWithToken(line, 0, Keywords.Return) || StringHelper.StartsWithToken(line, 0, Keywords.Goto))
         {
             return true;
         }
