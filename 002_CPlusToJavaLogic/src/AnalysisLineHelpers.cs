@@ -81,7 +81,7 @@ internal sealed class _g124
     public bool _g128(string line, out bool complete)
     {
         depth += _g187.Depth(line, '{', '}');
-        if (_g187.Depth(line, '{', '{') > 0 || _g187.Depth(line, '}', '}') > 0)
+        if (!braceSeen && (_g187.Depth(line, '{', '{') > 0 || _g187.Depth(line, '}', '}') > 0))
             braceSeen = true;
         if (braceSeen)
         {

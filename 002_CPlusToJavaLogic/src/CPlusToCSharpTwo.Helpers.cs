@@ -147,9 +147,7 @@ public static partial class _g367
 			char c = line[i];
 			if (c == '"' || c == '\'')
 			{
-				int end = StatementScan.SkipLiteral(line, i);
-				result.Append(line, i, end - i + 1);
-				i = end;
+				i = Brackets.AppendLiteral(result, line, i);
 				continue;
 			}
 			bool shift = (c == '<' || c == '>') && i + 1 < line.Length && line[i + 1] == c;
@@ -452,9 +450,7 @@ internal static class ConversionUtility
 				leading = false;
 			if (c == '"' || c == '\'')
 			{
-				int end = StatementScan.SkipLiteral(line, i);
-				result.Append(line, i, end - i + 1);
-				i = end;
+				i = Brackets.AppendLiteral(result, line, i);
 				continue;
 			}
 			if (c == '\t')

@@ -227,8 +227,8 @@ internal static partial class CodeConverter
 
 			// The package line comes with the first line of a namespace that the file keeps, so nested
 			// namespaces give one package, and a namespace of globals only gives none (Globals has its own).
-			string packageName = Options._g1151._g1169 ? context.PackageName.ToLowerInvariant() : context.PackageName;
-			if (keep && target == output && trimmed.Length > 0 && packageName != package && packageName.Length > 0)
+			string packageName = keep && target == output && trimmed.Length > 0 ? (Options._g1151._g1169 ? context.PackageName.ToLowerInvariant() : context.PackageName) : "";
+			if (packageName != package && packageName.Length > 0)
 			{
 				package = packageName;
 				output.Append((output.Length > 0 ? "\r\n" : "") + "package " + package + ";");
@@ -314,9 +314,11 @@ internal static partial class CodeConverter
 	private static void ConvertField(ref string line, List<string> lines, int i, Stack<string> access)
 	{
 		string name = _g1010._g1016(line.TrimEnd(';'));
-		for (int d = i + 1; d < lines.Count && _g2632._g2633._g1515 > 0 && _g1707._g1749(line, _g869._g328, 0, true) > -1; d++)
+		string qualifiedName = _g2632._g2633._g1523() + "::" + name;
+		bool isStaticMember = _g2632._g2633._g1515 > 0 && _g1707._g1749(line, _g869._g328, 0, true) > -1;
+		for (int d = i + 1; d < lines.Count && isStaticMember; d++)
 		{
-			int definition = lines[d].IndexOf(_g2632._g2633._g1523() + "::" + name);
+			int definition = lines[d].IndexOf(qualifiedName);
 			if (definition > -1 && lines[d].TrimEnd().EndsWith(';'))
 			{
 				int equals = lines[d].IndexOf('=', definition);
@@ -449,7 +451,7 @@ internal static partial class CodeConverter
 			ConvertDeclaredType(ref parameter, parameterName.Length > 0 ? StringHelper.IndexOfWholeWord(parameter, parameterName, 0, true) : parameter.Length, "", "", held ? declared.HolderTypeName : null);
 			parameters[p] = parameter;
 		}
-		line = line.Substring(0, open + 1) + string.Join(",", parameters) + line.Substring(open + 1 + Brackets.RawContents(line, open).Length);
+		line = WithParameters(line, open, parameters);
 		// An overloaded operator is the method its uses call ("a + b" is "a.add(b)", "r[i]" is "r.get(i)").
 		OperatorOverload overload = name.StartsWith("operator") ? OperatorMethods.FromMemberName(name, _g507.GetParameterCount(line)) : null;
 		if (overload != null || _g507.IsIndexerOperator(line))
@@ -506,13 +508,18 @@ internal static partial class CodeConverter
 		for (int count = defaults.FindIndex(d => d.Length > 0); count > -1 && count < defaults.Count; count++)
 		{
 			string call = callee + "(" + string.Join(", ", names.Take(count).Concat(defaults.Skip(count))) + ");";
-			text += (text.Length > 0 ? "\r\n" : "") + header.Substring(0, open + 1) + string.Join(",", parameters.Take(count)) + header.Substring(open + 1 + Brackets.RawContents(header, open).Length)
+			text += (text.Length > 0 ? "\r\n" : "") + WithParameters(header, open, parameters.Take(count))
 				+ "\r\n" + indent + "{\r\n" + indent + _g2254._g2269 + (returnType.Length > 0 && returnType != "void" && callee != "this" ? "return " : "") + call + "\r\n" + indent + "}";
 		}
 		if (text.Length > 0)
 			_g1308._g1333(ref text, _g346.OverloadedMethodsCreated);
 		return text.Length > 0 ? text + "\r\n" : "";
 	}
+
+	/// <summary>
+	/// The header with the parameter list opening at open replaced by parameters.
+	/// </summary>
+	private static string WithParameters(string header, int open, IEnumerable<string> parameters) => _g1675._g1680(header, open + 1, Brackets.RawContents(header, open).Length, string.Join(",", parameters));
 
 	/// <summary>
 	/// Finds "Class::name(" heading a body further down, with the declaration's parameter types (an
@@ -527,15 +534,11 @@ internal static partial class CodeConverter
 			{
 				_g187._g209(lines, d);
 				var moved = new List<string>();
-				int depth = 0;
-				for (int m = d; m < lines.Count; m++)
+				int close = _g817._g823(lines, d);
+				for (int m = d; m < lines.Count && (close == -1 || m <= close); m++)
 				{
 					moved.Add(lines[m]);
 					lines[m] = "ignore";
-					string t = moved[moved.Count - 1].Trim();
-					depth += t.StartsWith('{') ? 1 : t.StartsWith('}') ? -1 : 0;
-					if (depth == 0 && m > d && t.StartsWith('}'))
-						break;
 				}
 				string indent = _g1707._g1718(lines[i]);
 				moved[0] = indent + moved[0].Trim().Replace(className + "::" + name, name);
@@ -544,8 +547,11 @@ internal static partial class CodeConverter
 				int open = _g507.IndexOfParameterList(moved[0]);
 				List<string> parameters = StringSearch.SplitOutsideBrackets(Brackets.RawContents(moved[0], open), ',', false);
 				for (int p = 0; p < parameters.Count && p < declared.Count; p++)
-					parameters[p] += _g187.IndexOfTopLevel(declared[p], '=', 0) > -1 ? " " + declared[p].Substring(_g187.IndexOfTopLevel(declared[p], '=', 0)) : "";
-				moved[0] = moved[0].Substring(0, open + 1) + string.Join(",", parameters) + moved[0].Substring(open + 1 + Brackets.RawContents(moved[0], open).Length);
+				{
+					int equals = _g187.IndexOfTopLevel(declared[p], '=', 0);
+					parameters[p] += equals > -1 ? " " + declared[p].Substring(equals) : "";
+				}
+				moved[0] = WithParameters(moved[0], open, parameters);
 				lines[i] = "ignore";
 				for (int m = 0; m < moved.Count; m++)
 					lines.Insert(i + 1 + m, m == 0 ? moved[m] : indent + moved[m].TrimStart());

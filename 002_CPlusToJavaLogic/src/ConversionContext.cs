@@ -13,10 +13,6 @@ internal sealed class ConversionContext
 
     public static ConversionContext Current => Instance;
 
-    private readonly Dictionary<(string Name, int TypeArgumentCount), DeclaredType> declaredTypes = new Dictionary<(string Name, int TypeArgumentCount), DeclaredType>();
-    private readonly Dictionary<string, ClassType> classTypes = new Dictionary<string, ClassType>();
-    private readonly HashSet<string> enumConstants = new HashSet<string>();
-
     private static readonly HashSet<string> fundamentalTypes = new HashSet<string>
     {
         "bool", "char", "wchar_t", "char8_t", "char16_t", "char32_t", "short", "int", "long", "float", "double",
@@ -53,27 +49,13 @@ internal sealed class ConversionContext
 
     public string GetCurrentTypeName() => CurrentTypeName;
 
-    public void AddType(string name, int typeArgumentCount, DeclaredType declaredType, ClassType kind)
-    {
-        declaredTypes[(name, typeArgumentCount)] = declaredType;
-        classTypes[name] = kind;
-    }
-
-    public void AddEnumConstant(string name)
-    {
-        enumConstants.Add(name);
-    }
-
     /// <summary>
-    /// A type added here, or else one the analysis passes registered in ClassMembers, with the
+    /// A type the analysis passes registered in ClassMembers, with the
     /// operators its members overload and, for a function pointer type, its signature.
     /// </summary>
     public bool TryGetType(string name, int typeArgumentCount, out DeclaredType declaredType)
     {
-        if (declaredTypes.TryGetValue((name, typeArgumentCount), out declaredType))
-        {
-            return true;
-        }
+        declaredType = null;
         UserTypeInfo type = _g2654._g2633.GetUserType(name, typeArgumentCount);
         if (type == null || type.TypeParameterCount != typeArgumentCount)
         {
@@ -106,15 +88,11 @@ internal sealed class ConversionContext
     }
 
     /// <summary>
-    /// The kind of a type added here or found by the analysis passes; C++ built-in types are
+    /// The kind of a type found by the analysis passes; C++ built-in types are
     /// fundamental.
     /// </summary>
     public ClassType GetClassType(string name)
     {
-        if (classTypes.TryGetValue(name, out ClassType kind))
-        {
-            return kind;
-        }
         if (_g2654._g2633.GetUserType(name, -1) is UserTypeInfo type)
         {
             return type.Kind;
@@ -123,8 +101,8 @@ internal sealed class ConversionContext
     }
 
     /// <summary>
-    /// True for an enum constant, named plainly or qualified by its enum ("Color.Red"), added
-    /// here or found by the analysis passes.
+    /// True for an enum constant, named plainly or qualified by its enum ("Color.Red"), found by
+    /// the analysis passes.
     /// </summary>
     public bool IsEnumConstant(string name)
     {
@@ -137,7 +115,7 @@ internal sealed class ConversionContext
                 return true;
             }
         }
-        return enumConstants.Contains(qualified);
+        return false;
     }
 
     /// <summary>
@@ -145,9 +123,6 @@ internal sealed class ConversionContext
     /// </summary>
     public void Reset()
     {
-        declaredTypes.Clear();
-        classTypes.Clear();
-        enumConstants.Clear();
         LinesProcessed = 0;
     }
 

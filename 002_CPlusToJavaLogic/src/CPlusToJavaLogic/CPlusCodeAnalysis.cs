@@ -1884,11 +1884,12 @@ internal static partial class CPlusCodeAnalysis
                     if (TypeResolver.GetCategory(typeName) != TypeCategory.None || SymbolTable.Instance.IsKnownType(typeName))
                     {
                         int equalsIndex = condition.IndexOf('=');
-                        if (equalsIndex > -1 && Identifiers.GetQualifiedWordBefore(condition.Substring(0, equalsIndex), -1).Length > 0)
+                        string variable = equalsIndex > -1 ? Identifiers.GetQualifiedWordBefore(condition.Substring(0, equalsIndex), -1) : "";
+                        if (variable.Length > 0)
                         {
                             string value = condition.Substring(equalsIndex + 1).TrimStart();
                             string declaration = condition.Substring(0, equalsIndex).TrimEnd() + " = " + value + ";";
-                            line = TextUtils.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, Identifiers.GetQualifiedWordBefore(condition.Substring(0, equalsIndex), -1));
+                            line = TextUtils.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, variable);
                             lines[index] = line;
                             if (blockType == BlockType.ElseIfBlock)
                             {
