@@ -32,6 +32,7 @@ public class StatementConversionTests
         }
         List<string> lines = code.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None).ToList();
         List<string> converted = new List<string>();
+        StatementConversion.EnterFunction(lines, lines.FindIndex(l => l.StartsWith("void run(")) + 1);
         for (int i = lines.FindIndex(l => l.StartsWith("void run(")) + 2; i < lines.FindLastIndex(l => l == "}"); i++)
         {
             string line = lines[i];

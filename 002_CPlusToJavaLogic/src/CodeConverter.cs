@@ -64,6 +64,8 @@ internal static partial class CodeConverter
 			}
 			else if (trimmed.StartsWith('{'))
 			{
+				if (pendingBrace == 'm')
+					StatementConversion.EnterFunction(lines, i);
 				braces.Push(pendingBrace);
 				keep = pendingBrace != 'n';
 				pendingBrace = 'b';

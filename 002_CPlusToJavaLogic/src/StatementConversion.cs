@@ -13,12 +13,9 @@ using System.Text.RegularExpressions;
 internal static class StatementConversion
 {
 	private static readonly Dictionary<string, VariableTypeInfo> variables = new Dictionary<string, VariableTypeInfo>();
-	private static int headerIndex = -1;
 	private static List<string> headerLines;
-	private static string declaredName = "";
 	private static ConversionArguments arguments = new ConversionArguments();
 	private static readonly Dictionary<string, List<string>> functionDeclarations = new Dictionary<string, List<string>>();
-	private static List<string> declarationLines;
 	private static readonly Dictionary<string, string> stringFunctions = new Dictionary<string, string>
 	{
 		{ "isxdigit", "isXDigit" }, { "iswxdigit", "isXDigit" }, { "strchr", "strChr" }, { "wcschr", "strChr" }, { "strrchr", "strRChr" },
@@ -32,7 +29,7 @@ internal static class StatementConversion
 		{
 			return;
 		}
-		EnterFunction(lines, lineIndex);
+		EnterList(lines);
 		// Java refuses a statement after a jump as unreachable: "return 10; break;" in a case loses its break.
 		CPlusCodeAnalysis.ClassifyKeywordLine(code, false, out _, out _, out _, out _, out bool isBreak, out _, out _, out _);
 		if (isBreak && lineIndex > 1 && CPlusCodeAnalysis.IsJumpStatement(lines[lineIndex - 1].Trim()) && !CPlusCodeAnalysis.IsControlStatement(lines[lineIndex - 2]))
@@ -62,7 +59,7 @@ internal static class StatementConversion
 		{
 			ConvertForHeader(ref line, lines, lineIndex);
 		}
-		ConvertDeclaration(ref line, lines, lineIndex);
+		string declaredName = ConvertDeclaration(ref line, lines, lineIndex);
 		// A lock guard (its type is converted by now: "std.lock_guard<Object>") holds its mutex to the end of
 		// its block: the rest of the block becomes a synchronized block.
 		if (CPlusCodeAnalysis.IsLockGuard(line.Trim().Replace(".", "::")))
@@ -114,7 +111,7 @@ internal static class StatementConversion
 		CPlusHelperMethods.ProcessUndefinedEnumeratedReplacementFunctionNames(ref line, false);
 		SizedArrays.ConvertInitializationListIfNeeded(ref line);
 
-		ConvertVariableUses(ref line);
+		ConvertVariableUses(ref line, declaredName);
 		ConvertLambdas(ref line, lines, lineIndex);
 		line = RefSubstitution.ConvertSubstitutableRefs(line, false, arguments);
 		ConvertReferenceArguments(ref line, lines);
@@ -203,23 +200,6 @@ internal static class StatementConversion
 	/// </summary>
 	private static void ConvertReferenceArguments(ref string line, List<string> lines)
 	{
-		if (lines != declarationLines)
-		{
-			declarationLines = lines;
-			functionDeclarations.Clear();
-			foreach (string candidate in lines)
-			{
-				if (candidate.IndexOf('(') > 0 && CPlusCodeAnalysis.IsMethodHeader(candidate, "", false, out _))
-				{
-					string name = CPlusCodeAnalysis.GetMethodName(candidate);
-					if (!functionDeclarations.TryGetValue(name, out List<string> overloads))
-					{
-						functionDeclarations[name] = overloads = new List<string>();
-					}
-					overloads.Add(candidate);
-				}
-			}
-		}
 		for (int open = line.IndexOf('('); open > 0; open = line.IndexOf('(', open + 1))
 		{
 			// Java infers the type arguments of a call of a function the file declares ("maxOf<int>(1, 2)").
@@ -234,9 +214,13 @@ internal static class StatementConversion
 				open = head.Length - named.Length + call.Length;
 			}
 			string callee = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(line.Substring(0, open).TrimEnd(), -1);
+			if (!functionDeclarations.TryGetValue(callee, out List<string> declarations))
+			{
+				continue;
+			}
 			string callArguments = Brackets.GetContents(line, open);
 			int count = callArguments.Trim().Length == 0 ? 0 : StringSearch.SplitOutsideBrackets(callArguments, ',', false).Count;
-			string declaration = functionDeclarations.TryGetValue(callee, out List<string> declarations) ? declarations.Find(candidate => { CPlusCodeAnalysis.GetParameterCounts(candidate, out int total, out int required); return required <= count && count <= total; }) : null;
+			string declaration = declarations.Find(candidate => { CPlusCodeAnalysis.GetParameterCounts(candidate, out int total, out int required); return required <= count && count <= total; });
 			if (declaration == null)
 			{
 				continue;
@@ -266,53 +250,57 @@ internal static class StatementConversion
 	}
 
 	/// <summary>
-	/// When the line belongs to another file (line list) or function than the last one, forgets
-	/// the old variables and registers the parameters of the function whose body holds the line.
+	/// When the lines are another file's (line list) than the last ones, forgets the old variables
+	/// and reads the functions the file declares, for ConvertReferenceArguments.
 	/// </summary>
-	private static void EnterFunction(List<string> lines, int lineIndex)
+	private static void EnterList(List<string> lines)
 	{
 		if (lines != headerLines)
 		{
 			headerLines = lines;
-			headerIndex = -1;
 			variables.Clear();
 			arguments = new ConversionArguments();
-		}
-		int depth = 0;
-		for (int i = lineIndex - 1; i > 0; i--)
-		{
-			depth += lines[i].Split('}').Length - lines[i].Split('{').Length;
-			if (depth < 0)
+			functionDeclarations.Clear();
+			foreach (string candidate in lines)
 			{
-				string header = lines[i].Trim() == "{" ? lines[i - 1] : lines[i];
-				if (!CPlusCodeAnalysis.IsControlStatement(header) && CPlusCodeAnalysis.IsMethodHeader(header, "", true, out _) && CPlusToJavaLogic.LambdaUtilities.hasLambda(header, 0, null, 0, out _) == -1)
+				if (candidate.IndexOf('(') > 0 && CPlusCodeAnalysis.IsMethodHeader(candidate, "", false, out _))
 				{
-					if (i != headerIndex)
+					string name = CPlusCodeAnalysis.GetMethodName(candidate);
+					if (!functionDeclarations.TryGetValue(name, out List<string> overloads))
 					{
-						headerIndex = i;
-						variables.Clear();
-						arguments = new ConversionArguments();
-						foreach (CPlusToJavaLogic.FieldDeclaration field in CPlusToJavaLogic.ClassMembers.Instance.GetFields(ConversionContext.Instance.QualifiedClassName))
-						{
-							AddVariable(field._qualifiersAndSpecifiers._name, field._typeName, field._declarationStart);
-						}
-						string parameters = Brackets.GetContents(header, CPlusCodeAnalysis.IndexOfParameterList(header));
-						foreach (string parameter in StringSearch.SplitOutsideBrackets(parameters, ',', false))
-						{
-							CodeParsing.Parse(parameter + ";", true, true, out string name, out string type, out _, out _, out _);
-							if (name.Length > 0)
-							{
-								AddVariable(name, type, i);
-							}
-							if (IsHeldByReference(TemplateParameter.FromDeclaration(parameter, null)))
-							{
-								arguments.SubstitutedRefNames.Add(name);
-							}
-						}
+						functionDeclarations[name] = overloads = new List<string>();
 					}
-					return;
+					overloads.Add(candidate);
 				}
-				depth = 0;
+			}
+		}
+	}
+
+	/// <summary>
+	/// The method body opening on line i (CodeConverter calls it at the body's '{', its header on
+	/// that line or the one before): its variables are the class's fields and its parameters.
+	/// </summary>
+	internal static void EnterFunction(List<string> lines, int i)
+	{
+		EnterList(lines);
+		string header = lines[i].Trim() == "{" ? lines[i - 1] : lines[i];
+		variables.Clear();
+		arguments = new ConversionArguments();
+		foreach (CPlusToJavaLogic.FieldDeclaration field in CPlusToJavaLogic.ClassMembers.Instance.GetFields(ConversionContext.Instance.QualifiedClassName))
+		{
+			AddVariable(field._qualifiersAndSpecifiers._name, field._typeName, field._declarationStart);
+		}
+		string parameters = Brackets.GetContents(header, CPlusCodeAnalysis.IndexOfParameterList(header));
+		foreach (string parameter in StringSearch.SplitOutsideBrackets(parameters, ',', false))
+		{
+			CodeParsing.Parse(parameter + ";", true, true, out string name, out string type, out _, out _, out _);
+			if (name.Length > 0)
+			{
+				AddVariable(name, type, i);
+			}
+			if (IsHeldByReference(TemplateParameter.FromDeclaration(parameter, null)))
+			{
+				arguments.SubstitutedRefNames.Add(name);
 			}
 		}
 	}
@@ -353,13 +341,12 @@ internal static class StatementConversion
 	/// strings, and a constructor argument list becomes a new expression; a container or class
 	/// object declared without one is default-constructed.
 	/// </summary>
-	private static void ConvertDeclaration(ref string line, List<string> lines, int lineIndex)
+	private static string ConvertDeclaration(ref string line, List<string> lines, int lineIndex)
 	{
 		CodeParsing.Parse(line, true, true, out string name, out string type, out string value, out _, out _);
-		declaredName = name;
 		if (name.Length == 0)
 		{
-			return;
+			return name;
 		}
 		string inferred = value.Length > 0 && ConversionHelperMethods._g1749(type, Keywords.Auto, 0, true) > -1 ? InferType(value) : "";
 		if (inferred.Length > 0)
@@ -426,6 +413,7 @@ internal static class StatementConversion
 			statement = statement.Remove(angle + 1, _g187.MatchingClose(statement, angle, '<', '>') - angle - 1);
 		}
 		line = indent + (info.IsCharPointer || CPlusCodeAnalysis.IsCharArrayString(cppType) && arraySuffix.Length > 0 ? "String" : javaType + info.ArraySuffix) + " " + statement;
+		return name;
 	}
 
 	/// <summary>
@@ -451,8 +439,7 @@ internal static class StatementConversion
 			// A range-based for's variable is declared as a local taking an element of its range ("names[0]",
 			// which types an auto); its const stays to become final.
 			string declaration = parts[0].Substring(0, colon.Index).TrimEnd() + " = " + parts[0].Substring(colon.Index + 1).Trim() + "[0];";
-			ConvertDeclaration(ref declaration, lines, lineIndex);
-			if (declaredName.Length > 0)
+			if (ConvertDeclaration(ref declaration, lines, lineIndex).Length > 0)
 			{
 				line = line.Remove(open + 1, colon.Index).Insert(open + 1, (parts[0].TrimStart().StartsWith("const ") ? "const " : "") + declaration.Substring(0, declaration.IndexOf(" = ")).Trim() + " ");
 			}
@@ -484,13 +471,13 @@ internal static class StatementConversion
 	/// conversion may take it in whole ("v[i] = w[i]" gives "v.set(i, w.get(i))"); the search
 	/// then stops before it.
 	/// </summary>
-	private static void ConvertVariableUses(ref string line, int from = 0)
+	private static void ConvertVariableUses(ref string line, string declaredName, int from = 0)
 	{
 		int assignment = RefSubstitution.FindAssignment(line.Substring(from));
 		int valueLength = 0;
 		if (assignment > -1)
 		{
-			ConvertVariableUses(ref line, from + assignment + 1);
+			ConvertVariableUses(ref line, declaredName, from + assignment + 1);
 			valueLength = line.Length - (from + assignment + 1);
 		}
 		List<string> names = new List<string>(variables.Keys);
