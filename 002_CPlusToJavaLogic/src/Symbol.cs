@@ -164,7 +164,7 @@ internal sealed partial class Symbol
   /// </summary>
   public bool ConvertBinaryOperator(ref string Source, string Operand, string MethodName, string FirstName, int OperatorIndex, int RightIndex)
   {
-    MethodNames.GetMethodName(InternalName, MethodName);
+    string methodNamePart = MethodNames.GetMethodName(InternalName, MethodName);
     string afterRight = Source.Substring(RightIndex).TrimStart();
     if (StringSearch.StartsWithText(afterRight, Operand))
     {
@@ -225,7 +225,7 @@ internal sealed partial class Symbol
         // computed.
         int operandEnd = StringSearch.IndexOfStartingAt(Source, operandValue, continueIndex) + operandValue.Length - 1;
 
-        string replace = FirstName + "." + InternalName + "(" + operandValue.Trim() + ")";
+        string replace = FirstName + "." + methodNamePart + "(" + operandValue.Trim() + ")";
         Source = StringSearch.ReplaceRange(Source, OperatorIndex, 1 + operandEnd - OperatorIndex, replace);
 
         return true;
