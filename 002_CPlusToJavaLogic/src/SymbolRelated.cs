@@ -117,9 +117,9 @@ using System.Diagnostics;
                   if (!typeIndexes.ContainsKey(Parameters[i].ArgumentInfo.TypeIndex))
                   {
                     string typeArgText = "";
-                    if (type.Length > 0)
+                    if (templateArgStuff.Length > 0)
                     {
-                      typeArgText = name + "<" + type + ">";
+                      typeArgText = name + templateArgStuff;
                     }
                     else
                     {
