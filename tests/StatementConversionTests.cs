@@ -127,6 +127,8 @@ public class StatementConversionTests
     [InlineData("int n", "char name[10] = \"abc\";", "String name = \"abc\";")]
     [InlineData("int n", "const wchar_t* w = L\"hi\";", "String w = \"hi\";")]
     [InlineData("int n", "char c = 'a';", "char c = 'a';")]
+    [InlineData("char* p", "p = new char[3] {72, 105, 0};", "p = \"\" + (char)(72) + \"\" + (char)(105) + \"\";")]
+    [InlineData("char* p", "p = new char[3] {'a', 'b',};", "p = \"ab\";")]
     [InlineData("int n", "std::string names[2];", "String[] names = Arrays.initializeWithDefaultStringInstances(2);")]
     [InlineData("int n", "int* q = (int*)calloc(n, sizeof(int));", "int[] q = new int[n];")]
     [InlineData("int n", "Vec* v = (Vec*)malloc(sizeof(Vec));", "Vec v = new Vec();")]

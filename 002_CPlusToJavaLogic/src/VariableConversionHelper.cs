@@ -529,11 +529,16 @@ internal static class VariableConversionHelper
 							for (int i = 0; i < charsList.Count; i++)
 							{
 								// A '\0' or 0 element ends the string; later elements are dropped.
-								// Each other element is stripped of its first and last character
-								// (its quotes); example {'h','i','\0'} gives "hi".
+								// A character literal is stripped of its quotes, example {'h','i','\0'}
+								// gives "hi"; any other element is a character code, cast and
+								// concatenated: {72, 105, 0} gives "" + (char)(72) + "" + (char)(105) + "".
+								// The empty element after a trailing comma is skipped.
 								if (charsList[i].Trim() == "'\\0'" || charsList[i].Trim() == "0")
 									break;
-								newArrayValue += charsList[i].Trim().Substring(1, charsList[i].Trim().Length - 2);
+								if (charsList[i].Trim().StartsWith('\''))
+									newArrayValue += charsList[i].Trim().Substring(1, charsList[i].Trim().Length - 2);
+								else if (charsList[i].Trim().Length > 0)
+									newArrayValue += "\" + (char)(" + charsList[i].Trim() + ") + \"";
 							}
 							newArrayValue += "\"";
 							line = _g1675._g1680(line, equalsIndex, 1 + closeBraceIndex - equalsIndex, "= " + newArrayValue);
