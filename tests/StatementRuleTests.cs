@@ -28,6 +28,15 @@ public class StatementRuleTests
     }
 
     [Fact]
+    public void IndexersReturningEachOthersTypeAreCalledInAChain()
+    {
+        string java = TestApp.ConvertSnippet("class B;\nclass A\n{\npublic:\n    B& operator [](int i)\n    {\n        return *b;\n    }\n    B* b;\n};\n"
+            + "class B\n{\npublic:\n    A& operator [](int i)\n    {\n        return *a;\n    }\n    A* a;\n};\nvoid f(A& x)\n{\n    A& y = x[0][1];\n}\n");
+
+        Assert.Contains("A y = x.get(0).get(1);", java);
+    }
+
+    [Fact]
     public void OverloadDefinitionsTakeTheirOwnDeclarationsPlace()
     {
         string java = TestApp.ConvertSnippet("class P { public: void f(int a); private: void f(double b); };\nvoid P::f(double b) { }\nvoid P::f(int a) { }");

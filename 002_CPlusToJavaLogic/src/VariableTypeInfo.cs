@@ -65,6 +65,12 @@ internal sealed partial class VariableTypeInfo
 	/// </summary>
 	private static bool creatingIndexerElementType;
 
+	/// <summary>
+	/// The types whose indexer element type is being built, so that two types whose indexers
+	/// return each other's type don't build each other endlessly.
+	/// </summary>
+	private static readonly HashSet<string> indexerElementTypesInProgress = new HashSet<string>();
+
 	public bool HasTypeConversion { get; }
 
 	public bool IsPointer { get; }
@@ -691,7 +697,7 @@ internal sealed partial class VariableTypeInfo
 				collectionElementType = new VariableTypeInfo(elementTypeName, false, false, elementKind, false, elementTypeArguments, elementArraySuffix);
 			}
 		}
-		else if (HasIndexer && !creatingIndexerElementType && indexers != null)
+		else if (HasIndexer && !creatingIndexerElementType && indexers != null && !indexerElementTypesInProgress.Contains(TypeName))
 		{
 			string elementTypeName;
 			string elementTypeArguments;
@@ -704,6 +710,7 @@ internal sealed partial class VariableTypeInfo
 			// last dotted segment. For example, TypeName "a.Node" with element "Node" sets it, so
 			// the nested constructor skips building its own indexer element type.
 			creatingIndexerElementType = TypeName == simpleName || StringOps.EndsWithOrdinal(TypeName, "." + simpleName);
+			indexerElementTypesInProgress.Add(TypeName);
 
 			try
 			{
@@ -714,6 +721,7 @@ internal sealed partial class VariableTypeInfo
 			finally
 			{
 				creatingIndexerElementType = false;
+				indexerElementTypesInProgress.Remove(TypeName);
 			}
 		}
 	}
@@ -1509,13 +1517,10 @@ internal sealed partial class VariableTypeInfo
 						int argumentPos = StringOps.IndexOfOrdinal(line, argument, operatorPos + 1);
 
 						// A compound enum operand is parenthesised before getValue is applied.
-						// start and end move by one to follow the inserted '('.
 						if (ExpressionHelper.IsCompoundExpression(argument))
 						{
-							line = line.Insert(start, "(");
-							start++;
-							end++;
-							// The extra + 1 accounts for the '(' just inserted before start.
+							line = line.Insert(argumentPos, "(");
+							// The extra + 1 accounts for the '(' just inserted before the operand.
 							line = line.Insert(argumentPos + 1 + argument.Length, ").getValue()");
 							return;
 						}
