@@ -100,6 +100,7 @@ public class PreprocessorTests
     [InlineData("#define X 'c'", "", "public static final char X = 'c';")]
     [InlineData("#define X (1 << 4)\nint y = X;", "#define X (1 << 4)\nint y = (1 << 4);", "")]
     [InlineData("#define TRUE 1", "", "")]
+    [InlineData("#ifdef W\n#define X (1 << 4)\n#else\nint y = X;\n#endif", "#if W\n#define X (1 << 4)\n#else\n// TODO TASK: The following #define macro was defined in a preprocessor conditional and cannot be replaced in-line: X\nint y = X;\n#endif", "")]
     public void DefinesOfLiteralsBecomeConstants(string code, string expected, string constant)
     {
         TestApp.ClearSettings();
@@ -113,6 +114,8 @@ public class PreprocessorTests
     [InlineData(true, "#define CAT(a, b) a ## b\nint CAT(my, var);", "#define CAT(a, b) a ## b\nint myvar;")]
     [InlineData(true, "#define LOG(f, ...) printf(f, __VA_ARGS__)\nLOG(\"%d %d\", 1, 2);", "#define LOG(f, ...) printf(f, __VA_ARGS__)\nprintf(\"%d %d\", 1, 2);")]
     [InlineData(true, "#define check(x) check((x) != 0)\ncheck(a);", "#define check(x) check((x) != 0)\ncheck((a) != 0);")]
+    [InlineData(true, "#ifdef W\n#define SQ(x) ((x) * (x))\n#else\ny = SQ(2);\n#endif", "#if W\n#define SQ(x) ((x) * (x))\n#else\n// TODO TASK: The following #define macro was defined in a preprocessor conditional and cannot be replaced in-line: SQ\ny = SQ(2);\n#endif")]
+    [InlineData(true, "#define F() 1\ny = F(2);", "#define F() 1\ny = F(2);")]
     [InlineData(false, "#define SQ(x) ((x) * (x))\ny = SQ(2);", "// NOTE: The following #define macro was ignored:\n#define SQ(x) ((x) * (x))\ny = SQ(2);")]
     public void FunctionMacrosExpandWhenTheOptionSaysSo(bool expand, string code, string expected)
     {

@@ -97,6 +97,10 @@ namespace CPlusToCSharpLogic
         /// </summary>
         public void AddSimpleMacro(string name, string value, bool removeOnConflict, int fileIndex, bool flagSelfReferences, bool isExpanderFile)
         {
+            // Self-references in the value are renamed with a suffix, so expanding the macro
+            // cannot pull its own name back in. Done first, so a duplicate is compared as stored.
+            if (flagSelfReferences)
+                value = _g1707._g1742(value, name, name + "DorbevoTempFlag_", true, true);
             if (simpleMacros.ContainsKey(name))
             {
                 if (TryGetSingleActiveMacro(simpleMacros[name], out SimpleMacro activeMacro) == true)
@@ -130,10 +134,6 @@ namespace CPlusToCSharpLogic
                         if (localMacroNames.Contains(name) == false)
                             localMacroNames.Add(name);
             }
-            // Self-references in the value are renamed with a suffix, so expanding the macro
-            // cannot pull its own name back in.
-            if (flagSelfReferences)
-                value = _g1707._g1742(value, name, name + "DorbevoTempFlag_", true, true);
             simpleMacros[name].Add(new SimpleMacro(value, fileIndex));
         }
         /// <summary>
@@ -191,7 +191,7 @@ namespace CPlusToCSharpLogic
                     if (_g1707._g1746(line, name, 0, true) > -1)
                     {
                         bool macroReplaced = false;
-                        if (simpleMacros[name].Count > 1) // more than 1 value per key only when a macro is defined and then undefined or redefined on some logic branch
+                        if (simpleMacros[name].Count > 1 || simpleMacros[name].Exists(macro => !macro.IsActive)) // more than 1 value per key only when a macro is defined and then undefined or redefined on some logic branch; a single halted one is not used either
                         {
                             if (TryGetSingleActiveMacro(simpleMacros[name], out SimpleMacro activeMacro) == true)
                             {
@@ -241,7 +241,7 @@ namespace CPlusToCSharpLogic
                         if (_g1707._g1746(line, name, 0, true) > -1)
                         {
                             bool macroReplaced = false;
-                            if (parameterMacros[name].Count > 1) // more than 1 value per key only when a macro is defined and then undefined or redefined on some logic branch
+                            if (parameterMacros[name].Count > 1 || parameterMacros[name].Exists(macro => !macro.IsActive)) // more than 1 value per key only when a macro is defined and then undefined or redefined on some logic branch; a single halted one is not used either
                             {
                                 if (TryGetSingleActiveMacro(parameterMacros[name], out ParameterMacro activeMacro) == true)
                                 {
@@ -337,9 +337,10 @@ namespace CPlusToCSharpLogic
                         {
                             var arguments = _g1707._g1743(argumentText, ',', false);
                             // The argument count must match exactly, unless the macro is variadic,
-                            // in which case extra arguments may follow the fixed ones. Otherwise
-                            // the match is left as is and the search goes on.
-                            if (arguments.Count == macro.Parameters.Count || macro.IsVariadic && arguments.Count >= macro.Parameters.Count)
+                            // in which case extra arguments may follow the fixed ones. Otherwise,
+                            // or when the macro has no parameter list, the match is left as is and
+                            // the search goes on.
+                            if (!(macro.Parameters is null) && (arguments.Count == macro.Parameters.Count || macro.IsVariadic && arguments.Count >= macro.Parameters.Count))
                             {
                                 string expansion = macro.Body;
                                 bool hasTokenPasting;
