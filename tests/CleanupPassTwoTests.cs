@@ -20,6 +20,7 @@ public class CleanupPassTwoTests
     [InlineData("bool ok = a not_eq b;", "bool ok = a != b;")]
     [InlineData("const wchar_t* w = L\"hi\";", "const wchar_t* w = \"hi\";")]
     [InlineData("char c = L'a';", "char c = 'a';")]
+    [InlineData("std::float64_t d = 1.5;", "double d = 1.5;")]
     [InlineData("auto s = _T(\"x\");", "auto s = \"x\";")]
     [InlineData("template class std::vector<int>;", "")]
     [InlineData("struct Point p;", "Point p;")]

@@ -414,12 +414,12 @@ public static partial class _g367
 									originalLine = StringUtility.Replace(originalLine, "uint32", "unsigned int", true, true);
 									originalLine = StringUtility.Replace(originalLine, "uint64", "unsigned long long", true, true);
 
-									// All the std fixed-width float types collapse to "float",
-									// including the 64- and 128-bit ones.
+									// The std fixed-width float types up to 32 bits become "float",
+									// the 64- and 128-bit ones "double", as float64 does above.
 									originalLine = StringUtility.Replace(originalLine, "std::float16_t", "float", true, true);
 									originalLine = StringUtility.Replace(originalLine, "std::float32_t", "float", true, true);
-									originalLine = StringUtility.Replace(originalLine, "std::float64_t", "float", true, true);
-									originalLine = StringUtility.Replace(originalLine, "std::float128_t", "float", true, true);
+									originalLine = StringUtility.Replace(originalLine, "std::float64_t", "double", true, true);
+									originalLine = StringUtility.Replace(originalLine, "std::float128_t", "double", true, true);
 									originalLine = StringUtility.Replace(originalLine, "std::bfloat16_t", "float", true, true);
 									originalLine = originalLine.Replace("optional <", "optional<");
 
