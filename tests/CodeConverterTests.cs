@@ -245,6 +245,16 @@ namespace geo
         Assert.Equal(expected, text);
     }
 
+    [Fact]
+    public void GlobalsReachedThroughATrailingNamespacePart()
+    {
+        GlobalMembers.Reset();
+        GlobalMembers.AddReplacement("helper", "lib.app", true, 0, 1);
+        string text = "x = app::helper() + app::helper();";
+        GlobalMembers.ApplyReplacements(ref text, "run");
+        Assert.Equal("x = lib.app.Globals.helper() + lib.app.Globals.helper();", text);
+    }
+
     [Theory]
     [InlineData("b::T x = b::T();", "a::b::T x = a::b::T();")]
     [InlineData("b::U z;", "b::U z;")]

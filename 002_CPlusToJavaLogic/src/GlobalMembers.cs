@@ -304,9 +304,10 @@ public static class GlobalMembers
                     {
                         if (precededByDoubleColon)
                         {
-                            // Replaces the "A::B::" qualifier with "A.B.Globals.".
+                            // Replaces the "A::B::" qualifier with "A.B.Globals." and moves i to
+                            // the name, which now follows it.
                             code = _g1675._g1680(code, index_firstLetter, i - index_firstLetter, namespaceName + ".Globals.");
-                            i += GlobalsClassName.Length + 1;
+                            i = index_firstLetter + namespaceName.Length + GlobalsClassName.Length + 2;
                         }
                         else if (!hasNoMainNamespace)
                         {
