@@ -159,7 +159,7 @@ internal static partial class ContainerConversion
 						{
 							if (!no.IsInUse)
 							{
-								Diagnostics.Record(ConversionFeature.CopyConstructor);
+								no.MarkInUse();
 							}
 						}
 					}
@@ -262,7 +262,11 @@ internal static partial class ContainerConversion
 		// These renames run before the loop so later token checks see the normalized directive
 		// names.
 		code = StringHelper.ReplaceToken(code, "#else if", "#elif");
-		code = StringHelper.ReplaceToken(code, "#undef", "#undefine");
+		if (TargetLanguage.IsJava || TargetLanguage.IsPython)
+		{
+			// "#undefine" is what the first cleanup pass expects for these targets; C# keeps "#undef".
+			code = StringHelper.ReplaceToken(code, "#undef", "#undefine");
+		}
 
 		// defined does not always use parentheses
 		int definedPos;
