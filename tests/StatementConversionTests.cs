@@ -92,6 +92,18 @@ public class StatementConversionTests
         }, lines);
         Assert.Equal(new[] { "Arrays.java", "VectorHelper.java", "RefObject.java", "StringFunctions.java", "ConsoleInput.java" }, HelperClasses.Generated.Select(h => h.FileName));
         Assert.Contains("initializeWithDefaultVecInstances(", HelperClasses.Generated.First().Text);
+        // The helper texts compile (Closeable.close and System.in.read throw IOException) and the reads stop at the end of the input.
+        Assert.Contains("void deleteArray(T[] array) throws java.io.IOException", HelperClasses.Generated.First().Text);
+        string consoleInput = HelperClasses.Generated.Last().Text;
+        Assert.DoesNotContain("= (char)System.in.read()", consoleInput);
+        Assert.Contains("while (nextChar != (char)-1 && (nextChar = read()) != (char)-1 && !Character.isWhitespace(nextChar))", consoleInput);
+        Assert.Contains("while ((nextChar = read()) != (char)-1 && !Character.isWhitespace(nextChar))", consoleInput);
+        // An interface helper is named after the word after "interface", not the rest of its text.
+        RefObjectInterface.Add("public interface IntRef\r\n{\r\n\tint get();\r\n}");
+        string interfaceFile = HelperClasses.Generated.First().FileName;
+        RefObjectInterface.Clear();
+        HelperFlags.turnAllFlagsOff();
+        Assert.Equal("IntRef.java", interfaceFile);
     }
 
     [Theory]

@@ -12,7 +12,7 @@ internal static class ShellLauncher
     public static void RunAndWait(string fileName)
     {
         // Blocks the calling thread until the started program exits.
-        Process process = new Process() { StartInfo = { FileName = fileName, UseShellExecute = true, CreateNoWindow = true } };
+        using Process process = new Process() { StartInfo = { FileName = fileName, UseShellExecute = true, CreateNoWindow = true } };
         process.Start();
         process.WaitForExit();
     }

@@ -237,12 +237,12 @@ internal static partial class Helper_Class_Utilities
             if (initializeWithDefaultArrayTypes.Count == 0 && padArrayTypes.Count == 0 &&
                 padWithDefaultArrayTypes.Count == 0) return "";
             
-            // The package line is written even when HelperClassPackageName is empty, which in that
-            // case gives "package ;".
-            string classCode = "package " + AppCore.HelperClassPackageName + ';';
-            classCode += "\r\n";
+            // An empty HelperClassPackageName is the default package, which has no package line.
+            string classCode = "";
+            if (AppCore.HelperClassPackageName.Length > 0)
+                classCode = "package " + AppCore.HelperClassPackageName + ";\r\n\r\n";
 
-            classCode += "\r\n// ----------------------------------------------------------------------------------------";
+            classCode += "// ----------------------------------------------------------------------------------------";
             classCode += "\r\n// Copyright © " + CopyrightInfo.CopyrightYearRange(AppCore._currentProductEnum) + " Northwind Code Labs Inc.";
             classCode += "\r\n// This class can be used by anyone provided that the copyright notice remains intact.";
             classCode += "\r\n//";
@@ -433,7 +433,7 @@ internal static partial class Helper_Class_Utilities
 
             // deleteArray is always emitted whenever the class is generated. It closes every
             // element that is not null, and its T must implement java.io.Closeable.
-            classCode += "\r\n\tpublic static <T extends java.io.Closeable> void " + EmptyNestedArrayMethodName + "(T[] array)";
+            classCode += "\r\n\tpublic static <T extends java.io.Closeable> void " + EmptyNestedArrayMethodName + "(T[] array) throws java.io.IOException";
             classCode += "\r\n\t{";
             classCode += "\r\n\t\tfor (T element : array)";
             classCode += "\r\n\t\t{";

@@ -5,10 +5,26 @@ namespace CPlusToJavaLogic
     /// <summary>
     /// Supplies the class names and full Java source of the helper classes that converted code may
     /// call; every source text begins with a package line built from
-    /// AppCore.HelperClassPackageName.
+    /// AppCore.HelperClassPackageName, or none when that name is empty.
     /// </summary>
     static partial class HelperClasses
     {
+        /// <summary>
+        /// The package line and a blank line, or nothing for the default package (an empty name).
+        /// </summary>
+        private static string PackageLine
+        {
+            get
+            {
+                if (AppCore.HelperClassPackageName.Length > 0)
+                    return @"package " + AppCore.HelperClassPackageName + @";
+
+";
+                else
+                    return "";
+            }
+        }
+
         public static string RefObjectClassName
         {
             get
@@ -47,13 +63,8 @@ namespace CPlusToJavaLogic
         {
             get
             {
-                // The package line is always emitted, so an empty HelperClassPackageName yields
-                // "package ;" here while the qualified-name properties fall back to the bare class
-                // name.
                 return
-                @"package " + AppCore.HelperClassPackageName + @";
-
-// ----------------------------------------------------------------------------------------
+                PackageLine + @"// ----------------------------------------------------------------------------------------
 // This class is used to replicate the ability to pass arguments by reference in Java.
 // ----------------------------------------------------------------------------------------
 public final class " + RefObjectClassName + @"<T>
@@ -103,9 +114,7 @@ public final class " + RefObjectClassName + @"<T>
                 // In the verbatim Java text, a doubled quote emits one quote, so """" becomes the
                 // Java empty string "" and ""ABCDEFabcdef"" becomes a quoted literal.
                 return
-                @"package " + AppCore.HelperClassPackageName + @";
-
-// ----------------------------------------------------------------------------------------
+                PackageLine + @"// ----------------------------------------------------------------------------------------
 // This class provides the ability to replicate various classic C string functions
 // which don't have exact equivalents in the Java framework.
 // ----------------------------------------------------------------------------------------
@@ -230,16 +239,14 @@ public final class " + StringFunctionsClassName + @"
 
         /// <summary>
         /// readToWhiteSpace skips leading white space when asked, or keeps it when not, then reads
-        /// until the next white space, which it consumes and does not return.
+        /// until the next white space, which it consumes and does not return, or the end of the input.
         /// </summary>
         public static string ConsoleInputClassText
         {
             get
             {
                 return
-                @"package " + AppCore.HelperClassPackageName + @";
-
-// ----------------------------------------------------------------------------------------
+                PackageLine + @"// ----------------------------------------------------------------------------------------
 // This class provides the ability to convert basic C++ 'cin' behavior.
 // ----------------------------------------------------------------------------------------
 public final class " + ConsoleInputClassName + @"
@@ -251,11 +258,24 @@ public final class " + ConsoleInputClassName + @"
 		return goodLastRead;
 	}
 
+	// reads one character; the end of the input gives (char)-1:
+	private static char read()
+	{
+		try
+		{
+			return (char)System.in.read();
+		}
+		catch (java.io.IOException e)
+		{
+			throw new java.io.UncheckedIOException(e);
+		}
+	}
+
 	public static String readToWhiteSpace(boolean skipLeadingWhiteSpace)
 	{
 		String input = """";
 		char nextChar;
-		while (Character.isWhitespace(nextChar = (char)System.in.read()))
+		while (Character.isWhitespace(nextChar = read()))
 		{
 			// accumulate leading white space if skipLeadingWhiteSpace is false:
 			if (!skipLeadingWhiteSpace)
@@ -263,11 +283,12 @@ public final class " + ConsoleInputClassName + @"
 				input += nextChar;
 			}
 		}
-		// the first non white space character:
-		input += nextChar;
+		// the first non white space character, unless the input has ended:
+		if (nextChar != (char)-1)
+			input += nextChar;
 
-		// accumulate characters until white space is reached:
-		while (!Character.isWhitespace(nextChar = (char)System.in.read()))
+		// accumulate characters until white space or the end of the input is reached:
+		while (nextChar != (char)-1 && (nextChar = read()) != (char)-1 && !Character.isWhitespace(nextChar))
 		{
 			input += nextChar;
 		}
@@ -299,25 +320,29 @@ public final class " + ConsoleInputClassName + @"
 				if (Character.isWhitespace(unwantedSequence.charAt(charIndex)))
 				{
 					// ignore all subsequent white space:
-					while (Character.isWhitespace(nextChar = (char)System.in.read()))
+					while (Character.isWhitespace(nextChar = read()))
 					{
 					}
 				}
 				else
 				{
 					// ensure each character matches the expected character in the sequence:
-					nextChar = (char)System.in.read();
+					nextChar = read();
 					if (nextChar != unwantedSequence.charAt(charIndex))
 						return null;
 				}
 			}
 
-			input = (new Character(nextChar)).toString();
-			if (maxFieldLength == 1)
-				return input;
+			// only white space at the end of the sequence leaves the field's first character read:
+			if (unwantedSequence.length() > 0 && Character.isWhitespace(unwantedSequence.charAt(unwantedSequence.length() - 1)) && nextChar != (char)-1)
+			{
+				input = (new Character(nextChar)).toString();
+				if (maxFieldLength == 1)
+					return input;
+			}
 		}
 
-		while (!Character.isWhitespace(nextChar = (char)System.in.read()))
+		while ((nextChar = read()) != (char)-1 && !Character.isWhitespace(nextChar))
 		{
 			input += nextChar;
 			if (maxFieldLength == input.length())
@@ -360,9 +385,7 @@ public final class " + ConsoleInputClassName + @"
             get
             {
                 return
-                @"package " + AppCore.HelperClassPackageName + @";
-
-// ----------------------------------------------------------------------------------------
+                PackageLine + @"// ----------------------------------------------------------------------------------------
 // This class provides the ability to replicate the behavior of the C/C++ functions for 
 // generating random numbers.
 // 'rand' converts to the parameterless overload of NextNumber
@@ -432,9 +455,7 @@ public final class " + RandomNumberClassName + @"
             get
             {
                 return
-                @"package " + AppCore.HelperClassPackageName + @";
-
-// ----------------------------------------------------------------------------------------
+                PackageLine + @"// ----------------------------------------------------------------------------------------
 // This class replaces the C++ std::pair type.
 // ----------------------------------------------------------------------------------------
 public final class " + PairTupleClassName + @"<T1, T2>
@@ -492,9 +513,7 @@ public final class " + PairTupleClassName + @"<T1, T2>
             get
             {
                 return
-                @"package " + AppCore.HelperClassPackageName + @";
-
-// ----------------------------------------------------------------------------------------
+                PackageLine + @"// ----------------------------------------------------------------------------------------
 // This class is used to convert some of the C++ std::vector methods to Java.
 // ----------------------------------------------------------------------------------------
 import java.util.*;

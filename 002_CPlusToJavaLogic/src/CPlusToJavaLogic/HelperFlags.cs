@@ -146,14 +146,13 @@ namespace CPlusToJavaLogic
                         {
                             foreach (string refObjectInterface in RefObjectInterface.interfaceTexts)
                             {
-                                // The file name comes from the text after " interface "; this
-                                // takes everything to the end of the string, so the interface text
-                                // must end with its name.
+                                // The file name is the interface name, the word after " interface ",
+                                // which ends at white space, a type parameter list or the body.
                                 int interfacePos = refObjectInterface.IndexOf(" interface ");
 
                                 if (interfacePos > -1)
                                 {
-                                    string interfaceName = refObjectInterface.Substring(interfacePos + " interface ".Length);
+                                    string interfaceName = refObjectInterface.Substring(interfacePos + " interface ".Length).Split(' ', '\t', '\r', '\n', '<', '{')[0];
                                     if (interfaceName.Length > 0)
                                     {
                                         HelperFlagContents contents = new HelperFlagContents(interfaceName, interfaceName + ".java", "");

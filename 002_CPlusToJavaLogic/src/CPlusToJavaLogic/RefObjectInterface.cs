@@ -2,8 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The Java interface texts generated for by-reference functional arguments. Each text is emitted
-/// as its own helper file named after the text following " interface ", so each text ends with
-/// the interface name.
+/// as its own helper file named after the word following " interface ".
 /// </summary>
 internal static class RefObjectInterface
 {
