@@ -195,6 +195,14 @@ namespace geo
         Assert.Equal(expected.Split('|'), Lines(output.ToString()).Take(expected.Split('|').Length));
     }
 
+    [Fact]
+    public void EnumHeaderSplitsOffAQualifiedUnderlyingType()
+    {
+        string header = "enum class Color : std::uint8_t", origin = "";
+        new BaseStructUnionClassToJavaInterfaceVisitor().ProcessEnumHeader(ref header, new ConversionHelpersClasses(), new Stack<string>(), ref origin);
+        Assert.Equal("public enum Color", header);
+    }
+
     [Theory]
     [InlineData("typedef struct", "struct", "struct Pair")]
     [InlineData("typedef enum Tag", "enum", "enum Tag")]
@@ -224,6 +232,7 @@ namespace geo
     [InlineData("p = NULL; f(NULL(1));", "p = null; f(NULL(1));")]
     [InlineData("@assert(x > 0);", "assert x > 0;")]
     [InlineData("@assert(x, y);", "@assert(x, y);")]
+    [InlineData("ASSERT(x > 0);", "assert x > 0;")]
     public void GenericConversionsAndAsserts(string text, string expected)
     {
         TestApp.ClearSettings();
@@ -299,6 +308,7 @@ namespace geo
     [InlineData("int a[2][3];", "public int[][] a = new int[2][3];")]
     [InlineData("int b[2] = {1, 2};", "public int[] b = {1, 2};")]
     [InlineData("Vec** pp;", "public Vec[][] pp;")]
+    [InlineData("Vec::x;", "// TODO TASK: The following line could not be converted:")]
     public void Fields(string field, string expected)
     {
         TestApp.ClearSettings();

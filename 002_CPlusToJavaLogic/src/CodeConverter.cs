@@ -158,7 +158,8 @@ internal static partial class CodeConverter
 				if (isTypedef)
 					ConvertTypedef(ref line, lines, i);
 				bool isFunctionPointer = !isBlockHeader && (isTypedef || _g507._g517(line));
-				_g506 lineType = isFunctionPointer ? _g506.FunctionPointer : _g507._g511(line, isBlockHeader, _g2632._g2633._g1523(), lines, i, braces.Count > 0 && braces.Peek() == 't', "");
+				// GetLineType's isClassLevel marks a declarator after a type's closing brace, which this pass does not track.
+				_g506 lineType = isFunctionPointer ? _g506.FunctionPointer : _g507._g511(line, isBlockHeader, _g2632._g2633._g1523(), lines, i, false, "");
 				string originComment = "";
 				switch (lineType)
 				{

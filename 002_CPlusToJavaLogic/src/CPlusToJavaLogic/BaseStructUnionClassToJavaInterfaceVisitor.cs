@@ -55,12 +55,12 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
         line = ConversionHelperMethods._g1740(line, KeywordReplacements._g883 + " " + KeywordReplacements._g876, KeywordReplacements._g883, false, true);
         line = ConversionHelperMethods._g1740(line, KeywordReplacements._g883 + " " + KeywordReplacements._g912, KeywordReplacements._g883, false, true);
 
-        // The last colon separates the underlying type, e.g. "enum Color : int" gives
-        // _underlyingType "int" and leaves "enum Color".
+        // The last colon outside "::" separates the underlying type, e.g. "enum Color : std::uint8_t"
+        // gives _underlyingType "std::uint8_t" and leaves "enum Color".
         if (line.IndexOf(':') > -1) {
-            int colonIndex = line.LastIndexOf(':');
-            // A colon preceded by another colon belongs to "::", so nothing is split off.
-            if (line[colonIndex - 1] != ':') { //handle :: scope operator
+            int colonIndex = line.Replace("::", "  ").LastIndexOf(':');
+            // Without such a colon every colon belongs to "::", so nothing is split off.
+            if (colonIndex > -1) { //handle :: scope operator
                 _underlyingType = line.Substring(colonIndex + 1).Trim();
                 line = line.Substring(0, colonIndex).TrimEnd();
             }

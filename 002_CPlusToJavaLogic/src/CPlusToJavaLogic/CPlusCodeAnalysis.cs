@@ -158,9 +158,9 @@ internal static partial class CPlusCodeAnalysis
             int openParen = StringSearch.IndexOfOutsideQuotes(line, '(', 0);
             if (openParen == -1)
             {
-                // Inside a class body, a bare qualified name on its own, such as "Base::member;",
-                // is a using-style redeclaration. At class level the same shape is treated as a
-                // field.
+                // A bare qualified name on its own, such as "Base::member;" in a class body, is a
+                // using-style redeclaration. Right after a type's closing brace (isClassLevel, as
+                // SourceInfoPass passes it) the same shape declares a variable of that type.
                 if (!isClassLevel && line.Trim().TrimEnd(';') == Identifiers.GetQualifiedWordAfter(line, 0))
                 {
                     return LineType.AccessRedeclaration;
@@ -989,38 +989,39 @@ internal static partial class CPlusCodeAnalysis
                 {
                     string parameter = parameterList[parameterIndex].Trim();
                     // Source-annotation prefixes are removed so that they are not read as the type
-                    // name. Only one prefix is removed per parameter.
-                    if (TextUtils.StartsWithOrdinal(parameter, "_In_"))
-                    {
-                        parameter = parameter.Substring("_In_".Length).TrimStart();
-                    }
-                    else if (TextUtils.StartsWithOrdinal(parameter, "_In_opt_"))
+                    // name. Only one prefix is removed per parameter; each _opt_ form is tested
+                    // before the shorter prefix it starts with.
+                    if (TextUtils.StartsWithOrdinal(parameter, "_In_opt_"))
                     {
                         parameter = parameter.Substring("_In_opt_".Length).TrimStart();
                     }
-                    else if (TextUtils.StartsWithOrdinal(parameter, "_Inout_"))
+                    else if (TextUtils.StartsWithOrdinal(parameter, "_In_"))
                     {
-                        parameter = parameter.Substring("_Inout_".Length).TrimStart();
+                        parameter = parameter.Substring("_In_".Length).TrimStart();
                     }
                     else if (TextUtils.StartsWithOrdinal(parameter, "_Inout_opt_"))
                     {
                         parameter = parameter.Substring("_Inout_opt_".Length).TrimStart();
                     }
-                    else if (TextUtils.StartsWithOrdinal(parameter, "_Out_"))
+                    else if (TextUtils.StartsWithOrdinal(parameter, "_Inout_"))
                     {
-                        parameter = parameter.Substring("_Out_".Length).TrimStart();
+                        parameter = parameter.Substring("_Inout_".Length).TrimStart();
                     }
                     else if (TextUtils.StartsWithOrdinal(parameter, "_Out_opt_"))
                     {
                         parameter = parameter.Substring("_Out_opt_".Length).TrimStart();
                     }
-                    else if (TextUtils.StartsWithOrdinal(parameter, "_Outptr_"))
+                    else if (TextUtils.StartsWithOrdinal(parameter, "_Out_"))
                     {
-                        parameter = parameter.Substring("_Outptr_".Length).TrimStart();
+                        parameter = parameter.Substring("_Out_".Length).TrimStart();
                     }
                     else if (TextUtils.StartsWithOrdinal(parameter, "_Outptr_opt_"))
                     {
                         parameter = parameter.Substring("_Outptr_opt_".Length).TrimStart();
+                    }
+                    else if (TextUtils.StartsWithOrdinal(parameter, "_Outptr_"))
+                    {
+                        parameter = parameter.Substring("_Outptr_".Length).TrimStart();
                     }
                     int equalsIndex;
                     // A leading const is kept as part of the type, and the qualified word after it

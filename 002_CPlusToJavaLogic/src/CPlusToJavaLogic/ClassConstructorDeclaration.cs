@@ -107,9 +107,9 @@ namespace CPlusToJavaLogic
 				// saved position could be stale and is recomputed from the new text.
 				if (TextShifted)
 				{
-					// The name is searched again from the start of the text, so the first code
-					// occurrence of Name is taken as the call.
-					NameIndex = CodeSearch.IndexOfCode(ProgramText, Name, 0, true);
+					// The name is searched again from its old position, as inserted text can only
+					// move the call later; an earlier occurrence of Name is not the call.
+					NameIndex = CodeSearch.IndexOfCode(ProgramText, Name, NameIndex, true);
 					if (NameIndex == -1)
 					{
 						return false;
@@ -125,8 +125,15 @@ namespace CPlusToJavaLogic
 						StartIndex = NameIndex;
 					}
 					OpenParenthesisIndex = TypeResolver.FindOpeningParenthesis(ProgramText, NameIndex, Name, out TypeArguments);
-					// This result is not checked for -1 the way the first lookup is.
+					if (OpenParenthesisIndex == -1)
+					{
+						return false;
+					}
 					CloseParenthesisIndex = Parentheses.FindClosing(ProgramText, OpenParenthesisIndex);
+					if (CloseParenthesisIndex == -1)
+					{
+						return false;
+					}
 					EndIndex = CloseParenthesisIndex + 1;
 				}
 				ProgramText = StringHelper.ReplaceRange(ProgramText, OpenParenthesisIndex + 1, CloseParenthesisIndex - OpenParenthesisIndex - 1, ConvertedArguments);

@@ -1248,7 +1248,7 @@ using System.Collections.Generic;
                 // VB and Java accept "@assert(" or "ASSERT(" at the start of the line.
                 if ((mainText.HasWordAt(0, "@assert", true, true) || mainText.HasWordAt(0,
                     "assert".ToUpper(), true, true)) && mainText.TrimStart().CharAtIgnoringWhitespace(
-                    "@assert".Length) == '(')
+                    mainText.HasWordAt(0, "@assert", true, true) ? "@assert".Length : "assert".Length) == '(')
                 {
                     int openParen = mainText.IndexOf('(');
                     int closeParen = StringHelperFunctions.IndexOfSpecific(mainText, openParen);
