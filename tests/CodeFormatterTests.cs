@@ -89,6 +89,9 @@ public class CodeFormatterTests
         StubClasses.Clear();
         Assert.Equal(Lines("public class Orphan", "{", "// TODO TASK: The declaration of the following method implementation was not found:",
             "    void run()", "    {", "        go();", "    }", "}", ""), CodeFormatter.Format(stub + "\r\n}", "", false));
+        // Without a dash in the marker nothing is looked up; the marker still goes and the note is written once.
+        Assert.Equal(Lines("// TODO TASK: The implementation of the following method was not found:", "// // note", ""),
+            CodeFormatter.Format("//Dorbevo Method Implementation Not FoundSquare // note", "Square.h", false));
     }
 
     [Fact]
@@ -96,8 +99,11 @@ public class CodeFormatterTests
     {
         ConversionInput.IsSnippet = true;
         string java = CodeFormatter.Format(Lines("void Orphan.run() // Dorbevo Orphaned Method Implementation run:", "{", "go();", "}", "int x;"), "", true);
+        // The method name without a namespace after it is read the same way.
+        string withoutColon = CodeFormatter.Format(Lines("void Orphan.run() // Dorbevo Orphaned Method Implementation run", "{", "go();", "}", "int x;"), "", true);
         ConversionInput.IsSnippet = false;
 
         Assert.Equal(Lines("int x;", "", "public class Orphan", "{", "    void run()", "    {", "        go();", "    }", "}"), java);
+        Assert.Equal(java, withoutColon);
     }
 }

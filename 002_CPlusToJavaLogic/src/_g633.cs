@@ -115,13 +115,13 @@ public static partial class OrphanedMethods
                 // re-appended after the line is truncated.
                 _g165._g174(ref replacements, out ending);
                 // The payload is "class-method", split at the first dash; without a dash nothing
-                // is looked up and the line is left untouched.
+                // is looked up.
                 int index_dash = replacements.IndexOf('-');
+                line = line.Substring(0, index);
                 if (index_dash > -1)
                 {
                     string namespace_class = replacements.Substring(0, index_dash);
                     string method_declaration = replacements.Substring(index_dash + 1);
-                    line = line.Substring(0, index);
                     if (orphanedMethods.ContainsKey(namespace_class))
                     {
                         bool found = false;
@@ -180,7 +180,7 @@ public static partial class OrphanedMethods
         }
         else
         {
-            method = keyword_method_comment;
+            method = keyword_method_comment.Trim();
             _namespace = "";
         }
 
