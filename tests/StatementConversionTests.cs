@@ -120,6 +120,7 @@ public class StatementConversionTests
     [InlineData("void* p", "char* c = (char*)p;", "String c = (String)p;")]
     [InlineData("Shape* s", "if (dynamic_cast<Circle*>(s) != 0)", "if (s instanceof Circle)")]
     [InlineData("Shape* s", "bool b = dynamic_cast<Circle*>(s) == 0;", "boolean b = !(s instanceof Circle);")]
+    [InlineData("int n", "(n) = 1 + (int)Color(Color::Red);", "(n) = 1 + (int)Color::Red;")]
     [InlineData("int i", "float f = float(i) / 2;", "float f = (float)i / 2;")]
     // SizedArrays, VariableConversionHelper, CPlusHelperMethods
     [InlineData("int n", "int m[3][4];", "int[][] m = new int[3][4];")]

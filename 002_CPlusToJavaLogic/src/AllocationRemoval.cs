@@ -32,7 +32,7 @@ internal static class AllocationRemoval
             stmt = stmt[..openBracketPos] + stmt[(endPos + 1)..].TrimStart();
             // Stops when the next group does not follow directly, so brackets later in the
             // statement are left alone.
-            if (TextHelper.NonSpaceCharAfter(stmt, 0) != '[')
+            if (TextHelper.NonSpaceCharAfter(stmt, openBracketPos) != '[')
                 break;
         }
     }

@@ -144,7 +144,7 @@ internal static class CastConversion
     public static void RemoveRedundantEnumCasts(ref string stmt)
     {
         int openParen = -1;
-        while ((openParen = TextHelper.IndexOfInCode(stmt, '(', openParen + 1)) > 0)
+        while ((openParen = TextHelper.IndexOfInCode(stmt, '(', openParen + 1)) > -1)
         {
             if (AppCore.CancelConversion) return;
 
@@ -252,13 +252,13 @@ internal static class CastConversion
             }
             else if (TargetLanguage.IsPython)
             {
-                var replace = "(" + castTypeStr + ") if isinstance(" + variableName + ", " + castTypeStr + ") else null";
+                var replace = variableName + " if isinstance(" + variableName + ", " + castTypeStr + ") else None";
                 statement = StringExtras.ReplaceRange(statement, startingIndex, closeParen - startingIndex + 1, replace);
 
-                statement = TextHelper.ReplaceAll(statement, replace + " is not " + LanguageKeywords.Null, "isinstance(" + variableName + ", " + castTypeStr + ")", false, true);
+                statement = TextHelper.ReplaceAll(statement, replace + " is not None", "isinstance(" + variableName + ", " + castTypeStr + ")", false, true);
                 statement = TextHelper.ReplaceAll(statement, replace + " != 0", "isinstance(" + variableName + ", " + castTypeStr + ")", false, true);
 
-                statement = TextHelper.ReplaceAll(statement, replace + " is " + LanguageKeywords.Null, "not isinstance(" + variableName + ", " + castTypeStr + ")", false, true);
+                statement = TextHelper.ReplaceAll(statement, replace + " is None", "not isinstance(" + variableName + ", " + castTypeStr + ")", false, true);
                 statement = TextHelper.ReplaceAll(statement, replace + " == 0", "not isinstance(" + variableName + ", " + castTypeStr + ")", false, true);
             }
         }
