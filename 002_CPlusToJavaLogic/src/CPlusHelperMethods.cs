@@ -943,13 +943,12 @@ public static class CPlusHelperMethods
                             {
                                 string countArg = constructorArgs[0].Trim();
                                 // string(count, ch) reverses its arguments to (ch, count), which
-                                // is the target string constructor's order. continue skips the
-                                // "new" insertion for this occurrence.
+                                // is the target string constructor's order; "new" is then
+                                // inserted as for any other construction.
                                 if (TypeHelper.IsIntegralType(TypeHelper.ExpressionType(countArg)))
                                 {
                                     string characterArg = constructorArgs[1].Trim();
                                     outerBlockText = TextEx.ReplaceAt(outerBlockText, openParenIndex + 1, closeParenIndex - openParenIndex - 1, characterArg + ", " + countArg);
-                                    continue;
                                 }
                             }
                         }
@@ -1110,7 +1109,7 @@ public static class CPlusHelperMethods
     }
 
     /// <summary>
-    /// strncpy(d, s + k, n) becomes d = s.substring(k, n). A non-identifier, non-literal source is
+    /// strncpy(d, s + k, n) becomes d = s.substring(k, k + n). A non-identifier, non-literal source is
     /// first converted to a string. For example, strncpy(d, s + 2, 3) becomes d = s.Substring(2, 3)
     /// in C#. Python gets no rewrite here.
     /// </summary>
@@ -1151,7 +1150,7 @@ public static class CPlusHelperMethods
 
                         if (ProgramInfo.IsJava)
                             outerBlockText = TextEx.ReplaceAt(outerBlockText, calleeIndex, 1 + closeParenIndex - calleeIndex,
-                                arguments[0].Trim() + " = " + source + ".substring(" + startIndex + ", " + arguments[2].Trim() + ")");
+                                arguments[0].Trim() + " = " + source + ".substring(" + startIndex + ", " + (startIndex == "0" ? "" : startIndex + " + ") + arguments[2].Trim() + ")");
                         else if (ProgramInfo.IsCS)
                             outerBlockText = TextEx.ReplaceAt(outerBlockText, calleeIndex, 1 + closeParenIndex - calleeIndex,
                                 arguments[0].Trim() + " = " + source + ".Substring(" + startIndex + ", " + arguments[2].Trim() + ")");
@@ -1269,7 +1268,10 @@ public static class CPlusHelperMethods
         // With std in scope, a bare format is qualified first, so only one spelling needs to be
         // searched.
         if (UsingDirectives.IsStdNamespaceInScope(""))
+        {
+            outerBlockText = StringEx.ReplaceWholeWord(outerBlockText, "std::format", "format", true, true);
             outerBlockText = StringEx.ReplaceWholeWord(outerBlockText, "format", "std::format", true, true);
+        }
 
         int formatStringPosition = -1;
         while ((formatStringPosition = StringEx.IndexOfToken(outerBlockText, "std::format", formatStringPosition + 1, true)) > -1)
@@ -1326,7 +1328,7 @@ public static class CPlusHelperMethods
                 // this call.
                 outerBlockText = StringEx.Replace(outerBlockText, formatSpecifier, equivalentStdFormatSpecifier, false, true);
 
-                outerBlockText = TextEx.ReplaceAt(outerBlockText, formatStringPosition, "std::format".Length, TypeHelper.TypeName(BasicType.String) + ".Format");
+                outerBlockText = TextEx.ReplaceAt(outerBlockText, formatStringPosition, "std::format".Length, TypeHelper.TypeName(BasicType.String) + (ProgramInfo.IsJava ? ".format" : ".Format"));
             }
         }
     }
@@ -1348,6 +1350,9 @@ public static class CPlusHelperMethods
         else
             return string.Empty;
 
+        // Java reads every '%' as the start of a conversion.
+        if (ProgramInfo.IsJava)
+            expandedFormatSpecifier = expandedFormatSpecifier.Replace("%", "%%");
 
         // Whether the first field has no explicit index decides automatic numbering for every
         // field. After that, a field that breaks the chosen style is rejected.
@@ -1361,10 +1366,14 @@ public static class CPlusHelperMethods
             if (AppCore.HasConversionErrors)
                 return string.Empty;
 
-            // "{{" is a literal brace; skipping one extra position steps over the pair.
+            // "{{" is a literal brace; skipping one extra position steps over the pair. Java has
+            // no brace escape, so one brace of the pair is removed instead.
             if (expandedFormatSpecifier[nextOpenBracePos + 1] == '{') //escaped '{' character
             {
-                nextOpenBracePos++;
+                if (ProgramInfo.IsJava)
+                    expandedFormatSpecifier = expandedFormatSpecifier.Remove(nextOpenBracePos, 1);
+                else
+                    nextOpenBracePos++;
                 continue;
             }
 
@@ -1377,8 +1386,11 @@ public static class CPlusHelperMethods
             int nextColonPos = contentsInsideBraces.IndexOf(':');
             if (isFirstArgument)
             {
-                if (nextColonPos == -1) //there is no argument index
-                    replaceNestedArgument1WithZero = true;
+                if (nextColonPos == -1) //there is no format spec
+                {
+                    if (string.IsNullOrWhiteSpace(contentsInsideBraces))
+                        replaceNestedArgument1WithZero = true;
+                }
                 else if (string.IsNullOrWhiteSpace(contentsInsideBraces.Substring(0, nextColonPos)))
                     replaceNestedArgument1WithZero = true;
                 isFirstArgument = false;
@@ -1397,6 +1409,8 @@ public static class CPlusHelperMethods
 
                     contentsInsideBraces = contentsInsideBraces.Substring(nextColonPos + 1);
                 }
+                else if (contentsInsideBraces.Trim().Length > 0)
+                    return string.Empty;
             }
             else
             {
@@ -1408,6 +1422,11 @@ public static class CPlusHelperMethods
                     else //empty
                         ++autoUniqueNestedArgument;
                     contentsInsideBraces = contentsInsideBraces.Substring(nextColonPos + 1);
+                }
+                else if (contentsInsideBraces.Trim().Length > 0)
+                {
+                    autoUniqueNestedArgument = IntegerText.ToInt(contentsInsideBraces.Trim());
+                    contentsInsideBraces = string.Empty;
                 }
                 else
                     return string.Empty;
@@ -1444,6 +1463,23 @@ public static class CPlusHelperMethods
                 }
             }
 
+            // An alignment without a fill character pads with spaces.
+            if (alignment == Alignment.DefaultAligned && contentsInsideBraces.Length > 0)
+            {
+                if (contentsInsideBraces[0] == '<')
+                    alignment = Alignment.LeftAligned;
+                else if (contentsInsideBraces[0] == '>')
+                    alignment = Alignment.RightAligned;
+                else if (contentsInsideBraces[0] == '^')
+                {
+                    ConversionErrors.Add(ErrorKind.NoEquivalentToStdFormatCenterAlignment);
+                    return string.Empty;
+                }
+
+                if (alignment != Alignment.DefaultAligned)
+                    contentsInsideBraces = contentsInsideBraces.Substring(1);
+            }
+
             if (contentsInsideBraces.StartsWith('-'))
                 contentsInsideBraces = contentsInsideBraces.Substring(1).Trim();
             else if (contentsInsideBraces.StartsWith('+') || contentsInsideBraces.StartsWith(' '))
@@ -1458,11 +1494,11 @@ public static class CPlusHelperMethods
                 return string.Empty;
             }
 
-            // A leading 0 means zero padding; it becomes the fill character only when an alignment
-            // was also given.
+            // A leading 0 means zero padding; it becomes the fill character only when no alignment
+            // was given (an explicit alignment overrides it).
             if (contentsInsideBraces.StartsWith('0'))
             {
-                if (alignment != Alignment.DefaultAligned)
+                if (alignment == Alignment.DefaultAligned)
                     fillChar = '0';
 
                 contentsInsideBraces = contentsInsideBraces.Substring(1).Trim();
@@ -1566,12 +1602,12 @@ public static class CPlusHelperMethods
             if (fillChar != '\0')
             {
                 // For integer types a zero fill becomes precision, so a zero-filled width of 5
-                // becomes a precision of 5 in C# (D5-style).
+                // becomes a precision of 5 in C# (D5-style); Java writes the 0 flag instead.
                 if (PrefixWithZeroFunctionOrVariable(type))
                 {
                     if (fillChar == '0')
                     {
-                        if (precision.Length == 0)
+                        if (precision.Length == 0 && ProgramInfo.IsCS)
                             precision = width;
                     }
                     else if (fillChar == ' ')
@@ -1621,6 +1657,8 @@ public static class CPlusHelperMethods
                 {
                     if (alignment == Alignment.LeftAligned)
                         replacementString += "-";
+                    else if (fillChar == '0')
+                        replacementString += "0";
                     replacementString += width;
                 }
                 if (precision.Length > 0)
@@ -1631,6 +1669,9 @@ public static class CPlusHelperMethods
                 expandedFormatSpecifier = TextEx.ReplaceAt(expandedFormatSpecifier, nextOpenBracePos, formatString.Length, replacementString);
             }
         }
+
+        if (ProgramInfo.IsJava)
+            expandedFormatSpecifier = expandedFormatSpecifier.Replace("}}", "}");
 
         return "\"" + expandedFormatSpecifier + "\"";
     }
