@@ -40,6 +40,8 @@ public class CleanupPassTwoTests
     [InlineData("const std::string&", "String")]
     [InlineData("std::vector<long long>", "java.util.ArrayList<Long>")]
     [InlineData("ptrdiff_t", "long")]
+    [InlineData("std::intptr_t", "long")]
+    [InlineData("std::uintptr_t", "long")]
     public void ConvertTypeUsesThePrimitiveTypeRules(string cpp, string java)
     {
         TestApp.ClearSettings();

@@ -106,13 +106,13 @@ public static partial class _g367
 			{
 				if (text.IndexOf(':') > -1)
 				{
-					text = _g1707._g1742(text, "std::intptr_t", "short", true, true);
-					text = _g1707._g1742(text, "std::uintptr_t", "unsigned short", true, true);
+					text = _g1707._g1742(text, "std::intptr_t", "templong", true, true);
+					text = _g1707._g1742(text, "std::uintptr_t", "unsigned long long", true, true);
 				}
 				if (unqualified)
 				{
-					text = _g1707._g1742(text, "intptr_t", "short", true, true);
-					text = _g1707._g1742(text, "uintptr_t", "unsigned short", true, true);
+					text = _g1707._g1742(text, "intptr_t", "templong", true, true);
+					text = _g1707._g1742(text, "uintptr_t", "unsigned long long", true, true);
 				}
 			}
 
@@ -180,7 +180,7 @@ public static partial class _g367
 							if (!_g507._g585(text, pos) && !_g2128._g2245(text, pos, "size_t", false))
 								text = _g1675._g1680(text, pos, "size_t".Length, _g2128._g2195(_g184.UnsignedInt));
 					}
-					text = _g1707._g1742(text, "ssize_t", _g2128._g2195(_g184.UnsignedInt), true, true);
+					text = _g1707._g1742(text, "ssize_t", _g2128._g2195(_g184.Int), true, true);
 				}
 			}
 		}
