@@ -225,7 +225,15 @@ public static partial class _g367
 		{
 			if (usingStd)
 			{
-				line = _g1707._g1742(line, "function<", "std::function<", true, true);
+				int unqualifiedIndex = -1;
+
+				while ((unqualifiedIndex = _g1707._g1749(line, "function<", unqualifiedIndex + 1, true)) > -1)
+				{
+					if (!_g2128._g2245(line, unqualifiedIndex, "function", false))
+					{
+						line = _g1675._g1680(line, unqualifiedIndex, 0, "std::");
+					}
+				}
 			}
 
 			int functionIndex = -1;
@@ -284,7 +292,15 @@ public static partial class _g367
 		{
 			if (usingStd)
 			{
-				line = _g1707._g1742(line, "complex<", "std::complex<", true, true);
+				int unqualifiedIndex = -1;
+
+				while ((unqualifiedIndex = _g1707._g1749(line, "complex<", unqualifiedIndex + 1, true)) > -1)
+				{
+					if (!_g2128._g2245(line, unqualifiedIndex, "complex", false))
+					{
+						line = _g1675._g1680(line, unqualifiedIndex, 0, "std::");
+					}
+				}
 			}
 
 			int complexIndex = -1;
