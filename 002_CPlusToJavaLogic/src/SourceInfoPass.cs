@@ -570,7 +570,7 @@ public static class SourceInfoPass
                                             // trailing comment was present. That comment moves to
                                             // the property, and trailingComment is cleared so it
                                             // is used only once.
-                                            line = line.Remove(propertyIndex, "__property ".Length);
+                                            headerLine = headerLine.Remove(propertyIndex, "__property ".Length);
                                         }
                                     }
                                     _g2510._g2511(ref headerLine, null, lines, ref lineIndex, null, returnType, out _, methodLines, currentTypeName, null, headerOption, isStaticMember, templateText, out _, isConstructor, true, lineType, currentAccess, false, out _, propertyComment);
