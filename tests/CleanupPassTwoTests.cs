@@ -25,6 +25,7 @@ public class CleanupPassTwoTests
     [InlineData("struct Point p;", "Point p;")]
     [InlineData("enum class E;", "enum class E;")]
     [InlineData("x=(a, b);", "a;\nx = b;")]
+    [InlineData("T*p = 0;", "T *p = 0;")]
     [InlineData("asm(\"nop\");", "// TODO TASK: Java does not allow embedded assembly instructions:\n//asm(\"nop\");")]
     [InlineData("namespace lib\n{\ninline namespace v1\n{\n}\n}", "namespace lib\n{\n// TODO TASK: There is no equivalent in Java to inline namespaces:\nnamespace v1\n{\n}\n}")]
     public void SecondPassRunsTheFirstCommitsLineRules(string cpp, string expected)

@@ -132,6 +132,8 @@ public class PreprocessorTests
     [InlineData("/*\n * note\n */\nint a;", " // * note\nint a;")]
     [InlineData("int a = 1 +", "// TODO TASK: The following line has invalid syntax:\n//int a = 1 +")]
     [InlineData("template<typename T>\nconcept Small = sizeof(T) < 4;", "// TODO TASK: C++20 concepts are not converted:\n//template<typename T>\n//concept Small = sizeof(T) < 4;")]
+    [InlineData("([](int a) { return a; })(5);", "([](int a) { return a; } )(5);")]
+    [InlineData("template <typename T> requires ::std::integral<T> void f(T t);", "// TODO TASK: C++20 constraints are not converted:\ntemplate<typename T> requires::std::integral<T>\nvoid f(T t);")]
     [InlineData("int a =\n#ifdef X\n1;\n#endif", "// Dorbevo: the conversion stopped: a preprocessor directive interrupts the statement:\n// int a =\n")]
     public void StatementsAreSplitAndJoined(string code, string expected)
     {
@@ -153,6 +155,16 @@ public class PreprocessorTests
         TestApp.ClearSettings();
 
         Assert.Equal(expected, Run(code));
+    }
+
+    /// <summary>The first pass records the name before each '[', also on a line that starts with one.</summary>
+    [Fact]
+    public void NamesBeforeBracketsAreRecorded()
+    {
+        TestApp.ClearSettings();
+        Run("[](int b[3]) {};");
+
+        Assert.True(_g367.IsKnownName("b"));
     }
 
     [Fact]

@@ -746,7 +746,8 @@ public static partial class _g367
                     }
                     else
                     {
-                        string constraint = _g1010._g1020(line, afterRequires);
+                        // A constraint name may start with the global "::" ("::std::integral<T>").
+                        string constraint = _g1010._g1020(line, _g1707._g1723(line, afterRequires, "::", true, true) ? line.IndexOf("::", afterRequires) + 2 : afterRequires);
                         if (constraint.Length > -1)
                         {
                             int constraintEnd = _g1675._g1686(line, constraint, afterRequires) + constraint.Length;
@@ -998,7 +999,7 @@ public static partial class _g367
                             if (_g132._g144(line, scanPos - 1, _g130.Round, out enclosingOpen))
                             {
                                 int enclosingStart = _g132._g138(line, enclosingOpen);
-                                if (enclosingStart > -1)
+                                if (enclosingStart > 0)
                                 {
                                     int labelColon = line.LastIndexOf(':', enclosingStart - 1);
                                     if (labelColon > 0 && line[labelColon - 1] != ':' && _g1010._g1015(line.Substring(labelColon + 1, enclosingStart - labelColon - 1).Trim()))

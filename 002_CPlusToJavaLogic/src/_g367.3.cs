@@ -180,7 +180,7 @@ public static partial class _g367
             if (AppCore._g68)
                 return;
 
-            if (i - 1 > 0 && i + 1 < line.Length)
+            if (i - 1 >= 0 && i + 1 < line.Length)
             {
                 if (_g1010._g1013(line[i - 1]) || char.IsDigit(line[i - 1]) || line[i - 1] == '_')
                 {

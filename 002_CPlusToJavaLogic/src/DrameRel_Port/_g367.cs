@@ -1314,13 +1314,12 @@ using System.Text;
 
 												currentLineMod = _g1707._g1740(currentLineMod, "array <", "array<", true, true);
 
-												// This collects the identifier before each '['. The
-												// loop condition is > 0, so a '[' at index 0 ends
-												// the scan even if more follow.
+												// This collects the identifier before each '['. A
+												// '[' at index 0 has none before it.
 												int pos = -1;
-												while ((pos = _g1707._g1746(currentLineMod, '[', pos + 1)) > 0)
+												while ((pos = _g1707._g1746(currentLineMod, '[', pos + 1)) > -1)
 												{
-													string identifier = _g1010._g1016(currentLineMod, pos - 1);
+													string identifier = pos > 0 ? _g1010._g1016(currentLineMod, pos - 1) : "";
 													if (identifier.Length > 0)
 													{
 														_g404.Add(identifier);
