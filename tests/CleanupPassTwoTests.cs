@@ -26,6 +26,7 @@ public class CleanupPassTwoTests
     [InlineData("struct Point p;", "Point p;")]
     [InlineData("enum class E;", "enum class E;")]
     [InlineData("x=(a, b);", "a;\nx = b;")]
+    [InlineData("T*p = 0;", "T *p = 0;")]
     [InlineData("asm(\"nop\");", "// TODO TASK: Java does not allow embedded assembly instructions:\n//asm(\"nop\");")]
     [InlineData("namespace lib\n{\ninline namespace v1\n{\n}\n}", "namespace lib\n{\n// TODO TASK: There is no equivalent in Java to inline namespaces:\nnamespace v1\n{\n}\n}")]
     public void SecondPassRunsTheFirstCommitsLineRules(string cpp, string expected)
@@ -41,6 +42,8 @@ public class CleanupPassTwoTests
     [InlineData("const std::string&", "String")]
     [InlineData("std::vector<long long>", "java.util.ArrayList<Long>")]
     [InlineData("ptrdiff_t", "long")]
+    [InlineData("std::intptr_t", "long")]
+    [InlineData("std::uintptr_t", "long")]
     public void ConvertTypeUsesThePrimitiveTypeRules(string cpp, string java)
     {
         TestApp.ClearSettings();
