@@ -34,5 +34,4 @@ internal static partial class AppCore
     public static bool AbortConversion => IsCancelled;
     public static bool Canceled => IsCancelled;
     public static bool CancelRequested => IsCancelled;
-    public static bool _g68 => IsCancelled;
 }

@@ -15,8 +15,8 @@ internal static class ConversionCache
         GlobalMembers.Reset();
         _g1173.Clear();
         _g1616.Clear();
-        _g158.Clear();
-        _g358.Clear();
+        CodeLineCounter.Clear();
+        EnumValueQualifier.Clear();
         ConversionInput.IsSnippet = false;
         AppCore.IsCancelled = false;
     }

@@ -69,7 +69,7 @@ internal static class _g1235
 }
 
 /// <summary>Follows a block over several lines until its braces balance.</summary>
-internal sealed class _g124
+internal sealed class BraceBlockTracker
 {
     private int depth;
     private bool braceSeen;
@@ -78,10 +78,10 @@ internal sealed class _g124
     /// Reads one more line. Returns true once the block has started (a brace, or a one-line
     /// declaration ending in ";"); complete tells whether the block has ended.
     /// </summary>
-    public bool _g128(string line, out bool complete)
+    public bool ReadLine(string line, out bool complete)
     {
-        depth += _g187.Depth(line, '{', '}');
-        if (!braceSeen && (_g187.Depth(line, '{', '{') > 0 || _g187.Depth(line, '}', '}') > 0))
+        depth += MethodHeaderReader.Depth(line, '{', '}');
+        if (!braceSeen && (MethodHeaderReader.Depth(line, '{', '{') > 0 || MethodHeaderReader.Depth(line, '}', '}') > 0))
             braceSeen = true;
         if (braceSeen)
         {
@@ -211,7 +211,7 @@ internal static class _g782
         {
             return false;
         }
-        int closeParen = _g187.MatchingClose(trimmed, openParen, '(', ')');
+        int closeParen = MethodHeaderReader.MatchingClose(trimmed, openParen, '(', ')');
         if (closeParen == -1)
         {
             return false;

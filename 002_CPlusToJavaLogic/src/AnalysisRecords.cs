@@ -38,20 +38,20 @@ internal static class _g1616
 }
 
 /// <summary>How many code lines the analysis has read (comments and blank lines excluded).</summary>
-internal static class _g158
+internal static class CodeLineCounter
 {
     public static int LinesRead { get; private set; }
 
     /// <summary>Counts one code line.</summary>
-    public static void _g161() => LinesRead++;
+    public static void CountLine() => LinesRead++;
 
     public static void Clear() => LinesRead = 0;
 }
 
 /// <summary>Removes a leading attribute ("[[maybe_unused]] x = 1" gives "x = 1").</summary>
-internal static class _g20
+internal static class TypeReplacerTransformer
 {
-    public static void _g21(ref string text)
+    public static void RemoveLeadingAttributes(ref string text)
     {
         string trimmed = text.TrimStart();
         while (trimmed.StartsWith('['))
@@ -87,7 +87,7 @@ internal static class _g20
     /// Drops the C++ integer suffixes (u, l, ul, ll, ull in any case) from the numbers in the value
     /// after "=" ("1u &lt;&lt; 3" gives "1 &lt;&lt; 3"); the text before "=" is unchanged.
     /// </summary>
-    public static void _g25(ref string text)
+    public static void RemoveIntegerSuffixes(ref string text)
     {
         int equals = text.IndexOf('=');
         int start = equals + 1;
@@ -133,12 +133,12 @@ internal static class _g20
 /// The members of unscoped enums, which C++ code names without the enum; the converted code
 /// qualifies them with their enum ("RED" becomes "Color.RED").
 /// </summary>
-internal static class _g358
+internal static class EnumValueQualifier
 {
     private static readonly Dictionary<string, string> enumByMember = new Dictionary<string, string>();
 
     /// <summary>Records that a member of an unscoped enum can be named alone.</summary>
-    public static void _g364(string enumName, string memberName, string qualifier)
+    public static void AddUnscopedMember(string enumName, string memberName, string qualifier)
     {
         if (string.IsNullOrEmpty(memberName) || string.IsNullOrEmpty(enumName))
         {
@@ -160,7 +160,7 @@ internal static class _g358
     /// enum ("RED + 1" in enum Shade gives "Color.RED + 1"); members of the enum itself (named
     /// enumName, inside qualifier) are left as they are.
     /// </summary>
-    public static void _g365(ref string text, string qualifier, string enumName)
+    public static void QualifyEnumMembers(ref string text, string qualifier, string enumName)
     {
         if (string.IsNullOrEmpty(text) || enumByMember.Count == 0)
         {

@@ -27,12 +27,12 @@ public static class Analyzer
         SourceInfoPass.AcquireSourceInfo(code, ToSourceInfoPass(pass), startInsideMethod, registerGlobals, fileName);
     }
 
-    internal static _g0 ToSourceInfoPass(AnalysisPass pass) => pass switch
+    internal static SourceInfoPassKind ToSourceInfoPass(AnalysisPass pass) => pass switch
     {
-        AnalysisPass.Types => _g0.Translational,
-        AnalysisPass.Members => _g0.Namespaces,
-        AnalysisPass.Bodies => _g0.Members,
-        _ => _g0.BaseClassMembers
+        AnalysisPass.Types => SourceInfoPassKind.Translational,
+        AnalysisPass.Members => SourceInfoPassKind.Namespaces,
+        AnalysisPass.Bodies => SourceInfoPassKind.Members,
+        _ => SourceInfoPassKind.BaseClassMembers
     };
 
     /// <summary>

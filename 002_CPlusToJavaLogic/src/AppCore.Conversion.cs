@@ -37,24 +37,24 @@ internal static partial class AppCore
 	public const int DebugLineLimit = 1000;
 
 	/// <summary>True when, in debug mode, the final pass has reached its line limit.</summary>
-	public static bool _g59(int convertedLineCount)
+	public static bool DebugLineLimitReached(int convertedLineCount)
 	{
 		return LineState.DebugMode && convertedLineCount > DebugLineLimit;
 	}
 
 	/// <summary>Ends the output of a final pass that stopped at the debug line limit.</summary>
-	public static void _g60(StringBuilder converted)
+	public static void AppendDebugLimitNotice(StringBuilder converted)
 	{
 		converted.Append("\r\n// Debug mode: the conversion stopped after " + DebugLineLimit + " lines.\r\n");
 	}
 
 	/// <summary>The first line of the output in debug mode.</summary>
-	public static string _g61 => "// Converted in debug mode (at most " + DebugLineLimit + " lines).\r\n";
+	public static string DebugModeHeader => "// Converted in debug mode (at most " + DebugLineLimit + " lines).\r\n";
 
 	/// <summary>
 	/// Records that the first pass stopped at a statement that a preprocessor directive interrupts.
 	/// </summary>
-	public static void _g70(string line, string filePath)
+	public static void RecordPreprocessorInterruption(string line, string filePath)
 	{
 		HasConversionErrors = true;
 	}

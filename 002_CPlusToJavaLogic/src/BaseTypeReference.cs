@@ -1,4 +1,3 @@
-global using _g339 = BaseTypeReference;
 global using _g754 = InheritanceKind;
 
 using System.Collections.Generic;
@@ -33,12 +32,6 @@ public sealed class BaseTypeReference
     public bool IsInterface { get; }
 
     public string _fullName => FullName;
-    public string _g340 => Name;
-    public string _g341 => SourceName;
-    public string _g342 => FullName;
-    public string _g343 => TypeArguments;
-    public int _g344 => TypeArgumentCount;
-    public bool _g345 => IsInterface;
 }
 
 /// <summary>How a class inherits one of its bases.</summary>

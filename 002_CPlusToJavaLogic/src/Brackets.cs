@@ -1,10 +1,8 @@
-global using _g132 = Brackets;
 global using BracketHelper = Brackets;
 global using BracketMatcher = Brackets;
 global using Parentheses = Brackets;
 global using MiscUtilities = Brackets;
 global using RemoveCallParentheses = Brackets;
-global using _g130 = BracketType;
 global using BracketScope = BracketType;
 
 /// <summary>
@@ -562,18 +560,8 @@ internal static class Brackets
 
     // ---- the same operations under the names the callers use ----
 
-    public static string _g133(string text, int openIndex) => GetContents(text, openIndex);
-    public static string _g133(string text, int openIndex, int closeIndex) => GetContents(text, openIndex, closeIndex);
-    public static string _g134(string text, int openIndex) => RawContents(text, openIndex);
-    public static string _g134(string text, int openIndex, int closeIndex) => RawContentsBetween(text, openIndex, closeIndex);
-    public static int _g136(string text, int index, BracketType kind) => IsWithin(text, index, kind, out int open) ? open : -1;
-    public static int _g137(string text, int openIndex) => FindClosing(text, openIndex);
-    public static int _g138(string text, int closeIndex) => FindOpening(text, closeIndex);
-    public static int _g143(string text, int closeIndex) => FindOpeningSquareBracket(text, closeIndex);
-    public static bool _g144(string text, int index, BracketType kind) => IsWithin(text, index, kind);
-    public static bool _g144(string text, int index, BracketType kind, out int openIndex) => IsWithin(text, index, kind, out openIndex);
-    public static int _g153(string text, int openIndex) => FindClosingSquareBracket(text, openIndex);
-    public static int _g155(string text, int openIndex) => FindClosingAngleBracket(text, openIndex);
+    public static string RawContents(string text, int openIndex, int closeIndex) => RawContentsBetween(text, openIndex, closeIndex);
+    public static int FindEnclosingOpening(string text, int index, BracketType kind) => IsWithin(text, index, kind, out int open) ? open : -1;
 
     public static int FindClosingBracket(string text, int openIndex) => FindClosing(text, openIndex);
     public static int IndexOfClosingBracket(string text, int openIndex) => FindClosing(text, openIndex);

@@ -22,7 +22,7 @@ internal static class CPlusConversionValueTypesHelper
                 depth--;
             else if (depth == 0 && c == '<')
             {
-                int close = _g187.MatchingClose(typeText, i, '<', '>');
+                int close = MethodHeaderReader.MatchingClose(typeText, i, '<', '>');
                 subType = typeText.Substring(0, i).Trim();
                 separator = '<';
                 if (close == -1)

@@ -10,16 +10,16 @@ public static partial class _g367
 		// "asm(\"" line is rewritten in place; both report the unsupported construct.
 		if (line.Trim() == "asm")
 		{
-			_g1308._g1330(_g346.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
+			_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
 
 			_g817._g820(ref line, outputLines, lineIndex);
 			return true;
 		}
 		if (_g1707._g1723(line, 0, "asm ", true, true) || _g1675._g1682(_g1675._g1679(line), "asm(\""))
 		{
-			_g1308._g1330(_g346.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
+			_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
 
-			line = _g165._g176(line);
+			line = CommentWriter.CommentOut(line);
 			return true;
 		}
 		return false;
@@ -52,7 +52,7 @@ public static partial class _g367
 			else
 			{
 				int openParenPosition = _g1707._g1746(line, '(', equalsPosition);
-				int closeParenPosition = _g132._g137(line, openParenPosition);
+				int closeParenPosition = Brackets.FindClosing(line, openParenPosition);
 				// The closing parenthesis must be followed directly by ';', so "x=(a,b) + c;" is
 				// not split.
 				if (_g1707._g1762(line, closeParenPosition + 1) != ';')
@@ -61,7 +61,7 @@ public static partial class _g367
 				}
 				// Only the text between the parentheses is split; a single part means there is no
 				// comma expression, so the line is left alone.
-				System.Collections.Generic.List<string> parts = _g1707._g1743(_g132._g133(line, openParenPosition, closeParenPosition), ',', false);
+				System.Collections.Generic.List<string> parts = _g1707._g1743(Brackets.GetContents(line, openParenPosition, closeParenPosition), ',', false);
 				if (parts.Count <= 1)
 				{
 					return false;
@@ -145,7 +145,6 @@ public static partial class _g367
 		public int BraceDepth;
 		public string Name {get; }
 		public int _g385 => BraceDepth;
-		public string _g324 => Name;
 
 		protected _g384(string name)
 		{
@@ -310,12 +309,12 @@ public static partial class _g367
 			if (getterName.Length > 0 && CPlusToJavaGeneralLogic._g427(lines, getterName, 0, out getterIndex, out getterHasDefinition))
 			{
 				string getterLine = lines[getterIndex];
-				_g165._g174(ref getterLine, out string getterComment);
+				CommentWriter.StripComment(ref getterLine, out string getterComment);
 				if (_g1675._g1679(getterLine).Contains(getterName + "("))
 				{
 					getterLine = _g1707._g1742(getterLine, getterName, _g507._g531(propertyName), false, true);
 					getterLine = _g1707._g1718(getterLine) + "__property " + getterLine.Trim();
-					lines[getterIndex] = getterLine + _g165._g167 + propertyName;
+					lines[getterIndex] = getterLine + CommentWriter.OutputLineComment + propertyName;
 				}
 				// The definition is searched from the line after the declaration so the
 				// declaration itself is not matched again.
@@ -325,7 +324,7 @@ public static partial class _g367
 					if (_g1675._g1679(getterDefinition).Contains(getterName + "("))
 					{
 						getterDefinition = _g1707._g1740(getterDefinition, getterName, _g507._g531(propertyName), false, true);
-						lines[getterDefinitionIndex] = getterDefinition + _g165._g167 + propertyName;
+						lines[getterDefinitionIndex] = getterDefinition + CommentWriter.OutputLineComment + propertyName;
 					}
 				}
 			}
@@ -338,9 +337,9 @@ public static partial class _g367
 				// and its definition is searched only after that declaration.
 				if (_g1675._g1679(setterLine).Contains(setterName + "(") && setterLine.Contains(_g869._g924))
 				{
-					_g165._g174(ref setterLine, out string setterComment);
+					CommentWriter.StripComment(ref setterLine, out string setterComment);
 					setterLine = _g1707._g1742(setterLine, setterName, _g507._g532(propertyName), false, true);
-					setterLine = _g1707._g1718(setterLine) + "__property " + setterLine.Trim() + _g165._g167 + propertyName;
+					setterLine = _g1707._g1718(setterLine) + "__property " + setterLine.Trim() + CommentWriter.OutputLineComment + propertyName;
 					lines[setterIndex] = setterLine;
 					if (setterHasDefinition && CPlusToJavaGeneralLogic._g428(lines, setterName, setterIndex + 1, out int setterDefinitionIndex))
 					{
@@ -348,7 +347,7 @@ public static partial class _g367
 						if (_g1675._g1679(setterDefinition).Contains(setterName + "(") && setterDefinition.Contains(_g869._g924))
 						{
 							setterDefinition = _g1707._g1740(setterDefinition, setterName, _g507._g532(propertyName), false, true);
-							lines[setterDefinitionIndex] = setterDefinition + _g165._g167 + propertyName;
+							lines[setterDefinitionIndex] = setterDefinition + CommentWriter.OutputLineComment + propertyName;
 						}
 					}
 				}

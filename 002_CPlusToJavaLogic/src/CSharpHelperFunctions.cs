@@ -49,7 +49,7 @@ internal static class CSharpHelperFunctions
 	/// <summary>The text without its trailing comment, trimmed at the end.</summary>
 	internal static string RemoveComments(string text)
 	{
-		CommentWriter._g174(ref text, out _);
+		CommentWriter.StripComment(ref text, out _);
 		return text.TrimEnd();
 	}
 

@@ -32,12 +32,12 @@ internal static class ClassDeclarationConverter
 		if (classNameIndexAfterDestructed < line.Length && _g1707._g1762(line, classNameIndexAfterDestructed) == '<')  //template specialization - lines that don't end in semicolon
 		{
 			int openBracketInd = line.IndexOf('<', classNameIndexAfterDestructed);
-			int closeBracketInd = _g132._g155(line, openBracketInd);
+			int closeBracketInd = Brackets.FindClosingAngleBracket(line, openBracketInd);
 			if (closeBracketInd > - 1)
 			{
 				line = line.Remove(openBracketInd, 1 + closeBracketInd - openBracketInd);
 
-				_g1308._g1330(_g346.CPlusTemplateSpecializationIsRemoved);
+				_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.CPlusTemplateSpecializationIsRemoved);
 			}
 		}
 
@@ -54,8 +54,8 @@ internal static class ClassDeclarationConverter
 			if (openBracktInd < line.Length && _g1707._g1762(line, openBracktInd) == '<')  //template
 			{
 				int closeBrackt = line.IndexOf('<', openBracktInd);
-				int closeBracktInd = _g132._g155(line, closeBrackt);
-				if (closeBracktInd > -1 && _g132._g134(line, closeBrackt, closeBracktInd) == className)
+				int closeBracktInd = Brackets.FindClosingAngleBracket(line, closeBrackt);
+				if (closeBracktInd > -1 && Brackets.RawContents(line, closeBrackt, closeBracktInd) == className)
 				{
 					line = line.Remove(esftInd, 1 + closeBracktInd - esftInd);
 					// After the removal, the colon or comma that came before it must also go, or
@@ -84,7 +84,7 @@ internal static class ClassDeclarationConverter
 	public static void RemoveTypeModifiers(ref string line)
 	{
 		line = _g1707._g1742(line, _g869._g877 + " ", "");
-		line = _g1707._g1742(line, _g869._g328 + " ", "");
+		line = _g1707._g1742(line, _g869.StaticKeyword + " ", "");
 	}
 
 	public static void RemoveTrailingDeclaration(ref string line, string className, string terminator, out bool terminatorRemoved)
@@ -107,7 +107,7 @@ internal static class ClassDeclarationConverter
 			line = _g1707._g1742(line, "export ", "");
 	}
 
-	public static void ConvertBaseTypes(ref string line, bool defaultIsPublic, List<_g339> parents, out _g754 inheritance)
+	public static void ConvertBaseTypes(ref string line, bool defaultIsPublic, List<BaseTypeReference> parents, out _g754 inheritance)
 	{
 		inheritance = _g754.NotApplicable;
 
@@ -137,13 +137,13 @@ internal static class ClassDeclarationConverter
 				// word is stripped, so the base is inherited publicly.
 				if (_g1675._g1682(baseClass, _g869._g904 + " "))  //private/protected inheritance - becomes just public inheritance
 				{
-					_g1308._g1330(_g346.NoConceptOfPrivateInheritance);
+					_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoConceptOfPrivateInheritance);
 					inheritance = _g754.PrivateInheritance;
 					access = _g869._g904;
 				}
 				else if (_g1675._g1682(baseClass, _g869._g905 + " "))
 				{
-					_g1308._g1330(_g346.NoConceptOfProtectedInheritance);
+					_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoConceptOfProtectedInheritance);
 					inheritance = _g754.ProtectedInheritance;
 					access = _g869._g905;
 				}
@@ -171,11 +171,11 @@ internal static class ClassDeclarationConverter
 
 				bool extended = (baseClassInfo != null && baseClassInfo._g1632);
 
-				var thisParent = new _g339(baseInterfaceName, @base, baseInterfaceFullName, typeArgs, extended);
-				// When the first base has _g345 set and a later base does not, that later base is
+				var thisParent = new BaseTypeReference(baseInterfaceName, @base, baseInterfaceFullName, typeArgs, extended);
+				// When the first base has IsInterface set and a later base does not, that later base is
 				// moved to the front of the parents list; this happens only once, because first is
 				// reset.
-				if (@as > 0 & first && !thisParent._g345)
+				if (@as > 0 & first && !thisParent.IsInterface)
 				{
 					first = false;
 					parents.Insert(0, thisParent);
@@ -183,7 +183,7 @@ internal static class ClassDeclarationConverter
 				else
 				{
 					if (@as == 0 && bases.Count > 1)
-						first = thisParent._g345;
+						first = thisParent.IsInterface;
 
 					parents.Add(thisParent);
 				}
@@ -199,8 +199,8 @@ internal static class ClassDeclarationConverter
 		// nothing is searched for.
 		if (_g2632._g2633._g1515 == 0)
 		{
-			_g1308._g1330(_g346.NoNeedOfForwardClassDeclarations);
-			line = _g165._g176(line);
+			_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoNeedOfForwardClassDeclarations);
+			line = CommentWriter.CommentOut(line);
 			return;
 		}
 
@@ -211,8 +211,8 @@ internal static class ClassDeclarationConverter
 		}
 		else
 		{
-			_g1308._g1330(_g346.ImplementationOfTypeNotFound);
-			line = _g165._g176(line);
+			_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.ImplementationOfTypeNotFound);
+			line = CommentWriter.CommentOut(line);
 		}
 	}
 
@@ -255,10 +255,10 @@ internal static class ClassDeclarationConverter
 		for (int d = lineIndex + 1; d < lines.Count; d++)
 		{
 			string currentLine = lines[d].TrimEnd();
-			if (!_g1707._g1723(currentLine, 0, _g165._g168, true, true))
+			if (!_g1707._g1723(currentLine, 0, CommentWriter.LineCommentPrefix, true, true))
 			{
 				string currentComment;
-				_g165._g174(ref currentLine, out currentComment);
+				CommentWriter.StripComment(ref currentLine, out currentComment);
 
 				if (_g1707._g1723(currentLine, 0, "namespace ", true, true) && _g817._g822(currentLine, lines, d))
 					currentNameSpace = _g507._g526(currentLine);
@@ -284,26 +284,26 @@ internal static class ClassDeclarationConverter
 
 						string temp = _g1707._g1718(currentLine);
 						implLineNum = lineIndex;
-						var rep = new _g124();
+						var rep = new BraceBlockTracker();
 						int i = d - 1;
 						string thisLine, sideComment;
 						bool repeatUntilComplete;
 						do
 						{
-							// When AppCore._g68 is set, the move stops early and reports that
+							// When AppCore.IsCancelled is set, the move stops early and reports that
 							// nothing was moved, even if some lines have already been relocated.
-							if (AppCore._g68)
+							if (AppCore.IsCancelled)
 								return false;
 
 							// Lines are moved one at a time to just below the declaration, until
-							// _g124 reports a complete block. Removing at i and then incrementing
+							// BraceBlockTracker reports a complete block. Removing at i and then incrementing
 							// i means each new line is read before it shifts.
 							i++;
 							if (i > lines.Count - 1)
 								break;
 
 							thisLine = lines[i];
-							_g165._g174(ref thisLine, out sideComment);
+							CommentWriter.StripComment(ref thisLine, out sideComment);
 
 							// The namespace or class qualifier is stripped only on the header
 							// line, because the name is now declared in place.
@@ -315,11 +315,11 @@ internal static class ClassDeclarationConverter
 							lines.RemoveAt(i);
 							implLineNum++;
 							if (sideComment.Length > 0)
-								lines.Insert(implLineNum, thisLine + " " + _g165._g168 + sideComment);
+								lines.Insert(implLineNum, thisLine + " " + CommentWriter.LineCommentPrefix + sideComment);
 							else
 								lines.Insert(implLineNum, thisLine);
 
-						} while (!(rep._g128(thisLine.Trim(), out repeatUntilComplete) && repeatUntilComplete));
+						} while (!(rep.ReadLine(thisLine.Trim(), out repeatUntilComplete) && repeatUntilComplete));
 
 						return true;
 					}

@@ -40,13 +40,13 @@ internal static partial class CodeConverter
 
 		for (int i = 0; i < lines.Count; i++)
 		{
-			if (AppCore._g68)
+			if (AppCore.IsCancelled)
 				return "";
 			string line = lines[i];
 			if (line == "ignore")
 				continue;
 			string comment;
-			_g165._g174(ref line, out comment);
+			CommentWriter.StripComment(ref line, out comment);
 			if (comment.StartsWith("Dorbevo Original File Option Start:"))
 				origins.Push(comment.Substring("Dorbevo Original File Option Start:".Length));
 			else if (comment.StartsWith("Dorbevo Original File Option End:"))
@@ -58,7 +58,7 @@ internal static partial class CodeConverter
 			if (trimmed.Length == 0 || trimmed.StartsWith('#'))
 			{
 				if (trimmed.Length > 0)
-					line = _g165._g167 + line;
+					line = CommentWriter.OutputLineComment + line;
 				// The commented original #define is written only with its option.
 				keep = Options._g691._g713 || !_g1707._g1723(trimmed, 0, "#define", true, true);
 			}
@@ -220,12 +220,12 @@ internal static partial class CodeConverter
 				case _g506.FunctionPointer:
 				case _g506.NamespaceAlias:
 				case _g506.AccessRedeclaration:
-					_g1308._g1330(lineType == _g506.NamespaceAlias ? _g346.NoEquivalentToNamespaceAliases : _g346.LineCouldNotBeConverted);
-					line = _g165._g167 + line;
+					_g1308._g1330(lineType == _g506.NamespaceAlias ? Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToNamespaceAliases : Convert_Program_Status.Conversion_Result_Codes_Enum.LineCouldNotBeConverted);
+					line = CommentWriter.OutputLineComment + line;
 					break;
 				}
 				if (originComment.Length > 0)
-					line = _g1707._g1718(line) + _g165._g167 + " " + originComment + "\r\n" + line;
+					line = _g1707._g1718(line) + CommentWriter.OutputLineComment + " " + originComment + "\r\n" + line;
 			}
 
 			// The package line comes with the first line of a namespace that the file keeps, so nested
@@ -238,7 +238,7 @@ internal static partial class CodeConverter
 			}
 			_g1308._g1323(target);
 			if (keep)
-				target.Append((target.Length > 0 ? "\r\n" : "") + (line.Length > 0 || comment.Length == 0 ? line : _g1707._g1718(lines[i])) + (comment.Length > 0 ? (line.Length > 0 ? " " : "") + _g165._g167 + comment : ""));
+				target.Append((target.Length > 0 ? "\r\n" : "") + (line.Length > 0 || comment.Length == 0 ? line : _g1707._g1718(lines[i])) + (comment.Length > 0 ? (line.Length > 0 ? " " : "") + CommentWriter.OutputLineComment + comment : ""));
 		}
 		// Code outside every namespace goes into the package named in the Package and File Options,
 		// when the file keeps any (a file of globals only gives no package line and so no file).
@@ -298,15 +298,15 @@ internal static partial class CodeConverter
 			line = _g1707._g1742(line, keyword + " ", _g869._g876 + " ", true, true);
 		bool nested = _g2632._g2633._g1515 > 0;
 		ClassDeclarationConverter.ConvertClassHeader(ref line, typeName, i, _g869._g876, nested, access.Count > 0 ? access.Peek() : "", _g2632._g2633._g1544);
-		var parents = new List<_g339>();
+		var parents = new List<BaseTypeReference>();
 		ClassDeclarationConverter.ConvertBaseTypes(ref line, lineType != _g506.ClassHeader, parents, out _);
 		line = line.TrimEnd() + templateText;
 		_g507.WarnIfInheritingFromTypeParameter(_g2654._g2633.GetGenericParameters(typeName, templateParameters?.Count ?? 0), parents.ConvertAll(parent => parent.Name));
 		if (parents.Count > 1)
-			_g1308._g1330(_g346.MultipleInheritance);
+			_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.MultipleInheritance);
 		if (parents.Count > 0)
 			line += " extends " + parents[0].Name + parents[0].TypeArguments;
-		_g2632._g2633._g1545(typeName, templateParameters, _g185.ClassType, false, false, parents);
+		_g2632._g2633._g1545(typeName, templateParameters, TypeScopeKind.ClassType, false, false, parents);
 		access.Push(lineType == _g506.ClassHeader ? _g869._g904 : _g869._g906);
 	}
 
@@ -318,7 +318,7 @@ internal static partial class CodeConverter
 	{
 		string name = _g1010._g1016(line.TrimEnd(';'));
 		string qualifiedName = _g2632._g2633._g1523() + "::" + name;
-		bool isStaticMember = _g2632._g2633._g1515 > 0 && _g1707._g1749(line, _g869._g328, 0, true) > -1;
+		bool isStaticMember = _g2632._g2633._g1515 > 0 && _g1707._g1749(line, _g869.StaticKeyword, 0, true) > -1;
 		for (int d = i + 1; d < lines.Count && isStaticMember; d++)
 		{
 			int definition = lines[d].IndexOf(qualifiedName);
@@ -355,7 +355,7 @@ internal static partial class CodeConverter
 	private static string ConvertDeclaredType(ref string text, int nameIndex, string modifier = "", string arrayBrackets = "", string holderType = null)
 	{
 		string head = text.Substring(0, System.Math.Max(nameIndex, 0)).TrimEnd();
-		string type = _g187.StripLeadingSpecifiers(CodeParsing.GetTypeBefore(head, -1, ExpressionOptions.None));
+		string type = MethodHeaderReader.StripLeadingSpecifiers(CodeParsing.GetTypeBefore(head, -1, ExpressionOptions.None));
 		string javaType = holderType ?? type;
 		if (holderType == null)
 			TypeConversion.ConvertType(ref javaType);
@@ -372,8 +372,8 @@ internal static partial class CodeConverter
 	{
 		if (_g2632._g2633._g1515 > 0)
 			line = _g1707._g1718(line) + access.Peek() + " " + line.TrimStart();
-		else if (_g1707._g1749(line, _g869._g328, 0, true) == -1)
-			line = _g1707._g1718(line) + _g869._g906 + " " + _g869._g328 + " " + line.TrimStart();
+		else if (_g1707._g1749(line, _g869.StaticKeyword, 0, true) == -1)
+			line = _g1707._g1718(line) + _g869._g906 + " " + _g869.StaticKeyword + " " + line.TrimStart();
 	}
 
 	/// <summary>
@@ -384,10 +384,10 @@ internal static partial class CodeConverter
 	/// </summary>
 	private static bool ConvertMethodHeader(ref string line, ref _g506 lineType, List<string> lines, int i, Stack<string> access, string templateText)
 	{
-		_g187._g206(ref line, ref lineType, lines, i);
-		_g187._g209(lines, i);
+		MethodHeaderReader.JoinParameterListLines(ref line, ref lineType, lines, i);
+		MethodHeaderReader.MoveOpeningBraceToOwnLine(lines, i);
 		line = lines[i];
-		_g165._g174(ref line, out _);
+		CommentWriter.StripComment(ref line, out _);
 		string name = _g507._g560(line);
 		string className = _g2632._g2633._g1523();
 		bool isDeclaration = lineType == _g506.StandardMethodHeaderDeclaration || lineType == _g506.ConstructorMethodHeaderDeclaration || lineType == _g506.APIDeclaration;
@@ -405,18 +405,18 @@ internal static partial class CodeConverter
 			line = "ignore";
 			return false;
 		}
-		if (_g187.IsDefaultedOrDeleted(line))
+		if (MethodHeaderReader.IsDefaultedOrDeleted(line))
 		{
-			_g1308._g1330(line.Contains("delete") ? _g346.NoEquivalentToEqualsDelete : _g346.NoEquivalentToEqualsDefault);
-			line = _g165._g167 + line;
+			_g1308._g1330(line.Contains("delete") ? Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToEqualsDelete : Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToEqualsDefault);
+			line = CommentWriter.OutputLineComment + line;
 			return true;
 		}
 		string initializers = "";
 		if (lineType == _g506.ConstructorMethodHeader)
-			_g187._g190(ref line, lineType, true, lines, ref i, out initializers, null, className, _g2632._g2633._g1525, "", out _, out _, out _, null, out _, null);
+			MethodHeaderReader.ReadConstructorHeader(ref line, lineType, true, lines, ref i, out initializers, null, className, _g2632._g2633._g1525, "", out _, out _, out _, null, out _, null);
 		if (initializers.Length > 0)
 		{
-			line = line.Substring(0, _g187.IndexOfTopLevel(line, ':', _g187.MatchingClose(line, line.IndexOf('('), '(', ')') + 1)).TrimEnd();
+			line = line.Substring(0, MethodHeaderReader.IndexOfTopLevel(line, ':', MethodHeaderReader.MatchingClose(line, line.IndexOf('('), '(', ')') + 1)).TrimEnd();
 			InsertInitializers(lines, i, initializers);
 		}
 		string qualifier = "";
@@ -442,7 +442,7 @@ internal static partial class CodeConverter
 			string parameter = parameters[p];
 			_g507.DefinesStructInParameterList(parameter.Trim());
 			// Java has no default values: overloads or the calls give them (OverloadsForDefaults, StatementConversion).
-			int equals = _g187.IndexOfTopLevel(parameter, '=', 0);
+			int equals = MethodHeaderReader.IndexOfTopLevel(parameter, '=', 0);
 			defaults.Add(equals > -1 ? parameter.Substring(equals + 1).Trim() : "");
 			parameter = equals > -1 ? parameter.Substring(0, equals).TrimEnd() : parameter;
 			CodeParsing.Parse(parameter + ";", true, true, out string parameterName, out _, out _, out _, out _);
@@ -467,7 +467,7 @@ internal static partial class CodeConverter
 		}
 		string javaReturnType = ConvertDeclaredType(ref line, line.LastIndexOf((qualifier.Length > 0 ? qualifier + "." : "") + (name.StartsWith("operator") ? "operator" : name), System.Math.Max(open, 0)));
 		string returnType = "";
-		_g187._g193(ref line, lineType, true, lines, i, className, out _, ref returnType, out bool constMethod, false, out bool isOverride, out _, out _);
+		MethodHeaderReader.ReadTrailingSpecifiers(ref line, lineType, true, lines, i, className, out _, ref returnType, out bool constMethod, false, out bool isOverride, out _, out _);
 		if (constMethod)
 			line = line.Remove(line.LastIndexOf(" " + _g869._g877), _g869._g877.Length + 1);
 		// The final pass turns an "override" modifier into an @Override line.
@@ -493,7 +493,7 @@ internal static partial class CodeConverter
 			line = OverloadsForDefaults(line, lineType == _g506.ConstructorMethodHeader ? "this" : name, javaReturnType, defaults) + line;
 		ConvertReferences(ref line, name);
 		if (qualifier.Length > 0)
-			line += " " + _g165._g167 + OrphanedMethods.OrphanedImplementationMarker + (name.StartsWith('~') ? "~" + qualifier : name) + (_g2632._g2633._g1525.Length > 0 ? ":" + _g2632._g2633._g1525 : "");
+			line += " " + CommentWriter.OutputLineComment + OrphanedMethods.OrphanedImplementationMarker + (name.StartsWith('~') ? "~" + qualifier : name) + (_g2632._g2633._g1525.Length > 0 ? ":" + _g2632._g2633._g1525 : "");
 		return true;
 	}
 
@@ -515,7 +515,7 @@ internal static partial class CodeConverter
 				+ "\r\n" + indent + "{\r\n" + indent + _g2254._g2269 + (returnType.Length > 0 && returnType != "void" && callee != "this" ? "return " : "") + call + "\r\n" + indent + "}";
 		}
 		if (text.Length > 0)
-			_g1308._g1333(ref text, _g346.OverloadedMethodsCreated);
+			_g1308._g1333(ref text, Convert_Program_Status.Conversion_Result_Codes_Enum.OverloadedMethodsCreated);
 		return text.Length > 0 ? text + "\r\n" : "";
 	}
 
@@ -535,7 +535,7 @@ internal static partial class CodeConverter
 		{
 			if (lines[d].Replace(" (", "(").Contains(qualified) && _g817._g822(lines[d], lines, d) && _g507.ParameterTypesMatch(_g507.GetParameterTypeNames(lines[i]), _g507.GetParameterTypeNames(lines[d])))
 			{
-				_g187._g209(lines, d);
+				MethodHeaderReader.MoveOpeningBraceToOwnLine(lines, d);
 				var moved = new List<string>();
 				int close = _g817._g823(lines, d);
 				for (int m = d; m < lines.Count && (close == -1 || m <= close); m++)
@@ -551,7 +551,7 @@ internal static partial class CodeConverter
 				List<string> parameters = StringSearch.SplitOutsideBrackets(Brackets.RawContents(moved[0], open), ',', false);
 				for (int p = 0; p < parameters.Count && p < declared.Count; p++)
 				{
-					int equals = _g187.IndexOfTopLevel(declared[p], '=', 0);
+					int equals = MethodHeaderReader.IndexOfTopLevel(declared[p], '=', 0);
 					parameters[p] += equals > -1 ? " " + declared[p].Substring(equals) : "";
 				}
 				moved[0] = WithParameters(moved[0], open, parameters);

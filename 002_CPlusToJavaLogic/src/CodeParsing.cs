@@ -985,7 +985,7 @@ internal static class CodeParsing
                     inBlockComment = true;
                     continue;
                 }
-                CommentWriter._g174(ref code, out _);
+                CommentWriter.StripComment(ref code, out _);
                 if (code.Trim().Length == 0)
                     continue;
             }
@@ -1035,7 +1035,7 @@ internal static class CodeParsing
     private static int EndOfStatement(List<string> lines, int index)
     {
         string code = lines[index];
-        CommentWriter._g174(ref code, out _);
+        CommentWriter.StripComment(ref code, out _);
         int depth = BraceBalance(code);
         if (depth > 0 || code.TrimEnd().EndsWith('{'))
             return StatementSearch.FindClosingBrace(lines, index);

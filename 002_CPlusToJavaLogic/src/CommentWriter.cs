@@ -1,4 +1,3 @@
-global using _g165 = CommentWriter;
 global using CommentHelper = CommentWriter;
 global using CommentHandler = CommentWriter;
 global using CommentSyntax = CommentWriter;
@@ -10,15 +9,14 @@ global using CodeComments = CommentWriter;
 public static class CommentWriter
 {
     /// <summary>The C++ line comment token.</summary>
-    public const string _g166 = "//";
+    public const string LineComment = "//";
     /// <summary>The Java line comment token used for comments written to the output.</summary>
-    public const string _g167 = "//";
+    public const string OutputLineComment = "//";
     /// <summary>The line comment token as a line prefix.</summary>
-    public const string _g168 = "//";
+    public const string LineCommentPrefix = "//";
 
-    public const string LineComment = _g166;
-    public const string LineCommentToken = _g166;
-    public const string beginComment = _g167;
+    public const string LineCommentToken = LineComment;
+    public const string beginComment = OutputLineComment;
     public const string BlockComment = "/*";
     public const string BlockCommentEnd = "*/";
 
@@ -28,7 +26,7 @@ public static class CommentWriter
     /// comment text (without its tokens) goes to comment; the line keeps its code, trimmed at
     /// the end when a comment was removed. A block comment left open on the line stays in place.
     /// </summary>
-    public static void _g174(ref string line, out string comment)
+    public static void StripComment(ref string line, out string comment)
     {
         comment = "";
         if (string.IsNullOrEmpty(line) || line.IndexOf('/') == -1)
@@ -86,10 +84,8 @@ public static class CommentWriter
     }
 
     /// <summary>The line commented out (see <see cref="CommentOut"/>).</summary>
-    public static string _g176(string line) => CommentOut(line);
 
-    public static void RemoveTrailingComment(ref string line, out string comment) => _g174(ref line, out comment);
-    public static void StripComment(ref string line, out string comment) => _g174(ref line, out comment);
+    public static void RemoveTrailingComment(ref string line, out string comment) => StripComment(ref line, out comment);
 
     /// <summary>
     /// Turns a line into a line comment, keeping its indentation.

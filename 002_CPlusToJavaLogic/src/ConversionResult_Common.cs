@@ -182,7 +182,7 @@ internal static class ConversionResult_Common
 
         // Logged when an enum line with several enumerators carries a comment: the comment is
         // then written before each enumerator taken from that line.
-        resultCodesToPropertiesMap.Add(Convert_Program_Status.Conversion_Result_Codes_Enum._g20,
+        resultCodesToPropertiesMap.Add(Convert_Program_Status.Conversion_Result_Codes_Enum.EnumLineCommentRepeated,
             new Conversion_Result_Code_Properties_Struct("The comment of the original enum line is repeated before each of its enumerators:",
             Convert_Program_Status.Conversion_Result_Categories_Enum.Note, false));
     }

@@ -1,6 +1,5 @@
 // Every message id in the passes is one value of Conversion_Result_Codes_Enum; the passes name the
 // enum in their own words.
-global using _g346 = Convert_Program_Status.Conversion_Result_Codes_Enum;
 global using ConversionIssue = Convert_Program_Status.Conversion_Result_Codes_Enum;
 global using ConversionNote = Convert_Program_Status.Conversion_Result_Codes_Enum;
 global using NoteKind = Convert_Program_Status.Conversion_Result_Codes_Enum;
@@ -107,7 +106,7 @@ internal static class Convert_Program_Status
         TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions,
         TemplatedLambda,
         UsingEnum,
-        _g20
+        EnumLineCommentRepeated
     }
 
     internal enum Field_Or_Variable_Or_Local_Var_Or_Method_Or_Type_Role_Enum

@@ -12,16 +12,16 @@ public static partial class _g367
 		for (int i = 0; i < lines.Count; i++)
 		{
 			string line = lines[i];
-			if (line == "ignore" || _g1707._g1723(line, 0, _g165._g166, true, true))
+			if (line == "ignore" || _g1707._g1723(line, 0, CommentWriter.LineComment, true, true))
 				continue;
-			_g165._g174(ref line, out string comment);
+			CommentWriter.StripComment(ref line, out string comment);
 			_g415(ref line);
 			_g418(ref line);
 			_g433(ref line);
 			_g434(ref line);
 			_g438(ref line);
 			_g443(ref line);
-			lines[i] = comment.Length > 0 ? line + " " + _g165._g167 + comment : line;
+			lines[i] = comment.Length > 0 ? line + " " + CommentWriter.OutputLineComment + comment : line;
 		}
 	}
 

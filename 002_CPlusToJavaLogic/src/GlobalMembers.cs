@@ -91,7 +91,7 @@ public static class GlobalMembers
         // Unknown namespaces and targets other than the two handled yield an empty string.
         if (globalsCode.ContainsKey(namespaceName))
         {
-            if (TargetCore._g85)
+            if (TargetCore.IsJava)
             {
                 if (namespaceName.Length > 0)
                 {
@@ -103,7 +103,7 @@ public static class GlobalMembers
                     return "public class Globals\r\n{\r\n" + globalsCode[namespaceName].ToString() + "\r\n}";
                 }
             }
-            else if (TargetCore._g86)
+            else if (TargetCore.IsPython)
             {
                 // This target's output relies on the stored code already being indented under the
                 // class line.
@@ -129,7 +129,7 @@ public static class GlobalMembers
             string line = lines[i];
 
             // Lines starting with the comment token are passed through unchanged.
-            if (line.Length > 0 && !_g1707._g1723(line, 0, _g165._g167, true, true))
+            if (line.Length > 0 && !_g1707._g1723(line, 0, CommentWriter.OutputLineComment, true, true))
             {
                 joiningCommas._g1180(ref line);
             }
@@ -195,7 +195,7 @@ public static class GlobalMembers
                 // prefix so the same match is not found again.
                 while ((i = _g1707._g1746(code, name, i + 1, true)) > -1)
                 {
-                    if (AppCore._g68)
+                    if (AppCore.IsCancelled)
                     {
                         return;
                     }
@@ -262,7 +262,7 @@ public static class GlobalMembers
                         if (_g1707._g1762(code, i + name.Length) == '(')
                         {
                             int indexOfMethodHeaderParenthesis = code.IndexOf('(', i + name.Length);
-                            string methodHeaderChange = _g132._g134(code, indexOfMethodHeaderParenthesis);
+                            string methodHeaderChange = Brackets.RawContents(code, indexOfMethodHeaderParenthesis);
                             if (methodHeaderChange.Length == 0)
                             {
                                 if (minParameterCount == 0)

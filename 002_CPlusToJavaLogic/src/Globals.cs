@@ -23,7 +23,7 @@ internal static class _g671
     /// Called at the start of each analysis pass: a snippet converted with the option that assumes
     /// "using namespace std" gets that directive recorded as if it were written.
     /// </summary>
-    internal static void _g159()
+    internal static void AddAssumedStdUsing()
     {
         if (ConversionInput.IsSnippet && Options.Settings.AssumeUsingNamespaceStd)
         {

@@ -6,7 +6,7 @@ global using _g869 = KeywordReplacements;
 /// </summary>
 internal static class KeywordReplacements
 {
-	public const string _g328 = Keywords.StaticKeyword;
+	public const string StaticKeyword = Keywords.StaticKeyword;
 	public const string _g871 = Keywords.Auto;
 	public const string _g874 = Keywords.Case;
 	public const string _g875 = Keywords.Catch;

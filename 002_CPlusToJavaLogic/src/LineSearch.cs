@@ -34,7 +34,7 @@ internal static class LineSearch
             string code = lines[i];
             if (code == "ignore")
                 continue;
-            CommentWriter._g174(ref code, out _);
+            CommentWriter.StripComment(ref code, out _);
             string compactLine = StatementSearch.Compact(code);
             if (compactStop.Length > 0 && compactLine.StartsWith(compactStop, StringComparison.Ordinal))
                 return false;

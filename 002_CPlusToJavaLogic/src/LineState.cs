@@ -1,4 +1,3 @@
-global using _g31 = LineState;
 global using MethodImplementation = LineState;
 global using AppSettings = LineState;
 
@@ -20,9 +19,6 @@ internal static class LineState
 	/// </summary>
 	public const bool DebugMode = false;
 
-	public static string _g33 { get => OriginalLine; set => OriginalLine = value; }
-	public static string _g34 { get => WorkingLine; set => WorkingLine = value; }
-	public const bool _g36 = DebugMode;
 
 	/// <summary>
 	/// A pasted snippet is being converted (not files): the final pass then collects the method
@@ -30,5 +26,5 @@ internal static class LineState
 	/// (file conversions leave them to the stub classes), and adds no file header or final line
 	/// break.
 	/// </summary>
-	public static bool _g40 => ConversionInput.IsSnippet;
+	public static bool IsConvertingSnippet => ConversionInput.IsSnippet;
 }

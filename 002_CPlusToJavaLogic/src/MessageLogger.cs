@@ -86,7 +86,7 @@ internal static class MessageLogger
     public static void _g1340(StringBuilder output)
     {
         _g1331(output, MessageId.LineCouldNotBeConverted);
-        output.Append("\r\n" + MethodImplementation._g34);
+        output.Append("\r\n" + MethodImplementation.WorkingLine);
     }
 
     /// <summary>

@@ -15,9 +15,9 @@ internal static class MetadataCommentProcessor
     public static bool _g805(IReadOnlyList<string> lines, string line, int index)
     {
         string trimmed = line.TrimStart();
-        if (!trimmed.StartsWith(CommentWriter._g167, StringComparison.Ordinal))
+        if (!trimmed.StartsWith(CommentWriter.OutputLineComment, StringComparison.Ordinal))
             return false;
-        string text = trimmed.Substring(CommentWriter._g167.Length).TrimStart();
+        string text = trimmed.Substring(CommentWriter.OutputLineComment.Length).TrimStart();
         return text.StartsWith("Dorbevo Original File Option ", StringComparison.Ordinal)
             || text.StartsWith("Dorbevo Process Only ", StringComparison.Ordinal)
             || text.StartsWith(_g367.HeaderFileEndMarker, StringComparison.Ordinal);
@@ -44,7 +44,7 @@ internal static class MetadataCommentProcessor
         }
 
         string trimmedEnd = line.TrimEnd();
-        if (trimmedEnd.EndsWith('\\') && !trimmedEnd.TrimStart().StartsWith(CommentWriter._g167, StringComparison.Ordinal))
+        if (trimmedEnd.EndsWith('\\') && !trimmedEnd.TrimStart().StartsWith(CommentWriter.OutputLineComment, StringComparison.Ordinal))
         {
             line = trimmedEnd.Substring(0, trimmedEnd.Length - 1).TrimEnd();
             joinNextLine = true;

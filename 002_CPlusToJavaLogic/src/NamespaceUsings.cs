@@ -151,7 +151,7 @@ internal static class NamespaceUsings
             // For sub "B.C", searches "B::C::" as a whole word.
             while ((instance = _g1707._g1749(code, subNamespace.Replace(".", "::") + "::", instance + 1, true)) > -1)
             {
-                if (AppCore._g68)
+                if (AppCore.IsCancelled)
                 {
                     return;
                 }

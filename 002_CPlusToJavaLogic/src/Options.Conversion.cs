@@ -249,13 +249,13 @@ internal static partial class Options
 			for (; scannedCount < index; scannedCount++)
 			{
 				string scanned = lines[scannedCount];
-				CommentWriter._g174(ref scanned, out _);
+				CommentWriter.StripComment(ref scanned, out _);
 				scanned = scanned.Trim();
 				if (scanned.Length == 0 || scanned == "ignore")
 				{
 					continue;
 				}
-				depth = System.Math.Max(0, depth + _g187.Depth(scanned, '{', '}'));
+				depth = System.Math.Max(0, depth + MethodHeaderReader.Depth(scanned, '{', '}'));
 				pending = IsBodyHeader(scanned) ? pending + 1 : 0;
 			}
 			int level = code.StartsWith('}') ? depth - 1 : code.StartsWith('{') ? depth : depth + pending;
@@ -344,13 +344,13 @@ internal static partial class Options
 	}
 
 	/// <summary>The file layout of the final pass.</summary>
-	internal static class _g217
+	internal static class FileLayout
 	{
 		/// <summary>The text put at the top of each file, after the package line: none.</summary>
-		public const string _g226 = "";
+		public const string FileHeaderText = "";
 
 		/// <summary>Removes the whitespace at the end of an output line.</summary>
-		public static void _g309(ref string line, List<string> lines, int index)
+		public static void RemoveTrailingWhitespace(ref string line, List<string> lines, int index)
 		{
 			line = line.TrimEnd(' ', '\t');
 		}

@@ -19,7 +19,7 @@ public static class SourceInfoPass
     /// </summary>
     public static void AcquireSourceInfo(
         string code,
-        _g0 pass,
+        SourceInfoPassKind pass,
         bool startInsideMethod,
         bool registerGlobals,
         string fileName)
@@ -50,11 +50,11 @@ public static class SourceInfoPass
         _g754 inheritance = _g754.NotApplicable;
         Stack<string> accessStack = new Stack<string>();
         string currentAccess = "";
-        _g671._g159();
+        _g671.AddAssumedStdUsing();
 
         try
         {
-            if (pass == _g0.Members)
+            if (pass == SourceInfoPassKind.Members)
             {
                 _g367._g426(lines);
             }
@@ -63,7 +63,7 @@ public static class SourceInfoPass
             {
                 // Checked before each line so a cancel stops the pass early. The finally block
                 // below still clears the current line and writes the timing.
-                if (AppCore._g68)
+                if (AppCore.IsCancelled)
                 {
                     return;
                 }
@@ -80,7 +80,7 @@ public static class SourceInfoPass
                         continue;
                     }
 
-                    _g31._g34 = line;
+                    LineState.WorkingLine = line;
                     if (tracing)
                     {
                         _g926._g941(
@@ -123,18 +123,18 @@ public static class SourceInfoPass
                         // marker.
                         processOnlySuspended = true;
                     }
-                    if (_g1707._g1723(line, 0, _g165._g167, true, true))
+                    if (_g1707._g1723(line, 0, CommentWriter.OutputLineComment, true, true))
                     {
                         continue;
                     }
-                    _g158._g161();
+                    CodeLineCounter.CountLine();
                     if (_g1707._g1723(line, 0, '#', true))
                     {
                         if (_g1675._g1682(line.TrimStart(), "#if"))
                         {
                             if (_g1869._g1920(lines, lineIndex + 1))
                             {
-                                conditionalScopes.Push(_g2632._g2633._g164);
+                                conditionalScopes.Push(_g2632._g2633.Snapshot);
                             }
                             else
                             {
@@ -164,8 +164,8 @@ public static class SourceInfoPass
                         // method or field classification.
                         continue;
                     }
-                    _g165._g174(ref line, out string trailingComment);
-                    _g31._g33 = line;
+                    CommentWriter.StripComment(ref line, out string trailingComment);
+                    LineState.OriginalLine = line;
 
                     if (_g1707._g1723(line, 0, "using ", true, true))
                     {
@@ -179,7 +179,7 @@ public static class SourceInfoPass
                             // when _g461._g473 accepts it.
                             _g671._g685(line.Trim().Substring("using namespace".Length).Trim().TrimEnd(';').TrimEnd());
                         }
-                        if (pass == _g0.Translational)
+                        if (pass == SourceInfoPassKind.Translational)
                         {
                             string usingTarget = line.Trim().Substring("using".Length).Trim().TrimEnd(';').TrimEnd();
                             if (!_g461._g473(ref line, usingTarget))
@@ -211,7 +211,7 @@ public static class SourceInfoPass
                         // only in the Translational pass. It never reaches classification.
                         if ((_g1707._g1723(line, 0, "friend class", true, true)) || ((_g1707._g1723(line, 0, "friend ", true, true)) && _g1707._g1760(line.Trim(), ' ') == 1))
                         {
-                            if (pass == _g0.Translational)
+                            if (pass == SourceInfoPassKind.Translational)
                             {
                                 _g2654._g2633._g763(line);
                             }
@@ -230,7 +230,7 @@ public static class SourceInfoPass
                     }
                     if (_g507._g540(line))
                     {
-                        if (pass == _g0.Translational)
+                        if (pass == SourceInfoPassKind.Translational)
                         {
                             RegisterElaboratedType(line);
                         }
@@ -340,7 +340,7 @@ public static class SourceInfoPass
                         }
                         continue;
                     }
-                    else if ((insideEnum) && pass == _g0.Members && (!(processOnly) || !_g1675._g1682(enumName, "AnonymousEnum")))
+                    else if ((insideEnum) && pass == SourceInfoPassKind.Members && (!(processOnly) || !_g1675._g1682(enumName, "AnonymousEnum")))
                     {
                         RegisterEnumMembers(line, enumName, unscopedEnum);
                         continue;
@@ -365,7 +365,7 @@ public static class SourceInfoPass
                     bool isFunctionPointer = (isStatement) ? false : _g507._g517(line);
                     if (isFunctionPointer && !(insideMethod))
                     {
-                        if ((pass == _g0.Translational) || (pass == _g0.Members && !(isTypedef)))
+                        if ((pass == SourceInfoPassKind.Translational) || (pass == SourceInfoPassKind.Members && !(isTypedef)))
                         {
                             string pointerName = _g507._g516(line, out int pointerArity);
                             if (pointerName.Length > 0)
@@ -394,14 +394,14 @@ public static class SourceInfoPass
                                 {
                                     qualifiedName = delegateName;
                                 }
-                                if (pass == _g0.Members && !(isTypedef))
+                                if (pass == SourceInfoPassKind.Members && !(isTypedef))
                                 {
                                     bool isPublic = (currentAccess == _g869._g904);
                                     bool isProtected = (currentAccess == _g869._g905);
-                                    bool isStatic = _g1707._g1749(line, _g869._g328, 0, true) > -1;
+                                    bool isStatic = _g1707._g1749(line, _g869.StaticKeyword, 0, true) > -1;
                                     _g2654._g2633._g2657(pointerName, isPublic, isProtected, _g2632._g2633._g1523(), qualifiedName, isStatic, false, false, _g505.FunctionPointerType, false, "", "", 0, false);
                                 }
-                                else if (pass == _g0.Translational)
+                                else if (pass == SourceInfoPassKind.Translational)
                                 {
                                     _g2654._g2633._g769(delegateName, qualifiedName, _g505.FunctionPointerType, null);
                                     _g2693 delegateType = _g2654._g2633._g1796(qualifiedName);
@@ -411,13 +411,13 @@ public static class SourceInfoPass
                                     }
                                 }
                             }
-                            if (pass == _g0.Members)
+                            if (pass == SourceInfoPassKind.Members)
                             {
                                 _g506 methodLogic = _g506.MethodLogic;
-                                _g187._g191(ref line, ref methodLogic, false, lines, ref lineIndex, null, ref lastLineIndex, isStatement, _g2632._g2633._g1523(), pendingDeclaratorType, attributes, currentNamespace, out bool logicHandled, out bool logicSkipped, out _, out _, out _, null, out _, null);
+                                MethodHeaderReader.ReadMethodHeader(ref line, ref methodLogic, false, lines, ref lineIndex, null, ref lastLineIndex, isStatement, _g2632._g2633._g1523(), pendingDeclaratorType, attributes, currentNamespace, out bool logicHandled, out bool logicSkipped, out _, out _, out _, null, out _, null);
                                 if (!(logicHandled) && !(logicSkipped))
                                 {
-                                    _g187._g189(ref line, lines, ref lastLineIndex, insideMethod, false, false, currentAccess);
+                                    MethodHeaderReader.JoinDeclarationLines(ref line, lines, ref lastLineIndex, insideMethod, false, false, currentAccess);
                                 }
                             }
                             continue;
@@ -425,7 +425,7 @@ public static class SourceInfoPass
                     }
                     else if ((insideMethod) && !(isFunctionPointer))
                     {
-                        if (pass == _g0.Members)
+                        if (pass == SourceInfoPassKind.Members)
                         {
                             RegisterThrownType(line);
                         }
@@ -468,21 +468,21 @@ public static class SourceInfoPass
                     case _g506.StandardMethodHeaderDeclaration:
                     case _g506.ConstructorMethodHeader:
                     case _g506.ConstructorMethodHeaderDeclaration:
-                        if (pass == _g0.Translational)
+                        if (pass == SourceInfoPassKind.Translational)
                         {
-                            if (_g1707._g1749(line, _g869._g328, 0, true) > -1)
+                            if (_g1707._g1749(line, _g869.StaticKeyword, 0, true) > -1)
                             {
                                 _g2693 staticOwner = _g2654._g2633._g1794;
                                 if (staticOwner != null)
                                 {
                                     _g507._g544(line, out int argumentCount, out _);
-                                    staticOwner._g1613(_g507._g560(line), _g1707._g1749(line, _g869._g924, 0, true) == -1, argumentCount, argumentCount, false, _g181.UserCode, (currentAccess == _g869._g904), _g2632._g2633._g1507);
+                                    staticOwner._g1613(_g507._g560(line), _g1707._g1749(line, _g869._g924, 0, true) == -1, argumentCount, argumentCount, false, NameSource.UserCode, (currentAccess == _g869._g904), _g2632._g2633._g1507);
                                 }
                             }
                         }
-                        else if (pass == _g0.Members)
+                        else if (pass == SourceInfoPassKind.Members)
                         {
-                            if (!(_g78._g84) || _g1707._g1749(line, _g869._g924 + " set", 0, true) <= -1)
+                            if (!(TargetLanguage.IsCSharp) || _g1707._g1749(line, _g869._g924 + " set", 0, true) <= -1)
                             {
                                 if (!(_g507._g514(line)))
                                 {
@@ -509,24 +509,24 @@ public static class SourceInfoPass
                                 bool isConstructor = false;
                                 try
                                 {
-                                    _g187._g206(ref line, ref lineType, lines, lineIndex);
+                                    MethodHeaderReader.JoinParameterListLines(ref line, ref lineType, lines, lineIndex);
                                     isConstructor = ((lineType == _g506.ConstructorMethodHeader) || (lineType == _g506.ConstructorMethodHeaderDeclaration));
                                     bool memberFlag = false;
                                     bool memberFlagSet = false;
                                     if (isConstructor)
                                     {
-                                        _g187._g190(ref line, lineType, false, lines, ref lineIndex, out _, null, currentTypeName, currentNamespace, attributes, out _, out skipLine, out returnType, null, out _, null);
+                                        MethodHeaderReader.ReadConstructorHeader(ref line, lineType, false, lines, ref lineIndex, out _, null, currentTypeName, currentNamespace, attributes, out _, out skipLine, out returnType, null, out _, null);
                                     }
                                     else
                                     {
-                                        _g187._g191(ref line, ref lineType, false, lines, ref lineIndex, null, ref lastLineIndex, isStatement, currentTypeName, pendingDeclaratorType, attributes, currentNamespace, out skipLine, out stopProcessing, out returnType, out bool headerFlag, out _, null, out _, null);
+                                        MethodHeaderReader.ReadMethodHeader(ref line, ref lineType, false, lines, ref lineIndex, null, ref lastLineIndex, isStatement, currentTypeName, pendingDeclaratorType, attributes, currentNamespace, out skipLine, out stopProcessing, out returnType, out bool headerFlag, out _, null, out _, null);
                                         if (!(skipLine) && !(stopProcessing))
                                         {
                                             if (_g507._g517(line) && _g507._g568(line, out string pointerText))
                                             {
                                                 _g2510._g2514(ref line, ref pointerText, null, lines, lineIndex, ref lastLineIndex, null, currentAccess);
                                             }
-                                            _g187._g193(ref line, lineType, false, lines, lineIndex, currentTypeName, out stopProcessing, ref returnType, out headerOption, headerFlag, out _, out memberFlag, out memberFlagSet);
+                                            MethodHeaderReader.ReadTrailingSpecifiers(ref line, lineType, false, lines, lineIndex, currentTypeName, out stopProcessing, ref returnType, out headerOption, headerFlag, out _, out memberFlag, out memberFlagSet);
                                         }
                                     }
                                     if (memberFlagSet)
@@ -551,7 +551,7 @@ public static class SourceInfoPass
                                         break;
                                     }
                                     List<string> methodLines = new List<string>();
-                                    bool isStaticMember = _g1707._g1746(line, _g869._g328, 0, true) > -1;
+                                    bool isStaticMember = _g1707._g1746(line, _g869.StaticKeyword, 0, true) > -1;
                                     // Pending template parameters are attached once to the current
                                     // scope and then cleared, so they cannot leak onto a later
                                     // member.
@@ -609,8 +609,8 @@ public static class SourceInfoPass
                             // else, such as in an operator name, does not exclude the line.
                             if (line.IndexOf('~') == -1 || (!_g1707._g1723(line, 0, '~', true) && !line.Contains("::~")))
                             {
-                                _g187._g209(lines, lineIndex);
-                                bool isStaticMethod = _g1707._g1746(line, _g869._g328, 0, true) > -1;
+                                MethodHeaderReader.MoveOpeningBraceToOwnLine(lines, lineIndex);
+                                bool isStaticMethod = _g1707._g1746(line, _g869.StaticKeyword, 0, true) > -1;
                                 if (_g782._g784(lines, lineIndex, isStaticMethod, null, methodName, currentAccess))
                                 {
                                     insideMethod = false;
@@ -629,7 +629,7 @@ public static class SourceInfoPass
                                 // matching "}" then brings it back to 0, which clears
                                 // insideMethod.
                                 methodBraceDepth = 0;
-                                if (pass == _g0.Translational)
+                                if (pass == SourceInfoPassKind.Translational)
                                 {
                                     int indexerPosition = _g1675._g1686(line, "operator []");
                                     if (indexerPosition > -1)
@@ -640,7 +640,7 @@ public static class SourceInfoPass
                                             indexerOwner._g1629(line, indexerPosition);
                                         }
                                     }
-                                    else if (!(headerExcluded) && _g1707._g1749(line, _g869._g328, 0, true) == -1 && _g1707._g1723(methodName, 0, _g869._g900, false, true))
+                                    else if (!(headerExcluded) && _g1707._g1749(line, _g869.StaticKeyword, 0, true) == -1 && _g1707._g1723(methodName, 0, _g869._g900, false, true))
                                     {
                                         _g2693 operatorOwner = _g2654._g2633._g1794;
                                         if (operatorOwner != null)
@@ -653,7 +653,7 @@ public static class SourceInfoPass
                                         }
                                     }
                                 }
-                                else if (!(headerExcluded) && pass == _g0.Members && methodName != "main")
+                                else if (!(headerExcluded) && pass == SourceInfoPassKind.Members && methodName != "main")
                                 {
                                     bool isQualified = false;
                                     int parenthesisIndex = line.IndexOf('(');
@@ -667,7 +667,7 @@ public static class SourceInfoPass
                                     if (!(isQualified))
                                     {
                                         bool registerGlobal;
-                                        if (_g78._g86)
+                                        if (TargetLanguage.IsPython)
                                         {
                                             // With this option set, only functions outside every
                                             // type and every namespace count as globals. Without
@@ -702,9 +702,9 @@ public static class SourceInfoPass
                             _g2632._g2633._g1536(templateParameters);
                             templateParameters = null;
                             string declaredName = _g507._g560(line);
-                            if (pass == _g0.Translational)
+                            if (pass == SourceInfoPassKind.Translational)
                             {
-                                if (_g1707._g1749(line, _g869._g328, 0, true) == -1 && _g1707._g1723(declaredName, 0, _g869._g900, false, true))
+                                if (_g1707._g1749(line, _g869.StaticKeyword, 0, true) == -1 && _g1707._g1723(declaredName, 0, _g869._g900, false, true))
                                 {
                                     _g2693 declarationOwner = _g2654._g2633._g1794;
                                     if (declarationOwner != null)
@@ -717,7 +717,7 @@ public static class SourceInfoPass
                                     }
                                 }
                             }
-                            else if (pass == _g0.Members)
+                            else if (pass == SourceInfoPassKind.Members)
                             {
                                 _g2693 memberOwner = _g2654._g2633._g1794;
                                 if (memberOwner != null)
@@ -789,13 +789,13 @@ public static class SourceInfoPass
                                 }
                             }
                         }
-                        List<_g339> baseClasses = new List<_g339>();
+                        List<BaseTypeReference> baseClasses = new List<BaseTypeReference>();
                         if (lineType == _g506.ClassHeader || lineType == _g506.StructureHeader)
                         {
                             _g2096._g2100(ref line, (lineType == _g506.StructureHeader), baseClasses, out inheritance);
                         }
                         typeBraces._g815();
-                        _g2632._g2633._g1545(typeName, templateParameters, _g185.ClassType, typeModifier, typeOption, baseClasses);
+                        _g2632._g2633._g1545(typeName, templateParameters, TypeScopeKind.ClassType, typeModifier, typeOption, baseClasses);
                         templateParameters = null;
                         if (lineType == _g506.ClassHeader || lineType == _g506.StructureHeader)
                         {
@@ -803,11 +803,11 @@ public static class SourceInfoPass
                             // base classes are still attached to the type scope below.
                             if (baseClasses.Count > 0 && (inheritance != _g754.PrivateInheritance))
                             {
-                                if (pass == _g0.Translational)
+                                if (pass == SourceInfoPassKind.Translational)
                                 {
                                     foreach (var baseClass in baseClasses)
                                     {
-                                        _g2654._g2633._g764(typeName, baseClass._g340);
+                                        _g2654._g2633._g764(typeName, baseClass.Name);
                                     }
                                 }
                             }
@@ -815,7 +815,7 @@ public static class SourceInfoPass
                         }
                         if (!(skipTypeRegistration))
                         {
-                            if (pass == _g0.Translational)
+                            if (pass == SourceInfoPassKind.Translational)
                             {
                                 if (lineType == _g506.ClassHeader || lineType == _g506.StructureHeader)
                                 {
@@ -828,18 +828,18 @@ public static class SourceInfoPass
                                 _g1616._g1642(_g505.ClassicUserDefinedType);
                                 _g671._g688(_g2632._g2633._g1529, typeName);
                             }
-                            else if (pass == _g0.Members)
+                            else if (pass == SourceInfoPassKind.Members)
                             {
                                 if (lineType != _g506.UnionHeader)
                                 {
                                     _g2654._g2633._g2657(_g1191._g1230, true, false, typeName, typeName, false, true, false, _g505.ClassicUserDefinedType, false, "", "", 0, false);
                                     foreach (var baseClass in baseClasses)
                                     {
-                                        _g2654._g2633._g2657(_g1191._g1231, true, false, typeName, baseClass._g342, false, true, false, _g505.ClassicUserDefinedType, false, "", "", 0, false);
+                                        _g2654._g2633._g2657(_g1191._g1231, true, false, typeName, baseClass.FullName, false, true, false, _g505.ClassicUserDefinedType, false, "", "", 0, false);
                                     }
                                 }
                             }
-                            else if (pass == _g0.BaseClassMembers)
+                            else if (pass == SourceInfoPassKind.BaseClassMembers)
                             {
                                 if (lineType == _g506.ClassHeader || lineType == _g506.StructureHeader)
                                 {
@@ -847,7 +847,7 @@ public static class SourceInfoPass
                                     {
                                         foreach (var baseClass in baseClasses)
                                         {
-                                            InheritBaseClassMembers(_g2654._g2633._g1794, baseClass._g342, baseClass._g344, baseClass._g343, inheritance);
+                                            InheritBaseClassMembers(_g2654._g2633._g1794, baseClass.FullName, baseClass.TypeArgumentCount, baseClass.TypeArguments, inheritance);
                                         }
                                     }
                                 }
@@ -879,7 +879,7 @@ public static class SourceInfoPass
                             }
                         }
                         typeBraces._g815();
-                        if (pass == _g0.Translational && !(skipEnumRegistration))
+                        if (pass == SourceInfoPassKind.Translational && !(skipEnumRegistration))
                         {
                             _g671._g688(_g2632._g2633._g1529, enumName);
                             string enumQualifier = _g2632._g2633._g1532;
@@ -894,15 +894,15 @@ public static class SourceInfoPass
                             }
                             _g2654._g2633._g769(enumName, qualifiedEnumName, _g505.EnumType, null);
                             _g1616._g1642(_g505.EnumType);
-                            if (_g78._g85)
+                            if (TargetLanguage.IsJava)
                             {
                                 _g2693 enumType = _g2654._g2633._g1794;
                                 if (enumType != null)
                                 {
-                                    enumType._g1613("forValue", true, 1, 1, false, _g181.UserCode, false, false);
-                                    enumType._g1613("getValue", true, 0, 0, false, _g181.UserCode, false, false);
-                                    enumType._g1613("values", true, 0, 0, false, _g181.UserCode, false, false);
-                                    enumType._g1613("valueOf", true, 1, 1, false, _g181.UserCode, false, false);
+                                    enumType._g1613("forValue", true, 1, 1, false, NameSource.UserCode, false, false);
+                                    enumType._g1613("getValue", true, 0, 0, false, NameSource.UserCode, false, false);
+                                    enumType._g1613("values", true, 0, 0, false, NameSource.UserCode, false, false);
+                                    enumType._g1613("valueOf", true, 1, 1, false, NameSource.UserCode, false, false);
                                 }
                             }
                         }
@@ -925,16 +925,16 @@ public static class SourceInfoPass
                         }
                         break;
                     case _g506.FieldDeclaration:
-                        if (pass == _g0.Members)
+                        if (pass == SourceInfoPassKind.Members)
                         {
                             if (_g1707._g1746(line, _g869._g885, 0, true) <= -1)
                             {
                                 _g2711._g2713(ref line, lines, lineIndex, ref lastLineIndex, currentTypeName, pendingDeclaratorType, out string fieldName, currentAccess, true, out string fieldScope);
                                 pendingDeclaratorType = "";
-                                if (pass == _g0.Members)
+                                if (pass == SourceInfoPassKind.Members)
                                 {
                                     bool registerField;
-                                    if (_g78._g86)
+                                    if (TargetLanguage.IsPython)
                                     {
                                         registerField = registerGlobals && _g2632._g2633._g1515 == 0 && _g2632._g2633._g1519 == 0;
                                     }
@@ -972,7 +972,7 @@ public static class SourceInfoPass
         {
             // This always runs, including after cancellation, so the shared current-line value
             // never points at a line from this file.
-            _g31._g34 = "";
+            LineState.WorkingLine = "";
             if (tracing)
             {
                 _g926._g940(fileName, Environment.TickCount - startTicks, "ASIP");
@@ -1033,12 +1033,12 @@ public static class SourceInfoPass
                 {
                     if (member[0] == '[')
                     {
-                        _g20._g21(ref member);
+                        TypeReplacerTransformer.RemoveLeadingAttributes(ref member);
                     }
                     string memberName = _g1010._g1019(member, 0);
                     if (unscoped)
                     {
-                        _g358._g364(enumName, memberName, qualifier);
+                        EnumValueQualifier.AddUnscopedMember(enumName, memberName, qualifier);
                     }
                     string qualifiedEnumName;
                     if (_g2632._g2633._g1532.Length > 0)
@@ -1082,7 +1082,7 @@ public static class SourceInfoPass
                     string rest = line.Substring(nameEnd).Trim();
                     if (rest.StartsWith('<'))
                     {
-                        int closingIndex = _g132._g155(rest, 0);
+                        int closingIndex = Brackets.FindClosingAngleBracket(rest, 0);
                         if (closingIndex > 0)
                         {
                             // The substring runs through the matching '>', so the arity is counted
@@ -1137,19 +1137,19 @@ public static class SourceInfoPass
             typeArgumentList = null;
         }
         derivedType._g1641(baseType);
-        _g2654._g2633._g781(baseType._g681, typeParameters, typeArgumentList, derivedType._g1494, derivedType._g344, _g2632._g2633._g1526, _g2632._g2633._g1529, inheritance);
+        _g2654._g2633._g781(baseType._g681, typeParameters, typeArgumentList, derivedType._g1494, derivedType.TypeParameterCount, _g2632._g2633._g1526, _g2632._g2633._g1529, inheritance);
         if (baseType._g1540 != null)
         {
             foreach (var baseOfBase in baseType._g1540)
             {
-                if (AppCore._g68)
+                if (AppCore.IsCancelled)
                 {
                     return;
                 }
                 // Bases of the base are walked recursively with no type arguments, and all of them
                 // are attached to the same derived type. The cancel flag is checked before each
                 // step.
-                InheritBaseClassMembers(derivedType, baseOfBase._g342, baseOfBase._g344, "", inheritance);
+                InheritBaseClassMembers(derivedType, baseOfBase.FullName, baseOfBase.TypeArgumentCount, "", inheritance);
             }
         }
     }
@@ -1184,7 +1184,7 @@ public static class SourceInfoPass
                 {
                     return false;
                 }
-                else if (!_g1675._g1682(line, _g165._g167))
+                else if (!_g1675._g1682(line, CommentWriter.OutputLineComment))
                 {
                     if (ContainsAccessLabel(line))
                     {
@@ -1196,7 +1196,7 @@ public static class SourceInfoPass
                         {
                             return true;
                         }
-                        _g165._g174(ref line, out string comment);
+                        CommentWriter.StripComment(ref line, out string comment);
                         bool isStatement = _g817._g822(line, lines, index);
                         if (!(isStatement))
                         {
@@ -1225,10 +1225,10 @@ public static class SourceInfoPass
                             {
                                 if (_g1675._g1684(line, ");"))
                                 {
-                                    int openIndex = _g132._g138(line, line.LastIndexOf(')'));
+                                    int openIndex = Brackets.FindOpening(line, line.LastIndexOf(')'));
                                     if (openIndex > -1)
                                     {
-                                        string parameterText = _g132._g134(line, openIndex);
+                                        string parameterText = Brackets.RawContents(line, openIndex);
                                         if (parameterText.Length > 0)
                                         {
                                             List<string> parameters = _g1707._g1743(parameterText, ',', false);
@@ -1251,7 +1251,7 @@ public static class SourceInfoPass
                         }
                         if (lineType == _g506.FieldDeclaration)
                         {
-                            if (_g1707._g1749(line, _g869._g328, 0, true) > -1)
+                            if (_g1707._g1749(line, _g869.StaticKeyword, 0, true) > -1)
                             {
                                 return false;
                             }
@@ -1266,7 +1266,7 @@ public static class SourceInfoPass
                                 if (_g1707._g1764(line, equalsIndex - 1) == ']')
                                 {
                                     int bracketIndex = line.LastIndexOf(']', equalsIndex - 1);
-                                    int bracketOpen = _g132._g143(line, bracketIndex);
+                                    int bracketOpen = Brackets.FindOpeningSquareBracket(line, bracketIndex);
                                     if (bracketOpen > -1)
                                     {
                                         targetName = _g1010._g1017(line.Substring(0, bracketOpen), -1);

@@ -410,7 +410,7 @@ internal static class StatementConversion
 		int angle = statement.IndexOf('<');
 		if (Options.JavaOutput.Use_Diamond_Syntax && statement.StartsWith(name + " = " + Keywords.New + " ") && angle > -1 && angle < statement.IndexOf('('))
 		{
-			statement = statement.Remove(angle + 1, _g187.MatchingClose(statement, angle, '<', '>') - angle - 1);
+			statement = statement.Remove(angle + 1, MethodHeaderReader.MatchingClose(statement, angle, '<', '>') - angle - 1);
 		}
 		line = indent + (info.IsCharPointer || CPlusCodeAnalysis.IsCharArrayString(cppType) && arraySuffix.Length > 0 ? "String" : javaType + info.ArraySuffix) + " " + statement;
 		return name;

@@ -59,7 +59,7 @@ internal static class StatementSearch
             string code = lines[i];
             if (code == "ignore")
                 continue;
-            CommentWriter._g174(ref code, out _);
+            CommentWriter.StripComment(ref code, out _);
             string compactLine = Compact(code);
             if (compactLine.Length == 0)
                 continue;
@@ -168,7 +168,7 @@ internal static class StatementSearch
     public static bool IsFollowedByOpeningBrace(string line, List<string> lines, int index, out int openBraceIndex)
     {
         string code = line;
-        CommentWriter._g174(ref code, out _);
+        CommentWriter.StripComment(ref code, out _);
         if (code.TrimEnd().EndsWith('{'))
         {
             openBraceIndex = index;
@@ -202,7 +202,7 @@ internal static class StatementSearch
         for (int i = openBraceIndex; i < lines.Count; i++)
         {
             string code = lines[i];
-            CommentWriter._g174(ref code, out _);
+            CommentWriter.StripComment(ref code, out _);
             for (int j = 0; j < code.Length; j++)
             {
                 if (Brackets.IsLiteralStart(code, j))
@@ -340,7 +340,7 @@ internal static class StatementSearch
     private static string Header(string line)
     {
         string code = line;
-        CommentWriter._g174(ref code, out _);
+        CommentWriter.StripComment(ref code, out _);
         code = code.Trim();
         if (code.EndsWith('{'))
             code = code.Substring(0, code.Length - 1).TrimEnd();

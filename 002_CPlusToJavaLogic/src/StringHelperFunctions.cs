@@ -1,6 +1,6 @@
 /// <summary>
 /// Text helpers used by FunctionConverter, under its own names. Each forwards to the shared
-/// string (_g1707, _g1675) or bracket (_g132) helpers.
+/// string (_g1707, _g1675) or bracket (Brackets) helpers.
 /// </summary>
 internal static class StringHelperFunctions
 {
@@ -8,10 +8,10 @@ internal static class StringHelperFunctions
     public static char CharAtIgnoringWhitespace(string text, int index) => ConversionHelperMethods._g1762(text, index);
 
     /// <summary>The index of the bracket that closes the one at openIndex, or -1.</summary>
-    public static int IndexOfSpecific(string text, int openIndex) => _g132._g137(text, openIndex);
+    public static int IndexOfSpecific(string text, int openIndex) => Brackets.FindClosing(text, openIndex);
 
     /// <summary>The text between the brackets at openIndex and closeIndex.</summary>
-    public static string Substring(string text, int openIndex, int closeIndex) => _g132._g134(text, openIndex, closeIndex);
+    public static string Substring(string text, int openIndex, int closeIndex) => Brackets.RawContents(text, openIndex, closeIndex);
 
     /// <summary>Replaces length characters at startIndex with replacement.</summary>
     public static string Remove(string text, int startIndex, int length, string replacement) => StringSplicer._g1680(text, startIndex, length, replacement);

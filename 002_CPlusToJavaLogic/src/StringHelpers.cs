@@ -1,18 +1,18 @@
 /// <summary>
 /// Bracket-matching helpers used by CPlusToCSharpTwo, under its own names. Each forwards to the
-/// shared bracket helpers in _g132.
+/// shared bracket helpers in Brackets.
 /// </summary>
 internal static class StringHelpers
 {
-    public static int GetPositionOfCloseCharacter(string text, int openIndex) => _g132._g137(text, openIndex);
+    public static int GetPositionOfCloseCharacter(string text, int openIndex) => Brackets.FindClosing(text, openIndex);
 
-    public static int GetPositionOfCloseBracket(string text, int openIndex) => _g132._g137(text, openIndex);
+    public static int GetPositionOfCloseBracket(string text, int openIndex) => Brackets.FindClosing(text, openIndex);
 
-    public static int GetPositionOfCloseAngle(string text, int openIndex) => _g132._g155(text, openIndex);
+    public static int GetPositionOfCloseAngle(string text, int openIndex) => Brackets.FindClosingAngleBracket(text, openIndex);
 
-    public static int GetPositionOfOpenCharacter(string text, int closeIndex) => _g132._g138(text, closeIndex);
+    public static int GetPositionOfOpenCharacter(string text, int closeIndex) => Brackets.FindOpening(text, closeIndex);
 
-    public static string GetTextBetween(string text, int openIndex, int closeIndex) => _g132._g134(text, openIndex, closeIndex);
+    public static string GetTextBetween(string text, int openIndex, int closeIndex) => Brackets.RawContents(text, openIndex, closeIndex);
 
     public static string GetTrimmedTextBetween(string text, int openIndex, int closeIndex) => GetTextBetween(text, openIndex, closeIndex).Trim();
 }

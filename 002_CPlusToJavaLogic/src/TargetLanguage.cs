@@ -1,4 +1,3 @@
-global using _g78 = TargetLanguage;
 global using TargetCore = TargetLanguage;
 global using ProgramInfo = TargetLanguage;
 global using ProgramConstants = TargetLanguage;
@@ -21,7 +20,4 @@ internal static class TargetLanguage
 	public const bool ToJava = IsJava;
 	public const bool ToCSharp = IsCSharp;
 	public const bool ToVB = IsVB;
-	public const bool _g84 = IsCSharp;
-	public const bool _g85 = IsJava;
-	public const bool _g86 = IsPython;
 }

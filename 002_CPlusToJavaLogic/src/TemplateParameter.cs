@@ -36,7 +36,7 @@ internal sealed class TemplateParameter
     public static TemplateParameter FromDeclaration(string declaration, IReadOnlyList<string> templateParameterNames)
     {
         string text = (declaration ?? "").Trim();
-        int equals = _g187.IndexOfTopLevel(text, '=', 0);
+        int equals = MethodHeaderReader.IndexOfTopLevel(text, '=', 0);
         if (equals > -1)
         {
             text = text.Substring(0, equals).Trim();

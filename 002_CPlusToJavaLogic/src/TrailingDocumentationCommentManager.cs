@@ -18,7 +18,7 @@ internal static class TrailingDocumentationCommentManager
         {
             if (trimmed.StartsWith(marker, StringComparison.Ordinal))
             {
-                line = indentation + CommentWriter._g167 + trimmed.Substring(marker.Length);
+                line = indentation + CommentWriter.OutputLineComment + trimmed.Substring(marker.Length);
                 break;
             }
         }

@@ -18,7 +18,7 @@ internal static class TypedefConverter
 		line = line.TrimEnd(';').TrimEnd();
 		if (line.EndsWith(']'))
 		{
-			int bracketIndex = _g132._g143(line, line.Length - 1);
+			int bracketIndex = Brackets.FindOpeningSquareBracket(line, line.Length - 1);
 			if (bracketIndex > -1)
 			{
 				string indexContent = line.Substring(bracketIndex, line.Length - bracketIndex);
@@ -27,7 +27,7 @@ internal static class TypedefConverter
 				// parenthesised declarator together with the bound.
 				if (beforeIndex.EndsWith(')'))
 				{
-					int openPInd = _g132._g138(beforeIndex, beforeIndex.Length - 1);
+					int openPInd = Brackets.FindOpening(beforeIndex, beforeIndex.Length - 1);
 					if (openPInd > -1)
 						return beforeIndex.Substring(openPInd) + indexContent;
 					else
@@ -60,7 +60,7 @@ internal static class TypedefConverter
 			string nextLine = lines[nextLineNumber].Trim();
 
 			string sideComment;
-			_g165._g174(ref nextLine, out sideComment);
+			CommentWriter.StripComment(ref nextLine, out sideComment);
 
 			// The alias is looked for on the line after a bare "}", so the brace has to be
 			// followed by at least one more line.
@@ -69,16 +69,16 @@ internal static class TypedefConverter
 				nextLine = _g1707._g1740(nextLine, "}", "};");
 
 				if (sideComment.Length > 0)
-					nextLine = nextLine + " " + _g165._g167 + sideComment;
+					nextLine = nextLine + " " + CommentWriter.OutputLineComment + sideComment;
 
 				lines[nextLineNumber] = _g1707._g1718(lines[nextLineNumber]) + nextLine;
 
 				string aliasAfter = lines[nextLineNumber + 1].Trim();
 
-				if (!_g1707._g1723(aliasAfter, 0, _g165._g168, true, true))
+				if (!_g1707._g1723(aliasAfter, 0, CommentWriter.LineCommentPrefix, true, true))
 				{
 					string comment;
-					_g165._g174(ref aliasAfter, out comment);
+					CommentWriter.StripComment(ref aliasAfter, out comment);
 
 					aliasAfter = aliasAfter.TrimEnd(';');
 					if (aliasAfter.Length > 0)
@@ -119,9 +119,9 @@ internal static class TypedefConverter
 			int ind = newTextToFind.Length;
 			if (_g1707._g1762(typeAfterTypedef, ind) == '<') {
 				int openBInd = typeAfterTypedef.IndexOf('<', ind);
-				int closeBInd = _g132._g155(typeAfterTypedef, openBInd);
+				int closeBInd = Brackets.FindClosingAngleBracket(typeAfterTypedef, openBInd);
 				if (closeBInd > -1) {
-					string RE_enclosed = _g132._g134(typeAfterTypedef, openBInd, closeBInd);
+					string RE_enclosed = Brackets.RawContents(typeAfterTypedef, openBInd, closeBInd);
 
 					int firstOpenParenthInd = RE_enclosed.IndexOf('(');
 					if (firstOpenParenthInd > -1) {

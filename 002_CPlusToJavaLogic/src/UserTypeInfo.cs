@@ -1,6 +1,4 @@
 global using _g2693 = UserTypeInfo;
-global using _g181 = NameSource;
-
 using System.Collections.Generic;
 
 /// <summary>Where a member name comes from.</summary>
@@ -38,13 +36,13 @@ internal sealed class UserTypeInfo
     private readonly List<string> friends = new List<string>();
     private readonly List<string> operators = new List<string>();
 
-    public UserTypeInfo(string name, string qualifiedName, int typeParameterCount, UserDefinedTypeKind kind, List<_g339> baseTypes, IReadOnlyList<string> typeParameters)
+    public UserTypeInfo(string name, string qualifiedName, int typeParameterCount, UserDefinedTypeKind kind, List<BaseTypeReference> baseTypes, IReadOnlyList<string> typeParameters)
     {
         Name = name ?? "";
         QualifiedName = string.IsNullOrEmpty(qualifiedName) ? Name : qualifiedName.Replace("::", ".");
         TypeParameterCount = typeParameterCount;
         Kind = kind;
-        BaseTypes = baseTypes ?? new List<_g339>();
+        BaseTypes = baseTypes ?? new List<BaseTypeReference>();
         List<string> parameters = new List<string>();
         if (typeParameters != null)
         {
@@ -63,7 +61,7 @@ internal sealed class UserTypeInfo
     public string QualifiedName { get; }
     public int TypeParameterCount { get; }
     public UserDefinedTypeKind Kind { get; }
-    public List<_g339> BaseTypes { get; private set; }
+    public List<BaseTypeReference> BaseTypes { get; private set; }
     public IReadOnlyList<string> TypeParameters { get; }
     public IReadOnlyList<GenericParameter> GenericParameters { get; }
     public IReadOnlyList<MemberInfo> Members => members;
@@ -89,15 +87,14 @@ internal sealed class UserTypeInfo
 
     public string _g1494 => Name;
     public string _g681 => QualifiedName;
-    public int _g344 => TypeParameterCount;
     public IReadOnlyList<string> _g1610 => TypeParameters;
-    public List<_g339> _g1540 => BaseTypes;
+    public List<BaseTypeReference> _g1540 => BaseTypes;
     public bool _g1626 => HasCopyConstructor;
     public bool _g2697 => HasCopyMethod;
     public bool _g1632 => IsInterface;
     public bool _g1633 => IsAbstract;
 
-    public void SetBaseTypes(List<_g339> baseTypes)
+    public void SetBaseTypes(List<BaseTypeReference> baseTypes)
     {
         if (baseTypes != null && baseTypes.Count > 0)
         {
@@ -242,10 +239,10 @@ internal sealed class UserTypeInfo
             return;
         }
         int openParen = declaration.IndexOf('(', System.Math.Max(0, nameIndex));
-        int closeParen = openParen > -1 ? _g187.MatchingClose(declaration, openParen, '(', ')') : -1;
+        int closeParen = openParen > -1 ? MethodHeaderReader.MatchingClose(declaration, openParen, '(', ')') : -1;
         string parameters = closeParen > openParen ? declaration.Substring(openParen + 1, closeParen - openParen - 1).Trim() : "";
         string trailing = closeParen > -1 ? declaration.Substring(closeParen + 1) : "";
-        string returnType = _g187.StripLeadingSpecifiers(declaration.Substring(0, System.Math.Max(0, nameIndex)).Trim());
+        string returnType = MethodHeaderReader.StripLeadingSpecifiers(declaration.Substring(0, System.Math.Max(0, nameIndex)).Trim());
         CPlusToJavaLogic.ClassMembers.Instance.AddMethod(methodName, methodName.StartsWith("operator"), _g1707._g1749(declaration, "virtual", 0, true) > -1, Name, returnType, isStatic,
             _g1707._g1749(trailing, "const", 0, true) > -1, _g1707._g1749(declaration, "inline", 0, true) > -1, _g505.None, TypeParameterCount > 0, parameters, "", parameterCount, false);
     }
@@ -319,7 +316,7 @@ internal sealed class UserTypeInfo
         {
             return true;
         }
-        foreach (_g339 baseType in BaseTypes)
+        foreach (BaseTypeReference baseType in BaseTypes)
         {
             if (baseType.Name == dotted || baseType.FullName.Replace("::", ".") == dotted || baseType.SourceName.Replace("::", ".") == dotted)
             {

@@ -6,7 +6,7 @@ internal static class VariableConversionHelper
 
 	static VariableConversionHelper()
 	{
-		FunctorMethodName = _g78._g86 ? "functor_method" : "functorMethod";
+		FunctorMethodName = TargetLanguage.IsPython ? "functor_method" : "functorMethod";
 	}
 
 	public static bool ConvertAllocationToArray(ref string line, string variableName, string typeName, int startIndex)
@@ -26,7 +26,7 @@ internal static class VariableConversionHelper
 			if (malloc1Index < line.Length && _g1707._g1762(line, malloc1Index) == '(')
 			{
 				int mallocParenIndex = line.IndexOf('(', malloc1Index);
-				string mallocArg = _g132._g134(line, mallocParenIndex);
+				string mallocArg = Brackets.RawContents(line, mallocParenIndex);
 				// Only a single argument is accepted; a comma at top level means this is not a
 				// plain malloc size.
 				if (mallocArg.Length > 0 && _g1707._g1743(mallocArg, ',', false).Count == 1)
@@ -38,7 +38,7 @@ internal static class VariableConversionHelper
 						if (sizeofParenIndex < mallocArg.Length && _g1707._g1762(mallocArg, sizeofParenIndex) == '(')
 						{
 							int sizeofOpenParen = mallocArg.IndexOf('(', sizeofParenIndex);
-							int closeParen = _g132._g137(mallocArg, sizeofOpenParen);
+							int closeParen = Brackets.FindClosing(mallocArg, sizeofOpenParen);
 							if (closeParen > -1)
 							{
 								string size;
@@ -63,7 +63,7 @@ internal static class VariableConversionHelper
 								// single element.
 								if (newSize.Length == 0)
 									newSize = "1";
-								int mallocCloseParen = _g132._g137(line, mallocParenIndex);
+								int mallocCloseParen = Brackets.FindClosing(line, mallocParenIndex);
 								if (mallocCloseParen > -1)
 								{
 									// Replaces everything from startIndex through malloc's closing
@@ -90,7 +90,7 @@ internal static class VariableConversionHelper
 			if (calloc1Index < line.Length && _g1707._g1762(line, calloc1Index) == '(')
 			{
 				int callocParenIndex = line.IndexOf('(', calloc1Index);
-				string callocArg = _g132._g134(line, callocParenIndex);
+				string callocArg = Brackets.RawContents(line, callocParenIndex);
 				if (callocArg.Length > 0)
 				{
 					List<string> args = _g1707._g1743(callocArg, ',', false);
@@ -98,7 +98,7 @@ internal static class VariableConversionHelper
 					// becomes the array length, and the element size is dropped.
 					if (args.Count == 2)
 					{
-						int callocCloseParen = _g132._g137(line, callocParenIndex);
+						int callocCloseParen = Brackets.FindClosing(line, callocParenIndex);
 						if (callocCloseParen > -1)
 						{
 							string newSize = args[0].Trim();
@@ -129,9 +129,9 @@ internal static class VariableConversionHelper
 
 			// The candidates are passed by ref, so their starting values are inputs to the lookup
 			// and not just slots for its results.
-			string candidateClassName = variable._g316; // initial value is important here
+			string candidateClassName = variable.TypeName; // initial value is important here
 			string candidateTypeKind = variable._g2581;
-			string candidateBase = variable._g338;
+			string candidateBase = variable.ArraySuffix;
 			if (_g983._g987(definingClassName, variable._g2577, definingInterfaceName, ref candidateClassName, ref candidateTypeKind, ref candidateBase, false))
 			{
 				className = candidateClassName;
@@ -161,27 +161,27 @@ internal static class VariableConversionHelper
 				if (_g1707._g1762(line, itemIndex + itemName.Length) == '(')
 				{
 					int parenIndex = line.IndexOf('(', itemIndex + itemName.Length);
-					int closeParen = _g132._g137(line, parenIndex);
+					int closeParen = Brackets.FindClosing(line, parenIndex);
 					if (closeParen > -1)
 					{
 						string args = line.Substring(itemIndex, 1 + closeParen - itemIndex);
-						_g2672 method = _g2654._g2633._g1864(variable._g316 + "." + args, true);
-						if (method != null && method._g607._g328)
+						_g2672 method = _g2654._g2633._g1864(variable.TypeName + "." + args, true);
+						if (method != null && method._g607.HasStaticSpecifier)
 						{
 							// Only the variable name is replaced with the class name, so
 							// "var.Member" becomes "Class.Member" and the text after it is
 							// unchanged.
-							line = _g1675._g1680(line, nameStart, name.Length, variable._g316);
+							line = _g1675._g1680(line, nameStart, name.Length, variable.TypeName);
 							return true;
 						}
 					}
 				}
 				else
 				{
-					_g2703 member = _g2654._g2633._g1865(variable._g316 + "." + itemName);
-					if (member != null && member._g328)
+					_g2703 member = _g2654._g2633._g1865(variable.TypeName + "." + itemName);
+					if (member != null && member.HasStaticSpecifier)
 					{
-						line = _g1675._g1680(line, nameStart, name.Length, variable._g316);
+						line = _g1675._g1680(line, nameStart, name.Length, variable.TypeName);
 						return true;
 					}
 				}
@@ -197,7 +197,7 @@ internal static class VariableConversionHelper
 		int arraySuffixCount = 1;
 		if (typeName.EndsWith(']'))
 		{
-			int openIndex = _g132._g143(typeName, typeName.Length - 1);
+			int openIndex = Brackets.FindOpeningSquareBracket(typeName, typeName.Length - 1);
 			if (openIndex > -1)
 			{
 				string arraySuffix = typeName.Substring(openIndex);
@@ -206,9 +206,9 @@ internal static class VariableConversionHelper
 			}
 		}
 
-		if (variable._g338.Length > 0)
+		if (variable.ArraySuffix.Length > 0)
 		{
-			int numDeclDims = 1 + _g1707._g1759(variable._g338, "][");
+			int numDeclDims = 1 + _g1707._g1759(variable.ArraySuffix, "][");
 			// When the type name has more brackets than the declaration, one bracket group is
 			// stripped per declared dimension and the lookup continues on the next variable.
 			if (arraySuffixCount > numDeclDims)
@@ -218,7 +218,7 @@ internal static class VariableConversionHelper
 				for (int i = 1; i <= numDeclDims; i++)
 				{
 					int lastIndex = typeWithSuffix.Length - 1;
-					int openIndex = _g132._g138(typeWithSuffix, lastIndex);
+					int openIndex = Brackets.FindOpening(typeWithSuffix, lastIndex);
 					// Running out of brackets before all declared dimensions are stripped stops
 					// the recursion, and the declared type is used instead.
 					if (openIndex == -1)
@@ -235,7 +235,7 @@ internal static class VariableConversionHelper
 
 			// When a declared suffix exists, the result is true even if the recursive lookup
 			// fails, using the variable's own type.
-			baseTypeName = variable._g316;
+			baseTypeName = variable.TypeName;
 			unmodifiedTypeName = variable._g2581;
 			typeToken = "";
 			return true;
@@ -291,7 +291,7 @@ internal static class VariableConversionHelper
 		return false;
 	}
 
-	public static IReadOnlyList<_g1266> FindMethodParameters(string expression, string arguments, IReadOnlyList<_g339> participants)
+	public static IReadOnlyList<_g1266> FindMethodParameters(string expression, string arguments, IReadOnlyList<BaseTypeReference> participants)
 	{
 		bool hasPointerParams;
 		string name = _g507._g576(expression, arguments, out hasPointerParams);
@@ -322,7 +322,7 @@ internal static class VariableConversionHelper
 		if (line[nameEnd - 1] == ')')
 		{
 			// if method call, insert the functor method name before the argument list
-			int openParenIndex = _g132._g138(line, nameEnd - 1);
+			int openParenIndex = Brackets.FindOpening(line, nameEnd - 1);
 			if (openParenIndex > -1)
 				line = line.Insert(openParenIndex, "." + FunctorMethodName);
 		}
@@ -386,20 +386,20 @@ internal static class VariableConversionHelper
 				if (_g1653._g1662(declaredTypeName))
 				{
 					line = "" + line.Substring(0, equalsIndex).TrimEnd() + " = " + _g1191._g1228 + " " + declaredTypeName + declaredTypeSuffix + "("  + saveSide + ")";
-					if (!_g78._g86)
+					if (!TargetLanguage.IsPython)
 						line = line + ";";
 				}
 				else
 				{
 					line = "" + line.Substring(0, equalsIndex).TrimEnd() + "." + _g507._g590 + "("  + saveSide + ")";
-					if (!_g78._g86)
+					if (!TargetLanguage.IsPython)
 						line = line + ";";
 
 					_g2693 declaredType = _g2654._g2633._g1795(declaredTypeName);
 					// Types not marked as having a copy method are reported so the missing method
 					// is flagged.
 					if (declaredType == null || !declaredType._g2697)
-						_g1308._g1330(_g346.CopyAssignment);
+						_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.CopyAssignment);
 				}
 			}
 		}
@@ -456,7 +456,7 @@ internal static class VariableConversionHelper
 			if (isVoidCastingParentheses)
 			{
 				int openParenIndex = line.LastIndexOf('(', nameStart);
-				int parenIndex = _g132._g137(line, openParenIndex);
+				int parenIndex = Brackets.FindClosing(line, openParenIndex);
 				if (parenIndex == -1) // error check
 					return;
 				string parenString = line.Substring(openParenIndex, 1 + parenIndex - openParenIndex);
@@ -487,17 +487,17 @@ internal static class VariableConversionHelper
 		if (Options._g691._g709 && variable._g2585)
 		{
 			// copy constructor conversion
-			string newExpression = _g1191._g1228 + " " + variable._g316 + variable._g2581;
+			string newExpression = _g1191._g1228 + " " + variable.TypeName + variable._g2581;
 			line = _g1707._g1718(line) + _g869._g909 + " " + newExpression + "(" + variableName + ")";
-			if (!_g78._g86)
+			if (!TargetLanguage.IsPython)
 				line = line + ";";
 
 			// The name is searched again inside "(name)" so later rewrites work on the new line.
 			nameStart = _g1675._g1686(line, "(" + variableName + ")") + 1;
 			nameEnd = nameStart + variableName.Length;
-			_g2693 typeInfo = _g2654._g2633._g1795(variable._g316);
+			_g2693 typeInfo = _g2654._g2633._g1795(variable.TypeName);
 			if (typeInfo != null && !typeInfo._g1626)
-				_g1308._g1330(_g346.CopyConstructor);
+				_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.CopyConstructor);
 		}
 	}
 
@@ -513,7 +513,7 @@ internal static class VariableConversionHelper
 			if (_g1707._g1723(line, equalsIndex + 1, _g1191._g1228 + " " + _g507._g548 + "[", true, true))
 			{
 				int bracketIndex = line.IndexOf('[', equalsIndex);
-				int braceIndex = _g132._g137(line, bracketIndex);
+				int braceIndex = Brackets.FindClosing(line, bracketIndex);
 				if (braceIndex > -1)
 				{
 					// An initializer list after the brackets becomes a string literal, not a sized
@@ -521,10 +521,10 @@ internal static class VariableConversionHelper
 					if (braceIndex < line.Length && _g1707._g1762(line, braceIndex + 1) == '{')
 					{
 						int openBraceIndex = line.IndexOf('{', braceIndex + 1);
-						int closeBraceIndex = _g132._g137(line, openBraceIndex);
+						int closeBraceIndex = Brackets.FindClosing(line, openBraceIndex);
 						if (closeBraceIndex > -1)
 						{
-							List<string> charsList = _g1707._g1743(_g132._g134(line, openBraceIndex, closeBraceIndex), ',', false);
+							List<string> charsList = _g1707._g1743(Brackets.RawContents(line, openBraceIndex, closeBraceIndex), ',', false);
 							string newArrayValue = "\"";
 							for (int i = 0; i < charsList.Count; i++)
 							{
@@ -546,7 +546,7 @@ internal static class VariableConversionHelper
 					}
 					else
 					{
-						string size = _g132._g134(line, bracketIndex, braceIndex);
+						string size = Brackets.RawContents(line, bracketIndex, braceIndex);
 						string arraySizeMinus1;
 						// One slot is left out for the terminator: "[5]" gives 4 and "[x + 1]"
 						// gives x, while any other size gets " - 1" added after it.
@@ -560,11 +560,11 @@ internal static class VariableConversionHelper
 						else
 							arraySizeMinus1 = "" + size + " - 1";
 
-						if (_g78._g84)
+						if (TargetLanguage.IsCSharp)
 							line = _g1675._g1680(line, equalsIndex, 1 + braceIndex - equalsIndex, "= new string(new char[" + arraySizeMinus1 + "])");
-						else if (_g78._g85)
+						else if (TargetLanguage.IsJava)
 							line = _g1675._g1680(line, equalsIndex, 1 + braceIndex - equalsIndex, "= new String(new char[" + arraySizeMinus1 + "])");
-						else if (_g78._g86)
+						else if (TargetLanguage.IsPython)
 							line = _g1675._g1680(line, equalsIndex, 1 + braceIndex - equalsIndex, "= new String(new char[" + arraySizeMinus1 + "])");
 					}
 				}
@@ -621,7 +621,7 @@ internal static class VariableConversionHelper
 						}
 					}
 					else if (_g1707._g1723(line, nameEnd, "++", false, true) || _g1707._g1723(line, nameEnd, "--", false, true))
-						_g1308._g1330(_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+						_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 					else
 					{
 						string replacement = "" + _g1869._g1943(variableName) + "[0]";
@@ -634,26 +634,26 @@ internal static class VariableConversionHelper
 				}
 				// do not convert if it is something like str++ or str--
 				else if (charBeforeName == '+' && _g1707._g1724(line, nameStart - 1, "++", true, true))
-					_g1308._g1330(_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charBeforeName == '-' && _g1707._g1724(line, nameStart - 1, "--", true, true))
-					_g1308._g1330(_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charAfterName == '+' && _g1707._g1723(line, nameEnd, "++", true, true))
-					_g1308._g1330(_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charAfterName == '-' && _g1707._g1723(line, nameEnd, "--", true, true))
-					_g1308._g1330(_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charAfterName == '+' && _g1707._g1723(line, nameEnd, "+=", true, true))
-					_g1308._g1330(_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charAfterName == '-' && _g1707._g1723(line, nameEnd, "-=", true, true))
-					_g1308._g1330(_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charAfterName == '=')
 				{
 					// Compared on the compacted line so "p = p + 1" and "p=p+1" both match the
 					// same pattern.
 					string curString = _g1675._g1679(line);
 					if (_g1675._g1682(curString, variableName + "=" + variableName + "+"))
-						_g1308._g1330(_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+						_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 					else if (_g1675._g1682(curString, variableName + "=" + variableName + "-"))
-						_g1308._g1330(_g346.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+						_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				}
 				else if (charBeforeName == '(')
 				{
@@ -663,7 +663,7 @@ internal static class VariableConversionHelper
 					if (parenBeforeIndex > 0 && _g1707._g1764(line, parenBeforeIndex - 1) == '*') // *(variable + 1)
 					{
 						int astericksBeforeParenIndex = line.LastIndexOf('*', parenBeforeIndex - 1);
-						int parenAfterIndex = _g132._g137(line, parenBeforeIndex);
+						int parenAfterIndex = Brackets.FindClosing(line, parenBeforeIndex);
 						// Only an added offset is converted; "*(name - 1)" and other operators are
 						// left unchanged. Example: "*(str + 1)" becomes "str[1]", where the
 						// increment is the text between '+' and the matching ')'.

@@ -7,8 +7,6 @@ global using _g2703 = CPlusToJavaLogic.FieldDeclaration;
 /// </summary>
 internal sealed partial class VariableTypeInfo
 {
-	public string _g316 => TypeName;
-	public string _g338 => ArraySuffix;
 	public TypeReference _g2577 => Reference;
 	public VariableTypeInfo _g2578 => ArrayElementType;
 	public string _g2581 => TypeArguments;

@@ -6,7 +6,7 @@
 /// Namespaces registers nothing of its own: it only does the work every pass does (using
 /// directives, namespaces, scopes).
 /// </summary>
-public enum _g0
+public enum SourceInfoPassKind
 {
     Translational,
     Members,

@@ -26,7 +26,7 @@ internal sealed class _g1266
 	{
 		string text = (declaration ?? "").Trim();
 		string defaultValue = "";
-		int equals = _g187.IndexOfTopLevel(text, '=', 0);
+		int equals = MethodHeaderReader.IndexOfTopLevel(text, '=', 0);
 		if (equals > -1)
 		{
 			defaultValue = text.Substring(equals + 1).Trim();

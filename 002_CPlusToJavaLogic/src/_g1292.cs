@@ -65,7 +65,7 @@ internal static partial class _g1292
 	/// looked for in the types of participants (for example the base classes of the current
 	/// type), then among the global functions. Returns null when no method is found.
 	/// </summary>
-	public static IReadOnlyList<_g1266> _g1300(string methodName, string arguments, IReadOnlyList<_g339> participants)
+	public static IReadOnlyList<_g1266> _g1300(string methodName, string arguments, IReadOnlyList<BaseTypeReference> participants)
 	{
 		string callArguments = arguments ?? "";
 		bool matchArguments = callArguments.Length > 0 && !callArguments.TrimStart().StartsWith("<");
@@ -77,7 +77,7 @@ internal static partial class _g1292
 		_g2672 method = null;
 		if (participants != null)
 		{
-			foreach (_g339 participant in participants)
+			foreach (BaseTypeReference participant in participants)
 			{
 				if (participant == null || participant.FullName.Length == 0)
 					continue;

@@ -268,7 +268,7 @@ public sealed class _g1591
 		string before = line.Substring(0, nameStart).Trim();
 		if (fullName.Length == 0 || before.Length == 0 || before.EndsWith(",") || before.EndsWith("(") || before.EndsWith("=") || before.EndsWith("return"))
 			return;
-		int close = _g187.MatchingClose(line, open, '(', ')');
+		int close = MethodHeaderReader.MatchingClose(line, open, '(', ')');
 		if (close == -1)
 			return;
 		string after = line.Substring(close + 1).Trim();

@@ -6,13 +6,13 @@ using System.Text;
 /// analysis: joins continuation lines, tells declarations from definitions and reads the return
 /// type and the specifiers.
 /// </summary>
-internal static class _g187
+internal static class MethodHeaderReader
 {
     /// <summary>
     /// Reads a declaration that continues on the next lines (until a ";" outside brackets): the
     /// lines are joined into line and marked "ignore"; lastLineIndex is the last line used.
     /// </summary>
-    public static void _g189(ref string line, List<string> lines, ref int lastLineIndex, bool insideMethod, bool keepLineBreaks, bool isStatement, string access)
+    public static void JoinDeclarationLines(ref string line, List<string> lines, ref int lastLineIndex, bool insideMethod, bool keepLineBreaks, bool isStatement, string access)
     {
         int index = lastLineIndex;
         while (!EndsDeclaration(line) && index + 1 < lines.Count)
@@ -39,7 +39,7 @@ internal static class _g187
     /// Reads a constructor header. A defaulted or deleted constructor ("= default", "= delete")
     /// needs nothing more (skipLine); the member initializer list after ":" is returned apart.
     /// </summary>
-    public static void _g190(ref string line, _g506 lineType, bool convert, List<string> lines, ref int lineIndex, out string initializerList, List<string> requiredImports, string className, string namespaceName, string attributes, out bool isExplicit, out bool skipLine, out string returnType, StringBuilder comments, out int parameterCount, List<string> outerClasses)
+    public static void ReadConstructorHeader(ref string line, _g506 lineType, bool convert, List<string> lines, ref int lineIndex, out string initializerList, List<string> requiredImports, string className, string namespaceName, string attributes, out bool isExplicit, out bool skipLine, out string returnType, StringBuilder comments, out int parameterCount, List<string> outerClasses)
     {
         returnType = "";
         isExplicit = _g1707._g1749(line, "explicit", 0, true) > -1;
@@ -64,7 +64,7 @@ internal static class _g187
     /// function, or a line that is no header); declarationOnly: it has no body here (it ends with
     /// ";"). The return type and whether the method is virtual are returned.
     /// </summary>
-    public static void _g191(ref string line, ref _g506 lineType, bool convert, List<string> lines, ref int lineIndex, List<string> outputLines, ref int lastLineIndex, bool isStatement, string className, string pendingDeclaratorType, string attributes, string namespaceName, out bool handled, out bool declarationOnly, out string returnType, out bool isVirtual, out string trailingText, StringBuilder comments, out int parameterCount, List<string> requiredImports)
+    public static void ReadMethodHeader(ref string line, ref _g506 lineType, bool convert, List<string> lines, ref int lineIndex, List<string> outputLines, ref int lastLineIndex, bool isStatement, string className, string pendingDeclaratorType, string attributes, string namespaceName, out bool handled, out bool declarationOnly, out string returnType, out bool isVirtual, out string trailingText, StringBuilder comments, out int parameterCount, List<string> requiredImports)
     {
         handled = false;
         declarationOnly = false;
@@ -98,7 +98,7 @@ internal static class _g187
     /// follows (stopProcessing); constMethod tells a "const" method; a virtual method reports
     /// whether it is pure (memberFlag, set when memberFlagSet).
     /// </summary>
-    public static void _g193(ref string line, _g506 lineType, bool convert, List<string> lines, int lineIndex, string className, out bool stopProcessing, ref string returnType, out bool constMethod, bool isVirtual, out bool isOverride, out bool memberFlag, out bool memberFlagSet)
+    public static void ReadTrailingSpecifiers(ref string line, _g506 lineType, bool convert, List<string> lines, int lineIndex, string className, out bool stopProcessing, ref string returnType, out bool constMethod, bool isVirtual, out bool isOverride, out bool memberFlag, out bool memberFlagSet)
     {
         string header = line.Trim();
         int closeParen = header.LastIndexOf(')');
@@ -119,7 +119,7 @@ internal static class _g187
     /// Joins a header whose parameter list goes on over the next lines (those lines become
     /// "ignore"); a header that then ends with ";" is a declaration.
     /// </summary>
-    public static void _g206(ref string line, ref _g506 lineType, List<string> lines, int lineIndex)
+    public static void JoinParameterListLines(ref string line, ref _g506 lineType, List<string> lines, int lineIndex)
     {
         int index = lineIndex;
         while (Depth(line, '(', ')') > 0 && index + 1 < lines.Count)
@@ -153,7 +153,7 @@ internal static class _g187
     /// Puts the "{" that ends a method header on a line of its own, so the body's braces are
     /// counted like every other block ("void f() {" becomes "void f()" and "{").
     /// </summary>
-    public static void _g209(List<string> lines, int lineIndex)
+    public static void MoveOpeningBraceToOwnLine(List<string> lines, int lineIndex)
     {
         if (lineIndex < 0 || lineIndex >= lines.Count)
         {
@@ -290,7 +290,7 @@ internal static class _g2510
         {
             return;
         }
-        int depth = _g187.Depth(headerLine, '{', '}');
+        int depth = MethodHeaderReader.Depth(headerLine, '{', '}');
         bool started = depth > 0;
         int index = lineIndex;
         while (index + 1 < lines.Count && (!started || depth > 0))
@@ -309,7 +309,7 @@ internal static class _g2510
                 break;
             }
             methodLines.Add(line);
-            depth += _g187.Depth(line, '{', '}');
+            depth += MethodHeaderReader.Depth(line, '{', '}');
             if (trimmed.IndexOf('{') > -1)
             {
                 started = true;
@@ -335,7 +335,7 @@ internal static class _g2510
         {
             return;
         }
-        int outerClose = _g187.MatchingClose(line, outerOpen, '(', ')');
+        int outerClose = MethodHeaderReader.MatchingClose(line, outerOpen, '(', ')');
         if (outerClose == -1)
         {
             return;
@@ -356,7 +356,7 @@ internal static class _g2510
         {
             return;
         }
-        int pointerParamsClose = _g187.MatchingClose(line, pointerParamsOpen, '(', ')');
+        int pointerParamsClose = MethodHeaderReader.MatchingClose(line, pointerParamsOpen, '(', ')');
         if (pointerParamsClose == -1)
         {
             return;
@@ -384,7 +384,7 @@ internal static class _g2711
     {
         fieldName = "";
         fieldScope = "";
-        _g187._g189(ref line, lines, ref lastLineIndex, false, false, false, access);
+        MethodHeaderReader.JoinDeclarationLines(ref line, lines, ref lastLineIndex, false, false, false, access);
         string text = line.Trim().TrimEnd(';').Trim();
         if (text.Length == 0 || text.StartsWith("typedef ") || text.StartsWith("using ") || text.StartsWith("return ") || text.StartsWith("friend "))
         {

@@ -1,4 +1,3 @@
-global using _g184 = BasicType;
 using System;
 
 /// <summary>Target (Java) spellings of built-in and base types, and reading of type invocations.</summary>

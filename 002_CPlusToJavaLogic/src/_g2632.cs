@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>The kind of an open type scope.</summary>
-public enum _g185
+public enum TypeScopeKind
 {
     ClassType,
     EnumType,
@@ -11,7 +11,7 @@ public enum _g185
 /// <summary>
 /// Tracks where the reader is in the code: the open namespaces, the open types (with their
 /// template parameters and bases) and the template parameters of the member being read. The
-/// shared instance is _g2633; a copy (_g164) can be kept and restored (_g2637), so each branch of
+/// shared instance is _g2633; a copy (Snapshot) can be kept and restored (_g2637), so each branch of
 /// a conditional block starts from the same scope.
 /// </summary>
 public sealed class _g2632
@@ -20,10 +20,10 @@ public sealed class _g2632
     {
         public string Name;
         public List<string> TemplateParameters;
-        public _g185 Kind;
+        public TypeScopeKind Kind;
         public bool Modifier;
         public bool Option;
-        public List<_g339> BaseTypes;
+        public List<BaseTypeReference> BaseTypes;
         public bool ExplicitAccess;
     }
 
@@ -35,7 +35,7 @@ public sealed class _g2632
     public static _g2632 _g2633 { get; private set; } = new _g2632();
 
     /// <summary>A copy of this scope, to be restored later by _g2637.</summary>
-    public _g2632 _g164
+    public _g2632 Snapshot
     {
         get
         {
@@ -50,7 +50,7 @@ public sealed class _g2632
                     Kind = type.Kind,
                     Modifier = type.Modifier,
                     Option = type.Option,
-                    BaseTypes = type.BaseTypes == null ? null : new List<_g339>(type.BaseTypes),
+                    BaseTypes = type.BaseTypes == null ? null : new List<BaseTypeReference>(type.BaseTypes),
                     ExplicitAccess = type.ExplicitAccess
                 });
             }
@@ -67,7 +67,7 @@ public sealed class _g2632
     {
         if (savedScopes != null && savedScopes.Count > 0 && savedScopes.Peek() != null)
         {
-            _g2633 = savedScopes.Peek()._g164;
+            _g2633 = savedScopes.Peek().Snapshot;
         }
     }
 
@@ -176,7 +176,7 @@ public sealed class _g2632
     public int _g1515 => types.Count;
 
     /// <summary>Enters a type.</summary>
-    public void _g1545(string typeName, List<string> templateParameters, _g185 kind, bool modifier, bool option, List<_g339> baseTypes)
+    public void _g1545(string typeName, List<string> templateParameters, TypeScopeKind kind, bool modifier, bool option, List<BaseTypeReference> baseTypes)
     {
         types.Add(new TypeScope
         {
@@ -190,7 +190,7 @@ public sealed class _g2632
     }
 
     /// <summary>Sets the base types of the current type.</summary>
-    public void _g1546(List<_g339> baseTypes)
+    public void _g1546(List<BaseTypeReference> baseTypes)
     {
         TypeScope current = Current;
         if (current != null)
@@ -200,12 +200,12 @@ public sealed class _g2632
     }
 
     /// <summary>The base types of the current type (empty outside types).</summary>
-    public IReadOnlyList<_g339> CurrentBaseTypes
+    public IReadOnlyList<BaseTypeReference> CurrentBaseTypes
     {
         get
         {
             TypeScope current = Current;
-            return current == null || current.BaseTypes == null ? new List<_g339>() : current.BaseTypes;
+            return current == null || current.BaseTypes == null ? new List<BaseTypeReference>() : current.BaseTypes;
         }
     }
 

@@ -62,9 +62,9 @@ public static partial class _g367
             int factoryPos = -1;
             while ((factoryPos = _g1707._g1749(line, factory, factoryPos + 1, true)) > -1)
             {
-                // Whenever AppCore._g68 is set, the method returns at once. The line keeps only
+                // Whenever AppCore.IsCancelled is set, the method returns at once. The line keeps only
                 // the rewrites already applied.
-                if (AppCore._g68)
+                if (AppCore.IsCancelled)
                 {
                     return;
                 }
@@ -74,10 +74,10 @@ public static partial class _g367
                 if (_g1707._g1762(line, afterName) == '<')
                 {
                     int openAngle = line.IndexOf('<', afterName);
-                    int closeAngle = _g132._g155(line, openAngle);
+                    int closeAngle = Brackets.FindClosingAngleBracket(line, openAngle);
                     if (closeAngle > -1)
                     {
-                        string typeArgument = _g132._g134(line, openAngle, closeAngle);
+                        string typeArgument = Brackets.RawContents(line, openAngle, closeAngle);
                         // If the angle bracket closes the line there is nothing to rewrite, and
                         // the head stays unchanged.
                         if (closeAngle < line.Length - 1)
@@ -85,10 +85,10 @@ public static partial class _g367
                             if (_g1707._g1762(line, closeAngle + 1) == '(')
                             {
                                 int openParen = line.IndexOf('(', closeAngle + 1);
-                                int closeParen = _g132._g137(line, openParen);
+                                int closeParen = Brackets.FindClosing(line, openParen);
                                 if (closeParen > -1)
                                 {
-                                    string arguments = _g132._g134(line, openParen, closeParen);
+                                    string arguments = Brackets.RawContents(line, openParen, closeParen);
                                     // The whole call from the factory name through the closing
                                     // parenthesis collapses to its argument text. For example,
                                     // with the name at 4 and ")" at 20, 17 characters are
@@ -106,10 +106,10 @@ public static partial class _g367
                                     if (identifierEnd < line.Length - 1 && _g1707._g1762(line, identifierEnd) == '(')
                                     {
                                         int ctorOpen = line.IndexOf('(', identifierEnd);
-                                        int ctorClose = _g132._g137(line, ctorOpen);
+                                        int ctorClose = Brackets.FindClosing(line, ctorOpen);
                                         if (ctorClose > -1)
                                         {
-                                            string ctorArguments = _g132._g134(line, ctorOpen, ctorClose);
+                                            string ctorArguments = Brackets.RawContents(line, ctorOpen, ctorClose);
                                             if (_g1707._g1723(ctorArguments, 0, "new ", false, true))
                                             {
                                                 // A bare "new U" gets "()" appended in both the line
@@ -123,12 +123,12 @@ public static partial class _g367
                                                     ctorClose += "()".Length;
                                                 }
                                                 int newOpen = ctorArguments.IndexOf('(');
-                                                int newClose = _g132._g137(ctorArguments, newOpen);
+                                                int newClose = Brackets.FindClosing(ctorArguments, newOpen);
                                                 if (newClose == ctorArguments.Length - 1)
                                                 {
                                                     int typeStart = "new ".Length;
                                                     string newType = ctorArguments.Substring(typeStart, newOpen - typeStart);
-                                                    string newArguments = _g132._g134(ctorArguments, newOpen, newClose);
+                                                    string newArguments = Brackets.RawContents(ctorArguments, newOpen, newClose);
                                                     // This applies only when the "new" call's closing
                                                     // parenthesis is the last character of the
                                                     // constructor arguments. For example, "(new U(1,
@@ -155,7 +155,7 @@ public static partial class _g367
                                             char separator;
                                             do
                                             {
-                                                if (AppCore._g68)
+                                                if (AppCore.IsCancelled)
                                                 {
                                                     return;
                                                 }
@@ -209,7 +209,7 @@ public static partial class _g367
             int allocatorPos = -1;
             while ((allocatorPos = _g1707._g1749(line, allocator, allocatorPos + 1, true)) > -1)
             {
-                if (AppCore._g68)
+                if (AppCore.IsCancelled)
                 {
                     return;
                 }
@@ -217,10 +217,10 @@ public static partial class _g367
                 if (_g1707._g1762(line, afterName) == '<')
                 {
                     int openAngle = line.IndexOf('<', afterName);
-                    int closeAngle = _g132._g155(line, openAngle);
+                    int closeAngle = Brackets.FindClosingAngleBracket(line, openAngle);
                     if (closeAngle > -1)
                     {
-                        string typeArgument = _g132._g134(line, openAngle, closeAngle);
+                        string typeArgument = Brackets.RawContents(line, openAngle, closeAngle);
                         line = _g1675._g1680(line, allocatorPos, 1 + closeAngle - allocatorPos, "new " + typeArgument);
                     }
                 }
@@ -230,7 +230,7 @@ public static partial class _g367
         int castPos = -1;
         while ((castPos = _g1707._g1746(line, "(string)\"", castPos + 1, false)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.IsCancelled)
             {
                 return;
             }
@@ -253,22 +253,22 @@ public static partial class _g367
         {
             if (_g1707._g1749(line, "__LINE__", 0, true) > -1 || _g1707._g1749(line, "__FILE__", 0, true) > -1 || _g1707._g1749(line, "__DATE__", 0, true) > -1 || _g1707._g1749(line, "__TIME__", 0, true) > -1 || _g1707._g1749(line, "__TIMESTAMP__", 0, true) > -1 || _g1707._g1749(line, "__STDC__", 0, true) > -1)
             {
-                _g1308._g1330(_g346.NoEquivalentToTheFollowingMacro);
+                _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToTheFollowingMacro);
             }
             else if (_g1707._g1749(line, "__cplusplus", 0, true) > -1 || _g1707._g1749(line, "__AVX__", 0, true) > -1 || _g1707._g1749(line, "__COUNTER__", 0, true) > -1 || _g1707._g1749(line, "__FUNCSIG__", 0, true) > -1 || _g1707._g1749(line, "__FUNCDNAME__", 0, true) > -1)
             {
-                _g1308._g1330(_g346.NoEquivalentToTheFollowingMacro);
+                _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToTheFollowingMacro);
             }
             
             if (_g1707._g1749(line, "__FUNCTION__", 0, true) > -1)
             {
-                if (_g78._g84)
+                if (TargetLanguage.IsCSharp)
                 {
                     line = _g1707._g1742(line, "__FUNCTION__", "System.Reflection.MethodBase.GetCurrentMethod().Name", true, true);
                 }
                 else
                 {
-                    _g1308._g1330(_g346.NoEquivalentToTheFollowingMacro);
+                    _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToTheFollowingMacro);
                 }
             }
         }
@@ -300,7 +300,7 @@ public static partial class _g367
             int keywordPos = -1;
             while ((keywordPos = _g1707._g1746(line, parenthesizedKeyword, keywordPos + 1, true)) > -1)
             {
-                if (AppCore._g68)
+                if (AppCore.IsCancelled)
                 {
                     return;
                 }
@@ -328,7 +328,7 @@ public static partial class _g367
             int nullPos = -1;
             while ((nullPos = _g1707._g1749(line, _g1191._g1234, nullPos + 1, true)) > -1)
             {
-                if (AppCore._g68)
+                if (AppCore.IsCancelled)
                 {
                     return;
                 }
@@ -366,16 +366,16 @@ public static partial class _g367
             int keywordPos = -1;
             while ((keywordPos = _g1707._g1749(line, _g869._g924, keywordPos + 1, true)) > -1)
             {
-                if (AppCore._g68)
+                if (AppCore.IsCancelled)
                 {
                     return;
                 }
-                if (_g132._g144(line, keywordPos, _g130.Angle))
+                if (Brackets.IsWithin(line, keywordPos, BracketType.Angle))
                 {
-                    int openAngle = _g132._g136(line, keywordPos, _g130.Angle);
+                    int openAngle = Brackets.FindEnclosingOpening(line, keywordPos, BracketType.Angle);
                     if (openAngle > -1)
                     {
-                        int closeAngle = _g132._g155(line, openAngle);
+                        int closeAngle = Brackets.FindClosingAngleBracket(line, openAngle);
                         if (closeAngle > -1)
                         {
                             // When the list closes the line and the line contains _g876 or _g912,
@@ -384,7 +384,7 @@ public static partial class _g367
                             {
                                 break;
                             }
-                            string argumentText = _g132._g134(line, openAngle, closeAngle);
+                            string argumentText = Brackets.RawContents(line, openAngle, closeAngle);
                             string remainingArguments = "";
                             bool keywordFound = false;
                             bool keywordFirst = false;
@@ -444,7 +444,7 @@ public static partial class _g367
         if (declspecPos > -1 && _g1707._g1762(line, declspecPos + "__declspec".Length) == '(')
         {
             int openParen = line.IndexOf('(', declspecPos);
-            int closeParen = _g132._g137(line, openParen);
+            int closeParen = Brackets.FindClosing(line, openParen);
             if (closeParen > -1)
             {
                 // The single space after ')' is removed so that cutting declspecLength characters
@@ -461,19 +461,19 @@ public static partial class _g367
                 // never reach the unhandled message.
                 if (line.Substring(0, declspecPos).Trim() == "template class")
                 {
-                    line = _g165._g176(line);
+                    line = CommentWriter.CommentOut(line);
                     if (modifier == "dllimport")
                     {
-                        _g1308._g1330(_g346.NoNeedToImportTemplateClasses);
+                        _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoNeedToImportTemplateClasses);
                         return;
                     }
                     if (modifier == "dllexport")
                     {
-                        _g1308._g1330(_g346.NoNeedToExportTemplateClasses);
+                        _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoNeedToExportTemplateClasses);
                     }
                     return;
                 }
-                if (modifier == "dllimport" && !_g78._g86)
+                if (modifier == "dllimport" && !TargetLanguage.IsPython)
                 {
                     if (line.EndsWith(';'))
                     {
@@ -481,22 +481,22 @@ public static partial class _g367
                         bool isFunction;
                         if (_g507._g542(declaration, "", false, out isFunction))
                         {
-                            _g1308._g1330(_g346.EnterDllNameInLoadLibraryCall);
-                            // The keyword _g869._g328 is added only if the line does not already
+                            _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.EnterDllNameInLoadLibraryCall);
+                            // The keyword _g869.StaticKeyword is added only if the line does not already
                             // contain it.
-                            if (_g1707._g1749(line, _g869._g328, 0, true) > -1)
+                            if (_g1707._g1749(line, _g869.StaticKeyword, 0, true) > -1)
                             {
                                 line = _g1707._g1718(line) + "[DllImport(<dll file name>)]" + declaration.TrimStart();
                             }
                             else
                             {
-                                line = _g1707._g1718(line) + "[DllImport(<dll file name>)]" + _g869._g328 + " " + declaration.TrimStart();
+                                line = _g1707._g1718(line) + "[DllImport(<dll file name>)]" + _g869.StaticKeyword + " " + declaration.TrimStart();
                             }
                             handled = true;
                         }
                     }
                 }
-                else if (modifier == "deprecated" && !_g78._g86)
+                else if (modifier == "deprecated" && !TargetLanguage.IsPython)
                 {
                     handled = true;
                     string message;
@@ -505,7 +505,7 @@ public static partial class _g367
                     // closing one. Otherwise the attribute is "[Obsolete()]".
                     if (messageOpen > -1 && messageOpen < closeParen)
                     {
-                        message = _g132._g134(line, messageOpen);
+                        message = Brackets.RawContents(line, messageOpen);
                     }
                     else
                     {
@@ -527,7 +527,7 @@ public static partial class _g367
                     if (propertyName.Length > 0)
                     {
                         int settingsOpen = line.IndexOf('(', openParen + 1);
-                        string settings = _g1675._g1679(_g132._g133(line, settingsOpen));
+                        string settings = _g1675._g1679(Brackets.GetContents(line, settingsOpen));
                         int getPos = _g1675._g1686(settings, "get=");
                         int putPos = _g1675._g1686(settings, "put=");
                         // Without "get=" or "put=", handled stays false and the line is flagged as
@@ -563,9 +563,9 @@ public static partial class _g367
                 if (!handled)
                 {
                     // The untouched line is saved before the modifier is cut out.
-                    _g31._g33 = line;
+                    LineState.OriginalLine = line;
                     line = line.Remove(declspecPos, declspecLength);
-                    _g1308._g1330(_g346.MostDeclSpecModifiersCannotBeConverted);
+                    _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.MostDeclSpecModifiersCannotBeConverted);
                 }
             }
         }
@@ -641,7 +641,7 @@ public static partial class _g367
                 // A line opening with '[' whose trailing comma is inside square brackets falls
                 // through to the general scan. All other comma-terminated initializer lines stay
                 // whole.
-                if (!trimmed.StartsWith('[') || !_g132._g144(trimmed, trimmed.Length - 1, _g130.Square))
+                if (!trimmed.StartsWith('[') || !Brackets.IsWithin(trimmed, trimmed.Length - 1, BracketType.Square))
                 {
                     if (nextLine.StartsWith('}'))
                     {
@@ -717,7 +717,7 @@ public static partial class _g367
             else if (_g507._g519(line))
             {
                 int openAngle = line.IndexOf('<');
-                int closeAngle = _g132._g155(line, openAngle);
+                int closeAngle = Brackets.FindClosingAngleBracket(line, openAngle);
                 if (closeAngle == -1)
                 {
                     isIncomplete = true;
@@ -737,7 +737,7 @@ public static partial class _g367
                     if (_g1707._g1762(line, afterRequires) == '(')
                     {
                         int openParen = line.IndexOf('(', afterRequires);
-                        int closeParen = _g132._g137(line, openParen);
+                        int closeParen = Brackets.FindClosing(line, openParen);
                         if (closeParen > -1)
                         {
                             splitPosition = closeParen;
@@ -754,7 +754,7 @@ public static partial class _g367
                             if (_g1707._g1762(line, constraintEnd) == '<')
                             {
                                 int constraintOpen = line.IndexOf('<', constraintEnd);
-                                int constraintClose = _g132._g155(line, constraintOpen);
+                                int constraintClose = Brackets.FindClosingAngleBracket(line, constraintOpen);
                                 if (constraintClose > -1)
                                 {
                                     splitPosition = constraintClose;
@@ -839,7 +839,7 @@ public static partial class _g367
             int openParen = line.IndexOf('(');
             if (openParen > -1)
             {
-                int closeParen = _g132._g137(line, openParen);
+                int closeParen = Brackets.FindClosing(line, openParen);
                 if (closeParen > -1 && closeParen < line.Length)
                 {
                     splitPosition = closeParen;
@@ -871,7 +871,7 @@ public static partial class _g367
         // split.
         while (scanPos < line.Length - 1 && (scanPos = line.IndexOfAny(_g423, scanPos + 1)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.IsCancelled)
             {
                 return;
             }
@@ -930,7 +930,7 @@ public static partial class _g367
                         scanPos += _g378.Length;
                     }
                     int openBrace = scanPos;
-                    scanPos = _g132._g137(line, scanPos);
+                    scanPos = Brackets.FindClosing(line, scanPos);
                     if (scanPos == -1)
                     {
                         // An unmatched brace reports where it opened, so the caller can join
@@ -943,7 +943,7 @@ public static partial class _g367
                 else if (line[scanPos] == '[')
                 {
                     bool isAttribute = scanPos + 1 < line.Length && line[scanPos + 1] == '[';
-                    scanPos = _g132._g153(line, scanPos);
+                    scanPos = Brackets.FindClosingSquareBracket(line, scanPos);
                     if (scanPos == -1)
                     {
                         isIncomplete = true;
@@ -958,7 +958,7 @@ public static partial class _g367
                 else if (line[scanPos] == '(')
                 {
                     int openParen = scanPos;
-                    int closeParen = _g132._g137(line, scanPos);
+                    int closeParen = Brackets.FindClosing(line, scanPos);
                     scanPos = closeParen;
                     if (scanPos == -1)
                     {
@@ -969,16 +969,16 @@ public static partial class _g367
                     bool lambdaFlag;
                     while ((lambdaPos = _g593._g594(line, lambdaPos + 1, lines, lineIndex, out lambdaFlag)) > -1 && lambdaPos < closeParen)
                     {
-                        if (AppCore._g68)
+                        if (AppCore.IsCancelled)
                         {
                             return;
                         }
-                        int headerClose = _g132._g137(line, lambdaPos);
+                        int headerClose = Brackets.FindClosing(line, lambdaPos);
                         int bodyStart;
                         if (_g1707._g1723(line, headerClose + 1, '(', true))
                         {
                             int parameterOpen = line.IndexOf('(', headerClose + 1);
-                            int parameterClose = _g132._g137(line, parameterOpen);
+                            int parameterClose = Brackets.FindClosing(line, parameterOpen);
                             if (parameterClose <= -1)
                             {
                                 break;
@@ -996,9 +996,9 @@ public static partial class _g367
                             // A lambda inside a call that is itself preceded by "identifier:" is
                             // skipped, so the search moves on to the next lambda in the
                             // parentheses.
-                            if (_g132._g144(line, scanPos - 1, _g130.Round, out enclosingOpen))
+                            if (Brackets.IsWithin(line, scanPos - 1, BracketType.Round, out enclosingOpen))
                             {
-                                int enclosingStart = _g132._g138(line, enclosingOpen);
+                                int enclosingStart = Brackets.FindOpening(line, enclosingOpen);
                                 if (enclosingStart > 0)
                                 {
                                     int labelColon = line.LastIndexOf(':', enclosingStart - 1);

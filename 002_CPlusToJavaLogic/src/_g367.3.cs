@@ -32,7 +32,7 @@ public static partial class _g367
 
         if (lastChar == ']')  // to avoid this: "std::cout << "\n\n    First: [" << first << "]    Second: [" << second << "]\n\n";"
         {
-            int openBracketIndex = _g132._g143(statement, statement.Length - 1);
+            int openBracketIndex = Brackets.FindOpeningSquareBracket(statement, statement.Length - 1);
             if (openBracketIndex > 0)
             {
                 if (_g1707._g1764(statement, openBracketIndex - 1) == ')')
@@ -52,7 +52,7 @@ public static partial class _g367
             int j = statement.IndexOf('(', 0);
             if (j > -1)
             {
-                int matchingCloseParen = _g132._g137(statement, j);
+                int matchingCloseParen = Brackets.FindClosing(statement, j);
                 if (matchingCloseParen > -1)
                 {
                     if (_g1707._g1762(statement, matchingCloseParen + 1) == ':')  // used to process this: "WXUNUSED(third)  // should be excluded"
@@ -121,7 +121,7 @@ public static partial class _g367
         for (int i = startIndex; i < lines.Count; i++)
         {
             string trimmed = lines[i].Trim();
-            if (trimmed.Length >= 2 && !_g1675._g1682(trimmed, _g165._g168) && _g1707._g1749(trimmed, name, 0, true) > -1)
+            if (trimmed.Length >= 2 && !_g1675._g1682(trimmed, CommentWriter.LineCommentPrefix) && _g1707._g1749(trimmed, name, 0, true) > -1)
             {
                 if (_g817._g822(trimmed, lines, i))
                 {
@@ -133,7 +133,7 @@ public static partial class _g367
                 }
                 else
                 {
-                    _g165._g174(ref trimmed, out _);  // to cover: /** @brief Some brief info */ int f(int x);
+                    CommentWriter.StripComment(ref trimmed, out _);  // to cover: /** @brief Some brief info */ int f(int x);
 
                     if (trimmed.EndsWith(';') && _g507._g542(trimmed, "", false, out _))
                     {
@@ -154,7 +154,7 @@ public static partial class _g367
         for (int i = startIndex; i < lines.Count; i++)
         {
             string trimmed = lines[i].Trim();
-            if (trimmed.Length >= 2 && !_g1675._g1682(trimmed, _g165._g168))
+            if (trimmed.Length >= 2 && !_g1675._g1682(trimmed, CommentWriter.LineCommentPrefix))
             {
                 int idx = _g1707._g1746(trimmed, name, 0, true);
                 if (idx > -1 && _g1010._g1018(trimmed, idx) && _g817._g822(trimmed, lines, i))
@@ -177,7 +177,7 @@ public static partial class _g367
         int i = 0;
         while ((i = _g1707._g1746(line, op, i)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.IsCancelled)
                 return;
 
             if (i - 1 >= 0 && i + 1 < line.Length)
@@ -259,7 +259,7 @@ public static partial class _g367
             int idx = -1;
             while ((idx = _g1707._g1749(line, findStr, idx + 1, true)) > -1)
             {
-                if (AppCore._g68)
+                if (AppCore.IsCancelled)
                     return;
 
                 int afterMatchIdx = idx + findStr.Length;
@@ -298,11 +298,11 @@ public static partial class _g367
         {
             int occurrenceIndex = _g1675._g1686(line, "STDMETHOD(");
             int openParenIndex = line.IndexOf('(');
-            int closeParenIndex = _g132._g137(line, openParenIndex);
+            int closeParenIndex = Brackets.FindClosing(line, openParenIndex);
 
             if (closeParenIndex > -1)
             {
-                string methodName = _g132._g133(line, openParenIndex, closeParenIndex);
+                string methodName = Brackets.GetContents(line, openParenIndex, closeParenIndex);
                 if (methodName.Length > 0)
                 {
                     line = _g1675._g1680(line, occurrenceIndex, 1 + closeParenIndex - occurrenceIndex, @"virtual HRESULT STDMETHODCALLTYPE " + methodName);
@@ -313,11 +313,11 @@ public static partial class _g367
         {
             int occurrenceIndex = _g1675._g1686(line, "STDMETHOD_(");
             int openParenIndex = line.IndexOf('(');
-            int closeParenIndex = _g132._g137(line, openParenIndex);
+            int closeParenIndex = Brackets.FindClosing(line, openParenIndex);
 
             if (closeParenIndex > -1)
             {
-                string methodNameAndReturnType = _g132._g134(line, openParenIndex, closeParenIndex);
+                string methodNameAndReturnType = Brackets.RawContents(line, openParenIndex, closeParenIndex);
                 if (methodNameAndReturnType.Length > 0)
                 {
                     List<string> pieces = _g1707._g1743(methodNameAndReturnType, ',');
@@ -335,11 +335,11 @@ public static partial class _g367
         {
             int occurrenceIndex = _g1675._g1686(line, "STDMETHODIMP_(");
             int openParenIndex = line.IndexOf('(');
-            int closeParenIndex = _g132._g137(line, openParenIndex);
+            int closeParenIndex = Brackets.FindClosing(line, openParenIndex);
 
             if (closeParenIndex > -1)
             {
-                string typeStr = _g132._g134(line, openParenIndex, closeParenIndex);
+                string typeStr = Brackets.RawContents(line, openParenIndex, closeParenIndex);
                 if (typeStr.Length > 0)
                 {
                     List<string> pieces = _g1707._g1743(typeStr, ',');
@@ -368,11 +368,11 @@ public static partial class _g367
         else if (_g1675._g1682(trimmed, "CATCH(") || _g1675._g1682(trimmed, "AND_CATCH("))
         {
             int openParenIndex = line.IndexOf('(');
-            int closeParenIndex = _g132._g137(line, openParenIndex);
+            int closeParenIndex = Brackets.FindClosing(line, openParenIndex);
 
             if (closeParenIndex > -1)
             {
-                string typeAndName = _g132._g134(line, openParenIndex, closeParenIndex);
+                string typeAndName = Brackets.RawContents(line, openParenIndex, closeParenIndex);
                 if (typeAndName.Length > 0)
                 {
                     List<string> pieces = _g1707._g1743(typeAndName, ',');
@@ -389,15 +389,15 @@ public static partial class _g367
         else if (_g1675._g1682(trimmed, "CATCH_ALL(") || _g1675._g1682(trimmed, "AND_CATCH_ALL("))
         {
             int openParenIndex = line.IndexOf('(');
-            string exceptionName = _g132._g134(line, openParenIndex);
+            string exceptionName = Brackets.RawContents(line, openParenIndex);
 
             if (exceptionName.Length > 0 && _g1707._g1743(exceptionName, ',').Count == 1)
             {
-                if (_g78._g85 || _g78._g86)
+                if (TargetLanguage.IsJava || TargetLanguage.IsPython)
                 {
                     line = _g1707._g1718(line) + _g869._g875 + @" (Exception " + exceptionName + @")";
                 }
-                else if (_g78._g84)
+                else if (TargetLanguage.IsCSharp)
                 {
                     line = _g1707._g1718(line) + _g869._g875 + @" (System.Exception " + exceptionName + @")";
                 }
@@ -412,7 +412,7 @@ public static partial class _g367
             else if (_g1675._g1682(trimmed, "THROW("))
             {
                 int openParenIndex = line.IndexOf('(');
-                string exceptionName = _g132._g134(line, openParenIndex);
+                string exceptionName = Brackets.RawContents(line, openParenIndex);
 
                 if (exceptionName.Length > 0 && _g1707._g1743(exceptionName, ',').Count == 1)
                 {
@@ -429,7 +429,7 @@ public static partial class _g367
         int idx = -1;
         while ((idx = _g1707._g1746(line, "\"", idx + 1, true)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.IsCancelled)
                 return;
 
             if (idx > 0)
@@ -470,15 +470,15 @@ public static partial class _g367
             int b = -1;
             while ((b = _g1707._g1749(line, beg + "(", b + 1, true)) > -1)
             {
-                if (AppCore._g68)
+                if (AppCore.IsCancelled)
                     return;
 
                 int openParenIndex = line.IndexOf('(', b);
-                int closeParenIndex = _g132._g137(line, openParenIndex);
+                int closeParenIndex = Brackets.FindClosing(line, openParenIndex);
 
                 if (closeParenIndex > -1)
                 {
-                    string typeAndName = _g132._g134(line, openParenIndex, closeParenIndex);
+                    string typeAndName = Brackets.RawContents(line, openParenIndex, closeParenIndex);
                     if (_g1675._g1682(typeAndName, @"""") && _g1675._g1684(typeAndName, @""""))
                     {
                         line = _g1675._g1680(line, b, 1 + closeParenIndex - b, typeAndName);
@@ -493,7 +493,7 @@ public static partial class _g367
         int idx = -1;
         while ((idx = _g1707._g1746(line, "L'", idx + 1, true)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.IsCancelled)
                 return;
 
             if (_g1707._g1758(line, idx + 1) > -1)
@@ -505,7 +505,7 @@ public static partial class _g367
         idx = -1;
         while ((idx = _g1707._g1746(line, "u'", idx + 1, true)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.IsCancelled)
                 return;
 
             if (_g1707._g1758(line, idx + 1) > -1)
@@ -517,7 +517,7 @@ public static partial class _g367
         idx = -1;
         while ((idx = _g1707._g1746(line, "u8'", idx + 1, true)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.IsCancelled)
                 return;
 
             if (_g1707._g1758(line, idx + "u8".Length) > -1)
@@ -535,7 +535,7 @@ public static partial class _g367
         int i = -1;
         while (i < lines.Count - 1)
         {
-            if (AppCore._g68)
+            if (AppCore.IsCancelled)
                 return;
 
             i++;
@@ -566,7 +566,7 @@ public static partial class _g367
                     ignoreFromHere = false;
                     hasStartedIgnoring = true;
                 }
-                else if (_g78._g84 && _g1707._g1723(line, 0, "#define", true, true))
+                else if (TargetLanguage.IsCSharp && _g1707._g1723(line, 0, "#define", true, true))
                 {
                     removeLine = false;
                 }
@@ -589,7 +589,7 @@ public static partial class _g367
         int idx = -1;
         while ((idx = _g1707._g1749(line, _g1191._g1228 + " ", idx + 1, true)) > -1)  // to avoid using this: using typename
         {
-            if (AppCore._g68)
+            if (AppCore.IsCancelled)
                 return;
 
             int afterUsingWord = idx + _g1191._g1228.Length;
@@ -601,7 +601,7 @@ public static partial class _g367
             if (_g1707._g1762(line, afterWord1Pos) == '<')  // variable like vector<string>
             {
                 int openAngle = line.IndexOf('<', afterWord1Pos);
-                int closeAngle = _g132._g155(line, openAngle);
+                int closeAngle = Brackets.FindClosingAngleBracket(line, openAngle);
 
                 if (closeAngle == -1)
                 {
@@ -670,10 +670,10 @@ public static partial class _g367
     {
         if (line.EndsWith(')'))
         {
-            int matchingOpenParen = _g132._g138(line, line.Length - 1);
+            int matchingOpenParen = Brackets.FindOpening(line, line.Length - 1);
             if (matchingOpenParen > -1)
             {
-                string newCast = _g132._g134(line, matchingOpenParen);
+                string newCast = Brackets.RawContents(line, matchingOpenParen);
 
                 if (_g1707._g1730(newCast) && _g444(line[..matchingOpenParen].TrimEnd()))
                 {

@@ -20,9 +20,9 @@ public static partial class _g367
 		if (text.IndexOf('*') > -1)
 		{
 			string objectType;
-			if (_g78._g84 || _g78._g86)
+			if (TargetLanguage.IsCSharp || TargetLanguage.IsPython)
 				objectType = "object";
-			else if (_g78._g85)
+			else if (TargetLanguage.IsJava)
 				objectType = "Object";
 			else
 				objectType = "object";
@@ -34,8 +34,8 @@ public static partial class _g367
 
 		// This must run before the bare "long" rule further down. Otherwise "long double" would
 		// turn into an int type followed by "double".
-		text = _g1707._g1742(text, "long double", _g2128._g2195(_g184.Double), true, true);
-		text = _g1707._g1742(text, "double long", _g2128._g2195(_g184.Double), true, true);
+		text = _g1707._g1742(text, "long double", _g2128._g2195(BasicType.Double), true, true);
+		text = _g1707._g1742(text, "double long", _g2128._g2195(BasicType.Double), true, true);
 		text = _g1707._g1742(text, "_Bool", "bool", true, true);
 
 		// The qualified form is mapped to "unsigned char", which the char rules later in this
@@ -89,7 +89,7 @@ public static partial class _g367
 				text = _g1707._g1742(text, "uint64_t", "unsigned long long", true, true);
 			}
 
-			if (_g78._g84)
+			if (TargetLanguage.IsCSharp)
 			{
 				if (text.IndexOf(':') > -1)
 				{
@@ -151,11 +151,11 @@ public static partial class _g367
 			}
 
 
-			if ((_g78._g85) || (_g78._g86))
+			if ((TargetLanguage.IsJava) || (TargetLanguage.IsPython))
 			{
 				if (text.IndexOf('_') > -1)
 				{
-					text = _g1707._g1742(text, "std::size_t", _g2128._g2195(_g184.Int), true, true);
+					text = _g1707._g1742(text, "std::size_t", _g2128._g2195(BasicType.Int), true, true);
 					if (unqualified)
 					{
 						int pos = -1;
@@ -163,40 +163,40 @@ public static partial class _g367
 						// only where both position checks fail.
 						while ((pos = _g1707._g1749(text, "size_t", pos + 1, true)) > -1)
 							if (!_g507._g585(text, pos) && !_g2128._g2245(text, pos, "size_t", false))
-								text = _g1675._g1680(text, pos, "size_t".Length, _g2128._g2195(_g184.Int));
+								text = _g1675._g1680(text, pos, "size_t".Length, _g2128._g2195(BasicType.Int));
 					}
-					text = _g1707._g1742(text, "ssize_t", _g2128._g2195(_g184.Int), true, true);
+					text = _g1707._g1742(text, "ssize_t", _g2128._g2195(BasicType.Int), true, true);
 				}
 			}
 			else
 			{
 				if (text.IndexOf('_') > -1)
 				{
-					text = _g1707._g1742(text, "std::size_t", _g2128._g2195(_g184.UnsignedInt), true, true);
+					text = _g1707._g1742(text, "std::size_t", _g2128._g2195(BasicType.UnsignedInt), true, true);
 					if (unqualified)
 					{
 						int pos = -1;
 						while ((pos = _g1707._g1749(text, "size_t", pos + 1, true)) > -1)
 							if (!_g507._g585(text, pos) && !_g2128._g2245(text, pos, "size_t", false))
-								text = _g1675._g1680(text, pos, "size_t".Length, _g2128._g2195(_g184.UnsignedInt));
+								text = _g1675._g1680(text, pos, "size_t".Length, _g2128._g2195(BasicType.UnsignedInt));
 					}
-					text = _g1707._g1742(text, "ssize_t", _g2128._g2195(_g184.Int), true, true);
+					text = _g1707._g1742(text, "ssize_t", _g2128._g2195(BasicType.Int), true, true);
 				}
 			}
 		}
 
 		// The two-word char forms must come before bare "char". Otherwise "unsigned char" would
 		// become "unsigned" plus a char type.
-		text = _g1707._g1742(text, "u_char", _g2128._g2195(_g184.Byte), true, true);
-		text = _g1707._g1742(text, "unsigned char", _g2128._g2195(_g184.Byte), true, true);
-		text = _g1707._g1742(text, "char unsigned", _g2128._g2195(_g184.Byte), true, true);
-		text = _g1707._g1742(text, "signed char", _g2128._g2195(_g184.SByte), true, true);
-		text = _g1707._g1742(text, "char signed", _g2128._g2195(_g184.SByte), true, true);
-		text = _g1707._g1742(text, "char", _g2128._g2195(_g184.Char), true, true);
-		text = _g1707._g1742(text, "__wchar_t", _g2128._g2195(_g184.Char), true, true);
-		text = _g1707._g1742(text, "wchar_t", _g2128._g2195(_g184.Char), true, true);
-		text = _g1707._g1742(text, "char16_t", _g2128._g2195(_g184.Char), true, true);
-		text = _g1707._g1742(text, "char8_t", _g2128._g2195(_g184.Byte), true, true);
+		text = _g1707._g1742(text, "u_char", _g2128._g2195(BasicType.Byte), true, true);
+		text = _g1707._g1742(text, "unsigned char", _g2128._g2195(BasicType.Byte), true, true);
+		text = _g1707._g1742(text, "char unsigned", _g2128._g2195(BasicType.Byte), true, true);
+		text = _g1707._g1742(text, "signed char", _g2128._g2195(BasicType.SByte), true, true);
+		text = _g1707._g1742(text, "char signed", _g2128._g2195(BasicType.SByte), true, true);
+		text = _g1707._g1742(text, "char", _g2128._g2195(BasicType.Char), true, true);
+		text = _g1707._g1742(text, "__wchar_t", _g2128._g2195(BasicType.Char), true, true);
+		text = _g1707._g1742(text, "wchar_t", _g2128._g2195(BasicType.Char), true, true);
+		text = _g1707._g1742(text, "char16_t", _g2128._g2195(BasicType.Char), true, true);
+		text = _g1707._g1742(text, "char8_t", _g2128._g2195(BasicType.Byte), true, true);
 		// These rules reorder specifiers into the canonical leading-signedness order that the
 		// fixed rules below expect. For example, "long int unsigned" becomes "unsigned long int".
 		text = _g1707._g1742(text, "int long long", "long long int", true, true);
@@ -221,71 +221,71 @@ public static partial class _g367
 		// rule would then split it.
 		text = _g1707._g1742(text, "signed long long int", "templong", true, true);
 
-		if (_g78._g85)
+		if (TargetLanguage.IsJava)
 			text = _g1707._g1742(text, "unsigned long long int", "tempunsignedlong", true, true);
 		else
-			text = _g1707._g1742(text, "unsigned long long int", _g2128._g2195(_g184.UnsignedLong), true, true);
+			text = _g1707._g1742(text, "unsigned long long int", _g2128._g2195(BasicType.UnsignedLong), true, true);
 
 		text = _g1707._g1742(text, "long long int", "templong", true, true);
 		text = _g1707._g1742(text, "signed long long", "templong", true, true);
-		text = _g1707._g1742(text, "signed long int", _g2128._g2195(_g184.Int), true, true);
-		text = _g1707._g1742(text, "signed short int", _g2128._g2195(_g184.Short), true, true);
+		text = _g1707._g1742(text, "signed long int", _g2128._g2195(BasicType.Int), true, true);
+		text = _g1707._g1742(text, "signed short int", _g2128._g2195(BasicType.Short), true, true);
 
-		if (_g78._g85)
+		if (TargetLanguage.IsJava)
 			text = _g1707._g1742(text, "unsigned long long", "tempunsignedlong", true, true);
 		else
-			text = _g1707._g1742(text, "unsigned long long", _g2128._g2195(_g184.UnsignedLong), true, true);
+			text = _g1707._g1742(text, "unsigned long long", _g2128._g2195(BasicType.UnsignedLong), true, true);
 
 		// The option picks between the 64-bit placeholder and the unsigned int type. The same
 		// choice repeats for "unsigned long", "unsigned int" and bare "unsigned".
 		if (Options._g1151._g1159)
 			text = _g1707._g1742(text, "unsigned long int", "templong", true, true);
 		else
-			text = _g1707._g1742(text, "unsigned long int", _g2128._g2195(_g184.UnsignedInt), true, true);
+			text = _g1707._g1742(text, "unsigned long int", _g2128._g2195(BasicType.UnsignedInt), true, true);
 
-		text = _g1707._g1742(text, "unsigned short int", _g2128._g2195(_g184.UnsignedShort), true, true);
-		text = _g1707._g1742(text, "signed long", _g2128._g2195(_g184.Int), true, true);
-		text = _g1707._g1742(text, "signed int", _g2128._g2195(_g184.Int), true, true);
-		text = _g1707._g1742(text, "signed short", _g2128._g2195(_g184.Short), true, true);
+		text = _g1707._g1742(text, "unsigned short int", _g2128._g2195(BasicType.UnsignedShort), true, true);
+		text = _g1707._g1742(text, "signed long", _g2128._g2195(BasicType.Int), true, true);
+		text = _g1707._g1742(text, "signed int", _g2128._g2195(BasicType.Int), true, true);
+		text = _g1707._g1742(text, "signed short", _g2128._g2195(BasicType.Short), true, true);
 
 		if (Options._g1151._g1159)
 			text = _g1707._g1742(text, "unsigned long", "templong", true, true);
 		else
-			text = _g1707._g1742(text, "unsigned long", _g2128._g2195(_g184.UnsignedInt), true, true);
+			text = _g1707._g1742(text, "unsigned long", _g2128._g2195(BasicType.UnsignedInt), true, true);
 
 		if (Options._g1151._g1159)
 			text = _g1707._g1742(text, "unsigned int", "templong", true, true);
 		else
-			text = _g1707._g1742(text, "unsigned int", _g2128._g2195(_g184.UnsignedInt), true, true);
+			text = _g1707._g1742(text, "unsigned int", _g2128._g2195(BasicType.UnsignedInt), true, true);
 
-		text = _g1707._g1742(text, "unsigned short", _g2128._g2195(_g184.UnsignedShort), true, true);
+		text = _g1707._g1742(text, "unsigned short", _g2128._g2195(BasicType.UnsignedShort), true, true);
 		text = _g1707._g1742(text, "long long", "templong", true, true);
-		text = _g1707._g1742(text, "long int", _g2128._g2195(_g184.Int), true, true);
-		text = _g1707._g1742(text, "short int", _g2128._g2195(_g184.Short), true, true);
+		text = _g1707._g1742(text, "long int", _g2128._g2195(BasicType.Int), true, true);
+		text = _g1707._g1742(text, "short int", _g2128._g2195(BasicType.Short), true, true);
 		// This joins an "unsigned" left in front of a placeholder, as produced from "unsigned
 		// __int64", into the unsigned placeholder.
 		text = _g1707._g1742(text, "unsigned templong", "tempunsignedlong", true, true);
 		// Bare "long" and "signed" run only after every multiword form containing them has been
 		// consumed.
-		text = _g1707._g1742(text, "long", _g2128._g2195(_g184.Int), true, true);
-		text = _g1707._g1742(text, "signed", _g2128._g2195(_g184.Int), true, true);
+		text = _g1707._g1742(text, "long", _g2128._g2195(BasicType.Int), true, true);
+		text = _g1707._g1742(text, "signed", _g2128._g2195(BasicType.Int), true, true);
 
 		if (Options._g1151._g1159)
 			text = _g1707._g1742(text, "unsigned", "templong", true, true);
 		else
-			text = _g1707._g1742(text, "unsigned", _g2128._g2195(_g184.UnsignedInt), true, true);
+			text = _g1707._g1742(text, "unsigned", _g2128._g2195(BasicType.UnsignedInt), true, true);
 
-		if (!_g78._g84)
+		if (!TargetLanguage.IsCSharp)
 		{
-			text = _g1707._g1742(text, "float", _g2128._g2195(_g184.Float), true, true);
-			text = _g1707._g1742(text, "double", _g2128._g2195(_g184.Double), true, true);
-			text = _g1707._g1742(text, "bool", _g2128._g2195(_g184.Boolean), true, true);
+			text = _g1707._g1742(text, "float", _g2128._g2195(BasicType.Float), true, true);
+			text = _g1707._g1742(text, "double", _g2128._g2195(BasicType.Double), true, true);
+			text = _g1707._g1742(text, "bool", _g2128._g2195(BasicType.Boolean), true, true);
 		}
 
 		// Placeholders are resolved last. If they were resolved earlier, the produced type name
 		// could be matched again by a rule such as the bare "long" one above.
-		text = _g1707._g1742(text, "templong", _g2128._g2195(_g184.Long), true, true);
-		text = _g1707._g1742(text, "tempunsignedlong", _g2128._g2195(_g184.UnsignedLong), true, true);
+		text = _g1707._g1742(text, "templong", _g2128._g2195(BasicType.Long), true, true);
+		text = _g1707._g1742(text, "tempunsignedlong", _g2128._g2195(BasicType.UnsignedLong), true, true);
 	}
 
 	/// <summary>
@@ -299,8 +299,8 @@ public static partial class _g367
 		text = _g1707._g1742(text, "VOID", "void", true, true);
 
 		// Handle and pointer-sized typedefs are mapped to System.IntPtr or System.UIntPtr only
-		// when _g84 is set. Otherwise they are left unchanged by this method.
-		if (_g78._g84)
+		// when IsCSharp is set. Otherwise they are left unchanged by this method.
+		if (TargetLanguage.IsCSharp)
 		{
 			text = _g1707._g1742(text, "DWORD_PTR", "System.IntPtr", true, true);
 			text = _g1707._g1742(text, "PLCID", "System.IntPtr", true, true);
@@ -409,14 +409,14 @@ public static partial class _g367
 		text = _g1707._g1742(text, "USHORT", "unsigned short", true, true);
 		text = _g1707._g1742(text, "Ullong", "unsigned long long", true, true);
 		text = _g1707._g1742(text, "uint", "unsigned int", true, true);
-		if (_g78._g84)
+		if (TargetLanguage.IsCSharp)
 			text = _g1707._g1742(text, "@uint", "unsigned int", true, true);
 		text = _g1707._g1742(text, "Uint8", "unsigned char", true, true);
 		text = _g1707._g1742(text, "Uint16", "unsigned short", true, true);
 		text = _g1707._g1742(text, "Uint32", "unsigned int", true, true);
 		text = _g1707._g1742(text, "Uint64", "unsigned long long", true, true);
 		text = _g1707._g1742(text, "ulong", "unsigned int", true, true);
-		if (_g78._g84)
+		if (TargetLanguage.IsCSharp)
 			text = _g1707._g1742(text, "@ulong", "unsigned int", true, true);
 		text = _g1707._g1742(text, "Uint", "unsigned int", true, true);
 		text = _g1707._g1742(text, "Ulong", "unsigned int", true, true);
@@ -470,7 +470,7 @@ public static partial class _g367
 
 		foreach (var name in _g383)
 		{
-			text = _g1707._g1742(text, name, _g2128._g2195(_g184.String), true, true);
+			text = _g1707._g1742(text, name, _g2128._g2195(BasicType.String), true, true);
 
 			// For a listed name "std::X", the bare "X" is also replaced, but only where both
 			// position checks fail. That is the same guard used for "@byte" and "size_t".
@@ -481,7 +481,7 @@ public static partial class _g367
 				int pos = -1;
 				while ((pos = _g1707._g1749(text, shortName, pos + 1, true)) > -1)
 					if (!_g507._g585(text, pos) && !_g2128._g2245(text, pos, shortName, false))
-						text = _g1675._g1680(text, pos, shortName.Length, _g2128._g2195(_g184.String));
+						text = _g1675._g1680(text, pos, shortName.Length, _g2128._g2195(BasicType.String));
 			}
 		}
 	}
@@ -528,9 +528,9 @@ public static partial class _g367
 				// separate statements.
 				if ((typedefValue == 0) && entry._g388 && !line.EndsWith(';'))
 				{
-					// With a known name in _g324, the brace line is closed here, and every
-					// declarator becomes "typedef <_g324> <declarator>;".
-					if (entry._g324.Length > 0)
+					// With a known name in Name, the brace line is closed here, and every
+					// declarator becomes "typedef <Name> <declarator>;".
+					if (entry.Name.Length > 0)
 						line = line + ";";
 					string declarators = "";
 					for (var index = lineIndex + 1; index < lines.Count; index++)
@@ -552,11 +552,11 @@ public static partial class _g367
 								for (var partIndex = 0; partIndex < parts.Count; partIndex++)
 								{
 									var part = parts[partIndex];
-									// With no name in _g324, the first declarator becomes the
+									// With no name in Name, the first declarator becomes the
 									// type's own statement and later ones are typedef'd to it. For
 									// example, following lines "A, *PA;" produce "A;" and then a
 									// typedef of A to *PA.
-									if ((entry._g324.Length == 0) && (partIndex == 0))
+									if ((entry.Name.Length == 0) && (partIndex == 0))
 									{
 										inserted++;
 										// New lines go directly after the brace line, in
@@ -568,10 +568,10 @@ public static partial class _g367
 									{
 										inserted++;
 
-										if (entry._g324.Length == 0)
+										if (entry.Name.Length == 0)
 											lines.Insert(lineIndex + inserted, "typedef " + firstName + " " + part + ";");
 										else
-											lines.Insert(lineIndex + inserted, "typedef " + entry._g324 + " " + part + ";");
+											lines.Insert(lineIndex + inserted, "typedef " + entry.Name + " " + part + ";");
 									}
 								}
 							}

@@ -21,7 +21,7 @@ public static partial class _g367
 		}
 
 		// An empty target name skips this mapping entirely.
-		string anyType = _g78._g84 || _g78._g86 ? "object" : _g78._g85 ? "Object" : "";
+		string anyType = TargetLanguage.IsCSharp || TargetLanguage.IsPython ? "object" : TargetLanguage.IsJava ? "Object" : "";
 
 		if (anyType.Length > 0)
 		{
@@ -35,7 +35,7 @@ public static partial class _g367
 				{
 					// Cancelling returns at once; because line is passed by ref, the edits made so
 					// far remain.
-					if (AppCore._g68)
+					if (AppCore.IsCancelled)
 
 						return;
 
@@ -48,7 +48,7 @@ public static partial class _g367
 			}
 		}
 
-		string typeInfoType = _g78._g85 ? "java.lang.Class" : _g78._g84 ? "System.Type" : "";
+		string typeInfoType = TargetLanguage.IsJava ? "java.lang.Class" : TargetLanguage.IsCSharp ? "System.Type" : "";
 
 		if (typeInfoType.Length > 0)
 		{
@@ -60,7 +60,7 @@ public static partial class _g367
 
 				while ((typeInfoIndex = _g1707._g1749(line, "type_info", typeInfoIndex + 1, true)) > -1)
 				{
-					if (AppCore._g68)
+					if (AppCore.IsCancelled)
 
 						return;
 
@@ -72,7 +72,7 @@ public static partial class _g367
 			}
 		}
 
-		string mutexType = _g78._g84 ? "object" : _g78._g85 ? "Object" : "";
+		string mutexType = TargetLanguage.IsCSharp ? "object" : TargetLanguage.IsJava ? "Object" : "";
 
 		if (mutexType.Length > 0)
 		{
@@ -84,7 +84,7 @@ public static partial class _g367
 
 				while ((mutexIndex = _g1707._g1749(line, "mutex", mutexIndex + 1, true)) > -1)
 				{
-					if (AppCore._g68)
+					if (AppCore.IsCancelled)
 
 						return;
 
@@ -96,8 +96,8 @@ public static partial class _g367
 			}
 		}
 
-		string exceptionType = _g78._g85 ? "RuntimeException" :
-		_g78._g84 ? "System.Exception" : _g78._g86 ? "Exception" : "";
+		string exceptionType = TargetLanguage.IsJava ? "RuntimeException" :
+		TargetLanguage.IsCSharp ? "System.Exception" : TargetLanguage.IsPython ? "Exception" : "";
 
 		if (exceptionType.Length > 0)
 		{
@@ -109,7 +109,7 @@ public static partial class _g367
 
 				while ((exceptionIndex = _g1707._g1749(line, "exception", exceptionIndex + 1, true)) > -1)
 				{
-					if (AppCore._g68)
+					if (AppCore.IsCancelled)
 
 						return;
 
@@ -121,8 +121,8 @@ public static partial class _g367
 			}
 		}
 
-		string runtimeErrorType = _g78._g85 ? "RuntimeException" :
-		_g78._g84 ? "System.Exception" : _g78._g86 ? "RuntimeError" : "";
+		string runtimeErrorType = TargetLanguage.IsJava ? "RuntimeException" :
+		TargetLanguage.IsCSharp ? "System.Exception" : TargetLanguage.IsPython ? "RuntimeError" : "";
 
 		if (runtimeErrorType.Length > 0)
 		{
@@ -134,7 +134,7 @@ public static partial class _g367
 
 				while ((runtimeErrorIndex = _g1707._g1749(line, "runtime_error", runtimeErrorIndex + 1, true)) > -1)
 				{
-					if (AppCore._g68)
+					if (AppCore.IsCancelled)
 
 						return;
 
@@ -146,8 +146,8 @@ public static partial class _g367
 			}
 		}
 
-		string invalidArgumentType = _g78._g85 ? "IllegalArgumentException" :
-		_g78._g84 ? "System.ArgumentException" : _g78._g86 ? "ValueError" : "";
+		string invalidArgumentType = TargetLanguage.IsJava ? "IllegalArgumentException" :
+		TargetLanguage.IsCSharp ? "System.ArgumentException" : TargetLanguage.IsPython ? "ValueError" : "";
 
 		if (invalidArgumentType.Length > 0)
 		{
@@ -159,7 +159,7 @@ public static partial class _g367
 
 				while ((invalidArgumentIndex = _g1707._g1749(line, "invalid_argument", invalidArgumentIndex + 1, true)) > -1)
 				{
-					if (AppCore._g68)
+					if (AppCore.IsCancelled)
 
 						return;
 
@@ -171,8 +171,8 @@ public static partial class _g367
 			}
 		}
 
-		string outOfRangeType = _g78._g85 ? "ArrayIndexOutOfBoundsException" :
-		_g78._g84 ? "System.IndexOutOfRangeException" : _g78._g86 ? "IndexError" : "";
+		string outOfRangeType = TargetLanguage.IsJava ? "ArrayIndexOutOfBoundsException" :
+		TargetLanguage.IsCSharp ? "System.IndexOutOfRangeException" : TargetLanguage.IsPython ? "IndexError" : "";
 
 		if (outOfRangeType.Length > 0)
 		{
@@ -184,7 +184,7 @@ public static partial class _g367
 
 				while ((outOfRangeIndex = _g1707._g1749(line, "out_of_range", outOfRangeIndex + 1, true)) > -1)
 				{
-					if (AppCore._g68)
+					if (AppCore.IsCancelled)
 
 						return;
 
@@ -196,7 +196,7 @@ public static partial class _g367
 			}
 		}
 
-		string overflowErrorType = _g78._g84 ? "System.OverflowException" : _g78._g86 ? "OverflowError" : "";
+		string overflowErrorType = TargetLanguage.IsCSharp ? "System.OverflowException" : TargetLanguage.IsPython ? "OverflowError" : "";
 
 		if (overflowErrorType.Length > 0)
 		{
@@ -208,7 +208,7 @@ public static partial class _g367
 
 				while ((overflowErrorIndex = _g1707._g1749(line, "overflow_error", overflowErrorIndex + 1, true)) > -1)
 				{
-					if (AppCore._g68)
+					if (AppCore.IsCancelled)
 
 						return;
 
@@ -221,7 +221,7 @@ public static partial class _g367
 		}
 
 		// Lines starting with typedef or using are not converted.
-		if (_g78._g84 && !_g1707._g1723(line, 0, "typedef", true, true) && !_g1707._g1723(line, 0, "using", true, true))
+		if (TargetLanguage.IsCSharp && !_g1707._g1723(line, 0, "typedef", true, true) && !_g1707._g1723(line, 0, "using", true, true))
 		{
 			if (usingStd)
 			{
@@ -240,13 +240,13 @@ public static partial class _g367
 
 			while ((functionIndex = _g1707._g1749(line, "std::function<", functionIndex + 1, true)) > -1)
 			{
-				if (AppCore._g68)
+				if (AppCore.IsCancelled)
 
 					return;
 
 				int openAngle = line.IndexOf('<', functionIndex);
 
-				int closeAngle = _g132._g155(line, openAngle);
+				int closeAngle = Brackets.FindClosingAngleBracket(line, openAngle);
 
 				// Only function types whose last token before '>' is ')' are rewritten; any other
 				// std::function argument is left as is.
@@ -254,11 +254,11 @@ public static partial class _g367
 				{
 					int closeParen = line.LastIndexOf(')', closeAngle - 1);
 
-					int openParen = _g132._g138(line, closeParen);
+					int openParen = Brackets.FindOpening(line, closeParen);
 
 					if (openParen > -1)
 					{
-						string parameterTypes = _g132._g134(line, openParen, closeParen);
+						string parameterTypes = Brackets.RawContents(line, openParen, closeParen);
 
 						string returnType = line.Substring(openAngle + 1, openParen - openAngle - 1).Trim();
 
@@ -288,7 +288,7 @@ public static partial class _g367
 			}
 		}
 
-		if (_g78._g84)
+		if (TargetLanguage.IsCSharp)
 		{
 			if (usingStd)
 			{
@@ -307,13 +307,13 @@ public static partial class _g367
 
 			while ((complexIndex = _g1707._g1749(line, "std::complex<", complexIndex + 1, true)) > -1)
 			{
-				if (AppCore._g68)
+				if (AppCore.IsCancelled)
 
 					return;
 
 				int openAngle = line.IndexOf('<', complexIndex);
 
-				int closeAngle = _g132._g155(line, openAngle);
+				int closeAngle = Brackets.FindClosingAngleBracket(line, openAngle);
 
 				if (closeAngle > -1)
 				{
@@ -329,15 +329,15 @@ public static partial class _g367
 
 		while ((arrayIndex = _g1707._g1749(line, "array<", arrayIndex + 1, true)) > -1)
 		{
-			if (AppCore._g68)
+			if (AppCore.IsCancelled)
 
 				return;
 
 			int openAngle = line.IndexOf('<', arrayIndex);
 
-			int closeAngle = _g132._g155(line, openAngle);
+			int closeAngle = Brackets.FindClosingAngleBracket(line, openAngle);
 
-			string arrayArguments = _g132._g134(line, openAngle, closeAngle);
+			string arrayArguments = Brackets.RawContents(line, openAngle, closeAngle);
 
 			if (arrayArguments.Length > 0)
 			{
@@ -360,7 +360,7 @@ public static partial class _g367
 						{
 							int closeBrace = line.LastIndexOf('}');
 
-							int openBrace = _g132._g138(line, closeBrace);
+							int openBrace = Brackets.FindOpening(line, closeBrace);
 
 							if (openBrace > 0)
 							{
@@ -379,7 +379,7 @@ public static partial class _g367
 						{
 							int equalsIndex = line.IndexOf('=', arrayIndex);
 
-							if (equalsIndex > -1 && !_g132._g144(line, equalsIndex, _g130.Round) && _g1675._g1679(line.Substring(equalsIndex + 1).TrimStart()) == "array<" + arrayParts[0].Trim() + ',' + arrayParts[1].Trim() + ">();")
+							if (equalsIndex > -1 && !Brackets.IsWithin(line, equalsIndex, BracketType.Round) && _g1675._g1679(line.Substring(equalsIndex + 1).TrimStart()) == "array<" + arrayParts[0].Trim() + ',' + arrayParts[1].Trim() + ">();")
 							{
 								line = line.Substring(0, equalsIndex).TrimEnd() + " = " + _g1191._g1228 + " std::vector<" + arrayParts[0].Trim() + ">(" + arrayParts[1].Trim() + ");";
 							}
@@ -388,7 +388,7 @@ public static partial class _g367
 						{
 							int equalsIndex = line.IndexOf('=', arrayIndex);
 
-							if (equalsIndex == -1 || _g132._g144(line, equalsIndex, _g130.Round))
+							if (equalsIndex == -1 || Brackets.IsWithin(line, equalsIndex, BracketType.Round))
 							{
 								line = line.TrimEnd(new[] { ';', ' ' }) + " = " + _g1191._g1228 + " std::vector<" + arrayParts[0].Trim() + ">(" + arrayParts[1].Trim() + ");";
 							}
@@ -405,7 +405,7 @@ public static partial class _g367
 		_g1653._g1664(ref line, usingStd);
 
 		// Every pattern below contains "::", so a line without ':' cannot match.
-		if (line.IndexOf(':') > -1 && _g78._g84)
+		if (line.IndexOf(':') > -1 && TargetLanguage.IsCSharp)
 		{
 			line = _g1707._g1740(line, "std::string::iterator", "System.CharEnumerator", true, true);
 
@@ -416,11 +416,11 @@ public static partial class _g367
 			line = _g1707._g1740(line, "string::const_iterator", "System.CharEnumerator", true, true);
 		}
 
-		line = _g1707._g1742(line, "std::string::size_type", _g2128._g2195(_g184.Int), true, true);
+		line = _g1707._g1742(line, "std::string::size_type", _g2128._g2195(BasicType.Int), true, true);
 
 		if (usingStd)
 		{
-			line = _g1707._g1742(line, "string::size_type", _g2128._g2195(_g184.Int), true, true);
+			line = _g1707._g1742(line, "string::size_type", _g2128._g2195(BasicType.Int), true, true);
 		}
 	}
 
@@ -439,7 +439,7 @@ public static partial class _g367
 		{
 			int openParen = line.IndexOf('(');
 
-			int closeParen = _g132._g137(line, openParen);
+			int closeParen = Brackets.FindClosing(line, openParen);
 
 			if (closeParen > -1)
 			{
@@ -453,7 +453,7 @@ public static partial class _g367
 
 						bool hasVarArgs = false;
 
-						string parameterText = _g132._g133(line, openParen, closeParen);
+						string parameterText = Brackets.GetContents(line, openParen, closeParen);
 
 						System.Collections.Generic.List<string> parameters;
 
@@ -514,7 +514,7 @@ public static partial class _g367
 					else
 					{
 						if (Options._g691._g713)
-							_g1308._g1330(_g346.DefineMacroIgnored);
+							_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.DefineMacroIgnored);
 
 						handled = true;
 					}
@@ -531,7 +531,7 @@ public static partial class _g367
 
 		while ((markerIndex = _g1675._g1686(line, _g378, markerIndex + 1)) > -1)
 		{
-			if (AppCore._g68)
+			if (AppCore.IsCancelled)
 
 				return;
 
@@ -541,7 +541,7 @@ public static partial class _g367
 			{
 				int openBrace = line.IndexOf('{', afterMarker);
 
-				int closeBrace = _g132._g137(line, openBrace);
+				int closeBrace = Brackets.FindClosing(line, openBrace);
 
 				if (closeBrace > -1)
 				{
@@ -560,7 +560,7 @@ public static partial class _g367
 
 		while ((braceIndex = _g1707._g1746(line, '{', braceIndex + 1)) > -1)
 		{
-			if (AppCore._g68)
+			if (AppCore.IsCancelled)
 
 				return;
 
@@ -570,14 +570,14 @@ public static partial class _g367
 
 			bool afterIdentifier = !afterAngle && _g1010._g1013(previousChar) || char.IsDigit(previousChar) || previousChar == '_';
 
-			if (afterAngle || afterIdentifier && _g132._g144(line, braceIndex, _g130.Round))
+			if (afterAngle || afterIdentifier && Brackets.IsWithin(line, braceIndex, BracketType.Round))
 			{
 				// Any line containing "struct" stops brace handling for the rest of that line.
 				if (_g1707._g1749(line, "struct", 0, true) > -1)
 
 					break;
 
-				int matchingBrace = _g132._g137(line, braceIndex);
+				int matchingBrace = Brackets.FindClosing(line, braceIndex);
 
 				if (matchingBrace > -1)
 				{
@@ -609,7 +609,7 @@ public static partial class _g367
 
 	private static void _g418(ref string line)
 	{
-		string replacement = _g78._g84 ? "internal" : _g78._g85 ? "public" : "";
+		string replacement = TargetLanguage.IsCSharp ? "internal" : TargetLanguage.IsJava ? "public" : "";
 
 		if (replacement.Length != 0)
 		{
@@ -652,7 +652,7 @@ public static partial class _g367
 
 		while (index < lines.Count - 1)
 		{
-			if (AppCore._g68)
+			if (AppCore.IsCancelled)
 
 				return;
 
@@ -698,7 +698,7 @@ public static partial class _g367
 
 			while ((identifierIndex = _g1707._g1746(line, "__identifier", identifierIndex + 1, true)) > -1)
 			{
-				if (AppCore._g68)
+				if (AppCore.IsCancelled)
 
 					return;
 
@@ -706,11 +706,11 @@ public static partial class _g367
 				{
 					int openParen = line.IndexOf('(', identifierIndex);
 
-					int closeParen = _g132._g137(line, openParen);
+					int closeParen = Brackets.FindClosing(line, openParen);
 
 					if (closeParen > -1)
 					{
-						string identifier = _g132._g134(line, openParen, closeParen);
+						string identifier = Brackets.RawContents(line, openParen, closeParen);
 
 						if (identifier.Length > 0 && _g1707._g1743(identifier, ',', false).Count == 1)
 						{
@@ -736,8 +736,8 @@ public static partial class _g367
 		foreach (string keyword in _g403)
 
 		{
-			// "string" is escaped for every target except the one _g84 selects.
-			if (!_g78._g84 || keyword != "string")
+			// "string" is escaped for every target except the one IsCSharp selects.
+			if (!TargetLanguage.IsCSharp || keyword != "string")
 			{
 				line = _g1707._g1740(line, keyword, '@' + keyword, true, true);
 			}

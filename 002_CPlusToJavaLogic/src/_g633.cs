@@ -59,7 +59,7 @@ public static partial class OrphanedMethods
                 code += "\r\n";
             }
             string commentBodyNonIndented = "";
-            _g1308._g1333(ref commentBodyNonIndented, _g346.MethodDeclarationNotFound);
+            _g1308._g1333(ref commentBodyNonIndented, Convert_Program_Status.Conversion_Result_Codes_Enum.MethodDeclarationNotFound);
 
             code += "\r\n" + commentBodyNonIndented;
             method.AppendBody(ref code, indent);
@@ -84,9 +84,9 @@ public static partial class OrphanedMethods
                 if (_g507._g521(line, _g2632._g2633._g1515))
                 {
 
-                    if (AppSettings._g40)
+                    if (AppSettings.IsConvertingSnippet)
                     {
-                        _g1308._g1330(_g346.MethodDeclarationNotFound);
+                        _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.MethodDeclarationNotFound);
                     }
 
                     return true;
@@ -104,7 +104,7 @@ public static partial class OrphanedMethods
     internal static bool TryInsertImplementation(ref string line, List<string> lines, ref int lineIndex, out bool notFound)
     {
         notFound = false;
-        if (_g1707._g1723(line, 0, _g165._g167, true, true))
+        if (_g1707._g1723(line, 0, CommentWriter.OutputLineComment, true, true))
         {
             if (line.Contains(ImplementationNotFoundMarker))
             {
@@ -113,7 +113,7 @@ public static partial class OrphanedMethods
                 string ending;
                 // Splits any trailing part off the marker payload into ending so it can be
                 // re-appended after the line is truncated.
-                _g165._g174(ref replacements, out ending);
+                CommentWriter.StripComment(ref replacements, out ending);
                 // The payload is "class-method", split at the first dash; without a dash nothing
                 // is looked up.
                 int index_dash = replacements.IndexOf('-');
@@ -152,7 +152,7 @@ public static partial class OrphanedMethods
                 // Restores the trailing part that was cut off along with the marker.
                 if (ending.Length > 0)
                 {
-                    line = line + " " + _g165._g167 + ending;
+                    line = line + " " + CommentWriter.OutputLineComment + ending;
                 }
             }
         }
@@ -224,11 +224,11 @@ public static partial class OrphanedMethods
                 // Dispose() for another.
                 if (method.StartsWith('~'))
                 {
-                    if (TargetCore._g85)
+                    if (TargetCore.IsJava)
                     {
                         methodHeader = _g1707._g1718(methodHeader) + _g869._g906 + " " + _g869._g924 + " close()";
                     }
-                    else if (TargetCore._g84)
+                    else if (TargetCore.IsCSharp)
                     {
                         bool has_IDisposable = _g1707._g1723(methodHeader, 0, _g869._g923, true, true);
                         methodHeader = _g1707._g1718(methodHeader) + _g869._g906 + " " + (has_IDisposable ? _g869._g923 + " " : "") + _g869._g924 + " Dispose()";

@@ -25,7 +25,7 @@ public static class _g786
 			indent = (indentStack.Count > 0 ? indentStack.Peek() : indent) + _g2254._g2269;
 		if (comment.Length > 0)
 		{
-			rest += " " + _g165._g167 + comment;
+			rest += " " + CommentWriter.OutputLineComment + comment;
 			comment = "";
 		}
 		line = first;

@@ -201,7 +201,7 @@ namespace CPlusToCSharpLogic
                             {
                                 // An ambiguous name, one with several active definitions or none,
                                 // is reported and left in the line unchanged.
-                                _g1308._g1330(_g346.DefineMacroDefinedInPreprocessorConditionalAndCannotBeReplaced, name);
+                                _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.DefineMacroDefinedInPreprocessorConditionalAndCannotBeReplaced, name);
                             }
                         }
                         else if (simpleMacros[name].Count > 0)
@@ -249,7 +249,7 @@ namespace CPlusToCSharpLogic
                                 }
                                 else
                                 {
-                                    _g1308._g1330(_g346.DefineMacroDefinedInPreprocessorConditionalAndCannotBeReplaced, name);
+                                    _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.DefineMacroDefinedInPreprocessorConditionalAndCannotBeReplaced, name);
                                 }
                             }
                             else if (parameterMacros[name].Count > 0)
@@ -309,7 +309,7 @@ namespace CPlusToCSharpLogic
             {
                 // Stops as soon as the global flag is set, and whatever has been replaced up to
                 // then is kept.
-                if (AppCore._g68)
+                if (AppCore.IsCancelled)
                 {
                     return;
                 }
@@ -319,10 +319,10 @@ namespace CPlusToCSharpLogic
                 if (defineIndex <= -1 || matchIndex >= defineIndex + "#define ".Length + 2) // skips the macro name in its own definition - causes an infinite loop if left out
                 {
                     int openParenIndex = matchIndex + name.Length;
-                    int closeParenIndex = _g132._g137(line, openParenIndex);
+                    int closeParenIndex = Brackets.FindClosing(line, openParenIndex);
                     if (closeParenIndex > -1)
                     {
-                        string argumentText = _g132._g134(line, openParenIndex, closeParenIndex);
+                        string argumentText = Brackets.RawContents(line, openParenIndex, closeParenIndex);
                         // An empty argument list with no parameter list is an object-like
                         // invocation with parentheses, so the body goes in unchanged apart from
                         // tidying around "##".
@@ -381,7 +381,7 @@ namespace CPlusToCSharpLogic
                                     int occurrence = -1;
                                     while ((occurrence = _g1707._g1748(expansion, macro.Parameters[paramIndex], occurrence + 1, true)) > -1)
                                     {
-                                        if (AppCore._g68)
+                                        if (AppCore.IsCancelled)
                                         {
                                             return;
                                         }

@@ -117,7 +117,7 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
             }
 
             if (comment.Length > 0) {
-                MessageLogger._g1330(ConverterOption._g20);
+                MessageLogger._g1330(ConverterOption.EnumLineCommentRepeated);
                 MessageLogger._g1323(output);
             }
 
@@ -141,12 +141,12 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
 
                 int equalsSignIndex = param.IndexOf('=');
                 if (equalsSignIndex > -1) {
-                    TypeReplacerTransformer._g25(ref param);
+                    TypeReplacerTransformer.RemoveIntegerSuffixes(ref param);
 
                     string assignedValue = param.Substring(equalsSignIndex + 1);
                     string assignedValueWithUpdates = assignedValue;
 
-                    EnumValueQualifier._g365(ref assignedValueWithUpdates, helpers._g2474, _enumName);
+                    EnumValueQualifier.QualifyEnumMembers(ref assignedValueWithUpdates, helpers._g2474, _enumName);
                     if (assignedValueWithUpdates != assignedValue) {
                         param = param.Substring(0, equalsSignIndex).TrimEnd() + " = " + assignedValueWithUpdates.TrimStart();
                     }
@@ -157,7 +157,7 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
                 }
 
                 if (comment.Length > 0) {
-                    output.Append("\r\n" + leadingSpace + CommentWriter._g167 + comment);
+                    output.Append("\r\n" + leadingSpace + CommentWriter.OutputLineComment + comment);
                 }
 
                 string newParam;
@@ -205,7 +205,7 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
             }
 
             if (trailingComment.Length > 0) {
-                output.Append(" " + CommentWriter._g167 + trailingComment);
+                output.Append(" " + CommentWriter.OutputLineComment + trailingComment);
                 trailingComment = "";
             }
 

@@ -6,5 +6,3 @@ global using IdentifierRenamer = CPlusToJavaLogic.ClassMembers;
 global using GlobalEnumMethodRenames = _g1023;
 global using LexerGenerator = _g1191;
 global using RecordTypeConverter = _g1292;
-global using EnumValueQualifier = _g358;
-global using TypeReplacerTransformer = _g20;

@@ -73,7 +73,7 @@ namespace CPlusToJavaLogic
 		public bool _isConstant { get; }
 		public bool _isFinal { get; }
 		public bool _isConstructor { get; }
-		public bool _g328 => _isStatic;
+		public bool HasStaticSpecifier => _isStatic;
 	}
 
 	/// <summary>A field (or global variable) declared in the code and the name it gets.</summary>
@@ -127,7 +127,7 @@ namespace CPlusToJavaLogic
 		public bool _nameIsReused { get; }
 		public bool _isEnumConstant { get; }
 		public bool _isBitField { get; }
-		public bool _g328 => _qualifiersAndSpecifiers._isStatic;
+		public bool HasStaticSpecifier => _qualifiersAndSpecifiers._isStatic;
 
 		/// <summary>A copy for a derived class, with the base's type parameters substituted.</summary>
 		public FieldDeclaration InheritedBy(string ClassName, string QualifiedClassName, IReadOnlyDictionary<string, string> Substitutions)

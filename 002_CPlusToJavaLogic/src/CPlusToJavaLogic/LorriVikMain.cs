@@ -13,7 +13,7 @@ public static class LorriVikMain {
 
         StringBuilder converted = new StringBuilder(sourceCode.Length);
 
-        if (MethodImplementation._g40) {
+        if (MethodImplementation.IsConvertingSnippet) {
             OriginalImplDataRecoverer._g643();
         }
 
@@ -29,8 +29,8 @@ public static class LorriVikMain {
 
         // The loop can keep going after the last line while recovered implementation data is
         // pending. In that case index i is handed over for further processing.
-        while (j < fileLines.Count - 1 || (MethodImplementation._g40 && OriginalImplDataRecoverer._g644)) {
-            if (AppCore._g68) {
+        while (j < fileLines.Count - 1 || (MethodImplementation.IsConvertingSnippet && OriginalImplDataRecoverer._g644)) {
+            if (AppCore.IsCancelled) {
                 return "";
             }
 
@@ -38,7 +38,7 @@ public static class LorriVikMain {
                 j++;
                 i = j;
             }
-            else if (MethodImplementation._g40 && j == fileLines.Count - 1 && OriginalImplDataRecoverer._g644) {
+            else if (MethodImplementation.IsConvertingSnippet && j == fileLines.Count - 1 && OriginalImplDataRecoverer._g644) {
                 OriginalImplDataRecoverer._g650(fileLines, ref i);
                 continue;
             }
@@ -64,11 +64,11 @@ public static class LorriVikMain {
                 bool lineFinished = false;
 
                 if (!string.IsNullOrWhiteSpace(fileLine)) {
-                    MethodImplementation._g34 = fileLine;
+                    MethodImplementation.WorkingLine = fileLine;
 
                     if (fileLine.Trim().Length > 1) {
                         bool skipComments;
-                        if (!MethodImplementation._g40) {
+                        if (!MethodImplementation.IsConvertingSnippet) {
                             bool containsScopeOperator;
                             if (OriginalImplDataRecoverer._g648(ref fileLine, fileLines, ref i, out containsScopeOperator)) {
                                 continue;
@@ -91,7 +91,7 @@ public static class LorriVikMain {
                             if (skipComments) {
                                 lineFinished = true;
                             }
-                            else if (ConversionHelperMethods._g1723(fileLine, 0, CommentWriter._g167, true, true)) {
+                            else if (ConversionHelperMethods._g1723(fileLine, 0, CommentWriter.OutputLineComment, true, true)) {
                                 if (MetadataCommentProcessor._g805(fileLines, fileLine, j)) { //don't log ported comments
                                     continue;
                                 }
@@ -101,18 +101,18 @@ public static class LorriVikMain {
                             }
                             else {
                                 //log remaining meaningful lines in debug mode
-                                if (!skipProgressCheck && MethodImplementation._g36) {
+                                if (!skipProgressCheck && MethodImplementation.DebugMode) {
                                     // Breaking here ends the whole pass and returns what has been
                                     // converted so far.
-                                    if (AppCore._g59(++progressCount)) {
-                                        AppCore._g60(converted);
+                                    if (AppCore.DebugLineLimitReached(++progressCount)) {
+                                        AppCore.AppendDebugLimitNotice(converted);
                                         break;
                                     }
                                 }
 
-                                CommentWriter._g174(ref fileLine, out tempComments);
+                                CommentWriter.StripComment(ref fileLine, out tempComments);
 
-                                MethodImplementation._g33 = fileLine;
+                                MethodImplementation.OriginalLine = fileLine;
 
                                 //final Java specific conversions:
                                 GlobalEnumMethodRenames._g1033(ref fileLine);
@@ -228,7 +228,7 @@ public static class LorriVikMain {
                         continue;
                     }
 
-                    Options._g217._g309(ref fileLine, fileLines, j);
+                    Options.FileLayout.RemoveTrailingWhitespace(ref fileLine, fileLines, j);
                 }
 
                 // The first line gets no leading break, and joined lines continue the previous
@@ -243,7 +243,7 @@ public static class LorriVikMain {
                 if (tempComments.Length > 0) {
                     // Only one kind of trailing text is added per line. metadataText is kept until
                     // a line without comments takes it.
-                    converted.Append(" " + Options._g833._g865(CommentWriter._g167 + tempComments));
+                    converted.Append(" " + Options._g833._g865(CommentWriter.OutputLineComment + tempComments));
                 }
                 else if (metadataText.Length > 0) {
                     converted.Append(" " + metadataText);
@@ -259,11 +259,11 @@ public static class LorriVikMain {
 
         // Ensures the output ends with CRLF unless recovered implementation data is being
         // processed.
-        if (!MethodImplementation._g40 && !StringSplicer._g1684(converted.ToString(), "\r\n")) {
+        if (!MethodImplementation.IsConvertingSnippet && !StringSplicer._g1684(converted.ToString(), "\r\n")) {
             converted.Append("\r\n");
         }
 
-        MethodImplementation._g34 = "";
+        MethodImplementation.WorkingLine = "";
 
         if (showTimingStats) {
             TimingStatistics._g940(writeToOutputDelegate, Environment.TickCount - startTime, "FP");
@@ -275,7 +275,7 @@ public static class LorriVikMain {
         // A configured header goes after the package declaration, separated by a blank line, e.g.
         // "package a;\r\nclass X" becomes "package a;\r\n\r\n" + header + "class X". Without a
         // package line it goes at the very top.
-        if (!MethodImplementation._g40 && Options._g217._g226.Length > 0) {
+        if (!MethodImplementation.IsConvertingSnippet && Options.FileLayout.FileHeaderText.Length > 0) {
             string tempString = updatedString;
 
             if (ConversionHelperMethods._g1723(tempString, 0, "package ", true, true)) {
@@ -284,25 +284,25 @@ public static class LorriVikMain {
                     string className = tempString.Substring(0, semicolonIndex + 1);
 
                     if (semicolonIndex + 1 < tempString.Length) {
-                        tempString = className + "\r\n\r\n" + Options._g217._g226 + tempString.Substring(semicolonIndex + 1).TrimStart();
+                        tempString = className + "\r\n\r\n" + Options.FileLayout.FileHeaderText + tempString.Substring(semicolonIndex + 1).TrimStart();
                     }
                     else {
-                        tempString = className + "\r\n\r\n" + Options._g217._g226;
+                        tempString = className + "\r\n\r\n" + Options.FileLayout.FileHeaderText;
                     }
                 }
                 else {
-                    tempString = Options._g217._g226 + tempString;
+                    tempString = Options.FileLayout.FileHeaderText + tempString;
                 }
             }
             else {
-                tempString = Options._g217._g226 + tempString;
+                tempString = Options.FileLayout.FileHeaderText + tempString;
             }
 
             updatedString = tempString;
         }
 
-        if (MethodImplementation._g36 && !MethodImplementation._g40 && !string.IsNullOrWhiteSpace(updatedString)) {
-            return AppCore._g61 + updatedString;
+        if (MethodImplementation.DebugMode && !MethodImplementation.IsConvertingSnippet && !string.IsNullOrWhiteSpace(updatedString)) {
+            return AppCore.DebugModeHeader + updatedString;
         }
 
         return updatedString;
@@ -320,7 +320,7 @@ public static class LorriVikMain {
         int openTagIndex = -1;
 
         while ((openTagIndex = StringSplicer._g1686(line, "\"" + rawOpenTag, openTagIndex + 1)) > -1) {
-            if (AppCore._g68) {
+            if (AppCore.IsCancelled) {
                 return;
             }
 

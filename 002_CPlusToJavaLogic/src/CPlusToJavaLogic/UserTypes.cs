@@ -44,7 +44,7 @@ namespace CPlusToJavaLogic
 		/// Registers a type once per qualified name and type parameter count; registering it again
 		/// adds the base types if it had none and returns the existing record.
 		/// </summary>
-		public UserTypeInfo AddUserType(string Name, string QualifiedName, int TypeParameterCount, UserDefinedTypeKind Kind, List<_g339> BaseTypes)
+		public UserTypeInfo AddUserType(string Name, string QualifiedName, int TypeParameterCount, UserDefinedTypeKind Kind, List<BaseTypeReference> BaseTypes)
 		{
 			string key = Normalize(string.IsNullOrEmpty(QualifiedName) ? Name : QualifiedName);
 			UserTypeInfo existing = FindUserType(key, TypeParameterCount);
@@ -227,12 +227,12 @@ namespace CPlusToJavaLogic
 			return _baseNamesByType.TryGetValue(TypeName, out List<string> bases) ? bases : new List<string>();
 		}
 
-		public void _g769(string Name, string QualifiedName, UserDefinedTypeKind Kind, List<_g339> BaseTypes)
+		public void _g769(string Name, string QualifiedName, UserDefinedTypeKind Kind, List<BaseTypeReference> BaseTypes)
 		{
 			_g769(Name, QualifiedName, 0, Kind, BaseTypes);
 		}
 
-		public void _g769(string Name, string QualifiedName, int TypeParameterCount, UserDefinedTypeKind Kind, List<_g339> BaseTypes)
+		public void _g769(string Name, string QualifiedName, int TypeParameterCount, UserDefinedTypeKind Kind, List<BaseTypeReference> BaseTypes)
 		{
 			UserTypeInfo info = AddUserType(Name, QualifiedName, TypeParameterCount, Kind, BaseTypes);
 			// An enum opens no type scope, so the record just made is what the next _g1794 means.

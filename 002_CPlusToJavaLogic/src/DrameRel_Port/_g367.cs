@@ -48,8 +48,8 @@ using System.Text;
 			// are converted like any other line.
 			if (Options._g691._g707 && originalFilePath.Length > 0)
 			{
-				strFlines.Insert(0, _g165._g166 + "Dorbevo Original File Option Start:" + originalFilePath);
-				strFlines.Add(_g165._g166 + "Dorbevo Original File Option End:" + originalFilePath);
+				strFlines.Insert(0, CommentWriter.LineComment + "Dorbevo Original File Option Start:" + originalFilePath);
+				strFlines.Add(CommentWriter.LineComment + "Dorbevo Original File Option End:" + originalFilePath);
 			}
 
 			bool isPreProcessing = _g926._g937;
@@ -62,7 +62,7 @@ using System.Text;
 			{
 				// Cancellation is checked once per line. A cancelled run returns an empty string
 				// and discards all output built so far.
-				if (AppCore._g68)
+				if (AppCore.IsCancelled)
 				{
 					return "";
 				}
@@ -113,7 +113,7 @@ using System.Text;
 						inMacroMultiLineContinuation = false;
 					}
 
-					if (_g1707._g1723(currentLineMod, 0, _g165._g166, true, true))
+					if (_g1707._g1723(currentLineMod, 0, CommentWriter.LineComment, true, true))
 					{
 						int tabIndex = _g1675._g1686(currentLineMod, "\t");
 						if (tabIndex > -1)
@@ -165,9 +165,9 @@ using System.Text;
 
 					bool lineCompleted = false;
 
-					if (_g1707._g1723(currentLineMod, 0, _g165._g166, true, true))
+					if (_g1707._g1723(currentLineMod, 0, CommentWriter.LineComment, true, true))
 					{
-						if (_g78._g85 && _g1707._g1723(currentLineMod, 0, _g165._g167 + "#", true, true))
+						if (TargetLanguage.IsJava && _g1707._g1723(currentLineMod, 0, CommentWriter.OutputLineComment + "#", true, true))
 						{
 							currentLineMod = _g1707._g1718(currentLineMod) + "/" + currentLineMod.TrimStart();
 						}
@@ -183,10 +183,10 @@ using System.Text;
 						// strCommentLines receives the comment split off here. It is written after
 						// the line at the end of the pass unless a branch consumes or clears it
 						// first.
-						_g165._g174(ref currentLineMod, out strCommentLines);
+						CommentWriter.StripComment(ref currentLineMod, out strCommentLines);
 
-						_g31._g33 = currentLineMod;
-						_g31._g34 = currentLineMod;
+						LineState.OriginalLine = currentLineMod;
+						LineState.WorkingLine = currentLineMod;
 
 						_g1869._g1956(ref currentLineMod, '\'', '_');
 
@@ -231,7 +231,7 @@ using System.Text;
 											currentLineMod = _g1675._g1680(currentLineMod, startSectionPosition, 2, "//");
 										}
 									}
-									_g165._g174(ref currentLineMod, out strCommentLines);
+									CommentWriter.StripComment(ref currentLineMod, out strCommentLines);
 								}
 								else
 								{
@@ -251,7 +251,7 @@ using System.Text;
 								cPassOneCommentLineStarted = false;
 								savedCommentContents = "";
 								multiLineCommentInProgress = false;
-								_g31._g33 = currentLineMod;
+								LineState.OriginalLine = currentLineMod;
 							}
 
 							// C++ custom compiler attribute example: __attribute__((__nothrow__)) __attribute__((__leaf__))
@@ -260,7 +260,7 @@ using System.Text;
 								if (_g1707._g1723(currentLineMod, attributePos + ("__attribute__").Length, "((", true, true))
 								{
 									int openParen = currentLineMod.IndexOf('(', attributePos);
-									int closeParen = _g132._g137(currentLineMod, openParen);
+									int closeParen = Brackets.FindClosing(currentLineMod, openParen);
 									// If no closing position is found nothing is removed, and the
 									// next search starts one character further on.
 									if (closeParen > -1)
@@ -333,7 +333,7 @@ using System.Text;
 											continue;
 										}
 
-										if (_g1707._g1723(currentLineMod, 0, _g165._g167, true, true))
+										if (_g1707._g1723(currentLineMod, 0, CommentWriter.OutputLineComment, true, true))
 										{
 											lineCompleted = true;
 										}
@@ -348,7 +348,7 @@ using System.Text;
 								{
 									if (!_g1707._g1723(currentLineMod, 0, "#define ", true, true))
 									{
-										bool isUndefine = (_g78._g85 || _g78._g86) && _g1707._g1723(currentLineMod, 0, "#undefine ", true, true);
+										bool isUndefine = (TargetLanguage.IsJava || TargetLanguage.IsPython) && _g1707._g1723(currentLineMod, 0, "#undefine ", true, true);
 										if (!isUndefine && !_g1707._g1723(currentLineMod, 0, "#undef ", true, true) && !_g1707._g1723(currentLineMod, 0, "#if", true, true) && !_g1707._g1723(currentLineMod, 0, "#elif ", true, true))
 										{
 											string strBeforeUndefining = currentLineMod;
@@ -365,7 +365,7 @@ using System.Text;
 												// definitions can take many rounds.
 												do
 												{
-													if (AppCore._g68)
+													if (AppCore.IsCancelled)
 													{
 														return "";
 													}
@@ -398,7 +398,7 @@ using System.Text;
 												// on the re-read and is not lost.
 												if (strCommentLines.Length > 0)
 												{
-													strFlines[i] = currentLineMod + " " + _g165._g166 + strCommentLines;
+													strFlines[i] = currentLineMod + " " + CommentWriter.LineComment + strCommentLines;
 												}
 												else
 												{
@@ -436,17 +436,17 @@ using System.Text;
 										if (nextOpenLine > -1)
 										{
 											nextLine = strFlines[nextOpenLine].Trim();
-											_g165._g174(ref nextLine, out _);
+											CommentWriter.StripComment(ref nextLine, out _);
 										}
 
 										if (_g1707._g1723(currentLineMod, 0, "template", true, true) && _g1707._g1762(currentLineMod.TrimStart(), ("template").Length) == '<')
 										{
 											if (nextOpenLine > -1 && _g1675._g1682(nextLine, "concept "))
 											{
-												_g1308._g1330(_g346.ConceptsNotConverted);
+												_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.ConceptsNotConverted);
 
-												currentLineMod = _g165._g176(currentLineMod);
-												string combinedLines = _g165._g166;
+												currentLineMod = CommentWriter.CommentOut(currentLineMod);
+												string combinedLines = CommentWriter.LineComment;
 
 												// The concept text is merged into the nextOpenLine
 												// entry, and every later line it spans is set to
@@ -474,7 +474,7 @@ using System.Text;
 														strFlines[conceptLine] = "ignore";
 													}
 
-													if (strip.EndsWith(';') && !_g132._g144(combinedLines, combinedLines.Length - 1, _g130.Curly))
+													if (strip.EndsWith(';') && !Brackets.IsWithin(combinedLines, combinedLines.Length - 1, BracketType.Curly))
 													{
 														strFlines[nextOpenLine] = combinedLines;
 														break;
@@ -499,8 +499,8 @@ using System.Text;
 											// start.
 											if (semicolonInLine && i == strFlines.Count - 1)
 											{
-												_g1308._g1330(_g346.InvalidSyntax);
-												currentLineMod = _g165._g176(currentLineMod);
+												_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.InvalidSyntax);
+												currentLineMod = CommentWriter.CommentOut(currentLineMod);
 												semicolonInLine = false;
 											}
 
@@ -535,7 +535,7 @@ using System.Text;
 																	continue;
 																}
 
-																AppCore._g70(currentLineMod, originalFilePath);
+																AppCore.RecordPreprocessorInterruption(currentLineMod, originalFilePath);
 																var strMod = _g2254._g2267(currentLineMod, originalFilePath);
 																return strMod;
 															}
@@ -607,7 +607,7 @@ using System.Text;
 
 									if (!lineCompleted)
 									{
-										_g31._g33 = currentLineMod;
+										LineState.OriginalLine = currentLineMod;
 
 										if (!_g1707._g1723(currentLineMod, 0, "#define", true, true))
 										{
@@ -680,9 +680,9 @@ using System.Text;
 
 												if (_g416(strCleanedUp, symbol, objectTypeDeclarationSwitcher, withinHashIfOrElif, hashLevelIfOrElifUnconverted, false))
 												{
-													if (currentLineMod != _g31._g33)
+													if (currentLineMod != LineState.OriginalLine)
 													{
-														currentLineMod = _g31._g33;
+														currentLineMod = LineState.OriginalLine;
 													}
 												}
 												else if (strCleanedUp == symbol)
@@ -713,16 +713,16 @@ using System.Text;
 														if (_g1707._g1730(defValue) || _g439(ref defValue))
 														{
 															ueNamespaceNameIsStringLiteral = true;
-															if (_g78._g84)
+															if (TargetLanguage.IsCSharp)
 															{
 																constStr = publicStr + " const string " + symbol + " = " + defValue + ";";
 															}
-															else if (_g78._g85)
+															else if (TargetLanguage.IsJava)
 															{
 																// Java
 																constStr = publicStr + " static final String " + symbol + " = " + defValue + ";";
 															}
-															else if (_g78._g86)
+															else if (TargetLanguage.IsPython)
 															{
 																constStr = symbol + " = " + defValue;
 															}
@@ -730,15 +730,15 @@ using System.Text;
 														else if (_g1707._g1725(defValue))
 														{
 															ueNamespaceNameIsStringLiteral = true;
-															if (_g78._g84)
+															if (TargetLanguage.IsCSharp)
 															{
 																constStr = publicStr + " const char " + symbol + " = " + defValue + ";";
 															}
-															else if (_g78._g85)
+															else if (TargetLanguage.IsJava)
 															{
 																constStr = publicStr + " static final char " + symbol + " = " + defValue + ";";
 															}
-															else if (_g78._g86)
+															else if (TargetLanguage.IsPython)
 															{
 																constStr = symbol + " = " + defValue;
 															}
@@ -750,15 +750,15 @@ using System.Text;
 
 															var type2 = _g2128._g2195(type);
 
-															if (_g78._g84)
+															if (TargetLanguage.IsCSharp)
 															{
 																constStr = publicStr + " const " + type2 + " " + symbol + " = " + defValue + ";";
 															}
-															else if (_g78._g85)
+															else if (TargetLanguage.IsJava)
 															{
 																constStr = publicStr + " static final " + type2 + " " + symbol + " = " + defValue + ";";
 															}
-															else if (_g78._g86)
+															else if (TargetLanguage.IsPython)
 															{
 																constStr = symbol + " = " + defValue;
 															}
@@ -876,23 +876,23 @@ using System.Text;
 																	objectTypeDeclarationSwitcher._g1584(symbol, defValue, withinHashIfOrElif, hashLevelIfOrElifUnconverted, true, false);
 																}
 
-																if (currentLineMod != _g31._g33)
+																if (currentLineMod != LineState.OriginalLine)
 																{
-																	currentLineMod = _g31._g33;
+																	currentLineMod = LineState.OriginalLine;
 																}
 															}
 															else if (isUnaryNeg)
 															{
 																ueNamespaceNameIsStringLiteral = true;
-																if (_g78._g84)
+																if (TargetLanguage.IsCSharp)
 																{
 																	constStr = publicStr + " const float " + symbol + " = " + defValue + ";";
 																}
-																else if (_g78._g85)
+																else if (TargetLanguage.IsJava)
 																{
 																	constStr = publicStr + " static final float " + symbol + " = " + defValue + ";";
 																}
-																else if (_g78._g86)
+																else if (TargetLanguage.IsPython)
 																{
 																	constStr = symbol + " = " + defValue;
 																}
@@ -900,15 +900,15 @@ using System.Text;
 															else if (isUnaryNone || defValue.IndexOf('.') > -1)
 															{
 																ueNamespaceNameIsStringLiteral = true;
-																if (_g78._g84)
+																if (TargetLanguage.IsCSharp)
 																{
 																	constStr = publicStr + " const double " + symbol + " = " + defValue + ";";
 																}
-																else if (_g78._g85)
+																else if (TargetLanguage.IsJava)
 																{
 																	constStr = publicStr + " static final double " + symbol + " = " + defValue + ";";
 																}
-																else if (_g78._g86)
+																else if (TargetLanguage.IsPython)
 																{
 																	constStr = symbol + " = " + defValue;
 																}
@@ -919,15 +919,15 @@ using System.Text;
 																// values map to long and int there, while C# gets
 																// ulong and uint.
 																ueNamespaceNameIsStringLiteral = true;
-																if (_g78._g84)
+																if (TargetLanguage.IsCSharp)
 																{
 																	constStr = publicStr + " const ulong " + symbol + " = " + defValue + ";";
 																}
-																else if (_g78._g85)
+																else if (TargetLanguage.IsJava)
 																{
 																	constStr = publicStr + " static final long " + symbol + " = " + defValue + ";";
 																}
-																else if (_g78._g86)
+																else if (TargetLanguage.IsPython)
 																{
 																	constStr = symbol + " = " + defValue;
 																}
@@ -935,15 +935,15 @@ using System.Text;
 															else if (isUnaryULng)
 															{
 																ueNamespaceNameIsStringLiteral = true;
-																if (_g78._g84)
+																if (TargetLanguage.IsCSharp)
 																{
 																	constStr = publicStr + " const uint " + symbol + " = " + defValue + ";";
 																}
-																else if (_g78._g85)
+																else if (TargetLanguage.IsJava)
 																{
 																	constStr = publicStr + " static final int " + symbol + " = " + defValue + ";";
 																}
-																else if (_g78._g86)
+																else if (TargetLanguage.IsPython)
 																{
 																	constStr = symbol + " = " + defValue;
 																}
@@ -951,15 +951,15 @@ using System.Text;
 															else if (isUnaryLngLng)
 															{
 																ueNamespaceNameIsStringLiteral = true;
-																if (_g78._g84)
+																if (TargetLanguage.IsCSharp)
 																{
 																	constStr = publicStr + " const long " + symbol + " = " + defValue + ";";
 																}
-																else if (_g78._g85)
+																else if (TargetLanguage.IsJava)
 																{
 																	constStr = publicStr + " static final long " + symbol + " = " + defValue + ";";
 																}
-																else if (_g78._g86)
+																else if (TargetLanguage.IsPython)
 																{
 																	constStr = symbol + " = " + defValue;
 																}
@@ -969,15 +969,15 @@ using System.Text;
 																ueNamespaceNameIsStringLiteral = true;
 																defValue = _g1869._g1943(defValue.Trim());
 
-																if (_g78._g84)
+																if (TargetLanguage.IsCSharp)
 																{
 																	constStr = publicStr + " const int " + symbol + " = " + defValue + ";";
 																}
-																else if (_g78._g85)
+																else if (TargetLanguage.IsJava)
 																{
 																	constStr = publicStr + " static final int " + symbol + " = " + defValue + ";";
 																}
-																else if (_g78._g86)
+																else if (TargetLanguage.IsPython)
 																{
 																	constStr = symbol + " = " + defValue;
 																}
@@ -990,7 +990,7 @@ using System.Text;
 															// not also written after the line.
 															if (strCommentLines.Length > 0)
 															{
-																constStr = constStr + " " + _g165._g167 + strCommentLines;
+																constStr = constStr + " " + CommentWriter.OutputLineComment + strCommentLines;
 																strCommentLines = "";
 															}
 
@@ -1003,7 +1003,7 @@ using System.Text;
 															// with its indentation kept. For the other targets
 															// the constant goes to _g1553._g1562 and this line
 															// produces no output.
-															if (_g78._g84)
+															if (TargetLanguage.IsCSharp)
 															{
 																// C#
 																currentLineMod = _g1707._g1718(currentLineMod) + "#define " + symbol;
@@ -1075,7 +1075,7 @@ using System.Text;
 
 													currentLineMod = currentLineMod.Substring(usingPos, 1 + closePos - usingPos);
 
-													_g31._g33 = currentLineMod;
+													LineState.OriginalLine = currentLineMod;
 
 													break;
 												}
@@ -1115,8 +1115,8 @@ using System.Text;
 
 												if (_g507._g566(currentLineMod))
 												{
-													_g1308._g1330(_g346.ConditionalTypeDef);
-													currentLineMod = _g165._g167 + currentLineMod;
+													_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.ConditionalTypeDef);
+													currentLineMod = CommentWriter.OutputLineComment + currentLineMod;
 												}
 												else if (!_g2091._g2092(currentLineMod))
 												{
@@ -1180,7 +1180,7 @@ using System.Text;
 														if (typeBuffer.Count > 1)
 														{
 															currentLineMod = typeBuffer[0] + ";";
-															_g31._g33 = currentLineMod;
+															LineState.OriginalLine = currentLineMod;
 
 															string attribute = _g2091._g2093(typeBuffer[0]);
 															int attributePos = _g1675._g1691(typeBuffer[0], attribute);
@@ -1214,7 +1214,7 @@ using System.Text;
 															continue;
 														}
 
-														currentLineMod = _g31._g33;
+														currentLineMod = LineState.OriginalLine;
 														lineCompleted = true;
 													}
 												}
@@ -1298,7 +1298,7 @@ using System.Text;
 
 												if (!withinHashIfOrElif && _g1675._g1686(currentLineMod, "\\?") > -1)
 												{
-													_g1308._g1330(_g346.NoEscapingQuestionMark);
+													_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoEscapingQuestionMark);
 												}
 												// Any non-empty originalFilePath sets the flag, so
 												// the import check matters only when no path is
@@ -1349,7 +1349,7 @@ using System.Text;
 
 					// Lines are separated by "\r\n", with none before the first or after the last.
 					// The split-off comment is reattached after the line, prefixed with
-					// _g165._g167.
+					// CommentWriter.OutputLineComment.
 					if (outputStrBldr.Length == 0)
 					{
 						outputStrBldr.Append(currentLineMod);
@@ -1361,7 +1361,7 @@ using System.Text;
 
 					if (strCommentLines.Length > 0)
 					{
-						outputStrBldr.Append(" " + _g165._g167 + strCommentLines);
+						outputStrBldr.Append(" " + CommentWriter.OutputLineComment + strCommentLines);
 						strCommentLines = "";
 					}
 				}
@@ -1369,14 +1369,14 @@ using System.Text;
 				{
 					if (!withinHashIfOrElif)
 					{
-						_g1308._g1331(outputStrBldr, _g346.LineCouldNotBeConverted);
-						outputStrBldr.Append("\r\n" + _g31._g33);
+						_g1308._g1331(outputStrBldr, Convert_Program_Status.Conversion_Result_Codes_Enum.LineCouldNotBeConverted);
+						outputStrBldr.Append("\r\n" + LineState.OriginalLine);
 					}
 				}
 			}
 
 			// This static value is cleared so it does not reach the next call.
-			_g31._g34 = "";
+			LineState.WorkingLine = "";
 
 			if (isPreProcessing)
 			{
