@@ -2,7 +2,7 @@ using Xunit;
 
 /// <summary>
 /// The second cleanup pass (Preprocessor.ExpandMacros) runs the first commit's line rules where
-/// round 1 had written its own, and TypeConversion.ConvertType its primitive-type rules (_g440).
+/// round 1 had written its own, and TypeConversion.ConvertType its primitive-type rules (ConvertPrimitiveTypes).
 /// </summary>
 public class CleanupPassTwoTests
 {

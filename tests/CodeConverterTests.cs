@@ -107,8 +107,8 @@ namespace geo
 
     /// <summary>
     /// The process-only code is not converted, and the first commit's per-line transforms run before
-    /// the statements are converted: _g421 and _g432 in ExpandMacros (make_shared, nullptr, alternative
-    /// operator tokens), _g415 in PreprocessLines (std exception types).
+    /// the statements are converted: ConvertCppIdioms and ReplaceAlternativeOperatorTokens in ExpandMacros (make_shared, nullptr, alternative
+    /// operator tokens), ConvertStdLibraryTypes in PreprocessLines (std exception types).
     /// </summary>
     [Fact]
     public void LineTransformsRunBeforeConversion()
@@ -222,7 +222,7 @@ namespace geo
     {
         var lines = text.Split('|').ToList();
         bool commentedPart = false;
-        Assert.Equal(removed, _g367.IfndefDefineGuard(lines[0], lines, 0, ref commentedPart));
+        Assert.Equal(removed, CppToJavaConverter.IfndefDefineGuard(lines[0], lines, 0, ref commentedPart));
         Assert.True(commentedPart);
         Assert.Equal(expected, string.Join("|", lines));
     }
@@ -236,8 +236,8 @@ namespace geo
     public void GenericConversionsAndAsserts(string text, string expected)
     {
         TestApp.ClearSettings();
-        _g367.GenericConversions(ref text, false);
-        _g367.AssertConversions(ref text);
+        CppToJavaConverter.GenericConversions(ref text, false);
+        CppToJavaConverter.AssertConversions(ref text);
         Assert.Equal(expected, text);
     }
 

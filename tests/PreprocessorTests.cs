@@ -167,7 +167,7 @@ public class PreprocessorTests
         TestApp.ClearSettings();
         Run("[](int b[3]) {};");
 
-        Assert.True(_g367.IsKnownName("b"));
+        Assert.True(CppToJavaConverter.IsKnownName("b"));
     }
 
     [Fact]

@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 /// The per-line steps of the second cleanup pass (CleanupPassTwo). Each normalises one kind of C++
 /// construct so the analysis and conversion passes see one spelling of it.
 /// </summary>
-public static partial class _g367
+public static partial class CppToJavaConverter
 {
 	private static readonly string[] IgnoredQualifiers = { "register", "__restrict", "__restrict__", "restrict", "__cdecl", "__stdcall", "__fastcall", "__thiscall", "__vectorcall", "__clrcall", "_cdecl", "_stdcall" };
 
@@ -330,14 +330,14 @@ public static partial class _g367
 	}
 
 	/// <summary>
-	/// The Win32 pointer, Windows and string typedef names become C spellings (_g430, _g441, _g442),
+	/// The Win32 pointer, Windows and string typedef names become C spellings (ConvertWin32PointerTypedefs, ConvertWindowsTypedefs, ConvertStringPointerTypedefs),
 	/// which the analysis reads and the declaration converters map to Java types.
 	/// </summary>
 	private static void CleanupTypeNames(ref string line)
 	{
-		_g430(ref line);
-		_g441(ref line);
-		_g442(ref line);
+		ConvertWin32PointerTypedefs(ref line);
+		ConvertWindowsTypedefs(ref line);
+		ConvertStringPointerTypedefs(ref line);
 	}
 
 	/// <summary>
@@ -359,15 +359,15 @@ public static partial class _g367
 			RemoveWord(ref line, "noexcept");
 	}
 
-	/// <summary>String and character literal prefixes and the _T/TEXT wrappers go (_g435, _g436).</summary>
+	/// <summary>String and character literal prefixes and the _T/TEXT wrappers go (RemoveStringLiteralPrefixes, RemoveCharLiteralPrefixes).</summary>
 	private static void CleanupLiterals(ref string line)
 	{
-		_g435(ref line);
-		_g436(ref line);
+		RemoveStringLiteralPrefixes(ref line);
+		RemoveCharLiteralPrefixes(ref line);
 	}
 
-	/// <summary>The alternative operator tokens ("and", "not_eq", ...) become operators (_g432).</summary>
-	private static void CleanupOperators(ref string line) => _g432(ref line);
+	/// <summary>The alternative operator tokens ("and", "not_eq", ...) become operators (ReplaceAlternativeOperatorTokens).</summary>
+	private static void CleanupOperators(ref string line) => ReplaceAlternativeOperatorTokens(ref line);
 
 	/// <summary>Standard macros with fixed values become those values.</summary>
 	private static void ConvertMacros(ref string line)
@@ -405,8 +405,8 @@ public static partial class _g367
 
 	/// <summary>
 	/// An explicit template instantiation ("template class X&lt;int&gt;;", "extern template struct
-	/// Y&lt;T&gt;;") has no Java counterpart and is dropped (_g422 comments out those with __declspec);
-	/// otherwise _g367's SplitParenthesizedCommaAssignment splits "x=(a, b);" into the lines after.
+	/// Y&lt;T&gt;;") has no Java counterpart and is dropped (ConvertDeclspecModifiers comments out those with __declspec);
+	/// otherwise CppToJavaConverter's SplitParenthesizedCommaAssignment splits "x=(a, b);" into the lines after.
 	/// </summary>
 	private static bool IsSkippableDeclaration(string line, List<string> lines, int index)
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-public static partial class _g367
+public static partial class CppToJavaConverter
 {
 	/// <summary>
 	/// Replaces every line after Index with "ignore" up to and including the first line ending in
@@ -484,8 +484,8 @@ public static partial class _g367
 									// loopIndex, which is a copy; index itself is not advanced
 									// from it here.
 									LineJoiner.Process(ref originalLine, lines, ref loopIndex);
-									ReplaceCasts(ref originalLine, ref trailingComment);
-									MergeWithPreviousOutput(ref originalLine, builtLines);
+									ConvertCppIdioms(ref originalLine, ref trailingComment);
+									ConvertDeclspecModifiers(ref originalLine, builtLines);
 
 									// Merging into previous output may leave nothing for this
 									// line, signalled by "ignore".

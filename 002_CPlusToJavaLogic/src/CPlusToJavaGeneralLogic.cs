@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-public static partial class _g367
+public static partial class CppToJavaConverter
 {
 	private static bool ConvertInlineAssemblyLine(ref string line, System.Collections.Generic.List<string> outputLines, int lineIndex)
 	{
@@ -140,43 +140,34 @@ public static partial class _g367
 	/// BraceDepth counts braces opened inside this scope; the scope is popped when the count
 	/// returns to zero.
 	/// </summary>
-	private abstract class _g384 // Enclosure
+	private abstract class Enclosure // Enclosure
 	{
 		public int BraceDepth;
 		public string Name {get; }
-		public int _g385 => BraceDepth;
 
-		protected _g384(string name)
+		protected Enclosure(string name)
 		{
 			Name = name;
 			BraceDepth = 0;
 		}
 	}
-	private sealed class _g386 : _g384 // NamespaceEnclosure
+	private sealed class NamespaceEnclosure : Enclosure // NamespaceEnclosure
 	{
-		public _g386(string name) : base(name)
+		public NamespaceEnclosure(string name) : base(name)
 		{
 		}
 	}
-	private sealed class _g387 : _g384 // TypeEnclosure
+	private sealed class TypeEnclosure : Enclosure // TypeEnclosure
 	{
-		public bool Flag {get; private set;}
-		public bool _g388 => Flag;
+		public bool IsTypedef {get; private set;}
 
-		public _g387(string name, bool flag) : base(name)
+		public TypeEnclosure(string name, bool flag) : base(name)
 		{
-			Flag = flag;
+			IsTypedef = flag;
 		}
 	}
-	private sealed class _g389<T> where T : _g384 // EnclosureStack<T>
+	private sealed class EnclosureStack<T> where T : Enclosure // EnclosureStack<T>
 	{
-		public void _g391(T enclosure) => Push(enclosure);
-		public void _g392() => OpenBrace();
-		public bool _g393() => CloseBrace();
-		public void _g393(out T enclosure) => CloseBrace(out enclosure);
-		public bool _g394 => HasEnclosures;
-		public int _g395 => CurrentBraceDepth;
-		public string _g396 => QualifiedName;
 
 		private readonly System.Collections.Generic.Stack<T> enclosures = new System.Collections.Generic.Stack<T>();
 
@@ -284,13 +275,13 @@ public static partial class _g367
 			}
 		}
 	}
-	private sealed class _g397 // PropertyAccessorConverter
+	private sealed class PropertyAccessorConverter // PropertyAccessorConverter
 	{
 		private readonly string getterName;
 		private readonly string setterName;
 		private readonly string propertyName;
 
-		public _g397(string getter, string setter, string property)
+		public PropertyAccessorConverter(string getter, string setter, string property)
 		{
 			getterName = getter;
 			setterName = setter;
@@ -300,13 +291,12 @@ public static partial class _g367
 		/// <summary>
 		/// Getter and setter are handled independently; an empty name skips that accessor.
 		/// </summary>
-		public void _g401(System.Collections.Generic.List<string> lines) => ConvertAccessors(lines);
 
 		public void ConvertAccessors(System.Collections.Generic.List<string> lines)
 		{
 			int getterIndex;
 			bool getterHasDefinition;
-			if (getterName.Length > 0 && CPlusToJavaGeneralLogic._g427(lines, getterName, 0, out getterIndex, out getterHasDefinition))
+			if (getterName.Length > 0 && CPlusToJavaGeneralLogic.FindFunctionDeclaration(lines, getterName, 0, out getterIndex, out getterHasDefinition))
 			{
 				string getterLine = lines[getterIndex];
 				CommentWriter.StripComment(ref getterLine, out string getterComment);
@@ -318,7 +308,7 @@ public static partial class _g367
 				}
 				// The definition is searched from the line after the declaration so the
 				// declaration itself is not matched again.
-				if (getterHasDefinition && CPlusToJavaGeneralLogic._g428(lines, getterName, getterIndex + 1, out int getterDefinitionIndex))
+				if (getterHasDefinition && CPlusToJavaGeneralLogic.FindFunctionDefinition(lines, getterName, getterIndex + 1, out int getterDefinitionIndex))
 				{
 					string getterDefinition = lines[getterDefinitionIndex];
 					if (_g1675._g1679(getterDefinition).Contains(getterName + "("))
@@ -330,7 +320,7 @@ public static partial class _g367
 			}
 			int setterIndex;
 			bool setterHasDefinition;
-			if (setterName.Length > 0 && CPlusToJavaGeneralLogic._g427(lines, setterName, 0, out setterIndex, out setterHasDefinition))
+			if (setterName.Length > 0 && CPlusToJavaGeneralLogic.FindFunctionDeclaration(lines, setterName, 0, out setterIndex, out setterHasDefinition))
 			{
 				string setterLine = lines[setterIndex];
 				// The setter is rewritten only when its declaration line also contains the marker,
@@ -341,7 +331,7 @@ public static partial class _g367
 					setterLine = _g1707._g1742(setterLine, setterName, _g507._g532(propertyName), false, true);
 					setterLine = _g1707._g1718(setterLine) + "__property " + setterLine.Trim() + CommentWriter.OutputLineComment + propertyName;
 					lines[setterIndex] = setterLine;
-					if (setterHasDefinition && CPlusToJavaGeneralLogic._g428(lines, setterName, setterIndex + 1, out int setterDefinitionIndex))
+					if (setterHasDefinition && CPlusToJavaGeneralLogic.FindFunctionDefinition(lines, setterName, setterIndex + 1, out int setterDefinitionIndex))
 					{
 						string setterDefinition = lines[setterDefinitionIndex];
 						if (_g1675._g1679(setterDefinition).Contains(setterName + "(") && setterDefinition.Contains(_g869._g924))

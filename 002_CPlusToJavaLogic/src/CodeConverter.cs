@@ -17,9 +17,9 @@ internal static partial class CodeConverter
 	{
 		List<string> lines = _g1707._g1722(code);
 		// The process-only code was there for the analysis; none of it is converted.
-		_g367._g437(lines);
-		_g367.PreprocessLines(lines);
-		_g367.ConvertMultilineComments(lines);
+		CppToJavaConverter.RemoveProcessOnlyCode(lines);
+		CppToJavaConverter.PreprocessLines(lines);
+		CppToJavaConverter.ConvertMultilineComments(lines);
 		ConversionContext context = ConversionContext.Instance;
 		_g2632._g2633._g1541(true);
 		StringBuilder output = new StringBuilder();
@@ -114,7 +114,7 @@ internal static partial class CodeConverter
 					i--;
 					continue;
 				}
-				_g367.AssertConversions(ref line);
+				CppToJavaConverter.AssertConversions(ref line);
 				StatementConversion.ConvertLine(ref line, lines, i);
 				ConvertReferences(ref line, "");
 				keep = line.Length > 0;
@@ -266,7 +266,7 @@ internal static partial class CodeConverter
 		GlobalMembers.ApplyReplacements(ref line, member);
 		NamespaceUsings.ShortenReferences(ref line);
 		TypeConversion.UseRenamedClasses(ref line, ConversionContext.Instance.CurrentNamespace, className);
-		_g367.GenericConversions(ref line, false);
+		CppToJavaConverter.GenericConversions(ref line, false);
 		line = _g1707._g1742(line, "::", ".", true, true);
 	}
 

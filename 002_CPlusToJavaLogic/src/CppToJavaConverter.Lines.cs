@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-public static partial class _g367
+public static partial class CppToJavaConverter
 {
 	/// <summary>
 	/// The built-in line transforms of PreprocessLines, run over each code line with its trailing
@@ -15,12 +15,12 @@ public static partial class _g367
 			if (line == "ignore" || _g1707._g1723(line, 0, CommentWriter.LineComment, true, true))
 				continue;
 			CommentWriter.StripComment(ref line, out string comment);
-			_g415(ref line);
-			_g418(ref line);
-			_g433(ref line);
-			_g434(ref line);
-			_g438(ref line);
-			_g443(ref line);
+			ConvertStdLibraryTypes(ref line);
+			ReplacePrivateModifier(ref line);
+			ExpandStdMethodMacros(ref line);
+			ConvertMfcExceptionMacros(ref line);
+			AddMissingNewParentheses(ref line);
+			ConvertStdStringTypes(ref line);
 			lines[i] = comment.Length > 0 ? line + " " + CommentWriter.OutputLineComment + comment : line;
 		}
 	}

@@ -1,17 +1,12 @@
 using System;
 
-public static partial class _g367 {
+public static partial class CppToJavaConverter {
 
     public const string ProcessOnlyStartMarker = "Dorbevo Process Only Start";
-    public const string _g368 = ProcessOnlyStartMarker;
     public const string ProcessOnlyEndMarker = "Dorbevo Process Only End";
-    public const string _g369 = ProcessOnlyEndMarker;
     public const string ProcessOnlySuspendStartMarker = "Dorbevo Process Only Suspend Start";
-    public const string _g370 = ProcessOnlySuspendStartMarker;
     public const string ProcessOnlySuspendEndMarker = "Dorbevo Process Only Suspend End";
-    public const string _g371 = ProcessOnlySuspendEndMarker;
     public const string HeaderFileEndMarker = "Dorbevo Header File End";
-    public const string _g372 = HeaderFileEndMarker;
     internal const string RawStringOpenTag = "DorbevoTempRawStringOpenTag";
     internal const string RawStringCloseTag = "DorbevoTempRawStringCloseTag";
     internal const string RawStringDoubleQuote = "DorbevoTempRawStringDoubleQuote";
@@ -19,20 +14,16 @@ public static partial class _g367 {
     internal const string RawStringStringLiteralLineJoin = "DorbevoTempRawStringStringLiteralLineJoin";
 
     private const string BraceInitializerMarker = "DorbevoBraceInitializer";
-    private const string _g378 = BraceInitializerMarker;
 
     private static bool specialHandlingRequired;
-    private static bool _g379 { get => specialHandlingRequired; set => specialHandlingRequired = value; }
+    private static bool UsingNamespaceStdSeen { get => specialHandlingRequired; set => specialHandlingRequired = value; }
 
     private static readonly System.Collections.Generic.IReadOnlyList<string> SmartPointerTypes = new System.Collections.Generic.List<string>() {"std::shared_ptr", "shared_ptr", "std::unique_ptr", "unique_ptr"};
-    private static System.Collections.Generic.IReadOnlyList<string> _g380 => SmartPointerTypes;
     private static readonly System.Collections.Generic.IReadOnlyList<string> MakeSharedFunctions = new System.Collections.Generic.List<string>() {"std::make_shared", "make_shared"};
-    private static System.Collections.Generic.IReadOnlyList<string> _g381 => MakeSharedFunctions;
 
     private static readonly char[] OperatorChars = new char[]{'&', '|', '!', '~', '(', '[', ',', '%', '^', '+', '-', '*', '/', '=', '<', '>'};
 
     private static readonly System.Collections.Generic.IReadOnlyList<string> StdStringTypes = new System.Collections.Generic.List<string>() {"std::string", "std::basic_string<char>", "std::basic_string<unsigned char>", "std::wstring", "std::basic_string<wchar_t>", "std::u8string", "std::basic_string<char8_t>", "std::u16string", "std::basic_string<char16_t>", "std::basic_string<byte>"};
-    private static System.Collections.Generic.IReadOnlyList<string> _g383 => StdStringTypes;
 
     private static System.Collections.Generic.List<TypeEntry> typeEntries;
 
@@ -57,17 +48,15 @@ public static partial class _g367 {
     private static readonly System.Collections.Generic.List<string> CppCliKeywords = new System.Collections.Generic.List<string>() {"ref class", "ref struct", "value class", "value struct", "interface class", "interface struct", "gcnew", "safe_cast<", "cli::safe_cast<", "cli::array", "generic<typename", "generic<class", "property int", "property String", "virtual property", "cli::pin_ptr"} ;
 
     private static readonly char[] StatementBoundaryChars = new char[]{'"', '\'', ';', '}', '{', '[', '('};
-    private static char[] _g423 => StatementBoundaryChars;
 
     private static readonly System.Collections.Generic.Dictionary<string, string> AlternativeOperatorTokens = new System.Collections.Generic.Dictionary<string, string>() {{"and", "&&"}, {"and_eq", "&="}, {"bitand", "&"}, {"bitor", "|"}, {"compl", "~"}, {"not", "!"}, {"not_eq", "!="}, {"or", "||"}, {"or_eq", "|="}, {"xor", "^"}, {"xor_eq", "^="}};
-    private static System.Collections.Generic.Dictionary<string, string> _g431 => AlternativeOperatorTokens;
 
     private static string pendingText = "";
 
     /// <summary>
     /// Only C++ keywords that are not also Java keywords are kept in filteredKeywords.
     /// </summary>
-    static _g367() {
+    static CppToJavaConverter() {
     foreach (string keyword in Keywords.CppKeywords) {
     if (!Keywords.JavaKeywords.Contains(keyword)) {
     filteredKeywords.Add(keyword);
@@ -149,7 +138,7 @@ public static partial class _g367 {
     /// and "Inner" give "Outer.Inner", "" and "Inner" give "Inner", and "Outer" and "" give
     /// "Outer". When both are empty the result is empty.
     /// </summary>
-    private static string _g409(_g389<_g386> _p0, _g389<_g387> contextItem) {
+    private static string GetQualifiedScopeName(EnclosureStack<NamespaceEnclosure> _p0, EnclosureStack<TypeEnclosure> contextItem) {
     string name = "";
 
     string nestedName = _p0.QualifiedName;

@@ -20,7 +20,7 @@ internal static class MetadataCommentProcessor
         string text = trimmed.Substring(CommentWriter.OutputLineComment.Length).TrimStart();
         return text.StartsWith("Dorbevo Original File Option ", StringComparison.Ordinal)
             || text.StartsWith("Dorbevo Process Only ", StringComparison.Ordinal)
-            || text.StartsWith(_g367.HeaderFileEndMarker, StringComparison.Ordinal);
+            || text.StartsWith(CppToJavaConverter.HeaderFileEndMarker, StringComparison.Ordinal);
     }
 
     /// <summary>

@@ -7,15 +7,15 @@ using System.Collections.Generic;
 public static class Preprocessor
 {
 	public static string Process(string code, bool addProgramOptionFlags, bool isFragment, string fileName, ref bool hasDirectives, SymbolTable symbols, MacroTable macros) =>
-		_g367._g411(code, addProgramOptionFlags, isFragment, fileName, ref hasDirectives, symbols, macros);
+		CppToJavaConverter.CleanupPassOne(code, addProgramOptionFlags, isFragment, fileName, ref hasDirectives, symbols, macros);
 
-	public static string ExpandMacros(string code, string fileName) => _g367.CleanupPassTwo(code, fileName);
+	public static string ExpandMacros(string code, string fileName) => CppToJavaConverter.CleanupPassTwo(code, fileName);
 
-	public static string GetProcessOnlyCode(string code, IReadOnlyDictionary<string, string> codeByNamespace) => _g367.GetImportedCode(code, codeByNamespace);
+	public static string GetProcessOnlyCode(string code, IReadOnlyDictionary<string, string> codeByNamespace) => CppToJavaConverter.GetImportedCode(code, codeByNamespace);
 }
 
 /// <summary>Folder-level preprocessing: splits exported C++ modules before the files are converted.</summary>
 public static class SourcePreprocessor
 {
-	public static void Preprocess(Dictionary<string, string> files, ref Dictionary<string, string> newFiles) => _g367.SplitExportModules(files, out newFiles);
+	public static void Preprocess(Dictionary<string, string> files, ref Dictionary<string, string> newFiles) => CppToJavaConverter.SplitExportModules(files, out newFiles);
 }

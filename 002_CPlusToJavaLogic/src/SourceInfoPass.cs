@@ -36,12 +36,12 @@ public static class SourceInfoPass
         int anonymousStructCount = 0;
         int anonymousClassCount = 0;
         int anonymousEnumCount = 0;
-        _g389 typeBraces = new _g389();
+        BraceDepthStack typeBraces = new BraceDepthStack();
         string pendingDeclaratorType = "";
         List<string> templateParameters = null;
         string templateText = "";
         string currentNamespace = "";
-        _g389 namespaceBraces = new _g389();
+        BraceDepthStack namespaceBraces = new BraceDepthStack();
         Stack<_g2632> conditionalScopes = new Stack<_g2632>();
         bool insideEnum = false;
         bool unscopedEnum = false;
@@ -56,7 +56,7 @@ public static class SourceInfoPass
         {
             if (pass == SourceInfoPassKind.Members)
             {
-                _g367._g426(lines);
+                CppToJavaConverter.ConvertPropertyAccessors(lines);
             }
 
             for (int lineIndex = 0; lineIndex < lines.Count; lineIndex++)
@@ -259,20 +259,20 @@ public static class SourceInfoPass
                     // method depth, so the matching "}" can be balanced against all three.
                     if (trimmedLine == "{")
                     {
-                        typeBraces._g392();
+                        typeBraces.OpenBrace();
                         if (insideMethod)
                         {
                             methodBraceDepth++;
                         }
-                        namespaceBraces._g392();
+                        namespaceBraces.OpenBrace();
                         continue;
                     }
                     else if ((trimmedLine.StartsWith('}')))
                     {
-                        typeBraces._g393();
+                        typeBraces.CloseBrace();
                         // Type bookkeeping is unwound only when this closing brace balances the
                         // type's own opening brace. Inner blocks just decrease the count.
-                        if (typeBraces._g395 == 0)
+                        if (typeBraces.CurrentBraceDepth == 0)
                         {
                             // A closing "};" means no declarator follows the type. "} name;" and
                             // similar forms leave the closed type's name (or the enum name)
@@ -330,8 +330,8 @@ public static class SourceInfoPass
                         // refreshed from the outer scope.
                         if (_g2632._g2633._g1519 > 0)
                         {
-                            namespaceBraces._g393();
-                            if (namespaceBraces._g395 == 0)
+                            namespaceBraces.CloseBrace();
+                            if (namespaceBraces.CurrentBraceDepth == 0)
                             {
                                 namespaceBraces._g816();
                                 _g2632._g2633._g1521();

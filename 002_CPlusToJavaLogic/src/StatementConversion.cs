@@ -326,7 +326,7 @@ internal static class StatementConversion
 		}
 		SymbolTable.Instance.AddVariable(name, typeName, lineIndex, type.Contains("const "), false, kind, arraySuffix.Length > 0, typeArguments, arraySuffix, false);
 		string javaName = typeName;
-		_g367.ConvertTypeName(ref javaName);
+		CppToJavaConverter.ConvertTypeName(ref javaName);
 		// The preprocessing wrote a standard container's type in Java: its uses are converted as the container's.
 		string container = typeName.StartsWith("java.util.") ? CollectionTypes.ToCPlusName(typeName) : "";
 		VariableTypeInfo info = new VariableTypeInfo(container.Length > 0 ? container : typeName, isPointer, isReference, kind, isPointer && CPlusCodeAnalysis.IsCharPointerString(javaName), typeArguments, arraySuffix);

@@ -11,7 +11,7 @@ internal static partial class TypeConversion
     /// <summary>
     /// Converts a C++ type, or a template argument list such as "&lt;unsigned int, std::string&gt;",
     /// to Java: built-in types take their Java spelling ("int", "String") by the first commit's
-    /// rules (_g367.ConvertTypeName), or by TypeHelper for names those leave alone, type arguments their
+    /// rules (CppToJavaConverter.ConvertTypeName), or by TypeHelper for names those leave alone, type arguments their
     /// boxed form ("&lt;Integer, String&gt;"), containers their qualified Java collection
     /// ("java.util.ArrayList": the converters qualify java.util types and add no imports), and
     /// "::" becomes "."; const and references go, a pointer is a plain reference (a char pointer
@@ -34,7 +34,7 @@ internal static partial class TypeConversion
         }
 
         string cppText = text;
-        _g367.ConvertTypeName(ref text);
+        CppToJavaConverter.ConvertTypeName(ref text);
         bool isPointer = text.EndsWith('*');
         string stars = text.Substring(text.TrimEnd('*').Length);
         bool renamed = text != cppText;

@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-public static partial class _g367
+public static partial class CppToJavaConverter
 {
     /// <summary>
     /// This rewrites one C++ line in place. Spacing fixes run before the token rewrites so the
     /// later patterns see one normalized form. Later steps search only within a line, so each
     /// rewrite must keep earlier indices consistent.
     /// </summary>
-    private static void _g421(ref string line, ref string extraText)
+    private static void ConvertCppIdioms(ref string line, ref string extraText)
     {
         if (line.IndexOf('=') > -1)
         {
@@ -57,7 +57,7 @@ public static partial class _g367
         line = _g1707._g1740(line, ".shared_from_this()", "", true, true);
         line = _g1707._g1740(line, "shared_from_this()", _g869._g915, true, true);
         
-        foreach (string factory in _g380)
+        foreach (string factory in SmartPointerTypes)
         {
             int factoryPos = -1;
             while ((factoryPos = _g1707._g1749(line, factory, factoryPos + 1, true)) > -1)
@@ -204,7 +204,7 @@ public static partial class _g367
         }
         
         // "name<T>" becomes "new T". Any argument list after it is kept, giving "new T(args)".
-        foreach (string allocator in _g381)
+        foreach (string allocator in MakeSharedFunctions)
         {
             int allocatorPos = -1;
             while ((allocatorPos = _g1707._g1749(line, allocator, allocatorPos + 1, true)) > -1)
@@ -438,7 +438,7 @@ public static partial class _g367
     /// dllimport or property forms that fail their checks, reach the unhandled path, which saves
     /// the line and removes the modifier.
     /// </summary>
-    private static void _g422(ref string line, StringBuilder output)
+    private static void ConvertDeclspecModifiers(ref string line, StringBuilder output)
     {
         int declspecPos = _g1707._g1749(line, "__declspec", 0, true);
         if (declspecPos > -1 && _g1707._g1762(line, declspecPos + "__declspec".Length) == '(')
@@ -552,7 +552,7 @@ public static partial class _g367
                             {
                                 setter = "";
                             }
-                            _g402.Add(new _g397(getter, setter, propertyName));
+                            PropertyAccessors.Add(new PropertyAccessorConverter(getter, setter, propertyName));
                             handled = true;
                             // The line is replaced by the marker "ignore" once the property is
                             // recorded.
@@ -577,7 +577,7 @@ public static partial class _g367
     /// "bracePos - 1" puts the brace on the new line and "closeParen" keeps the parenthesis. The
     /// outputs are reset first, so every early return leaves them at -1, -1 and false unless set.
     /// </summary>
-    private static void _g424(ref string line, string nextLine, List<string> lines, int lineIndex, ref int nextLineIndex, Stack<string> indentStack, bool inInitializer, out bool isIncomplete, out int splitPosition, out int openBracePosition)
+    private static void FindStatementSplit(ref string line, string nextLine, List<string> lines, int lineIndex, ref int nextLineIndex, Stack<string> indentStack, bool inInitializer, out bool isIncomplete, out int splitPosition, out int openBracePosition)
     {
         isIncomplete = false;
         splitPosition = -1;
@@ -866,10 +866,10 @@ public static partial class _g367
             return;
         }
         int scanPos = -1;
-        // Only the characters in _g423 are examined. Scanning stops once the last character is
+        // Only the characters in StatementBoundaryChars are examined. Scanning stops once the last character is
         // reached, and string and character literals are skipped so their contents never cause a
         // split.
-        while (scanPos < line.Length - 1 && (scanPos = line.IndexOfAny(_g423, scanPos + 1)) > -1)
+        while (scanPos < line.Length - 1 && (scanPos = line.IndexOfAny(StatementBoundaryChars, scanPos + 1)) > -1)
         {
             if (AppCore.IsCancelled)
             {
@@ -917,17 +917,17 @@ public static partial class _g367
                 else if (line[scanPos] == '{')
                 {
                     bool isBraceInitializer;
-                    if (_g425(line, line.Substring(0, scanPos).TrimEnd(), lines, lineIndex, out isBraceInitializer))
+                    if (BraceStartsBlock(line, line.Substring(0, scanPos).TrimEnd(), lines, lineIndex, out isBraceInitializer))
                     {
                         splitPosition = scanPos - 1;
                         return;
                     }
-                    if (isBraceInitializer && !_g1675._g1684(line.Substring(0, scanPos).TrimEnd(), _g378))
+                    if (isBraceInitializer && !_g1675._g1684(line.Substring(0, scanPos).TrimEnd(), BraceInitializerMarker))
                     {
-                        // The inserted _g378 shifts the brace right; scanPos is advanced by the
+                        // The inserted BraceInitializerMarker shifts the brace right; scanPos is advanced by the
                         // same length so it still points at the brace.
-                        line = line.Insert(scanPos, _g378);
-                        scanPos += _g378.Length;
+                        line = line.Insert(scanPos, BraceInitializerMarker);
+                        scanPos += BraceInitializerMarker.Length;
                     }
                     int openBrace = scanPos;
                     scanPos = Brackets.FindClosing(line, scanPos);
@@ -1023,17 +1023,17 @@ public static partial class _g367
                 }
             }
         }
-        // Reaching here means no ';' ended the line. A following '{' joins unless _g425 says
-        // otherwise, and a brace initializer gets _g378 appended first. A following '}' joins only
+        // Reaching here means no ';' ended the line. A following '{' joins unless BraceStartsBlock says
+        // otherwise, and a brace initializer gets BraceInitializerMarker appended first. A following '}' joins only
         // when this line opened a brace. Any other next line joins.
         if (nextLine.StartsWith('{'))
         {
             bool isBraceInitializer;
-            if (!_g425(line, trimmed, lines, lineIndex, out isBraceInitializer))
+            if (!BraceStartsBlock(line, trimmed, lines, lineIndex, out isBraceInitializer))
             {
-                if (isBraceInitializer && !_g1675._g1684(line, _g378))
+                if (isBraceInitializer && !_g1675._g1684(line, BraceInitializerMarker))
                 {
-                    line = line + _g378;
+                    line = line + BraceInitializerMarker;
                 }
                 isIncomplete = true;
                 return;

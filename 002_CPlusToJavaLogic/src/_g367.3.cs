@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-public static partial class _g367
+public static partial class CppToJavaConverter
 {
-    private static bool _g425(string line, string statement, List<string> lines, int lineIndex, out bool isUncertain)
+    private static bool BraceStartsBlock(string line, string statement, List<string> lines, int lineIndex, out bool isUncertain)
     {
         isUncertain = false;
 
@@ -107,15 +107,15 @@ public static partial class _g367
         return true;
     }
 
-    internal static void _g426(List<string> lines)
+    internal static void ConvertPropertyAccessors(List<string> lines)
     {
-        foreach (_g397 item in _g402)
+        foreach (PropertyAccessorConverter item in PropertyAccessors)
         {
-            item._g401(lines);
+            item.ConvertAccessors(lines);
         }
     }
 
-    private static bool _g427(List<string> lines, string name, int startIndex, out int foundIndex, out bool isForwardDeclaration)
+    private static bool FindFunctionDeclaration(List<string> lines, string name, int startIndex, out int foundIndex, out bool isForwardDeclaration)
     {
         isForwardDeclaration = false;
         for (int i = startIndex; i < lines.Count; i++)
@@ -149,7 +149,7 @@ public static partial class _g367
         return false;
     }
 
-    private static bool _g428(List<string> lines, string name, int startIndex, out int foundIndex)
+    private static bool FindFunctionDefinition(List<string> lines, string name, int startIndex, out int foundIndex)
     {
         for (int i = startIndex; i < lines.Count; i++)
         {
@@ -172,7 +172,7 @@ public static partial class _g367
         return false;
     }
 
-    private static void _g429(ref string line, char op)
+    private static void FormatPointer(ref string line, char op)
     {
         int i = 0;
         while ((i = _g1707._g1746(line, op, i)) > -1)
@@ -196,7 +196,7 @@ public static partial class _g367
         }
     }
 
-    private static void _g430(ref string line)
+    private static void ConvertWin32PointerTypedefs(ref string line)
     {
         // Win32 pointers
 
@@ -252,9 +252,9 @@ public static partial class _g367
         line = _g1707._g1742(line, "PWORD", "WORD *", true, true);
     }
 
-    private static void _g432(ref string line)
+    private static void ReplaceAlternativeOperatorTokens(ref string line)
     {
-        foreach (string findStr in _g431.Keys)
+        foreach (string findStr in AlternativeOperatorTokens.Keys)
         {
             int idx = -1;
             while ((idx = _g1707._g1749(line, findStr, idx + 1, true)) > -1)
@@ -283,13 +283,13 @@ public static partial class _g367
 
                 if (idx != 0 && !string.IsNullOrWhiteSpace(line.Substring(0, idx)))
                 {
-                    line = _g1675._g1680(line, idx, findStr.Length, _g431[findStr]);
+                    line = _g1675._g1680(line, idx, findStr.Length, AlternativeOperatorTokens[findStr]);
                 }
             }
         }
     }
 
-    private static void _g433(ref string line)
+    private static void ExpandStdMethodMacros(ref string line)
     {
         if (line.IndexOf('(') == -1)
             return;
@@ -353,7 +353,7 @@ public static partial class _g367
         }
     }
 
-    private static void _g434(ref string line)
+    private static void ConvertMfcExceptionMacros(ref string line)
     {
         string trimmed = line.Trim();
 
@@ -422,7 +422,7 @@ public static partial class _g367
         }
     }
 
-    private static void _g435(ref string line)
+    private static void RemoveStringLiteralPrefixes(ref string line)
     {
         _g1869._g1893(ref line);
 
@@ -488,7 +488,7 @@ public static partial class _g367
         }
     }
 
-    private static void _g436(ref string line)
+    private static void RemoveCharLiteralPrefixes(ref string line)
     {
         int idx = -1;
         while ((idx = _g1707._g1746(line, "L'", idx + 1, true)) > -1)
@@ -527,7 +527,7 @@ public static partial class _g367
         }
     }
 
-    internal static void _g437(List<string> lines)
+    internal static void RemoveProcessOnlyCode(List<string> lines)
     {
         bool ignoreFromHere = false;
         bool hasStartedIgnoring = false;
@@ -542,12 +542,12 @@ public static partial class _g367
             string line = lines[i];
             bool removeLine;
 
-            if (!ignoreFromHere && _g1675._g1684(line, _g368))
+            if (!ignoreFromHere && _g1675._g1684(line, ProcessOnlyStartMarker))
             {
                 ignoreFromHere = true;
                 removeLine = true;
             }
-            else if (hasStartedIgnoring && _g1675._g1684(line, _g371))
+            else if (hasStartedIgnoring && _g1675._g1684(line, ProcessOnlySuspendEndMarker))
             {
                 hasStartedIgnoring = false;
                 ignoreFromHere = true;
@@ -557,11 +557,11 @@ public static partial class _g367
             {
                 removeLine = true;
 
-                if (_g1675._g1684(line, _g369))
+                if (_g1675._g1684(line, ProcessOnlyEndMarker))
                 {
                     ignoreFromHere = false;
                 }
-                else if (line.EndsWith(_g370))
+                else if (line.EndsWith(ProcessOnlySuspendStartMarker))
                 {
                     ignoreFromHere = false;
                     hasStartedIgnoring = true;
@@ -584,7 +584,7 @@ public static partial class _g367
         }
     }
 
-    private static void _g438(ref string line)
+    private static void AddMissingNewParentheses(ref string line)
     {
         int idx = -1;
         while ((idx = _g1707._g1749(line, _g1191._g1228 + " ", idx + 1, true)) > -1)  // to avoid using this: using typename
@@ -666,7 +666,7 @@ public static partial class _g367
         }
     }
 
-    private static bool _g439(ref string line)
+    private static bool UnwrapStringConstructorLiteral(ref string line)
     {
         if (line.EndsWith(')'))
         {
@@ -675,7 +675,7 @@ public static partial class _g367
             {
                 string newCast = Brackets.RawContents(line, matchingOpenParen);
 
-                if (_g1707._g1730(newCast) && _g444(line[..matchingOpenParen].TrimEnd()))
+                if (_g1707._g1730(newCast) && IsStdStringType(line[..matchingOpenParen].TrimEnd()))
                 {
                     line = newCast;
                     return true;

@@ -5,10 +5,10 @@ using System.Runtime.InteropServices;
 using System.Collections.Concurrent;
 using System.Net.Http;
 
-public static partial class _g367
+public static partial class CppToJavaConverter
 {
 
-	private static void _g440(ref string text)
+	private static void ConvertPrimitiveTypes(ref string text)
 	{
 
 		// This flag decides whether bare names without "std::" are rewritten as well as the
@@ -293,7 +293,7 @@ public static partial class _g367
 	/// long", not to final types. Those spellings are converted only if the primitive-type pass
 	/// runs on the text afterwards.
 	/// </summary>
-	private static void _g441(ref string text)
+	private static void ConvertWindowsTypedefs(ref string text)
 	{
 
 		text = _g1707._g1742(text, "VOID", "void", true, true);
@@ -437,7 +437,7 @@ public static partial class _g367
 	/// This maps string pointer typedefs to char or wchar_t pointer spellings, with "const" kept
 	/// for the C forms.
 	/// </summary>
-	private static void _g442(ref string text)
+	private static void ConvertStringPointerTypedefs(ref string text)
 	{
 		text = _g1707._g1742(text, "LPCWSTR", "const wchar_t*", true, true);
 		text = _g1707._g1742(text, "LPWSTR", "wchar_t*", true, true);
@@ -455,9 +455,9 @@ public static partial class _g367
 		text = _g1707._g1742(text, "PTSTR", "char*", true, true);
 	}
 
-	private static void _g443(ref string text)
+	private static void ConvertStdStringTypes(ref string text)
 	{
-		// Spaces inside basic_string's angle brackets are removed first, so the names in _g383 can
+		// Spaces inside basic_string's angle brackets are removed first, so the names in StdStringTypes can
 		// match the text exactly. This is only tried when a '<' is present.
 		if (text.IndexOf('<') > -1)
 		{
@@ -468,7 +468,7 @@ public static partial class _g367
 			text = text.Replace("<unsigned char >", "<unsigned char>");
 		}
 
-		foreach (var name in _g383)
+		foreach (var name in StdStringTypes)
 		{
 			text = _g1707._g1742(text, name, _g2128._g2195(BasicType.String), true, true);
 
@@ -490,24 +490,24 @@ public static partial class _g367
 	/// Returns true if the name is listed itself, or if it has no ':' and its "std::" form is
 	/// listed. A name such as "ns::X" is never checked against "std::X".
 	/// </summary>
-	private static bool _g444(string name)
+	private static bool IsStdStringType(string name)
 	{
-		return _g383.Contains(name) || (name.IndexOf(':') == -1 && _g383.Contains("std::" + name));
+		return StdStringTypes.Contains(name) || (name.IndexOf(':') == -1 && StdStringTypes.Contains("std::" + name));
 	}
 
 	/// <summary>
 	/// Only a line whose trimmed text is exactly "{" counts as an opening brace. A "{" at the end
 	/// of a declaration line does not change the depth or the stacks here.
 	/// </summary>
-	private static void _g445(ref string line, _g1591 tracker, ref int depth, _g389<_g386> outerStack, _g389<_g387> typedefStack, List<string> lines, int lineIndex)
+	private static void ProcessBraceLine(ref string line, _g1591 tracker, ref int depth, EnclosureStack<NamespaceEnclosure> outerStack, EnclosureStack<TypeEnclosure> typedefStack, List<string> lines, int lineIndex)
 	{
 		var trimmed = line.Trim();
 
 		if (string.Equals(trimmed, "{"))
 		{
 			depth += 1;
-			typedefStack._g392();
-			outerStack._g392();
+			typedefStack.OpenBrace();
+			outerStack.OpenBrace();
 		}
 		else if (trimmed.StartsWith('}'))
 		{
@@ -519,14 +519,14 @@ public static partial class _g367
 			int typedefValue;
 			int outerValue;
 			// typedefValue is -1 when the typedef stack has nothing to read.
-			if (typedefStack._g394)
+			if (typedefStack.HasEnclosures)
 			{
-				typedefStack._g393(out var entry);
-				typedefValue = entry._g385;
+				typedefStack.CloseBrace(out var entry);
+				typedefValue = entry.BraceDepth;
 				// A closing brace for a typedef entry with no ';' on its own line means the
 				// declarators follow on the next lines. They are pulled off and rewritten as
 				// separate statements.
-				if ((typedefValue == 0) && entry._g388 && !line.EndsWith(';'))
+				if ((typedefValue == 0) && entry.IsTypedef && !line.EndsWith(';'))
 				{
 					// With a known name in Name, the brace line is closed here, and every
 					// declarator becomes "typedef <Name> <declarator>;".
@@ -585,8 +585,8 @@ public static partial class _g367
 
 			// As with the typedef stack, -1 means nothing was read from the outer stack. The
 			// tracker gets the depth after the decrement.
-			if (outerStack._g393())
-				outerValue = outerStack._g395;
+			if (outerStack.CloseBrace())
+				outerValue = outerStack.CurrentBraceDepth;
 			else
 				outerValue = -1;
 

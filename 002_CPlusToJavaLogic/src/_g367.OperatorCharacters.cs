@@ -1,4 +1,4 @@
-public static partial class _g367
+public static partial class CppToJavaConverter
 {
     /// <summary>The characters that can follow the operator keyword (same as OperatorChars).</summary>
     private static char[] OperatorCharacters => OperatorChars;

@@ -1,13 +1,12 @@
-global using CppToJavaConverter = _g367;
-global using CPlusToJavaGeneralLogic = _g367;
-global using CPlusToCSharpTwo = _g367;
-global using FunctionConverter = _g367;
+global using CPlusToJavaGeneralLogic = CppToJavaConverter;
+global using CPlusToCSharpTwo = CppToJavaConverter;
+global using FunctionConverter = CppToJavaConverter;
 using System;
 using System.Collections.Generic;
 
-public static partial class _g367
+public static partial class CppToJavaConverter
 {
-	private static void _g415(ref string line)
+	private static void ConvertStdLibraryTypes(ref string line)
 	{
 		bool usingStd = _g507._g582(Options._g1222);
 
@@ -428,7 +427,7 @@ public static partial class _g367
 	/// Returns true when a function-like macro definition was recorded or deliberately ignored.
 	/// Nothing is recorded when macros is null.
 	/// </summary>
-	public static bool _g416(string line, string macroName, _g1566 macros, bool flag,
+	public static bool RegisterFunctionLikeMacro(string line, string macroName, _g1566 macros, bool flag,
 	                                                          int position, bool forceConversion)
 	{
 		int macroNameIndex = _g1707._g1746(line, macroName, 0, true);
@@ -525,17 +524,17 @@ public static partial class _g367
 		return handled;
 	}
 
-	private static void _g417(ref string line)
+	private static void ConvertBraceInitializers(ref string line)
 	{
 		int markerIndex = -1;
 
-		while ((markerIndex = _g1675._g1686(line, _g378, markerIndex + 1)) > -1)
+		while ((markerIndex = _g1675._g1686(line, BraceInitializerMarker, markerIndex + 1)) > -1)
 		{
 			if (AppCore.IsCancelled)
 
 				return;
 
-			int afterMarker = markerIndex + _g378.Length;
+			int afterMarker = markerIndex + BraceInitializerMarker.Length;
 
 			if (afterMarker < line.Length && _g1707._g1762(line, afterMarker) == '{')
 			{
@@ -551,7 +550,7 @@ public static partial class _g367
 
 					line = line.Insert(openBrace, "(");
 
-					line = line.Remove(markerIndex, _g378.Length);
+					line = line.Remove(markerIndex, BraceInitializerMarker.Length);
 				}
 			}
 		}
@@ -607,7 +606,7 @@ public static partial class _g367
 		}
 	}
 
-	private static void _g418(ref string line)
+	private static void ReplacePrivateModifier(ref string line)
 	{
 		string replacement = TargetLanguage.IsCSharp ? "internal" : TargetLanguage.IsJava ? "public" : "";
 
@@ -646,7 +645,7 @@ public static partial class _g367
 		}
 	}
 
-	private static void _g419(System.Collections.Generic.List<string> lines)
+	private static void JoinContinuationLines(System.Collections.Generic.List<string> lines)
 	{
 		int index = -1;
 
@@ -689,7 +688,7 @@ public static partial class _g367
 		}
 	}
 
-	private static void _g420(ref string line)
+	private static void EscapeKeywordIdentifiers(ref string line)
 	{
 		// "__identifier" contains '_', so a line without one is skipped cheaply.
 		if (line.IndexOf('_') > -1)
@@ -733,7 +732,7 @@ public static partial class _g367
 			}
 		}
 
-		foreach (string keyword in _g403)
+		foreach (string keyword in JavaOnlyKeywords)
 
 		{
 			// "string" is escaped for every target except the one IsCSharp selects.

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// "}" count in the innermost one, and _g816 drops it once its count is back to zero. Unlike the
 /// named enclosure stacks of the first cleanup pass, nothing is popped automatically.
 /// </summary>
-public sealed class _g389
+public sealed class BraceDepthStack
 {
 	private readonly Stack<int> depths = new Stack<int>();
 
@@ -17,18 +17,18 @@ public sealed class _g389
 			depths.Pop();
 	}
 
-	public void _g392()
+	public void OpenBrace()
 	{
 		if (depths.Count > 0)
 			depths.Push(depths.Pop() + 1);
 	}
 
-	public void _g393()
+	public void CloseBrace()
 	{
 		if (depths.Count > 0)
 			depths.Push(depths.Pop() - 1);
 	}
 
 	/// <summary>The innermost scope's count, -1 with no open scope.</summary>
-	public int _g395 => depths.Count > 0 ? depths.Peek() : -1;
+	public int CurrentBraceDepth => depths.Count > 0 ? depths.Peek() : -1;
 }

@@ -2,7 +2,7 @@ using CPlusToJavaLogic;
 using System;
 using System.Collections.Generic;
 
-    public static partial class _g367
+    public static partial class CppToJavaConverter
     {
         /// <summary>
         /// Rewrites a template header so its concept constraints form one requires clause directly

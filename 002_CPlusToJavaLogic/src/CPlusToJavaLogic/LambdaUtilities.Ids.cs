@@ -5,7 +5,7 @@ namespace CPlusToJavaLogic;
 using System.Collections.Generic;
 
 /// <summary>
-/// The numbered names _g367 uses for LambdaUtilities (class id 593).
+/// The numbered names CppToJavaConverter uses for LambdaUtilities (class id 593).
 /// </summary>
 static partial class LambdaUtilities
 {

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Text;
 
 
-	public static partial class _g367
+	public static partial class CppToJavaConverter
 	{
 		/// <summary>
 		/// this method contains the conversion logic.  inputStr is the C++ code to be converted, and the converted code is returned.
 		/// </summary>
-		public static string _g411(string inputStr, bool addProgramOptionFlags, bool useHeaderFileProcess, string originalFilePath, ref bool useHeaderFileLogic, _g1591 regexKeywordCapitalization, _g1566 objectTypeDeclarationSwitcher)
+		public static string CleanupPassOne(string inputStr, bool addProgramOptionFlags, bool useHeaderFileProcess, string originalFilePath, ref bool useHeaderFileLogic, _g1591 regexKeywordCapitalization, _g1566 objectTypeDeclarationSwitcher)
 		{
 			// Environment.TickCount is an int that wraps, but the default unchecked subtraction at
 			// the end still gives the elapsed milliseconds across a single wrap.
@@ -17,11 +17,11 @@ using System.Text;
 			int hashLevelIfOrElifUnconverted = 0;
 
 			List<string> strFlines = _g1707._g1722(inputStr);
-			_g419(strFlines);
+			JoinContinuationLines(strFlines);
 
-			// _g402 belongs to this static class and is replaced at the start of each conversion,
+			// PropertyAccessors belongs to this static class and is replaced at the start of each conversion,
 			// so nothing from an earlier call carries over.
-			_g402 = new List<_g397>();
+			PropertyAccessors = new List<PropertyAccessorConverter>();
 
 			_g1553._g1561();
 			// The builder's starting capacity is set to the input length.
@@ -41,8 +41,8 @@ using System.Text;
 			var namespaceNamesConverted = new HashSet<string>();
 			int inlineObjDeclarationNestingLevel = 0;
 
-			var namespaceNameBuffer = new _g389<_g386>();
-			var methodTypeNameBuffer = new _g389<_g387>();
+			var namespaceNameBuffer = new EnclosureStack<NamespaceEnclosure>();
+			var methodTypeNameBuffer = new EnclosureStack<TypeEnclosure>();
 
 			// Marker lines holding the source path are added at both ends before the loop, so they
 			// are converted like any other line.
@@ -78,7 +78,7 @@ using System.Text;
 					int currentLine = i;
 
 					// Trailing zero-width spaces (U+200B) are removed before any matching. The
-					// "ignore" marker is written into strFlines by _g419 (the lines it joins to the one
+					// "ignore" marker is written into strFlines by JoinContinuationLines (the lines it joins to the one
 					// before) and by the concept handling below.
 					string currentLineMod = strFlines[i].TrimEnd('\u200B');
 
@@ -138,25 +138,25 @@ using System.Text;
 					// This is an else-if chain, so a line makes at most one transition. The
 					// mid-block case only marks the line; withinHashIfOrElif is cleared after the
 					// line has been converted, near the end of the pass.
-					if (!withinHashIfOrElif && _g1675._g1684(currentLineMod, _g368))
+					if (!withinHashIfOrElif && _g1675._g1684(currentLineMod, ProcessOnlyStartMarker))
 					{
 						withinHashIfOrElif = true;
 					}
-					else if (hashIfResumePending && _g1675._g1684(currentLineMod, _g371))
+					else if (hashIfResumePending && _g1675._g1684(currentLineMod, ProcessOnlySuspendEndMarker))
 					{
 						hashIfResumePending = false;
 						withinHashIfOrElif = true;
 					}
-					else if (withinHashIfOrElif && _g1675._g1684(currentLineMod, _g369))
+					else if (withinHashIfOrElif && _g1675._g1684(currentLineMod, ProcessOnlyEndMarker))
 					{
 						noCSharpEquivalentOrReservedWord = true;
 					}
-					else if (withinHashIfOrElif && currentLineMod.EndsWith(_g370))
+					else if (withinHashIfOrElif && currentLineMod.EndsWith(ProcessOnlySuspendStartMarker))
 					{
 						withinHashIfOrElif = false;
 						hashIfResumePending = true;
 					}
-					else if (_g1675._g1684(currentLineMod, _g372))
+					else if (_g1675._g1684(currentLineMod, HeaderFileEndMarker))
 					{
 						// Matching lines produce no output, but only when none of the #if state
 						// checks above matched first.
@@ -192,7 +192,7 @@ using System.Text;
 
 						if (!inMacroMultiLineContinuation)
 						{
-							_g457(ref currentLineMod, strFlines, i);
+							RawStrings(ref currentLineMod, strFlines, i);
 							// Java-only keywords used as names are marked '@' once per line (a line
 							// read again after a macro substitution is already marked), not in a block
 							// comment; the final pass gives them the keyword renaming tag. 'final' as
@@ -203,7 +203,7 @@ using System.Text;
 								int blockComment = _g1707._g1746(currentLineMod, "/*", 0);
 								string code = blockComment > -1 ? currentLineMod.Substring(0, blockComment) : currentLineMod;
 								string openComment = currentLineMod.Substring(code.Length);
-								_g420(ref code);
+								EscapeKeywordIdentifiers(ref code);
 								currentLineMod = System.Text.RegularExpressions.Regex.Replace(code, @"(\b(?:class|struct|union)\s+\w+\s+|\)(?:\s*(?:const|volatile|noexcept|override|&&?))*\s*)@final\b(?=\s*(?:$|[:{;]|override|=\s*(?:0|default|delete)\b))", "$1final").Replace("std::@byte", "std::byte") + openComment;
 							}
 							// With the default choice for unsigned integer types, only a warning.
@@ -422,7 +422,7 @@ using System.Text;
 
 									if (!strTrimStartsWithPound)
 									{
-										_g450(ref currentLineMod, withinInlineObjDeclaration);
+										ConvertBracketAttributes(ref currentLineMod, withinInlineObjDeclaration);
 
 										currentLineMod = _g1707._g1742(currentLineMod, _g869._g906 + " :", _g869._g906 + ":", false, true);
 										currentLineMod = _g1707._g1742(currentLineMod, _g869._g904 + " :", _g869._g904 + ":", false, true);
@@ -485,13 +485,13 @@ using System.Text;
 											}
 											else
 											{
-												_g446(ref currentLineMod, strFlines, i, ref nextLine, ref nextOpenLine, ref strCommentLines);
+												FinishConceptFix(ref currentLineMod, strFlines, i, ref nextLine, ref nextOpenLine, ref strCommentLines);
 											}
 										}
 
 										if (!lineCompleted)
 										{
-											_g424(ref currentLineMod, nextLine, strFlines, i, ref nextOpenLine, objectMethodInvocationQualifierStack, withinInlineObjDeclaration, out bool semicolonInLine, out int deleteIndex, out _);
+											FindStatementSplit(ref currentLineMod, nextLine, strFlines, i, ref nextOpenLine, objectMethodInvocationQualifierStack, withinInlineObjDeclaration, out bool semicolonInLine, out int deleteIndex, out _);
 
 											// On the last line there is nothing to join with. The
 											// line gets an invalid-syntax warning, and
@@ -524,11 +524,11 @@ using System.Text;
 															{
 																// Inside a #if or #elif block the join is given up
 																// instead. The pending join state is cleared and the
-																// line goes to _g412 rather than to the output here.
+																// line goes to SkipPreprocessorInterruptedStatement rather than to the output here.
 																if (withinHashIfOrElif)
 																{
 																	withinHashIfOrElif = false;
-																	_g412(currentLineMod, strFlines, i);
+																	SkipPreprocessorInterruptedStatement(currentLineMod, strFlines, i);
 																	cPassOneCommentLineStarted = false;
 																	savedCommentContents = "";
 																	multiLineCommentInProgress = false;
@@ -577,7 +577,7 @@ using System.Text;
 
 											if (currentLineMod.TrimStart() == "using namespace std;")
 											{
-												_g379 = true;
+												UsingNamespaceStdSeen = true;
 											}
 
 											_g1869._g1912(ref currentLineMod);
@@ -599,7 +599,7 @@ using System.Text;
 
 											if (currentLineMod.Trim() == "{" || currentLineMod.TrimStart().StartsWith('}'))
 											{
-												_g445(ref currentLineMod, regexKeywordCapitalization, ref inlineObjDeclarationNestingLevel, namespaceNameBuffer, methodTypeNameBuffer, strFlines, i);
+												ProcessBraceLine(ref currentLineMod, regexKeywordCapitalization, ref inlineObjDeclarationNestingLevel, namespaceNameBuffer, methodTypeNameBuffer, strFlines, i);
 												lineCompleted = true;
 											}
 										}
@@ -611,7 +611,7 @@ using System.Text;
 
 										if (!_g1707._g1723(currentLineMod, 0, "#define", true, true))
 										{
-											_g417(ref currentLineMod);
+											ConvertBraceInitializers(ref currentLineMod);
 										}
 
 										if (strTrimStartsWithPound)
@@ -678,7 +678,7 @@ using System.Text;
 
 												string symbol = _g1010._g1020(strCleanedUp, 0);
 
-												if (_g416(strCleanedUp, symbol, objectTypeDeclarationSwitcher, withinHashIfOrElif, hashLevelIfOrElifUnconverted, false))
+												if (RegisterFunctionLikeMacro(strCleanedUp, symbol, objectTypeDeclarationSwitcher, withinHashIfOrElif, hashLevelIfOrElifUnconverted, false))
 												{
 													if (currentLineMod != LineState.OriginalLine)
 													{
@@ -704,13 +704,13 @@ using System.Text;
 													{
 														bool ueNamespaceNameIsStringLiteral = false;
 
-														regexKeywordCapitalization._g1606(ref defValue, false, _g409(namespaceNameBuffer, methodTypeNameBuffer), inlineObjDeclarationNestingLevel, namespaceNameBuffer._g395, methodTypeNameBuffer._g395);
+														regexKeywordCapitalization._g1606(ref defValue, false, GetQualifiedScopeName(namespaceNameBuffer, methodTypeNameBuffer), inlineObjDeclarationNestingLevel, namespaceNameBuffer.CurrentBraceDepth, methodTypeNameBuffer.CurrentBraceDepth);
 
 														// The classification order matters: string forms
 														// first, then character literals, then the
 														// _g1384._g1424 test, and only then the numeric
 														// checks.
-														if (_g1707._g1730(defValue) || _g439(ref defValue))
+														if (_g1707._g1730(defValue) || UnwrapStringConstructorLiteral(ref defValue))
 														{
 															ueNamespaceNameIsStringLiteral = true;
 															if (TargetLanguage.IsCSharp)
@@ -1202,10 +1202,10 @@ using System.Text;
 														string namespaceNamesConvertedStr = "";
 														if (!isProtoSendEnum)
 														{
-															namespaceNamesConvertedStr = _g409(namespaceNameBuffer, methodTypeNameBuffer);
+															namespaceNamesConvertedStr = GetQualifiedScopeName(namespaceNameBuffer, methodTypeNameBuffer);
 														}
 
-														regexKeywordCapitalization._g1607(currentLineMod, namespaceNamesConvertedStr, out bool typedefHandled, withinHashIfOrElif, hashLevelIfOrElifUnconverted, inlineObjDeclarationNestingLevel, namespaceNameBuffer._g395, methodTypeNameBuffer._g395);
+														regexKeywordCapitalization._g1607(currentLineMod, namespaceNamesConvertedStr, out bool typedefHandled, withinHashIfOrElif, hashLevelIfOrElifUnconverted, inlineObjDeclarationNestingLevel, namespaceNameBuffer.CurrentBraceDepth, methodTypeNameBuffer.CurrentBraceDepth);
 
 														// Inside a #if or #elif block, a typedef that _g1607
 														// handled produces no output line.
@@ -1242,7 +1242,7 @@ using System.Text;
 														}
 
 														string namespaceName = _g507._g526(currentLineMod);
-														namespaceNameBuffer._g391(new _g386(namespaceName));
+														namespaceNameBuffer.Push(new NamespaceEnclosure(namespaceName));
 													}
 													else
 													{
@@ -1282,7 +1282,7 @@ using System.Text;
 																currentLineMod = _g1707._g1742(currentLineMod, "typedef ", "", false, true);
 															}
 
-															methodTypeNameBuffer._g391(new _g387(symbol, typedefContainsClassOrStruct));
+															methodTypeNameBuffer.Push(new TypeEnclosure(symbol, typedefContainsClassOrStruct));
 														}
 														else if (_g1707._g1749(currentLineMod, "int main(", 0, true) > -1)
 														{
@@ -1291,8 +1291,8 @@ using System.Text;
 													}
 												}
 
-												string ueNamespaceName = _g409(namespaceNameBuffer, methodTypeNameBuffer);
-												regexKeywordCapitalization._g1606(ref currentLineMod, false, ueNamespaceName, inlineObjDeclarationNestingLevel, namespaceNameBuffer._g395, methodTypeNameBuffer._g395);
+												string ueNamespaceName = GetQualifiedScopeName(namespaceNameBuffer, methodTypeNameBuffer);
+												regexKeywordCapitalization._g1606(ref currentLineMod, false, ueNamespaceName, inlineObjDeclarationNestingLevel, namespaceNameBuffer.CurrentBraceDepth, methodTypeNameBuffer.CurrentBraceDepth);
 
 												currentLineMod = currentLineMod.Replace("DorbevoTempFlag_", "");
 
@@ -1322,7 +1322,7 @@ using System.Text;
 													string identifier = pos > 0 ? _g1010._g1016(currentLineMod, pos - 1) : "";
 													if (identifier.Length > 0)
 													{
-														_g404.Add(identifier);
+														KnownNames.Add(identifier);
 													}
 												}
 											}
