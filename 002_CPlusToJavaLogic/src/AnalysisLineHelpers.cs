@@ -94,14 +94,14 @@ internal sealed class BraceBlockTracker
 }
 
 /// <summary>Reads "using" declarations.</summary>
-internal static class _g461
+internal static class UsingAliasConverter
 {
     /// <summary>
     /// An alias declaration ("using Name = Type;") of a function type is rewritten as the
     /// matching typedef, so it is read like one, and true is returned. Other using lines (plain
     /// aliases, using-declarations) are done with: false.
     /// </summary>
-    public static bool _g473(ref string line, string usingTarget)
+    public static bool TryConvertFunctionAliasToTypedef(ref string line, string usingTarget)
     {
         int equals = usingTarget.IndexOf('=');
         if (equals <= 0 || (equals + 1 < usingTarget.Length && usingTarget[equals + 1] == '='))

@@ -302,7 +302,7 @@ public static partial class CppToJavaConverter
 				CommentWriter.StripComment(ref getterLine, out string getterComment);
 				if (_g1675._g1679(getterLine).Contains(getterName + "("))
 				{
-					getterLine = _g1707._g1742(getterLine, getterName, _g507._g531(propertyName), false, true);
+					getterLine = _g1707._g1742(getterLine, getterName, CPlusCodeAnalysis.GetGetterName(propertyName), false, true);
 					getterLine = _g1707._g1718(getterLine) + "__property " + getterLine.Trim();
 					lines[getterIndex] = getterLine + CommentWriter.OutputLineComment + propertyName;
 				}
@@ -313,7 +313,7 @@ public static partial class CppToJavaConverter
 					string getterDefinition = lines[getterDefinitionIndex];
 					if (_g1675._g1679(getterDefinition).Contains(getterName + "("))
 					{
-						getterDefinition = _g1707._g1740(getterDefinition, getterName, _g507._g531(propertyName), false, true);
+						getterDefinition = _g1707._g1740(getterDefinition, getterName, CPlusCodeAnalysis.GetGetterName(propertyName), false, true);
 						lines[getterDefinitionIndex] = getterDefinition + CommentWriter.OutputLineComment + propertyName;
 					}
 				}
@@ -328,7 +328,7 @@ public static partial class CppToJavaConverter
 				if (_g1675._g1679(setterLine).Contains(setterName + "(") && setterLine.Contains(_g869._g924))
 				{
 					CommentWriter.StripComment(ref setterLine, out string setterComment);
-					setterLine = _g1707._g1742(setterLine, setterName, _g507._g532(propertyName), false, true);
+					setterLine = _g1707._g1742(setterLine, setterName, CPlusCodeAnalysis.GetSetterName(propertyName), false, true);
 					setterLine = _g1707._g1718(setterLine) + "__property " + setterLine.Trim() + CommentWriter.OutputLineComment + propertyName;
 					lines[setterIndex] = setterLine;
 					if (setterHasDefinition && CPlusToJavaGeneralLogic.FindFunctionDefinition(lines, setterName, setterIndex + 1, out int setterDefinitionIndex))
@@ -336,7 +336,7 @@ public static partial class CppToJavaConverter
 						string setterDefinition = lines[setterDefinitionIndex];
 						if (_g1675._g1679(setterDefinition).Contains(setterName + "(") && setterDefinition.Contains(_g869._g924))
 						{
-							setterDefinition = _g1707._g1740(setterDefinition, setterName, _g507._g532(propertyName), false, true);
+							setterDefinition = _g1707._g1740(setterDefinition, setterName, CPlusCodeAnalysis.GetSetterName(propertyName), false, true);
 							lines[setterDefinitionIndex] = setterDefinition + CommentWriter.OutputLineComment + propertyName;
 						}
 					}

@@ -221,13 +221,13 @@ internal static class ClassDeclarationConverter
 		string name;
 		// The declared name is taken using the keyword that matches the kind of declaration; any
 		// other kind of line means there is nothing to move.
-		if (_g507._g537(line))
-			name = _g507._g539(line.TrimEnd(';'), _g869.
+		if (CPlusCodeAnalysis.IsClassHeader(line))
+			name = CPlusCodeAnalysis.GetTypeName(line.TrimEnd(';'), _g869.
 				_g876);
-		else if (_g507._g538(line))
-			name = _g507._g539(line.TrimEnd(';'), _g869._g912);
-		else if (_g507._g513(line))
-			name = _g507._g539(line.TrimEnd(';'), _g869._g883);
+		else if (CPlusCodeAnalysis.IsStructHeader(line))
+			name = CPlusCodeAnalysis.GetTypeName(line.TrimEnd(';'), _g869._g912);
+		else if (CPlusCodeAnalysis.IsEnumHeader(line))
+			name = CPlusCodeAnalysis.GetTypeName(line.TrimEnd(';'), _g869._g883);
 		else
 			return false;
 
@@ -261,7 +261,7 @@ internal static class ClassDeclarationConverter
 				CommentWriter.StripComment(ref currentLine, out currentComment);
 
 				if (_g1707._g1723(currentLine, 0, "namespace ", true, true) && _g817._g822(currentLine, lines, d))
-					currentNameSpace = _g507._g526(currentLine);
+					currentNameSpace = CPlusCodeAnalysis.GetNamespaceName(currentLine);
 
 				string replaceWith = "";
 				bool found = false;
@@ -278,7 +278,7 @@ internal static class ClassDeclarationConverter
 
 				if (found && _g817._g822(currentLine, lines, d))
 				{
-					if (_g507._g537(currentLine) || _g507._g538(currentLine) || _g507._g513(currentLine))
+					if (CPlusCodeAnalysis.IsClassHeader(currentLine) || CPlusCodeAnalysis.IsStructHeader(currentLine) || CPlusCodeAnalysis.IsEnumHeader(currentLine))
 					{
 						//found the implementation - remove the redundancy
 

@@ -108,7 +108,7 @@ internal static partial class CodeConverter
 				BlockType block = StatementInsertion.GetContext(line);
 				bool moved = false;
 				if (block == BlockType.IfBlock || block == BlockType.ElseIfBlock || block == BlockType.SwitchBlock)
-					_g507.MoveInitStatement(line, lines, i, block, out moved);
+					CPlusCodeAnalysis.MoveInitStatement(line, lines, i, block, out moved);
 				if (moved)
 				{
 					i--;
@@ -119,19 +119,19 @@ internal static partial class CodeConverter
 				ConvertReferences(ref line, "");
 				keep = line.Length > 0;
 			}
-			else if (_g507._g519(line))
+			else if (CPlusCodeAnalysis.IsTemplateHeader(line))
 			{
-				_g507._g591(line, out templateText, out templateParameters, out _);
+				CPlusCodeAnalysis.ConvertTemplateSpecifier(line, out templateText, out templateParameters, out _);
 				keep = false;
 			}
-			else if (_g507.IsFriendDeclaration(line))
+			else if (CPlusCodeAnalysis.IsFriendDeclaration(line))
 				keep = false;
-			else if (_g507._g540(line))
+			else if (CPlusCodeAnalysis.IsForwardDeclaration(line))
 			{
 				ClassDeclarationConverter.ConvertForwardDeclaration(ref line, lines, i, "", out bool moved);
 				keep = !moved;
 			}
-			else if (_g507.IsUsingStatement(trimmed) && !trimmed.Contains('='))
+			else if (CPlusCodeAnalysis.IsUsingStatement(trimmed) && !trimmed.Contains('='))
 			{
 				// The analysis read the directive or declaration (NamespaceUsings): a namespace of the
 				// converted code is imported as its package, any other (std, a library's, a base class) is dropped.
@@ -141,7 +141,7 @@ internal static partial class CodeConverter
 				keep = NamespaceUsings.IsKnownNamespace(imported);
 				line = _g1707._g1718(line) + "import " + (Options._g1151._g1169 ? imported.ToLowerInvariant() : imported) + (directive ? ".*" : used.Substring(imported.Length)) + ";";
 			}
-			else if (_g507._g571(line, out string accessLabel))
+			else if (CPlusCodeAnalysis.IsAccessLabel(line, out string accessLabel))
 			{
 				access.Pop();
 				access.Push(accessLabel);
@@ -153,42 +153,42 @@ internal static partial class CodeConverter
 				bool isTypedef = _g1707._g1723(line, 0, "typedef ", true, true);
 				// A typedef other than of a block or a function type, and an alias the preprocessing
 				// read as a typedef ("using X = Y;"), was applied by it (SymbolTable), so its line is dropped.
-				if (isTypedef && !isBlockHeader && !_g2091._g2092(line) || _g507.IsUsingStatement(line) && line.Contains('=') && !line.Contains('(') && templateText.Length == 0)
+				if (isTypedef && !isBlockHeader && !_g2091._g2092(line) || CPlusCodeAnalysis.IsUsingStatement(line) && line.Contains('=') && !line.Contains('(') && templateText.Length == 0)
 					continue;
 				if (isTypedef)
 					ConvertTypedef(ref line, lines, i);
-				bool isFunctionPointer = !isBlockHeader && (isTypedef || _g507._g517(line));
+				bool isFunctionPointer = !isBlockHeader && (isTypedef || CPlusCodeAnalysis.IsFunctionPointerDeclaration(line));
 				// GetLineType's isClassLevel marks a declarator after a type's closing brace, which this pass does not track.
-				_g506 lineType = isFunctionPointer ? _g506.FunctionPointer : _g507._g511(line, isBlockHeader, _g2632._g2633._g1523(), lines, i, false, "");
+				LineType lineType = isFunctionPointer ? LineType.FunctionPointer : CPlusCodeAnalysis.GetLineType(line, isBlockHeader, _g2632._g2633._g1523(), lines, i, false, "");
 				string originComment = "";
 				switch (lineType)
 				{
-				case _g506.NamespaceStatement:
-					_g2632._g2633._g1520(_g507._g526(line));
+				case LineType.NamespaceStatement:
+					_g2632._g2633._g1520(CPlusCodeAnalysis.GetNamespaceName(line));
 					pendingBrace = 'n';
 					keep = false;
 					break;
-				case _g506.EnumHeader:
+				case LineType.EnumHeader:
 					helpers._g2473 = access.Count > 0 ? access.Peek() : "";
 					enumVisitor.ProcessEnumHeader(ref line, helpers, origins, ref originComment);
 					enumBody = "";
 					pendingBrace = 'e';
 					break;
-				case _g506.ClassHeader:
-				case _g506.StructureHeader:
-				case _g506.UnionHeader:
+				case LineType.ClassHeader:
+				case LineType.StructureHeader:
+				case LineType.UnionHeader:
 					ConvertTypeHeader(ref line, lineType, i, access, templateText, templateParameters);
 					originComment = Options._g691._g707 && origins.Count > 0 ? "Type originates from: " + origins.Peek() : "";
 					templateText = "";
 					templateParameters = null;
 					pendingBrace = 't';
 					break;
-				case _g506.StandardMethodHeader:
-				case _g506.ConstructorMethodHeader:
-				case _g506.DeclspecProperty:
-				case _g506.StandardMethodHeaderDeclaration:
-				case _g506.ConstructorMethodHeaderDeclaration:
-				case _g506.APIDeclaration:
+				case LineType.StandardMethodHeader:
+				case LineType.ConstructorMethodHeader:
+				case LineType.DeclspecProperty:
+				case LineType.StandardMethodHeaderDeclaration:
+				case LineType.ConstructorMethodHeaderDeclaration:
+				case LineType.APIDeclaration:
 					keep = ConvertMethodHeader(ref line, ref lineType, lines, i, access, templateText);
 					templateText = "";
 					if (line == "ignore")
@@ -196,7 +196,7 @@ internal static partial class CodeConverter
 						i--;
 						continue;
 					}
-					if (lineType == _g506.StandardMethodHeader || lineType == _g506.ConstructorMethodHeader || lineType == _g506.DeclspecProperty)
+					if (lineType == LineType.StandardMethodHeader || lineType == LineType.ConstructorMethodHeader || lineType == LineType.DeclspecProperty)
 					{
 						pendingBrace = 'm';
 						originComment = Options._g691._g707 && origins.Count > 0 ? "Method originates from: " + origins.Peek() : "";
@@ -204,9 +204,9 @@ internal static partial class CodeConverter
 							GlobalMembers.GetMainNamespaceCode(ref target);
 					}
 					break;
-				case _g506.FieldDeclaration:
+				case LineType.FieldDeclaration:
 					// An extern declaration names a variable defined elsewhere, where it is converted.
-					if (_g507.IsExternDeclaration(line))
+					if (CPlusCodeAnalysis.IsExternDeclaration(line))
 						continue;
 					ConvertField(ref line, lines, i, access);
 					if (_g2632._g2633._g1515 == 0)
@@ -217,10 +217,10 @@ internal static partial class CodeConverter
 						keep = false;
 					}
 					break;
-				case _g506.FunctionPointer:
-				case _g506.NamespaceAlias:
-				case _g506.AccessRedeclaration:
-					_g1308._g1330(lineType == _g506.NamespaceAlias ? Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToNamespaceAliases : Convert_Program_Status.Conversion_Result_Codes_Enum.LineCouldNotBeConverted);
+				case LineType.FunctionPointer:
+				case LineType.NamespaceAlias:
+				case LineType.AccessRedeclaration:
+					_g1308._g1330(lineType == LineType.NamespaceAlias ? Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToNamespaceAliases : Convert_Program_Status.Conversion_Result_Codes_Enum.LineCouldNotBeConverted);
 					line = CommentWriter.OutputLineComment + line;
 					break;
 				}
@@ -283,11 +283,11 @@ internal static partial class CodeConverter
 		}
 	}
 
-	private static void ConvertTypeHeader(ref string line, _g506 lineType, int i, Stack<string> access, string templateText, List<string> templateParameters)
+	private static void ConvertTypeHeader(ref string line, LineType lineType, int i, Stack<string> access, string templateText, List<string> templateParameters)
 	{
-		_g507._g552(line, lineType, out _, out _, out string keyword, out string typeName);
+		CPlusCodeAnalysis.GetTypeHeaderInfo(line, lineType, out _, out _, out string keyword, out string typeName);
 		// A type defined with its scope ("class ui::Widget") is declared by its own name.
-		string name = _g507.GetNameAfterKeyword(line, keyword, out string qualifier);
+		string name = CPlusCodeAnalysis.GetNameAfterKeyword(line, keyword, out string qualifier);
 		if (qualifier.Length > 0)
 		{
 			typeName = name;
@@ -299,15 +299,15 @@ internal static partial class CodeConverter
 		bool nested = _g2632._g2633._g1515 > 0;
 		ClassDeclarationConverter.ConvertClassHeader(ref line, typeName, i, _g869._g876, nested, access.Count > 0 ? access.Peek() : "", _g2632._g2633._g1544);
 		var parents = new List<BaseTypeReference>();
-		ClassDeclarationConverter.ConvertBaseTypes(ref line, lineType != _g506.ClassHeader, parents, out _);
+		ClassDeclarationConverter.ConvertBaseTypes(ref line, lineType != LineType.ClassHeader, parents, out _);
 		line = line.TrimEnd() + templateText;
-		_g507.WarnIfInheritingFromTypeParameter(_g2654._g2633.GetGenericParameters(typeName, templateParameters?.Count ?? 0), parents.ConvertAll(parent => parent.Name));
+		CPlusCodeAnalysis.WarnIfInheritingFromTypeParameter(_g2654._g2633.GetGenericParameters(typeName, templateParameters?.Count ?? 0), parents.ConvertAll(parent => parent.Name));
 		if (parents.Count > 1)
 			_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.MultipleInheritance);
 		if (parents.Count > 0)
 			line += " extends " + parents[0].Name + parents[0].TypeArguments;
 		_g2632._g2633._g1545(typeName, templateParameters, TypeScopeKind.ClassType, false, false, parents);
-		access.Push(lineType == _g506.ClassHeader ? _g869._g904 : _g869._g906);
+		access.Push(lineType == LineType.ClassHeader ? _g869._g904 : _g869._g906);
 	}
 
 	/// <summary>
@@ -382,15 +382,15 @@ internal static partial class CodeConverter
 	/// implementation whose class is not in this code is marked as orphaned for the final pass.
 	/// Returns false when the line is dropped.
 	/// </summary>
-	private static bool ConvertMethodHeader(ref string line, ref _g506 lineType, List<string> lines, int i, Stack<string> access, string templateText)
+	private static bool ConvertMethodHeader(ref string line, ref LineType lineType, List<string> lines, int i, Stack<string> access, string templateText)
 	{
 		MethodHeaderReader.JoinParameterListLines(ref line, ref lineType, lines, i);
 		MethodHeaderReader.MoveOpeningBraceToOwnLine(lines, i);
 		line = lines[i];
 		CommentWriter.StripComment(ref line, out _);
-		string name = _g507._g560(line);
+		string name = CPlusCodeAnalysis.GetMethodName(line);
 		string className = _g2632._g2633._g1523();
-		bool isDeclaration = lineType == _g506.StandardMethodHeaderDeclaration || lineType == _g506.ConstructorMethodHeaderDeclaration || lineType == _g506.APIDeclaration;
+		bool isDeclaration = lineType == LineType.StandardMethodHeaderDeclaration || lineType == LineType.ConstructorMethodHeaderDeclaration || lineType == LineType.APIDeclaration;
 		if (isDeclaration && className.Length > 0 && MoveImplementation(lines, i, className, name))
 		{
 			line = "ignore";
@@ -400,7 +400,7 @@ internal static partial class CodeConverter
 		if (isDeclaration && className.Length == 0)
 			return false;
 		// An empty destructor of a type the preprocessing knows is dropped with its body.
-		if (name.StartsWith('~') && _g507.RemoveEmptyDestructor(className.Length > 0 ? className + "::" + name : line, lines, i))
+		if (name.StartsWith('~') && CPlusCodeAnalysis.RemoveEmptyDestructor(className.Length > 0 ? className + "::" + name : line, lines, i))
 		{
 			line = "ignore";
 			return false;
@@ -412,7 +412,7 @@ internal static partial class CodeConverter
 			return true;
 		}
 		string initializers = "";
-		if (lineType == _g506.ConstructorMethodHeader)
+		if (lineType == LineType.ConstructorMethodHeader)
 			MethodHeaderReader.ReadConstructorHeader(ref line, lineType, true, lines, ref i, out initializers, null, className, _g2632._g2633._g1525, "", out _, out _, out _, null, out _, null);
 		if (initializers.Length > 0)
 		{
@@ -428,19 +428,19 @@ internal static partial class CodeConverter
 		}
 		// An auto function returns the type its first typed return statement gives.
 		int auto = _g1707._g1749(line, _g869._g871, 0, true);
-		if (auto > -1 && auto < _g507.IndexOfParameterList(line))
+		if (auto > -1 && auto < CPlusCodeAnalysis.IndexOfParameterList(line))
 		{
-			_g507.FindReturnedNewType(lines, i, out string returned, out string returnedArguments, out string returnedArray);
+			CPlusCodeAnalysis.FindReturnedNewType(lines, i, out string returned, out string returnedArguments, out string returnedArray);
 			if (returned.Length > 0)
 				line = _g1675._g1680(line, auto, _g869._g871.Length, returned + returnedArguments + returnedArray);
 		}
-		int open = _g507.IndexOfParameterList(line);
+		int open = CPlusCodeAnalysis.IndexOfParameterList(line);
 		List<string> parameters = StringSearch.SplitOutsideBrackets(Brackets.RawContents(line, open), ',', false);
 		List<string> defaults = new List<string>();
 		for (int p = 0; p < parameters.Count; p++)
 		{
 			string parameter = parameters[p];
-			_g507.DefinesStructInParameterList(parameter.Trim());
+			CPlusCodeAnalysis.DefinesStructInParameterList(parameter.Trim());
 			// Java has no default values: overloads or the calls give them (OverloadsForDefaults, StatementConversion).
 			int equals = MethodHeaderReader.IndexOfTopLevel(parameter, '=', 0);
 			defaults.Add(equals > -1 ? parameter.Substring(equals + 1).Trim() : "");
@@ -456,8 +456,8 @@ internal static partial class CodeConverter
 		}
 		line = WithParameters(line, open, parameters);
 		// An overloaded operator is the method its uses call ("a + b" is "a.add(b)", "r[i]" is "r.get(i)").
-		OperatorOverload overload = name.StartsWith("operator") ? OperatorMethods.FromMemberName(name, _g507.GetParameterCount(line)) : null;
-		if (overload != null || _g507.IsIndexerOperator(line))
+		OperatorOverload overload = name.StartsWith("operator") ? OperatorMethods.FromMemberName(name, CPlusCodeAnalysis.GetParameterCount(line)) : null;
+		if (overload != null || CPlusCodeAnalysis.IsIndexerOperator(line))
 		{
 			int operatorIndex = line.LastIndexOf("operator", open);
 			name = overload?.MethodName ?? "get";
@@ -479,18 +479,18 @@ internal static partial class CodeConverter
 				return false;
 			line = _g1707._g1718(line) + _g869._g924 + " close()";
 		}
-		if (_g507._g514(line))
+		if (CPlusCodeAnalysis.IsPureVirtualDeclaration(line))
 		{
 			line = line.Substring(0, line.LastIndexOf('=')).TrimEnd() + ";";
 			line = _g1707._g1718(line) + "abstract " + line.TrimStart();
-			lineType = _g506.StandardMethodHeaderDeclaration;
+			lineType = LineType.StandardMethodHeaderDeclaration;
 		}
 		if (templateText.Length > 0)
 			line = _g1707._g1718(line) + templateText + " " + line.TrimStart();
 		if (qualifier.Length == 0)
 			AddModifiers(ref line, access);
-		if (Options.JavaOutput.Use_Method_Overloads_For_Optional_Parameters && (lineType == _g506.StandardMethodHeader || lineType == _g506.ConstructorMethodHeader))
-			line = OverloadsForDefaults(line, lineType == _g506.ConstructorMethodHeader ? "this" : name, javaReturnType, defaults) + line;
+		if (Options.JavaOutput.Use_Method_Overloads_For_Optional_Parameters && (lineType == LineType.StandardMethodHeader || lineType == LineType.ConstructorMethodHeader))
+			line = OverloadsForDefaults(line, lineType == LineType.ConstructorMethodHeader ? "this" : name, javaReturnType, defaults) + line;
 		ConvertReferences(ref line, name);
 		if (qualifier.Length > 0)
 			line += " " + CommentWriter.OutputLineComment + OrphanedMethods.OrphanedImplementationMarker + (name.StartsWith('~') ? "~" + qualifier : name) + (_g2632._g2633._g1525.Length > 0 ? ":" + _g2632._g2633._g1525 : "");
@@ -504,9 +504,9 @@ internal static partial class CodeConverter
 	/// </summary>
 	private static string OverloadsForDefaults(string header, string callee, string returnType, List<string> defaults)
 	{
-		int open = _g507.IndexOfParameterList(header);
+		int open = CPlusCodeAnalysis.IndexOfParameterList(header);
 		List<string> parameters = StringSearch.SplitOutsideBrackets(Brackets.RawContents(header, open), ',', false);
-		List<string> names = _g507.GetParameterNames(header).ToList();
+		List<string> names = CPlusCodeAnalysis.GetParameterNames(header).ToList();
 		string indent = _g1707._g1718(header), text = "";
 		for (int count = defaults.FindIndex(d => d.Length > 0); count > -1 && count < defaults.Count; count++)
 		{
@@ -533,7 +533,7 @@ internal static partial class CodeConverter
 		string qualified = className + "::" + name + "(";
 		for (int d = i + 1; d < lines.Count; d++)
 		{
-			if (lines[d].Replace(" (", "(").Contains(qualified) && _g817._g822(lines[d], lines, d) && _g507.ParameterTypesMatch(_g507.GetParameterTypeNames(lines[i]), _g507.GetParameterTypeNames(lines[d])))
+			if (lines[d].Replace(" (", "(").Contains(qualified) && _g817._g822(lines[d], lines, d) && CPlusCodeAnalysis.ParameterTypesMatch(CPlusCodeAnalysis.GetParameterTypeNames(lines[i]), CPlusCodeAnalysis.GetParameterTypeNames(lines[d])))
 			{
 				MethodHeaderReader.MoveOpeningBraceToOwnLine(lines, d);
 				var moved = new List<string>();
@@ -546,8 +546,8 @@ internal static partial class CodeConverter
 				string indent = _g1707._g1718(lines[i]);
 				moved[0] = indent + moved[0].Trim().Replace(className + "::" + name, name);
 				// The implementation takes the declaration's default values (OverloadsForDefaults).
-				List<string> declared = StringSearch.SplitOutsideBrackets(Brackets.RawContents(lines[i], _g507.IndexOfParameterList(lines[i])), ',', false);
-				int open = _g507.IndexOfParameterList(moved[0]);
+				List<string> declared = StringSearch.SplitOutsideBrackets(Brackets.RawContents(lines[i], CPlusCodeAnalysis.IndexOfParameterList(lines[i])), ',', false);
+				int open = CPlusCodeAnalysis.IndexOfParameterList(moved[0]);
 				List<string> parameters = StringSearch.SplitOutsideBrackets(Brackets.RawContents(moved[0], open), ',', false);
 				for (int p = 0; p < parameters.Count && p < declared.Count; p++)
 				{

@@ -14,7 +14,7 @@ internal static class MethodCallFormatter
     /// "foo (x)" becomes "foo(x)" outside literals and comments; statement keywords keep their
     /// space.
     /// </summary>
-    public static void _g471(ref string line)
+    public static void RemoveSpaceBeforeCallParentheses(ref string line)
     {
         if (line.IndexOf(" (", System.StringComparison.Ordinal) == -1 && line.IndexOf("\t(", System.StringComparison.Ordinal) == -1)
             return;

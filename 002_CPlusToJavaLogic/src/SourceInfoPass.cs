@@ -93,7 +93,7 @@ public static class SourceInfoPass
                     {
                         continue;
                     }
-                    if (_g507._g586(line))
+                    if (CPlusCodeAnalysis.IsModuleStatement(line))
                     {
                         continue;
                     }
@@ -176,13 +176,13 @@ public static class SourceInfoPass
                         {
                             // The namespace directive is recorded in every pass. Only the
                             // Translational pass may keep the line for the checks below, and only
-                            // when _g461._g473 accepts it.
+                            // when UsingAliasConverter.TryConvertFunctionAliasToTypedef accepts it.
                             _g671._g685(line.Trim().Substring("using namespace".Length).Trim().TrimEnd(';').TrimEnd());
                         }
                         if (pass == SourceInfoPassKind.Translational)
                         {
                             string usingTarget = line.Trim().Substring("using".Length).Trim().TrimEnd(';').TrimEnd();
-                            if (!_g461._g473(ref line, usingTarget))
+                            if (!UsingAliasConverter.TryConvertFunctionAliasToTypedef(ref line, usingTarget))
                             {
                                 continue;
                             }
@@ -218,17 +218,17 @@ public static class SourceInfoPass
                             continue;
                         }
                     }
-                    if (_g507._g519(line))
+                    if (CPlusCodeAnalysis.IsTemplateHeader(line))
                     {
                         // An explicit specialization ("template<>") has no parameters, so the
                         // previous template text and parameters are kept as they were.
                         if (!_g1675._g1682(_g1675._g1679(line), "template<>"))
                         {
-                            _g507._g591(line, out templateText, out templateParameters, out string templateRemainder);
+                            CPlusCodeAnalysis.ConvertTemplateSpecifier(line, out templateText, out templateParameters, out string templateRemainder);
                         }
                         continue;
                     }
-                    if (_g507._g540(line))
+                    if (CPlusCodeAnalysis.IsForwardDeclaration(line))
                     {
                         if (pass == SourceInfoPassKind.Translational)
                         {
@@ -345,7 +345,7 @@ public static class SourceInfoPass
                         RegisterEnumMembers(line, enumName, unscopedEnum);
                         continue;
                     }
-                    else if (_g507._g571(line, out string accessSpecifier))
+                    else if (CPlusCodeAnalysis.IsAccessLabel(line, out string accessSpecifier))
                     {
                         currentAccess = accessSpecifier;
                         // A label replaces the top entry instead of stacking on it, so the stack
@@ -362,12 +362,12 @@ public static class SourceInfoPass
                     bool isStatement = _g817._g822(line, lines, lineIndex);
                     // Statements are never treated as function pointers, so calls through pointers
                     // inside bodies do not register delegate types.
-                    bool isFunctionPointer = (isStatement) ? false : _g507._g517(line);
+                    bool isFunctionPointer = (isStatement) ? false : CPlusCodeAnalysis.IsFunctionPointerDeclaration(line);
                     if (isFunctionPointer && !(insideMethod))
                     {
                         if ((pass == SourceInfoPassKind.Translational) || (pass == SourceInfoPassKind.Members && !(isTypedef)))
                         {
-                            string pointerName = _g507._g516(line, out int pointerArity);
+                            string pointerName = CPlusCodeAnalysis.GetFunctionPointerName(line, out int pointerArity);
                             if (pointerName.Length > 0)
                             {
                                 string delegateName;
@@ -399,11 +399,11 @@ public static class SourceInfoPass
                                     bool isPublic = (currentAccess == _g869._g904);
                                     bool isProtected = (currentAccess == _g869._g905);
                                     bool isStatic = _g1707._g1749(line, _g869.StaticKeyword, 0, true) > -1;
-                                    _g2654._g2633._g2657(pointerName, isPublic, isProtected, _g2632._g2633._g1523(), qualifiedName, isStatic, false, false, _g505.FunctionPointerType, false, "", "", 0, false);
+                                    _g2654._g2633._g2657(pointerName, isPublic, isProtected, _g2632._g2633._g1523(), qualifiedName, isStatic, false, false, UserDefinedTypeKind.FunctionPointerType, false, "", "", 0, false);
                                 }
                                 else if (pass == SourceInfoPassKind.Translational)
                                 {
-                                    _g2654._g2633._g769(delegateName, qualifiedName, _g505.FunctionPointerType, null);
+                                    _g2654._g2633._g769(delegateName, qualifiedName, UserDefinedTypeKind.FunctionPointerType, null);
                                     _g2693 delegateType = _g2654._g2633._g1796(qualifiedName);
                                     if (delegateType != null)
                                     {
@@ -413,7 +413,7 @@ public static class SourceInfoPass
                             }
                             if (pass == SourceInfoPassKind.Members)
                             {
-                                _g506 methodLogic = _g506.MethodLogic;
+                                LineType methodLogic = LineType.MethodLogic;
                                 MethodHeaderReader.ReadMethodHeader(ref line, ref methodLogic, false, lines, ref lineIndex, null, ref lastLineIndex, isStatement, _g2632._g2633._g1523(), pendingDeclaratorType, attributes, currentNamespace, out bool logicHandled, out bool logicSkipped, out _, out _, out _, null, out _, null);
                                 if (!(logicHandled) && !(logicSkipped))
                                 {
@@ -433,22 +433,22 @@ public static class SourceInfoPass
                     }
 
                     string currentTypeName = _g2632._g2633._g1523();
-                    _g506 lineType;
+                    LineType lineType;
                     if (isFunctionPointer | isFunctionPointerTypedef)
                     {
-                        lineType = _g506.FunctionPointer;
+                        lineType = LineType.FunctionPointer;
                     }
                     else
                     {
-                        lineType = _g507._g511(line, isStatement, currentTypeName, lines, lineIndex, (pendingDeclaratorType.Length > 0), attributes);
+                        lineType = CPlusCodeAnalysis.GetLineType(line, isStatement, currentTypeName, lines, lineIndex, (pendingDeclaratorType.Length > 0), attributes);
                     }
                     // The pending declarator type survives only into the line right after a
                     // closing brace. Any line that is not a field declaration discards it.
-                    if (lineType != _g506.FieldDeclaration)
+                    if (lineType != LineType.FieldDeclaration)
                     {
                         pendingDeclaratorType = "";
                     }
-                    if (lineType == _g506.NoCodeConversion)
+                    if (lineType == LineType.NoCodeConversion)
                     {
                         // A statement found at the top level opens method context, so the lines
                         // that follow are treated as body code until the braces balance.
@@ -462,12 +462,12 @@ public static class SourceInfoPass
 
                     switch (lineType)
                     {
-                    case _g506.APIDeclaration:
-                    case _g506.DeclspecProperty:
-                    case _g506.StandardMethodHeader:
-                    case _g506.StandardMethodHeaderDeclaration:
-                    case _g506.ConstructorMethodHeader:
-                    case _g506.ConstructorMethodHeaderDeclaration:
+                    case LineType.APIDeclaration:
+                    case LineType.DeclspecProperty:
+                    case LineType.StandardMethodHeader:
+                    case LineType.StandardMethodHeaderDeclaration:
+                    case LineType.ConstructorMethodHeader:
+                    case LineType.ConstructorMethodHeaderDeclaration:
                         if (pass == SourceInfoPassKind.Translational)
                         {
                             if (_g1707._g1749(line, _g869.StaticKeyword, 0, true) > -1)
@@ -475,8 +475,8 @@ public static class SourceInfoPass
                                 _g2693 staticOwner = _g2654._g2633._g1794;
                                 if (staticOwner != null)
                                 {
-                                    _g507._g544(line, out int argumentCount, out _);
-                                    staticOwner._g1613(_g507._g560(line), _g1707._g1749(line, _g869._g924, 0, true) == -1, argumentCount, argumentCount, false, NameSource.UserCode, (currentAccess == _g869._g904), _g2632._g2633._g1507);
+                                    CPlusCodeAnalysis.GetParameterCounts(line, out int argumentCount, out _);
+                                    staticOwner._g1613(CPlusCodeAnalysis.GetMethodName(line), _g1707._g1749(line, _g869._g924, 0, true) == -1, argumentCount, argumentCount, false, NameSource.UserCode, (currentAccess == _g869._g904), _g2632._g2633._g1507);
                                 }
                             }
                         }
@@ -484,14 +484,14 @@ public static class SourceInfoPass
                         {
                             if (!(TargetLanguage.IsCSharp) || _g1707._g1749(line, _g869._g924 + " set", 0, true) <= -1)
                             {
-                                if (!(_g507._g514(line)))
+                                if (!(CPlusCodeAnalysis.IsPureVirtualDeclaration(line)))
                                 {
                                     switch (lineType)
                                     {
-                                        case _g506.StandardMethodHeader:
-                                        case _g506.ConstructorMethodHeader:
-                                        case _g506.DeclspecProperty:
-                                            headerExcluded = _g507._g521(line, _g2632._g2633._g1515);
+                                        case LineType.StandardMethodHeader:
+                                        case LineType.ConstructorMethodHeader:
+                                        case LineType.DeclspecProperty:
+                                            headerExcluded = CPlusCodeAnalysis.IsOutOfClassMemberDefinition(line, _g2632._g2633._g1515);
                                             break;
                                     }
                                     if (headerExcluded)
@@ -510,7 +510,7 @@ public static class SourceInfoPass
                                 try
                                 {
                                     MethodHeaderReader.JoinParameterListLines(ref line, ref lineType, lines, lineIndex);
-                                    isConstructor = ((lineType == _g506.ConstructorMethodHeader) || (lineType == _g506.ConstructorMethodHeaderDeclaration));
+                                    isConstructor = ((lineType == LineType.ConstructorMethodHeader) || (lineType == LineType.ConstructorMethodHeaderDeclaration));
                                     bool memberFlag = false;
                                     bool memberFlagSet = false;
                                     if (isConstructor)
@@ -522,7 +522,7 @@ public static class SourceInfoPass
                                         MethodHeaderReader.ReadMethodHeader(ref line, ref lineType, false, lines, ref lineIndex, null, ref lastLineIndex, isStatement, currentTypeName, pendingDeclaratorType, attributes, currentNamespace, out skipLine, out stopProcessing, out returnType, out bool headerFlag, out _, null, out _, null);
                                         if (!(skipLine) && !(stopProcessing))
                                         {
-                                            if (_g507._g517(line) && _g507._g568(line, out string pointerText))
+                                            if (CPlusCodeAnalysis.IsFunctionPointerDeclaration(line) && CPlusCodeAnalysis.TryExtractNestedParameterList(line, out string pointerText))
                                             {
                                                 _g2510._g2514(ref line, ref pointerText, null, lines, lineIndex, ref lastLineIndex, null, currentAccess);
                                             }
@@ -559,7 +559,7 @@ public static class SourceInfoPass
                                     templateParameters = null;
                                     string headerLine = line;
                                     string propertyComment = "";
-                                    if (lineType == _g506.DeclspecProperty)
+                                    if (lineType == LineType.DeclspecProperty)
                                     {
                                         int propertyIndex = _g1707._g1749(line, "__property ", 0, true);
                                         if (propertyIndex > -1 && trailingComment.Length > 0)
@@ -584,15 +584,15 @@ public static class SourceInfoPass
 
                     switch (lineType)
                     {
-                    case _g506.DeclspecProperty:
+                    case LineType.DeclspecProperty:
                         // The property body that follows is handled like a method body, so its
                         // lines are skipped until its braces balance.
                         insideMethod = true;
                         templateText = "";
                         break;
-                    case _g506.StandardMethodHeader:
-                    case _g506.ConstructorMethodHeader:
-                        if (_g507._g514(line))
+                    case LineType.StandardMethodHeader:
+                    case LineType.ConstructorMethodHeader:
+                        if (CPlusCodeAnalysis.IsPureVirtualDeclaration(line))
                         {
                             _g2693 declaringType = _g2654._g2633._g1794;
                             if (declaringType != null)
@@ -603,7 +603,7 @@ public static class SourceInfoPass
                         }
                         else
                         {
-                            string methodName = _g507._g560(line);
+                            string methodName = CPlusCodeAnalysis.GetMethodName(line);
                             // The header counts as a destructor, and is skipped, when '~' appears
                             // either at the start of the line or right after "::". A '~' anywhere
                             // else, such as in an operator name, does not exclude the line.
@@ -680,7 +680,7 @@ public static class SourceInfoPass
                                         }
                                         if (registerGlobal && methodName.Length > 0)
                                         {
-                                            _g507._g544(line, out int parameterCount, out int requiredParameterCount);
+                                            CPlusCodeAnalysis.GetParameterCounts(line, out int parameterCount, out int requiredParameterCount);
                                             _g652._g661(methodName, _g2632._g2633._g1529, true, requiredParameterCount, parameterCount);
                                         }
                                         _g2693 methodOwner = _g2654._g2633._g1794;
@@ -695,13 +695,13 @@ public static class SourceInfoPass
                             }
                         }
                         break;
-                    case _g506.StandardMethodHeaderDeclaration:
-                    case _g506.ConstructorMethodHeaderDeclaration:
+                    case LineType.StandardMethodHeaderDeclaration:
+                    case LineType.ConstructorMethodHeaderDeclaration:
                         if (!_g1707._g1723(line, 0, '~', true))
                         {
                             _g2632._g2633._g1536(templateParameters);
                             templateParameters = null;
-                            string declaredName = _g507._g560(line);
+                            string declaredName = CPlusCodeAnalysis.GetMethodName(line);
                             if (pass == SourceInfoPassKind.Translational)
                             {
                                 if (_g1707._g1749(line, _g869.StaticKeyword, 0, true) == -1 && _g1707._g1723(declaredName, 0, _g869._g900, false, true))
@@ -729,10 +729,10 @@ public static class SourceInfoPass
                             _g2632._g2633._g1500();
                         }
                         break;
-                    case _g506.ClassHeader:
-                    case _g506.StructureHeader:
-                    case _g506.UnionHeader:
-                        if (lineType == _g506.ClassHeader)
+                    case LineType.ClassHeader:
+                    case LineType.StructureHeader:
+                    case LineType.UnionHeader:
+                        if (lineType == LineType.ClassHeader)
                         {
                             // These are C++ defaults: class members start private, struct and
                             // union members start public, until a label changes them.
@@ -743,13 +743,13 @@ public static class SourceInfoPass
                             currentAccess = "public";
                         }
                         accessStack.Push(currentAccess);
-                        _g507._g552(line, lineType, out bool typeModifier, out bool typeOption, out string typeQualifier, out string typeName);
-                        if (lineType != _g506.UnionHeader)
+                        CPlusCodeAnalysis.GetTypeHeaderInfo(line, lineType, out bool typeModifier, out bool typeOption, out string typeQualifier, out string typeName);
+                        if (lineType != LineType.UnionHeader)
                         {
                             _g2096._g2099(ref line, typeQualifier, typeName, out _);
                         }
                         bool skipTypeRegistration = false;
-                        if (lineType == _g506.UnionHeader)
+                        if (lineType == LineType.UnionHeader)
                         {
                             // The first unnamed union or type is called "AnonymousStruct" (or
                             // "AnonymousClass"), the second "AnonymousStruct2", the third
@@ -790,14 +790,14 @@ public static class SourceInfoPass
                             }
                         }
                         List<BaseTypeReference> baseClasses = new List<BaseTypeReference>();
-                        if (lineType == _g506.ClassHeader || lineType == _g506.StructureHeader)
+                        if (lineType == LineType.ClassHeader || lineType == LineType.StructureHeader)
                         {
-                            _g2096._g2100(ref line, (lineType == _g506.StructureHeader), baseClasses, out inheritance);
+                            _g2096._g2100(ref line, (lineType == LineType.StructureHeader), baseClasses, out inheritance);
                         }
                         typeBraces._g815();
                         _g2632._g2633._g1545(typeName, templateParameters, TypeScopeKind.ClassType, typeModifier, typeOption, baseClasses);
                         templateParameters = null;
-                        if (lineType == _g506.ClassHeader || lineType == _g506.StructureHeader)
+                        if (lineType == LineType.ClassHeader || lineType == LineType.StructureHeader)
                         {
                             // With private inheritance the base link is not recorded here, but the
                             // base classes are still attached to the type scope below.
@@ -817,31 +817,31 @@ public static class SourceInfoPass
                         {
                             if (pass == SourceInfoPassKind.Translational)
                             {
-                                if (lineType == _g506.ClassHeader || lineType == _g506.StructureHeader)
+                                if (lineType == LineType.ClassHeader || lineType == LineType.StructureHeader)
                                 {
-                                    _g2654._g2633._g769(typeName, _g2632._g2633._g1532, _g2632._g2633._g1514, _g505.ClassicUserDefinedType, baseClasses);
+                                    _g2654._g2633._g769(typeName, _g2632._g2633._g1532, _g2632._g2633._g1514, UserDefinedTypeKind.ClassicUserDefinedType, baseClasses);
                                 }
                                 else
                                 {
-                                    _g2654._g2633._g769(typeName, _g2632._g2633._g1532, _g2632._g2633._g1514, _g505.ClassicUserDefinedType, null);
+                                    _g2654._g2633._g769(typeName, _g2632._g2633._g1532, _g2632._g2633._g1514, UserDefinedTypeKind.ClassicUserDefinedType, null);
                                 }
-                                _g1616._g1642(_g505.ClassicUserDefinedType);
+                                _g1616._g1642(UserDefinedTypeKind.ClassicUserDefinedType);
                                 _g671._g688(_g2632._g2633._g1529, typeName);
                             }
                             else if (pass == SourceInfoPassKind.Members)
                             {
-                                if (lineType != _g506.UnionHeader)
+                                if (lineType != LineType.UnionHeader)
                                 {
-                                    _g2654._g2633._g2657(_g1191._g1230, true, false, typeName, typeName, false, true, false, _g505.ClassicUserDefinedType, false, "", "", 0, false);
+                                    _g2654._g2633._g2657(_g1191._g1230, true, false, typeName, typeName, false, true, false, UserDefinedTypeKind.ClassicUserDefinedType, false, "", "", 0, false);
                                     foreach (var baseClass in baseClasses)
                                     {
-                                        _g2654._g2633._g2657(_g1191._g1231, true, false, typeName, baseClass.FullName, false, true, false, _g505.ClassicUserDefinedType, false, "", "", 0, false);
+                                        _g2654._g2633._g2657(_g1191._g1231, true, false, typeName, baseClass.FullName, false, true, false, UserDefinedTypeKind.ClassicUserDefinedType, false, "", "", 0, false);
                                     }
                                 }
                             }
                             else if (pass == SourceInfoPassKind.BaseClassMembers)
                             {
-                                if (lineType == _g506.ClassHeader || lineType == _g506.StructureHeader)
+                                if (lineType == LineType.ClassHeader || lineType == LineType.StructureHeader)
                                 {
                                     if (baseClasses != null)
                                     {
@@ -855,9 +855,9 @@ public static class SourceInfoPass
                         }
                         templateText = "";
                         break;
-                    case _g506.EnumHeader:
+                    case LineType.EnumHeader:
                         insideEnum = true;
-                        enumName = _g507._g527(line);
+                        enumName = CPlusCodeAnalysis.GetEnumName(line);
                         bool skipEnumRegistration = false;
                         if (enumName.Length == 0)
                         {
@@ -892,8 +892,8 @@ public static class SourceInfoPass
                             {
                                 qualifiedEnumName = enumName;
                             }
-                            _g2654._g2633._g769(enumName, qualifiedEnumName, _g505.EnumType, null);
-                            _g1616._g1642(_g505.EnumType);
+                            _g2654._g2633._g769(enumName, qualifiedEnumName, UserDefinedTypeKind.EnumType, null);
+                            _g1616._g1642(UserDefinedTypeKind.EnumType);
                             if (TargetLanguage.IsJava)
                             {
                                 _g2693 enumType = _g2654._g2633._g1794;
@@ -914,8 +914,8 @@ public static class SourceInfoPass
                             unscopedEnum = true;
                         }
                         break;
-                    case _g506.NamespaceStatement:
-                        currentNamespace = _g507._g526(line);
+                    case LineType.NamespaceStatement:
+                        currentNamespace = CPlusCodeAnalysis.GetNamespaceName(line);
                         _g2632._g2633._g1520(currentNamespace);
                         namespaceBraces._g815();
                         _g1173._g1176(_g2632._g2633._g1529);
@@ -924,7 +924,7 @@ public static class SourceInfoPass
                             _g1023._g1032(_g2632._g2633._g1529.Replace("::", "."));
                         }
                         break;
-                    case _g506.FieldDeclaration:
+                    case LineType.FieldDeclaration:
                         if (pass == SourceInfoPassKind.Members)
                         {
                             if (_g1707._g1746(line, _g869._g885, 0, true) <= -1)
@@ -998,7 +998,7 @@ public static class SourceInfoPass
             {
                 keyword = _g869._g912;
             }
-            string typeName = _g507._g558(line, keyword);
+            string typeName = CPlusCodeAnalysis.GetNameAfter(line, keyword);
             if (typeName.Length == 0)
             {
                 return;
@@ -1013,7 +1013,7 @@ public static class SourceInfoPass
             {
                 qualifiedName = typeName;
             }
-            _g2654._g2633._g769(typeName, qualifiedName, _g505.ClassicUserDefinedType, null);
+            _g2654._g2633._g769(typeName, qualifiedName, UserDefinedTypeKind.ClassicUserDefinedType, null);
         }
     }
     /// <summary>
@@ -1180,7 +1180,7 @@ public static class SourceInfoPass
                 {
                     return false;
                 }
-                else if (_g507._g519(line))
+                else if (CPlusCodeAnalysis.IsTemplateHeader(line))
                 {
                     return false;
                 }
@@ -1192,7 +1192,7 @@ public static class SourceInfoPass
                     }
                     else
                     {
-                        if (_g507._g522(line))
+                        if (CPlusCodeAnalysis.IsControlStatement(line))
                         {
                             return true;
                         }
@@ -1204,7 +1204,7 @@ public static class SourceInfoPass
                             {
                                 return true;
                             }
-                            else if (_g507._g517(line))
+                            else if (CPlusCodeAnalysis.IsFunctionPointerDeclaration(line))
                             {
                                 return false;
                             }
@@ -1217,11 +1217,11 @@ public static class SourceInfoPass
                                 return true;
                             }
                         }
-                        _g506 lineType = _g507._g511(line, isStatement, "", lines, index, false, "");
+                        LineType lineType = CPlusCodeAnalysis.GetLineType(line, isStatement, "", lines, index, false, "");
                         if (!(isStatement))
                         {
-                            if (lineType == _g506.StandardMethodHeaderDeclaration ||
-                                lineType == _g506.ConstructorMethodHeaderDeclaration)
+                            if (lineType == LineType.StandardMethodHeaderDeclaration ||
+                                lineType == LineType.ConstructorMethodHeaderDeclaration)
                             {
                                 if (_g1675._g1684(line, ");"))
                                 {
@@ -1249,7 +1249,7 @@ public static class SourceInfoPass
                                 }
                             }
                         }
-                        if (lineType == _g506.FieldDeclaration)
+                        if (lineType == LineType.FieldDeclaration)
                         {
                             if (_g1707._g1749(line, _g869.StaticKeyword, 0, true) > -1)
                             {
@@ -1288,7 +1288,7 @@ public static class SourceInfoPass
                                 }
                             }
                         }
-                        else if (lineType != _g506.NoCodeConversion)
+                        else if (lineType != LineType.NoCodeConversion)
                         {
                             return false;
                         }

@@ -1,4 +1,3 @@
-global using _g505 = UserDefinedTypeKind;
 global using ClassType = UserDefinedTypeKind;
 global using TypeCategory = UserDefinedTypeKind;
 global using TypeKind = UserDefinedTypeKind;

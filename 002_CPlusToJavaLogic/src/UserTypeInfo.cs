@@ -180,7 +180,7 @@ internal sealed class UserTypeInfo
     public void _g1639(string line)
     {
         _g1628(true);
-        string name = _g507._g560(line);
+        string name = CPlusCodeAnalysis.GetMethodName(line);
         if (name.Length > 0)
         {
             AddMemberName(name, true, NameSource.UserCode, false);
@@ -197,7 +197,7 @@ internal sealed class UserTypeInfo
         {
             return;
         }
-        _g507._g544(line, out int total, out int required);
+        CPlusCodeAnalysis.GetParameterCounts(line, out int total, out int required);
         bool isStatic = _g1707._g1749(line, "static", 0, true) > -1;
         foreach (MemberInfo member in members)
         {
@@ -244,7 +244,7 @@ internal sealed class UserTypeInfo
         string trailing = closeParen > -1 ? declaration.Substring(closeParen + 1) : "";
         string returnType = MethodHeaderReader.StripLeadingSpecifiers(declaration.Substring(0, System.Math.Max(0, nameIndex)).Trim());
         CPlusToJavaLogic.ClassMembers.Instance.AddMethod(methodName, methodName.StartsWith("operator"), _g1707._g1749(declaration, "virtual", 0, true) > -1, Name, returnType, isStatic,
-            _g1707._g1749(trailing, "const", 0, true) > -1, _g1707._g1749(declaration, "inline", 0, true) > -1, _g505.None, TypeParameterCount > 0, parameters, "", parameterCount, false);
+            _g1707._g1749(trailing, "const", 0, true) > -1, _g1707._g1749(declaration, "inline", 0, true) > -1, UserDefinedTypeKind.None, TypeParameterCount > 0, parameters, "", parameterCount, false);
     }
 
     /// <summary>Inherits the members of a base type.</summary>

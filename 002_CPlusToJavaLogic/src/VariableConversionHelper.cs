@@ -166,7 +166,7 @@ internal static class VariableConversionHelper
 					{
 						string args = line.Substring(itemIndex, 1 + closeParen - itemIndex);
 						_g2672 method = _g2654._g2633._g1864(variable.TypeName + "." + args, true);
-						if (method != null && method._g607.HasStaticSpecifier)
+						if (method != null && method.Specifiers.HasStaticSpecifier)
 						{
 							// Only the variable name is replaced with the class name, so
 							// "var.Member" becomes "Class.Member" and the text after it is
@@ -294,7 +294,7 @@ internal static class VariableConversionHelper
 	public static IReadOnlyList<_g1266> FindMethodParameters(string expression, string arguments, IReadOnlyList<BaseTypeReference> participants)
 	{
 		bool hasPointerParams;
-		string name = _g507._g576(expression, arguments, out hasPointerParams);
+		string name = CPlusCodeAnalysis.GetCPlusTypeName(expression, arguments, out hasPointerParams);
 
 		if (name.EndsWith('>'))
 		{
@@ -333,9 +333,9 @@ internal static class VariableConversionHelper
 		}
 	}
 
-	public static void ConvertCopyAssignment(ref string line, string variableName, _g505 typeOfVar, bool isDeclaredPointer, string declaredTypeName, string declaredTypeSuffix, bool allowPointer)
+	public static void ConvertCopyAssignment(ref string line, string variableName, UserDefinedTypeKind typeOfVar, bool isDeclaredPointer, string declaredTypeName, string declaredTypeSuffix, bool allowPointer)
 	{
-		if (typeOfVar == _g505.ClassicUserDefinedType)
+		if (typeOfVar == UserDefinedTypeKind.ClassicUserDefinedType)
 		{
 			int equalsIndex = line.IndexOf('=');
 			// equalsIndex is read first, but pointer variables return here unless the caller
@@ -391,7 +391,7 @@ internal static class VariableConversionHelper
 				}
 				else
 				{
-					line = "" + line.Substring(0, equalsIndex).TrimEnd() + "." + _g507._g590 + "("  + saveSide + ")";
+					line = "" + line.Substring(0, equalsIndex).TrimEnd() + "." + CPlusCodeAnalysis.CopyFromMethodName + "("  + saveSide + ")";
 					if (!TargetLanguage.IsPython)
 						line = line + ";";
 
@@ -407,7 +407,7 @@ internal static class VariableConversionHelper
 
 	public static void ConvertArrowAfterGetter(ref string line, string className, string methodName, int nameEnd)
 	{
-		methodName = _g507._g518(methodName, className);
+		methodName = CPlusCodeAnalysis.GetUniqueOperatorMethodName(methodName, className);
 		// handle something like passenger->privGetPassengers()->Add(3);
 		if (nameEnd < line.Length && _g1707._g1723(line, nameEnd, "->", false, true))
 		{
@@ -420,7 +420,7 @@ internal static class VariableConversionHelper
 
 	public static void ConvertPointerCast(ref string line, string variableName, string className, string methodName, bool isStatic, ref int nameStart, ref int nameEnd)
 	{
-		methodName = _g507._g518(methodName, className);
+		methodName = CPlusCodeAnalysis.GetUniqueOperatorMethodName(methodName, className);
 
 		// A name at the start of the line cannot have a cast or star before it.
 		if (nameStart == 0)
@@ -508,9 +508,9 @@ internal static class VariableConversionHelper
 		{
 			// The space before '[' is removed first so the pattern check below matches either
 			// spacing.
-			line = _g1707._g1740(line, _g507._g548 + " [", _g507._g548 + "[", true, true);
+			line = _g1707._g1740(line, CPlusCodeAnalysis.CharTypeName + " [", CPlusCodeAnalysis.CharTypeName + "[", true, true);
 			int equalsIndex = line.IndexOf('=', nameEnd);
-			if (_g1707._g1723(line, equalsIndex + 1, _g1191._g1228 + " " + _g507._g548 + "[", true, true))
+			if (_g1707._g1723(line, equalsIndex + 1, _g1191._g1228 + " " + CPlusCodeAnalysis.CharTypeName + "[", true, true))
 			{
 				int bracketIndex = line.IndexOf('[', equalsIndex);
 				int braceIndex = Brackets.FindClosing(line, bracketIndex);

@@ -39,7 +39,7 @@ internal static class MethodHeaderReader
     /// Reads a constructor header. A defaulted or deleted constructor ("= default", "= delete")
     /// needs nothing more (skipLine); the member initializer list after ":" is returned apart.
     /// </summary>
-    public static void ReadConstructorHeader(ref string line, _g506 lineType, bool convert, List<string> lines, ref int lineIndex, out string initializerList, List<string> requiredImports, string className, string namespaceName, string attributes, out bool isExplicit, out bool skipLine, out string returnType, StringBuilder comments, out int parameterCount, List<string> outerClasses)
+    public static void ReadConstructorHeader(ref string line, LineType lineType, bool convert, List<string> lines, ref int lineIndex, out string initializerList, List<string> requiredImports, string className, string namespaceName, string attributes, out bool isExplicit, out bool skipLine, out string returnType, StringBuilder comments, out int parameterCount, List<string> outerClasses)
     {
         returnType = "";
         isExplicit = _g1707._g1749(line, "explicit", 0, true) > -1;
@@ -56,7 +56,7 @@ internal static class MethodHeaderReader
                 initializerList = (bodyStart > colon ? line.Substring(colon + 1, bodyStart - colon - 1) : line.Substring(colon + 1)).Trim();
             }
         }
-        _g507._g544(line, out parameterCount, out _);
+        CPlusCodeAnalysis.GetParameterCounts(line, out parameterCount, out _);
     }
 
     /// <summary>
@@ -64,7 +64,7 @@ internal static class MethodHeaderReader
     /// function, or a line that is no header); declarationOnly: it has no body here (it ends with
     /// ";"). The return type and whether the method is virtual are returned.
     /// </summary>
-    public static void ReadMethodHeader(ref string line, ref _g506 lineType, bool convert, List<string> lines, ref int lineIndex, List<string> outputLines, ref int lastLineIndex, bool isStatement, string className, string pendingDeclaratorType, string attributes, string namespaceName, out bool handled, out bool declarationOnly, out string returnType, out bool isVirtual, out string trailingText, StringBuilder comments, out int parameterCount, List<string> requiredImports)
+    public static void ReadMethodHeader(ref string line, ref LineType lineType, bool convert, List<string> lines, ref int lineIndex, List<string> outputLines, ref int lastLineIndex, bool isStatement, string className, string pendingDeclaratorType, string attributes, string namespaceName, out bool handled, out bool declarationOnly, out string returnType, out bool isVirtual, out string trailingText, StringBuilder comments, out int parameterCount, List<string> requiredImports)
     {
         handled = false;
         declarationOnly = false;
@@ -72,7 +72,7 @@ internal static class MethodHeaderReader
         isVirtual = false;
         trailingText = "";
         parameterCount = 0;
-        if (lineType == _g506.MethodLogic || lineType == _g506.FieldDeclaration || lineType == _g506.NoCodeConversion)
+        if (lineType == LineType.MethodLogic || lineType == LineType.FieldDeclaration || lineType == LineType.NoCodeConversion)
         {
             return;
         }
@@ -83,8 +83,8 @@ internal static class MethodHeaderReader
         }
         string header = line.Trim();
         isVirtual = _g1707._g1749(header, "virtual", 0, true) > -1;
-        returnType = _g507.GetReturnType(StripLeadingSpecifiers(header), out _);
-        _g507._g544(header, out parameterCount, out _);
+        returnType = CPlusCodeAnalysis.GetReturnType(StripLeadingSpecifiers(header), out _);
+        CPlusCodeAnalysis.GetParameterCounts(header, out parameterCount, out _);
         int closeParen = header.LastIndexOf(')');
         if (closeParen > -1)
         {
@@ -98,14 +98,14 @@ internal static class MethodHeaderReader
     /// follows (stopProcessing); constMethod tells a "const" method; a virtual method reports
     /// whether it is pure (memberFlag, set when memberFlagSet).
     /// </summary>
-    public static void ReadTrailingSpecifiers(ref string line, _g506 lineType, bool convert, List<string> lines, int lineIndex, string className, out bool stopProcessing, ref string returnType, out bool constMethod, bool isVirtual, out bool isOverride, out bool memberFlag, out bool memberFlagSet)
+    public static void ReadTrailingSpecifiers(ref string line, LineType lineType, bool convert, List<string> lines, int lineIndex, string className, out bool stopProcessing, ref string returnType, out bool constMethod, bool isVirtual, out bool isOverride, out bool memberFlag, out bool memberFlagSet)
     {
         string header = line.Trim();
         int closeParen = header.LastIndexOf(')');
         string trailing = closeParen > -1 ? header.Substring(closeParen + 1) : "";
         constMethod = MemberWord(trailing, "const");
         isOverride = MemberWord(trailing, "override") || MemberWord(trailing, "final");
-        bool isPure = _g507._g514(header);
+        bool isPure = CPlusCodeAnalysis.IsPureVirtualDeclaration(header);
         stopProcessing = isPure || header.EndsWith(';');
         memberFlagSet = isVirtual || isOverride;
         memberFlag = memberFlagSet && isPure;
@@ -119,7 +119,7 @@ internal static class MethodHeaderReader
     /// Joins a header whose parameter list goes on over the next lines (those lines become
     /// "ignore"); a header that then ends with ";" is a declaration.
     /// </summary>
-    public static void JoinParameterListLines(ref string line, ref _g506 lineType, List<string> lines, int lineIndex)
+    public static void JoinParameterListLines(ref string line, ref LineType lineType, List<string> lines, int lineIndex)
     {
         int index = lineIndex;
         while (Depth(line, '(', ')') > 0 && index + 1 < lines.Count)
@@ -134,13 +134,13 @@ internal static class MethodHeaderReader
         }
         if (line.TrimEnd().EndsWith(';'))
         {
-            if (lineType == _g506.StandardMethodHeader)
+            if (lineType == LineType.StandardMethodHeader)
             {
-                lineType = _g506.StandardMethodHeaderDeclaration;
+                lineType = LineType.StandardMethodHeaderDeclaration;
             }
-            else if (lineType == _g506.ConstructorMethodHeader)
+            else if (lineType == LineType.ConstructorMethodHeader)
             {
-                lineType = _g506.ConstructorMethodHeaderDeclaration;
+                lineType = LineType.ConstructorMethodHeaderDeclaration;
             }
         }
         if (lineIndex >= 0 && lineIndex < lines.Count)
@@ -280,7 +280,7 @@ internal static class _g2510
     /// methodLines. When reading only (analysisOnly), lineIndex stays at the header; otherwise it
     /// moves to the last line of the body.
     /// </summary>
-    public static void _g2511(ref string headerLine, StringBuilder output, List<string> lines, ref int lineIndex, List<string> requiredImports, string returnType, out string header, List<string> methodLines, string className, List<string> outerClasses, bool isConstMethod, bool isStatic, string templateText, out bool hasBody, bool isConstructor, bool analysisOnly, _g506 lineType, string access, bool isOperator, out int lastBodyLine, string propertyComment)
+    public static void _g2511(ref string headerLine, StringBuilder output, List<string> lines, ref int lineIndex, List<string> requiredImports, string returnType, out string header, List<string> methodLines, string className, List<string> outerClasses, bool isConstMethod, bool isStatic, string templateText, out bool hasBody, bool isConstructor, bool analysisOnly, LineType lineType, string access, bool isOperator, out int lastBodyLine, string propertyComment)
     {
         header = (templateText.Length > 0 ? templateText + " " : "") + headerLine.Trim();
         methodLines.Add(headerLine);
@@ -455,7 +455,7 @@ internal static class _g2711
                 name = name.TrimStart('*', '&', ' ');
                 string initializer = partEnd < part.Length && part[partEnd] == '=' ? part.Substring(partEnd + 1).Trim() : "";
                 CPlusToJavaLogic.ClassMembers.Instance.AddField(name, className, isConstant, isFinal, isStatic, lineIndex, lastLineIndex, null, isArray, typeText, typeText,
-                    initializer, isPointer, false, isReference, access == "public", _g505.None, "", false, false, false);
+                    initializer, isPointer, false, isReference, access == "public", UserDefinedTypeKind.None, "", false, false, false);
             }
         }
     }

@@ -479,7 +479,7 @@ public static partial class CppToJavaConverter
                     {
                         string declaration = line.Remove(declspecPos, declspecLength);
                         bool isFunction;
-                        if (_g507._g542(declaration, "", false, out isFunction))
+                        if (CPlusCodeAnalysis.IsMethodHeader(declaration, "", false, out isFunction))
                         {
                             _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.EnterDllNameInLoadLibraryCall);
                             // The keyword _g869.StaticKeyword is added only if the line does not already
@@ -714,7 +714,7 @@ public static partial class CppToJavaConverter
             {
                 splitAfterParentheses = true;
             }
-            else if (_g507._g519(line))
+            else if (CPlusCodeAnalysis.IsTemplateHeader(line))
             {
                 int openAngle = line.IndexOf('<');
                 int closeAngle = Brackets.FindClosingAngleBracket(line, openAngle);
@@ -967,7 +967,7 @@ public static partial class CppToJavaConverter
                     }
                     int lambdaPos = openParen;
                     bool lambdaFlag;
-                    while ((lambdaPos = _g593._g594(line, lambdaPos + 1, lines, lineIndex, out lambdaFlag)) > -1 && lambdaPos < closeParen)
+                    while ((lambdaPos = LambdaUtilities.hasLambda(line, lambdaPos + 1, lines, lineIndex, out lambdaFlag)) > -1 && lambdaPos < closeParen)
                     {
                         if (AppCore.IsCancelled)
                         {

@@ -39,7 +39,7 @@ public static partial class CppToJavaConverter
                 {
                     return true;
                 }
-                if (_g593._g594(line, openBracketIndex, lines, lineIndex, out bool prevStmtUncertain) == openBracketIndex)  // arr[i];
+                if (LambdaUtilities.hasLambda(line, openBracketIndex, lines, lineIndex, out bool prevStmtUncertain) == openBracketIndex)  // arr[i];
                 {
                     return true;
                 }
@@ -125,7 +125,7 @@ public static partial class CppToJavaConverter
             {
                 if (_g817._g822(trimmed, lines, i))
                 {
-                    if (_g507._g542(trimmed, "", true, out _))
+                    if (CPlusCodeAnalysis.IsMethodHeader(trimmed, "", true, out _))
                     {
                         foundIndex = i;
                         return true;
@@ -135,7 +135,7 @@ public static partial class CppToJavaConverter
                 {
                     CommentWriter.StripComment(ref trimmed, out _);  // to cover: /** @brief Some brief info */ int f(int x);
 
-                    if (trimmed.EndsWith(';') && _g507._g542(trimmed, "", false, out _))
+                    if (trimmed.EndsWith(';') && CPlusCodeAnalysis.IsMethodHeader(trimmed, "", false, out _))
                     {
                         foundIndex = i;
                         isForwardDeclaration = true;
@@ -159,7 +159,7 @@ public static partial class CppToJavaConverter
                 int idx = _g1707._g1746(trimmed, name, 0, true);
                 if (idx > -1 && _g1010._g1018(trimmed, idx) && _g817._g822(trimmed, lines, i))
                 {
-                    if (_g507._g542(trimmed, "", true, out _))  // hi-level entity declaration
+                    if (CPlusCodeAnalysis.IsMethodHeader(trimmed, "", true, out _))  // hi-level entity declaration
                     {
                         foundIndex = i;
                         return true;

@@ -13,7 +13,7 @@ public static partial class CppToJavaConverter
 
 		// This flag decides whether bare names without "std::" are rewritten as well as the
 		// qualified ones.
-		bool unqualified = _g507._g582("");
+		bool unqualified = CPlusCodeAnalysis.IsStdNamespaceAssumed("");
 
 		// The pointer rewrites only run when the text has a '*'. Spacing variants go longest
 		// first: if "X*" ran before "X* ", it would leave a doubled space behind the new "* ".
@@ -47,7 +47,7 @@ public static partial class CppToJavaConverter
 			// Each hit is searched again from pos + 1. The new text "unsigned char" has no "@byte"
 			// in it, so the loop always ends.
 			while ((pos = _g1707._g1749(text, "@byte", pos + 1, true)) > -1)
-				if (!_g507._g585(text, pos) && !_g2128._g2245(text, pos, "@byte", false))
+				if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !_g2128._g2245(text, pos, "@byte", false))
 					text = _g1675._g1680(text, pos, "@byte".Length, "unsigned char");
 		}
 
@@ -162,7 +162,7 @@ public static partial class CppToJavaConverter
 						// This uses the same guarded scan as "@byte": a bare "size_t" is rewritten
 						// only where both position checks fail.
 						while ((pos = _g1707._g1749(text, "size_t", pos + 1, true)) > -1)
-							if (!_g507._g585(text, pos) && !_g2128._g2245(text, pos, "size_t", false))
+							if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !_g2128._g2245(text, pos, "size_t", false))
 								text = _g1675._g1680(text, pos, "size_t".Length, _g2128._g2195(BasicType.Int));
 					}
 					text = _g1707._g1742(text, "ssize_t", _g2128._g2195(BasicType.Int), true, true);
@@ -177,7 +177,7 @@ public static partial class CppToJavaConverter
 					{
 						int pos = -1;
 						while ((pos = _g1707._g1749(text, "size_t", pos + 1, true)) > -1)
-							if (!_g507._g585(text, pos) && !_g2128._g2245(text, pos, "size_t", false))
+							if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !_g2128._g2245(text, pos, "size_t", false))
 								text = _g1675._g1680(text, pos, "size_t".Length, _g2128._g2195(BasicType.UnsignedInt));
 					}
 					text = _g1707._g1742(text, "ssize_t", _g2128._g2195(BasicType.Int), true, true);
@@ -474,13 +474,13 @@ public static partial class CppToJavaConverter
 
 			// For a listed name "std::X", the bare "X" is also replaced, but only where both
 			// position checks fail. That is the same guard used for "@byte" and "size_t".
-			if (_g507._g582("") && _g1675._g1682(name, "std::"))
+			if (CPlusCodeAnalysis.IsStdNamespaceAssumed("") && _g1675._g1682(name, "std::"))
 			{
 				var shortName = name.Substring("std::".Length);
 
 				int pos = -1;
 				while ((pos = _g1707._g1749(text, shortName, pos + 1, true)) > -1)
-					if (!_g507._g585(text, pos) && !_g2128._g2245(text, pos, shortName, false))
+					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !_g2128._g2245(text, pos, shortName, false))
 						text = _g1675._g1680(text, pos, shortName.Length, _g2128._g2195(BasicType.String));
 			}
 		}

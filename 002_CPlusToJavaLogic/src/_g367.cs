@@ -8,7 +8,7 @@ public static partial class CppToJavaConverter
 {
 	private static void ConvertStdLibraryTypes(ref string line)
 	{
-		bool usingStd = _g507._g582(Options._g1222);
+		bool usingStd = CPlusCodeAnalysis.IsStdNamespaceAssumed(Options._g1222);
 
 		// Qualified names are always replaced. Unqualified ones are replaced only when the option
 		// read into usingStd is set.
@@ -39,7 +39,7 @@ public static partial class CppToJavaConverter
 						return;
 
 					// Unqualified matches for which either check holds are kept as written.
-					if (!_g507._g585(line, anyIndex) && !_g2128._g2245(line, anyIndex, "any", false))
+					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, anyIndex) && !_g2128._g2245(line, anyIndex, "any", false))
 					{
 						line = _g1675._g1680(line, anyIndex, "any".Length, anyType);
 					}
@@ -63,7 +63,7 @@ public static partial class CppToJavaConverter
 
 						return;
 
-					if (!_g507._g585(line, typeInfoIndex) && !_g2128._g2245(line, typeInfoIndex, "type_info", false))
+					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, typeInfoIndex) && !_g2128._g2245(line, typeInfoIndex, "type_info", false))
 					{
 						line = _g1675._g1680(line, typeInfoIndex, "type_info".Length, typeInfoType);
 					}
@@ -87,7 +87,7 @@ public static partial class CppToJavaConverter
 
 						return;
 
-					if (!_g507._g585(line, mutexIndex) && !_g2128._g2245(line, mutexIndex, "mutex", false))
+					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, mutexIndex) && !_g2128._g2245(line, mutexIndex, "mutex", false))
 					{
 						line = _g1675._g1680(line, mutexIndex, "mutex".Length, mutexType);
 					}
@@ -112,7 +112,7 @@ public static partial class CppToJavaConverter
 
 						return;
 
-					if (!_g507._g585(line, exceptionIndex) && !_g2128._g2245(line, exceptionIndex, "exception", false))
+					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, exceptionIndex) && !_g2128._g2245(line, exceptionIndex, "exception", false))
 					{
 						line = _g1675._g1680(line, exceptionIndex, "exception".Length, exceptionType);
 					}
@@ -137,7 +137,7 @@ public static partial class CppToJavaConverter
 
 						return;
 
-					if (!_g507._g585(line, runtimeErrorIndex) && !_g2128._g2245(line, runtimeErrorIndex, "runtime_error", false))
+					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, runtimeErrorIndex) && !_g2128._g2245(line, runtimeErrorIndex, "runtime_error", false))
 					{
 						line = _g1675._g1680(line, runtimeErrorIndex, "runtime_error".Length, runtimeErrorType);
 					}
@@ -162,7 +162,7 @@ public static partial class CppToJavaConverter
 
 						return;
 
-					if (!_g507._g585(line, invalidArgumentIndex) && !_g2128._g2245(line, invalidArgumentIndex, "invalid_argument", false))
+					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, invalidArgumentIndex) && !_g2128._g2245(line, invalidArgumentIndex, "invalid_argument", false))
 					{
 						line = _g1675._g1680(line, invalidArgumentIndex, "invalid_argument".Length, invalidArgumentType);
 					}
@@ -187,7 +187,7 @@ public static partial class CppToJavaConverter
 
 						return;
 
-					if (!_g507._g585(line, outOfRangeIndex) && !_g2128._g2245(line, outOfRangeIndex, "out_of_range", false))
+					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, outOfRangeIndex) && !_g2128._g2245(line, outOfRangeIndex, "out_of_range", false))
 					{
 						line = _g1675._g1680(line, outOfRangeIndex, "out_of_range".Length, outOfRangeType);
 					}
@@ -211,7 +211,7 @@ public static partial class CppToJavaConverter
 
 						return;
 
-					if (!_g507._g585(line, overflowErrorIndex) && !_g2128._g2245(line, overflowErrorIndex, "overflow_error", false))
+					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, overflowErrorIndex) && !_g2128._g2245(line, overflowErrorIndex, "overflow_error", false))
 					{
 						line = _g1675._g1680(line, overflowErrorIndex, "overflow_error".Length, overflowErrorType);
 					}

@@ -67,21 +67,21 @@ public static partial class OrphanedMethods
         }
     }
 
-    internal static bool IsMissingMethodDeclaration(_g506 lineType, string line)
+    internal static bool IsMissingMethodDeclaration(LineType lineType, string line)
     {
         // Lines rejected here are never reported as missing declarations, whatever their line
         // type.
-        if (_g507._g514(line))
+        if (CPlusCodeAnalysis.IsPureVirtualDeclaration(line))
             return false;
 
         switch (lineType)
         {
-            case _g506.DeclspecProperty:
-            case _g506.StandardMethodHeader:
-            case _g506.ConstructorMethodHeader:
+            case LineType.DeclspecProperty:
+            case LineType.StandardMethodHeader:
+            case LineType.ConstructorMethodHeader:
                 // Only the three header kinds above can be flagged; every other line type falls
                 // through to false.
-                if (_g507._g521(line, _g2632._g2633._g1515))
+                if (CPlusCodeAnalysis.IsOutOfClassMemberDefinition(line, _g2632._g2633._g1515))
                 {
 
                     if (AppSettings.IsConvertingSnippet)

@@ -66,7 +66,7 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
             }
         }
 
-        _enumName = TypeNameExtractor._g527(line);
+        _enumName = TypeNameExtractor.GetEnumName(line);
         // An unnamed enum gets a generated name, and a message is logged. The name is inserted
         // after the keyword so the header, the type stack and later lookups all use it.
         if (_enumName.Length == 0) {

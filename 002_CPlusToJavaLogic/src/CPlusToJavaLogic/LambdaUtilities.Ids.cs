@@ -1,5 +1,3 @@
-global using _g593 = CPlusToJavaLogic.LambdaUtilities;
-
 namespace CPlusToJavaLogic;
 
 using System.Collections.Generic;
@@ -9,5 +7,4 @@ using System.Collections.Generic;
 /// </summary>
 static partial class LambdaUtilities
 {
-    public static int _g594(string text, int start, List<string> lines, int index, out bool opPushType) => hasLambda(text, start, lines, index, out opPushType);
 }

@@ -14,7 +14,7 @@ public static class LorriVikMain {
         StringBuilder converted = new StringBuilder(sourceCode.Length);
 
         if (MethodImplementation.IsConvertingSnippet) {
-            OriginalImplDataRecoverer._g643();
+            OriginalImplDataRecoverer.Clear();
         }
 
         string metadataText = "";
@@ -29,7 +29,7 @@ public static class LorriVikMain {
 
         // The loop can keep going after the last line while recovered implementation data is
         // pending. In that case index i is handed over for further processing.
-        while (j < fileLines.Count - 1 || (MethodImplementation.IsConvertingSnippet && OriginalImplDataRecoverer._g644)) {
+        while (j < fileLines.Count - 1 || (MethodImplementation.IsConvertingSnippet && OriginalImplDataRecoverer.HasOrphanedMethods)) {
             if (AppCore.IsCancelled) {
                 return "";
             }
@@ -38,8 +38,8 @@ public static class LorriVikMain {
                 j++;
                 i = j;
             }
-            else if (MethodImplementation.IsConvertingSnippet && j == fileLines.Count - 1 && OriginalImplDataRecoverer._g644) {
-                OriginalImplDataRecoverer._g650(fileLines, ref i);
+            else if (MethodImplementation.IsConvertingSnippet && j == fileLines.Count - 1 && OriginalImplDataRecoverer.HasOrphanedMethods) {
+                OriginalImplDataRecoverer.InsertOrphanedClasses(fileLines, ref i);
                 continue;
             }
 
@@ -70,7 +70,7 @@ public static class LorriVikMain {
                         bool skipComments;
                         if (!MethodImplementation.IsConvertingSnippet) {
                             bool containsScopeOperator;
-                            if (OriginalImplDataRecoverer._g648(ref fileLine, fileLines, ref i, out containsScopeOperator)) {
+                            if (OriginalImplDataRecoverer.TryInsertImplementation(ref fileLine, fileLines, ref i, out containsScopeOperator)) {
                                 continue;
                             }
                             if (containsScopeOperator) {
@@ -135,7 +135,7 @@ public static class LorriVikMain {
                                         MessageLogger._g1330(ConverterOption.NoEquivalentToSizeOf);
                                     }
                                     else if (tempComments.Contains("Dorbevo Orphaned Method Implementation")) {
-                                        if (OriginalImplDataRecoverer._g649(ref fileLine, ref tempComments, fileLines, j)) {
+                                        if (OriginalImplDataRecoverer.RecordOrphanedMethod(ref fileLine, ref tempComments, fileLines, j)) {
                                             continue;
                                         }
                                     }
@@ -156,7 +156,7 @@ public static class LorriVikMain {
 
                                     LexerGenerator._g1226(ref fileLine);
 
-                                    MethodCallFormatter._g471(ref fileLine);
+                                    MethodCallFormatter.RemoveSpaceBeforeCallParentheses(ref fileLine);
 
                                     fileLine = fileLine.Replace(".dorbevo_method_reference.", "::");
 

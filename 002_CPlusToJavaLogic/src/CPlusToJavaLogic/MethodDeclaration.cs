@@ -56,7 +56,7 @@ namespace CPlusToJavaLogic
 		public bool _isOverloaded { get; set; }
 
 		/// <summary>The specifiers of the method (its name and whether it is static).</summary>
-		public DeclarationSpecifiers _g607 => new DeclarationSpecifiers(_name, _isStatic);
+		public DeclarationSpecifiers Specifiers => new DeclarationSpecifiers(_name, _isStatic);
 
 		public bool AcceptsArgumentCount(int ArgumentCount)
 		{

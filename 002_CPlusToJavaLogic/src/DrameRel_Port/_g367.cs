@@ -592,7 +592,7 @@ using System.Text;
 													withinInlineObjDeclaration = false;
 												}
 											}
-											else if (_g507._g513(currentLineMod) && _g817._g822(currentLineMod, (IReadOnlyList<string>)strFlines, i))
+											else if (CPlusCodeAnalysis.IsEnumHeader(currentLineMod) && _g817._g822(currentLineMod, (IReadOnlyList<string>)strFlines, i))
 											{
 												withinInlineObjDeclaration = true;
 											}
@@ -1113,7 +1113,7 @@ using System.Text;
 
 												currentLineMod = currentLineMod.Replace(" [", "[");
 
-												if (_g507._g566(currentLineMod))
+												if (CPlusCodeAnalysis.HasConditionalType(currentLineMod))
 												{
 													_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.ConditionalTypeDef);
 													currentLineMod = CommentWriter.OutputLineComment + currentLineMod;
@@ -1227,7 +1227,7 @@ using System.Text;
 												// stands unless one of these cases occurs.
 												if (_g817._g822(currentLineMod, (IReadOnlyList<string>)strFlines, i))
 												{
-													if (_g507._g513(currentLineMod))
+													if (CPlusCodeAnalysis.IsEnumHeader(currentLineMod))
 													{
 														if (!withinHashIfOrElif)
 														{
@@ -1241,16 +1241,16 @@ using System.Text;
 															useHeaderFileLogic = true;
 														}
 
-														string namespaceName = _g507._g526(currentLineMod);
+														string namespaceName = CPlusCodeAnalysis.GetNamespaceName(currentLineMod);
 														namespaceNameBuffer.Push(new NamespaceEnclosure(namespaceName));
 													}
 													else
 													{
-														bool classType = _g507._g537(currentLineMod);
+														bool classType = CPlusCodeAnalysis.IsClassHeader(currentLineMod);
 														bool enumType = false;
 														if (!classType)
 														{
-															enumType = _g507._g538(currentLineMod);
+															enumType = CPlusCodeAnalysis.IsStructHeader(currentLineMod);
 														}
 
 														if (classType || enumType)
