@@ -68,7 +68,7 @@ public class AnalyzerTests
         ClassMembers members = ClassMembers.Instance;
         Assert.Equal(UserDefinedTypeKind.FunctionPointerType, members.FindUserType("geometry.Callback", 0).Kind);
         Assert.Equal(new[] { "Red", "Green", "Blue" }, MethodNames("geometry.Color"));
-        Assert.True(members._g771(members.FindUserType("geometry.Square", 0), "Shape", -1));
+        Assert.True(members.DerivesFrom(members.FindUserType("geometry.Square", 0), "Shape", -1));
         // The method defined outside its class is the one declared in it.
         Assert.Equal(new[] { "this", "area" }, MethodNames("geometry.Shape"));
         Assert.Equal(new[] { "this", "super", "area" }, MethodNames("geometry.Square"));

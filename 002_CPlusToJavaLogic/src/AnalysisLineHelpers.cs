@@ -191,14 +191,14 @@ internal static class _g2291
 }
 
 /// <summary>Splits a method header that carries its whole body on the same line.</summary>
-internal static class _g782
+internal static class OneLineMethodSplitter
 {
     /// <summary>
     /// "int get() const { return x; }" becomes the lines "int get() const", "{", "return x;"
     /// and "}" (keeping the indentation), so the body is read line by line. Returns true when
     /// the line was split; the caller then reads the same index again.
     /// </summary>
-    public static bool _g784(List<string> lines, int lineIndex, bool isStatic, string className, string methodName, string access)
+    public static bool SplitOneLineMethod(List<string> lines, int lineIndex, bool isStatic, string className, string methodName, string access)
     {
         if (lineIndex < 0 || lineIndex >= lines.Count)
         {

@@ -1,5 +1,3 @@
-global using _g754 = InheritanceKind;
-
 using System.Collections.Generic;
 
 /// <summary>
@@ -15,7 +13,7 @@ public sealed class BaseTypeReference
         SourceName = sourceName ?? "";
         FullName = fullName ?? "";
         TypeArguments = typeArguments ?? "";
-        TypeArgumentCount = TypeArguments.Length > 0 ? _g983._g992(TypeArguments) : 0;
+        TypeArgumentCount = TypeArguments.Length > 0 ? TypeArgumentUtilities.CountTypeArguments(TypeArguments) : 0;
         IsInterface = isInterface;
     }
 

@@ -12,7 +12,7 @@ public static partial class CppToJavaConverter
 		{
 			_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
 
-			_g817._g820(ref line, outputLines, lineIndex);
+			BlockOperations.CommentOutAsmBlock(ref line, outputLines, lineIndex);
 			return true;
 		}
 		if (_g1707._g1723(line, 0, "asm ", true, true) || _g1675._g1682(_g1675._g1679(line), "asm(\""))
@@ -325,7 +325,7 @@ public static partial class CppToJavaConverter
 				string setterLine = lines[setterIndex];
 				// The setter is rewritten only when its declaration line also contains the marker,
 				// and its definition is searched only after that declaration.
-				if (_g1675._g1679(setterLine).Contains(setterName + "(") && setterLine.Contains(_g869._g924))
+				if (_g1675._g1679(setterLine).Contains(setterName + "(") && setterLine.Contains(KeywordReplacements.VoidKeyword))
 				{
 					CommentWriter.StripComment(ref setterLine, out string setterComment);
 					setterLine = _g1707._g1742(setterLine, setterName, CPlusCodeAnalysis.GetSetterName(propertyName), false, true);
@@ -334,7 +334,7 @@ public static partial class CppToJavaConverter
 					if (setterHasDefinition && CPlusToJavaGeneralLogic.FindFunctionDefinition(lines, setterName, setterIndex + 1, out int setterDefinitionIndex))
 					{
 						string setterDefinition = lines[setterDefinitionIndex];
-						if (_g1675._g1679(setterDefinition).Contains(setterName + "(") && setterDefinition.Contains(_g869._g924))
+						if (_g1675._g1679(setterDefinition).Contains(setterName + "(") && setterDefinition.Contains(KeywordReplacements.VoidKeyword))
 						{
 							setterDefinition = _g1707._g1740(setterDefinition, setterName, CPlusCodeAnalysis.GetSetterName(propertyName), false, true);
 							lines[setterDefinitionIndex] = setterDefinition + CommentWriter.OutputLineComment + propertyName;

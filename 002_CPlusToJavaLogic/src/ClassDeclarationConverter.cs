@@ -21,7 +21,7 @@ internal static class ClassDeclarationConverter
 		if (_g2632._g2633._g1515 == 0)
 		{
 			if (!isNested)
-				line = _g1707._g1718(line) + _g869._g906 + " " + line.Trim();  //default access is public
+				line = _g1707._g1718(line) + KeywordReplacements.PublicKeyword + " " + line.Trim();  //default access is public
 		}
 		else
 			_g2516._g2524(ref line, accessModifier, explicitAccess, false);
@@ -83,8 +83,8 @@ internal static class ClassDeclarationConverter
 
 	public static void RemoveTypeModifiers(ref string line)
 	{
-		line = _g1707._g1742(line, _g869._g877 + " ", "");
-		line = _g1707._g1742(line, _g869.StaticKeyword + " ", "");
+		line = _g1707._g1742(line, KeywordReplacements.ConstKeyword + " ", "");
+		line = _g1707._g1742(line, KeywordReplacements.StaticKeyword + " ", "");
 	}
 
 	public static void RemoveTrailingDeclaration(ref string line, string className, string terminator, out bool terminatorRemoved)
@@ -107,9 +107,9 @@ internal static class ClassDeclarationConverter
 			line = _g1707._g1742(line, "export ", "");
 	}
 
-	public static void ConvertBaseTypes(ref string line, bool defaultIsPublic, List<BaseTypeReference> parents, out _g754 inheritance)
+	public static void ConvertBaseTypes(ref string line, bool defaultIsPublic, List<BaseTypeReference> parents, out InheritanceKind inheritance)
 	{
-		inheritance = _g754.NotApplicable;
+		inheritance = InheritanceKind.NotApplicable;
 
 		//bases
 		int inheritanceSepInd = _g1707._g1746(line, ':', 0);
@@ -129,33 +129,33 @@ internal static class ClassDeclarationConverter
 			for (int @as = 0; @as < bases.Count; @as++)
 			{
 				string baseClass = bases[@as].Trim();
-				baseClass = _g1707._g1740(baseClass, _g869._g923 + " ", "");  //virtual inheritance - same as just public inheritance in Java
+				baseClass = _g1707._g1740(baseClass, KeywordReplacements.VirtualKeyword + " ", "");  //virtual inheritance - same as just public inheritance in Java
 
 				string access = "";
 
 				// Java has no private or protected inheritance. A note is recorded and the access
 				// word is stripped, so the base is inherited publicly.
-				if (_g1675._g1682(baseClass, _g869._g904 + " "))  //private/protected inheritance - becomes just public inheritance
+				if (_g1675._g1682(baseClass, KeywordReplacements.PrivateKeyword + " "))  //private/protected inheritance - becomes just public inheritance
 				{
 					_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoConceptOfPrivateInheritance);
-					inheritance = _g754.PrivateInheritance;
-					access = _g869._g904;
+					inheritance = InheritanceKind.PrivateInheritance;
+					access = KeywordReplacements.PrivateKeyword;
 				}
-				else if (_g1675._g1682(baseClass, _g869._g905 + " "))
+				else if (_g1675._g1682(baseClass, KeywordReplacements.ProtectedKeyword + " "))
 				{
 					_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoConceptOfProtectedInheritance);
-					inheritance = _g754.ProtectedInheritance;
-					access = _g869._g905;
+					inheritance = InheritanceKind.ProtectedInheritance;
+					access = KeywordReplacements.ProtectedKeyword;
 				}
-				else if (_g1675._g1682(baseClass, _g869._g906 + " "))
+				else if (_g1675._g1682(baseClass, KeywordReplacements.PublicKeyword + " "))
 				{
-					inheritance = _g754.PublicInheritance;
-					access = _g869._g906;
+					inheritance = InheritanceKind.PublicInheritance;
+					access = KeywordReplacements.PublicKeyword;
 				}
 				else if (defaultIsPublic)  //no explicit access
-					inheritance = _g754.PublicInheritance;
+					inheritance = InheritanceKind.PublicInheritance;
 				else
-					inheritance = _g754.PrivateInheritance;
+					inheritance = InheritanceKind.PrivateInheritance;
 
 				if (access.Length > 0)
 					baseClass = baseClass.Substring(access.Length).TrimStart();
@@ -164,7 +164,7 @@ internal static class ClassDeclarationConverter
 				_g1869._g1910(baseClass, out @base, out typeArgs);
 				string baseInterfaceName = _g1869._g1918(@base);
 
-				int numOfTemplParams = _g983._g992(typeArgs);
+				int numOfTemplParams = TypeArgumentUtilities.CountTypeArguments(typeArgs);
 				string baseInterfaceFullName = _g2128._g2226(@base, numOfTemplParams);
 
 					_g2693 baseClassInfo = _g2654._g2633._g1795(baseClass, numOfTemplParams);
@@ -222,12 +222,12 @@ internal static class ClassDeclarationConverter
 		// The declared name is taken using the keyword that matches the kind of declaration; any
 		// other kind of line means there is nothing to move.
 		if (CPlusCodeAnalysis.IsClassHeader(line))
-			name = CPlusCodeAnalysis.GetTypeName(line.TrimEnd(';'), _g869.
-				_g876);
+			name = CPlusCodeAnalysis.GetTypeName(line.TrimEnd(';'), KeywordReplacements.
+				ClassKeyword);
 		else if (CPlusCodeAnalysis.IsStructHeader(line))
-			name = CPlusCodeAnalysis.GetTypeName(line.TrimEnd(';'), _g869._g912);
+			name = CPlusCodeAnalysis.GetTypeName(line.TrimEnd(';'), KeywordReplacements.StructKeyword);
 		else if (CPlusCodeAnalysis.IsEnumHeader(line))
-			name = CPlusCodeAnalysis.GetTypeName(line.TrimEnd(';'), _g869._g883);
+			name = CPlusCodeAnalysis.GetTypeName(line.TrimEnd(';'), KeywordReplacements.EnumKeyword);
 		else
 			return false;
 
@@ -260,7 +260,7 @@ internal static class ClassDeclarationConverter
 				string currentComment;
 				CommentWriter.StripComment(ref currentLine, out currentComment);
 
-				if (_g1707._g1723(currentLine, 0, "namespace ", true, true) && _g817._g822(currentLine, lines, d))
+				if (_g1707._g1723(currentLine, 0, "namespace ", true, true) && BlockOperations.OpensBlock(currentLine, lines, d))
 					currentNameSpace = CPlusCodeAnalysis.GetNamespaceName(currentLine);
 
 				string replaceWith = "";
@@ -276,7 +276,7 @@ internal static class ClassDeclarationConverter
 					found = true;
 				}
 
-				if (found && _g817._g822(currentLine, lines, d))
+				if (found && BlockOperations.OpensBlock(currentLine, lines, d))
 				{
 					if (CPlusCodeAnalysis.IsClassHeader(currentLine) || CPlusCodeAnalysis.IsStructHeader(currentLine) || CPlusCodeAnalysis.IsEnumHeader(currentLine))
 					{

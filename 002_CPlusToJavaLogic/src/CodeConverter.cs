@@ -60,7 +60,7 @@ internal static partial class CodeConverter
 				if (trimmed.Length > 0)
 					line = CommentWriter.OutputLineComment + line;
 				// The commented original #define is written only with its option.
-				keep = Options._g691._g713 || !_g1707._g1723(trimmed, 0, "#define", true, true);
+				keep = Options.CppInputSettings.KeepDefinesAsComments || !_g1707._g1723(trimmed, 0, "#define", true, true);
 			}
 			else if (trimmed.StartsWith('{'))
 			{
@@ -137,7 +137,7 @@ internal static partial class CodeConverter
 				// converted code is imported as its package, any other (std, a library's, a base class) is dropped.
 				string used = trimmed.Substring("using ".Length).TrimEnd(';', ' ').Replace("::", ".");
 				bool directive = _g1707._g1723(used, 0, "namespace ", true, true);
-				string imported = directive ? used.Substring(used.IndexOf("namespace ") + "namespace ".Length).Trim() : _g983._g988(used);
+				string imported = directive ? used.Substring(used.IndexOf("namespace ") + "namespace ".Length).Trim() : TypeArgumentUtilities.GetClassPart(used);
 				keep = NamespaceUsings.IsKnownNamespace(imported);
 				line = _g1707._g1718(line) + "import " + (Options._g1151._g1169 ? imported.ToLowerInvariant() : imported) + (directive ? ".*" : used.Substring(imported.Length)) + ";";
 			}
@@ -149,7 +149,7 @@ internal static partial class CodeConverter
 			}
 			else
 			{
-				bool isBlockHeader = _g817._g822(line, lines, i);
+				bool isBlockHeader = BlockOperations.OpensBlock(line, lines, i);
 				bool isTypedef = _g1707._g1723(line, 0, "typedef ", true, true);
 				// A typedef other than of a block or a function type, and an alias the preprocessing
 				// read as a typedef ("using X = Y;"), was applied by it (SymbolTable), so its line is dropped.
@@ -178,7 +178,7 @@ internal static partial class CodeConverter
 				case LineType.StructureHeader:
 				case LineType.UnionHeader:
 					ConvertTypeHeader(ref line, lineType, i, access, templateText, templateParameters);
-					originComment = Options._g691._g707 && origins.Count > 0 ? "Type originates from: " + origins.Peek() : "";
+					originComment = Options.CppInputSettings.ShowOriginalFileName && origins.Count > 0 ? "Type originates from: " + origins.Peek() : "";
 					templateText = "";
 					templateParameters = null;
 					pendingBrace = 't';
@@ -199,7 +199,7 @@ internal static partial class CodeConverter
 					if (lineType == LineType.StandardMethodHeader || lineType == LineType.ConstructorMethodHeader || lineType == LineType.DeclspecProperty)
 					{
 						pendingBrace = 'm';
-						originComment = Options._g691._g707 && origins.Count > 0 ? "Method originates from: " + origins.Peek() : "";
+						originComment = Options.CppInputSettings.ShowOriginalFileName && origins.Count > 0 ? "Method originates from: " + origins.Peek() : "";
 						if (keep && _g2632._g2633._g1515 == 0 && !line.Contains(OrphanedMethods.OrphanedImplementationMarker))
 							GlobalMembers.GetMainNamespaceCode(ref target);
 					}
@@ -273,7 +273,7 @@ internal static partial class CodeConverter
 	/// <summary>A typedef of a block type loses its keyword and gets its alias as the type name.</summary>
 	private static void ConvertTypedef(ref string line, List<string> lines, int i)
 	{
-		foreach (string keyword in new[] { _g869._g876, _g869._g912, "union", _g869._g883 })
+		foreach (string keyword in new[] { KeywordReplacements.ClassKeyword, KeywordReplacements.StructKeyword, "union", KeywordReplacements.EnumKeyword })
 		{
 			if (_g1707._g1749(line, keyword, 0, true) > -1)
 			{
@@ -294,10 +294,10 @@ internal static partial class CodeConverter
 			line = line.Replace(qualifier + "::" + name, name);
 		}
 		ClassDeclarationConverter.RemoveTypeModifiers(ref line);
-		if (keyword != _g869._g876)
-			line = _g1707._g1742(line, keyword + " ", _g869._g876 + " ", true, true);
+		if (keyword != KeywordReplacements.ClassKeyword)
+			line = _g1707._g1742(line, keyword + " ", KeywordReplacements.ClassKeyword + " ", true, true);
 		bool nested = _g2632._g2633._g1515 > 0;
-		ClassDeclarationConverter.ConvertClassHeader(ref line, typeName, i, _g869._g876, nested, access.Count > 0 ? access.Peek() : "", _g2632._g2633._g1544);
+		ClassDeclarationConverter.ConvertClassHeader(ref line, typeName, i, KeywordReplacements.ClassKeyword, nested, access.Count > 0 ? access.Peek() : "", _g2632._g2633._g1544);
 		var parents = new List<BaseTypeReference>();
 		ClassDeclarationConverter.ConvertBaseTypes(ref line, lineType != LineType.ClassHeader, parents, out _);
 		line = line.TrimEnd() + templateText;
@@ -307,7 +307,7 @@ internal static partial class CodeConverter
 		if (parents.Count > 0)
 			line += " extends " + parents[0].Name + parents[0].TypeArguments;
 		_g2632._g2633._g1545(typeName, templateParameters, TypeScopeKind.ClassType, false, false, parents);
-		access.Push(lineType == LineType.ClassHeader ? _g869._g904 : _g869._g906);
+		access.Push(lineType == LineType.ClassHeader ? KeywordReplacements.PrivateKeyword : KeywordReplacements.PublicKeyword);
 	}
 
 	/// <summary>
@@ -318,7 +318,7 @@ internal static partial class CodeConverter
 	{
 		string name = _g1010._g1016(line.TrimEnd(';'));
 		string qualifiedName = _g2632._g2633._g1523() + "::" + name;
-		bool isStaticMember = _g2632._g2633._g1515 > 0 && _g1707._g1749(line, _g869.StaticKeyword, 0, true) > -1;
+		bool isStaticMember = _g2632._g2633._g1515 > 0 && _g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
 		for (int d = i + 1; d < lines.Count && isStaticMember; d++)
 		{
 			int definition = lines[d].IndexOf(qualifiedName);
@@ -331,7 +331,7 @@ internal static partial class CodeConverter
 				break;
 			}
 		}
-		string plain = _g1707._g1742(line, _g869._g877 + " ", "", true, true);
+		string plain = _g1707._g1742(line, KeywordReplacements.ConstKeyword + " ", "", true, true);
 		SizedArrays.MoveAllocationFromSizeInit(ref plain, out string allocation, out string emptyAllocation);
 		CodeParsing.Parse(plain, true, true, out string declared, out _, out string value, out _, out _);
 		if (declared.Length > 0)
@@ -339,9 +339,9 @@ internal static partial class CodeConverter
 			// The field itself is final only for a const after its last '*' or '&' ("char* const p", "const int n").
 			string head = line.Substring(0, System.Math.Max(StringHelper.IndexOfWholeWord(line, declared, 0, true), 0));
 			line = plain;
-			string javaType = ConvertDeclaredType(ref line, StringHelper.IndexOfWholeWord(line, declared, 0, true), _g1707._g1749(head, _g869._g877, head.LastIndexOfAny(new[] { '*', '&' }) + 1, true) > -1 ? _g869._g887 + " " : "", emptyAllocation);
+			string javaType = ConvertDeclaredType(ref line, StringHelper.IndexOfWholeWord(line, declared, 0, true), _g1707._g1749(head, KeywordReplacements.ConstKeyword, head.LastIndexOfAny(new[] { '*', '&' }) + 1, true) > -1 ? KeywordReplacements.FinalKeyword + " " : "", emptyAllocation);
 			if (allocation.Length > 0 && value.Length == 0)
-				line = line.TrimEnd(';') + " = " + _g869._g897 + " " + javaType + allocation + ";";
+				line = line.TrimEnd(';') + " = " + KeywordReplacements.NewKeyword + " " + javaType + allocation + ";";
 		}
 		AddModifiers(ref line, access);
 		ConvertReferences(ref line, name);
@@ -372,8 +372,8 @@ internal static partial class CodeConverter
 	{
 		if (_g2632._g2633._g1515 > 0)
 			line = _g1707._g1718(line) + access.Peek() + " " + line.TrimStart();
-		else if (_g1707._g1749(line, _g869.StaticKeyword, 0, true) == -1)
-			line = _g1707._g1718(line) + _g869._g906 + " " + _g869.StaticKeyword + " " + line.TrimStart();
+		else if (_g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) == -1)
+			line = _g1707._g1718(line) + KeywordReplacements.PublicKeyword + " " + KeywordReplacements.StaticKeyword + " " + line.TrimStart();
 	}
 
 	/// <summary>
@@ -427,12 +427,12 @@ internal static partial class CodeConverter
 			line = _g1707._g1742(line, qualifier + "::", qualifier + ".", true, true);
 		}
 		// An auto function returns the type its first typed return statement gives.
-		int auto = _g1707._g1749(line, _g869._g871, 0, true);
+		int auto = _g1707._g1749(line, KeywordReplacements.AutoKeyword, 0, true);
 		if (auto > -1 && auto < CPlusCodeAnalysis.IndexOfParameterList(line))
 		{
 			CPlusCodeAnalysis.FindReturnedNewType(lines, i, out string returned, out string returnedArguments, out string returnedArray);
 			if (returned.Length > 0)
-				line = _g1675._g1680(line, auto, _g869._g871.Length, returned + returnedArguments + returnedArray);
+				line = _g1675._g1680(line, auto, KeywordReplacements.AutoKeyword.Length, returned + returnedArguments + returnedArray);
 		}
 		int open = CPlusCodeAnalysis.IndexOfParameterList(line);
 		List<string> parameters = StringSearch.SplitOutsideBrackets(Brackets.RawContents(line, open), ',', false);
@@ -469,15 +469,15 @@ internal static partial class CodeConverter
 		string returnType = "";
 		MethodHeaderReader.ReadTrailingSpecifiers(ref line, lineType, true, lines, i, className, out _, ref returnType, out bool constMethod, false, out bool isOverride, out _, out _);
 		if (constMethod)
-			line = line.Remove(line.LastIndexOf(" " + _g869._g877), _g869._g877.Length + 1);
+			line = line.Remove(line.LastIndexOf(" " + KeywordReplacements.ConstKeyword), KeywordReplacements.ConstKeyword.Length + 1);
 		// The final pass turns an "override" modifier into an @Override line.
-		if (isOverride && _g1707._g1749(line, _g869._g902, line.LastIndexOf(')'), true) > -1)
-			line = _g1707._g1718(line) + _g869._g902 + " " + _g1707._g1742(line, " " + _g869._g902, "", true, true).TrimStart();
+		if (isOverride && _g1707._g1749(line, KeywordReplacements.OverrideKeyword, line.LastIndexOf(')'), true) > -1)
+			line = _g1707._g1718(line) + KeywordReplacements.OverrideKeyword + " " + _g1707._g1742(line, " " + KeywordReplacements.OverrideKeyword, "", true, true).TrimStart();
 		if (name.StartsWith('~'))
 		{
 			if (isDeclaration)
 				return false;
-			line = _g1707._g1718(line) + _g869._g924 + " close()";
+			line = _g1707._g1718(line) + KeywordReplacements.VoidKeyword + " close()";
 		}
 		if (CPlusCodeAnalysis.IsPureVirtualDeclaration(line))
 		{
@@ -533,11 +533,11 @@ internal static partial class CodeConverter
 		string qualified = className + "::" + name + "(";
 		for (int d = i + 1; d < lines.Count; d++)
 		{
-			if (lines[d].Replace(" (", "(").Contains(qualified) && _g817._g822(lines[d], lines, d) && CPlusCodeAnalysis.ParameterTypesMatch(CPlusCodeAnalysis.GetParameterTypeNames(lines[i]), CPlusCodeAnalysis.GetParameterTypeNames(lines[d])))
+			if (lines[d].Replace(" (", "(").Contains(qualified) && BlockOperations.OpensBlock(lines[d], lines, d) && CPlusCodeAnalysis.ParameterTypesMatch(CPlusCodeAnalysis.GetParameterTypeNames(lines[i]), CPlusCodeAnalysis.GetParameterTypeNames(lines[d])))
 			{
 				MethodHeaderReader.MoveOpeningBraceToOwnLine(lines, d);
 				var moved = new List<string>();
-				int close = _g817._g823(lines, d);
+				int close = BlockOperations.FindBlockEnd(lines, d);
 				for (int m = d; m < lines.Count && (close == -1 || m <= close); m++)
 				{
 					moved.Add(lines[m]);

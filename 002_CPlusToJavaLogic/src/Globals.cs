@@ -10,14 +10,8 @@ public static class Globals
     public static StringBuilder BuildClass(string code) => GlobalMembers.FormatGlobalsCode(code);
 }
 
-/// <summary>The id name of GlobalMembers (AddReplacement is _g661).</summary>
-internal static class _g652
-{
-    internal static void _g661(string name, string namespaceName, bool isMethod, int minParameterCount, int maxParameterCount) => GlobalMembers.AddReplacement(name, namespaceName, isMethod, minParameterCount, maxParameterCount);
-}
-
 /// <summary>The id name of NamespaceUsings.</summary>
-internal static class _g671
+internal static partial class NamespaceUsings
 {
     /// <summary>
     /// Called at the start of each analysis pass: a snippet converted with the option that assumes
@@ -27,16 +21,15 @@ internal static class _g671
     {
         if (ConversionInput.IsSnippet && Options.Settings.AssumeUsingNamespaceStd)
         {
-            _g685("std");
+            AddUsingOnce("std");
         }
     }
     /// <summary>Records a "using namespace" directive once, however many passes read it.</summary>
-    internal static void _g685(string namespaceName)
+    internal static void AddUsingOnce(string namespaceName)
     {
         if (!NamespaceUsings.HasUsing(namespaceName))
         {
             NamespaceUsings.AddUsing(namespaceName);
         }
     }
-    internal static void _g688(string namespaceName, string typeName) => NamespaceUsings.AddType(namespaceName, typeName);
 }

@@ -12,7 +12,7 @@ internal static class MetadataCommentProcessor
     /// True for a marker comment line written by the converter itself ("//Dorbevo ..."), which
     /// is not part of the output.
     /// </summary>
-    public static bool _g805(IReadOnlyList<string> lines, string line, int index)
+    public static bool IsConverterMarkerComment(IReadOnlyList<string> lines, string line, int index)
     {
         string trimmed = line.TrimStart();
         if (!trimmed.StartsWith(CommentWriter.OutputLineComment, StringComparison.Ordinal))
@@ -29,7 +29,7 @@ internal static class MetadataCommentProcessor
     /// metadataText to be appended unchanged, and a trailing '\' continuation is removed so the
     /// next line is joined to this one (joinNextLine).
     /// </summary>
-    public static void _g808(ref string line, out string metadataText, out bool skipComments, out bool joinNextLine)
+    public static void ProcessMetadataComment(ref string line, out string metadataText, out bool skipComments, out bool joinNextLine)
     {
         metadataText = "";
         skipComments = false;

@@ -6,7 +6,7 @@ using System.Linq;
 /// Tracks namespaces brought into scope and known types per namespace, then rewrites partial "::"
 /// references into full ones.
 /// </summary>
-internal static class NamespaceUsings
+internal static partial class NamespaceUsings
 {
     private static bool ContainsType(string typeName, string namespaceName)
     {

@@ -9,28 +9,28 @@ using System.Text;
 internal static partial class Options
 {
 	/// <summary>The C++ input options (Miscellaneous Options dialog).</summary>
-	internal static class _g691
+	internal static class CppInputSettings
 	{
 		/// <summary>"#define TRUE 1" and "#define FALSE 0" are dropped and TRUE/FALSE become true/false.</summary>
-		public static bool _g695 => CppInput.Convert_True_False_Macros_To_Bool_Literals_Always;
+		public static bool ConvertTrueFalseMacros => CppInput.Convert_True_False_Macros_To_Bool_Literals_Always;
 
 		/// <summary>"typedef int BOOL;" makes BOOL a boolean.</summary>
-		public static bool _g697 => CppInput.Convert_BOOL_Typedef_To_Bool;
+		public static bool ConvertBoolTypedef => CppInput.Convert_BOOL_Typedef_To_Bool;
 
 		/// <summary>Character arrays become strings.</summary>
-		public static bool _g703 => CppInput.Convert_Character_Arrays_To_Strings;
+		public static bool ConvertCharArraysToStrings => CppInput.Convert_Character_Arrays_To_Strings;
 
 		/// <summary>Types and methods are marked with the file they come from.</summary>
-		public static bool _g707 => ProgramOptions.ShowOriginalFileNameForTypesAndMethods;
+		public static bool ShowOriginalFileName => ProgramOptions.ShowOriginalFileNameForTypesAndMethods;
 
 		/// <summary>Copy construction and assignment of class objects become copies.</summary>
-		public static bool _g709 => CppInput.Detect_Copy_Assignment_Or_Construction;
+		public static bool DetectCopyAssignment => CppInput.Detect_Copy_Assignment_Or_Construction;
 
 		/// <summary>Function-like macros are expanded where they are used.</summary>
-		public static bool _g711 => CppInput.Expand_Function_Macros_Inline;
+		public static bool ExpandFunctionMacros => CppInput.Expand_Function_Macros_Inline;
 
 		/// <summary>A #define that is not converted stays in the output as a comment with a note.</summary>
-		public static bool _g713 => CppInput.Include_Commented_Define_Macro;
+		public static bool KeepDefinesAsComments => CppInput.Include_Commented_Define_Macro;
 	}
 
 	/// <summary>The Java output options (Miscellaneous and Package options dialogs).</summary>
@@ -56,14 +56,14 @@ internal static partial class Options
 	internal static class Settings
 	{
 		public static bool CharPointersAsStrings => CppInput.Convert_Character_Pointers_To_Strings;
-		public static bool CharArraysAsStrings => _g691._g703;
+		public static bool CharArraysAsStrings => CppInputSettings.ConvertCharArraysToStrings;
 		public static bool AssumeUsingNamespaceStd => CppInput.Assume_Using_Namespace_Std_For_Snippet_Conversions;
 	}
 
 	internal static class ConversionSettings
 	{
 		/// <summary>TRUE and FALSE become true and false (else 1 and 0).</summary>
-		public static bool TrueFalseToBoolean => _g691._g695;
+		public static bool TrueFalseToBoolean => CppInputSettings.ConvertTrueFalseMacros;
 	}
 
 	internal static class EnumSettings
@@ -104,7 +104,7 @@ internal static partial class Options
 		public bool PairHeadersByQuotedIncludeOnly => false;
 
 		/// <summary>Assignments and copies of value-like class objects copy the object.</summary>
-		public bool CopyValueTypes => _g691._g709;
+		public bool CopyValueTypes => CppInputSettings.DetectCopyAssignment;
 
 		/// <summary>
 		/// The name a field gets in Java: convertedName (or the original name when convertedName is
@@ -148,17 +148,17 @@ internal static partial class Options
 	}
 
 	/// <summary>The line layout of the final pass.</summary>
-	internal static class _g833
+	internal static class LineLayout
 	{
 		private const string Indent = "    ";
 
 		private static readonly string[] ControlKeywords = { "if", "for", "while", "switch", "catch", "synchronized" };
 
 		/// <summary>Consecutive blank lines are reduced to one.</summary>
-		public const bool _g841 = true;
+		public const bool CollapseBlankLines = true;
 
 		/// <summary>When the line is blank, the blank lines that follow it are dropped.</summary>
-		public static void _g842(string line, List<string> lines, int index)
+		public static void RemoveFollowingBlankLines(string line, List<string> lines, int index)
 		{
 			if (!string.IsNullOrWhiteSpace(line))
 			{
@@ -175,7 +175,7 @@ internal static partial class Options
 		/// written: "if(x)" becomes "if (x)". Text in string and character literals and in a
 		/// trailing comment is left alone.
 		/// </summary>
-		public static void _g866(ref string line)
+		public static void SpaceAfterControlKeywords(ref string line)
 		{
 			if (line.IndexOf('(') == -1)
 			{
@@ -233,7 +233,7 @@ internal static partial class Options
 		/// open before it, and one more per control header without braces ("if (x)", "else") that
 		/// it belongs to. keepIndentation keeps the line's own indentation, in spaces.
 		/// </summary>
-		public static void _g848(ref string line, List<string> lines, int index, bool keepIndentation)
+		public static void IndentLine(ref string line, List<string> lines, int index, bool keepIndentation)
 		{
 			line = keepIndentation ? SpaceIndentation(line) : IndentationAt(lines, index, line.Trim()) + line.Trim();
 		}
@@ -272,7 +272,7 @@ internal static partial class Options
 		/// Drops the blank lines before the first code line and after the last one; the pass adds
 		/// the final line break itself.
 		/// </summary>
-		public static void _g849(ref string line, List<string> lines, ref int index, out bool skipLine)
+		public static void SkipBlankLineAtEnds(ref string line, List<string> lines, ref int index, out bool skipLine)
 		{
 			skipLine = false;
 			if (!string.IsNullOrWhiteSpace(line))
@@ -283,7 +283,7 @@ internal static partial class Options
 		}
 
 		/// <summary>A comment line or trailing comment: indentation in spaces, no trailing whitespace.</summary>
-		public static string _g865(string text)
+		public static string FormatCommentLine(string text)
 		{
 			return SpaceIndentation(text).TrimEnd();
 		}

@@ -24,7 +24,7 @@ public static class SourceInfoPass
         bool registerGlobals,
         string fileName)
     {
-        bool tracing = _g926._g937;
+        bool tracing = TimingStatistics.TracingEnabled;
         int startTicks = Environment.TickCount;
         List<string> lines = _g1707._g1722(code);
         bool processOnly = false;
@@ -47,10 +47,10 @@ public static class SourceInfoPass
         bool unscopedEnum = false;
         string enumName = "";
         _g2632._g2633._g1541(true);
-        _g754 inheritance = _g754.NotApplicable;
+        InheritanceKind inheritance = InheritanceKind.NotApplicable;
         Stack<string> accessStack = new Stack<string>();
         string currentAccess = "";
-        _g671.AddAssumedStdUsing();
+        NamespaceUsings.AddAssumedStdUsing();
 
         try
         {
@@ -83,7 +83,7 @@ public static class SourceInfoPass
                     LineState.WorkingLine = line;
                     if (tracing)
                     {
-                        _g926._g941(
+                        TimingStatistics.Display(
                             line,
                             "AcquireSourceInfoPass(" + pass.ToString() + ")",
                             fileName,
@@ -177,7 +177,7 @@ public static class SourceInfoPass
                             // The namespace directive is recorded in every pass. Only the
                             // Translational pass may keep the line for the checks below, and only
                             // when UsingAliasConverter.TryConvertFunctionAliasToTypedef accepts it.
-                            _g671._g685(line.Trim().Substring("using namespace".Length).Trim().TrimEnd(';').TrimEnd());
+                            NamespaceUsings.AddUsingOnce(line.Trim().Substring("using namespace".Length).Trim().TrimEnd(';').TrimEnd());
                         }
                         if (pass == SourceInfoPassKind.Translational)
                         {
@@ -213,7 +213,7 @@ public static class SourceInfoPass
                         {
                             if (pass == SourceInfoPassKind.Translational)
                             {
-                                _g2654._g2633._g763(line);
+                                _g2654._g2633.AddFriendDeclaration(line);
                             }
                             continue;
                         }
@@ -289,7 +289,7 @@ public static class SourceInfoPass
                             {
                                 pendingDeclaratorType = _g2632._g2633._g1523();
                             }
-                            typeBraces._g816();
+                            typeBraces.PopScope();
                             // Enums push no access level and no type scope of their own, so
                             // closing an enum must not pop either.
                             if (!(insideEnum))
@@ -333,7 +333,7 @@ public static class SourceInfoPass
                             namespaceBraces.CloseBrace();
                             if (namespaceBraces.CurrentBraceDepth == 0)
                             {
-                                namespaceBraces._g816();
+                                namespaceBraces.PopScope();
                                 _g2632._g2633._g1521();
                                 currentNamespace = _g2632._g2633._g1528();
                             }
@@ -359,7 +359,7 @@ public static class SourceInfoPass
                         continue;
                     }
                     _g2291._g2301(ref line, insideMethod);
-                    bool isStatement = _g817._g822(line, lines, lineIndex);
+                    bool isStatement = BlockOperations.OpensBlock(line, lines, lineIndex);
                     // Statements are never treated as function pointers, so calls through pointers
                     // inside bodies do not register delegate types.
                     bool isFunctionPointer = (isStatement) ? false : CPlusCodeAnalysis.IsFunctionPointerDeclaration(line);
@@ -396,14 +396,14 @@ public static class SourceInfoPass
                                 }
                                 if (pass == SourceInfoPassKind.Members && !(isTypedef))
                                 {
-                                    bool isPublic = (currentAccess == _g869._g904);
-                                    bool isProtected = (currentAccess == _g869._g905);
-                                    bool isStatic = _g1707._g1749(line, _g869.StaticKeyword, 0, true) > -1;
+                                    bool isPublic = (currentAccess == KeywordReplacements.PrivateKeyword);
+                                    bool isProtected = (currentAccess == KeywordReplacements.ProtectedKeyword);
+                                    bool isStatic = _g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
                                     _g2654._g2633._g2657(pointerName, isPublic, isProtected, _g2632._g2633._g1523(), qualifiedName, isStatic, false, false, UserDefinedTypeKind.FunctionPointerType, false, "", "", 0, false);
                                 }
                                 else if (pass == SourceInfoPassKind.Translational)
                                 {
-                                    _g2654._g2633._g769(delegateName, qualifiedName, UserDefinedTypeKind.FunctionPointerType, null);
+                                    _g2654._g2633.RegisterUserType(delegateName, qualifiedName, UserDefinedTypeKind.FunctionPointerType, null);
                                     _g2693 delegateType = _g2654._g2633._g1796(qualifiedName);
                                     if (delegateType != null)
                                     {
@@ -452,7 +452,7 @@ public static class SourceInfoPass
                     {
                         // A statement found at the top level opens method context, so the lines
                         // that follow are treated as body code until the braces balance.
-                        if (!(insideMethod) && _g817._g822(line, lines, lineIndex))
+                        if (!(insideMethod) && BlockOperations.OpensBlock(line, lines, lineIndex))
                         {
                             insideMethod = true;
                         }
@@ -470,19 +470,19 @@ public static class SourceInfoPass
                     case LineType.ConstructorMethodHeaderDeclaration:
                         if (pass == SourceInfoPassKind.Translational)
                         {
-                            if (_g1707._g1749(line, _g869.StaticKeyword, 0, true) > -1)
+                            if (_g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) > -1)
                             {
                                 _g2693 staticOwner = _g2654._g2633._g1794;
                                 if (staticOwner != null)
                                 {
                                     CPlusCodeAnalysis.GetParameterCounts(line, out int argumentCount, out _);
-                                    staticOwner._g1613(CPlusCodeAnalysis.GetMethodName(line), _g1707._g1749(line, _g869._g924, 0, true) == -1, argumentCount, argumentCount, false, NameSource.UserCode, (currentAccess == _g869._g904), _g2632._g2633._g1507);
+                                    staticOwner._g1613(CPlusCodeAnalysis.GetMethodName(line), _g1707._g1749(line, KeywordReplacements.VoidKeyword, 0, true) == -1, argumentCount, argumentCount, false, NameSource.UserCode, (currentAccess == KeywordReplacements.PrivateKeyword), _g2632._g2633._g1507);
                                 }
                             }
                         }
                         else if (pass == SourceInfoPassKind.Members)
                         {
-                            if (!(TargetLanguage.IsCSharp) || _g1707._g1749(line, _g869._g924 + " set", 0, true) <= -1)
+                            if (!(TargetLanguage.IsCSharp) || _g1707._g1749(line, KeywordReplacements.VoidKeyword + " set", 0, true) <= -1)
                             {
                                 if (!(CPlusCodeAnalysis.IsPureVirtualDeclaration(line)))
                                 {
@@ -551,7 +551,7 @@ public static class SourceInfoPass
                                         break;
                                     }
                                     List<string> methodLines = new List<string>();
-                                    bool isStaticMember = _g1707._g1746(line, _g869.StaticKeyword, 0, true) > -1;
+                                    bool isStaticMember = _g1707._g1746(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
                                     // Pending template parameters are attached once to the current
                                     // scope and then cleared, so they cannot leak onto a later
                                     // member.
@@ -610,13 +610,13 @@ public static class SourceInfoPass
                             if (line.IndexOf('~') == -1 || (!_g1707._g1723(line, 0, '~', true) && !line.Contains("::~")))
                             {
                                 MethodHeaderReader.MoveOpeningBraceToOwnLine(lines, lineIndex);
-                                bool isStaticMethod = _g1707._g1746(line, _g869.StaticKeyword, 0, true) > -1;
-                                if (_g782._g784(lines, lineIndex, isStaticMethod, null, methodName, currentAccess))
+                                bool isStaticMethod = _g1707._g1746(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
+                                if (OneLineMethodSplitter.SplitOneLineMethod(lines, lineIndex, isStaticMethod, null, methodName, currentAccess))
                                 {
                                     insideMethod = false;
                                     // Stepping the index back cancels the loop's increment, so the
                                     // same index is read again on the next pass with insideMethod
-                                    // cleared. Whatever _g782._g784 did to the lines is therefore
+                                    // cleared. Whatever OneLineMethodSplitter.SplitOneLineMethod did to the lines is therefore
                                     // seen by the ordinary classification path.
                                     lineIndex--;
                                     continue;
@@ -640,7 +640,7 @@ public static class SourceInfoPass
                                             indexerOwner._g1629(line, indexerPosition);
                                         }
                                     }
-                                    else if (!(headerExcluded) && _g1707._g1749(line, _g869.StaticKeyword, 0, true) == -1 && _g1707._g1723(methodName, 0, _g869._g900, false, true))
+                                    else if (!(headerExcluded) && _g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) == -1 && _g1707._g1723(methodName, 0, KeywordReplacements.OperatorKeyword, false, true))
                                     {
                                         _g2693 operatorOwner = _g2654._g2633._g1794;
                                         if (operatorOwner != null)
@@ -681,7 +681,7 @@ public static class SourceInfoPass
                                         if (registerGlobal && methodName.Length > 0)
                                         {
                                             CPlusCodeAnalysis.GetParameterCounts(line, out int parameterCount, out int requiredParameterCount);
-                                            _g652._g661(methodName, _g2632._g2633._g1529, true, requiredParameterCount, parameterCount);
+                                            GlobalMembers.AddReplacement(methodName, _g2632._g2633._g1529, true, requiredParameterCount, parameterCount);
                                         }
                                         _g2693 methodOwner = _g2654._g2633._g1794;
                                         if (methodOwner != null)
@@ -704,7 +704,7 @@ public static class SourceInfoPass
                             string declaredName = CPlusCodeAnalysis.GetMethodName(line);
                             if (pass == SourceInfoPassKind.Translational)
                             {
-                                if (_g1707._g1749(line, _g869.StaticKeyword, 0, true) == -1 && _g1707._g1723(declaredName, 0, _g869._g900, false, true))
+                                if (_g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) == -1 && _g1707._g1723(declaredName, 0, KeywordReplacements.OperatorKeyword, false, true))
                                 {
                                     _g2693 declarationOwner = _g2654._g2633._g1794;
                                     if (declarationOwner != null)
@@ -794,20 +794,20 @@ public static class SourceInfoPass
                         {
                             _g2096._g2100(ref line, (lineType == LineType.StructureHeader), baseClasses, out inheritance);
                         }
-                        typeBraces._g815();
+                        typeBraces.PushScope();
                         _g2632._g2633._g1545(typeName, templateParameters, TypeScopeKind.ClassType, typeModifier, typeOption, baseClasses);
                         templateParameters = null;
                         if (lineType == LineType.ClassHeader || lineType == LineType.StructureHeader)
                         {
                             // With private inheritance the base link is not recorded here, but the
                             // base classes are still attached to the type scope below.
-                            if (baseClasses.Count > 0 && (inheritance != _g754.PrivateInheritance))
+                            if (baseClasses.Count > 0 && (inheritance != InheritanceKind.PrivateInheritance))
                             {
                                 if (pass == SourceInfoPassKind.Translational)
                                 {
                                     foreach (var baseClass in baseClasses)
                                     {
-                                        _g2654._g2633._g764(typeName, baseClass.Name);
+                                        _g2654._g2633.AddBaseName(typeName, baseClass.Name);
                                     }
                                 }
                             }
@@ -819,14 +819,14 @@ public static class SourceInfoPass
                             {
                                 if (lineType == LineType.ClassHeader || lineType == LineType.StructureHeader)
                                 {
-                                    _g2654._g2633._g769(typeName, _g2632._g2633._g1532, _g2632._g2633._g1514, UserDefinedTypeKind.ClassicUserDefinedType, baseClasses);
+                                    _g2654._g2633.RegisterUserType(typeName, _g2632._g2633._g1532, _g2632._g2633._g1514, UserDefinedTypeKind.ClassicUserDefinedType, baseClasses);
                                 }
                                 else
                                 {
-                                    _g2654._g2633._g769(typeName, _g2632._g2633._g1532, _g2632._g2633._g1514, UserDefinedTypeKind.ClassicUserDefinedType, null);
+                                    _g2654._g2633.RegisterUserType(typeName, _g2632._g2633._g1532, _g2632._g2633._g1514, UserDefinedTypeKind.ClassicUserDefinedType, null);
                                 }
                                 _g1616._g1642(UserDefinedTypeKind.ClassicUserDefinedType);
-                                _g671._g688(_g2632._g2633._g1529, typeName);
+                                NamespaceUsings.AddType(_g2632._g2633._g1529, typeName);
                             }
                             else if (pass == SourceInfoPassKind.Members)
                             {
@@ -878,10 +878,10 @@ public static class SourceInfoPass
                                 }
                             }
                         }
-                        typeBraces._g815();
+                        typeBraces.PushScope();
                         if (pass == SourceInfoPassKind.Translational && !(skipEnumRegistration))
                         {
-                            _g671._g688(_g2632._g2633._g1529, enumName);
+                            NamespaceUsings.AddType(_g2632._g2633._g1529, enumName);
                             string enumQualifier = _g2632._g2633._g1532;
                             string qualifiedEnumName;
                             if (enumQualifier.Length > 0)
@@ -892,7 +892,7 @@ public static class SourceInfoPass
                             {
                                 qualifiedEnumName = enumName;
                             }
-                            _g2654._g2633._g769(enumName, qualifiedEnumName, UserDefinedTypeKind.EnumType, null);
+                            _g2654._g2633.RegisterUserType(enumName, qualifiedEnumName, UserDefinedTypeKind.EnumType, null);
                             _g1616._g1642(UserDefinedTypeKind.EnumType);
                             if (TargetLanguage.IsJava)
                             {
@@ -909,7 +909,7 @@ public static class SourceInfoPass
                         // An enum counts as unscoped unless the header contains the keyword
                         // followed by one of the two scoping words, so only those two forms keep
                         // their members qualified.
-                        if (_g1707._g1746(line, _g869._g883 + " " + _g869._g876, 0, true) == -1 && _g1707._g1746(line, _g869._g883 + " " + _g869._g912, 0, true) == -1)
+                        if (_g1707._g1746(line, KeywordReplacements.EnumKeyword + " " + KeywordReplacements.ClassKeyword, 0, true) == -1 && _g1707._g1746(line, KeywordReplacements.EnumKeyword + " " + KeywordReplacements.StructKeyword, 0, true) == -1)
                         {
                             unscopedEnum = true;
                         }
@@ -917,7 +917,7 @@ public static class SourceInfoPass
                     case LineType.NamespaceStatement:
                         currentNamespace = CPlusCodeAnalysis.GetNamespaceName(line);
                         _g2632._g2633._g1520(currentNamespace);
-                        namespaceBraces._g815();
+                        namespaceBraces.PushScope();
                         _g1173._g1176(_g2632._g2633._g1529);
                         if (currentNamespace.Length > 0 && Options._g1151._g1169)
                         {
@@ -927,7 +927,7 @@ public static class SourceInfoPass
                     case LineType.FieldDeclaration:
                         if (pass == SourceInfoPassKind.Members)
                         {
-                            if (_g1707._g1746(line, _g869._g885, 0, true) <= -1)
+                            if (_g1707._g1746(line, KeywordReplacements.ExternKeyword, 0, true) <= -1)
                             {
                                 _g2711._g2713(ref line, lines, lineIndex, ref lastLineIndex, currentTypeName, pendingDeclaratorType, out string fieldName, currentAccess, true, out string fieldScope);
                                 pendingDeclaratorType = "";
@@ -952,11 +952,11 @@ public static class SourceInfoPass
                                     {
                                         if (fieldScope.Length > 0)
                                         {
-                                            _g652._g661(fieldName, fieldScope, false, -1, -1);
+                                            GlobalMembers.AddReplacement(fieldName, fieldScope, false, -1, -1);
                                         }
                                         else
                                         {
-                                            _g652._g661(fieldName, _g2632._g2633._g1529, false, -1, -1);
+                                            GlobalMembers.AddReplacement(fieldName, _g2632._g2633._g1529, false, -1, -1);
                                         }
                                     }
                                 }
@@ -975,7 +975,7 @@ public static class SourceInfoPass
             LineState.WorkingLine = "";
             if (tracing)
             {
-                _g926._g940(fileName, Environment.TickCount - startTicks, "ASIP");
+                TimingStatistics.DisplayTiming(fileName, Environment.TickCount - startTicks, "ASIP");
             }
         }
     }
@@ -985,18 +985,18 @@ public static class SourceInfoPass
     /// </summary>
     private static void RegisterElaboratedType(string line)
     {
-        bool hasFirstKeyword = (_g1707._g1749(line, _g869._g876, 0, true) > -1);
-        bool hasSecondKeyword = (_g1707._g1749(line, _g869._g912, 0, true) > -1);
+        bool hasFirstKeyword = (_g1707._g1749(line, KeywordReplacements.ClassKeyword, 0, true) > -1);
+        bool hasSecondKeyword = (_g1707._g1749(line, KeywordReplacements.StructKeyword, 0, true) > -1);
         if (hasFirstKeyword | hasSecondKeyword)
         {
             string keyword;
             if (hasFirstKeyword)
             {
-                keyword = _g869._g876;
+                keyword = KeywordReplacements.ClassKeyword;
             }
             else
             {
-                keyword = _g869._g912;
+                keyword = KeywordReplacements.StructKeyword;
             }
             string typeName = CPlusCodeAnalysis.GetNameAfter(line, keyword);
             if (typeName.Length == 0)
@@ -1013,7 +1013,7 @@ public static class SourceInfoPass
             {
                 qualifiedName = typeName;
             }
-            _g2654._g2633._g769(typeName, qualifiedName, UserDefinedTypeKind.ClassicUserDefinedType, null);
+            _g2654._g2633.RegisterUserType(typeName, qualifiedName, UserDefinedTypeKind.ClassicUserDefinedType, null);
         }
     }
     /// <summary>
@@ -1087,7 +1087,7 @@ public static class SourceInfoPass
                         {
                             // The substring runs through the matching '>', so the arity is counted
                             // over the full argument list. For example, "<int, long>" gives 2.
-                            genericArity = _g983._g992(rest.Substring(0, closingIndex + 1));
+                            genericArity = TypeArgumentUtilities.CountTypeArguments(rest.Substring(0, closingIndex + 1));
                         }
                     }
                 }
@@ -1103,7 +1103,7 @@ public static class SourceInfoPass
     /// Copies members from a base type, and from its own bases, into the derived type, using the
     /// given inheritance kind.
     /// </summary>
-    private static void InheritBaseClassMembers(_g2693 derivedType, string baseName, int genericArity, string typeArguments, _g754 inheritance)
+    private static void InheritBaseClassMembers(_g2693 derivedType, string baseName, int genericArity, string typeArguments, InheritanceKind inheritance)
     {
         if (derivedType == null)
         {
@@ -1129,7 +1129,7 @@ public static class SourceInfoPass
         if (typeArguments.Length > 0)
         {
             typeParameters = baseType._g1610;
-            typeArgumentList = _g983._g1000(typeArguments);
+            typeArgumentList = TypeArgumentUtilities._g1000(typeArguments);
         }
         else
         {
@@ -1137,7 +1137,7 @@ public static class SourceInfoPass
             typeArgumentList = null;
         }
         derivedType._g1641(baseType);
-        _g2654._g2633._g781(baseType._g681, typeParameters, typeArgumentList, derivedType._g1494, derivedType.TypeParameterCount, _g2632._g2633._g1526, _g2632._g2633._g1529, inheritance);
+        _g2654._g2633.InheritBaseMembers(baseType.QualifiedName, typeParameters, typeArgumentList, derivedType._g1494, derivedType.TypeParameterCount, _g2632._g2633._g1526, _g2632._g2633._g1529, inheritance);
         if (baseType._g1540 != null)
         {
             foreach (var baseOfBase in baseType._g1540)
@@ -1197,10 +1197,10 @@ public static class SourceInfoPass
                             return true;
                         }
                         CommentWriter.StripComment(ref line, out string comment);
-                        bool isStatement = _g817._g822(line, lines, index);
+                        bool isStatement = BlockOperations.OpensBlock(line, lines, index);
                         if (!(isStatement))
                         {
-                            if (_g1675._g1682(line, _g869._g871 + " "))
+                            if (_g1675._g1682(line, KeywordReplacements.AutoKeyword + " "))
                             {
                                 return true;
                             }
@@ -1251,7 +1251,7 @@ public static class SourceInfoPass
                         }
                         if (lineType == LineType.FieldDeclaration)
                         {
-                            if (_g1707._g1749(line, _g869.StaticKeyword, 0, true) > -1)
+                            if (_g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) > -1)
                             {
                                 return false;
                             }
@@ -1305,9 +1305,9 @@ public static class SourceInfoPass
         {
             return false;
         }
-        if (_g1707._g1749(line, _g869._g906 + ":", 0, true) > -1 ||
-            _g1707._g1749(line, _g869._g904 + ":", 0, true) > -1 ||
-            _g1707._g1749(line, _g869._g905 + ":", 0, true) > -1)
+        if (_g1707._g1749(line, KeywordReplacements.PublicKeyword + ":", 0, true) > -1 ||
+            _g1707._g1749(line, KeywordReplacements.PrivateKeyword + ":", 0, true) > -1 ||
+            _g1707._g1749(line, KeywordReplacements.ProtectedKeyword + ":", 0, true) > -1)
         {
             return true;
         }

@@ -1,4 +1,3 @@
-global using _g926 = TimingStatistics;
 global using LineInformation = TimingStatistics;
 
 using System;
@@ -6,26 +5,26 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Optional tracing of the passes: each line as a pass takes it, and how long each pass took per
-/// file. Off unless _g937 is set.
+/// file. Off unless TracingEnabled is set.
 /// </summary>
 internal static class TimingStatistics
 {
     /// <summary>
     /// Turns tracing on; the passes read it once when they start.
     /// </summary>
-    public static bool _g937;
+    public static bool TracingEnabled;
 
     /// <summary>
     /// Milliseconds spent in each pass tag ("CP1", "CP2", "ASIP", "FP") in this run.
     /// </summary>
     public static readonly Dictionary<string, long> PassTotals = new Dictionary<string, long>();
 
-    public static bool Enabled => _g937;
+    public static bool Enabled => TracingEnabled;
 
     /// <summary>
     /// Writes the elapsed time of one pass over one file and adds it to the pass's total.
     /// </summary>
-    public static void _g940(string fileName, int elapsedMilliseconds, string passTag)
+    public static void DisplayTiming(string fileName, int elapsedMilliseconds, string passTag)
     {
         PassTotals.TryGetValue(passTag, out long total);
         PassTotals[passTag] = total + elapsedMilliseconds;
@@ -35,15 +34,13 @@ internal static class TimingStatistics
     /// <summary>
     /// Writes the line a pass is about to convert; force writes it even when tracing is off.
     /// </summary>
-    public static void _g941(string line, string passName, string fileName, bool force)
+    public static void Display(string line, string passName, string fileName, bool force)
     {
-        if (_g937 || force)
+        if (TracingEnabled || force)
         {
             System.Diagnostics.Debug.WriteLine(passName + " [" + fileName + "]: " + line);
         }
     }
 
-    public static void Display(string line, string passName, string fileName, bool force) => _g941(line, passName, fileName, force);
 
-    public static void DisplayTiming(string fileName, int elapsedMilliseconds, string passTag) => _g940(fileName, elapsedMilliseconds, passTag);
 }

@@ -54,7 +54,7 @@ internal static class TypedefConverter
 		else
 			return;
 
-		int nextLineNumber = _g817._g823(lines, lineIndex + 1);
+		int nextLineNumber = BlockOperations.FindBlockEnd(lines, lineIndex + 1);
 		if (nextLineNumber > -1)
 		{
 			string nextLine = lines[nextLineNumber].Trim();

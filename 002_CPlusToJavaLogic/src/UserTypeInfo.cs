@@ -86,7 +86,6 @@ internal sealed class UserTypeInfo
     public bool IsInterface => false;
 
     public string _g1494 => Name;
-    public string _g681 => QualifiedName;
     public IReadOnlyList<string> _g1610 => TypeParameters;
     public List<BaseTypeReference> _g1540 => BaseTypes;
     public bool _g1626 => HasCopyConstructor;

@@ -125,14 +125,14 @@ internal static class VariableConversionHelper
 			if (variable._g2577._g1008 && name.IndexOf('.') > -1)
 				definingInterfaceName = _g1869._g1955(name);
 			else if (variable._g2577._g1007)
-				definingClassName = _g983._g988(name);
+				definingClassName = TypeArgumentUtilities.GetClassPart(name);
 
 			// The candidates are passed by ref, so their starting values are inputs to the lookup
 			// and not just slots for its results.
 			string candidateClassName = variable.TypeName; // initial value is important here
 			string candidateTypeKind = variable._g2581;
 			string candidateBase = variable.ArraySuffix;
-			if (_g983._g987(definingClassName, variable._g2577, definingInterfaceName, ref candidateClassName, ref candidateTypeKind, ref candidateBase, false))
+			if (TypeArgumentUtilities.FindDeclaringType(definingClassName, variable._g2577, definingInterfaceName, ref candidateClassName, ref candidateTypeKind, ref candidateBase, false))
 			{
 				className = candidateClassName;
 				declaringTypeKind = candidateTypeKind;
@@ -242,7 +242,7 @@ internal static class VariableConversionHelper
 		}
 		if (variable._g2583 && variable._g2581.Length > 0)
 		{
-			string ArrayTypeName = _g983._g998(variable._g2581);
+			string ArrayTypeName = TypeArgumentUtilities.GetArrayElementType(variable._g2581);
 			if (ArrayTypeName.Length > 0)
 			{
 				try
@@ -267,7 +267,7 @@ internal static class VariableConversionHelper
 								if (typeToken.Length > 0)
 									currentType = baseTypeName + unmodifiedTypeName;
 								else if (unmodifiedTypeName.Length > 0)
-									currentType = _g983._g998(unmodifiedTypeName);
+									currentType = TypeArgumentUtilities.GetArrayElementType(unmodifiedTypeName);
 								else
 									break;
 							}
@@ -376,11 +376,11 @@ internal static class VariableConversionHelper
 			else
 				_g2128._g1811(saveSide, out Invocation, out assignedSuffix, out remainder, false, false);
 
-			int suffixCount = assignedSuffix.Length > 0 ? _g983._g992(assignedSuffix) : 0;
+			int suffixCount = assignedSuffix.Length > 0 ? TypeArgumentUtilities.CountTypeArguments(assignedSuffix) : 0;
 			_g2693 assignedType = _g2654._g2633._g1795(Invocation, suffixCount);
 			// The copy is done only when the assigned type equals the declared type or derives
 			// from it; otherwise the line is left unchanged.
-			if (Invocation == declaredTypeName || _g2654._g2633._g771(assignedType, declaredTypeName, _g983._g992(declaredTypeSuffix)))
+			if (Invocation == declaredTypeName || _g2654._g2633.DerivesFrom(assignedType, declaredTypeName, TypeArgumentUtilities.CountTypeArguments(declaredTypeSuffix)))
 			{
 				// if the assigned value's type equals or inherits this variable's declared type
 				if (_g1653._g1662(declaredTypeName))
@@ -484,11 +484,11 @@ internal static class VariableConversionHelper
 	{
 		// Runs only when the option is on and the variable is flagged; the whole line becomes a
 		// declaration that builds a new object from the variable.
-		if (Options._g691._g709 && variable._g2585)
+		if (Options.CppInputSettings.DetectCopyAssignment && variable._g2585)
 		{
 			// copy constructor conversion
 			string newExpression = _g1191._g1228 + " " + variable.TypeName + variable._g2581;
-			line = _g1707._g1718(line) + _g869._g909 + " " + newExpression + "(" + variableName + ")";
+			line = _g1707._g1718(line) + KeywordReplacements.ReturnKeyword + " " + newExpression + "(" + variableName + ")";
 			if (!TargetLanguage.IsPython)
 				line = line + ";";
 
@@ -504,7 +504,7 @@ internal static class VariableConversionHelper
 
 	public static void ConvertCharArrayToString(ref string line, ref int nameStart, ref int nameEnd)
 	{
-		if (nameEnd < line.Length && _g1707._g1762(line, nameEnd) == '=' && Options._g691._g703)
+		if (nameEnd < line.Length && _g1707._g1762(line, nameEnd) == '=' && Options.CppInputSettings.ConvertCharArraysToStrings)
 		{
 			// The space before '[' is removed first so the pattern check below matches either
 			// spacing.

@@ -92,7 +92,7 @@ internal static partial class _g1292
 			return null;
 
 		List<_g1266> parameters = new List<_g1266>();
-		foreach (string parameter in _g983._g1000("<" + method._parameters + ">"))
+		foreach (string parameter in TypeArgumentUtilities._g1000("<" + method._parameters + ">"))
 		{
 			string text = parameter.Trim();
 			if (text.Length > 0 && text != "void")

@@ -12,5 +12,5 @@ internal static class _g2091
 internal static class _g2096
 {
     internal static void _g2099(ref string line, string className, string terminator, out bool terminatorRemoved) => ClassDeclarationConverter.RemoveTrailingDeclaration(ref line, className, terminator, out terminatorRemoved);
-    internal static void _g2100(ref string line, bool defaultIsPublic, List<BaseTypeReference> parents, out _g754 inheritance) => ClassDeclarationConverter.ConvertBaseTypes(ref line, defaultIsPublic, parents, out inheritance);
+    internal static void _g2100(ref string line, bool defaultIsPublic, List<BaseTypeReference> parents, out InheritanceKind inheritance) => ClassDeclarationConverter.ConvertBaseTypes(ref line, defaultIsPublic, parents, out inheritance);
 }

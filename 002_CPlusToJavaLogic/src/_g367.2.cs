@@ -55,7 +55,7 @@ public static partial class CppToJavaConverter
         // The dotted form must go first. Otherwise the bare rule would also match it and leave
         // "x." in front of the replacement.
         line = _g1707._g1740(line, ".shared_from_this()", "", true, true);
-        line = _g1707._g1740(line, "shared_from_this()", _g869._g915, true, true);
+        line = _g1707._g1740(line, "shared_from_this()", KeywordReplacements.ThisKeyword, true, true);
         
         foreach (string factory in SmartPointerTypes)
         {
@@ -273,10 +273,10 @@ public static partial class CppToJavaConverter
             }
         }
         
-        line = _g1707._g1740(line, _g869._g897 + " far ", _g869._g897 + " ", true, true);
-        line = _g1707._g1740(line, _g869._g897 + " FAR ", _g869._g897 + " ", true, true);
-        line = _g1707._g1740(line, _g869._g897 + " near ", _g869._g897 + " ", true, true);
-        line = _g1707._g1740(line, _g869._g897 + " NEAR ", _g869._g897 + " ", true, true);
+        line = _g1707._g1740(line, KeywordReplacements.NewKeyword + " far ", KeywordReplacements.NewKeyword + " ", true, true);
+        line = _g1707._g1740(line, KeywordReplacements.NewKeyword + " FAR ", KeywordReplacements.NewKeyword + " ", true, true);
+        line = _g1707._g1740(line, KeywordReplacements.NewKeyword + " near ", KeywordReplacements.NewKeyword + " ", true, true);
+        line = _g1707._g1740(line, KeywordReplacements.NewKeyword + " NEAR ", KeywordReplacements.NewKeyword + " ", true, true);
         
         if (_g1675._g1682(line, "typename "))
         {
@@ -295,8 +295,8 @@ public static partial class CppToJavaConverter
             // "( kw )" is normalized first so the loop needs only one pattern. After '=', '(' or
             // ',', the whole "(kw)" goes. Otherwise only the keyword goes, so "f(kw)" becomes
             // "f()". A match at position 0 is left unchanged.
-            string parenthesizedKeyword = "(" + _g869._g924 + ")";
-            line = _g1707._g1740(line, "( " + _g869._g924 + " )", parenthesizedKeyword, true, true);
+            string parenthesizedKeyword = "(" + KeywordReplacements.VoidKeyword + ")";
+            line = _g1707._g1740(line, "( " + KeywordReplacements.VoidKeyword + " )", parenthesizedKeyword, true, true);
             int keywordPos = -1;
             while ((keywordPos = _g1707._g1746(line, parenthesizedKeyword, keywordPos + 1, true)) > -1)
             {
@@ -350,10 +350,10 @@ public static partial class CppToJavaConverter
         
         if (line.IndexOf('(') > -1 && _g1707._g1749(line, "nothrow", 0, true) > -1)
         {
-            line = _g1707._g1742(line, _g869._g897 + " ( nothrow )", _g869._g897 + " ", true, true);
-            line = _g1707._g1742(line, _g869._g897 + " (nothrow)", _g869._g897 + " ", true, true);
-            line = _g1707._g1742(line, _g869._g897 + "( nothrow )", _g869._g897 + " ", true, true);
-            line = _g1707._g1742(line, _g869._g897 + "(nothrow)", _g869._g897 + " ", true, true);
+            line = _g1707._g1742(line, KeywordReplacements.NewKeyword + " ( nothrow )", KeywordReplacements.NewKeyword + " ", true, true);
+            line = _g1707._g1742(line, KeywordReplacements.NewKeyword + " (nothrow)", KeywordReplacements.NewKeyword + " ", true, true);
+            line = _g1707._g1742(line, KeywordReplacements.NewKeyword + "( nothrow )", KeywordReplacements.NewKeyword + " ", true, true);
+            line = _g1707._g1742(line, KeywordReplacements.NewKeyword + "(nothrow)", KeywordReplacements.NewKeyword + " ", true, true);
             
             _g1707._g1750(ref line);
         }
@@ -364,7 +364,7 @@ public static partial class CppToJavaConverter
         if (line.IndexOf('<') > -1)
         {
             int keywordPos = -1;
-            while ((keywordPos = _g1707._g1749(line, _g869._g924, keywordPos + 1, true)) > -1)
+            while ((keywordPos = _g1707._g1749(line, KeywordReplacements.VoidKeyword, keywordPos + 1, true)) > -1)
             {
                 if (AppCore.IsCancelled)
                 {
@@ -378,9 +378,9 @@ public static partial class CppToJavaConverter
                         int closeAngle = Brackets.FindClosingAngleBracket(line, openAngle);
                         if (closeAngle > -1)
                         {
-                            // When the list closes the line and the line contains _g876 or _g912,
+                            // When the list closes the line and the line contains ClassKeyword or StructKeyword,
                             // the whole keyword scan stops.
-                            if (closeAngle == line.Length - 1 && (_g1707._g1749(line, _g869._g876, 0, true) > -1 || _g1707._g1749(line, _g869._g912, 0, true) > -1))
+                            if (closeAngle == line.Length - 1 && (_g1707._g1749(line, KeywordReplacements.ClassKeyword, 0, true) > -1 || _g1707._g1749(line, KeywordReplacements.StructKeyword, 0, true) > -1))
                             {
                                 break;
                             }
@@ -393,7 +393,7 @@ public static partial class CppToJavaConverter
                             for (int index = 0; index < arguments.Count; index++)
                             {
                                 string argument = arguments[index].Trim();
-                                if (argument == _g869._g924)
+                                if (argument == KeywordReplacements.VoidKeyword)
                                 {
                                     keywordFound = true;
                                     if (index == 0)
@@ -482,15 +482,15 @@ public static partial class CppToJavaConverter
                         if (CPlusCodeAnalysis.IsMethodHeader(declaration, "", false, out isFunction))
                         {
                             _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.EnterDllNameInLoadLibraryCall);
-                            // The keyword _g869.StaticKeyword is added only if the line does not already
+                            // The keyword KeywordReplacements.StaticKeyword is added only if the line does not already
                             // contain it.
-                            if (_g1707._g1749(line, _g869.StaticKeyword, 0, true) > -1)
+                            if (_g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) > -1)
                             {
                                 line = _g1707._g1718(line) + "[DllImport(<dll file name>)]" + declaration.TrimStart();
                             }
                             else
                             {
-                                line = _g1707._g1718(line) + "[DllImport(<dll file name>)]" + _g869.StaticKeyword + " " + declaration.TrimStart();
+                                line = _g1707._g1718(line) + "[DllImport(<dll file name>)]" + KeywordReplacements.StaticKeyword + " " + declaration.TrimStart();
                             }
                             handled = true;
                         }
@@ -670,26 +670,26 @@ public static partial class CppToJavaConverter
         int prefixLength = 0;
         bool splitAfterParentheses = false;
         string firstWord = _g1010._g1020(trimmed, 0);
-        if (firstWord == _g869._g880)
+        if (firstWord == KeywordReplacements.DoKeyword)
         {
-            prefixLength = _g869._g880.Length;
+            prefixLength = KeywordReplacements.DoKeyword.Length;
         }
-        else if (firstWord == _g869._g919)
+        else if (firstWord == KeywordReplacements.TryKeyword)
         {
-            prefixLength = _g869._g919.Length;
+            prefixLength = KeywordReplacements.TryKeyword.Length;
         }
-        else if (firstWord == _g869._g881)
+        else if (firstWord == KeywordReplacements.ElseKeyword)
         {
-            if (_g1707._g1723(trimmed, _g869._g881.Length, _g869._g893, true, true))
+            if (_g1707._g1723(trimmed, KeywordReplacements.ElseKeyword.Length, KeywordReplacements.IfKeyword, true, true))
             {
                 splitAfterParentheses = true;
             }
             else
             {
-                prefixLength = _g869._g881.Length;
+                prefixLength = KeywordReplacements.ElseKeyword.Length;
             }
         }
-        else if (firstWord == _g869._g893)
+        else if (firstWord == KeywordReplacements.IfKeyword)
         {
             // "if consteval" splits just before its brace when the brace is on this line, and
             // otherwise stays whole.
@@ -710,7 +710,7 @@ public static partial class CppToJavaConverter
         }
         else
         {
-            if (firstWord == _g869._g889 || firstWord == _g869._g925 || firstWord == _g869._g914 || firstWord == _g869._g875)
+            if (firstWord == KeywordReplacements.ForKeyword || firstWord == KeywordReplacements.WhileKeyword || firstWord == KeywordReplacements.SwitchKeyword || firstWord == KeywordReplacements.CatchKeyword)
             {
                 splitAfterParentheses = true;
             }
@@ -775,7 +775,7 @@ public static partial class CppToJavaConverter
                     return;
                 }
             }
-            else if (_g1707._g1723(trimmed, 0, _g869._g874, false, true))
+            else if (_g1707._g1723(trimmed, 0, KeywordReplacements.CaseKeyword, false, true))
             {
                 int colonPos = -1;
                 // The search steps by two, so the second colon of a "::" is never taken as a label
@@ -812,16 +812,16 @@ public static partial class CppToJavaConverter
                             string label = trimmed.Substring(0, colonPos).TrimEnd();
                             if (label != "import")
                             {
-                                // Only a single identifier, or a label bounded by _g906, _g904 or
-                                // _g905 at both ends, is split off after its colon. "import" is
+                                // Only a single identifier, or a label bounded by PublicKeyword, PrivateKeyword or
+                                // ProtectedKeyword at both ends, is split off after its colon. "import" is
                                 // excluded.
                                 if (_g1010._g1015(label))
                                 {
                                     prefixLength = colonPos + 1;
                                 }
-                                else if (_g1675._g1682(label, _g869._g906 + " ") || _g1675._g1682(label, _g869._g904 + " ") || _g1675._g1682(label, _g869._g905 + " "))
+                                else if (_g1675._g1682(label, KeywordReplacements.PublicKeyword + " ") || _g1675._g1682(label, KeywordReplacements.PrivateKeyword + " ") || _g1675._g1682(label, KeywordReplacements.ProtectedKeyword + " "))
                                 {
-                                    if (_g1675._g1684(label, " " + _g869._g906) || _g1675._g1684(label, " " + _g869._g904) || _g1675._g1684(label, " " + _g869._g905))
+                                    if (_g1675._g1684(label, " " + KeywordReplacements.PublicKeyword) || _g1675._g1684(label, " " + KeywordReplacements.PrivateKeyword) || _g1675._g1684(label, " " + KeywordReplacements.ProtectedKeyword))
                                     {
                                         prefixLength = colonPos + 1;
                                     }
@@ -906,9 +906,9 @@ public static partial class CppToJavaConverter
                 }
                 if (line[scanPos] == '}')
                 {
-                    // A '}' followed by text other than _g869._g925 starts a new line at the
+                    // A '}' followed by text other than KeywordReplacements.WhileKeyword starts a new line at the
                     // brace.
-                    if (scanPos < line.Length - 1 && !_g1707._g1723(line, scanPos + 1, _g869._g925, true, true))
+                    if (scanPos < line.Length - 1 && !_g1707._g1723(line, scanPos + 1, KeywordReplacements.WhileKeyword, true, true))
                     {
                         splitPosition = scanPos - 1;
                         return;

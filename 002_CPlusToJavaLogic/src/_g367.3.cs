@@ -15,10 +15,10 @@ public static partial class CppToJavaConverter
         }
 
         // used to process this: "std::cout << "count = " << count << '\n';"
-        if (_g1707._g1723(statement, 0, _g869._g909, true, true))
+        if (_g1707._g1723(statement, 0, KeywordReplacements.ReturnKeyword, true, true))
         {
-            int opIndex = _g1675._g1686(statement, _g869._g909);
-            if (_g1707._g1762(statement, opIndex + _g869._g909.Length) != '[')
+            int opIndex = _g1675._g1686(statement, KeywordReplacements.ReturnKeyword);
+            if (_g1707._g1762(statement, opIndex + KeywordReplacements.ReturnKeyword.Length) != '[')
             {
                 return false;
             }
@@ -123,7 +123,7 @@ public static partial class CppToJavaConverter
             string trimmed = lines[i].Trim();
             if (trimmed.Length >= 2 && !_g1675._g1682(trimmed, CommentWriter.LineCommentPrefix) && _g1707._g1749(trimmed, name, 0, true) > -1)
             {
-                if (_g817._g822(trimmed, lines, i))
+                if (BlockOperations.OpensBlock(trimmed, lines, i))
                 {
                     if (CPlusCodeAnalysis.IsMethodHeader(trimmed, "", true, out _))
                     {
@@ -157,7 +157,7 @@ public static partial class CppToJavaConverter
             if (trimmed.Length >= 2 && !_g1675._g1682(trimmed, CommentWriter.LineCommentPrefix))
             {
                 int idx = _g1707._g1746(trimmed, name, 0, true);
-                if (idx > -1 && _g1010._g1018(trimmed, idx) && _g817._g822(trimmed, lines, i))
+                if (idx > -1 && _g1010._g1018(trimmed, idx) && BlockOperations.OpensBlock(trimmed, lines, i))
                 {
                     if (CPlusCodeAnalysis.IsMethodHeader(trimmed, "", true, out _))  // hi-level entity declaration
                     {
@@ -359,7 +359,7 @@ public static partial class CppToJavaConverter
 
         if (trimmed == "TRY")
         {
-            line = _g1707._g1718(line) + _g869._g919;
+            line = _g1707._g1718(line) + KeywordReplacements.TryKeyword;
         }
         else if (trimmed == "END_CATCH" || trimmed == "END_CATCH_ALL")
         {
@@ -381,7 +381,7 @@ public static partial class CppToJavaConverter
                         string exType = pieces[0].Trim();
                         string exName = pieces[1].Trim();
 
-                        line = _g1707._g1718(line) + _g869._g875 + @" (" + exType + @" " + exName + @")";
+                        line = _g1707._g1718(line) + KeywordReplacements.CatchKeyword + @" (" + exType + @" " + exName + @")";
                     }
                 }
             }
@@ -395,11 +395,11 @@ public static partial class CppToJavaConverter
             {
                 if (TargetLanguage.IsJava || TargetLanguage.IsPython)
                 {
-                    line = _g1707._g1718(line) + _g869._g875 + @" (Exception " + exceptionName + @")";
+                    line = _g1707._g1718(line) + KeywordReplacements.CatchKeyword + @" (Exception " + exceptionName + @")";
                 }
                 else if (TargetLanguage.IsCSharp)
                 {
-                    line = _g1707._g1718(line) + _g869._g875 + @" (System.Exception " + exceptionName + @")";
+                    line = _g1707._g1718(line) + KeywordReplacements.CatchKeyword + @" (System.Exception " + exceptionName + @")";
                 }
             }
         }
@@ -407,7 +407,7 @@ public static partial class CppToJavaConverter
         {
             if (_g1675._g1679(trimmed) == "THROW_LAST();")
             {
-                line = _g1707._g1718(line) + _g869._g916 + ";";
+                line = _g1707._g1718(line) + KeywordReplacements.ThrowKeyword + ";";
             }
             else if (_g1675._g1682(trimmed, "THROW("))
             {
@@ -416,7 +416,7 @@ public static partial class CppToJavaConverter
 
                 if (exceptionName.Length > 0 && _g1707._g1743(exceptionName, ',').Count == 1)
                 {
-                    line = _g1707._g1718(line) + _g869._g916 + " " + exceptionName + ";";
+                    line = _g1707._g1718(line) + KeywordReplacements.ThrowKeyword + " " + exceptionName + ";";
                 }
             }
         }

@@ -26,10 +26,10 @@ public static partial class CppToJavaConverter
 				objectType = "Object";
 			else
 				objectType = "object";
-			text = _g1707._g1742(text, _g869._g924 + "* ", objectType + "* ", true, true);
-			text = _g1707._g1742(text, _g869._g924 + " * ", objectType + "* ", true, true);
-			text = _g1707._g1742(text, _g869._g924 + " *", objectType + "* ", true, true);
-			text = _g1707._g1742(text, _g869._g924 + "*", objectType + "* ", true, true);
+			text = _g1707._g1742(text, KeywordReplacements.VoidKeyword + "* ", objectType + "* ", true, true);
+			text = _g1707._g1742(text, KeywordReplacements.VoidKeyword + " * ", objectType + "* ", true, true);
+			text = _g1707._g1742(text, KeywordReplacements.VoidKeyword + " *", objectType + "* ", true, true);
+			text = _g1707._g1742(text, KeywordReplacements.VoidKeyword + "*", objectType + "* ", true, true);
 		}
 
 		// This must run before the bare "long" rule further down. Otherwise "long double" would
@@ -367,7 +367,7 @@ public static partial class CppToJavaConverter
 		text = _g1707._g1742(text, "INT16", "short", true, true);
 
 		// The option chooses whether BOOL becomes a real bool or stays an int.
-		if (Options._g691._g697)
+		if (Options.CppInputSettings.ConvertBoolTypedef)
 			text = _g1707._g1742(text, "BOOL", "bool", true, true);
 		else
 			text = _g1707._g1742(text, "BOOL", "int", true, true);

@@ -261,9 +261,9 @@ public static partial class CppToJavaConverter
 
 						string returnType = line.Substring(openAngle + 1, openParen - openAngle - 1).Trim();
 
-						if (returnType == _g869._g924)
+						if (returnType == KeywordReplacements.VoidKeyword)
 						{
-							if (parameterTypes.Length == 0 || parameterTypes == _g869._g924)
+							if (parameterTypes.Length == 0 || parameterTypes == KeywordReplacements.VoidKeyword)
 							{
 								line = _g1675._g1680(line, functionIndex, 1 + closeAngle - functionIndex, "System.Action");
 							}
@@ -272,7 +272,7 @@ public static partial class CppToJavaConverter
 								line = _g1675._g1680(line, functionIndex, 1 + closeAngle - functionIndex, "System.Action<" + parameterTypes + '>');
 							}
 						}
-						else if (parameterTypes.Length == 0 || parameterTypes == _g869._g924)
+						else if (parameterTypes.Length == 0 || parameterTypes == KeywordReplacements.VoidKeyword)
 						{
 							line = _g1675._g1680(line, functionIndex, 1 + closeAngle - functionIndex, "System.Func<" + returnType + '>');
 						}
@@ -446,7 +446,7 @@ public static partial class CppToJavaConverter
 				{
 					// When conversion is neither forced nor enabled, the definition is still
 					// reported as handled, with an optional log entry.
-					if (forceConversion || Options._g691._g711)
+					if (forceConversion || Options.CppInputSettings.ExpandFunctionMacros)
 					{
 						string body = line.Substring(closeParen + 1).Trim();
 
@@ -512,7 +512,7 @@ public static partial class CppToJavaConverter
 
 					else
 					{
-						if (Options._g691._g713)
+						if (Options.CppInputSettings.KeepDefinesAsComments)
 							_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.DefineMacroIgnored);
 
 						handled = true;
@@ -612,11 +612,11 @@ public static partial class CppToJavaConverter
 
 		if (replacement.Length != 0)
 		{
-			int keywordIndex = _g1707._g1749(line, _g869._g904, 0, true);
+			int keywordIndex = _g1707._g1749(line, KeywordReplacements.PrivateKeyword, 0, true);
 
 			if (keywordIndex > -1)
 			{
-				int afterKeyword = keywordIndex + _g869._g904.Length;
+				int afterKeyword = keywordIndex + KeywordReplacements.PrivateKeyword.Length;
 
 				// A keyword directly followed by ':' is left alone, as is one preceded by ':' or
 				// ','. Only the first occurrence in the line is checked.
@@ -638,7 +638,7 @@ public static partial class CppToJavaConverter
 
 					if (replace)
 					{
-						line = _g1675._g1680(line, keywordIndex, _g869._g904.Length, replacement);
+						line = _g1675._g1680(line, keywordIndex, KeywordReplacements.PrivateKeyword.Length, replacement);
 					}
 				}
 			}

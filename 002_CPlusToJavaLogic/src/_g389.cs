@@ -1,17 +1,17 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// A stack of brace counters, one per open type or namespace scope: _g815 opens a scope, "{" and
-/// "}" count in the innermost one, and _g816 drops it once its count is back to zero. Unlike the
+/// A stack of brace counters, one per open type or namespace scope: PushScope opens a scope, "{" and
+/// "}" count in the innermost one, and PopScope drops it once its count is back to zero. Unlike the
 /// named enclosure stacks of the first cleanup pass, nothing is popped automatically.
 /// </summary>
 public sealed class BraceDepthStack
 {
 	private readonly Stack<int> depths = new Stack<int>();
 
-	public void _g815() => depths.Push(0);
+	public void PushScope() => depths.Push(0);
 
-	public void _g816()
+	public void PopScope()
 	{
 		if (depths.Count > 0)
 			depths.Pop();

@@ -226,12 +226,12 @@ public static partial class OrphanedMethods
                 {
                     if (TargetCore.IsJava)
                     {
-                        methodHeader = _g1707._g1718(methodHeader) + _g869._g906 + " " + _g869._g924 + " close()";
+                        methodHeader = _g1707._g1718(methodHeader) + KeywordReplacements.PublicKeyword + " " + KeywordReplacements.VoidKeyword + " close()";
                     }
                     else if (TargetCore.IsCSharp)
                     {
-                        bool has_IDisposable = _g1707._g1723(methodHeader, 0, _g869._g923, true, true);
-                        methodHeader = _g1707._g1718(methodHeader) + _g869._g906 + " " + (has_IDisposable ? _g869._g923 + " " : "") + _g869._g924 + " Dispose()";
+                        bool has_IDisposable = _g1707._g1723(methodHeader, 0, KeywordReplacements.VirtualKeyword, true, true);
+                        methodHeader = _g1707._g1718(methodHeader) + KeywordReplacements.PublicKeyword + " " + (has_IDisposable ? KeywordReplacements.VirtualKeyword + " " : "") + KeywordReplacements.VoidKeyword + " Dispose()";
                     }
                 }
 
@@ -239,7 +239,7 @@ public static partial class OrphanedMethods
 
                 // Collects the body lines following lineIndex into comments, which becomes the
                 // stored body.
-                _g817._g830(ref methodHeader, lines, lineIndex, comments);
+                BlockOperations.MoveFunctionLines(ref methodHeader, lines, lineIndex, comments);
                 
                 // Several methods for the same class accumulate in one list.
                 orphanedMethods.TryAdd(key, new List<OrphanedMethod>());
@@ -264,7 +264,7 @@ public static partial class OrphanedMethods
             lines.Insert(lineIndex, "");
 
             lineIndex++;
-            lines.Insert(lineIndex, _g869._g906 + " " + _g869._g876 + " " + key);
+            lines.Insert(lineIndex, KeywordReplacements.PublicKeyword + " " + KeywordReplacements.ClassKeyword + " " + key);
             lineIndex++;
             lines.Insert(lineIndex, "{");
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>Splitting of a source line that holds more than one statement or block part.</summary>
-public static class _g786
+public static class LineSplitter
 {
 	/// <summary>
 	/// Keeps line up to splitPosition (inclusive) and inserts the rest as the next line: indented
@@ -9,7 +9,7 @@ public static class _g786
 	/// comment goes with the rest. The inserted line has already been through the per-line
 	/// cleanup, so linesAlreadyCleaned is raised to let the loop skip that part for it.
 	/// </summary>
-	public static void _g788(ref string line, int splitPosition, List<string> lines, int lineIndex, ref int linesAlreadyCleaned, ref string comment, Stack<string> indentStack)
+	public static void SplitLineAt(ref string line, int splitPosition, List<string> lines, int lineIndex, ref int linesAlreadyCleaned, ref string comment, Stack<string> indentStack)
 	{
 		if (splitPosition < 0 || splitPosition >= line.Length - 1)
 			return;

@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 
 /// <summary>Block-level line operations: block headers, next code lines, moving or commenting out a block.</summary>
-public static class _g817
+public static class BlockOperations
 {
 	/// <summary>
 	/// Comments out an "asm" line together with the block that follows it ("asm" then "{ ... }"),
 	/// so the unsupported assembly instructions stay visible as comments.
 	/// </summary>
-	public static void _g820(ref string line, List<string> lines, int lineIndex)
+	public static void CommentOutAsmBlock(ref string line, List<string> lines, int lineIndex)
 	{
 		if (StatementSearch.IsFollowedByOpeningBrace(line, lines, lineIndex, out int openBraceIndex))
 		{
@@ -20,18 +20,18 @@ public static class _g817
 	}
 
 	/// <summary>True when the line opens a block: it ends with '{' or the next code line starts with '{'.</summary>
-	public static bool _g822(string line, IReadOnlyList<string> lines, int lineIndex) =>
+	public static bool OpensBlock(string line, IReadOnlyList<string> lines, int lineIndex) =>
 		StatementSearch.IsFollowedByOpeningBrace(line, lines as List<string> ?? new List<string>(lines), lineIndex, out _);
 
 	/// <summary>The index of the line that closes the block opened at or after start, or -1.</summary>
-	public static int _g823(IReadOnlyList<string> lines, int start) => StatementSearch.FindClosingBrace(lines as List<string> ?? new List<string>(lines), start);
+	public static int FindBlockEnd(IReadOnlyList<string> lines, int start) => StatementSearch.FindClosingBrace(lines as List<string> ?? new List<string>(lines), start);
 
 	/// <summary>
 	/// Moves the function whose header is at lineIndex into body: the header, then the lines from
 	/// its opening brace to the matching closing brace (a '{' ending the header is split off).
 	/// The moved lines become "ignore" in lines.
 	/// </summary>
-	public static void _g830(ref string header, List<string> lines, int lineIndex, List<string> body)
+	public static void MoveFunctionLines(ref string header, List<string> lines, int lineIndex, List<string> body)
 	{
 		if (!StatementSearch.IsFollowedByOpeningBrace(header, lines, lineIndex, out int openBraceIndex))
 			return;

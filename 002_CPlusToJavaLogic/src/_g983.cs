@@ -2,16 +2,16 @@ using System.Collections.Generic;
 using System.Text;
 
 /// <summary>Helpers for type argument lists ("&lt;A, B&lt;C&gt;&gt;") and qualified type names.</summary>
-internal static class _g983
+internal static class TypeArgumentUtilities
 {
     /// <summary>
     /// Looks up the type that declares a member: the class named definingClassName, else the
     /// interface named definingInterfaceName, else the candidate class passed in. On success the
     /// candidates receive the type's qualified name and its first base name.
     /// </summary>
-    public static bool _g987<TFlags>(string definingClassName, TFlags flags, string definingInterfaceName, ref string className, ref string typeSuffix, ref string baseName, bool exactArity)
+    public static bool FindDeclaringType<TFlags>(string definingClassName, TFlags flags, string definingInterfaceName, ref string className, ref string typeSuffix, ref string baseName, bool exactArity)
     {
-        int arity = exactArity ? _g992(typeSuffix) : -1;
+        int arity = exactArity ? CountTypeArguments(typeSuffix) : -1;
         UserTypeInfo found = null;
         foreach (string candidate in new[] { definingClassName, definingInterfaceName, className })
         {
@@ -37,7 +37,7 @@ internal static class _g983
     }
 
     /// <summary>The class part of a dotted member name: "A.B.m" gives "A.B"; no dot gives "".</summary>
-    public static string _g988(string name)
+    public static string GetClassPart(string name)
     {
         int dot = name.LastIndexOf('.');
         return dot > 0 ? name.Substring(0, dot) : "";
@@ -47,13 +47,13 @@ internal static class _g983
     /// Counts the top-level type arguments of an argument list, with or without its angle
     /// brackets: "&lt;int, long&gt;" gives 2, "" gives 0.
     /// </summary>
-    public static int _g992(string typeArguments) => TemplateArgs.GetTemplateArgCount(typeArguments);
+    public static int CountTypeArguments(string typeArguments) => TemplateArgs.GetTemplateArgCount(typeArguments);
 
     /// <summary>
     /// The element type of an array type: the text without its last "[...]" rank, or "" when the
     /// text does not end with one ("int[][]" gives "int[]").
     /// </summary>
-    public static string _g998(string typeText)
+    public static string GetArrayElementType(string typeText)
     {
         if (string.IsNullOrEmpty(typeText))
         {

@@ -233,7 +233,7 @@ namespace CPlusToCSharpLogic
             {
                 defineIndex = -1;
             }
-            if (Options._g691._g711)
+            if (Options.CppInputSettings.ExpandFunctionMacros)
             {
                 foreach (string name in parameterMacros.Keys)
                 {

@@ -46,14 +46,14 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
 
         if (ConversionSettings._g2633._g1515 == EnumConversionStyle.Default) {
             if (ConvertedClassCode._g1123(line) == false) {
-                line = ConversionHelperMethods._g1718(line) + KeywordReplacements._g906 + " " + line.Trim();
+                line = ConversionHelperMethods._g1718(line) + KeywordReplacements.PublicKeyword + " " + line.Trim();
             }
         } else {
             TypeConverterBase._g2524(ref line, helpers._g2473, ConversionSettings._g2633._g1544, false);
         }
 
-        line = ConversionHelperMethods._g1740(line, KeywordReplacements._g883 + " " + KeywordReplacements._g876, KeywordReplacements._g883, false, true);
-        line = ConversionHelperMethods._g1740(line, KeywordReplacements._g883 + " " + KeywordReplacements._g912, KeywordReplacements._g883, false, true);
+        line = ConversionHelperMethods._g1740(line, KeywordReplacements.EnumKeyword + " " + KeywordReplacements.ClassKeyword, KeywordReplacements.EnumKeyword, false, true);
+        line = ConversionHelperMethods._g1740(line, KeywordReplacements.EnumKeyword + " " + KeywordReplacements.StructKeyword, KeywordReplacements.EnumKeyword, false, true);
 
         // The last colon outside "::" separates the underlying type, e.g. "enum Color : std::uint8_t"
         // gives _underlyingType "std::uint8_t" and leaves "enum Color".
@@ -71,15 +71,15 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
         // after the keyword so the header, the type stack and later lookups all use it.
         if (_enumName.Length == 0) {
             _enumName = "AnonymousEnum";
-            IdentifierRenamer._g2633._g762(ref _enumName);
+            IdentifierRenamer._g2633.MakeUniqueTypeName(ref _enumName);
             MessageLogger._g1330(ConverterOption.EnumsMustBeNamed);
-            line = ConversionHelperMethods._g1740(line, KeywordReplacements._g883, KeywordReplacements._g883 + " " + _enumName, false, true);
+            line = ConversionHelperMethods._g1740(line, KeywordReplacements.EnumKeyword, KeywordReplacements.EnumKeyword + " " + _enumName, false, true);
         }
 
         // Pushed before the rename below, so the stack holds the name as it was before any rename.
         helpers._g2472.Push(new TypeLineStruct(DeclarationType.EnumBlock, _enumName));
 
-        if (Options._g691._g707 && originStack.Count > 0) {
+        if (Options.CppInputSettings.ShowOriginalFileName && originStack.Count > 0) {
             originComment = "Type originates from: " + originStack.Peek();
         }
 

@@ -24,7 +24,7 @@ public static class LorriVikMain {
 
         int progressCount = 0;
         int i = -1;
-        bool showTimingStats = TimingStatistics._g937;
+        bool showTimingStats = TimingStatistics.TracingEnabled;
         int j = -1;
 
         // The loop can keep going after the last line while recovered implementation data is
@@ -51,7 +51,7 @@ public static class LorriVikMain {
             }
 
             if (showTimingStats) {
-                TimingStatistics._g941(fileLine, "FinalPass.Execute", writeToOutputDelegate, false);
+                TimingStatistics.Display(fileLine, "FinalPass.Execute", writeToOutputDelegate, false);
             }
 
             MessageLogger._g1322();
@@ -86,13 +86,13 @@ public static class LorriVikMain {
                                 joinWithPreviousLine = true;
                                 joinNextLine = false;
                             }
-                            MetadataCommentProcessor._g808(ref fileLine, out metadataText, out skipComments, out joinNextLine);
+                            MetadataCommentProcessor.ProcessMetadataComment(ref fileLine, out metadataText, out skipComments, out joinNextLine);
 
                             if (skipComments) {
                                 lineFinished = true;
                             }
                             else if (ConversionHelperMethods._g1723(fileLine, 0, CommentWriter.OutputLineComment, true, true)) {
-                                if (MetadataCommentProcessor._g805(fileLines, fileLine, j)) { //don't log ported comments
+                                if (MetadataCommentProcessor.IsConverterMarkerComment(fileLines, fileLine, j)) { //don't log ported comments
                                     continue;
                                 }
                                 executedLayoutPass = true;
@@ -145,13 +145,13 @@ public static class LorriVikMain {
                                     fileLine = ConversionHelperMethods._g1742(fileLine, "java.util.List_readonly".Replace("java.util.", ""), "List", true, true);
                                     fileLine = ConversionHelperMethods._g1742(fileLine, "java.util.Map_readonly".Replace("java.util.", ""), "Map", true, true);
 
-                                    fileLine = ConversionHelperMethods._g1742(fileLine, KeywordReplacements._g923 + " ", "", false, true); //removes constexpr
+                                    fileLine = ConversionHelperMethods._g1742(fileLine, KeywordReplacements.VirtualKeyword + " ", "", false, true); //removes constexpr
 
                                     // The removed modifier becomes an @Override line, with the
                                     // same indentation, emitted before the declaration.
-                                    if (ConversionHelperMethods._g1749(fileLine, KeywordReplacements._g902, 0, true) > -1) {
-                                        fileLine = ConversionHelperMethods._g1742(fileLine, KeywordReplacements._g902 + " ", "", false, true); //removes the virtual modifier from the method declaration
-                                        converted.Append("\r\n" + Options._g833.IndentationAt(fileLines, j, fileLine.Trim()) + "@Override");
+                                    if (ConversionHelperMethods._g1749(fileLine, KeywordReplacements.OverrideKeyword, 0, true) > -1) {
+                                        fileLine = ConversionHelperMethods._g1742(fileLine, KeywordReplacements.OverrideKeyword + " ", "", false, true); //removes the virtual modifier from the method declaration
+                                        converted.Append("\r\n" + Options.LineLayout.IndentationAt(fileLines, j, fileLine.Trim()) + "@Override");
                                     }
 
                                     LexerGenerator._g1226(ref fileLine);
@@ -186,7 +186,7 @@ public static class LorriVikMain {
                                         continue;
                                     }
 
-                                    Options._g833._g866(ref fileLine);
+                                    Options.LineLayout.SpaceAfterControlKeywords(ref fileLine);
                                     MessageLogger._g1323(converted);
                                 }
                             }
@@ -195,7 +195,7 @@ public static class LorriVikMain {
 
                     if (!lineFinished) {
                         if (!executedLayoutPass) {
-                            Options._g833._g848(ref fileLine, fileLines, j, false);
+                            Options.LineLayout.IndentLine(ref fileLine, fileLines, j, false);
                         }
 
                         fileLine = ConversionHelperMethods._g1771(fileLine);
@@ -211,18 +211,18 @@ public static class LorriVikMain {
                 // Comment lines go through the layout step here instead of the per-line handlers
                 // below.
                 if (executedLayoutPass) {
-                    fileLine = Options._g833._g865(fileLine);
+                    fileLine = Options.LineLayout.FormatCommentLine(fileLine);
                 }
 
                 UpdateRawStringLiteralBlocks(ref fileLine);
 
                 if (!executedLayoutPass) {
-                    if (Options._g833._g841) {
-                        Options._g833._g842(fileLine, fileLines, j);
+                    if (Options.LineLayout.CollapseBlankLines) {
+                        Options.LineLayout.RemoveFollowingBlankLines(fileLine, fileLines, j);
                     }
 
                     bool skipLine;
-                    Options._g833._g849(ref fileLine, fileLines, ref j, out skipLine);
+                    Options.LineLayout.SkipBlankLineAtEnds(ref fileLine, fileLines, ref j, out skipLine);
 
                     if (skipLine) {
                         continue;
@@ -243,7 +243,7 @@ public static class LorriVikMain {
                 if (tempComments.Length > 0) {
                     // Only one kind of trailing text is added per line. metadataText is kept until
                     // a line without comments takes it.
-                    converted.Append(" " + Options._g833._g865(CommentWriter.OutputLineComment + tempComments));
+                    converted.Append(" " + Options.LineLayout.FormatCommentLine(CommentWriter.OutputLineComment + tempComments));
                 }
                 else if (metadataText.Length > 0) {
                     converted.Append(" " + metadataText);
@@ -266,7 +266,7 @@ public static class LorriVikMain {
         MethodImplementation.WorkingLine = "";
 
         if (showTimingStats) {
-            TimingStatistics._g940(writeToOutputDelegate, Environment.TickCount - startTime, "FP");
+            TimingStatistics.DisplayTiming(writeToOutputDelegate, Environment.TickCount - startTime, "FP");
         }
 
         var updatedString = converted.ToString();

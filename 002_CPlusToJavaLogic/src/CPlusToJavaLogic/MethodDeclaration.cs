@@ -66,9 +66,9 @@ namespace CPlusToJavaLogic
 				{
 					return true;
 				}
-				int total = _g983._g1000("<" + _parameters + ">").Count;
+				int total = TypeArgumentUtilities._g1000("<" + _parameters + ">").Count;
 				int required = 0;
-				foreach (string parameter in _g983._g1000("<" + _parameters + ">"))
+				foreach (string parameter in TypeArgumentUtilities._g1000("<" + _parameters + ">"))
 				{
 					if (parameter.IndexOf('=') == -1)
 					{

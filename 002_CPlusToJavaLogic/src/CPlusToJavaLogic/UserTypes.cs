@@ -115,7 +115,7 @@ namespace CPlusToJavaLogic
 			{
 				if (TypeParameterCount < 0)
 				{
-					TypeParameterCount = _g983._g992(name.Substring(angle));
+					TypeParameterCount = TypeArgumentUtilities.CountTypeArguments(name.Substring(angle));
 				}
 				name = name.Substring(0, angle).Trim();
 			}
@@ -181,7 +181,7 @@ namespace CPlusToJavaLogic
 		// The ids the analysis uses.
 
 		/// <summary>A friend declaration ("friend class X;") inside the current type.</summary>
-		public void _g763(string line)
+		public void AddFriendDeclaration(string line)
 		{
 			string text = line.Trim().TrimEnd(';').Trim();
 			if (text.StartsWith("friend "))
@@ -204,7 +204,7 @@ namespace CPlusToJavaLogic
 		}
 
 		/// <summary>Records that a type names another as its base.</summary>
-		public void _g764(string TypeName, string BaseName)
+		public void AddBaseName(string TypeName, string BaseName)
 		{
 			if (string.IsNullOrEmpty(TypeName) || string.IsNullOrEmpty(BaseName))
 			{
@@ -221,18 +221,18 @@ namespace CPlusToJavaLogic
 			}
 		}
 
-		/// <summary>The base names recorded for a type (by _g764).</summary>
+		/// <summary>The base names recorded for a type (by AddBaseName).</summary>
 		public IReadOnlyList<string> GetBaseNames(string TypeName)
 		{
 			return _baseNamesByType.TryGetValue(TypeName, out List<string> bases) ? bases : new List<string>();
 		}
 
-		public void _g769(string Name, string QualifiedName, UserDefinedTypeKind Kind, List<BaseTypeReference> BaseTypes)
+		public void RegisterUserType(string Name, string QualifiedName, UserDefinedTypeKind Kind, List<BaseTypeReference> BaseTypes)
 		{
-			_g769(Name, QualifiedName, 0, Kind, BaseTypes);
+			RegisterUserType(Name, QualifiedName, 0, Kind, BaseTypes);
 		}
 
-		public void _g769(string Name, string QualifiedName, int TypeParameterCount, UserDefinedTypeKind Kind, List<BaseTypeReference> BaseTypes)
+		public void RegisterUserType(string Name, string QualifiedName, int TypeParameterCount, UserDefinedTypeKind Kind, List<BaseTypeReference> BaseTypes)
 		{
 			UserTypeInfo info = AddUserType(Name, QualifiedName, TypeParameterCount, Kind, BaseTypes);
 			// An enum opens no type scope, so the record just made is what the next _g1794 means.
@@ -240,7 +240,7 @@ namespace CPlusToJavaLogic
 		}
 
 		/// <summary>True when the type is, or derives from, the named type.</summary>
-		public bool _g771(UserTypeInfo Type, string BaseName, int TypeArgumentCount)
+		public bool DerivesFrom(UserTypeInfo Type, string BaseName, int TypeArgumentCount)
 		{
 			if (Type == null)
 			{
@@ -270,7 +270,7 @@ namespace CPlusToJavaLogic
 		/// the base's type parameters with the type arguments it was named with. Members the
 		/// derived type declares itself are kept.
 		/// </summary>
-		public void _g781(string BaseQualifiedName, IReadOnlyList<string> TypeParameters, IReadOnlyList<string> TypeArguments, string DerivedName, int DerivedTypeParameterCount, string DerivedTypePath, string NamespaceName, _g754 Inheritance)
+		public void InheritBaseMembers(string BaseQualifiedName, IReadOnlyList<string> TypeParameters, IReadOnlyList<string> TypeArguments, string DerivedName, int DerivedTypeParameterCount, string DerivedTypePath, string NamespaceName, InheritanceKind Inheritance)
 		{
 			string derivedPath = string.IsNullOrEmpty(DerivedTypePath) ? DerivedName : DerivedTypePath;
 			string derivedKey = string.IsNullOrEmpty(NamespaceName) ? derivedPath : NamespaceName + "." + derivedPath;
@@ -392,7 +392,7 @@ namespace CPlusToJavaLogic
 			{
 				int closeParen = QualifiedCall.LastIndexOf(')');
 				string arguments = closeParen > openParen ? QualifiedCall.Substring(openParen + 1, closeParen - openParen - 1) : "";
-				argumentCount = arguments.Trim().Length == 0 ? 0 : _g983._g1000("<" + arguments + ">").Count;
+				argumentCount = arguments.Trim().Length == 0 ? 0 : TypeArgumentUtilities._g1000("<" + arguments + ">").Count;
 			}
 			SplitMemberName(qualifiedName, out string className, out string memberName);
 			IEnumerable<MethodDeclaration> candidates = className.Length == 0 ? _globalFunctions : MethodsOf(className);
@@ -435,7 +435,7 @@ namespace CPlusToJavaLogic
 		/// Makes a generated type name unique in the current scope: "AnonymousEnum" stays as it is
 		/// when unused, otherwise becomes "AnonymousEnum2", "AnonymousEnum3", and so on.
 		/// </summary>
-		public void _g762(ref string TypeName)
+		public void MakeUniqueTypeName(ref string TypeName)
 		{
 			string scope = _g2632._g2633._g1532;
 			string baseName = TypeName;

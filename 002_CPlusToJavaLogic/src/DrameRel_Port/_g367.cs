@@ -46,13 +46,13 @@ using System.Text;
 
 			// Marker lines holding the source path are added at both ends before the loop, so they
 			// are converted like any other line.
-			if (Options._g691._g707 && originalFilePath.Length > 0)
+			if (Options.CppInputSettings.ShowOriginalFileName && originalFilePath.Length > 0)
 			{
 				strFlines.Insert(0, CommentWriter.LineComment + "Dorbevo Original File Option Start:" + originalFilePath);
 				strFlines.Add(CommentWriter.LineComment + "Dorbevo Original File Option End:" + originalFilePath);
 			}
 
-			bool isPreProcessing = _g926._g937;
+			bool isPreProcessing = TimingStatistics.TracingEnabled;
 
 			// i starts at -1 and is incremented as the first step inside the try, so every
 			// continue, and every exception caught below, still moves on to the next entry. The
@@ -94,14 +94,14 @@ using System.Text;
 
 					if (isPreProcessing)
 					{
-						_g926._g941(currentLineMod, "CleanupPassOne", originalFilePath, false);
+						TimingStatistics.Display(currentLineMod, "CleanupPassOne", originalFilePath, false);
 					}
 
 					_g2254._g2284(ref currentLineMod);
 
 					bool inMacroMultiLineContinuation;
 					// parenDepthToIgnore counts how many following lines belong to a construct
-					// _g788 has already taken over. Each such line decrements it and skips the
+					// SplitLineAt has already taken over. Each such line decrements it and skips the
 					// per-line cleanup below; a value of 2 covers exactly the next two lines.
 					if (parenDepthToIgnore > 0)
 					{
@@ -424,9 +424,9 @@ using System.Text;
 									{
 										ConvertBracketAttributes(ref currentLineMod, withinInlineObjDeclaration);
 
-										currentLineMod = _g1707._g1742(currentLineMod, _g869._g906 + " :", _g869._g906 + ":", false, true);
-										currentLineMod = _g1707._g1742(currentLineMod, _g869._g904 + " :", _g869._g904 + ":", false, true);
-										currentLineMod = _g1707._g1742(currentLineMod, _g869._g905 + " :", _g869._g905 + ":", false, true);
+										currentLineMod = _g1707._g1742(currentLineMod, KeywordReplacements.PublicKeyword + " :", KeywordReplacements.PublicKeyword + ":", false, true);
+										currentLineMod = _g1707._g1742(currentLineMod, KeywordReplacements.PrivateKeyword + " :", KeywordReplacements.PrivateKeyword + ":", false, true);
+										currentLineMod = _g1707._g1742(currentLineMod, KeywordReplacements.ProtectedKeyword + " :", KeywordReplacements.ProtectedKeyword + ":", false, true);
 
 										string nextLine = "";
 										// nextLine is the trimmed text of the entry chosen by
@@ -506,7 +506,7 @@ using System.Text;
 
 											if (deleteIndex > -1)
 											{
-												_g786._g788(ref currentLineMod, deleteIndex, strFlines, i, ref parenDepthToIgnore, ref strCommentLines, objectMethodInvocationQualifierStack);
+												LineSplitter.SplitLineAt(ref currentLineMod, deleteIndex, strFlines, i, ref parenDepthToIgnore, ref strCommentLines, objectMethodInvocationQualifierStack);
 											}
 											else if (strFlines.Count > i + 1 && nextLine.Length > 0)
 											{
@@ -592,7 +592,7 @@ using System.Text;
 													withinInlineObjDeclaration = false;
 												}
 											}
-											else if (CPlusCodeAnalysis.IsEnumHeader(currentLineMod) && _g817._g822(currentLineMod, (IReadOnlyList<string>)strFlines, i))
+											else if (CPlusCodeAnalysis.IsEnumHeader(currentLineMod) && BlockOperations.OpensBlock(currentLineMod, (IReadOnlyList<string>)strFlines, i))
 											{
 												withinInlineObjDeclaration = true;
 											}
@@ -658,7 +658,7 @@ using System.Text;
 											{
 												lineCompleted = true;
 
-												if (Options._g691._g695)
+												if (Options.CppInputSettings.ConvertTrueFalseMacros)
 												{
 													// With this option set, lines that reduce through
 													// _g1675._g1679 to "#defineTRUE1" or "#defineFALSE0"
@@ -1106,7 +1106,7 @@ using System.Text;
 												// With this option set, a line equal to "typedef int
 												// BOOL;" after _g1675._g1679 on both sides produces
 												// no output.
-												if (Options._g691._g697 && _g1675._g1679(currentLineMod) == _g1675._g1679("typedef int BOOL;"))
+												if (Options.CppInputSettings.ConvertBoolTypedef && _g1675._g1679(currentLineMod) == _g1675._g1679("typedef int BOOL;"))
 												{
 													continue;
 												}
@@ -1128,21 +1128,21 @@ using System.Text;
 													// out of the handling below.
 													if (!currentLineMod.EndsWith(';'))
 													{
-														if (_g1707._g1746(currentLineMod, _g869._g876, 0, true) > -1)
+														if (_g1707._g1746(currentLineMod, KeywordReplacements.ClassKeyword, 0, true) > -1)
 														{
-															mIdentifier = _g869._g876;
+															mIdentifier = KeywordReplacements.ClassKeyword;
 														}
-														else if (_g1707._g1746(currentLineMod, _g869._g912, 0, true) > -1)
+														else if (_g1707._g1746(currentLineMod, KeywordReplacements.StructKeyword, 0, true) > -1)
 														{
-															mIdentifier = _g869._g912;
+															mIdentifier = KeywordReplacements.StructKeyword;
 														}
 														else if (_g1707._g1746(currentLineMod, "union", 0, true) > -1)
 														{
 															mIdentifier = "union";
 														}
-														else if (_g1707._g1746(currentLineMod, _g869._g883, 0, true) > -1)
+														else if (_g1707._g1746(currentLineMod, KeywordReplacements.EnumKeyword, 0, true) > -1)
 														{
-															mIdentifier = _g869._g883;
+															mIdentifier = KeywordReplacements.EnumKeyword;
 														}
 														else
 														{
@@ -1158,21 +1158,21 @@ using System.Text;
 													{
 														bool isProtoSendEnum = false;
 
-														// One of three _g869 keywords after "typedef" is
-														// removed. Only the _g904 form sets isProtoSendEnum,
+														// One of three KeywordReplacements keywords after "typedef" is
+														// removed. Only the PrivateKeyword form sets isProtoSendEnum,
 														// which leaves the namespace qualifier empty.
-														if (_g1707._g1723(currentLineMod, 0, "typedef " + _g869._g906 + " ", true, true))
+														if (_g1707._g1723(currentLineMod, 0, "typedef " + KeywordReplacements.PublicKeyword + " ", true, true))
 														{
-															currentLineMod = _g1707._g1740(currentLineMod, "typedef " + _g869._g906, "typedef", false, true);
+															currentLineMod = _g1707._g1740(currentLineMod, "typedef " + KeywordReplacements.PublicKeyword, "typedef", false, true);
 														}
-														else if (_g1707._g1723(currentLineMod, 0, "typedef " + _g869._g904 + " ", true, true))
+														else if (_g1707._g1723(currentLineMod, 0, "typedef " + KeywordReplacements.PrivateKeyword + " ", true, true))
 														{
-															currentLineMod = _g1707._g1740(currentLineMod, "typedef " + _g869._g904, "typedef", false, true);
+															currentLineMod = _g1707._g1740(currentLineMod, "typedef " + KeywordReplacements.PrivateKeyword, "typedef", false, true);
 															isProtoSendEnum = true;
 														}
-														else if (_g1707._g1723(currentLineMod, 0, "typedef " + _g869._g905 + " ", true, true))
+														else if (_g1707._g1723(currentLineMod, 0, "typedef " + KeywordReplacements.ProtectedKeyword + " ", true, true))
 														{
-															currentLineMod = _g1707._g1740(currentLineMod, "typedef " + _g869._g905, "typedef", false, true);
+															currentLineMod = _g1707._g1740(currentLineMod, "typedef " + KeywordReplacements.ProtectedKeyword, "typedef", false, true);
 														}
 
 														var typeBuffer = _g1707._g1743(currentLineMod.Trim().TrimEnd(';'), ',', false);
@@ -1225,7 +1225,7 @@ using System.Text;
 												// useHeaderFileLogic is only ever set to true in
 												// this method and never reset. The caller's value
 												// stands unless one of these cases occurs.
-												if (_g817._g822(currentLineMod, (IReadOnlyList<string>)strFlines, i))
+												if (BlockOperations.OpensBlock(currentLineMod, (IReadOnlyList<string>)strFlines, i))
 												{
 													if (CPlusCodeAnalysis.IsEnumHeader(currentLineMod))
 													{
@@ -1263,14 +1263,14 @@ using System.Text;
 															string pType;
 															if (classType)
 															{
-																pType = _g869._g876;
+																pType = KeywordReplacements.ClassKeyword;
 															}
 															else
 															{
-																pType = _g869._g912;
+																pType = KeywordReplacements.StructKeyword;
 															}
 
-															string bufferValue = _g1707._g1742(_g1707._g1742(_g1707._g1742(currentLineMod, " " + _g869._g910, "", false, true), " " + _g869._g887, "", false, true), "typedef ", "", false, true);
+															string bufferValue = _g1707._g1742(_g1707._g1742(_g1707._g1742(currentLineMod, " " + KeywordReplacements.SealedKeyword, "", false, true), " " + KeywordReplacements.FinalKeyword, "", false, true), "typedef ", "", false, true);
 
 															int pIndex = _g1707._g1749(bufferValue, pType, 0, true);
 															string symbol = _g1010._g1019(bufferValue.Substring(pIndex + pType.Length), 0);
@@ -1380,7 +1380,7 @@ using System.Text;
 
 			if (isPreProcessing)
 			{
-				_g926._g940(originalFilePath, Environment.TickCount - startTime, "CP1");
+				TimingStatistics.DisplayTiming(originalFilePath, Environment.TickCount - startTime, "CP1");
 			}
 
 			return outputStrBldr.ToString();
