@@ -140,7 +140,7 @@ namespace geo
     private static string Messages()
     {
         var output = new StringBuilder();
-        MessageLogger._g1323(output);
+        MessageLogger.WritePendingNotes(output);
         return output.ToString().Trim();
     }
 

@@ -13,7 +13,7 @@ internal static class ConversionCache
         Helper_Class_Utilities.ClearArrayMetaData();
         ClassMembers.Instance.Clear();
         GlobalMembers.Reset();
-        _g1173.Clear();
+        SeenNamespaces.Clear();
         _g1616.Clear();
         CodeLineCounter.Clear();
         EnumValueQualifier.Clear();

@@ -2,12 +2,12 @@ using System.Collections.Generic;
 using System.Text;
 
 /// <summary>Collects the import lines of generated Globals code, to be placed above the class.</summary>
-internal sealed class _g1177
+internal sealed class ImportCollector
 {
     private readonly List<string> imports = new List<string>();
 
     /// <summary>An import line is taken out of the code (the line becomes empty) and kept once.</summary>
-    public void _g1180(ref string line)
+    public void CollectImportLine(ref string line)
     {
         string trimmed = line.Trim();
         if (trimmed.StartsWith("import ") && trimmed.EndsWith(';'))
@@ -24,7 +24,7 @@ internal sealed class _g1177
     /// The collected imports, one a line; the empty lines the imports left at the start of the
     /// code are removed.
     /// </summary>
-    public string _g1182(StringBuilder code)
+    public string GetCollectedImports(StringBuilder code)
     {
         if (imports.Count == 0)
         {
@@ -39,13 +39,13 @@ internal sealed class _g1177
 }
 
 /// <summary>Reads the scope qualifier written before a name ("A::B::name").</summary>
-internal static class _g1235
+internal static class ScopeQualifierReader
 {
     /// <summary>
     /// The qualifier before the name starting at nameIndex, in "::" form: for "A::B::f" and the
     /// index of "f" it gives "A::B"; "" when the name is not qualified.
     /// </summary>
-    public static string _g1245(string code, int nameIndex)
+    public static string GetScopeQualifierBefore(string code, int nameIndex)
     {
         List<string> parts = new List<string>();
         int i = nameIndex - 1;

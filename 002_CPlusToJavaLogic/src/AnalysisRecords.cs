@@ -1,14 +1,14 @@
 using System.Collections.Generic;
 
 /// <summary>The namespaces met while reading the code, in the order first seen.</summary>
-internal static class _g1173
+internal static class SeenNamespaces
 {
     private static readonly List<string> namespaces = new List<string>();
 
     public static IReadOnlyList<string> Namespaces => namespaces;
 
     /// <summary>Records a namespace (dotted); the empty global namespace is not recorded.</summary>
-    public static void _g1176(string namespaceName)
+    public static void RecordNamespace(string namespaceName)
     {
         string name = (namespaceName ?? "").Replace("::", ".");
         if (name.Length > 0 && !namespaces.Contains(name))

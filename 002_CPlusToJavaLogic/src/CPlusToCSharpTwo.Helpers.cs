@@ -461,8 +461,8 @@ internal static class ConversionUtility
 		line = result.ToString();
 	}
 
-	/// <summary>The value of the next enumerator after one with the given value (see _g1384._g1423).</summary>
-	internal static string IncrementValue(string value) => _g1384._g1423(value);
+	/// <summary>The value of the next enumerator after one with the given value (see NumericLiteralHelper.NextEnumeratorValue).</summary>
+	internal static string IncrementValue(string value) => NumericLiteralHelper.NextEnumeratorValue(value);
 }
 
 /// <summary>

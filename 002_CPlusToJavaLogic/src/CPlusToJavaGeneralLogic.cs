@@ -10,14 +10,14 @@ public static partial class CppToJavaConverter
 		// "asm(\"" line is rewritten in place; both report the unsupported construct.
 		if (line.Trim() == "asm")
 		{
-			_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
+			MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
 
 			BlockOperations.CommentOutAsmBlock(ref line, outputLines, lineIndex);
 			return true;
 		}
 		if (_g1707._g1723(line, 0, "asm ", true, true) || _g1675._g1682(_g1675._g1679(line), "asm(\""))
 		{
-			_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
+			MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
 
 			line = CommentWriter.CommentOut(line);
 			return true;
@@ -35,7 +35,7 @@ public static partial class CppToJavaConverter
 		{
 			return false;
 		}
-		string leftSide = _g1010._g1020(line, 0);
+		string leftSide = Identifiers.GetQualifiedIdentifierAtStart(line, 0);
 		if (leftSide.Length == 0)
 		{
 			return false;
@@ -124,7 +124,7 @@ public static partial class CppToJavaConverter
 			string namespaceName = code.Substring(nameStart, nameEnd - nameStart).Trim();
 			// Names in angle brackets are skipped; only namespaces present in the dictionary
 			// contribute code, each prefixed by a CRLF.
-			if (!namespaceName.StartsWith('<') && _g1010._g1015(namespaceName))
+			if (!namespaceName.StartsWith('<') && Identifiers.IsIdentifier(namespaceName))
 			{
 				if (codeByNamespace.ContainsKey(namespaceName))
 				{

@@ -6,7 +6,7 @@ internal static class ClassDeclarationConverter
 	public static void ConvertClassHeader(ref string line, string className, int lineIndex, string typeKeyword, bool isNested, string accessModifier, bool explicitAccess)
 	{
 		string thisClassName;
-		string currentNamespace = _g2632._g2633._g1532;
+		string currentNamespace = _g2632._g2633.ScopeQualifier;
 		if (currentNamespace.Length > 0)
 			thisClassName = currentNamespace + "." + className;
 		else
@@ -18,7 +18,7 @@ internal static class ClassDeclarationConverter
 
 		// At nesting depth zero the class gets public access, because no access modifier is in
 		// force there.
-		if (_g2632._g2633._g1515 == 0)
+		if (_g2632._g2633.OpenTypeCount == 0)
 		{
 			if (!isNested)
 				line = _g1707._g1718(line) + KeywordReplacements.PublicKeyword + " " + line.Trim();  //default access is public
@@ -37,7 +37,7 @@ internal static class ClassDeclarationConverter
 			{
 				line = line.Remove(openBracketInd, 1 + closeBracketInd - openBracketInd);
 
-				_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.CPlusTemplateSpecializationIsRemoved);
+				MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.CPlusTemplateSpecializationIsRemoved);
 			}
 		}
 
@@ -94,7 +94,7 @@ internal static class ClassDeclarationConverter
 		int classNameInd = _g1707._g1749(line, className, 0, true);
 		// When anything other than the terminator follows the class name, for example a comment,
 		// the text between them is cut out, and the caller is told through terminatorRemoved.
-		if (_g1010._g1020(line, classNameInd + className.Length) != terminator)
+		if (Identifiers.GetQualifiedIdentifierAtStart(line, classNameInd + className.Length) != terminator)
 		{
 			terminatorRemoved = true; //the bottom semicolon was removed
 
@@ -137,13 +137,13 @@ internal static class ClassDeclarationConverter
 				// word is stripped, so the base is inherited publicly.
 				if (_g1675._g1682(baseClass, KeywordReplacements.PrivateKeyword + " "))  //private/protected inheritance - becomes just public inheritance
 				{
-					_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoConceptOfPrivateInheritance);
+					MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.NoConceptOfPrivateInheritance);
 					inheritance = InheritanceKind.PrivateInheritance;
 					access = KeywordReplacements.PrivateKeyword;
 				}
 				else if (_g1675._g1682(baseClass, KeywordReplacements.ProtectedKeyword + " "))
 				{
-					_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoConceptOfProtectedInheritance);
+					MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.NoConceptOfProtectedInheritance);
 					inheritance = InheritanceKind.ProtectedInheritance;
 					access = KeywordReplacements.ProtectedKeyword;
 				}
@@ -197,9 +197,9 @@ internal static class ClassDeclarationConverter
 
 		// At nesting depth zero a forward declaration is not needed, so it is commented out and
 		// nothing is searched for.
-		if (_g2632._g2633._g1515 == 0)
+		if (_g2632._g2633.OpenTypeCount == 0)
 		{
-			_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoNeedOfForwardClassDeclarations);
+			MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.NoNeedOfForwardClassDeclarations);
 			line = CommentWriter.CommentOut(line);
 			return;
 		}
@@ -211,7 +211,7 @@ internal static class ClassDeclarationConverter
 		}
 		else
 		{
-			_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.ImplementationOfTypeNotFound);
+			MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.ImplementationOfTypeNotFound);
 			line = CommentWriter.CommentOut(line);
 		}
 	}
@@ -231,7 +231,7 @@ internal static class ClassDeclarationConverter
 		else
 			return false;
 
-		string cppNameSpace = _g2632._g2633._g1525.Replace(".", "::");
+		string cppNameSpace = _g2632._g2633.NamespacePath.Replace(".", "::");
 		// Two qualified names are searched for: one with the outer classes and one without. The
 		// second is only accepted while no other namespace has been entered since the declaration.
 		string cppNameSpaceWithClasses = (outerClasses.Length > 0 ? outerClasses + "::" : "") + cppNameSpace;

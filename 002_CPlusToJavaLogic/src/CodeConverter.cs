@@ -21,7 +21,7 @@ internal static partial class CodeConverter
 		CppToJavaConverter.PreprocessLines(lines);
 		CppToJavaConverter.ConvertMultilineComments(lines);
 		ConversionContext context = ConversionContext.Instance;
-		_g2632._g2633._g1541(true);
+		_g2632._g2633.BeginPass(true);
 		StringBuilder output = new StringBuilder();
 		StringBuilder target = output;
 		// One entry per open brace: 'n' namespace, 't' type, 'e' enum, 'm' method body, 'b' block.
@@ -75,10 +75,10 @@ internal static partial class CodeConverter
 				char closed = braces.Count > 0 ? braces.Pop() : 'b';
 				keep = closed != 'n';
 				if (closed == 'n')
-					_g2632._g2633._g1521();
+					_g2632._g2633.LeaveNamespace();
 				else if (closed == 't')
 				{
-					_g2632._g2633._g1518();
+					_g2632._g2633.LeaveType();
 					access.Pop();
 					line = _g1707._g1718(line) + "}";
 				}
@@ -139,7 +139,7 @@ internal static partial class CodeConverter
 				bool directive = _g1707._g1723(used, 0, "namespace ", true, true);
 				string imported = directive ? used.Substring(used.IndexOf("namespace ") + "namespace ".Length).Trim() : TypeArgumentUtilities.GetClassPart(used);
 				keep = NamespaceUsings.IsKnownNamespace(imported);
-				line = _g1707._g1718(line) + "import " + (Options._g1151._g1169 ? imported.ToLowerInvariant() : imported) + (directive ? ".*" : used.Substring(imported.Length)) + ";";
+				line = _g1707._g1718(line) + "import " + (Options.JavaOutputSettings.LowerCasePackages ? imported.ToLowerInvariant() : imported) + (directive ? ".*" : used.Substring(imported.Length)) + ";";
 			}
 			else if (CPlusCodeAnalysis.IsAccessLabel(line, out string accessLabel))
 			{
@@ -159,12 +159,12 @@ internal static partial class CodeConverter
 					ConvertTypedef(ref line, lines, i);
 				bool isFunctionPointer = !isBlockHeader && (isTypedef || CPlusCodeAnalysis.IsFunctionPointerDeclaration(line));
 				// GetLineType's isClassLevel marks a declarator after a type's closing brace, which this pass does not track.
-				LineType lineType = isFunctionPointer ? LineType.FunctionPointer : CPlusCodeAnalysis.GetLineType(line, isBlockHeader, _g2632._g2633._g1523(), lines, i, false, "");
+				LineType lineType = isFunctionPointer ? LineType.FunctionPointer : CPlusCodeAnalysis.GetLineType(line, isBlockHeader, _g2632._g2633.GetInnermostTypeName(), lines, i, false, "");
 				string originComment = "";
 				switch (lineType)
 				{
 				case LineType.NamespaceStatement:
-					_g2632._g2633._g1520(CPlusCodeAnalysis.GetNamespaceName(line));
+					_g2632._g2633.EnterNamespace(CPlusCodeAnalysis.GetNamespaceName(line));
 					pendingBrace = 'n';
 					keep = false;
 					break;
@@ -200,7 +200,7 @@ internal static partial class CodeConverter
 					{
 						pendingBrace = 'm';
 						originComment = Options.CppInputSettings.ShowOriginalFileName && origins.Count > 0 ? "Method originates from: " + origins.Peek() : "";
-						if (keep && _g2632._g2633._g1515 == 0 && !line.Contains(OrphanedMethods.OrphanedImplementationMarker))
+						if (keep && _g2632._g2633.OpenTypeCount == 0 && !line.Contains(OrphanedMethods.OrphanedImplementationMarker))
 							GlobalMembers.GetMainNamespaceCode(ref target);
 					}
 					break;
@@ -209,7 +209,7 @@ internal static partial class CodeConverter
 					if (CPlusCodeAnalysis.IsExternDeclaration(line))
 						continue;
 					ConvertField(ref line, lines, i, access);
-					if (_g2632._g2633._g1515 == 0)
+					if (_g2632._g2633.OpenTypeCount == 0)
 					{
 						StringBuilder globals = null;
 						GlobalMembers.GetMainNamespaceCode(ref globals);
@@ -220,7 +220,7 @@ internal static partial class CodeConverter
 				case LineType.FunctionPointer:
 				case LineType.NamespaceAlias:
 				case LineType.AccessRedeclaration:
-					_g1308._g1330(lineType == LineType.NamespaceAlias ? Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToNamespaceAliases : Convert_Program_Status.Conversion_Result_Codes_Enum.LineCouldNotBeConverted);
+					MessageLogger.Log(lineType == LineType.NamespaceAlias ? Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToNamespaceAliases : Convert_Program_Status.Conversion_Result_Codes_Enum.LineCouldNotBeConverted);
 					line = CommentWriter.OutputLineComment + line;
 					break;
 				}
@@ -230,13 +230,13 @@ internal static partial class CodeConverter
 
 			// The package line comes with the first line of a namespace that the file keeps, so nested
 			// namespaces give one package, and a namespace of globals only gives none (Globals has its own).
-			string packageName = keep && target == output && trimmed.Length > 0 ? (Options._g1151._g1169 ? context.PackageName.ToLowerInvariant() : context.PackageName) : "";
+			string packageName = keep && target == output && trimmed.Length > 0 ? (Options.JavaOutputSettings.LowerCasePackages ? context.PackageName.ToLowerInvariant() : context.PackageName) : "";
 			if (packageName != package && packageName.Length > 0)
 			{
 				package = packageName;
 				output.Append((output.Length > 0 ? "\r\n" : "") + "package " + package + ";");
 			}
-			_g1308._g1323(target);
+			MessageLogger.WritePendingNotes(target);
 			if (keep)
 				target.Append((target.Length > 0 ? "\r\n" : "") + (line.Length > 0 || comment.Length == 0 ? line : _g1707._g1718(lines[i])) + (comment.Length > 0 ? (line.Length > 0 ? " " : "") + CommentWriter.OutputLineComment + comment : ""));
 		}
@@ -296,17 +296,17 @@ internal static partial class CodeConverter
 		ClassDeclarationConverter.RemoveTypeModifiers(ref line);
 		if (keyword != KeywordReplacements.ClassKeyword)
 			line = _g1707._g1742(line, keyword + " ", KeywordReplacements.ClassKeyword + " ", true, true);
-		bool nested = _g2632._g2633._g1515 > 0;
-		ClassDeclarationConverter.ConvertClassHeader(ref line, typeName, i, KeywordReplacements.ClassKeyword, nested, access.Count > 0 ? access.Peek() : "", _g2632._g2633._g1544);
+		bool nested = _g2632._g2633.OpenTypeCount > 0;
+		ClassDeclarationConverter.ConvertClassHeader(ref line, typeName, i, KeywordReplacements.ClassKeyword, nested, access.Count > 0 ? access.Peek() : "", _g2632._g2633.HasExplicitAccess);
 		var parents = new List<BaseTypeReference>();
 		ClassDeclarationConverter.ConvertBaseTypes(ref line, lineType != LineType.ClassHeader, parents, out _);
 		line = line.TrimEnd() + templateText;
 		CPlusCodeAnalysis.WarnIfInheritingFromTypeParameter(_g2654._g2633.GetGenericParameters(typeName, templateParameters?.Count ?? 0), parents.ConvertAll(parent => parent.Name));
 		if (parents.Count > 1)
-			_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.MultipleInheritance);
+			MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.MultipleInheritance);
 		if (parents.Count > 0)
 			line += " extends " + parents[0].Name + parents[0].TypeArguments;
-		_g2632._g2633._g1545(typeName, templateParameters, TypeScopeKind.ClassType, false, false, parents);
+		_g2632._g2633.EnterType(typeName, templateParameters, TypeScopeKind.ClassType, false, false, parents);
 		access.Push(lineType == LineType.ClassHeader ? KeywordReplacements.PrivateKeyword : KeywordReplacements.PublicKeyword);
 	}
 
@@ -316,9 +316,9 @@ internal static partial class CodeConverter
 	/// </summary>
 	private static void ConvertField(ref string line, List<string> lines, int i, Stack<string> access)
 	{
-		string name = _g1010._g1016(line.TrimEnd(';'));
-		string qualifiedName = _g2632._g2633._g1523() + "::" + name;
-		bool isStaticMember = _g2632._g2633._g1515 > 0 && _g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
+		string name = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(line.TrimEnd(';'));
+		string qualifiedName = _g2632._g2633.GetInnermostTypeName() + "::" + name;
+		bool isStaticMember = _g2632._g2633.OpenTypeCount > 0 && _g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
 		for (int d = i + 1; d < lines.Count && isStaticMember; d++)
 		{
 			int definition = lines[d].IndexOf(qualifiedName);
@@ -370,7 +370,7 @@ internal static partial class CodeConverter
 	/// </summary>
 	private static void AddModifiers(ref string line, Stack<string> access)
 	{
-		if (_g2632._g2633._g1515 > 0)
+		if (_g2632._g2633.OpenTypeCount > 0)
 			line = _g1707._g1718(line) + access.Peek() + " " + line.TrimStart();
 		else if (_g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) == -1)
 			line = _g1707._g1718(line) + KeywordReplacements.PublicKeyword + " " + KeywordReplacements.StaticKeyword + " " + line.TrimStart();
@@ -389,7 +389,7 @@ internal static partial class CodeConverter
 		line = lines[i];
 		CommentWriter.StripComment(ref line, out _);
 		string name = CPlusCodeAnalysis.GetMethodName(line);
-		string className = _g2632._g2633._g1523();
+		string className = _g2632._g2633.GetInnermostTypeName();
 		bool isDeclaration = lineType == LineType.StandardMethodHeaderDeclaration || lineType == LineType.ConstructorMethodHeaderDeclaration || lineType == LineType.APIDeclaration;
 		if (isDeclaration && className.Length > 0 && MoveImplementation(lines, i, className, name))
 		{
@@ -407,13 +407,13 @@ internal static partial class CodeConverter
 		}
 		if (MethodHeaderReader.IsDefaultedOrDeleted(line))
 		{
-			_g1308._g1330(line.Contains("delete") ? Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToEqualsDelete : Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToEqualsDefault);
+			MessageLogger.Log(line.Contains("delete") ? Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToEqualsDelete : Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToEqualsDefault);
 			line = CommentWriter.OutputLineComment + line;
 			return true;
 		}
 		string initializers = "";
 		if (lineType == LineType.ConstructorMethodHeader)
-			MethodHeaderReader.ReadConstructorHeader(ref line, lineType, true, lines, ref i, out initializers, null, className, _g2632._g2633._g1525, "", out _, out _, out _, null, out _, null);
+			MethodHeaderReader.ReadConstructorHeader(ref line, lineType, true, lines, ref i, out initializers, null, className, _g2632._g2633.NamespacePath, "", out _, out _, out _, null, out _, null);
 		if (initializers.Length > 0)
 		{
 			line = line.Substring(0, MethodHeaderReader.IndexOfTopLevel(line, ':', MethodHeaderReader.MatchingClose(line, line.IndexOf('('), '(', ')') + 1)).TrimEnd();
@@ -423,7 +423,7 @@ internal static partial class CodeConverter
 		int scope = line.LastIndexOf("::", line.IndexOf('('));
 		if (scope > -1 && OrphanedMethods.IsMissingMethodDeclaration(lineType, line))
 		{
-			qualifier = _g1010._g1017(line, scope - 1);
+			qualifier = Identifiers.GetQualifiedIdentifierAtEnd(line, scope - 1);
 			line = _g1707._g1742(line, qualifier + "::", qualifier + ".", true, true);
 		}
 		// An auto function returns the type its first typed return statement gives.
@@ -493,7 +493,7 @@ internal static partial class CodeConverter
 			line = OverloadsForDefaults(line, lineType == LineType.ConstructorMethodHeader ? "this" : name, javaReturnType, defaults) + line;
 		ConvertReferences(ref line, name);
 		if (qualifier.Length > 0)
-			line += " " + CommentWriter.OutputLineComment + OrphanedMethods.OrphanedImplementationMarker + (name.StartsWith('~') ? "~" + qualifier : name) + (_g2632._g2633._g1525.Length > 0 ? ":" + _g2632._g2633._g1525 : "");
+			line += " " + CommentWriter.OutputLineComment + OrphanedMethods.OrphanedImplementationMarker + (name.StartsWith('~') ? "~" + qualifier : name) + (_g2632._g2633.NamespacePath.Length > 0 ? ":" + _g2632._g2633.NamespacePath : "");
 		return true;
 	}
 
@@ -515,7 +515,7 @@ internal static partial class CodeConverter
 				+ "\r\n" + indent + "{\r\n" + indent + _g2254._g2269 + (returnType.Length > 0 && returnType != "void" && callee != "this" ? "return " : "") + call + "\r\n" + indent + "}";
 		}
 		if (text.Length > 0)
-			_g1308._g1333(ref text, Convert_Program_Status.Conversion_Result_Codes_Enum.OverloadedMethodsCreated);
+			MessageLogger.AppendNoteLine(ref text, Convert_Program_Status.Conversion_Result_Codes_Enum.OverloadedMethodsCreated);
 		return text.Length > 0 ? text + "\r\n" : "";
 	}
 

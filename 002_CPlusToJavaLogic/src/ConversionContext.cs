@@ -28,19 +28,19 @@ internal sealed class ConversionContext
     /// The package of the code being read (its open namespaces), or "" when there is none. This
     /// and the three below follow the shared scope tracker (_g2632._g2633).
     /// </summary>
-    public string PackageName => _g2632._g2633._g1529;
+    public string PackageName => _g2632._g2633.CurrentPackage;
 
-    public string CurrentNamespace => _g2632._g2633._g1528();
+    public string CurrentNamespace => _g2632._g2633.GetInnermostNamespace();
 
     /// <summary>
     /// The type being read, nested types joined with '.'.
     /// </summary>
-    public string CurrentTypeName => _g2632._g2633._g1526;
+    public string CurrentTypeName => _g2632._g2633.NestedTypeName;
 
     /// <summary>
     /// The type being read, qualified with its package ("" outside types).
     /// </summary>
-    public string QualifiedClassName => _g2632._g2633._g1515 == 0 ? "" : _g2632._g2633._g1532;
+    public string QualifiedClassName => _g2632._g2633.OpenTypeCount == 0 ? "" : _g2632._g2633.ScopeQualifier;
 
     /// <summary>
     /// Lines handled since the last Reset.
@@ -131,11 +131,11 @@ internal sealed class ConversionContext
         LinesProcessed++;
     }
 
-    public static void AddFlag(MessageId messageId) => MessageLogger._g1330(messageId);
+    public static void AddFlag(MessageId messageId) => MessageLogger.Log(messageId);
 
-    public static void FinishUpLine(StringBuilder output) => MessageLogger._g1323(output);
+    public static void FinishUpLine(StringBuilder output) => MessageLogger.WritePendingNotes(output);
 
-    public static void AppendNote(StringBuilder output, MessageId messageId) => MessageLogger._g1331(output, messageId);
+    public static void AppendNote(StringBuilder output, MessageId messageId) => MessageLogger.LogAndWrite(output, messageId);
 
     /// <summary>
     /// Inserts the comment line of one message into lines at index.

@@ -140,7 +140,7 @@ internal static class Convert_Program_Status
         if (!conversionResults.Contains(resultCode))
         {
             conversionResults.Add(resultCode);
-            MessageLogger._g1330(resultCode);
+            MessageLogger.Log(resultCode);
         }
     }
 

@@ -49,7 +49,7 @@ public static class GlobalMembers
     {
         // Creates the main namespace's builder on first use; later calls return the same instance,
         // which IsGlobalsCode then recognizes.
-        string mainNamepace = _g2632._g2633._g1529;
+        string mainNamepace = _g2632._g2633.CurrentPackage;
         globalsCode.TryAdd(mainNamepace, new StringBuilder());
         builder = globalsCode[mainNamepace];
     }
@@ -119,7 +119,7 @@ public static class GlobalMembers
 
     public static StringBuilder FormatGlobalsCode(string code)
     {
-        _g1177 joiningCommas = new _g1177();
+        ImportCollector joiningCommas = new ImportCollector();
 
         List<string> lines = _g1707._g1722(code);
         StringBuilder commentBlock_code = new StringBuilder();
@@ -131,7 +131,7 @@ public static class GlobalMembers
             // Lines starting with the comment token are passed through unchanged.
             if (line.Length > 0 && !_g1707._g1723(line, 0, CommentWriter.OutputLineComment, true, true))
             {
-                joiningCommas._g1180(ref line);
+                joiningCommas.CollectImportLine(ref line);
             }
             if (i > 0)
             {
@@ -145,7 +145,7 @@ public static class GlobalMembers
 
         // Any imports gathered while processing lines are placed above the code, followed by a
         // blank line.
-        string globalsImports = joiningCommas._g1182(commentBlock_code);
+        string globalsImports = joiningCommas.GetCollectedImports(commentBlock_code);
         if (globalsImports.Length > 0)
         {
             commentBlock_code.Insert(0, globalsImports + "\r\n\r\n");
@@ -188,7 +188,7 @@ public static class GlobalMembers
                 // True when the project has no main namespace and this member belongs to it; plain
                 // references are then left unqualified, but "::"-qualified ones are still
                 // rewritten.
-                bool hasNoMainNamespace = _g2632._g2633._g1523().Length == 0 && namespaceName == _g2632._g2633._g1529;
+                bool hasNoMainNamespace = _g2632._g2633.GetInnermostTypeName().Length == 0 && namespaceName == _g2632._g2633.CurrentPackage;
 
                 int i = -1;
                 // Scans every whole-word match; after an insertion, i is advanced past the added
@@ -200,7 +200,7 @@ public static class GlobalMembers
                         return;
                     }
 
-                    bool precededByDoubleColon = _g1010._g1018(code, i);
+                    bool precededByDoubleColon = Identifiers.IsPrecededByMemberAccess(code, i);
 
                     int index_firstLetter;
                     bool replaceIsMeantToBeTested;
@@ -213,7 +213,7 @@ public static class GlobalMembers
                             continue;
                         }
 
-                        string nameOfIndicatedClass = _g1235._g1245(code, i);
+                        string nameOfIndicatedClass = ScopeQualifierReader.GetScopeQualifierBefore(code, i);
 
                         string equivalentConvertedName = namespaceName.Replace(".", "::");
 
@@ -232,7 +232,7 @@ public static class GlobalMembers
                             return;
                         }
 
-                        if (_g1707._g1724(code, index_firstLetter - 1, _g1191._g1228 + " ", false, true))
+                        if (_g1707._g1724(code, index_firstLetter - 1, TargetKeywords.New + " ", false, true))
                         {
                             continue;
                         }
@@ -241,7 +241,7 @@ public static class GlobalMembers
                     {
                         index_firstLetter = -1;
 
-                        bool insideImports = _g1707._g1724(code, i - 1, _g1191._g1228 + " ", false, true);
+                        bool insideImports = _g1707._g1724(code, i - 1, TargetKeywords.New + " ", false, true);
                         if (insideImports)
                         {
                             continue;

@@ -1,4 +1,3 @@
-global using _g1010 = Identifiers;
 global using IdentifierHelper = Identifiers;
 global using Tokens = Identifiers;
 
@@ -7,14 +6,6 @@ global using Tokens = Identifiers;
 /// </summary>
 public static partial class Identifiers
 {
-    public static bool _g1011(char character) => IsIdentifierStartChar(character);
-    public static bool _g1013(char character) => IsLetterChar(character);
-    public static bool _g1015(string text) => IsIdentifier(text);
-    public static string _g1016(string source, int endIndex = -1) => GetIdentifierBeforeLeftAngleBracketEnd(source, endIndex);
-    public static string _g1017(string source, int endIndex) => GetQualifiedIdentifierAtEnd(source, endIndex);
-    public static bool _g1018(string source, int index) => IsPrecededByMemberAccess(source, index);
-    public static string _g1019(string source, int startIndex) => GetIdentifierAtStart(source, startIndex);
-    public static string _g1020(string source, int startIndex) => GetQualifiedIdentifierAtStart(source, startIndex);
 
     public static bool IsIdentifierStart(char character) => IsIdentifierStartChar(character);
     public static bool IsLetter(char character) => IsLetterChar(character);

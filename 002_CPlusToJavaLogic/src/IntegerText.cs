@@ -1,7 +1,7 @@
-/// <summary>Integer literal helpers used by CPlusHelperMethods; they forward to _g1384.</summary>
+/// <summary>Integer literal helpers used by CPlusHelperMethods; they forward to NumericLiteralHelper.</summary>
 internal static class IntegerText
 {
-    public static bool IsInteger(string text) => _g1384._g1387(text);
+    public static bool IsInteger(string text) => NumericLiteralHelper.IsIntegerLiteral(text);
 
-    public static int ToInt(string text) => _g1384._g1411(text);
+    public static int ToInt(string text) => NumericLiteralHelper.ParseIntegerLiteral(text);
 }

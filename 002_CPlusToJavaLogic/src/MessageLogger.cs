@@ -1,5 +1,4 @@
 // The passes report conversion messages under several names; all go to the same pending notes.
-global using _g1308 = MessageLogger;
 global using ConversionNotes = MessageLogger;
 global using ConversionErrors = MessageLogger;
 global using ErrorMessages = MessageLogger;
@@ -22,7 +21,7 @@ internal static class MessageLogger
     /// <summary>
     /// Starts a new line: messages still pending from the previous line are dropped.
     /// </summary>
-    public static void _g1322()
+    public static void BeginLine()
     {
         pendingNotes.Clear();
     }
@@ -30,15 +29,15 @@ internal static class MessageLogger
     /// <summary>
     /// Logs a message for the current line; the same message is written only once per line.
     /// </summary>
-    public static void _g1330(MessageId messageId)
+    public static void Log(MessageId messageId)
     {
-        _g1330(messageId, "");
+        Log(messageId, "");
     }
 
     /// <summary>
     /// Logs a message followed by the text it is about, e.g. the name of a macro.
     /// </summary>
-    public static void _g1330(MessageId messageId, string detail)
+    public static void Log(MessageId messageId, string detail)
     {
         string note = Convert_Program_Status.GetNoteLine(messageId, detail);
         if (!pendingNotes.Contains(note))
@@ -51,7 +50,7 @@ internal static class MessageLogger
     /// Writes the pending messages into the output, each on its own line, and clears them. Lines
     /// are separated by "\r\n", with none before the first line of the output.
     /// </summary>
-    public static void _g1323(StringBuilder output)
+    public static void WritePendingNotes(StringBuilder output)
     {
         foreach (string note in pendingNotes)
         {
@@ -63,17 +62,17 @@ internal static class MessageLogger
     /// <summary>
     /// Logs a message and writes it, with any other pending messages, into the output at once.
     /// </summary>
-    public static void _g1331(StringBuilder output, MessageId messageId)
+    public static void LogAndWrite(StringBuilder output, MessageId messageId)
     {
-        _g1330(messageId);
-        _g1323(output);
+        Log(messageId);
+        WritePendingNotes(output);
     }
 
     /// <summary>
     /// Adds the comment line of a message to text (on a new line when text is not empty), leaving
     /// the pending messages alone.
     /// </summary>
-    public static void _g1333(ref string text, MessageId messageId)
+    public static void AppendNoteLine(ref string text, MessageId messageId)
     {
         string note = Convert_Program_Status.GetNoteLine(messageId, "");
         text = text.Length == 0 ? note : text + "\r\n" + note;
@@ -83,9 +82,9 @@ internal static class MessageLogger
     /// Reports a line whose conversion threw: the note goes into the output, followed by the line
     /// as it was when the final pass took it.
     /// </summary>
-    public static void _g1340(StringBuilder output)
+    public static void ReportFailedLine(StringBuilder output)
     {
-        _g1331(output, MessageId.LineCouldNotBeConverted);
+        LogAndWrite(output, MessageId.LineCouldNotBeConverted);
         output.Append("\r\n" + MethodImplementation.WorkingLine);
     }
 
@@ -100,10 +99,9 @@ internal static class MessageLogger
         pendingNotes.Clear();
     }
 
-    public static void Add(MessageId messageId) => _g1330(messageId);
-    public static void Add(MessageId messageId, string detail) => _g1330(messageId, detail);
-    public static void Log(MessageId messageId) => _g1330(messageId);
-    public static void reportError(MessageId messageId) => _g1330(messageId);
-    public static void Record(MessageId messageId) => _g1330(messageId);
-    public static void ClearLinesConverted() => _g1322();
+    public static void Add(MessageId messageId) => Log(messageId);
+    public static void Add(MessageId messageId, string detail) => Log(messageId, detail);
+    public static void reportError(MessageId messageId) => Log(messageId);
+    public static void Record(MessageId messageId) => Log(messageId);
+    public static void ClearLinesConverted() => BeginLine();
 }

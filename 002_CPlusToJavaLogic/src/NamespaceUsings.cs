@@ -161,7 +161,7 @@ internal static partial class NamespaceUsings
                 {
                     int indexLastNameFragment = instance + subNamespace.Replace(".", "::").Length;
 
-                    string remainingName = _g1010._g1020(code, indexLastNameFragment + "::".Length);
+                    string remainingName = Identifiers.GetQualifiedIdentifierAtStart(code, indexLastNameFragment + "::".Length);
 
                     // Only the first segment after the prefix is checked as a type name.
                     int first_double_colon = _g1675._g1686(remainingName, "::");

@@ -34,16 +34,16 @@ internal static partial class Options
 	}
 
 	/// <summary>The Java output options (Miscellaneous and Package options dialogs).</summary>
-	internal static class _g1151
+	internal static class JavaOutputSettings
 	{
 		/// <summary>Raw string literals become Java 15 text blocks.</summary>
-		public static bool _g1155 => JavaOutput.Convert_Raw_String_Literals_To_Java_15_Text_Blocks;
+		public static bool RawStringsAsTextBlocks => JavaOutput.Convert_Raw_String_Literals_To_Java_15_Text_Blocks;
 
 		/// <summary>Unsigned integer types become the next larger signed type.</summary>
-		public static bool _g1159 => JavaOutput.Convert_Unsigned_Integer_To_Next_Larger_Signed_Type;
+		public static bool UnsignedAsLargerSignedType => JavaOutput.Convert_Unsigned_Integer_To_Next_Larger_Signed_Type;
 
 		/// <summary>Package names made from namespaces are lower case.</summary>
-		public static bool _g1169 => PackageAndFileOptions.LowerCasePackageNames;
+		public static bool LowerCasePackages => PackageAndFileOptions.LowerCasePackageNames;
 	}
 
 	/// <summary>
@@ -51,7 +51,7 @@ internal static partial class Options
 	/// std names it shortens (pair, any, type_info). That check reads the "assume using namespace
 	/// std" option itself (Settings.AssumeUsingNamespaceStd).
 	/// </summary>
-	public const string _g1222 = "";
+	public const string AnyStdName = "";
 
 	internal static class Settings
 	{
@@ -136,7 +136,7 @@ internal static partial class Options
 		{
 			// A C++ name that is a Java keyword comes marked "@word" from the first pass and keeps
 			// the mark: the final pass gives it the keyword tag wherever it stands
-			// (TargetKeywords._g1226), which takes the place of the conflict tag.
+			// (TargetKeywords.RenameMarkedReservedWords), which takes the place of the conflict tag.
 			string result = convertedName.Length > 0 ? convertedName : name;
 			if (hasConflict && !result.StartsWith('@'))
 			{

@@ -46,7 +46,7 @@ public static class SourceInfoPass
         bool insideEnum = false;
         bool unscopedEnum = false;
         string enumName = "";
-        _g2632._g2633._g1541(true);
+        _g2632._g2633.BeginPass(true);
         InheritanceKind inheritance = InheritanceKind.NotApplicable;
         Stack<string> accessStack = new Stack<string>();
         string currentAccess = "";
@@ -287,14 +287,14 @@ public static class SourceInfoPass
                             }
                             else
                             {
-                                pendingDeclaratorType = _g2632._g2633._g1523();
+                                pendingDeclaratorType = _g2632._g2633.GetInnermostTypeName();
                             }
                             typeBraces.PopScope();
                             // Enums push no access level and no type scope of their own, so
                             // closing an enum must not pop either.
                             if (!(insideEnum))
                             {
-                                _g2632._g2633._g1518();
+                                _g2632._g2633.LeaveType();
                                 if (accessStack.Count > 0)
                                 {
                                     accessStack.Pop();
@@ -328,14 +328,14 @@ public static class SourceInfoPass
                         // Namespace braces are counted only while a namespace is open. Once its
                         // count returns to zero, the namespace is left and currentNamespace is
                         // refreshed from the outer scope.
-                        if (_g2632._g2633._g1519 > 0)
+                        if (_g2632._g2633.OpenNamespaceCount > 0)
                         {
                             namespaceBraces.CloseBrace();
                             if (namespaceBraces.CurrentBraceDepth == 0)
                             {
                                 namespaceBraces.PopScope();
-                                _g2632._g2633._g1521();
-                                currentNamespace = _g2632._g2633._g1528();
+                                _g2632._g2633.LeaveNamespace();
+                                currentNamespace = _g2632._g2633.GetInnermostNamespace();
                             }
                         }
                         continue;
@@ -384,7 +384,7 @@ public static class SourceInfoPass
                                     // "Outer.callbackDelegate".
                                     delegateName = pointerName + "Delegate";
                                 }
-                                string qualifier = _g2632._g2633._g1532;
+                                string qualifier = _g2632._g2633.ScopeQualifier;
                                 string qualifiedName;
                                 if (qualifier.Length > 0)
                                 {
@@ -399,7 +399,7 @@ public static class SourceInfoPass
                                     bool isPublic = (currentAccess == KeywordReplacements.PrivateKeyword);
                                     bool isProtected = (currentAccess == KeywordReplacements.ProtectedKeyword);
                                     bool isStatic = _g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
-                                    _g2654._g2633._g2657(pointerName, isPublic, isProtected, _g2632._g2633._g1523(), qualifiedName, isStatic, false, false, UserDefinedTypeKind.FunctionPointerType, false, "", "", 0, false);
+                                    _g2654._g2633._g2657(pointerName, isPublic, isProtected, _g2632._g2633.GetInnermostTypeName(), qualifiedName, isStatic, false, false, UserDefinedTypeKind.FunctionPointerType, false, "", "", 0, false);
                                 }
                                 else if (pass == SourceInfoPassKind.Translational)
                                 {
@@ -414,7 +414,7 @@ public static class SourceInfoPass
                             if (pass == SourceInfoPassKind.Members)
                             {
                                 LineType methodLogic = LineType.MethodLogic;
-                                MethodHeaderReader.ReadMethodHeader(ref line, ref methodLogic, false, lines, ref lineIndex, null, ref lastLineIndex, isStatement, _g2632._g2633._g1523(), pendingDeclaratorType, attributes, currentNamespace, out bool logicHandled, out bool logicSkipped, out _, out _, out _, null, out _, null);
+                                MethodHeaderReader.ReadMethodHeader(ref line, ref methodLogic, false, lines, ref lineIndex, null, ref lastLineIndex, isStatement, _g2632._g2633.GetInnermostTypeName(), pendingDeclaratorType, attributes, currentNamespace, out bool logicHandled, out bool logicSkipped, out _, out _, out _, null, out _, null);
                                 if (!(logicHandled) && !(logicSkipped))
                                 {
                                     MethodHeaderReader.JoinDeclarationLines(ref line, lines, ref lastLineIndex, insideMethod, false, false, currentAccess);
@@ -432,7 +432,7 @@ public static class SourceInfoPass
                         continue;
                     }
 
-                    string currentTypeName = _g2632._g2633._g1523();
+                    string currentTypeName = _g2632._g2633.GetInnermostTypeName();
                     LineType lineType;
                     if (isFunctionPointer | isFunctionPointerTypedef)
                     {
@@ -476,7 +476,7 @@ public static class SourceInfoPass
                                 if (staticOwner != null)
                                 {
                                     CPlusCodeAnalysis.GetParameterCounts(line, out int argumentCount, out _);
-                                    staticOwner._g1613(CPlusCodeAnalysis.GetMethodName(line), _g1707._g1749(line, KeywordReplacements.VoidKeyword, 0, true) == -1, argumentCount, argumentCount, false, NameSource.UserCode, (currentAccess == KeywordReplacements.PrivateKeyword), _g2632._g2633._g1507);
+                                    staticOwner._g1613(CPlusCodeAnalysis.GetMethodName(line), _g1707._g1749(line, KeywordReplacements.VoidKeyword, 0, true) == -1, argumentCount, argumentCount, false, NameSource.UserCode, (currentAccess == KeywordReplacements.PrivateKeyword), _g2632._g2633.HasTemplateParametersInScope);
                                 }
                             }
                         }
@@ -491,7 +491,7 @@ public static class SourceInfoPass
                                         case LineType.StandardMethodHeader:
                                         case LineType.ConstructorMethodHeader:
                                         case LineType.DeclspecProperty:
-                                            headerExcluded = CPlusCodeAnalysis.IsOutOfClassMemberDefinition(line, _g2632._g2633._g1515);
+                                            headerExcluded = CPlusCodeAnalysis.IsOutOfClassMemberDefinition(line, _g2632._g2633.OpenTypeCount);
                                             break;
                                     }
                                     if (headerExcluded)
@@ -555,7 +555,7 @@ public static class SourceInfoPass
                                     // Pending template parameters are attached once to the current
                                     // scope and then cleared, so they cannot leak onto a later
                                     // member.
-                                    _g2632._g2633._g1536(templateParameters);
+                                    _g2632._g2633.SetMemberTemplateParameters(templateParameters);
                                     templateParameters = null;
                                     string headerLine = line;
                                     string propertyComment = "";
@@ -574,7 +574,7 @@ public static class SourceInfoPass
                                         }
                                     }
                                     _g2510._g2511(ref headerLine, null, lines, ref lineIndex, null, returnType, out _, methodLines, currentTypeName, null, headerOption, isStaticMember, templateText, out _, isConstructor, true, lineType, currentAccess, false, out _, propertyComment);
-                                    _g2632._g2633._g1500();
+                                    _g2632._g2633.ClearMemberTemplateParameters();
                                 }
                                 catch { }
                             }
@@ -621,7 +621,7 @@ public static class SourceInfoPass
                                     lineIndex--;
                                     continue;
                                 }
-                                _g2632._g2633._g1536(templateParameters);
+                                _g2632._g2633.SetMemberTemplateParameters(templateParameters);
                                 templateParameters = null;
                                 insideMethod = true;
                                 // The depth is reset to zero, not one, because the method's
@@ -660,7 +660,7 @@ public static class SourceInfoPass
                                     // A header whose name before "(" contains "::" defines a
                                     // member outside its class. It has already been declared, so
                                     // it is not registered again as a global or a member.
-                                    if (parenthesisIndex > -1 && _g1010._g1017(line, parenthesisIndex - 1).Contains("::"))
+                                    if (parenthesisIndex > -1 && Identifiers.GetQualifiedIdentifierAtEnd(line, parenthesisIndex - 1).Contains("::"))
                                     {
                                         isQualified = true;
                                     }
@@ -672,16 +672,16 @@ public static class SourceInfoPass
                                             // With this option set, only functions outside every
                                             // type and every namespace count as globals. Without
                                             // it, functions inside a namespace also qualify.
-                                            registerGlobal = registerGlobals && _g2632._g2633._g1515 == 0 && _g2632._g2633._g1519 == 0;
+                                            registerGlobal = registerGlobals && _g2632._g2633.OpenTypeCount == 0 && _g2632._g2633.OpenNamespaceCount == 0;
                                         }
                                         else
                                         {
-                                            registerGlobal = registerGlobals && _g2632._g2633._g1515 == 0;
+                                            registerGlobal = registerGlobals && _g2632._g2633.OpenTypeCount == 0;
                                         }
                                         if (registerGlobal && methodName.Length > 0)
                                         {
                                             CPlusCodeAnalysis.GetParameterCounts(line, out int parameterCount, out int requiredParameterCount);
-                                            GlobalMembers.AddReplacement(methodName, _g2632._g2633._g1529, true, requiredParameterCount, parameterCount);
+                                            GlobalMembers.AddReplacement(methodName, _g2632._g2633.CurrentPackage, true, requiredParameterCount, parameterCount);
                                         }
                                         _g2693 methodOwner = _g2654._g2633._g1794;
                                         if (methodOwner != null)
@@ -691,7 +691,7 @@ public static class SourceInfoPass
                                     }
                                 }
                                 templateText = "";
-                                _g2632._g2633._g1500();
+                                _g2632._g2633.ClearMemberTemplateParameters();
                             }
                         }
                         break;
@@ -699,7 +699,7 @@ public static class SourceInfoPass
                     case LineType.ConstructorMethodHeaderDeclaration:
                         if (!_g1707._g1723(line, 0, '~', true))
                         {
-                            _g2632._g2633._g1536(templateParameters);
+                            _g2632._g2633.SetMemberTemplateParameters(templateParameters);
                             templateParameters = null;
                             string declaredName = CPlusCodeAnalysis.GetMethodName(line);
                             if (pass == SourceInfoPassKind.Translational)
@@ -726,7 +726,7 @@ public static class SourceInfoPass
                                 }
                             }
                             templateText = "";
-                            _g2632._g2633._g1500();
+                            _g2632._g2633.ClearMemberTemplateParameters();
                         }
                         break;
                     case LineType.ClassHeader:
@@ -795,7 +795,7 @@ public static class SourceInfoPass
                             _g2096._g2100(ref line, (lineType == LineType.StructureHeader), baseClasses, out inheritance);
                         }
                         typeBraces.PushScope();
-                        _g2632._g2633._g1545(typeName, templateParameters, TypeScopeKind.ClassType, typeModifier, typeOption, baseClasses);
+                        _g2632._g2633.EnterType(typeName, templateParameters, TypeScopeKind.ClassType, typeModifier, typeOption, baseClasses);
                         templateParameters = null;
                         if (lineType == LineType.ClassHeader || lineType == LineType.StructureHeader)
                         {
@@ -811,7 +811,7 @@ public static class SourceInfoPass
                                     }
                                 }
                             }
-                            _g2632._g2633._g1546(baseClasses);
+                            _g2632._g2633.SetCurrentBaseTypes(baseClasses);
                         }
                         if (!(skipTypeRegistration))
                         {
@@ -819,23 +819,23 @@ public static class SourceInfoPass
                             {
                                 if (lineType == LineType.ClassHeader || lineType == LineType.StructureHeader)
                                 {
-                                    _g2654._g2633.RegisterUserType(typeName, _g2632._g2633._g1532, _g2632._g2633._g1514, UserDefinedTypeKind.ClassicUserDefinedType, baseClasses);
+                                    _g2654._g2633.RegisterUserType(typeName, _g2632._g2633.ScopeQualifier, _g2632._g2633.CurrentTypeTemplateParameterCount, UserDefinedTypeKind.ClassicUserDefinedType, baseClasses);
                                 }
                                 else
                                 {
-                                    _g2654._g2633.RegisterUserType(typeName, _g2632._g2633._g1532, _g2632._g2633._g1514, UserDefinedTypeKind.ClassicUserDefinedType, null);
+                                    _g2654._g2633.RegisterUserType(typeName, _g2632._g2633.ScopeQualifier, _g2632._g2633.CurrentTypeTemplateParameterCount, UserDefinedTypeKind.ClassicUserDefinedType, null);
                                 }
                                 _g1616._g1642(UserDefinedTypeKind.ClassicUserDefinedType);
-                                NamespaceUsings.AddType(_g2632._g2633._g1529, typeName);
+                                NamespaceUsings.AddType(_g2632._g2633.CurrentPackage, typeName);
                             }
                             else if (pass == SourceInfoPassKind.Members)
                             {
                                 if (lineType != LineType.UnionHeader)
                                 {
-                                    _g2654._g2633._g2657(_g1191._g1230, true, false, typeName, typeName, false, true, false, UserDefinedTypeKind.ClassicUserDefinedType, false, "", "", 0, false);
+                                    _g2654._g2633._g2657(TargetKeywords.This, true, false, typeName, typeName, false, true, false, UserDefinedTypeKind.ClassicUserDefinedType, false, "", "", 0, false);
                                     foreach (var baseClass in baseClasses)
                                     {
-                                        _g2654._g2633._g2657(_g1191._g1231, true, false, typeName, baseClass.FullName, false, true, false, UserDefinedTypeKind.ClassicUserDefinedType, false, "", "", 0, false);
+                                        _g2654._g2633._g2657(TargetKeywords.Super, true, false, typeName, baseClass.FullName, false, true, false, UserDefinedTypeKind.ClassicUserDefinedType, false, "", "", 0, false);
                                     }
                                 }
                             }
@@ -881,8 +881,8 @@ public static class SourceInfoPass
                         typeBraces.PushScope();
                         if (pass == SourceInfoPassKind.Translational && !(skipEnumRegistration))
                         {
-                            NamespaceUsings.AddType(_g2632._g2633._g1529, enumName);
-                            string enumQualifier = _g2632._g2633._g1532;
+                            NamespaceUsings.AddType(_g2632._g2633.CurrentPackage, enumName);
+                            string enumQualifier = _g2632._g2633.ScopeQualifier;
                             string qualifiedEnumName;
                             if (enumQualifier.Length > 0)
                             {
@@ -916,12 +916,12 @@ public static class SourceInfoPass
                         break;
                     case LineType.NamespaceStatement:
                         currentNamespace = CPlusCodeAnalysis.GetNamespaceName(line);
-                        _g2632._g2633._g1520(currentNamespace);
+                        _g2632._g2633.EnterNamespace(currentNamespace);
                         namespaceBraces.PushScope();
-                        _g1173._g1176(_g2632._g2633._g1529);
-                        if (currentNamespace.Length > 0 && Options._g1151._g1169)
+                        SeenNamespaces.RecordNamespace(_g2632._g2633.CurrentPackage);
+                        if (currentNamespace.Length > 0 && Options.JavaOutputSettings.LowerCasePackages)
                         {
-                            _g1023._g1032(_g2632._g2633._g1529.Replace("::", "."));
+                            GlobalEnumMethodRenames.RegisterNamespace(_g2632._g2633.CurrentPackage.Replace("::", "."));
                         }
                         break;
                     case LineType.FieldDeclaration:
@@ -936,11 +936,11 @@ public static class SourceInfoPass
                                     bool registerField;
                                     if (TargetLanguage.IsPython)
                                     {
-                                        registerField = registerGlobals && _g2632._g2633._g1515 == 0 && _g2632._g2633._g1519 == 0;
+                                        registerField = registerGlobals && _g2632._g2633.OpenTypeCount == 0 && _g2632._g2633.OpenNamespaceCount == 0;
                                     }
                                     else
                                     {
-                                        registerField = registerGlobals && _g2632._g2633._g1515 == 0;
+                                        registerField = registerGlobals && _g2632._g2633.OpenTypeCount == 0;
                                     }
                                     // A field whose scope was given explicitly is registered under
                                     // that scope even when global registration is off.
@@ -956,7 +956,7 @@ public static class SourceInfoPass
                                         }
                                         else
                                         {
-                                            GlobalMembers.AddReplacement(fieldName, _g2632._g2633._g1529, false, -1, -1);
+                                            GlobalMembers.AddReplacement(fieldName, _g2632._g2633.CurrentPackage, false, -1, -1);
                                         }
                                     }
                                 }
@@ -1003,7 +1003,7 @@ public static class SourceInfoPass
             {
                 return;
             }
-            string qualifier = _g2632._g2633._g1532;
+            string qualifier = _g2632._g2633.ScopeQualifier;
             string qualifiedName;
             if (qualifier.Length > 0)
             {
@@ -1024,7 +1024,7 @@ public static class SourceInfoPass
     {
         if (!string.IsNullOrWhiteSpace(line))
         {
-            string qualifier = _g2632._g2633._g1532;
+            string qualifier = _g2632._g2633.ScopeQualifier;
             List<string> members = _g1707._g1743(line, ',', false);
             for (int index = 0; index < members.Count; index++)
             {
@@ -1035,13 +1035,13 @@ public static class SourceInfoPass
                     {
                         TypeReplacerTransformer.RemoveLeadingAttributes(ref member);
                     }
-                    string memberName = _g1010._g1019(member, 0);
+                    string memberName = Identifiers.GetIdentifierAtStart(member, 0);
                     if (unscoped)
                     {
                         EnumValueQualifier.AddUnscopedMember(enumName, memberName, qualifier);
                     }
                     string qualifiedEnumName;
-                    if (_g2632._g2633._g1532.Length > 0)
+                    if (_g2632._g2633.ScopeQualifier.Length > 0)
                     {
                         qualifiedEnumName = qualifier + "." + enumName;
                     }
@@ -1063,15 +1063,15 @@ public static class SourceInfoPass
         if (_g1707._g1723(line, 0, "throw ", true, true))
         {
             string typeName;
-            if (_g1707._g1723(line, 0, "throw " + _g1191._g1228 + " ", true, true))
+            if (_g1707._g1723(line, 0, "throw " + TargetKeywords.New + " ", true, true))
             {
-                typeName = _g1010._g1020(line.TrimStart().Substring("throw new ".Length), 0);
+                typeName = Identifiers.GetQualifiedIdentifierAtStart(line.TrimStart().Substring("throw new ".Length), 0);
             }
             else
             {
-                typeName = _g1010._g1020(line.TrimStart().Substring("throw ".Length), 0);
+                typeName = Identifiers.GetQualifiedIdentifierAtStart(line.TrimStart().Substring("throw ".Length), 0);
             }
-            if (typeName.Length > 0 && _g1010._g1015(typeName))
+            if (typeName.Length > 0 && Identifiers.IsIdentifier(typeName))
             {
                 int genericArity = 0;
                 // nameEnd is the end of the first occurrence of the type name in the line, which
@@ -1119,7 +1119,7 @@ public static class SourceInfoPass
         string simpleBaseName = _g1869._g1918(baseName);
         // A base with the same simple name as the derived type would make the type inherit from
         // itself, so it is skipped.
-        if (derivedType._g1494 == simpleBaseName)
+        if (derivedType.Name == simpleBaseName)
         {
             return;
         }
@@ -1129,7 +1129,7 @@ public static class SourceInfoPass
         if (typeArguments.Length > 0)
         {
             typeParameters = baseType._g1610;
-            typeArgumentList = TypeArgumentUtilities._g1000(typeArguments);
+            typeArgumentList = TypeArgumentUtilities.SplitTypeArguments(typeArguments);
         }
         else
         {
@@ -1137,10 +1137,10 @@ public static class SourceInfoPass
             typeArgumentList = null;
         }
         derivedType._g1641(baseType);
-        _g2654._g2633.InheritBaseMembers(baseType.QualifiedName, typeParameters, typeArgumentList, derivedType._g1494, derivedType.TypeParameterCount, _g2632._g2633._g1526, _g2632._g2633._g1529, inheritance);
-        if (baseType._g1540 != null)
+        _g2654._g2633.InheritBaseMembers(baseType.QualifiedName, typeParameters, typeArgumentList, derivedType.Name, derivedType.TypeParameterCount, _g2632._g2633.NestedTypeName, _g2632._g2633.CurrentPackage, inheritance);
+        if (baseType.BaseTypes != null)
         {
-            foreach (var baseOfBase in baseType._g1540)
+            foreach (var baseOfBase in baseType.BaseTypes)
             {
                 if (AppCore.IsCancelled)
                 {
@@ -1269,7 +1269,7 @@ public static class SourceInfoPass
                                     int bracketOpen = Brackets.FindOpeningSquareBracket(line, bracketIndex);
                                     if (bracketOpen > -1)
                                     {
-                                        targetName = _g1010._g1017(line.Substring(0, bracketOpen), -1);
+                                        targetName = Identifiers.GetQualifiedIdentifierAtEnd(line.Substring(0, bracketOpen), -1);
                                     }
                                     else
                                     {
@@ -1278,7 +1278,7 @@ public static class SourceInfoPass
                                 }
                                 else
                                 {
-                                    targetName = _g1010._g1017(line.Substring(0, equalsIndex), -1);
+                                    targetName = Identifiers.GetQualifiedIdentifierAtEnd(line.Substring(0, equalsIndex), -1);
                                 }
                                 // An assignment to a qualified name, such as "A::x = 1;", defines
                                 // a static member, which only a full file does.

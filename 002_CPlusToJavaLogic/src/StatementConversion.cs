@@ -229,7 +229,7 @@ internal static class StatementConversion
 			// Without overloads for default values (Miscellaneous Options), the call gives the values it leaves out.
 			if (!Options.JavaOutput.Use_Method_Overloads_For_Optional_Parameters && count < declared.Count)
 			{
-				line = line.Insert(Brackets.FindClosing(line, open), (count > 0 ? ", " : "") + string.Join(", ", declared.Skip(count).Select(parameter => _g1266.Parse(parameter).DefaultValue)));
+				line = line.Insert(Brackets.FindClosing(line, open), (count > 0 ? ", " : "") + string.Join(", ", declared.Skip(count).Select(parameter => MethodParameter.Parse(parameter).DefaultValue)));
 				callArguments = Brackets.GetContents(line, open);
 			}
 			List<TemplateParameter> parameters = new List<TemplateParameter>();

@@ -126,7 +126,7 @@ internal sealed class TemplateParameter
             {
                 return false;
             }
-            IReadOnlyList<string> arguments = TypeArgumentUtilities._g1000(TemplateArguments);
+            IReadOnlyList<string> arguments = TypeArgumentUtilities.SplitTypeArguments(TemplateArguments);
             return arguments.Count == 1 && boxedNames.ContainsKey(arguments[0]);
         }
     }

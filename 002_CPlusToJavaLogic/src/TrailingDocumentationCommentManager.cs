@@ -10,7 +10,7 @@ internal static class TrailingDocumentationCommentManager
     /// Rewrites a "///&lt; text" or "//!&lt; text" comment line as "// text". Nothing further is
     /// appended to a comment line, so the pending comment text is cleared.
     /// </summary>
-    public static void _g1552(ref string line, ref string comments)
+    public static void ConvertTrailingDocumentationComment(ref string line, ref string comments)
     {
         string trimmed = line.TrimStart();
         string indentation = line.Substring(0, line.Length - trimmed.Length);

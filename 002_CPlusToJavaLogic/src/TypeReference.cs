@@ -23,8 +23,6 @@ internal sealed class TypeReference
     public bool IsDotQualified => Name.IndexOf('.') > -1;
 
     // The numbered names VariableConversionHelper reads.
-    public bool _g1007 => IsScopeQualified;
-    public bool _g1008 => IsDotQualified;
 
     public override string ToString() => FullName;
 }

@@ -315,7 +315,7 @@ internal static class TypeAdjuster
     /// <summary>One type of a pair's type arguments: index 0 the key ("first"), 1 the value ("second").</summary>
     public static string GetPairElementType(string typeArguments, int pairIndex)
     {
-        IReadOnlyList<string> arguments = TypeArgumentUtilities._g1000(typeArguments);
+        IReadOnlyList<string> arguments = TypeArgumentUtilities.SplitTypeArguments(typeArguments);
         if (pairIndex < 0 || pairIndex >= arguments.Count)
         {
             return typeArguments;

@@ -31,16 +31,16 @@ internal static class TypedefConverter
 					if (openPInd > -1)
 						return beforeIndex.Substring(openPInd) + indexContent;
 					else
-						return _g1010._g1016(beforeIndex) + indexContent;
+						return Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(beforeIndex) + indexContent;
 				}
 				else
-					return _g1010._g1016(beforeIndex) + indexContent;
+					return Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(beforeIndex) + indexContent;
 			}
 			else
-				return _g1010._g1016(line);
+				return Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(line);
 		}
 		else
-			return _g1010._g1016(line);
+			return Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(line);
 	}
 
 	/// <summary>
@@ -92,7 +92,7 @@ internal static class TypedefConverter
 						char charAfter = _g1707._g1762(line, nameInd + typeKeyword.Length);
 						// The first alias is inserted only when the type keyword is unnamed,
 						// meaning it ends the line or is not followed by a name character.
-						if (_g1707._g1724(line, line.Length - 1, typeKeyword, true, true) || !_g1010._g1011(charAfter))
+						if (_g1707._g1724(line, line.Length - 1, typeKeyword, true, true) || !Identifiers.IsIdentifierStartChar(charAfter))
 						{
 							firstAlias = aliases[0].Trim();
 							line = line.Insert(nameInd + typeKeyword.Length, " " + firstAlias);

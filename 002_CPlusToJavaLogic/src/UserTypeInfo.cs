@@ -85,9 +85,7 @@ internal sealed class UserTypeInfo
     /// </summary>
     public bool IsInterface => false;
 
-    public string _g1494 => Name;
     public IReadOnlyList<string> _g1610 => TypeParameters;
-    public List<BaseTypeReference> _g1540 => BaseTypes;
     public bool _g1626 => HasCopyConstructor;
     public bool _g2697 => HasCopyMethod;
     public bool _g1632 => IsInterface;

@@ -69,7 +69,7 @@ internal static class VariableConversionHelper
 									// Replaces everything from startIndex through malloc's closing
 									// parenthesis, including any cast, with "name = <keyword>
 									// type[size]".
-									line = _g1675._g1680(line, startIndex, 1 + mallocCloseParen - startIndex, variableName + " = " + _g1191._g1228 + " " + typeName + "[" + newSize + "]");
+									line = _g1675._g1680(line, startIndex, 1 + mallocCloseParen - startIndex, variableName + " = " + TargetKeywords.New + " " + typeName + "[" + newSize + "]");
 									return true;
 								}
 							}
@@ -102,7 +102,7 @@ internal static class VariableConversionHelper
 						if (callocCloseParen > -1)
 						{
 							string newSize = args[0].Trim();
-							line = _g1675._g1680(line, startIndex, 1 + callocCloseParen - startIndex, variableName + " = " + _g1191._g1228 + " " + typeName + "[" + newSize + "]");
+							line = _g1675._g1680(line, startIndex, 1 + callocCloseParen - startIndex, variableName + " = " + TargetKeywords.New + " " + typeName + "[" + newSize + "]");
 							return true;
 						}
 					}
@@ -116,15 +116,15 @@ internal static class VariableConversionHelper
 
 	public static bool TryGetDeclaringType(_g2527 variable, string name, out string className, out string declaringTypeKind, out string baseTypeName)
 	{
-		if (variable._g2577._g1007 || variable._g2577._g1008)
+		if (variable._g2577.IsScopeQualified || variable._g2577.IsDotQualified)
 		{
 			string definingClassName = "";
 			string definingInterfaceName = "";
 			// A dotted name is split on the interface path only when the second flag is set;
 			// otherwise the first flag selects the class-name split.
-			if (variable._g2577._g1008 && name.IndexOf('.') > -1)
+			if (variable._g2577.IsDotQualified && name.IndexOf('.') > -1)
 				definingInterfaceName = _g1869._g1955(name);
-			else if (variable._g2577._g1007)
+			else if (variable._g2577.IsScopeQualified)
 				definingClassName = TypeArgumentUtilities.GetClassPart(name);
 
 			// The candidates are passed by ref, so their starting values are inputs to the lookup
@@ -152,7 +152,7 @@ internal static class VariableConversionHelper
 	{
 		if (nameEnd < line.Length && _g1707._g1723(line, nameEnd, '.', true))
 		{
-			string itemName = _g1010._g1020(line, nameEnd + 1);
+			string itemName = Identifiers.GetQualifiedIdentifierAtStart(line, nameEnd + 1);
 			if (itemName.Length > 0)
 			{
 				int itemIndex = _g1675._g1686(line, itemName, nameEnd + 1);
@@ -291,7 +291,7 @@ internal static class VariableConversionHelper
 		return false;
 	}
 
-	public static IReadOnlyList<_g1266> FindMethodParameters(string expression, string arguments, IReadOnlyList<BaseTypeReference> participants)
+	public static IReadOnlyList<MethodParameter> FindMethodParameters(string expression, string arguments, IReadOnlyList<BaseTypeReference> participants)
 	{
 		bool hasPointerParams;
 		string name = CPlusCodeAnalysis.GetCPlusTypeName(expression, arguments, out hasPointerParams);
@@ -304,15 +304,15 @@ internal static class VariableConversionHelper
 			{
 				string methodName = name.Substring(0, angleIndex).TrimEnd();
 				string typeArgs = name.Substring(angleIndex);
-				return _g1292._g1300(methodName, typeArgs, participants);
+				return RecordTypeConverter.FindCalledMethodParameters(methodName, typeArgs, participants);
 			}
 			return null;
 		}
 		// When a parameter is a pointer, the argument text is dropped and the method is looked up
 		// by name alone.
 		if (hasPointerParams)
-			return _g1292._g1300(name, "", participants);
-		return _g1292._g1300(name, arguments, participants);
+			return RecordTypeConverter.FindCalledMethodParameters(name, "", participants);
+		return RecordTypeConverter.FindCalledMethodParameters(name, arguments, participants);
 	}
 
 	public static void InsertFunctorMethodCall(ref string line, int nameEnd)
@@ -346,7 +346,7 @@ internal static class VariableConversionHelper
 			string saveSide = line.Substring(equalsIndex + 1).TrimStart().TrimEnd(';', ' ').TrimStart('*', ' ');
 			// A right side that already begins with the allocation keyword makes a new object, so
 			// no copy call is added.
-			if (_g1675._g1682(saveSide, _g1191._g1228 + " "))
+			if (_g1675._g1682(saveSide, TargetKeywords.New + " "))
 				return;
 
 			// The varName may not directly follow the '='.  This would be the case in an assignment such as "*p = *++q;".
@@ -385,7 +385,7 @@ internal static class VariableConversionHelper
 				// if the assigned value's type equals or inherits this variable's declared type
 				if (_g1653._g1662(declaredTypeName))
 				{
-					line = "" + line.Substring(0, equalsIndex).TrimEnd() + " = " + _g1191._g1228 + " " + declaredTypeName + declaredTypeSuffix + "("  + saveSide + ")";
+					line = "" + line.Substring(0, equalsIndex).TrimEnd() + " = " + TargetKeywords.New + " " + declaredTypeName + declaredTypeSuffix + "("  + saveSide + ")";
 					if (!TargetLanguage.IsPython)
 						line = line + ";";
 				}
@@ -399,7 +399,7 @@ internal static class VariableConversionHelper
 					// Types not marked as having a copy method are reported so the missing method
 					// is flagged.
 					if (declaredType == null || !declaredType._g2697)
-						_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.CopyAssignment);
+						MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.CopyAssignment);
 				}
 			}
 		}
@@ -445,7 +445,7 @@ internal static class VariableConversionHelper
 				char charBeforeLast = _g1707._g1764(line, starIndex - 1);
 				// A letter, digit, '_', ')' or ']' before the star means it is a binary operator
 				// and not a dereference, so nothing changes.
-				if (_g1010._g1013(charBeforeLast) || char.IsDigit(charBeforeLast) || charBeforeLast == '_') // then we have a multiplication sign
+				if (Identifiers.IsLetterChar(charBeforeLast) || char.IsDigit(charBeforeLast) || charBeforeLast == '_') // then we have a multiplication sign
 					return; // b * (T*)arg;
 				else if (charBeforeLast == ')') // then we have a method call
 					return;
@@ -487,7 +487,7 @@ internal static class VariableConversionHelper
 		if (Options.CppInputSettings.DetectCopyAssignment && variable._g2585)
 		{
 			// copy constructor conversion
-			string newExpression = _g1191._g1228 + " " + variable.TypeName + variable._g2581;
+			string newExpression = TargetKeywords.New + " " + variable.TypeName + variable._g2581;
 			line = _g1707._g1718(line) + KeywordReplacements.ReturnKeyword + " " + newExpression + "(" + variableName + ")";
 			if (!TargetLanguage.IsPython)
 				line = line + ";";
@@ -497,7 +497,7 @@ internal static class VariableConversionHelper
 			nameEnd = nameStart + variableName.Length;
 			_g2693 typeInfo = _g2654._g2633._g1795(variable.TypeName);
 			if (typeInfo != null && !typeInfo._g1626)
-				_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.CopyConstructor);
+				MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.CopyConstructor);
 		}
 	}
 
@@ -510,7 +510,7 @@ internal static class VariableConversionHelper
 			// spacing.
 			line = _g1707._g1740(line, CPlusCodeAnalysis.CharTypeName + " [", CPlusCodeAnalysis.CharTypeName + "[", true, true);
 			int equalsIndex = line.IndexOf('=', nameEnd);
-			if (_g1707._g1723(line, equalsIndex + 1, _g1191._g1228 + " " + CPlusCodeAnalysis.CharTypeName + "[", true, true))
+			if (_g1707._g1723(line, equalsIndex + 1, TargetKeywords.New + " " + CPlusCodeAnalysis.CharTypeName + "[", true, true))
 			{
 				int bracketIndex = line.IndexOf('[', equalsIndex);
 				int braceIndex = Brackets.FindClosing(line, bracketIndex);
@@ -550,8 +550,8 @@ internal static class VariableConversionHelper
 						string arraySizeMinus1;
 						// One slot is left out for the terminator: "[5]" gives 4 and "[x + 1]"
 						// gives x, while any other size gets " - 1" added after it.
-						if (_g1384._g1387(size)) // [5]
-							arraySizeMinus1 = "" + (_g1384._g1411(size) - 1);
+						if (NumericLiteralHelper.IsIntegerLiteral(size)) // [5]
+							arraySizeMinus1 = "" + (NumericLiteralHelper.ParseIntegerLiteral(size) - 1);
 						else if (_g1675._g1684(size, "+ 1") || _g1675._g1684(size, "+1")) // [x + 1]
 						{
 							int plusSign = size.LastIndexOf('+');
@@ -599,7 +599,7 @@ internal static class VariableConversionHelper
 						// The text before the opening parenthesis is checked first; when it
 						// passes, the cast form is rewritten to an element access instead of
 						// having its parentheses stripped.
-						if (_g1191._g1221(line.Substring(0, openParenIndex).Trim()))
+						if (TargetKeywords.IsJavaKeyword(line.Substring(0, openParenIndex).Trim()))
 						{
 							// (char*)value = 0;   //  (char*)value = "";
 							string replacement = "" + _g1869._g1943(variableName) + "[0]";
@@ -621,7 +621,7 @@ internal static class VariableConversionHelper
 						}
 					}
 					else if (_g1707._g1723(line, nameEnd, "++", false, true) || _g1707._g1723(line, nameEnd, "--", false, true))
-						_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+						MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 					else
 					{
 						string replacement = "" + _g1869._g1943(variableName) + "[0]";
@@ -634,26 +634,26 @@ internal static class VariableConversionHelper
 				}
 				// do not convert if it is something like str++ or str--
 				else if (charBeforeName == '+' && _g1707._g1724(line, nameStart - 1, "++", true, true))
-					_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charBeforeName == '-' && _g1707._g1724(line, nameStart - 1, "--", true, true))
-					_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charAfterName == '+' && _g1707._g1723(line, nameEnd, "++", true, true))
-					_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charAfterName == '-' && _g1707._g1723(line, nameEnd, "--", true, true))
-					_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charAfterName == '+' && _g1707._g1723(line, nameEnd, "+=", true, true))
-					_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charAfterName == '-' && _g1707._g1723(line, nameEnd, "-=", true, true))
-					_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+					MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charAfterName == '=')
 				{
 					// Compared on the compacted line so "p = p + 1" and "p=p+1" both match the
 					// same pattern.
 					string curString = _g1675._g1679(line);
 					if (_g1675._g1682(curString, variableName + "=" + variableName + "+"))
-						_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+						MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 					else if (_g1675._g1682(curString, variableName + "=" + variableName + "-"))
-						_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
+						MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				}
 				else if (charBeforeName == '(')
 				{

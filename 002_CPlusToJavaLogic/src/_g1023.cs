@@ -5,12 +5,12 @@ using System.Collections.Generic;
 /// The C++ namespaces that become Java packages with lower-case names (the "lower case package
 /// names" option): the analysis registers each one, and names that use them are rewritten.
 /// </summary>
-public static class _g1023
+public static class GlobalEnumMethodRenames
 {
 	private static readonly HashSet<string> packages = new HashSet<string>(StringComparer.Ordinal);
 
 	/// <summary>Registers a namespace in dotted form, e.g. "Graphics.Shapes".</summary>
-	public static void _g1032(string dottedNamespace)
+	public static void RegisterNamespace(string dottedNamespace)
 	{
 		if (!string.IsNullOrEmpty(dottedNamespace))
 			packages.Add(dottedNamespace);
@@ -20,13 +20,13 @@ public static class _g1023
 	/// The rename state reported to the enum conversion (ResultState.None: nothing the enum
 	/// visitor has to redo for its members).
 	/// </summary>
-	internal static ResultState _g1057 { get; private set; } = ResultState.None;
+	internal static ResultState EnumRenameState { get; private set; } = ResultState.None;
 
 	/// <summary>
 	/// Final pass: every qualified use of a registered namespace in the line ("Graphics.Shape",
 	/// "Graphics::Shape") gets the lower-case package name, outside string literals.
 	/// </summary>
-	public static void _g1033(ref string line)
+	public static void ApplyLowerCasePackageNames(ref string line)
 	{
 		if (packages.Count == 0)
 			return;
@@ -55,7 +55,7 @@ public static class _g1023
 			string name = line.Substring(i, nameEnd - i);
 			// Only a qualified use counts: the namespace part must be followed by a member name.
 			bool qualified = name.IndexOf('.') > -1 || name.IndexOf("::", StringComparison.Ordinal) > -1;
-			if (qualified && _g1071(name, true, out string converted))
+			if (qualified && TryLowerCasePackagePart(name, true, out string converted))
 				result.Append(converted);
 			else
 				result.Append(name);
@@ -64,18 +64,18 @@ public static class _g1023
 		line = result.ToString();
 	}
 
-	/// <summary>A name equal to a registered namespace gets the lower-case package name (see _g1071).</summary>
-	public static bool _g1063(string name, out string converted) => _g1071(name, false, out converted);
+	/// <summary>A name equal to a registered namespace gets the lower-case package name (see TryLowerCasePackagePart).</summary>
+	public static bool TryLowerCaseNamespace(string name, out string converted) => TryLowerCasePackagePart(name, false, out converted);
 
-	/// <summary>A type qualified by a registered namespace gets the lower-case package name (see _g1071).</summary>
-	public static bool _g1073(string type, out string converted) => _g1071(type, true, out converted);
+	/// <summary>A type qualified by a registered namespace gets the lower-case package name (see TryLowerCasePackagePart).</summary>
+	public static bool TryLowerCaseQualifiedType(string type, out string converted) => TryLowerCasePackagePart(type, true, out converted);
 
 	/// <summary>
 	/// When name is a registered namespace (or, with matchPrefix, starts with one followed by '.'
 	/// or "::"), converted gets the name with that namespace part in lower case, and the result
 	/// is true if that differs from name.
 	/// </summary>
-	public static bool _g1071(string name, bool matchPrefix, out string converted)
+	public static bool TryLowerCasePackagePart(string name, bool matchPrefix, out string converted)
 	{
 		converted = name;
 		string dotted = name.Replace("::", ".");

@@ -1,4 +1,3 @@
-global using TargetKeywords = _g1191;
 using System.Collections.Generic;
 using System.Text;
 
@@ -6,7 +5,7 @@ using System.Text;
 /// Words of the target language (Java) that the passes write, and the checks for words Java
 /// reserves (TargetKeywords).
 /// </summary>
-internal static class _g1191
+internal static class TargetKeywords
 {
 	public const string New = Keywords.New;
 	public const string Return = Keywords.Return;
@@ -14,10 +13,6 @@ internal static class _g1191
 	public const string Super = Keywords.Super;
 	public const string Null = Keywords.Null;
 
-	public const string _g1228 = New;
-	public const string _g1230 = This;
-	public const string _g1231 = Super;
-	public const string _g1234 = Null;
 
 	/// <summary>The Java keywords, which can never be used as names.</summary>
 	internal static readonly HashSet<string> ReservedKeywords = new HashSet<string>
@@ -37,13 +32,13 @@ internal static class _g1191
 	};
 
 	/// <summary>True for true, false and null.</summary>
-	public static bool _g1215(string word) => ReservedLiterals.Contains(word);
+	public static bool IsReservedLiteral(string word) => ReservedLiterals.Contains(word);
 
 	/// <summary>True for a Java keyword.</summary>
-	public static bool _g1221(string word) => ReservedKeywords.Contains(word);
+	public static bool IsJavaKeyword(string word) => ReservedKeywords.Contains(word);
 
 	/// <summary>True when Java doesn't allow the word as a name.</summary>
-	public static bool IsReserved(string word) => _g1221(word) || _g1215(word);
+	public static bool IsReserved(string word) => IsJavaKeyword(word) || IsReservedLiteral(word);
 
 	/// <summary>
 	/// The name a C++ name gets when it is a word Java reserves: the keyword renaming tag of the
@@ -60,7 +55,7 @@ internal static class _g1191
 	/// gets its Java name ("@package" -> "package_Keyword"). Annotations such as "@Override" and
 	/// text in string and character literals and comments are left alone.
 	/// </summary>
-	public static void _g1226(ref string line)
+	public static void RenameMarkedReservedWords(ref string line)
 	{
 		string trimmed = line.TrimStart();
 		// javadoc tags such as "@return" in the lines of a block comment stay as they are

@@ -1,9 +1,9 @@
 /// <summary>
 /// One parameter of a declared method: its type text, name and default value ("" when none).
 /// </summary>
-internal sealed class _g1266
+internal sealed class MethodParameter
 {
-	public _g1266(string typeName, string name, string defaultValue)
+	public MethodParameter(string typeName, string name, string defaultValue)
 	{
 		TypeName = typeName ?? "";
 		Name = name ?? "";
@@ -22,7 +22,7 @@ internal sealed class _g1266
 	/// Parses one parameter declaration: "const std::string& name = \"x\"" gives type
 	/// "const std::string&amp;", name "name" and default "\"x\"".
 	/// </summary>
-	public static _g1266 Parse(string declaration)
+	public static MethodParameter Parse(string declaration)
 	{
 		string text = (declaration ?? "").Trim();
 		string defaultValue = "";
@@ -53,7 +53,7 @@ internal sealed class _g1266
 			type = text;
 			name = "";
 		}
-		return new _g1266(type + arraySuffix, name, defaultValue);
+		return new MethodParameter(type + arraySuffix, name, defaultValue);
 	}
 
 	public override string ToString() => (TypeName + " " + Name).Trim() + (DefaultValue.Length > 0 ? " = " + DefaultValue : "");

@@ -4,14 +4,14 @@ using System.Collections.Generic;
 /// Finds the parameters of the method a call names, and writes record type declarations in
 /// Java form (also called RecordTypeConverter).
 /// </summary>
-internal static partial class _g1292
+internal static partial class RecordTypeConverter
 {
 	/// <summary>
 	/// A record declaration carrying a struct or class word ("record struct P(int x)",
 	/// "readonly record struct P(...)", "record class P(...)") becomes the Java form
 	/// "record P(int x)"; Java records are always final value carriers. Other lines are unchanged.
 	/// </summary>
-	public static void _g1295(ref string line)
+	public static void ConvertRecordDeclaration(ref string line)
 	{
 		int recordIndex = IndexOfWord(line, "record", 0);
 		while (recordIndex > -1)
@@ -65,7 +65,7 @@ internal static partial class _g1292
 	/// looked for in the types of participants (for example the base classes of the current
 	/// type), then among the global functions. Returns null when no method is found.
 	/// </summary>
-	public static IReadOnlyList<_g1266> _g1300(string methodName, string arguments, IReadOnlyList<BaseTypeReference> participants)
+	public static IReadOnlyList<MethodParameter> FindCalledMethodParameters(string methodName, string arguments, IReadOnlyList<BaseTypeReference> participants)
 	{
 		string callArguments = arguments ?? "";
 		bool matchArguments = callArguments.Length > 0 && !callArguments.TrimStart().StartsWith("<");
@@ -91,12 +91,12 @@ internal static partial class _g1292
 		if (method == null)
 			return null;
 
-		List<_g1266> parameters = new List<_g1266>();
-		foreach (string parameter in TypeArgumentUtilities._g1000("<" + method._parameters + ">"))
+		List<MethodParameter> parameters = new List<MethodParameter>();
+		foreach (string parameter in TypeArgumentUtilities.SplitTypeArguments("<" + method._parameters + ">"))
 		{
 			string text = parameter.Trim();
 			if (text.Length > 0 && text != "void")
-				parameters.Add(_g1266.Parse(text));
+				parameters.Add(MethodParameter.Parse(text));
 		}
 		return parameters;
 	}

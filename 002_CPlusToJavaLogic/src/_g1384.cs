@@ -2,10 +2,10 @@ using System;
 using System.Globalization;
 
 /// <summary>Tests and values of C++ numeric literals.</summary>
-public static class _g1384
+public static class NumericLiteralHelper
 {
 	/// <summary>True for an integer literal: decimal, hex (0x), binary (0b) or octal, with an optional u/l suffix and digit separators.</summary>
-	public static bool _g1387(string text)
+	public static bool IsIntegerLiteral(string text)
 	{
 		string digits = StripSuffix(text.Trim(), out _);
 		if (digits.Length == 0)
@@ -19,7 +19,7 @@ public static class _g1384
 	}
 
 	/// <summary>True for a floating-point literal without suffix, such as "3.14", "(2.5)" or "-0.5".</summary>
-	public static bool _g1388(string text)
+	public static bool IsFloatingPointLiteral(string text)
 	{
 		string value = text.Trim();
 		while (value.Length > 1 && value[0] == '(' && value[value.Length - 1] == ')')
@@ -27,8 +27,8 @@ public static class _g1384
 		return value.IndexOf('.') > -1 && double.TryParse(value, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out _);
 	}
 
-	/// <summary>The value of an integer literal (see _g1387); 0 when it is none or out of range.</summary>
-	public static int _g1411(string text)
+	/// <summary>The value of an integer literal (see IsIntegerLiteral); 0 when it is none or out of range.</summary>
+	public static int ParseIntegerLiteral(string text)
 	{
 		string digits = StripSuffix(text.Trim(), out _).Replace("'", "").Replace("_", "");
 		try
@@ -52,7 +52,7 @@ public static class _g1384
 	/// an integer with a u/l suffix, or a floating-point literal with an exponent or f/l suffix.
 	/// Plain decimal numbers are not included.
 	/// </summary>
-	public static bool _g1424(string text)
+	public static bool HasExplicitLiteralType(string text)
 	{
 		string value = text.Trim();
 		if (value == "true" || value == "false")
@@ -60,17 +60,17 @@ public static class _g1384
 		if (value.Length == 0 || !(char.IsDigit(value[0]) || value[0] == '.' && value.Length > 1 && char.IsDigit(value[1])))
 			return false;
 		string digits = StripSuffix(value, out string suffix);
-		if (_g1387(value))
+		if (IsIntegerLiteral(value))
 			return suffix.Length > 0 || digits.StartsWith("0x", StringComparison.OrdinalIgnoreCase) || digits.StartsWith("0b", StringComparison.OrdinalIgnoreCase);
 		return IsFloatingPoint(digits) && (suffix.Length > 0 || digits.IndexOfAny(new[] { 'e', 'E' }) > -1);
 	}
 
 	/// <summary>
-	/// The type of a literal accepted by _g1424: Boolean, Float ("f" suffix), Double, Long ("l"/"ll"),
+	/// The type of a literal accepted by HasExplicitLiteralType: Boolean, Float ("f" suffix), Double, Long ("l"/"ll"),
 	/// UnsignedLong ("ull"/"ul" with ll), UnsignedInt ("u"), Int, or Long when the value needs 64
 	/// bits. digits gets the literal without its suffix.
 	/// </summary>
-	public static BasicType _g1445(string text, out string digits)
+	public static BasicType GetLiteralType(string text, out string digits)
 	{
 		string value = text.Trim();
 		if (value == "true" || value == "false")
@@ -80,7 +80,7 @@ public static class _g1384
 		}
 		digits = StripSuffix(value, out string suffix);
 		string lower = suffix.ToLowerInvariant();
-		if (!_g1387(value))
+		if (!IsIntegerLiteral(value))
 		{
 			if (lower == "f")
 				return BasicType.Float;
@@ -105,7 +105,7 @@ public static class _g1384
 	/// Rewrites the numeric literals of a line (outside string and character literals) in Java
 	/// form: digit separators become '_', unsigned suffixes go, and "ll" becomes "L".
 	/// </summary>
-	public static void _g1417(ref string line)
+	public static void ConvertNumericLiterals(ref string line)
 	{
 		int firstDigit = -1;
 		for (int k = 0; k < line.Length && firstDigit == -1; k++)
@@ -134,7 +134,7 @@ public static class _g1384
 					end++;
 				string number = line.Substring(i, end - i).Replace('\'', '_');
 				string digits = StripSuffix(number, out string suffix);
-				if (_g1387(number))
+				if (IsIntegerLiteral(number))
 				{
 					int longs = suffix.Length - suffix.Replace("l", "").Replace("L", "").Length;
 					number = digits + (longs > 0 ? "L" : "");
@@ -153,11 +153,11 @@ public static class _g1384
 	/// The value of the enumerator after one with the given value: "-1" gives "0", "0x0F" gives
 	/// "16", and any other expression "expr + 1" ("(a | b) + 1" when it has operators).
 	/// </summary>
-	public static string _g1423(string value)
+	public static string NextEnumeratorValue(string value)
 	{
 		string trimmed = value.Trim();
-		if (_g1387(trimmed))
-			return ((long)_g1411(trimmed) + 1).ToString(CultureInfo.InvariantCulture);
+		if (IsIntegerLiteral(trimmed))
+			return ((long)ParseIntegerLiteral(trimmed) + 1).ToString(CultureInfo.InvariantCulture);
 		if (long.TryParse(trimmed, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out long number))
 			return (number + 1).ToString(CultureInfo.InvariantCulture);
 		bool simple = trimmed.Length > 0;

@@ -10,7 +10,7 @@ public static class _g2128
 	/// </summary>
 	public static string _g2195(BasicType type)
 	{
-		bool larger = Options._g1151._g1159;
+		bool larger = Options.JavaOutputSettings.UnsignedAsLargerSignedType;
 		switch (type)
 		{
 			case BasicType.Boolean: return "boolean";

@@ -72,7 +72,7 @@ public sealed class _g2632
     }
 
     /// <summary>Starts a new pass: no namespace, type or member template is open.</summary>
-    public void _g1541(bool clearNamespaces)
+    public void BeginPass(bool clearNamespaces)
     {
         types.Clear();
         memberTemplateParameters.Clear();
@@ -83,13 +83,13 @@ public sealed class _g2632
     }
 
     /// <summary>Ends the current member: its template parameters no longer apply.</summary>
-    public void _g1500()
+    public void ClearMemberTemplateParameters()
     {
         memberTemplateParameters.Clear();
     }
 
     /// <summary>Attaches the template parameters just read to the member that follows.</summary>
-    public void _g1536(List<string> templateParameters)
+    public void SetMemberTemplateParameters(List<string> templateParameters)
     {
         memberTemplateParameters.Clear();
         if (templateParameters != null)
@@ -99,7 +99,7 @@ public sealed class _g2632
     }
 
     /// <summary>True when the current member or any open type has template parameters.</summary>
-    public bool _g1507
+    public bool HasTemplateParametersInScope
     {
         get
         {
@@ -119,7 +119,7 @@ public sealed class _g2632
     }
 
     /// <summary>The number of template parameters of the current type (0 outside types).</summary>
-    public int _g1514
+    public int CurrentTypeTemplateParameterCount
     {
         get
         {
@@ -160,7 +160,7 @@ public sealed class _g2632
     /// True when the access of what is declared now was written explicitly (an access label was
     /// met in the current type); set by the reader of access labels.
     /// </summary>
-    public bool _g1544
+    public bool HasExplicitAccess
     {
         get => Current != null && Current.ExplicitAccess;
         set
@@ -173,10 +173,10 @@ public sealed class _g2632
     }
 
     /// <summary>How many types are open around the current line (0 at namespace level).</summary>
-    public int _g1515 => types.Count;
+    public int OpenTypeCount => types.Count;
 
     /// <summary>Enters a type.</summary>
-    public void _g1545(string typeName, List<string> templateParameters, TypeScopeKind kind, bool modifier, bool option, List<BaseTypeReference> baseTypes)
+    public void EnterType(string typeName, List<string> templateParameters, TypeScopeKind kind, bool modifier, bool option, List<BaseTypeReference> baseTypes)
     {
         types.Add(new TypeScope
         {
@@ -190,7 +190,7 @@ public sealed class _g2632
     }
 
     /// <summary>Sets the base types of the current type.</summary>
-    public void _g1546(List<BaseTypeReference> baseTypes)
+    public void SetCurrentBaseTypes(List<BaseTypeReference> baseTypes)
     {
         TypeScope current = Current;
         if (current != null)
@@ -210,7 +210,7 @@ public sealed class _g2632
     }
 
     /// <summary>Leaves the current type.</summary>
-    public void _g1518()
+    public void LeaveType()
     {
         if (types.Count > 0)
         {
@@ -219,16 +219,16 @@ public sealed class _g2632
     }
 
     /// <summary>How many namespaces are open.</summary>
-    public int _g1519 => namespaces.Count;
+    public int OpenNamespaceCount => namespaces.Count;
 
     /// <summary>Enters a namespace (an unnamed namespace counts too, with an empty name).</summary>
-    public void _g1520(string namespaceName)
+    public void EnterNamespace(string namespaceName)
     {
         namespaces.Add(namespaceName ?? "");
     }
 
     /// <summary>Leaves the innermost namespace.</summary>
-    public void _g1521()
+    public void LeaveNamespace()
     {
         if (namespaces.Count > 0)
         {
@@ -237,14 +237,14 @@ public sealed class _g2632
     }
 
     /// <summary>The simple name of the current type ("" at namespace level).</summary>
-    public string _g1523()
+    public string GetInnermostTypeName()
     {
         TypeScope current = Current;
         return current == null ? "" : current.Name;
     }
 
     /// <summary>The open namespaces as a dotted package name ("A::B" parts become "A.B").</summary>
-    public string _g1525
+    public string NamespacePath
     {
         get
         {
@@ -261,7 +261,7 @@ public sealed class _g2632
     }
 
     /// <summary>The open types as a dotted name ("Outer.Inner"), without the namespace.</summary>
-    public string _g1526
+    public string NestedTypeName
     {
         get
         {
@@ -275,24 +275,24 @@ public sealed class _g2632
     }
 
     /// <summary>The name of the innermost open namespace ("" when none is open).</summary>
-    public string _g1528()
+    public string GetInnermostNamespace()
     {
         return namespaces.Count == 0 ? "" : namespaces[namespaces.Count - 1];
     }
 
     /// <summary>The namespace (package) that members declared here belong to.</summary>
-    public string _g1529 => _g1525;
+    public string CurrentPackage => NamespacePath;
 
     /// <summary>
     /// The qualifier of the current position: namespace and open types, dotted ("ns.Outer").
     /// Names declared here are qualified with it.
     /// </summary>
-    public string _g1532
+    public string ScopeQualifier
     {
         get
         {
-            string namespacePart = _g1525;
-            string typePart = _g1526;
+            string namespacePart = NamespacePath;
+            string typePart = NestedTypeName;
             if (namespacePart.Length == 0)
             {
                 return typePart;

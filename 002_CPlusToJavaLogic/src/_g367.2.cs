@@ -98,7 +98,7 @@ public static partial class CppToJavaConverter
                             }
                             else
                             {
-                                string identifier = _g1010._g1020(line, closeAngle + 1);
+                                string identifier = Identifiers.GetQualifiedIdentifierAtStart(line, closeAngle + 1);
                                 if (identifier.Length > 0)
                                 {
                                     int identifierPos = _g1707._g1746(line, identifier, closeAngle + 1, true);
@@ -160,7 +160,7 @@ public static partial class CppToJavaConverter
                                                     return;
                                                 }
                                                 int commaPos = line.IndexOf(',', identifierEnd);
-                                                string nextIdentifier = _g1010._g1019(line.Substring(commaPos + 1).TrimStart(), 0);
+                                                string nextIdentifier = Identifiers.GetIdentifierAtStart(line.Substring(commaPos + 1).TrimStart(), 0);
                                                 if (nextIdentifier.Length == 0)
                                                 {
                                                     break;
@@ -253,11 +253,11 @@ public static partial class CppToJavaConverter
         {
             if (_g1707._g1749(line, "__LINE__", 0, true) > -1 || _g1707._g1749(line, "__FILE__", 0, true) > -1 || _g1707._g1749(line, "__DATE__", 0, true) > -1 || _g1707._g1749(line, "__TIME__", 0, true) > -1 || _g1707._g1749(line, "__TIMESTAMP__", 0, true) > -1 || _g1707._g1749(line, "__STDC__", 0, true) > -1)
             {
-                _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToTheFollowingMacro);
+                MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToTheFollowingMacro);
             }
             else if (_g1707._g1749(line, "__cplusplus", 0, true) > -1 || _g1707._g1749(line, "__AVX__", 0, true) > -1 || _g1707._g1749(line, "__COUNTER__", 0, true) > -1 || _g1707._g1749(line, "__FUNCSIG__", 0, true) > -1 || _g1707._g1749(line, "__FUNCDNAME__", 0, true) > -1)
             {
-                _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToTheFollowingMacro);
+                MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToTheFollowingMacro);
             }
             
             if (_g1707._g1749(line, "__FUNCTION__", 0, true) > -1)
@@ -268,7 +268,7 @@ public static partial class CppToJavaConverter
                 }
                 else
                 {
-                    _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToTheFollowingMacro);
+                    MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToTheFollowingMacro);
                 }
             }
         }
@@ -285,7 +285,7 @@ public static partial class CppToJavaConverter
         
         if (line.IndexOf('_') > -1)
         {
-            line = _g1707._g1742(line, "__super", _g1191._g1231, true, true);
+            line = _g1707._g1742(line, "__super", TargetKeywords.Super, true, true);
         }
         
         line = _g1707._g1742(line, "S\"", "\"", true, true);
@@ -320,19 +320,19 @@ public static partial class CppToJavaConverter
         }
         
         line = _g1707._g1742(line, "endl", "\"\\n\"", true, true);
-        line = _g1707._g1742(line, "nullptr", _g1191._g1234, true, true);
-        line = _g1707._g1742(line, "__nullptr", _g1191._g1234, true, true);
+        line = _g1707._g1742(line, "nullptr", TargetKeywords.Null, true, true);
+        line = _g1707._g1742(line, "__nullptr", TargetKeywords.Null, true, true);
         
         if (line.Contains("=="))
         {
             int nullPos = -1;
-            while ((nullPos = _g1707._g1749(line, _g1191._g1234, nullPos + 1, true)) > -1)
+            while ((nullPos = _g1707._g1749(line, TargetKeywords.Null, nullPos + 1, true)) > -1)
             {
                 if (AppCore.IsCancelled)
                 {
                     return;
                 }
-                int afterNull = nullPos + _g1191._g1234.Length;
+                int afterNull = nullPos + TargetKeywords.Null.Length;
                 if (afterNull < line.Length && _g1707._g1723(line, afterNull, "==", true, true))
                 {
                     int equalsPos = _g1675._g1686(line, "==", afterNull);
@@ -456,7 +456,7 @@ public static partial class CppToJavaConverter
                 }
                 bool handled = false;
                 int declspecLength = 1 + closeParen - declspecPos;
-                string modifier = _g1010._g1020(line, openParen + 1);
+                string modifier = Identifiers.GetQualifiedIdentifierAtStart(line, openParen + 1);
                 // Template class instantiations return here whatever the modifier is, so they
                 // never reach the unhandled message.
                 if (line.Substring(0, declspecPos).Trim() == "template class")
@@ -464,12 +464,12 @@ public static partial class CppToJavaConverter
                     line = CommentWriter.CommentOut(line);
                     if (modifier == "dllimport")
                     {
-                        _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoNeedToImportTemplateClasses);
+                        MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.NoNeedToImportTemplateClasses);
                         return;
                     }
                     if (modifier == "dllexport")
                     {
-                        _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoNeedToExportTemplateClasses);
+                        MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.NoNeedToExportTemplateClasses);
                     }
                     return;
                 }
@@ -481,7 +481,7 @@ public static partial class CppToJavaConverter
                         bool isFunction;
                         if (CPlusCodeAnalysis.IsMethodHeader(declaration, "", false, out isFunction))
                         {
-                            _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.EnterDllNameInLoadLibraryCall);
+                            MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.EnterDllNameInLoadLibraryCall);
                             // The keyword KeywordReplacements.StaticKeyword is added only if the line does not already
                             // contain it.
                             if (_g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) > -1)
@@ -517,7 +517,7 @@ public static partial class CppToJavaConverter
                 {
                     // The property name is the last identifier once trailing ';', ' ', '[' and ']'
                     // are trimmed.
-                    string propertyName = _g1010._g1017(line.TrimEnd(new char[]
+                    string propertyName = Identifiers.GetQualifiedIdentifierAtEnd(line.TrimEnd(new char[]
                     {
                         ';',
                         ' ',
@@ -537,7 +537,7 @@ public static partial class CppToJavaConverter
                             string getter;
                             if (getPos > -1)
                             {
-                                getter = _g1010._g1020(settings.Substring(getPos + "get=".Length), 0);
+                                getter = Identifiers.GetQualifiedIdentifierAtStart(settings.Substring(getPos + "get=".Length), 0);
                             }
                             else
                             {
@@ -546,7 +546,7 @@ public static partial class CppToJavaConverter
                             string setter;
                             if (putPos > -1)
                             {
-                                setter = _g1010._g1020(settings.Substring(putPos + "put=".Length), 0);
+                                setter = Identifiers.GetQualifiedIdentifierAtStart(settings.Substring(putPos + "put=".Length), 0);
                             }
                             else
                             {
@@ -565,7 +565,7 @@ public static partial class CppToJavaConverter
                     // The untouched line is saved before the modifier is cut out.
                     LineState.OriginalLine = line;
                     line = line.Remove(declspecPos, declspecLength);
-                    _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.MostDeclSpecModifiersCannotBeConverted);
+                    MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.MostDeclSpecModifiersCannotBeConverted);
                 }
             }
         }
@@ -669,7 +669,7 @@ public static partial class CppToJavaConverter
         }
         int prefixLength = 0;
         bool splitAfterParentheses = false;
-        string firstWord = _g1010._g1020(trimmed, 0);
+        string firstWord = Identifiers.GetQualifiedIdentifierAtStart(trimmed, 0);
         if (firstWord == KeywordReplacements.DoKeyword)
         {
             prefixLength = KeywordReplacements.DoKeyword.Length;
@@ -747,7 +747,7 @@ public static partial class CppToJavaConverter
                     else
                     {
                         // A constraint name may start with the global "::" ("::std::integral<T>").
-                        string constraint = _g1010._g1020(line, _g1707._g1723(line, afterRequires, "::", true, true) ? line.IndexOf("::", afterRequires) + 2 : afterRequires);
+                        string constraint = Identifiers.GetQualifiedIdentifierAtStart(line, _g1707._g1723(line, afterRequires, "::", true, true) ? line.IndexOf("::", afterRequires) + 2 : afterRequires);
                         if (constraint.Length > -1)
                         {
                             int constraintEnd = _g1675._g1686(line, constraint, afterRequires) + constraint.Length;
@@ -815,7 +815,7 @@ public static partial class CppToJavaConverter
                                 // Only a single identifier, or a label bounded by PublicKeyword, PrivateKeyword or
                                 // ProtectedKeyword at both ends, is split off after its colon. "import" is
                                 // excluded.
-                                if (_g1010._g1015(label))
+                                if (Identifiers.IsIdentifier(label))
                                 {
                                     prefixLength = colonPos + 1;
                                 }
@@ -1002,7 +1002,7 @@ public static partial class CppToJavaConverter
                                 if (enclosingStart > 0)
                                 {
                                     int labelColon = line.LastIndexOf(':', enclosingStart - 1);
-                                    if (labelColon > 0 && line[labelColon - 1] != ':' && _g1010._g1015(line.Substring(labelColon + 1, enclosingStart - labelColon - 1).Trim()))
+                                    if (labelColon > 0 && line[labelColon - 1] != ':' && Identifiers.IsIdentifier(line.Substring(labelColon + 1, enclosingStart - labelColon - 1).Trim()))
                                     {
                                         continue;
                                     }

@@ -47,7 +47,7 @@ public static partial class CppToJavaConverter
                 return false;
             }
         }
-        else if (_g1010._g1013(lastChar) || char.IsDigit(lastChar) || lastChar == '_')  // to avoid this: "this->str_property->set = delegate(string value) {"
+        else if (Identifiers.IsLetterChar(lastChar) || char.IsDigit(lastChar) || lastChar == '_')  // to avoid this: "this->str_property->set = delegate(string value) {"
         {
             int j = statement.IndexOf('(', 0);
             if (j > -1)
@@ -67,7 +67,7 @@ public static partial class CppToJavaConverter
 
             if (j == -1)
             {
-                string lastWord = _g1010._g1017(statement, -1);
+                string lastWord = Identifiers.GetQualifiedIdentifierAtEnd(statement, -1);
 
                 // check for data type with no variable name: unsigned int;
                 if (lastWord.Length > 0)
@@ -83,7 +83,7 @@ public static partial class CppToJavaConverter
                         return true;
                     }
 
-                    if (lastWord == _g1191._g1228)  // avoid this: "typedef std::vector<std::string> string_vector;"
+                    if (lastWord == TargetKeywords.New)  // avoid this: "typedef std::vector<std::string> string_vector;"
                     {
                         return true;
                     }
@@ -157,7 +157,7 @@ public static partial class CppToJavaConverter
             if (trimmed.Length >= 2 && !_g1675._g1682(trimmed, CommentWriter.LineCommentPrefix))
             {
                 int idx = _g1707._g1746(trimmed, name, 0, true);
-                if (idx > -1 && _g1010._g1018(trimmed, idx) && BlockOperations.OpensBlock(trimmed, lines, i))
+                if (idx > -1 && Identifiers.IsPrecededByMemberAccess(trimmed, idx) && BlockOperations.OpensBlock(trimmed, lines, i))
                 {
                     if (CPlusCodeAnalysis.IsMethodHeader(trimmed, "", true, out _))  // hi-level entity declaration
                     {
@@ -182,10 +182,10 @@ public static partial class CppToJavaConverter
 
             if (i - 1 >= 0 && i + 1 < line.Length)
             {
-                if (_g1010._g1013(line[i - 1]) || char.IsDigit(line[i - 1]) || line[i - 1] == '_')
+                if (Identifiers.IsLetterChar(line[i - 1]) || char.IsDigit(line[i - 1]) || line[i - 1] == '_')
                 {
                     // currently a digit/letter before and after
-                    if (_g1010._g1011(line[i + 1]) || char.IsDigit(line[i + 1]))
+                    if (Identifiers.IsIdentifierStartChar(line[i + 1]) || char.IsDigit(line[i + 1]))
                     {
                         line = line.Insert(i, " ");
                     }
@@ -587,13 +587,13 @@ public static partial class CppToJavaConverter
     private static void AddMissingNewParentheses(ref string line)
     {
         int idx = -1;
-        while ((idx = _g1707._g1749(line, _g1191._g1228 + " ", idx + 1, true)) > -1)  // to avoid using this: using typename
+        while ((idx = _g1707._g1749(line, TargetKeywords.New + " ", idx + 1, true)) > -1)  // to avoid using this: using typename
         {
             if (AppCore.IsCancelled)
                 return;
 
-            int afterUsingWord = idx + _g1191._g1228.Length;
-            string word1 = _g1010._g1020(line, afterUsingWord);
+            int afterUsingWord = idx + TargetKeywords.New.Length;
+            string word1 = Identifiers.GetQualifiedIdentifierAtStart(line, afterUsingWord);
             int afterWord1Pos = _g1675._g1686(line, word1, afterUsingWord) + word1.Length;
 
             int pos;
@@ -653,7 +653,7 @@ public static partial class CppToJavaConverter
             else
             {
                 char c = _g1707._g1762(line, pos);
-                if (c != '&' && c != '(' && c != '*' && c != '[' && !_g1010._g1013(c) && !char.IsDigit(c))
+                if (c != '&' && c != '(' && c != '*' && c != '[' && !Identifiers.IsLetterChar(c) && !char.IsDigit(c))
                 {
                     hasParens = true;
                 }

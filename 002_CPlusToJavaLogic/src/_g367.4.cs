@@ -238,7 +238,7 @@ public static partial class CppToJavaConverter
 
 		// The option picks between the 64-bit placeholder and the unsigned int type. The same
 		// choice repeats for "unsigned long", "unsigned int" and bare "unsigned".
-		if (Options._g1151._g1159)
+		if (Options.JavaOutputSettings.UnsignedAsLargerSignedType)
 			text = _g1707._g1742(text, "unsigned long int", "templong", true, true);
 		else
 			text = _g1707._g1742(text, "unsigned long int", _g2128._g2195(BasicType.UnsignedInt), true, true);
@@ -248,12 +248,12 @@ public static partial class CppToJavaConverter
 		text = _g1707._g1742(text, "signed int", _g2128._g2195(BasicType.Int), true, true);
 		text = _g1707._g1742(text, "signed short", _g2128._g2195(BasicType.Short), true, true);
 
-		if (Options._g1151._g1159)
+		if (Options.JavaOutputSettings.UnsignedAsLargerSignedType)
 			text = _g1707._g1742(text, "unsigned long", "templong", true, true);
 		else
 			text = _g1707._g1742(text, "unsigned long", _g2128._g2195(BasicType.UnsignedInt), true, true);
 
-		if (Options._g1151._g1159)
+		if (Options.JavaOutputSettings.UnsignedAsLargerSignedType)
 			text = _g1707._g1742(text, "unsigned int", "templong", true, true);
 		else
 			text = _g1707._g1742(text, "unsigned int", _g2128._g2195(BasicType.UnsignedInt), true, true);
@@ -270,7 +270,7 @@ public static partial class CppToJavaConverter
 		text = _g1707._g1742(text, "long", _g2128._g2195(BasicType.Int), true, true);
 		text = _g1707._g1742(text, "signed", _g2128._g2195(BasicType.Int), true, true);
 
-		if (Options._g1151._g1159)
+		if (Options.JavaOutputSettings.UnsignedAsLargerSignedType)
 			text = _g1707._g1742(text, "unsigned", "templong", true, true);
 		else
 			text = _g1707._g1742(text, "unsigned", _g2128._g2195(BasicType.UnsignedInt), true, true);

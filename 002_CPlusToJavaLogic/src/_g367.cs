@@ -8,7 +8,7 @@ public static partial class CppToJavaConverter
 {
 	private static void ConvertStdLibraryTypes(ref string line)
 	{
-		bool usingStd = CPlusCodeAnalysis.IsStdNamespaceAssumed(Options._g1222);
+		bool usingStd = CPlusCodeAnalysis.IsStdNamespaceAssumed(Options.AnyStdName);
 
 		// Qualified names are always replaced. Unqualified ones are replaced only when the option
 		// read into usingStd is set.
@@ -380,7 +380,7 @@ public static partial class CppToJavaConverter
 
 							if (equalsIndex > -1 && !Brackets.IsWithin(line, equalsIndex, BracketType.Round) && _g1675._g1679(line.Substring(equalsIndex + 1).TrimStart()) == "array<" + arrayParts[0].Trim() + ',' + arrayParts[1].Trim() + ">();")
 							{
-								line = line.Substring(0, equalsIndex).TrimEnd() + " = " + _g1191._g1228 + " std::vector<" + arrayParts[0].Trim() + ">(" + arrayParts[1].Trim() + ");";
+								line = line.Substring(0, equalsIndex).TrimEnd() + " = " + TargetKeywords.New + " std::vector<" + arrayParts[0].Trim() + ">(" + arrayParts[1].Trim() + ");";
 							}
 						}
 						else if (!_g1675._g1684(_g1675._g1679(line), "};"))
@@ -389,7 +389,7 @@ public static partial class CppToJavaConverter
 
 							if (equalsIndex == -1 || Brackets.IsWithin(line, equalsIndex, BracketType.Round))
 							{
-								line = line.TrimEnd(new[] { ';', ' ' }) + " = " + _g1191._g1228 + " std::vector<" + arrayParts[0].Trim() + ">(" + arrayParts[1].Trim() + ");";
+								line = line.TrimEnd(new[] { ';', ' ' }) + " = " + TargetKeywords.New + " std::vector<" + arrayParts[0].Trim() + ">(" + arrayParts[1].Trim() + ");";
 							}
 						}
 					}
@@ -513,7 +513,7 @@ public static partial class CppToJavaConverter
 					else
 					{
 						if (Options.CppInputSettings.KeepDefinesAsComments)
-							_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.DefineMacroIgnored);
+							MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.DefineMacroIgnored);
 
 						handled = true;
 					}
@@ -567,7 +567,7 @@ public static partial class CppToJavaConverter
 
 			bool afterAngle = previousChar == '>';
 
-			bool afterIdentifier = !afterAngle && _g1010._g1013(previousChar) || char.IsDigit(previousChar) || previousChar == '_';
+			bool afterIdentifier = !afterAngle && Identifiers.IsLetterChar(previousChar) || char.IsDigit(previousChar) || previousChar == '_';
 
 			if (afterAngle || afterIdentifier && Brackets.IsWithin(line, braceIndex, BracketType.Round))
 			{
@@ -723,7 +723,7 @@ public static partial class CppToJavaConverter
 
 							// The unwrapped name gets an '@' prefix when either keyword check
 							// holds, so "__identifier(class)" can become "@class".
-							if (_g1191._g1221(identifier) || _g1191._g1215(identifier))
+							if (TargetKeywords.IsJavaKeyword(identifier) || TargetKeywords.IsReservedLiteral(identifier))
 
 								line = line.Substring(0, identifierIndex) + '@' + line.Substring(identifierIndex).TrimStart();
 						}

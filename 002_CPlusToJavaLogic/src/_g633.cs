@@ -59,7 +59,7 @@ public static partial class OrphanedMethods
                 code += "\r\n";
             }
             string commentBodyNonIndented = "";
-            _g1308._g1333(ref commentBodyNonIndented, Convert_Program_Status.Conversion_Result_Codes_Enum.MethodDeclarationNotFound);
+            MessageLogger.AppendNoteLine(ref commentBodyNonIndented, Convert_Program_Status.Conversion_Result_Codes_Enum.MethodDeclarationNotFound);
 
             code += "\r\n" + commentBodyNonIndented;
             method.AppendBody(ref code, indent);
@@ -81,12 +81,12 @@ public static partial class OrphanedMethods
             case LineType.ConstructorMethodHeader:
                 // Only the three header kinds above can be flagged; every other line type falls
                 // through to false.
-                if (CPlusCodeAnalysis.IsOutOfClassMemberDefinition(line, _g2632._g2633._g1515))
+                if (CPlusCodeAnalysis.IsOutOfClassMemberDefinition(line, _g2632._g2633.OpenTypeCount))
                 {
 
                     if (AppSettings.IsConvertingSnippet)
                     {
-                        _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.MethodDeclarationNotFound);
+                        MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.MethodDeclarationNotFound);
                     }
 
                     return true;
@@ -199,7 +199,7 @@ public static partial class OrphanedMethods
 
         if (dot_location > -1)
         {
-            string name = _g1010._g1017(methodHeader, dot_location - 1);
+            string name = Identifiers.GetQualifiedIdentifierAtEnd(methodHeader, dot_location - 1);
             if (name.Length > 0)
             {
                 if (name.IndexOf('.') > -1)
@@ -210,8 +210,8 @@ public static partial class OrphanedMethods
                     if (method == "get" || method == "set")
                     {
                         dot_location = methodHeader.LastIndexOf('.', dot_location - 1);
-                        name = _g1010._g1017(methodHeader, dot_location - 1);
-                        method = _g1010._g1020(methodHeader, dot_location + 1);
+                        name = Identifiers.GetQualifiedIdentifierAtEnd(methodHeader, dot_location - 1);
+                        method = Identifiers.GetQualifiedIdentifierAtStart(methodHeader, dot_location + 1);
                     }
                 }
 

@@ -87,7 +87,7 @@ internal static class TypeArgumentUtilities
     /// Splits a type argument list at its top-level commas: "&lt;A, B&lt;C, D&gt;&gt;" gives "A" and
     /// "B&lt;C, D&gt;".
     /// </summary>
-    public static IReadOnlyList<string> _g1000(string typeArguments)
+    public static IReadOnlyList<string> SplitTypeArguments(string typeArguments)
     {
         string text = (typeArguments ?? "").Trim();
         return text.Trim('<', '>').Trim().Length == 0 ? new List<string>() : TemplateArgs.GetTypeArgs(text.StartsWith('<') ? text : "<" + text + ">");

@@ -201,7 +201,7 @@ namespace CPlusToCSharpLogic
                             {
                                 // An ambiguous name, one with several active definitions or none,
                                 // is reported and left in the line unchanged.
-                                _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.DefineMacroDefinedInPreprocessorConditionalAndCannotBeReplaced, name);
+                                MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.DefineMacroDefinedInPreprocessorConditionalAndCannotBeReplaced, name);
                             }
                         }
                         else if (simpleMacros[name].Count > 0)
@@ -249,7 +249,7 @@ namespace CPlusToCSharpLogic
                                 }
                                 else
                                 {
-                                    _g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.DefineMacroDefinedInPreprocessorConditionalAndCannotBeReplaced, name);
+                                    MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.DefineMacroDefinedInPreprocessorConditionalAndCannotBeReplaced, name);
                                 }
                             }
                             else if (parameterMacros[name].Count > 0)
@@ -280,7 +280,7 @@ namespace CPlusToCSharpLogic
                 {
                     int defineIndex = _g1675._g1686(line, "#define ");
                     string definition = line.Substring(defineIndex + "#define ".Length).Trim();
-                    string definedName = _g1010._g1019(definition, 0);
+                    string definedName = Identifiers.GetIdentifierAtStart(definition, 0);
                     string definedValue = definition.Substring(definedName.Length).Trim();
                     if (_g1707._g1746(definedValue, name, 0, true) > -1)
                     {

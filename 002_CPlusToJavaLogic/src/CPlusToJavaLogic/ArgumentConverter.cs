@@ -16,7 +16,7 @@ namespace CPlusToJavaLogic
 		public static string ConvertArguments(ref string ProgramText, string Arguments, IReadOnlyList<TypeParameterInfo> Parameters, string Prefix, string TypeArguments, ConversionState State, List<string> RequiredImports, ref int InsertionIndex, StringBuilder Comments, out bool TextShifted, string Separator)
 		{
 			TextShifted = false;
-			IReadOnlyList<string> arguments = TypeArgumentUtilities._g1000("<" + Arguments + ">");
+			IReadOnlyList<string> arguments = TypeArgumentUtilities.SplitTypeArguments("<" + Arguments + ">");
 			List<string> converted = new List<string>();
 			for (int i = 0; i < arguments.Count; i++)
 			{

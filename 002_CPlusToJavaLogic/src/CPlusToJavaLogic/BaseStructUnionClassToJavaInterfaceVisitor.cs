@@ -25,7 +25,7 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
     /// and _hasExplicitValues and continues the old numbering.
     /// </summary>
     public void FinishEnum(string enumBody, StringBuilder output) {
-        ConvertedClassCode._g1098(output, enumBody, _enumName, _underlyingType, _hasExplicitValues);
+        ConvertedClassCode.AppendEnumValueMembers(output, enumBody, _enumName, _underlyingType, _hasExplicitValues);
         _enumName = "";
         _hasExplicitValues = false;
         _lastValue = "";
@@ -44,12 +44,12 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
             line = ConversionHelperMethods._g1742(line, "export ", "", false, true);
         }
 
-        if (ConversionSettings._g2633._g1515 == EnumConversionStyle.Default) {
-            if (ConvertedClassCode._g1123(line) == false) {
+        if (ConversionSettings._g2633.OpenTypeCount == EnumConversionStyle.Default) {
+            if (ConvertedClassCode.StartsWithAccessModifier(line) == false) {
                 line = ConversionHelperMethods._g1718(line) + KeywordReplacements.PublicKeyword + " " + line.Trim();
             }
         } else {
-            TypeConverterBase._g2524(ref line, helpers._g2473, ConversionSettings._g2633._g1544, false);
+            TypeConverterBase._g2524(ref line, helpers._g2473, ConversionSettings._g2633.HasExplicitAccess, false);
         }
 
         line = ConversionHelperMethods._g1740(line, KeywordReplacements.EnumKeyword + " " + KeywordReplacements.ClassKeyword, KeywordReplacements.EnumKeyword, false, true);
@@ -72,7 +72,7 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
         if (_enumName.Length == 0) {
             _enumName = "AnonymousEnum";
             IdentifierRenamer._g2633.MakeUniqueTypeName(ref _enumName);
-            MessageLogger._g1330(ConverterOption.EnumsMustBeNamed);
+            MessageLogger.Log(ConverterOption.EnumsMustBeNamed);
             line = ConversionHelperMethods._g1740(line, KeywordReplacements.EnumKeyword, KeywordReplacements.EnumKeyword + " " + _enumName, false, true);
         }
 
@@ -84,7 +84,7 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
         }
 
         string tempStringVar;
-        if (GlobalEnumMethodRenames._g1063(_enumName, out tempStringVar)) {
+        if (GlobalEnumMethodRenames.TryLowerCaseNamespace(_enumName, out tempStringVar)) {
             line = ConversionHelperMethods._g1742(line, _enumName, tempStringVar, false, true);
         }
     }
@@ -117,8 +117,8 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
             }
 
             if (comment.Length > 0) {
-                MessageLogger._g1330(ConverterOption.EnumLineCommentRepeated);
-                MessageLogger._g1323(output);
+                MessageLogger.Log(ConverterOption.EnumLineCommentRepeated);
+                MessageLogger.WritePendingNotes(output);
             }
 
             int nextLine = LineScanner._g1924(lines, lineIndex + 1, true);
@@ -172,19 +172,19 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
                     newParam = param + "(0)";
                     _hasExplicitValues = true;
                 } else if (_lastValue.Length > 0) {
-                    string nextValue = NumericLiteralHelper._g1423(_lastValue);
+                    string nextValue = NumericLiteralHelper.NextEnumeratorValue(_lastValue);
                     newParam = param + '(' + nextValue + ')';
                     _lastValue = nextValue;
                 } else
                     newParam = param;
 
-                string type = MethodOrVarTypeOrDelegateConverter._g1019(newParam, 0);
+                string type = MethodOrVarTypeOrDelegateConverter.GetIdentifierAtStart(newParam, 0);
                 string modifiedType;
-                if (GlobalEnumMethodRenames._g1073(type, out modifiedType)) {
+                if (GlobalEnumMethodRenames.TryLowerCaseQualifiedType(type, out modifiedType)) {
                     newParam = ConversionHelperMethods._g1742(newParam, type, modifiedType, false, true);
                 }
 
-                if (GlobalEnumMethodRenames._g1057 != ResultState.None) {
+                if (GlobalEnumMethodRenames.EnumRenameState != ResultState.None) {
                     int j = -1;
                     IdentifierRenamer._g2633._g2669(ref newParam, "", null, ref j, false, false);
                     IdentifierRenamer._g2633._g2666(ref newParam, _enumName);

@@ -26,7 +26,7 @@ internal readonly struct TypeLineStruct
 }
 
 /// <summary>
-/// Type-level values compared with the nesting depth of the current type (_g2632._g2633._g1515):
+/// Type-level values compared with the nesting depth of the current type (_g2632._g2633.OpenTypeCount):
 /// an enum at depth Default is a top-level type.
 /// </summary>
 internal static class EnumConversionStyle

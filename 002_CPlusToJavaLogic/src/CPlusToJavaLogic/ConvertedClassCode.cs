@@ -14,7 +14,7 @@ internal static class ConvertedClassCode
     /// values. An enum without values needs nothing. The members are indented one level deeper
     /// than enumBody's first line.
     /// </summary>
-    public static void _g1098(StringBuilder output, string enumBody, string enumName, string underlyingType, bool hasExplicitValues)
+    public static void AppendEnumValueMembers(StringBuilder output, string enumBody, string enumName, string underlyingType, bool hasExplicitValues)
     {
         if (!hasExplicitValues || enumName.Length == 0)
             return;
@@ -65,20 +65,20 @@ internal static class ConvertedClassCode
     /// <summary>
     /// True when the type header already starts with an access modifier.
     /// </summary>
-    public static bool _g1123(string line)
+    public static bool StartsWithAccessModifier(string line)
     {
         return ConversionHelperMethods._g1723(line, 0, "public ", true, true)
             || ConversionHelperMethods._g1723(line, 0, "protected ", true, true)
             || ConversionHelperMethods._g1723(line, 0, "private ", true, true);
     }
 
-    /// <summary>The name ContainerConversion._g2524 (access of a nested type) uses for _g1123.</summary>
-    public static bool IsDeclaration(string line) => _g1123(line);
+    /// <summary>The name ContainerConversion._g2524 (access of a nested type) uses for StartsWithAccessModifier.</summary>
+    public static bool IsDeclaration(string line) => StartsWithAccessModifier(line);
 
     /// <summary>
     /// A C++ "///" documentation comment line becomes a plain Java line comment.
     /// </summary>
-    public static void _g1107(ref string line)
+    public static void ConvertDocumentationComment(ref string line)
     {
         if (ConversionHelperMethods._g1723(line, 0, "///", true, true))
             line = ConversionHelperMethods._g1718(line) + "//" + line.TrimStart().Substring(3);
@@ -87,7 +87,7 @@ internal static class ConvertedClassCode
     /// <summary>
     /// The C++ null pointer literals left in a line become Java's null.
     /// </summary>
-    public static void _g1104(ref string line)
+    public static void ConvertNullPointers(ref string line)
     {
         line = ConversionHelperMethods._g1742(line, "nullptr", "null", true, true);
         line = ConversionHelperMethods._g1742(line, "NULL", "null", true, true);
@@ -96,7 +96,7 @@ internal static class ConvertedClassCode
     /// <summary>
     /// Java has no std namespace: a "std::" qualifier left in a line is dropped.
     /// </summary>
-    public static void _g1126(ref string line)
+    public static void RemoveStdQualifier(ref string line)
     {
         line = ConversionHelperMethods._g1742(line, "std::", "", false, true);
     }
@@ -106,7 +106,7 @@ internal static class ConvertedClassCode
     /// "Outer::Inner::f") becomes Java's member access. Any other "Type::name" is a Java method
     /// reference (the final pass has just written them) and stays.
     /// </summary>
-    public static void _g1103(ref string line)
+    public static void ConvertScopeOperators(ref string line)
     {
         int scope = -1;
         while ((scope = ConversionHelperMethods._g1746(line, "::", scope + 1)) > -1)
@@ -121,7 +121,7 @@ internal static class ConvertedClassCode
     /// <summary>
     /// C++'s bool type is Java's boolean.
     /// </summary>
-    public static void _g1128(ref string line)
+    public static void ConvertBoolType(ref string line)
     {
         line = ConversionHelperMethods._g1742(line, "bool", "boolean", true, true);
     }
@@ -129,7 +129,7 @@ internal static class ConvertedClassCode
     /// <summary>
     /// A "const" left on a local or field declaration becomes Java's final.
     /// </summary>
-    public static void _g1129(ref string line)
+    public static void ConvertConstToFinal(ref string line)
     {
         line = ConversionHelperMethods._g1742(line, "const", "final", true, true);
     }
@@ -137,7 +137,7 @@ internal static class ConvertedClassCode
     /// <summary>
     /// Java has no inline specifier: it is dropped.
     /// </summary>
-    public static void _g1108(ref string line)
+    public static void RemoveInlineSpecifier(ref string line)
     {
         line = ConversionHelperMethods._g1742(line, "inline ", "", true, true);
     }

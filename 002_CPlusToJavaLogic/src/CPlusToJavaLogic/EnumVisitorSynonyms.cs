@@ -3,6 +3,4 @@ global using TypeNameExtractor = CPlusToJavaLogic.CPlusCodeAnalysis;
 global using MethodOrVarTypeOrDelegateConverter = Identifiers;
 global using TypeConverterBase = ContainerConversion;
 global using IdentifierRenamer = CPlusToJavaLogic.ClassMembers;
-global using GlobalEnumMethodRenames = _g1023;
-global using LexerGenerator = _g1191;
-global using RecordTypeConverter = _g1292;
+global using LexerGenerator = TargetKeywords;

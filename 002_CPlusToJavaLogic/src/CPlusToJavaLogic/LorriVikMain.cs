@@ -54,7 +54,7 @@ public static class LorriVikMain {
                 TimingStatistics.Display(fileLine, "FinalPass.Execute", writeToOutputDelegate, false);
             }
 
-            MessageLogger._g1322();
+            MessageLogger.BeginLine();
             // Set from the previous line's flag, so this line is appended without a line break.
             bool joinWithPreviousLine = false;
             string tempComments = "";
@@ -74,8 +74,8 @@ public static class LorriVikMain {
                                 continue;
                             }
                             if (containsScopeOperator) {
-                                MessageLogger._g1330(ConverterOption.MethodImplementationNotFound);
-                                MessageLogger._g1323(converted);
+                                MessageLogger.Log(ConverterOption.MethodImplementationNotFound);
+                                MessageLogger.WritePendingNotes(converted);
                                 fileLine = ConversionHelperMethods._g1771(fileLine);
                                 lineFinished = true;
                             }
@@ -96,8 +96,8 @@ public static class LorriVikMain {
                                     continue;
                                 }
                                 executedLayoutPass = true;
-                                ConvertedClassCode._g1107(ref fileLine);
-                                TrailingDocumentationCommentManager._g1552(ref fileLine, ref tempComments);
+                                ConvertedClassCode.ConvertDocumentationComment(ref fileLine);
+                                TrailingDocumentationCommentManager.ConvertTrailingDocumentationComment(ref fileLine, ref tempComments);
                             }
                             else {
                                 //log remaining meaningful lines in debug mode
@@ -115,7 +115,7 @@ public static class LorriVikMain {
                                 MethodImplementation.OriginalLine = fileLine;
 
                                 //final Java specific conversions:
-                                GlobalEnumMethodRenames._g1033(ref fileLine);
+                                GlobalEnumMethodRenames.ApplyLowerCasePackageNames(ref fileLine);
 
                                 if (ConversionHelperMethods._g1723(fileLine, 0, "package ", true, true)) { //if there was originally a :: scope operator in the package declaration
                                     fileLine = ConversionHelperMethods._g1740(fileLine, "::", ".", true, true);
@@ -132,7 +132,7 @@ public static class LorriVikMain {
                                 }
                                 else {
                                     if (ConversionHelperMethods._g1749(fileLine, "sizeof", 0, true) > -1) {
-                                        MessageLogger._g1330(ConverterOption.NoEquivalentToSizeOf);
+                                        MessageLogger.Log(ConverterOption.NoEquivalentToSizeOf);
                                     }
                                     else if (tempComments.Contains("Dorbevo Orphaned Method Implementation")) {
                                         if (OriginalImplDataRecoverer.RecordOrphanedMethod(ref fileLine, ref tempComments, fileLines, j)) {
@@ -154,22 +154,22 @@ public static class LorriVikMain {
                                         converted.Append("\r\n" + Options.LineLayout.IndentationAt(fileLines, j, fileLine.Trim()) + "@Override");
                                     }
 
-                                    LexerGenerator._g1226(ref fileLine);
+                                    LexerGenerator.RenameMarkedReservedWords(ref fileLine);
 
                                     MethodCallFormatter.RemoveSpaceBeforeCallParentheses(ref fileLine);
 
                                     fileLine = fileLine.Replace(".dorbevo_method_reference.", "::");
 
-                                    ConvertedClassCode._g1104(ref fileLine);
-                                    ConvertedClassCode._g1126(ref fileLine);
-                                    NumericLiteralHelper._g1417(ref fileLine);
+                                    ConvertedClassCode.ConvertNullPointers(ref fileLine);
+                                    ConvertedClassCode.RemoveStdQualifier(ref fileLine);
+                                    NumericLiteralHelper.ConvertNumericLiterals(ref fileLine);
                                     LineScanner._g1903(ref fileLine);
-                                    ConvertedClassCode._g1103(ref fileLine);
-                                    ConvertedClassCode._g1128(ref fileLine);
-                                    ConvertedClassCode._g1129(ref fileLine);
-                                    ConvertedClassCode._g1108(ref fileLine);
+                                    ConvertedClassCode.ConvertScopeOperators(ref fileLine);
+                                    ConvertedClassCode.ConvertBoolType(ref fileLine);
+                                    ConvertedClassCode.ConvertConstToFinal(ref fileLine);
+                                    ConvertedClassCode.RemoveInlineSpecifier(ref fileLine);
 
-                                    RecordTypeConverter._g1295(ref fileLine);
+                                    RecordTypeConverter.ConvertRecordDeclaration(ref fileLine);
 
                                     // Every "=>" becomes "->" except when preceded by '<', which
                                     // leaves "<=>" alone. Both strings are two characters long, so
@@ -187,7 +187,7 @@ public static class LorriVikMain {
                                     }
 
                                     Options.LineLayout.SpaceAfterControlKeywords(ref fileLine);
-                                    MessageLogger._g1323(converted);
+                                    MessageLogger.WritePendingNotes(converted);
                                 }
                             }
                         }
@@ -253,7 +253,7 @@ public static class LorriVikMain {
             catch {
                 // An exception on one line is logged into the output and the loop continues with
                 // the next line.
-                MessageLogger._g1340(converted);
+                MessageLogger.ReportFailedLine(converted);
             }
         }
 
@@ -342,7 +342,7 @@ public static class LorriVikMain {
             int beginIndex = openTagIndex + "\"".Length + rawOpenTag.Length;
             string contentBy = line.Substring(beginIndex, closeTagIndex - beginIndex);
 
-            if (Options._g1151._g1155) {
+            if (Options.JavaOutputSettings.RawStringsAsTextBlocks) {
                 contentBy = contentBy.Replace("DorbevoTempRawStringDoubleQuote", "\"");
 
                 int index = -1;
@@ -407,7 +407,7 @@ public static class LorriVikMain {
         }
 
         if (updatedRawStringConversions) {
-            if (!Options._g1151._g1155) {
+            if (!Options.JavaOutputSettings.RawStringsAsTextBlocks) {
                 // Breaks the source line after each joined "\r\n" piece, so the concatenation
                 // keeps one line per original line.
                 line = line.Replace("\"\\r\\n\" + ", "\"\\r\\n\" + " + "\r\n");

@@ -66,9 +66,9 @@ namespace CPlusToJavaLogic
 				{
 					return true;
 				}
-				int total = TypeArgumentUtilities._g1000("<" + _parameters + ">").Count;
+				int total = TypeArgumentUtilities.SplitTypeArguments("<" + _parameters + ">").Count;
 				int required = 0;
-				foreach (string parameter in TypeArgumentUtilities._g1000("<" + _parameters + ">"))
+				foreach (string parameter in TypeArgumentUtilities.SplitTypeArguments("<" + _parameters + ">"))
 				{
 					if (parameter.IndexOf('=') == -1)
 					{

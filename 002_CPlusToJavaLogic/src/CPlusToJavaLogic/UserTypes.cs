@@ -54,7 +54,7 @@ namespace CPlusToJavaLogic
 				return existing;
 			}
 			IReadOnlyList<string> typeParameters = null;
-			if (Name == _g2632._g2633._g1523())
+			if (Name == _g2632._g2633.GetInnermostTypeName())
 			{
 				typeParameters = _g2632._g2633.CurrentTypeTemplateParameters;
 			}
@@ -119,7 +119,7 @@ namespace CPlusToJavaLogic
 				}
 				name = name.Substring(0, angle).Trim();
 			}
-			string scope = _g2632._g2633._g1532;
+			string scope = _g2632._g2633.ScopeQualifier;
 			while (true)
 			{
 				UserTypeInfo found = FindUserType(scope.Length > 0 ? scope + "." + name : name, TypeParameterCount);
@@ -329,11 +329,11 @@ namespace CPlusToJavaLogic
 					_pendingEnum = null;
 					return pending;
 				}
-				if (_g2632._g2633._g1515 == 0)
+				if (_g2632._g2633.OpenTypeCount == 0)
 				{
 					return null;
 				}
-				return FindUserType(_g2632._g2633._g1532, _g2632._g2633._g1514);
+				return FindUserType(_g2632._g2633.ScopeQualifier, _g2632._g2633.CurrentTypeTemplateParameterCount);
 			}
 		}
 
@@ -392,7 +392,7 @@ namespace CPlusToJavaLogic
 			{
 				int closeParen = QualifiedCall.LastIndexOf(')');
 				string arguments = closeParen > openParen ? QualifiedCall.Substring(openParen + 1, closeParen - openParen - 1) : "";
-				argumentCount = arguments.Trim().Length == 0 ? 0 : TypeArgumentUtilities._g1000("<" + arguments + ">").Count;
+				argumentCount = arguments.Trim().Length == 0 ? 0 : TypeArgumentUtilities.SplitTypeArguments("<" + arguments + ">").Count;
 			}
 			SplitMemberName(qualifiedName, out string className, out string memberName);
 			IEnumerable<MethodDeclaration> candidates = className.Length == 0 ? _globalFunctions : MethodsOf(className);
@@ -437,7 +437,7 @@ namespace CPlusToJavaLogic
 		/// </summary>
 		public void MakeUniqueTypeName(ref string TypeName)
 		{
-			string scope = _g2632._g2633._g1532;
+			string scope = _g2632._g2633.ScopeQualifier;
 			string baseName = TypeName;
 			string candidate = baseName;
 			for (int number = 2; UserTypeExists(scope.Length > 0 ? scope + "." + candidate : candidate, -1); number++)

@@ -67,7 +67,7 @@ using System.Text;
 					return "";
 				}
 
-				_g1308._g1322();
+				MessageLogger.BeginLine();
 
 				string strCommentLines = "";
 
@@ -207,7 +207,7 @@ using System.Text;
 								currentLineMod = System.Text.RegularExpressions.Regex.Replace(code, @"(\b(?:class|struct|union)\s+\w+\s+|\)(?:\s*(?:const|volatile|noexcept|override|&&?))*\s*)@final\b(?=\s*(?:$|[:{;]|override|=\s*(?:0|default|delete)\b))", "$1final").Replace("std::@byte", "std::byte") + openComment;
 							}
 							// With the default choice for unsigned integer types, only a warning.
-							if (!Options.JavaOutput.Convert_Unsigned_Integer_To_Smallest_Signed_Type_With_Bitmasking && !Options._g1151._g1159)
+							if (!Options.JavaOutput.Convert_Unsigned_Integer_To_Smallest_Signed_Type_With_Bitmasking && !Options.JavaOutputSettings.UnsignedAsLargerSignedType)
 							{
 								Type_Conversion_Helpers.CheckCPlusUnsignedTypesForBitwiseNotOrShiftRight(currentLineMod);
 							}
@@ -443,7 +443,7 @@ using System.Text;
 										{
 											if (nextOpenLine > -1 && _g1675._g1682(nextLine, "concept "))
 											{
-												_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.ConceptsNotConverted);
+												MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.ConceptsNotConverted);
 
 												currentLineMod = CommentWriter.CommentOut(currentLineMod);
 												string combinedLines = CommentWriter.LineComment;
@@ -499,7 +499,7 @@ using System.Text;
 											// start.
 											if (semicolonInLine && i == strFlines.Count - 1)
 											{
-												_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.InvalidSyntax);
+												MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.InvalidSyntax);
 												currentLineMod = CommentWriter.CommentOut(currentLineMod);
 												semicolonInLine = false;
 											}
@@ -563,7 +563,7 @@ using System.Text;
 														strCommentLines = "";
 													}
 
-													_g1308._g1323(outputStrBldr);
+													MessageLogger.WritePendingNotes(outputStrBldr);
 
 													continue;
 												}
@@ -676,7 +676,7 @@ using System.Text;
 												// symbol "MAX" the value below is "10".
 												string strCleanedUp = currentLineMod.Substring(defineStrLength + "#define ".Length).Trim();
 
-												string symbol = _g1010._g1020(strCleanedUp, 0);
+												string symbol = Identifiers.GetQualifiedIdentifierAtStart(strCleanedUp, 0);
 
 												if (RegisterFunctionLikeMacro(strCleanedUp, symbol, objectTypeDeclarationSwitcher, withinHashIfOrElif, hashLevelIfOrElifUnconverted, false))
 												{
@@ -708,7 +708,7 @@ using System.Text;
 
 														// The classification order matters: string forms
 														// first, then character literals, then the
-														// _g1384._g1424 test, and only then the numeric
+														// NumericLiteralHelper.HasExplicitLiteralType test, and only then the numeric
 														// checks.
 														if (_g1707._g1730(defValue) || UnwrapStringConstructorLiteral(ref defValue))
 														{
@@ -743,10 +743,10 @@ using System.Text;
 																constStr = symbol + " = " + defValue;
 															}
 														}
-														else if (_g1384._g1424(defValue))
+														else if (NumericLiteralHelper.HasExplicitLiteralType(defValue))
 														{
 															ueNamespaceNameIsStringLiteral = true;
-															var type = _g1384._g1445(defValue, out _);
+															var type = NumericLiteralHelper.GetLiteralType(defValue, out _);
 
 															var type2 = _g2128._g2195(type);
 
@@ -776,7 +776,7 @@ using System.Text;
 															bool isUnaryLngLng = false;
 															if (onlyNumbers)
 															{
-																isUnaryNone = _g1384._g1388(defValue);
+																isUnaryNone = NumericLiteralHelper.IsFloatingPointLiteral(defValue);
 																if (!isUnaryNone)
 																{
 																	// Longer suffixes are tested first. The strip
@@ -994,7 +994,7 @@ using System.Text;
 																strCommentLines = "";
 															}
 
-															if (_g1023._g1071(symbol, false, out string attributeType))
+															if (GlobalEnumMethodRenames.TryLowerCasePackagePart(symbol, false, out string attributeType))
 															{
 																constStr = _g1707._g1742(constStr, symbol, attributeType, true, true);
 															}
@@ -1115,7 +1115,7 @@ using System.Text;
 
 												if (CPlusCodeAnalysis.HasConditionalType(currentLineMod))
 												{
-													_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.ConditionalTypeDef);
+													MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.ConditionalTypeDef);
 													currentLineMod = CommentWriter.OutputLineComment + currentLineMod;
 												}
 												else if (!_g2091._g2092(currentLineMod))
@@ -1273,7 +1273,7 @@ using System.Text;
 															string bufferValue = _g1707._g1742(_g1707._g1742(_g1707._g1742(currentLineMod, " " + KeywordReplacements.SealedKeyword, "", false, true), " " + KeywordReplacements.FinalKeyword, "", false, true), "typedef ", "", false, true);
 
 															int pIndex = _g1707._g1749(bufferValue, pType, 0, true);
-															string symbol = _g1010._g1019(bufferValue.Substring(pIndex + pType.Length), 0);
+															string symbol = Identifiers.GetIdentifierAtStart(bufferValue.Substring(pIndex + pType.Length), 0);
 															bool typedefContainsClassOrStruct = _g1707._g1723(currentLineMod, 0, "typedef", true, true);
 															// The leading "typedef" is dropped only when a type
 															// name follows the keyword.
@@ -1298,7 +1298,7 @@ using System.Text;
 
 												if (!withinHashIfOrElif && _g1675._g1686(currentLineMod, "\\?") > -1)
 												{
-													_g1308._g1330(Convert_Program_Status.Conversion_Result_Codes_Enum.NoEscapingQuestionMark);
+													MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.NoEscapingQuestionMark);
 												}
 												// Any non-empty originalFilePath sets the flag, so
 												// the import check matters only when no path is
@@ -1319,7 +1319,7 @@ using System.Text;
 												int pos = -1;
 												while ((pos = _g1707._g1746(currentLineMod, '[', pos + 1)) > -1)
 												{
-													string identifier = pos > 0 ? _g1010._g1016(currentLineMod, pos - 1) : "";
+													string identifier = pos > 0 ? Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(currentLineMod, pos - 1) : "";
 													if (identifier.Length > 0)
 													{
 														KnownNames.Add(identifier);
@@ -1345,7 +1345,7 @@ using System.Text;
 
 					// Keep this call ahead of the Append. The deferred-join path calls it too,
 					// even though that path appends nothing.
-					_g1308._g1323(outputStrBldr);
+					MessageLogger.WritePendingNotes(outputStrBldr);
 
 					// Lines are separated by "\r\n", with none before the first or after the last.
 					// The split-off comment is reattached after the line, prefixed with
@@ -1369,7 +1369,7 @@ using System.Text;
 				{
 					if (!withinHashIfOrElif)
 					{
-						_g1308._g1331(outputStrBldr, Convert_Program_Status.Conversion_Result_Codes_Enum.LineCouldNotBeConverted);
+						MessageLogger.LogAndWrite(outputStrBldr, Convert_Program_Status.Conversion_Result_Codes_Enum.LineCouldNotBeConverted);
 						outputStrBldr.Append("\r\n" + LineState.OriginalLine);
 					}
 				}
