@@ -58,7 +58,7 @@ public class AnalyzerTests
             "using namespace geometry;",
             "");
         bool hasDirectives = false;
-        string code = Preprocessor.Process(cpp, false, false, "shapes.cpp", ref hasDirectives, new _g1591(), new CPlusToCSharpLogic.GlobalMacros());
+        string code = Preprocessor.Process(cpp, false, false, "shapes.cpp", ref hasDirectives, new SymbolTable(), new CPlusToCSharpLogic.GlobalMacros());
         code = Preprocessor.ExpandMacros(code, "shapes.cpp");
         Analyzer.Analyze(code, AnalysisPass.Types, false, false, "shapes.cpp");
         Analyzer.Analyze(code, AnalysisPass.Members, false, false, "shapes.cpp");

@@ -10,7 +10,7 @@ public class CleanupPassTwoTests
     {
         TestApp.ClearSettings();
         bool directives = false;
-        string firstPass = Preprocessor.Process(code, true, false, "", ref directives, new _g1591(), new CPlusToCSharpLogic.GlobalMacros());
+        string firstPass = Preprocessor.Process(code, true, false, "", ref directives, new SymbolTable(), new CPlusToCSharpLogic.GlobalMacros());
         return Preprocessor.ExpandMacros(firstPass, "").Replace("\r\n", "\n").Trim();
     }
 

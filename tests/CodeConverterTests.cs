@@ -66,7 +66,7 @@ namespace geo
         GlobalMembers.ClearGlobalsCode();
         GlobalMembers.Reset();
         FileConversionState.Reset();
-        var symbols = new _g1591();
+        var symbols = new SymbolTable();
         var macros = new CPlusToCSharpLogic.GlobalMacros();
         bool directives = false;
         string code = Preprocessor.Process(source, false, false, "shapes.h", ref directives, symbols, macros);

@@ -7,13 +7,13 @@ using Xunit;
 /// </summary>
 public class PreprocessorTests
 {
-    private static string Run(string code, out _g1591 symbols)
+    private static string Run(string code, out SymbolTable symbols)
     {
         // Reading the constants hands them over, so no test sees those of another.
-        _ = _g1553.ConvertedCode;
+        _ = DefineConstants.ConvertedCode;
         FileConversionState.Reset();
         bool hasDirectives = false;
-        symbols = new _g1591();
+        symbols = new SymbolTable();
         string firstPass = Preprocessor.Process(code, true, false, "", ref hasDirectives, symbols, new CPlusToCSharpLogic.GlobalMacros());
         return Preprocessor.ExpandMacros(firstPass, "").Replace("\r\n", "\n");
     }
@@ -56,7 +56,7 @@ public class PreprocessorTests
             }
             """;
 
-        string result = Run(code, out _g1591 symbols);
+        string result = Run(code, out SymbolTable symbols);
 
         Assert.Equal("""
             //Dorbevo Process Only Start
@@ -83,7 +83,7 @@ public class PreprocessorTests
             """, result);
         Assert.Equal("\r\n\r\npublic final class DefineConstants\r\n{\r\n"
             + "\tpublic static final int SHARED_LIMIT = 7;\r\n\tpublic static final int MAX_SIZE = 100;\r\n"
-            + "\tpublic static final double PI = 3.14159;\r\n\tpublic static final String NAME = \"shapes\";\r\n}\r\n", _g1553.ConvertedCode);
+            + "\tpublic static final double PI = 3.14159;\r\n\tpublic static final String NAME = \"shapes\";\r\n}\r\n", DefineConstants.ConvertedCode);
         Assert.Equal("unsigned int", symbols.FindType("u32").Type);
         Assert.Equal("int", symbols.FindType("Int").Type);
         Assert.Equal("long", symbols.FindType("shared_id").Type);
@@ -106,7 +106,7 @@ public class PreprocessorTests
         TestApp.ClearSettings();
 
         Assert.Equal(expected, Run(code));
-        Assert.Equal(constant.Length == 0 ? "" : "\r\n\r\npublic final class DefineConstants\r\n{\r\n\t" + constant + "\r\n}\r\n", _g1553.ConvertedCode);
+        Assert.Equal(constant.Length == 0 ? "" : "\r\n\r\npublic final class DefineConstants\r\n{\r\n\t" + constant + "\r\n}\r\n", DefineConstants.ConvertedCode);
     }
 
     [Theory]

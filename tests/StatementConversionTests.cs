@@ -23,7 +23,7 @@ public class StatementConversionTests
         FileConversionState.Reset();
         string code = Types + "void run(" + parameters + ")\n{\n" + body + "\n}\n";
         bool directives = false;
-        code = Preprocessor.Process(code, true, false, "t.cpp", ref directives, new _g1591(), new CPlusToCSharpLogic.GlobalMacros());
+        code = Preprocessor.Process(code, true, false, "t.cpp", ref directives, new SymbolTable(), new CPlusToCSharpLogic.GlobalMacros());
         code = Preprocessor.ExpandMacros(code, "t.cpp");
         bool declarationOnly = Analyzer.IsDeclarationOnly(code);
         foreach (AnalysisPass pass in Enum.GetValues<AnalysisPass>())

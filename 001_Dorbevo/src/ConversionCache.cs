@@ -14,7 +14,7 @@ internal static class ConversionCache
         ClassMembers.Instance.Clear();
         GlobalMembers.Reset();
         SeenNamespaces.Clear();
-        _g1616.Clear();
+        RegisteredTypeCounts.Clear();
         CodeLineCounter.Clear();
         EnumValueQualifier.Clear();
         ConversionInput.IsSnippet = false;

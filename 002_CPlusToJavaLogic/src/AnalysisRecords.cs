@@ -21,12 +21,12 @@ internal static class SeenNamespaces
 }
 
 /// <summary>How many types of each kind the analysis registered.</summary>
-internal static class _g1616
+internal static class RegisteredTypeCounts
 {
     private static readonly Dictionary<UserDefinedTypeKind, int> counts = new Dictionary<UserDefinedTypeKind, int>();
 
     /// <summary>Counts one registered type of the kind.</summary>
-    public static void _g1642(UserDefinedTypeKind kind)
+    public static void CountType(UserDefinedTypeKind kind)
     {
         counts.TryGetValue(kind, out int count);
         counts[kind] = count + 1;

@@ -15,7 +15,7 @@ public static partial class CppToJavaConverter
 			BlockOperations.CommentOutAsmBlock(ref line, outputLines, lineIndex);
 			return true;
 		}
-		if (_g1707._g1723(line, 0, "asm ", true, true) || _g1675._g1682(_g1675._g1679(line), "asm(\""))
+		if (_g1707._g1723(line, 0, "asm ", true, true) || StringSplicer.OrdinalStartsWith(StringSplicer.RemoveAllWhitespace(line), "asm(\""))
 		{
 			MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
 
@@ -31,7 +31,7 @@ public static partial class CppToJavaConverter
 	/// </summary>
 	private static bool SplitParenthesizedCommaAssignment(string line, System.Collections.Generic.List<string> outputLines, int lineIndex)
 	{
-		if (_g1675._g1686(_g1675._g1679(line), "=(") == -1)
+		if (StringSplicer.OrdinalIndexOf(StringSplicer.RemoveAllWhitespace(line), "=(") == -1)
 		{
 			return false;
 		}
@@ -88,13 +88,13 @@ public static partial class CppToJavaConverter
 		int importPosition = -1;
 		// Each search restarts one character past the previous match, so every "import "
 		// occurrence is visited exactly once.
-		while ((importPosition = _g1675._g1686(code, "import ", importPosition + 1)) > -1)
+		while ((importPosition = StringSplicer.OrdinalIndexOf(code, "import ", importPosition + 1)) > -1)
 		{
 			// A match only counts when nothing but whitespace precedes it on its line; otherwise
 			// it is skipped as text inside other code.
 			if (importPosition > 0)
 			{
-				int lineBreak = _g1675._g1691(code, "\n", importPosition);
+				int lineBreak = StringSplicer.OrdinalLastIndexOf(code, "\n", importPosition);
 				if (lineBreak == -1)
 				{
 					if (!string.IsNullOrWhiteSpace(code.Substring(0, importPosition)))
@@ -300,7 +300,7 @@ public static partial class CppToJavaConverter
 			{
 				string getterLine = lines[getterIndex];
 				CommentWriter.StripComment(ref getterLine, out string getterComment);
-				if (_g1675._g1679(getterLine).Contains(getterName + "("))
+				if (StringSplicer.RemoveAllWhitespace(getterLine).Contains(getterName + "("))
 				{
 					getterLine = _g1707._g1742(getterLine, getterName, CPlusCodeAnalysis.GetGetterName(propertyName), false, true);
 					getterLine = _g1707._g1718(getterLine) + "__property " + getterLine.Trim();
@@ -311,7 +311,7 @@ public static partial class CppToJavaConverter
 				if (getterHasDefinition && CPlusToJavaGeneralLogic.FindFunctionDefinition(lines, getterName, getterIndex + 1, out int getterDefinitionIndex))
 				{
 					string getterDefinition = lines[getterDefinitionIndex];
-					if (_g1675._g1679(getterDefinition).Contains(getterName + "("))
+					if (StringSplicer.RemoveAllWhitespace(getterDefinition).Contains(getterName + "("))
 					{
 						getterDefinition = _g1707._g1740(getterDefinition, getterName, CPlusCodeAnalysis.GetGetterName(propertyName), false, true);
 						lines[getterDefinitionIndex] = getterDefinition + CommentWriter.OutputLineComment + propertyName;
@@ -325,7 +325,7 @@ public static partial class CppToJavaConverter
 				string setterLine = lines[setterIndex];
 				// The setter is rewritten only when its declaration line also contains the marker,
 				// and its definition is searched only after that declaration.
-				if (_g1675._g1679(setterLine).Contains(setterName + "(") && setterLine.Contains(KeywordReplacements.VoidKeyword))
+				if (StringSplicer.RemoveAllWhitespace(setterLine).Contains(setterName + "(") && setterLine.Contains(KeywordReplacements.VoidKeyword))
 				{
 					CommentWriter.StripComment(ref setterLine, out string setterComment);
 					setterLine = _g1707._g1742(setterLine, setterName, CPlusCodeAnalysis.GetSetterName(propertyName), false, true);
@@ -334,7 +334,7 @@ public static partial class CppToJavaConverter
 					if (setterHasDefinition && CPlusToJavaGeneralLogic.FindFunctionDefinition(lines, setterName, setterIndex + 1, out int setterDefinitionIndex))
 					{
 						string setterDefinition = lines[setterDefinitionIndex];
-						if (_g1675._g1679(setterDefinition).Contains(setterName + "(") && setterDefinition.Contains(KeywordReplacements.VoidKeyword))
+						if (StringSplicer.RemoveAllWhitespace(setterDefinition).Contains(setterName + "(") && setterDefinition.Contains(KeywordReplacements.VoidKeyword))
 						{
 							setterDefinition = _g1707._g1740(setterDefinition, setterName, CPlusCodeAnalysis.GetSetterName(propertyName), false, true);
 							lines[setterDefinitionIndex] = setterDefinition + CommentWriter.OutputLineComment + propertyName;

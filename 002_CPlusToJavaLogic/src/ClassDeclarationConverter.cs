@@ -13,7 +13,7 @@ internal static class ClassDeclarationConverter
 			thisClassName = className;
 
 		_g2693 thisClass = _g2654._g2633._g1796(thisClassName, lineIndex);
-		if (thisClass != null && thisClass._g1633)
+		if (thisClass != null && thisClass.IsAbstract)
 			line = _g1707._g1718(line) + "abstract " + line.TrimStart();
 
 		// At nesting depth zero the class gets public access, because no access modifier is in
@@ -135,19 +135,19 @@ internal static class ClassDeclarationConverter
 
 				// Java has no private or protected inheritance. A note is recorded and the access
 				// word is stripped, so the base is inherited publicly.
-				if (_g1675._g1682(baseClass, KeywordReplacements.PrivateKeyword + " "))  //private/protected inheritance - becomes just public inheritance
+				if (StringSplicer.OrdinalStartsWith(baseClass, KeywordReplacements.PrivateKeyword + " "))  //private/protected inheritance - becomes just public inheritance
 				{
 					MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.NoConceptOfPrivateInheritance);
 					inheritance = InheritanceKind.PrivateInheritance;
 					access = KeywordReplacements.PrivateKeyword;
 				}
-				else if (_g1675._g1682(baseClass, KeywordReplacements.ProtectedKeyword + " "))
+				else if (StringSplicer.OrdinalStartsWith(baseClass, KeywordReplacements.ProtectedKeyword + " "))
 				{
 					MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.NoConceptOfProtectedInheritance);
 					inheritance = InheritanceKind.ProtectedInheritance;
 					access = KeywordReplacements.ProtectedKeyword;
 				}
-				else if (_g1675._g1682(baseClass, KeywordReplacements.PublicKeyword + " "))
+				else if (StringSplicer.OrdinalStartsWith(baseClass, KeywordReplacements.PublicKeyword + " "))
 				{
 					inheritance = InheritanceKind.PublicInheritance;
 					access = KeywordReplacements.PublicKeyword;
@@ -169,7 +169,7 @@ internal static class ClassDeclarationConverter
 
 					_g2693 baseClassInfo = _g2654._g2633._g1795(baseClass, numOfTemplParams);
 
-				bool extended = (baseClassInfo != null && baseClassInfo._g1632);
+				bool extended = (baseClassInfo != null && baseClassInfo.IsInterface);
 
 				var thisParent = new BaseTypeReference(baseInterfaceName, @base, baseInterfaceFullName, typeArgs, extended);
 				// When the first base has IsInterface set and a later base does not, that later base is

@@ -432,7 +432,7 @@ internal static partial class CodeConverter
 		{
 			CPlusCodeAnalysis.FindReturnedNewType(lines, i, out string returned, out string returnedArguments, out string returnedArray);
 			if (returned.Length > 0)
-				line = _g1675._g1680(line, auto, KeywordReplacements.AutoKeyword.Length, returned + returnedArguments + returnedArray);
+				line = StringSplicer.SpliceRange(line, auto, KeywordReplacements.AutoKeyword.Length, returned + returnedArguments + returnedArray);
 		}
 		int open = CPlusCodeAnalysis.IndexOfParameterList(line);
 		List<string> parameters = StringSearch.SplitOutsideBrackets(Brackets.RawContents(line, open), ',', false);
@@ -522,7 +522,7 @@ internal static partial class CodeConverter
 	/// <summary>
 	/// The header with the parameter list opening at open replaced by parameters.
 	/// </summary>
-	private static string WithParameters(string header, int open, IEnumerable<string> parameters) => _g1675._g1680(header, open + 1, Brackets.RawContents(header, open).Length, string.Join(",", parameters));
+	private static string WithParameters(string header, int open, IEnumerable<string> parameters) => StringSplicer.SpliceRange(header, open + 1, Brackets.RawContents(header, open).Length, string.Join(",", parameters));
 
 	/// <summary>
 	/// Finds "Class::name(" heading a body further down, with the declaration's parameter types (an

@@ -224,7 +224,7 @@ public static class GlobalMembers
                             continue;
                         }
 
-                        index_firstLetter = _g1675._g1691(code, nameOfIndicatedClass, i - 1);
+                        index_firstLetter = StringSplicer.OrdinalLastIndexOf(code, nameOfIndicatedClass, i - 1);
                         if (index_firstLetter == -1)
                         {
                             // Stops scanning altogether if the qualifier cannot be found in front
@@ -306,7 +306,7 @@ public static class GlobalMembers
                         {
                             // Replaces the "A::B::" qualifier with "A.B.Globals." and moves i to
                             // the name, which now follows it.
-                            code = _g1675._g1680(code, index_firstLetter, i - index_firstLetter, namespaceName + ".Globals.");
+                            code = StringSplicer.SpliceRange(code, index_firstLetter, i - index_firstLetter, namespaceName + ".Globals.");
                             i = index_firstLetter + namespaceName.Length + GlobalsClassName.Length + 2;
                         }
                         else if (!hasNoMainNamespace)

@@ -50,7 +50,7 @@ internal static partial class NamespaceUsings
     public static void ShortenReferences(ref string code)
     {
         // Code without "::" is skipped, since no replacement can match.
-        if (_g1675._g1686(code, "::") == -1)
+        if (StringSplicer.OrdinalIndexOf(code, "::") == -1)
         {
             return;
         }
@@ -72,7 +72,7 @@ internal static partial class NamespaceUsings
         if (!namespaceTypes.ContainsKey("System.Collections.Generic"))
         {
             namespaceTypes.Add("System.Collections.Generic", new TypeSet());
-            foreach (var item in _g1653._g1661)
+            foreach (var item in StandardContainers.JavaCollectionTypeNames)
             {
                 namespaceTypes["System.Collections.Generic"].Add(item);
             }
@@ -164,7 +164,7 @@ internal static partial class NamespaceUsings
                     string remainingName = Identifiers.GetQualifiedIdentifierAtStart(code, indexLastNameFragment + "::".Length);
 
                     // Only the first segment after the prefix is checked as a type name.
-                    int first_double_colon = _g1675._g1686(remainingName, "::");
+                    int first_double_colon = StringSplicer.OrdinalIndexOf(remainingName, "::");
                     if (first_double_colon > -1)
                     {
                         remainingName = remainingName.Substring(0, first_double_colon);
@@ -174,7 +174,7 @@ internal static partial class NamespaceUsings
                     // full "A.B" and type T, "B::T" becomes "A::B::T".
                     if (NamespaceUsings.ContainsType(remainingName.Replace("::", "."), fullNamespace))
                     {
-                        code = _g1675._g1680(code, instance, subNamespace.Replace(".", "::").Length,
+                        code = StringSplicer.SpliceRange(code, instance, subNamespace.Replace(".", "::").Length,
                             fullNamespace.Replace(".", "::"));
                         instance += fullNamespace.Replace(".", "::").Length - subNamespace.Replace(".", "::").Length;
                     }

@@ -102,16 +102,16 @@ public static class SourceInfoPass
                     // and suspend-start are checked only while the region is active. The
                     // suspend-start marker is matched with EndsWith, unlike the other three
                     // markers.
-                    if (!processOnly && _g1675._g1684(line, "Dorbevo Process Only Start"))
+                    if (!processOnly && StringSplicer.OrdinalEndsWith(line, "Dorbevo Process Only Start"))
                     {
                         processOnly = true;
                     }
-                    else if (processOnlySuspended && _g1675._g1684(line, "Dorbevo Process Only Suspend End"))
+                    else if (processOnlySuspended && StringSplicer.OrdinalEndsWith(line, "Dorbevo Process Only Suspend End"))
                     {
                         processOnlySuspended = false;
                         processOnly = true;
                     }
-                    else if ((processOnly) && _g1675._g1684(line, "Dorbevo Process Only End"))
+                    else if ((processOnly) && StringSplicer.OrdinalEndsWith(line, "Dorbevo Process Only End"))
                     {
                         processOnly = false;
                     }
@@ -130,7 +130,7 @@ public static class SourceInfoPass
                     CodeLineCounter.CountLine();
                     if (_g1707._g1723(line, 0, '#', true))
                     {
-                        if (_g1675._g1682(line.TrimStart(), "#if"))
+                        if (StringSplicer.OrdinalStartsWith(line.TrimStart(), "#if"))
                         {
                             if (_g1869._g1920(lines, lineIndex + 1))
                             {
@@ -143,7 +143,7 @@ public static class SourceInfoPass
                                 conditionalScopes.Push(null);
                             }
                         }
-                        else if ((_g1675._g1682(line.TrimStart(), "#else")) || (_g1675._g1682(line.TrimStart(), "#elif")))
+                        else if ((StringSplicer.OrdinalStartsWith(line.TrimStart(), "#else")) || (StringSplicer.OrdinalStartsWith(line.TrimStart(), "#elif")))
                         {
                             // A null entry marks an #if that _g1869._g1920 did not flag. #else and
                             // #elif act only on non-null entries, while #endif pops either kind,
@@ -153,7 +153,7 @@ public static class SourceInfoPass
                                 _g2632._g2637(conditionalScopes);
                             }
                         }
-                        else if (_g1675._g1682(line.TrimStart(), "#endif"))
+                        else if (StringSplicer.OrdinalStartsWith(line.TrimStart(), "#endif"))
                         {
                             if (conditionalScopes.Count > 0)
                             {
@@ -222,7 +222,7 @@ public static class SourceInfoPass
                     {
                         // An explicit specialization ("template<>") has no parameters, so the
                         // previous template text and parameters are kept as they were.
-                        if (!_g1675._g1682(_g1675._g1679(line), "template<>"))
+                        if (!StringSplicer.OrdinalStartsWith(StringSplicer.RemoveAllWhitespace(line), "template<>"))
                         {
                             CPlusCodeAnalysis.ConvertTemplateSpecifier(line, out templateText, out templateParameters, out string templateRemainder);
                         }
@@ -277,7 +277,7 @@ public static class SourceInfoPass
                             // A closing "};" means no declarator follows the type. "} name;" and
                             // similar forms leave the closed type's name (or the enum name)
                             // pending, so the next field declaration can use it as its type.
-                            if (_g1675._g1684(line.TrimEnd(), "};"))
+                            if (StringSplicer.OrdinalEndsWith(line.TrimEnd(), "};"))
                             {
                                 pendingDeclaratorType = "";
                             }
@@ -340,7 +340,7 @@ public static class SourceInfoPass
                         }
                         continue;
                     }
-                    else if ((insideEnum) && pass == SourceInfoPassKind.Members && (!(processOnly) || !_g1675._g1682(enumName, "AnonymousEnum")))
+                    else if ((insideEnum) && pass == SourceInfoPassKind.Members && (!(processOnly) || !StringSplicer.OrdinalStartsWith(enumName, "AnonymousEnum")))
                     {
                         RegisterEnumMembers(line, enumName, unscopedEnum);
                         continue;
@@ -476,7 +476,7 @@ public static class SourceInfoPass
                                 if (staticOwner != null)
                                 {
                                     CPlusCodeAnalysis.GetParameterCounts(line, out int argumentCount, out _);
-                                    staticOwner._g1613(CPlusCodeAnalysis.GetMethodName(line), _g1707._g1749(line, KeywordReplacements.VoidKeyword, 0, true) == -1, argumentCount, argumentCount, false, NameSource.UserCode, (currentAccess == KeywordReplacements.PrivateKeyword), _g2632._g2633.HasTemplateParametersInScope);
+                                    staticOwner.AddStaticMember(CPlusCodeAnalysis.GetMethodName(line), _g1707._g1749(line, KeywordReplacements.VoidKeyword, 0, true) == -1, argumentCount, argumentCount, false, NameSource.UserCode, (currentAccess == KeywordReplacements.PrivateKeyword), _g2632._g2633.HasTemplateParametersInScope);
                                 }
                             }
                         }
@@ -534,7 +534,7 @@ public static class SourceInfoPass
                                         _g2693 flaggedOwner = _g2654._g2633._g1794;
                                         if (flaggedOwner != null)
                                         {
-                                            flaggedOwner._g1628(memberFlag);
+                                            flaggedOwner.RecordVirtualMethod(memberFlag);
                                         }
                                     }
                                     if (skipLine)
@@ -597,7 +597,7 @@ public static class SourceInfoPass
                             _g2693 declaringType = _g2654._g2633._g1794;
                             if (declaringType != null)
                             {
-                                declaringType._g1639(line);
+                                declaringType.AddPureVirtualMethod(line);
                             }
                             templateText = "";
                         }
@@ -631,13 +631,13 @@ public static class SourceInfoPass
                                 methodBraceDepth = 0;
                                 if (pass == SourceInfoPassKind.Translational)
                                 {
-                                    int indexerPosition = _g1675._g1686(line, "operator []");
+                                    int indexerPosition = StringSplicer.OrdinalIndexOf(line, "operator []");
                                     if (indexerPosition > -1)
                                     {
                                         _g2693 indexerOwner = _g2654._g2633._g1794;
                                         if (indexerOwner != null)
                                         {
-                                            indexerOwner._g1629(line, indexerPosition);
+                                            indexerOwner.RecordIndexer(line, indexerPosition);
                                         }
                                     }
                                     else if (!(headerExcluded) && _g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) == -1 && _g1707._g1723(methodName, 0, KeywordReplacements.OperatorKeyword, false, true))
@@ -686,7 +686,7 @@ public static class SourceInfoPass
                                         _g2693 methodOwner = _g2654._g2633._g1794;
                                         if (methodOwner != null)
                                         {
-                                            methodOwner._g1640(methodName, line, currentAccess);
+                                            methodOwner.RegisterMethod(methodName, line, currentAccess);
                                         }
                                     }
                                 }
@@ -722,7 +722,7 @@ public static class SourceInfoPass
                                 _g2693 memberOwner = _g2654._g2633._g1794;
                                 if (memberOwner != null)
                                 {
-                                    memberOwner._g1640(declaredName, line, currentAccess);
+                                    memberOwner.RegisterMethod(declaredName, line, currentAccess);
                                 }
                             }
                             templateText = "";
@@ -825,7 +825,7 @@ public static class SourceInfoPass
                                 {
                                     _g2654._g2633.RegisterUserType(typeName, _g2632._g2633.ScopeQualifier, _g2632._g2633.CurrentTypeTemplateParameterCount, UserDefinedTypeKind.ClassicUserDefinedType, null);
                                 }
-                                _g1616._g1642(UserDefinedTypeKind.ClassicUserDefinedType);
+                                RegisteredTypeCounts.CountType(UserDefinedTypeKind.ClassicUserDefinedType);
                                 NamespaceUsings.AddType(_g2632._g2633.CurrentPackage, typeName);
                             }
                             else if (pass == SourceInfoPassKind.Members)
@@ -893,16 +893,16 @@ public static class SourceInfoPass
                                 qualifiedEnumName = enumName;
                             }
                             _g2654._g2633.RegisterUserType(enumName, qualifiedEnumName, UserDefinedTypeKind.EnumType, null);
-                            _g1616._g1642(UserDefinedTypeKind.EnumType);
+                            RegisteredTypeCounts.CountType(UserDefinedTypeKind.EnumType);
                             if (TargetLanguage.IsJava)
                             {
                                 _g2693 enumType = _g2654._g2633._g1794;
                                 if (enumType != null)
                                 {
-                                    enumType._g1613("forValue", true, 1, 1, false, NameSource.UserCode, false, false);
-                                    enumType._g1613("getValue", true, 0, 0, false, NameSource.UserCode, false, false);
-                                    enumType._g1613("values", true, 0, 0, false, NameSource.UserCode, false, false);
-                                    enumType._g1613("valueOf", true, 1, 1, false, NameSource.UserCode, false, false);
+                                    enumType.AddStaticMember("forValue", true, 1, 1, false, NameSource.UserCode, false, false);
+                                    enumType.AddStaticMember("getValue", true, 0, 0, false, NameSource.UserCode, false, false);
+                                    enumType.AddStaticMember("values", true, 0, 0, false, NameSource.UserCode, false, false);
+                                    enumType.AddStaticMember("valueOf", true, 1, 1, false, NameSource.UserCode, false, false);
                                 }
                             }
                         }
@@ -1094,7 +1094,7 @@ public static class SourceInfoPass
                 _g2693 thrownType = _g2654._g2633._g1795(typeName, genericArity);
                 if (thrownType != null)
                 {
-                    thrownType._g1635();
+                    thrownType.MarkThrown();
                 }
             }
         }
@@ -1128,7 +1128,7 @@ public static class SourceInfoPass
         // arguments.
         if (typeArguments.Length > 0)
         {
-            typeParameters = baseType._g1610;
+            typeParameters = baseType.TypeParameters;
             typeArgumentList = TypeArgumentUtilities.SplitTypeArguments(typeArguments);
         }
         else
@@ -1136,7 +1136,7 @@ public static class SourceInfoPass
             typeParameters = null;
             typeArgumentList = null;
         }
-        derivedType._g1641(baseType);
+        derivedType.InheritMembersOf(baseType);
         _g2654._g2633.InheritBaseMembers(baseType.QualifiedName, typeParameters, typeArgumentList, derivedType.Name, derivedType.TypeParameterCount, _g2632._g2633.NestedTypeName, _g2632._g2633.CurrentPackage, inheritance);
         if (baseType.BaseTypes != null)
         {
@@ -1171,7 +1171,7 @@ public static class SourceInfoPass
             {
                 if (line[0] == '#')
                 {
-                    if (_g1675._g1682(line, "#include"))
+                    if (StringSplicer.OrdinalStartsWith(line, "#include"))
                     {
                         return false;
                     }
@@ -1184,7 +1184,7 @@ public static class SourceInfoPass
                 {
                     return false;
                 }
-                else if (!_g1675._g1682(line, CommentWriter.OutputLineComment))
+                else if (!StringSplicer.OrdinalStartsWith(line, CommentWriter.OutputLineComment))
                 {
                     if (ContainsAccessLabel(line))
                     {
@@ -1200,7 +1200,7 @@ public static class SourceInfoPass
                         bool isStatement = BlockOperations.OpensBlock(line, lines, index);
                         if (!(isStatement))
                         {
-                            if (_g1675._g1682(line, KeywordReplacements.AutoKeyword + " "))
+                            if (StringSplicer.OrdinalStartsWith(line, KeywordReplacements.AutoKeyword + " "))
                             {
                                 return true;
                             }
@@ -1208,11 +1208,11 @@ public static class SourceInfoPass
                             {
                                 return false;
                             }
-                            else if (_g1675._g1682(line, "using"))
+                            else if (StringSplicer.OrdinalStartsWith(line, "using"))
                             {
                                 return false;
                             }
-                            else if (_g1675._g1682(line, "std::cout") || _g1675._g1682(line, "cout"))
+                            else if (StringSplicer.OrdinalStartsWith(line, "std::cout") || StringSplicer.OrdinalStartsWith(line, "cout"))
                             {
                                 return true;
                             }
@@ -1223,7 +1223,7 @@ public static class SourceInfoPass
                             if (lineType == LineType.StandardMethodHeaderDeclaration ||
                                 lineType == LineType.ConstructorMethodHeaderDeclaration)
                             {
-                                if (_g1675._g1684(line, ");"))
+                                if (StringSplicer.OrdinalEndsWith(line, ");"))
                                 {
                                     int openIndex = Brackets.FindOpening(line, line.LastIndexOf(')'));
                                     if (openIndex > -1)

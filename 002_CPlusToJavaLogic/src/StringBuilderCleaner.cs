@@ -1,2 +1,2 @@
-// StringBuilderCleaner is the string class _g1675 = StringSplicer; _g1699 is one of its member ids.
+// StringBuilderCleaner is the string class StringSplicer = StringSplicer; RemoveLineMarkersAndTrailingSpaces is one of its member ids.
 global using StringBuilderCleaner = StringSplicer;

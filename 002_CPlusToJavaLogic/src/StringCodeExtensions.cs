@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Extension methods that FunctionConverter, TypeConversion, Symbol and SymbolRelated call on
-/// strings. They forward to ConversionHelperMethods (_g1707), StringSplicer (_g1675) and
+/// strings. They forward to ConversionHelperMethods (_g1707), StringSplicer (StringSplicer) and
 /// Identifiers; the flag pairs mean (ignoreWhitespace, caseSensitive) for the region tests and
 /// (wholeWord, caseSensitive) for the replacements, as in ConversionHelperMethods.
 /// </summary>

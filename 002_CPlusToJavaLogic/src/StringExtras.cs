@@ -4,14 +4,14 @@
 /// </summary>
 internal static class StringExtras
 {
-    public static bool ContainsText(string text, string find) => StringSplicer._g1686(text, find) > -1;
+    public static bool ContainsText(string text, string find) => StringSplicer.OrdinalIndexOf(text, find) > -1;
 
-    public static bool StartsWithText(string text, string find) => StringSplicer._g1682(text, find);
+    public static bool StartsWithText(string text, string find) => StringSplicer.OrdinalStartsWith(text, find);
 
     /// <summary>The text with all whitespace removed, so spacing differences do not matter.</summary>
-    public static string Normalize(string text) => StringSplicer._g1679(text);
+    public static string Normalize(string text) => StringSplicer.RemoveAllWhitespace(text);
 
-    public static string ReplaceRange(string text, int startIndex, int length, string replacement) => StringSplicer._g1680(text, startIndex, length, replacement);
+    public static string ReplaceRange(string text, int startIndex, int length, string replacement) => StringSplicer.SpliceRange(text, startIndex, length, replacement);
 
     public static int IndexOfWord(string text, string word, int startIndex) => ConversionHelperMethods._g1749(text, word, startIndex, true);
 
@@ -25,9 +25,9 @@ internal static class StringExtras
     {
         if (string.IsNullOrEmpty(word))
             return -1;
-        int position = StringSplicer._g1691(text, word, startIndex);
+        int position = StringSplicer.OrdinalLastIndexOf(text, word, startIndex);
         while (position > -1 && !ConversionHelperMethods.IsWholeWordMatch(text, position, word.Length))
-            position = position == 0 ? -1 : StringSplicer._g1691(text, word, position + word.Length - 2);
+            position = position == 0 ? -1 : StringSplicer.OrdinalLastIndexOf(text, word, position + word.Length - 2);
         return position;
     }
 }

@@ -5,7 +5,7 @@ using System.Text;
 /// <summary>
 /// The string helpers used by VariableTypeInfo, ContainerConversion, CppToJavaConverter, the class
 /// member converters and the 001 project/find code, under their own names. Most forward to
-/// ConversionHelperMethods (_g1707) and StringSplicer (_g1675).
+/// ConversionHelperMethods (_g1707) and StringSplicer (StringSplicer).
 /// </summary>
 internal static class StringHelper
 {
@@ -53,7 +53,7 @@ internal static class StringHelper
 
     public static string ReplaceToken(string text, string token, string replacement, bool wholeWord = true) => ConversionHelperMethods._g1742(text, token, replacement, wholeWord, true);
 
-    public static string ReplaceRange(string text, int start, int length, string replacement) => StringSplicer._g1680(text, start, length, replacement);
+    public static string ReplaceRange(string text, int start, int length, string replacement) => StringSplicer.SpliceRange(text, start, length, replacement);
 
     public static List<string> SplitLines(string text) => ConversionHelperMethods._g1722(text);
 

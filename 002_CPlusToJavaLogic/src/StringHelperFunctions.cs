@@ -1,6 +1,6 @@
 /// <summary>
 /// Text helpers used by FunctionConverter, under its own names. Each forwards to the shared
-/// string (_g1707, _g1675) or bracket (Brackets) helpers.
+/// string (_g1707, StringSplicer) or bracket (Brackets) helpers.
 /// </summary>
 internal static class StringHelperFunctions
 {
@@ -14,9 +14,9 @@ internal static class StringHelperFunctions
     public static string Substring(string text, int openIndex, int closeIndex) => Brackets.RawContents(text, openIndex, closeIndex);
 
     /// <summary>Replaces length characters at startIndex with replacement.</summary>
-    public static string Remove(string text, int startIndex, int length, string replacement) => StringSplicer._g1680(text, startIndex, length, replacement);
+    public static string Remove(string text, int startIndex, int length, string replacement) => StringSplicer.SpliceRange(text, startIndex, length, replacement);
 
-    public static string Remove(string text, int startIndex, int length, char replacement) => StringSplicer._g1680(text, startIndex, length, replacement.ToString());
+    public static string Remove(string text, int startIndex, int length, char replacement) => StringSplicer.SpliceRange(text, startIndex, length, replacement.ToString());
 
     public static void RemoveDoubleSpaces(ref string text) => StringHelper.NormalizeSpacing(ref text);
 }

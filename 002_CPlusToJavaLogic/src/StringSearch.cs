@@ -4,7 +4,7 @@ using System.Text;
 
 /// <summary>
 /// The string helpers used by CPlusCodeAnalysis and Symbol, under their own names. Most forward
-/// to ConversionHelperMethods (_g1707) and StringSplicer (_g1675).
+/// to ConversionHelperMethods (_g1707) and StringSplicer (StringSplicer).
 /// </summary>
 internal static class StringSearch
 {
@@ -32,7 +32,7 @@ internal static class StringSearch
 
     public static bool EndsWithAt(string text, int index, char find, bool ignoreWhitespace) => ConversionHelperMethods._g1724(text, index, find, ignoreWhitespace);
 
-    public static bool StartsWithText(string text, string prefix) => StringSplicer._g1682(text, prefix);
+    public static bool StartsWithText(string text, string prefix) => StringSplicer.OrdinalStartsWith(text, prefix);
 
     public static string GetIndentation(string text) => ConversionHelperMethods._g1718(text);
 
@@ -104,7 +104,7 @@ internal static class StringSearch
 
     public static string ReplaceWord(string text, string word, string replacement, bool wholeWord, bool caseSensitive) => ConversionHelperMethods._g1742(text, word, replacement, wholeWord, caseSensitive);
 
-    public static string ReplaceRange(string text, int start, int length, string replacement) => StringSplicer._g1680(text, start, length, replacement);
+    public static string ReplaceRange(string text, int start, int length, string replacement) => StringSplicer.SpliceRange(text, start, length, replacement);
 
     public static List<string> SplitOutsideBrackets(string text, char separator, bool trimParts) => ConversionHelperMethods._g1743(text, separator, trimParts);
 }

@@ -1,16 +1,14 @@
-global using _g1675 = StringSplicer;
-
 using System;
 using System.Text;
 
 /// <summary>
-/// Ordinal string primitives (also known as _g1675): splicing a range, ordinal starts/ends-with,
+/// Ordinal string primitives (also known as StringSplicer): splicing a range, ordinal starts/ends-with,
 /// ordinal index searches and whitespace removal.
 /// </summary>
 internal static class StringSplicer
 {
     /// <summary>The text with every whitespace character removed.</summary>
-    public static string _g1679(string text)
+    public static string RemoveAllWhitespace(string text)
     {
         if (string.IsNullOrEmpty(text))
             return text ?? "";
@@ -24,13 +22,13 @@ internal static class StringSplicer
     }
 
     /// <summary>Replaces length characters at start with replacement.</summary>
-    public static string _g1680(string text, int start, int length, string replacement)
+    public static string SpliceRange(string text, int start, int length, string replacement)
     {
         return string.Concat(text.AsSpan(0, start), replacement, text.AsSpan(start + length));
     }
 
     /// <summary>Replaces the character at index.</summary>
-    public static string _g1681(string text, int index, char replacement)
+    public static string ReplaceCharAt(string text, int index, char replacement)
     {
         if (index < 0 || index >= text.Length)
             return text;
@@ -40,16 +38,16 @@ internal static class StringSplicer
     }
 
     /// <summary>Ordinal starts-with.</summary>
-    public static bool _g1682(string text, string prefix) => text != null && text.StartsWith(prefix, StringComparison.Ordinal);
+    public static bool OrdinalStartsWith(string text, string prefix) => text != null && text.StartsWith(prefix, StringComparison.Ordinal);
 
     /// <summary>Ordinal ends-with.</summary>
-    public static bool _g1684(string text, string suffix) => text != null && text.EndsWith(suffix, StringComparison.Ordinal);
+    public static bool OrdinalEndsWith(string text, string suffix) => text != null && text.EndsWith(suffix, StringComparison.Ordinal);
 
     /// <summary>Ends-with ignoring case (numeric suffixes such as "UL" may be written "ul").</summary>
-    public static bool _g1685(string text, string suffix) => text != null && text.EndsWith(suffix, StringComparison.OrdinalIgnoreCase);
+    public static bool EndsWithIgnoreCase(string text, string suffix) => text != null && text.EndsWith(suffix, StringComparison.OrdinalIgnoreCase);
 
     /// <summary>Ordinal index of find at or after start, or -1.</summary>
-    public static int _g1686(string text, string find, int start = 0)
+    public static int OrdinalIndexOf(string text, string find, int start = 0)
     {
         if (text == null || start > text.Length)
             return -1;
@@ -60,7 +58,7 @@ internal static class StringSplicer
     /// Final clean-up of the converted text: removes the zero-width spaces (U+200B) that the
     /// passes use as line markers and trims the whitespace left at line ends.
     /// </summary>
-    public static void _g1699(ref string text)
+    public static void RemoveLineMarkersAndTrailingSpaces(ref string text)
     {
         if (string.IsNullOrEmpty(text))
             return;
@@ -87,7 +85,7 @@ internal static class StringSplicer
     }
 
     /// <summary>Ordinal last index of find lying entirely at or before start (default: the end), or -1.</summary>
-    public static int _g1691(string text, string find, int start = int.MaxValue)
+    public static int OrdinalLastIndexOf(string text, string find, int start = int.MaxValue)
     {
         if (string.IsNullOrEmpty(text) || string.IsNullOrEmpty(find))
             return -1;

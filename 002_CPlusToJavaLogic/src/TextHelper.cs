@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// The string helpers used by CPlusToCSharpTwo, the cast/array/allocation converters and
 /// LambdaUtilities, under their own names. They forward to ConversionHelperMethods (_g1707) and
-/// StringSplicer (_g1675).
+/// StringSplicer (StringSplicer).
 /// </summary>
 internal static class TextHelper
 {
@@ -12,11 +12,11 @@ internal static class TextHelper
 
     public static int CountSubstring(string text, string find) => ConversionHelperMethods._g1759(text, find);
 
-    public static bool StartsWith(string text, string prefix) => StringSplicer._g1682(text, prefix);
+    public static bool StartsWith(string text, string prefix) => StringSplicer.OrdinalStartsWith(text, prefix);
 
-    public static bool EndsWith(string text, string suffix) => StringSplicer._g1684(text, suffix);
+    public static bool EndsWith(string text, string suffix) => StringSplicer.OrdinalEndsWith(text, suffix);
 
-    public static bool endsWith(string text, string suffix) => StringSplicer._g1684(text, suffix);
+    public static bool endsWith(string text, string suffix) => StringSplicer.OrdinalEndsWith(text, suffix);
 
     public static bool StartsWithAt(string text, int index, string find, bool ignoreWhitespace, bool caseSensitive) => ConversionHelperMethods._g1723(text, index, find, ignoreWhitespace, caseSensitive);
 
@@ -24,11 +24,11 @@ internal static class TextHelper
 
     public static bool IsPrecededBy(string text, int index, string find, bool ignoreWhitespace, bool caseSensitive) => ConversionHelperMethods._g1724(text, index, find, ignoreWhitespace, caseSensitive);
 
-    public static int IndexOf(string text, string find, int start = 0) => StringSplicer._g1686(text, find, start);
+    public static int IndexOf(string text, string find, int start = 0) => StringSplicer.OrdinalIndexOf(text, find, start);
 
-    public static int find(string text, string find, int start = 0) => StringSplicer._g1686(text, find, start);
+    public static int find(string text, string find, int start = 0) => StringSplicer.OrdinalIndexOf(text, find, start);
 
-    public static int LastIndexOf(string text, string find, int start) => StringSplicer._g1691(text, find, start);
+    public static int LastIndexOf(string text, string find, int start) => StringSplicer.OrdinalLastIndexOf(text, find, start);
 
     public static int IndexOfText(string text, string find, int start, bool caseSensitive) => ConversionHelperMethods._g1748(text, find, start, caseSensitive);
 
@@ -55,13 +55,13 @@ internal static class TextHelper
 
     public static char NonSpaceCharBefore(string text, int index) => ConversionHelperMethods._g1764(text, index);
 
-    public static string RemoveWhiteSpace(string text) => StringSplicer._g1679(text);
+    public static string RemoveWhiteSpace(string text) => StringSplicer.RemoveAllWhitespace(text);
 
     public static string Repeat(int count, string text) => ConversionHelperMethods._g1768(count, text);
 
     public static string ReplaceAll(string text, string find, string replacement, bool wholeWord, bool caseSensitive) => ConversionHelperMethods._g1741(text, find, replacement, wholeWord, caseSensitive);
 
-    public static string ReplaceAt(string text, int start, int length, string replacement) => StringSplicer._g1680(text, start, length, replacement);
+    public static string ReplaceAt(string text, int start, int length, string replacement) => StringSplicer.SpliceRange(text, start, length, replacement);
 
     public static List<string> SplitOutsideBrackets(string text, char separator, bool trimParts) => ConversionHelperMethods._g1743(text, separator, trimParts);
 

@@ -8,7 +8,7 @@ internal static class TypedefConverter
 	{
 		// A line counts as a function typedef when it has a parenthesis and ends in a semicolon,
 		// but not when it ends with an array bound ("];") or is a "typedef decltype(" form.
-		return line.IndexOf('(') > -1 && line.EndsWith(';') && !_g1675._g1684(line, "];") && !_g1707._g1723(line, 0, "typedef decltype(", true, true);
+		return line.IndexOf('(') > -1 && line.EndsWith(';') && !StringSplicer.OrdinalEndsWith(line, "];") && !_g1707._g1723(line, 0, "typedef decltype(", true, true);
 	}
 
 	public static string GetTypedefAlias(string line)
@@ -109,13 +109,13 @@ internal static class TypedefConverter
 	/// </summary>
 	public static bool ConvertStdFunctionTypedef(ref string line)
 	{
-		int typedefInd = _g1675._g1686(line, "typedef");
+		int typedefInd = StringSplicer.OrdinalIndexOf(line, "typedef");
 		string typeAfterTypedef = line.Substring(typedefInd + "typedef".Length).TrimStart();
 
 		string newTextToFind = "function";
 		typeAfterTypedef = _g1707._g1742(typeAfterTypedef, "std::function", "function", true, true);
 
-		if (_g1675._g1682(typeAfterTypedef, newTextToFind)) {
+		if (StringSplicer.OrdinalStartsWith(typeAfterTypedef, newTextToFind)) {
 			int ind = newTextToFind.Length;
 			if (_g1707._g1762(typeAfterTypedef, ind) == '<') {
 				int openBInd = typeAfterTypedef.IndexOf('<', ind);

@@ -85,11 +85,7 @@ internal sealed class UserTypeInfo
     /// </summary>
     public bool IsInterface => false;
 
-    public IReadOnlyList<string> _g1610 => TypeParameters;
-    public bool _g1626 => HasCopyConstructor;
     public bool _g2697 => HasCopyMethod;
-    public bool _g1632 => IsInterface;
-    public bool _g1633 => IsAbstract;
 
     public void SetBaseTypes(List<BaseTypeReference> baseTypes)
     {
@@ -142,7 +138,7 @@ internal sealed class UserTypeInfo
     }
 
     /// <summary>Adds a static member.</summary>
-    public void _g1613(string name, bool isMethod, int minArguments, int maxArguments, bool isOperator, NameSource source, bool isPublic, bool isGeneric)
+    public void AddStaticMember(string name, bool isMethod, int minArguments, int maxArguments, bool isOperator, NameSource source, bool isPublic, bool isGeneric)
     {
         if (string.IsNullOrEmpty(name))
         {
@@ -152,7 +148,7 @@ internal sealed class UserTypeInfo
     }
 
     /// <summary>Records one virtual method; pure ones make the type abstract.</summary>
-    public void _g1628(bool isPure)
+    public void RecordVirtualMethod(bool isPure)
     {
         if (isPure)
         {
@@ -161,22 +157,22 @@ internal sealed class UserTypeInfo
     }
 
     /// <summary>Records the type's "operator []" declaration.</summary>
-    public void _g1629(string line, int operatorIndex)
+    public void RecordIndexer(string line, int operatorIndex)
     {
         HasIndexer = true;
         IndexerDeclaration = operatorIndex >= 0 && operatorIndex <= line.Length ? line.Substring(0, operatorIndex).Trim() : line.Trim();
     }
 
     /// <summary>Marks the type as thrown somewhere (an exception type).</summary>
-    public void _g1635()
+    public void MarkThrown()
     {
         IsThrown = true;
     }
 
     /// <summary>A pure virtual declaration ("= 0"): the type is abstract.</summary>
-    public void _g1639(string line)
+    public void AddPureVirtualMethod(string line)
     {
-        _g1628(true);
+        RecordVirtualMethod(true);
         string name = CPlusCodeAnalysis.GetMethodName(line);
         if (name.Length > 0)
         {
@@ -188,7 +184,7 @@ internal sealed class UserTypeInfo
     /// Registers a method (or constructor) header; a constructor taking one parameter of the
     /// type itself is its copy constructor.
     /// </summary>
-    public void _g1640(string methodName, string line, string access)
+    public void RegisterMethod(string methodName, string line, string access)
     {
         if (string.IsNullOrEmpty(methodName))
         {
@@ -245,7 +241,7 @@ internal sealed class UserTypeInfo
     }
 
     /// <summary>Inherits the members of a base type.</summary>
-    public void _g1641(UserTypeInfo baseType)
+    public void InheritMembersOf(UserTypeInfo baseType)
     {
         if (baseType != null && baseType != this && !baseRecords.Contains(baseType))
         {

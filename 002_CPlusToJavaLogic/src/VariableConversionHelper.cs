@@ -11,18 +11,18 @@ internal static class VariableConversionHelper
 
 	public static bool ConvertAllocationToArray(ref string line, string variableName, string typeName, int startIndex)
 	{
-		string compactLine = _g1675._g1679(line);
-		int mallocIndex = _g1675._g1686(compactLine, variableName + "=malloc");
+		string compactLine = StringSplicer.RemoveAllWhitespace(line);
+		int mallocIndex = StringSplicer.OrdinalIndexOf(compactLine, variableName + "=malloc");
 		if (mallocIndex == -1)
-			mallocIndex = _g1675._g1686(compactLine, variableName + "=(" + typeName + ")malloc");
+			mallocIndex = StringSplicer.OrdinalIndexOf(compactLine, variableName + "=(" + typeName + ")malloc");
 		if (mallocIndex == -1)
-			mallocIndex = _g1675._g1686(compactLine, variableName + "=(" + typeName + "*)malloc");
+			mallocIndex = StringSplicer.OrdinalIndexOf(compactLine, variableName + "=(" + typeName + "*)malloc");
 		if (mallocIndex > -1)
 		{
 			// The match above is on the compacted line, but this offset is taken on the original
 			// line starting at startIndex, so whitespace between tokens is kept for the splice
 			// below.
-			int malloc1Index = _g1675._g1686(line, "malloc", startIndex) + ("malloc").Length;
+			int malloc1Index = StringSplicer.OrdinalIndexOf(line, "malloc", startIndex) + ("malloc").Length;
 			if (malloc1Index < line.Length && _g1707._g1762(line, malloc1Index) == '(')
 			{
 				int mallocParenIndex = line.IndexOf('(', malloc1Index);
@@ -69,7 +69,7 @@ internal static class VariableConversionHelper
 									// Replaces everything from startIndex through malloc's closing
 									// parenthesis, including any cast, with "name = <keyword>
 									// type[size]".
-									line = _g1675._g1680(line, startIndex, 1 + mallocCloseParen - startIndex, variableName + " = " + TargetKeywords.New + " " + typeName + "[" + newSize + "]");
+									line = StringSplicer.SpliceRange(line, startIndex, 1 + mallocCloseParen - startIndex, variableName + " = " + TargetKeywords.New + " " + typeName + "[" + newSize + "]");
 									return true;
 								}
 							}
@@ -79,14 +79,14 @@ internal static class VariableConversionHelper
 			}
 		}
 
-		int callocIndex = _g1675._g1686(compactLine, variableName + "=calloc");
+		int callocIndex = StringSplicer.OrdinalIndexOf(compactLine, variableName + "=calloc");
 		if (callocIndex == -1)
-			callocIndex = _g1675._g1686(compactLine, variableName + "=(" + typeName + ")calloc");
+			callocIndex = StringSplicer.OrdinalIndexOf(compactLine, variableName + "=(" + typeName + ")calloc");
 		if (callocIndex == -1)
-			callocIndex = _g1675._g1686(compactLine, variableName + "=(" + typeName + "*)calloc");
+			callocIndex = StringSplicer.OrdinalIndexOf(compactLine, variableName + "=(" + typeName + "*)calloc");
 		if (callocIndex > -1)
 		{
-			int calloc1Index = _g1675._g1686(line, "calloc", startIndex) + ("calloc").Length;
+			int calloc1Index = StringSplicer.OrdinalIndexOf(line, "calloc", startIndex) + ("calloc").Length;
 			if (calloc1Index < line.Length && _g1707._g1762(line, calloc1Index) == '(')
 			{
 				int callocParenIndex = line.IndexOf('(', calloc1Index);
@@ -102,7 +102,7 @@ internal static class VariableConversionHelper
 						if (callocCloseParen > -1)
 						{
 							string newSize = args[0].Trim();
-							line = _g1675._g1680(line, startIndex, 1 + callocCloseParen - startIndex, variableName + " = " + TargetKeywords.New + " " + typeName + "[" + newSize + "]");
+							line = StringSplicer.SpliceRange(line, startIndex, 1 + callocCloseParen - startIndex, variableName + " = " + TargetKeywords.New + " " + typeName + "[" + newSize + "]");
 							return true;
 						}
 					}
@@ -155,7 +155,7 @@ internal static class VariableConversionHelper
 			string itemName = Identifiers.GetQualifiedIdentifierAtStart(line, nameEnd + 1);
 			if (itemName.Length > 0)
 			{
-				int itemIndex = _g1675._g1686(line, itemName, nameEnd + 1);
+				int itemIndex = StringSplicer.OrdinalIndexOf(line, itemName, nameEnd + 1);
 				// A '(' after the member name marks a method call; the full argument list is
 				// passed to the lookup so overloads can be told apart.
 				if (_g1707._g1762(line, itemIndex + itemName.Length) == '(')
@@ -171,7 +171,7 @@ internal static class VariableConversionHelper
 							// Only the variable name is replaced with the class name, so
 							// "var.Member" becomes "Class.Member" and the text after it is
 							// unchanged.
-							line = _g1675._g1680(line, nameStart, name.Length, variable.TypeName);
+							line = StringSplicer.SpliceRange(line, nameStart, name.Length, variable.TypeName);
 							return true;
 						}
 					}
@@ -181,7 +181,7 @@ internal static class VariableConversionHelper
 					_g2703 member = _g2654._g2633._g1865(variable.TypeName + "." + itemName);
 					if (member != null && member.HasStaticSpecifier)
 					{
-						line = _g1675._g1680(line, nameStart, name.Length, variable.TypeName);
+						line = StringSplicer.SpliceRange(line, nameStart, name.Length, variable.TypeName);
 						return true;
 					}
 				}
@@ -346,7 +346,7 @@ internal static class VariableConversionHelper
 			string saveSide = line.Substring(equalsIndex + 1).TrimStart().TrimEnd(';', ' ').TrimStart('*', ' ');
 			// A right side that already begins with the allocation keyword makes a new object, so
 			// no copy call is added.
-			if (_g1675._g1682(saveSide, TargetKeywords.New + " "))
+			if (StringSplicer.OrdinalStartsWith(saveSide, TargetKeywords.New + " "))
 				return;
 
 			// The varName may not directly follow the '='.  This would be the case in an assignment such as "*p = *++q;".
@@ -354,7 +354,7 @@ internal static class VariableConversionHelper
 			bool namePlusSpecialCharacter = false;
 			// For "*p = *++q" or "*(...)" the right side is not parsed, and its type is taken to
 			// be the declared type.
-			if (saveSide.StartsWith('*') || _g1675._g1682(saveSide, "(*")) // Don't call the function if we have something like "*(++q)".
+			if (saveSide.StartsWith('*') || StringSplicer.OrdinalStartsWith(saveSide, "(*")) // Don't call the function if we have something like "*(++q)".
 				varNameAfterSpecialCharacter = true;
 			else if (saveSide.Length > variableName.Length && _g1707._g1723(saveSide, 0, variableName, false, true))
 			{
@@ -383,7 +383,7 @@ internal static class VariableConversionHelper
 			if (Invocation == declaredTypeName || _g2654._g2633.DerivesFrom(assignedType, declaredTypeName, TypeArgumentUtilities.CountTypeArguments(declaredTypeSuffix)))
 			{
 				// if the assigned value's type equals or inherits this variable's declared type
-				if (_g1653._g1662(declaredTypeName))
+				if (StandardContainers.IsJavaCollectionType(declaredTypeName))
 				{
 					line = "" + line.Substring(0, equalsIndex).TrimEnd() + " = " + TargetKeywords.New + " " + declaredTypeName + declaredTypeSuffix + "("  + saveSide + ")";
 					if (!TargetLanguage.IsPython)
@@ -413,8 +413,8 @@ internal static class VariableConversionHelper
 		{
 			// Only the first "->" at or after nameEnd is replaced. Example: "p->get()->Add(3)"
 			// puts ".method()." in place of that arrow.
-			int arrowIndex = _g1675._g1686(line, "->", nameEnd);
-			line = _g1675._g1680(line, arrowIndex, "->".Length, "." + methodName + "().");
+			int arrowIndex = StringSplicer.OrdinalIndexOf(line, "->", nameEnd);
+			line = StringSplicer.SpliceRange(line, arrowIndex, "->".Length, "." + methodName + "().");
 		}
 	}
 
@@ -427,7 +427,7 @@ internal static class VariableConversionHelper
 			return;
 
 		string precedingString = line.Substring(0, nameStart);
-		bool isVoidCastingParentheses = _g1675._g1684(precedingString.TrimEnd(), "*(") || _g1675._g1684(precedingString.TrimEnd(), "* (");
+		bool isVoidCastingParentheses = StringSplicer.OrdinalEndsWith(precedingString.TrimEnd(), "*(") || StringSplicer.OrdinalEndsWith(precedingString.TrimEnd(), "* (");
 		if (isVoidCastingParentheses || precedingString.TrimEnd().EndsWith('*'))
 		{
 			if (precedingString.TrimEnd().EndsWith('*'))
@@ -464,14 +464,14 @@ internal static class VariableConversionHelper
 				// For a static getter the cast expression is passed as the argument; otherwise the
 				// getter is called on it.
 				if (isStatic)
-					line = _g1675._g1680(line, starIndex, parenIndex + 1 - starIndex, "" + className + "." + methodName + parenString);
+					line = StringSplicer.SpliceRange(line, starIndex, parenIndex + 1 - starIndex, "" + className + "." + methodName + parenString);
 				else
-					line = _g1675._g1680(line, starIndex, parenIndex + 1 - starIndex, "" + parenString + "." + methodName + "()");
+					line = StringSplicer.SpliceRange(line, starIndex, parenIndex + 1 - starIndex, "" + parenString + "." + methodName + "()");
 			}
 			else if (isStatic)
-				line = _g1675._g1680(line, starIndex, nameEnd - starIndex, "" + className + "." + methodName + "(" + variableName + ")");
+				line = StringSplicer.SpliceRange(line, starIndex, nameEnd - starIndex, "" + className + "." + methodName + "(" + variableName + ")");
 			else
-				line = _g1675._g1680(line, starIndex, nameEnd - starIndex, "" + variableName + "." + methodName + "()");
+				line = StringSplicer.SpliceRange(line, starIndex, nameEnd - starIndex, "" + variableName + "." + methodName + "()");
 
 			// The text has changed length, so the name is searched again from the star's position
 			// and both indexes are moved to match.
@@ -493,10 +493,10 @@ internal static class VariableConversionHelper
 				line = line + ";";
 
 			// The name is searched again inside "(name)" so later rewrites work on the new line.
-			nameStart = _g1675._g1686(line, "(" + variableName + ")") + 1;
+			nameStart = StringSplicer.OrdinalIndexOf(line, "(" + variableName + ")") + 1;
 			nameEnd = nameStart + variableName.Length;
 			_g2693 typeInfo = _g2654._g2633._g1795(variable.TypeName);
-			if (typeInfo != null && !typeInfo._g1626)
+			if (typeInfo != null && !typeInfo.HasCopyConstructor)
 				MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.CopyConstructor);
 		}
 	}
@@ -541,7 +541,7 @@ internal static class VariableConversionHelper
 									newArrayValue += "\" + (char)(" + charsList[i].Trim() + ") + \"";
 							}
 							newArrayValue += "\"";
-							line = _g1675._g1680(line, equalsIndex, 1 + closeBraceIndex - equalsIndex, "= " + newArrayValue);
+							line = StringSplicer.SpliceRange(line, equalsIndex, 1 + closeBraceIndex - equalsIndex, "= " + newArrayValue);
 						}
 					}
 					else
@@ -552,7 +552,7 @@ internal static class VariableConversionHelper
 						// gives x, while any other size gets " - 1" added after it.
 						if (NumericLiteralHelper.IsIntegerLiteral(size)) // [5]
 							arraySizeMinus1 = "" + (NumericLiteralHelper.ParseIntegerLiteral(size) - 1);
-						else if (_g1675._g1684(size, "+ 1") || _g1675._g1684(size, "+1")) // [x + 1]
+						else if (StringSplicer.OrdinalEndsWith(size, "+ 1") || StringSplicer.OrdinalEndsWith(size, "+1")) // [x + 1]
 						{
 							int plusSign = size.LastIndexOf('+');
 							arraySizeMinus1 = size.Substring(0, plusSign).TrimEnd(); // x
@@ -561,11 +561,11 @@ internal static class VariableConversionHelper
 							arraySizeMinus1 = "" + size + " - 1";
 
 						if (TargetLanguage.IsCSharp)
-							line = _g1675._g1680(line, equalsIndex, 1 + braceIndex - equalsIndex, "= new string(new char[" + arraySizeMinus1 + "])");
+							line = StringSplicer.SpliceRange(line, equalsIndex, 1 + braceIndex - equalsIndex, "= new string(new char[" + arraySizeMinus1 + "])");
 						else if (TargetLanguage.IsJava)
-							line = _g1675._g1680(line, equalsIndex, 1 + braceIndex - equalsIndex, "= new String(new char[" + arraySizeMinus1 + "])");
+							line = StringSplicer.SpliceRange(line, equalsIndex, 1 + braceIndex - equalsIndex, "= new String(new char[" + arraySizeMinus1 + "])");
 						else if (TargetLanguage.IsPython)
-							line = _g1675._g1680(line, equalsIndex, 1 + braceIndex - equalsIndex, "= new String(new char[" + arraySizeMinus1 + "])");
+							line = StringSplicer.SpliceRange(line, equalsIndex, 1 + braceIndex - equalsIndex, "= new String(new char[" + arraySizeMinus1 + "])");
 					}
 				}
 			}
@@ -603,7 +603,7 @@ internal static class VariableConversionHelper
 						{
 							// (char*)value = 0;   //  (char*)value = "";
 							string replacement = "" + _g1869._g1943(variableName) + "[0]";
-							line = _g1675._g1680(line, indexOfAsterisk, nameEnd - indexOfAsterisk, replacement);
+							line = StringSplicer.SpliceRange(line, indexOfAsterisk, nameEnd - indexOfAsterisk, replacement);
 							nameStart = indexOfAsterisk;
 							nameEnd = nameStart + variableName.Length;
 						}
@@ -616,7 +616,7 @@ internal static class VariableConversionHelper
 							line = line.Remove(openParenIndex, 1);
 							// The name has moved left by two characters (the '(' and '*'), so its
 							// position is searched again from where the '(' used to be.
-							nameStart = _g1675._g1686(line, variableName, openParenIndex);
+							nameStart = StringSplicer.OrdinalIndexOf(line, variableName, openParenIndex);
 							nameEnd = nameStart + variableName.Length;
 						}
 					}
@@ -625,7 +625,7 @@ internal static class VariableConversionHelper
 					else
 					{
 						string replacement = "" + _g1869._g1943(variableName) + "[0]";
-						line = _g1675._g1680(line, indexOfAsterisk, nameEnd - indexOfAsterisk, replacement); // str* => str[0]
+						line = StringSplicer.SpliceRange(line, indexOfAsterisk, nameEnd - indexOfAsterisk, replacement); // str* => str[0]
 						// The replacement starts where the star was, so the name now begins at
 						// indexOfAsterisk, one character earlier than before.
 						nameStart = indexOfAsterisk; // adjust because we took away one character
@@ -649,10 +649,10 @@ internal static class VariableConversionHelper
 				{
 					// Compared on the compacted line so "p = p + 1" and "p=p+1" both match the
 					// same pattern.
-					string curString = _g1675._g1679(line);
-					if (_g1675._g1682(curString, variableName + "=" + variableName + "+"))
+					string curString = StringSplicer.RemoveAllWhitespace(line);
+					if (StringSplicer.OrdinalStartsWith(curString, variableName + "=" + variableName + "+"))
 						MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
-					else if (_g1675._g1682(curString, variableName + "=" + variableName + "-"))
+					else if (StringSplicer.OrdinalStartsWith(curString, variableName + "=" + variableName + "-"))
 						MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				}
 				else if (charBeforeName == '(')
@@ -673,7 +673,7 @@ internal static class VariableConversionHelper
 							string increment = line.Substring(plusSign + 1, parenAfterIndex - plusSign - 1).Trim();
 							// The replacement starts at the star before the '(' and runs through
 							// the matching ')', so the whole "*(...)" is replaced.
-							line = _g1675._g1680(line, astericksBeforeParenIndex, 1 + parenAfterIndex - astericksBeforeParenIndex, variableName + "[" + increment + "]"); // str[1]
+							line = StringSplicer.SpliceRange(line, astericksBeforeParenIndex, 1 + parenAfterIndex - astericksBeforeParenIndex, variableName + "[" + increment + "]"); // str[1]
 							nameStart = astericksBeforeParenIndex; // adjust because we took away characters
 							nameEnd = nameStart + variableName.Length; // adjust because we took away characters
 						}

@@ -1,4 +1,3 @@
-global using DefineConstants = _g1553;
 using System.Collections.Generic;
 using System.Text;
 
@@ -6,7 +5,7 @@ using System.Text;
 /// Collects the constants that the first cleanup pass makes of "#define NAME value" lines. They
 /// are written into one "DefineConstants" class, and uses of the names are qualified with it.
 /// </summary>
-public static class _g1553
+public static class DefineConstants
 {
 	public const string ClassName = "DefineConstants";
 
@@ -17,13 +16,13 @@ public static class _g1553
 	private static readonly HashSet<string> definedInFile = new HashSet<string>();
 
 	/// <summary>Starts a new file.</summary>
-	public static void _g1561()
+	public static void BeginFile()
 	{
 		definedInFile.Clear();
 	}
 
 	/// <summary>Records a constant; a name seen again keeps its first definition unless it is redefined in the same file.</summary>
-	public static void _g1562(string symbol, string declaration)
+	public static void AddConstant(string symbol, string declaration)
 	{
 		if (!constants.ContainsKey(symbol))
 		{
@@ -44,7 +43,7 @@ public static class _g1553
 	/// Qualifies each whole-word use of a collected constant with the class name, outside string
 	/// and character literals and comments. Preprocessor directive lines are left alone.
 	/// </summary>
-	public static void _g1563(ref string line)
+	public static void QualifyConstantUses(ref string line)
 	{
 		if (constants.Count == 0 || line.TrimStart().StartsWith('#'))
 			return;

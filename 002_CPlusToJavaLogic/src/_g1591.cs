@@ -1,5 +1,4 @@
-global using SymbolTable = _g1591;
-global using SymbolRegistry = _g1591;
+global using SymbolRegistry = SymbolTable;
 using System;
 using System.Collections.Generic;
 
@@ -70,11 +69,11 @@ public sealed class TypeEntry
 
 /// <summary>
 /// The scoped typedef and declaration table of the file being converted. The first cleanup pass
-/// registers typedefs (_g1607), substitutes them (_g1606) and closes their scopes (_g1604,
-/// _g1605); the later passes look up types, functions and variables. The program makes a new
+/// registers typedefs (RegisterTypedef), substitutes them (SubstituteTypedefs) and closes their scopes (CloseBlockScope,
+/// DeactivateConditionalBranch); the later passes look up types, functions and variables. The program makes a new
 /// table per file, and the newest table is the current Instance.
 /// </summary>
-public sealed class _g1591
+public sealed class SymbolTable
 {
 	private sealed class Variable
 	{
@@ -92,14 +91,14 @@ public sealed class _g1591
 
 	private static readonly HashSet<string> NonTypeWords = new HashSet<string> { "if", "while", "for", "switch", "return", "sizeof", "catch", "new", "delete", "else", "do", "case", "throw", "operator", "decltype", "alignof", "static_assert", "typeid" };
 
-	public static _g1591 Instance { get; private set; } = new _g1591();
+	public static SymbolTable Instance { get; private set; } = new SymbolTable();
 
 	private readonly List<TypeEntry> typedefs = new List<TypeEntry>();
 	private readonly Dictionary<string, TypeEntry> declaredTypes = new Dictionary<string, TypeEntry>();
 	private readonly List<Variable> variables = new List<Variable>();
 	private readonly List<Method> methods = new List<Method>();
 
-	public _g1591()
+	public SymbolTable()
 	{
 		Instance = this;
 	}
@@ -110,13 +109,13 @@ public sealed class _g1591
 	/// block just closed go out of scope. Namespace, class and file level ones stay, since they
 	/// remain reachable through their qualified name.
 	/// </summary>
-	public void _g1604(int depth, int outerDepth, int typeDepth)
+	public void CloseBlockScope(int depth, int outerDepth, int typeDepth)
 	{
 		typedefs.RemoveAll(entry => entry.IsBlockLocal && entry.Depth > depth);
 	}
 
 	/// <summary>#elif, #else or #endif: typedefs from the branch at that conditional level stop applying.</summary>
-	public void _g1605(int hashLevel)
+	public void DeactivateConditionalBranch(int hashLevel)
 	{
 		foreach (TypeEntry entry in typedefs)
 			if (entry.HashLevel == hashLevel && hashLevel > 0)
@@ -129,7 +128,7 @@ public sealed class _g1591
 	/// With markReplacements each inserted type is prefixed by "DorbevoTempFlag_", which the caller
 	/// removes once the line is done.
 	/// </summary>
-	public void _g1606(ref string text, bool markReplacements, string qualifier, int depth, int outerDepth, int typeDepth)
+	public void SubstituteTypedefs(ref string text, bool markReplacements, string qualifier, int depth, int outerDepth, int typeDepth)
 	{
 		RecordDeclaration(text, qualifier);
 		if (typedefs.Count == 0 || text.Length == 0)
@@ -179,7 +178,7 @@ public sealed class _g1591
 	/// Registers "typedef TYPE NAME;" (or "typedef TYPE NAME[N];") in the scope "qualifier".
 	/// handled is false when the line is no simple typedef.
 	/// </summary>
-	public void _g1607(string line, string qualifier, out bool handled, bool withinConditional, int hashLevel, int depth, int outerDepth, int typeDepth)
+	public void RegisterTypedef(string line, string qualifier, out bool handled, bool withinConditional, int hashLevel, int depth, int outerDepth, int typeDepth)
 	{
 		handled = false;
 		string text = line.Trim();

@@ -2,12 +2,12 @@ using CPlusToJavaLogic;
 using System.Collections.Generic;
 
 /// <summary>The standard library containers and the Java collection types they become.</summary>
-public static class _g1653
+public static class StandardContainers
 {
 	private static readonly string[] StdContainers = { "vector", "list", "forward_list", "deque", "map", "multimap", "unordered_map", "unordered_multimap", "set", "multiset", "unordered_set", "unordered_multiset", "stack", "queue", "priority_queue" };
 
 	/// <summary>The Java collection type names the standard containers become.</summary>
-	public static IEnumerable<string> _g1661
+	public static IEnumerable<string> JavaCollectionTypeNames
 	{
 		get
 		{
@@ -23,14 +23,14 @@ public static class _g1653
 	}
 
 	/// <summary>True when the type ("ArrayList&lt;int&gt;", "java.util.HashMap") is one of those collection types.</summary>
-	public static bool _g1662(string typeName)
+	public static bool IsJavaCollectionType(string typeName)
 	{
 		string name = typeName.Trim();
 		TemplateArgs.RemoveIndexingTemplate(ref name);
 		int dot = name.LastIndexOf('.');
 		if (dot > -1)
 			name = name.Substring(dot + 1);
-		foreach (string target in _g1661)
+		foreach (string target in JavaCollectionTypeNames)
 			if (target == name)
 				return true;
 		return false;
@@ -40,7 +40,7 @@ public static class _g1653
 	/// Replaces "std::vector&lt;" and the other standard containers by their qualified Java
 	/// collection type; with usingStd the unqualified "vector&lt;" forms too.
 	/// </summary>
-	public static void _g1664(ref string line, bool usingStd)
+	public static void ReplaceStandardContainers(ref string line, bool usingStd)
 	{
 		if (line.IndexOf('<') == -1)
 			return;

@@ -93,7 +93,7 @@ public static partial class CppToJavaConverter
                                     // parenthesis collapses to its argument text. For example,
                                     // with the name at 4 and ")" at 20, 17 characters are
                                     // replaced.
-                                    line = _g1675._g1680(line, factoryPos, 1 + closeParen - factoryPos, arguments);
+                                    line = StringSplicer.SpliceRange(line, factoryPos, 1 + closeParen - factoryPos, arguments);
                                 }
                             }
                             else
@@ -134,7 +134,7 @@ public static partial class CppToJavaConverter
                                                     // constructor arguments. For example, "(new U(1,
                                                     // 2))" becomes " = new U(1, 2)", so the declaration
                                                     // reads "id = new U(1, 2)".
-                                                    line = _g1675._g1680(line, ctorOpen, ctorClose - ctorOpen + 1, " = new " + newType + "(" + newArguments + ")");
+                                                    line = StringSplicer.SpliceRange(line, ctorOpen, ctorClose - ctorOpen + 1, " = new " + newType + "(" + newArguments + ")");
                                                 }
                                             }
                                         }
@@ -142,7 +142,7 @@ public static partial class CppToJavaConverter
                                         // before ctorOpen. Edits made further right leave
                                         // factoryPos and closeAngle valid; doing this one first
                                         // would shift every later index.
-                                        line = _g1675._g1680(line, factoryPos, 1 + closeAngle - factoryPos, typeArgument);
+                                        line = StringSplicer.SpliceRange(line, factoryPos, 1 + closeAngle - factoryPos, typeArgument);
                                     }
                                     else
                                     {
@@ -168,7 +168,7 @@ public static partial class CppToJavaConverter
                                                 // A following name that is not followed by ',', ';'
                                                 // or '=' is not a declarator. The do-while then
                                                 // exits, since separator is not ','.
-                                                identifierPos = _g1675._g1686(line, nextIdentifier, commaPos + 1);
+                                                identifierPos = StringSplicer.OrdinalIndexOf(line, nextIdentifier, commaPos + 1);
                                                 identifierEnd = identifierPos + nextIdentifier.Length;
                                                 if (identifierEnd == line.Length)
                                                 {
@@ -187,14 +187,14 @@ public static partial class CppToJavaConverter
                                         // and closeAngle still point at the factory head. For a
                                         // head like "name<T> a, b;", this turns "name<T> *a, *b;"
                                         // into "T *a, *b;".
-                                        line = _g1675._g1680(line, factoryPos, 1 + closeAngle - factoryPos, typeArgument);
+                                        line = StringSplicer.SpliceRange(line, factoryPos, 1 + closeAngle - factoryPos, typeArgument);
                                     }
                                 }
                                 else
                                 {
                                     // Nothing usable follows the angle brackets, so the head
                                     // becomes a pointer type. "name<T>" becomes "T*".
-                                    line = _g1675._g1680(line, factoryPos, 1 + closeAngle - factoryPos, typeArgument + "*");
+                                    line = StringSplicer.SpliceRange(line, factoryPos, 1 + closeAngle - factoryPos, typeArgument + "*");
                                 }
                             }
                         }
@@ -221,7 +221,7 @@ public static partial class CppToJavaConverter
                     if (closeAngle > -1)
                     {
                         string typeArgument = Brackets.RawContents(line, openAngle, closeAngle);
-                        line = _g1675._g1680(line, allocatorPos, 1 + closeAngle - allocatorPos, "new " + typeArgument);
+                        line = StringSplicer.SpliceRange(line, allocatorPos, 1 + closeAngle - allocatorPos, "new " + typeArgument);
                     }
                 }
             }
@@ -278,7 +278,7 @@ public static partial class CppToJavaConverter
         line = _g1707._g1740(line, KeywordReplacements.NewKeyword + " near ", KeywordReplacements.NewKeyword + " ", true, true);
         line = _g1707._g1740(line, KeywordReplacements.NewKeyword + " NEAR ", KeywordReplacements.NewKeyword + " ", true, true);
         
-        if (_g1675._g1682(line, "typename "))
+        if (StringSplicer.OrdinalStartsWith(line, "typename "))
         {
             line = _g1707._g1740(line, "typename ", "", false, true);
         }
@@ -335,9 +335,9 @@ public static partial class CppToJavaConverter
                 int afterNull = nullPos + TargetKeywords.Null.Length;
                 if (afterNull < line.Length && _g1707._g1723(line, afterNull, "==", true, true))
                 {
-                    int equalsPos = _g1675._g1686(line, "==", afterNull);
+                    int equalsPos = StringSplicer.OrdinalIndexOf(line, "==", afterNull);
                     string operand = _g1869._g1933(line, equalsPos + 1, _g1867.None).Trim();
-                    int operandEnd = _g1675._g1686(line, operand, equalsPos + 1) + operand.Length;
+                    int operandEnd = StringSplicer.OrdinalIndexOf(line, operand, equalsPos + 1) + operand.Length;
                     // The operand is removed before the insert because it lies to the right of
                     // nullPos, so nullPos stays valid. The result turns "<null> == x" into "x ==
                     // <null>". A later match finds the moved constant followed by something other
@@ -423,7 +423,7 @@ public static partial class CppToJavaConverter
                                 }
                                 else
                                 {
-                                    line = _g1675._g1680(line, openAngle + 1, closeAngle - openAngle - 1, remainingArguments);
+                                    line = StringSplicer.SpliceRange(line, openAngle + 1, closeAngle - openAngle - 1, remainingArguments);
                                 }
                             }
                         }
@@ -527,9 +527,9 @@ public static partial class CppToJavaConverter
                     if (propertyName.Length > 0)
                     {
                         int settingsOpen = line.IndexOf('(', openParen + 1);
-                        string settings = _g1675._g1679(Brackets.GetContents(line, settingsOpen));
-                        int getPos = _g1675._g1686(settings, "get=");
-                        int putPos = _g1675._g1686(settings, "put=");
+                        string settings = StringSplicer.RemoveAllWhitespace(Brackets.GetContents(line, settingsOpen));
+                        int getPos = StringSplicer.OrdinalIndexOf(settings, "get=");
+                        int putPos = StringSplicer.OrdinalIndexOf(settings, "put=");
                         // Without "get=" or "put=", handled stays false and the line is flagged as
                         // unconvertible. A missing accessor is recorded as an empty string.
                         if (getPos > -1 || putPos > -1)
@@ -693,7 +693,7 @@ public static partial class CppToJavaConverter
         {
             // "if consteval" splits just before its brace when the brace is on this line, and
             // otherwise stays whole.
-            if (_g1675._g1682(trimmed, "if consteval"))
+            if (StringSplicer.OrdinalStartsWith(trimmed, "if consteval"))
             {
                 int bracePos = line.IndexOf('{');
                 if (bracePos > -1)
@@ -733,7 +733,7 @@ public static partial class CppToJavaConverter
                 // constraint name together with its own angle-bracket arguments.
                 if (_g1707._g1723(line, closeAngle + 1, "requires ", true, true) || _g1707._g1723(line, closeAngle + 1, "requires(", true, true))
                 {
-                    int afterRequires = _g1675._g1686(line, "requires", closeAngle + 1) + "requires".Length;
+                    int afterRequires = StringSplicer.OrdinalIndexOf(line, "requires", closeAngle + 1) + "requires".Length;
                     if (_g1707._g1762(line, afterRequires) == '(')
                     {
                         int openParen = line.IndexOf('(', afterRequires);
@@ -750,7 +750,7 @@ public static partial class CppToJavaConverter
                         string constraint = Identifiers.GetQualifiedIdentifierAtStart(line, _g1707._g1723(line, afterRequires, "::", true, true) ? line.IndexOf("::", afterRequires) + 2 : afterRequires);
                         if (constraint.Length > -1)
                         {
-                            int constraintEnd = _g1675._g1686(line, constraint, afterRequires) + constraint.Length;
+                            int constraintEnd = StringSplicer.OrdinalIndexOf(line, constraint, afterRequires) + constraint.Length;
                             if (_g1707._g1762(line, constraintEnd) == '<')
                             {
                                 int constraintOpen = line.IndexOf('<', constraintEnd);
@@ -819,9 +819,9 @@ public static partial class CppToJavaConverter
                                 {
                                     prefixLength = colonPos + 1;
                                 }
-                                else if (_g1675._g1682(label, KeywordReplacements.PublicKeyword + " ") || _g1675._g1682(label, KeywordReplacements.PrivateKeyword + " ") || _g1675._g1682(label, KeywordReplacements.ProtectedKeyword + " "))
+                                else if (StringSplicer.OrdinalStartsWith(label, KeywordReplacements.PublicKeyword + " ") || StringSplicer.OrdinalStartsWith(label, KeywordReplacements.PrivateKeyword + " ") || StringSplicer.OrdinalStartsWith(label, KeywordReplacements.ProtectedKeyword + " "))
                                 {
-                                    if (_g1675._g1684(label, " " + KeywordReplacements.PublicKeyword) || _g1675._g1684(label, " " + KeywordReplacements.PrivateKeyword) || _g1675._g1684(label, " " + KeywordReplacements.ProtectedKeyword))
+                                    if (StringSplicer.OrdinalEndsWith(label, " " + KeywordReplacements.PublicKeyword) || StringSplicer.OrdinalEndsWith(label, " " + KeywordReplacements.PrivateKeyword) || StringSplicer.OrdinalEndsWith(label, " " + KeywordReplacements.ProtectedKeyword))
                                     {
                                         prefixLength = colonPos + 1;
                                     }
@@ -922,7 +922,7 @@ public static partial class CppToJavaConverter
                         splitPosition = scanPos - 1;
                         return;
                     }
-                    if (isBraceInitializer && !_g1675._g1684(line.Substring(0, scanPos).TrimEnd(), BraceInitializerMarker))
+                    if (isBraceInitializer && !StringSplicer.OrdinalEndsWith(line.Substring(0, scanPos).TrimEnd(), BraceInitializerMarker))
                     {
                         // The inserted BraceInitializerMarker shifts the brace right; scanPos is advanced by the
                         // same length so it still points at the brace.
@@ -1031,7 +1031,7 @@ public static partial class CppToJavaConverter
             bool isBraceInitializer;
             if (!BraceStartsBlock(line, trimmed, lines, lineIndex, out isBraceInitializer))
             {
-                if (isBraceInitializer && !_g1675._g1684(line, BraceInitializerMarker))
+                if (isBraceInitializer && !StringSplicer.OrdinalEndsWith(line, BraceInitializerMarker))
                 {
                     line = line + BraceInitializerMarker;
                 }

@@ -17,7 +17,7 @@ public static partial class CppToJavaConverter
         // used to process this: "std::cout << "count = " << count << '\n';"
         if (_g1707._g1723(statement, 0, KeywordReplacements.ReturnKeyword, true, true))
         {
-            int opIndex = _g1675._g1686(statement, KeywordReplacements.ReturnKeyword);
+            int opIndex = StringSplicer.OrdinalIndexOf(statement, KeywordReplacements.ReturnKeyword);
             if (_g1707._g1762(statement, opIndex + KeywordReplacements.ReturnKeyword.Length) != '[')
             {
                 return false;
@@ -121,7 +121,7 @@ public static partial class CppToJavaConverter
         for (int i = startIndex; i < lines.Count; i++)
         {
             string trimmed = lines[i].Trim();
-            if (trimmed.Length >= 2 && !_g1675._g1682(trimmed, CommentWriter.LineCommentPrefix) && _g1707._g1749(trimmed, name, 0, true) > -1)
+            if (trimmed.Length >= 2 && !StringSplicer.OrdinalStartsWith(trimmed, CommentWriter.LineCommentPrefix) && _g1707._g1749(trimmed, name, 0, true) > -1)
             {
                 if (BlockOperations.OpensBlock(trimmed, lines, i))
                 {
@@ -154,7 +154,7 @@ public static partial class CppToJavaConverter
         for (int i = startIndex; i < lines.Count; i++)
         {
             string trimmed = lines[i].Trim();
-            if (trimmed.Length >= 2 && !_g1675._g1682(trimmed, CommentWriter.LineCommentPrefix))
+            if (trimmed.Length >= 2 && !StringSplicer.OrdinalStartsWith(trimmed, CommentWriter.LineCommentPrefix))
             {
                 int idx = _g1707._g1746(trimmed, name, 0, true);
                 if (idx > -1 && Identifiers.IsPrecededByMemberAccess(trimmed, idx) && BlockOperations.OpensBlock(trimmed, lines, i))
@@ -283,7 +283,7 @@ public static partial class CppToJavaConverter
 
                 if (idx != 0 && !string.IsNullOrWhiteSpace(line.Substring(0, idx)))
                 {
-                    line = _g1675._g1680(line, idx, findStr.Length, AlternativeOperatorTokens[findStr]);
+                    line = StringSplicer.SpliceRange(line, idx, findStr.Length, AlternativeOperatorTokens[findStr]);
                 }
             }
         }
@@ -296,7 +296,7 @@ public static partial class CppToJavaConverter
 
         if (_g1707._g1723(line, 0, "STDMETHOD(", true, true))
         {
-            int occurrenceIndex = _g1675._g1686(line, "STDMETHOD(");
+            int occurrenceIndex = StringSplicer.OrdinalIndexOf(line, "STDMETHOD(");
             int openParenIndex = line.IndexOf('(');
             int closeParenIndex = Brackets.FindClosing(line, openParenIndex);
 
@@ -305,13 +305,13 @@ public static partial class CppToJavaConverter
                 string methodName = Brackets.GetContents(line, openParenIndex, closeParenIndex);
                 if (methodName.Length > 0)
                 {
-                    line = _g1675._g1680(line, occurrenceIndex, 1 + closeParenIndex - occurrenceIndex, @"virtual HRESULT STDMETHODCALLTYPE " + methodName);
+                    line = StringSplicer.SpliceRange(line, occurrenceIndex, 1 + closeParenIndex - occurrenceIndex, @"virtual HRESULT STDMETHODCALLTYPE " + methodName);
                 }
             }
         }
         else if (line.IndexOf('_') > -1 && _g1707._g1723(line, 0, "STDMETHOD_(", true, true))
         {
-            int occurrenceIndex = _g1675._g1686(line, "STDMETHOD_(");
+            int occurrenceIndex = StringSplicer.OrdinalIndexOf(line, "STDMETHOD_(");
             int openParenIndex = line.IndexOf('(');
             int closeParenIndex = Brackets.FindClosing(line, openParenIndex);
 
@@ -326,14 +326,14 @@ public static partial class CppToJavaConverter
                         string returnType = pieces[0].Trim();
                         string methodName = pieces[1].Trim();
 
-                        line = _g1675._g1680(line, occurrenceIndex, 1 + closeParenIndex - occurrenceIndex, @"virtual " + returnType + @" STDMETHODCALLTYPE " + methodName);
+                        line = StringSplicer.SpliceRange(line, occurrenceIndex, 1 + closeParenIndex - occurrenceIndex, @"virtual " + returnType + @" STDMETHODCALLTYPE " + methodName);
                     }
                 }
             }
         }
         else if (line.IndexOf('_') > -1 && _g1707._g1723(line, 0, "STDMETHODIMP_(", true, true))
         {
-            int occurrenceIndex = _g1675._g1686(line, "STDMETHODIMP_(");
+            int occurrenceIndex = StringSplicer.OrdinalIndexOf(line, "STDMETHODIMP_(");
             int openParenIndex = line.IndexOf('(');
             int closeParenIndex = Brackets.FindClosing(line, openParenIndex);
 
@@ -346,7 +346,7 @@ public static partial class CppToJavaConverter
                     if (pieces.Count == 1)
                     {
                         string returnType = pieces[0].Trim();
-                        line = _g1675._g1680(line, occurrenceIndex, 1 + closeParenIndex - occurrenceIndex, returnType + @" STDMETHODCALLTYPE");
+                        line = StringSplicer.SpliceRange(line, occurrenceIndex, 1 + closeParenIndex - occurrenceIndex, returnType + @" STDMETHODCALLTYPE");
                     }
                 }
             }
@@ -365,7 +365,7 @@ public static partial class CppToJavaConverter
         {
             line = "ignore";
         }
-        else if (_g1675._g1682(trimmed, "CATCH(") || _g1675._g1682(trimmed, "AND_CATCH("))
+        else if (StringSplicer.OrdinalStartsWith(trimmed, "CATCH(") || StringSplicer.OrdinalStartsWith(trimmed, "AND_CATCH("))
         {
             int openParenIndex = line.IndexOf('(');
             int closeParenIndex = Brackets.FindClosing(line, openParenIndex);
@@ -386,7 +386,7 @@ public static partial class CppToJavaConverter
                 }
             }
         }
-        else if (_g1675._g1682(trimmed, "CATCH_ALL(") || _g1675._g1682(trimmed, "AND_CATCH_ALL("))
+        else if (StringSplicer.OrdinalStartsWith(trimmed, "CATCH_ALL(") || StringSplicer.OrdinalStartsWith(trimmed, "AND_CATCH_ALL("))
         {
             int openParenIndex = line.IndexOf('(');
             string exceptionName = Brackets.RawContents(line, openParenIndex);
@@ -405,11 +405,11 @@ public static partial class CppToJavaConverter
         }
         else
         {
-            if (_g1675._g1679(trimmed) == "THROW_LAST();")
+            if (StringSplicer.RemoveAllWhitespace(trimmed) == "THROW_LAST();")
             {
                 line = _g1707._g1718(line) + KeywordReplacements.ThrowKeyword + ";";
             }
-            else if (_g1675._g1682(trimmed, "THROW("))
+            else if (StringSplicer.OrdinalStartsWith(trimmed, "THROW("))
             {
                 int openParenIndex = line.IndexOf('(');
                 string exceptionName = Brackets.RawContents(line, openParenIndex);
@@ -479,9 +479,9 @@ public static partial class CppToJavaConverter
                 if (closeParenIndex > -1)
                 {
                     string typeAndName = Brackets.RawContents(line, openParenIndex, closeParenIndex);
-                    if (_g1675._g1682(typeAndName, @"""") && _g1675._g1684(typeAndName, @""""))
+                    if (StringSplicer.OrdinalStartsWith(typeAndName, @"""") && StringSplicer.OrdinalEndsWith(typeAndName, @""""))
                     {
-                        line = _g1675._g1680(line, b, 1 + closeParenIndex - b, typeAndName);
+                        line = StringSplicer.SpliceRange(line, b, 1 + closeParenIndex - b, typeAndName);
                     }
                 }
             }
@@ -542,12 +542,12 @@ public static partial class CppToJavaConverter
             string line = lines[i];
             bool removeLine;
 
-            if (!ignoreFromHere && _g1675._g1684(line, ProcessOnlyStartMarker))
+            if (!ignoreFromHere && StringSplicer.OrdinalEndsWith(line, ProcessOnlyStartMarker))
             {
                 ignoreFromHere = true;
                 removeLine = true;
             }
-            else if (hasStartedIgnoring && _g1675._g1684(line, ProcessOnlySuspendEndMarker))
+            else if (hasStartedIgnoring && StringSplicer.OrdinalEndsWith(line, ProcessOnlySuspendEndMarker))
             {
                 hasStartedIgnoring = false;
                 ignoreFromHere = true;
@@ -557,7 +557,7 @@ public static partial class CppToJavaConverter
             {
                 removeLine = true;
 
-                if (_g1675._g1684(line, ProcessOnlyEndMarker))
+                if (StringSplicer.OrdinalEndsWith(line, ProcessOnlyEndMarker))
                 {
                     ignoreFromHere = false;
                 }
@@ -594,7 +594,7 @@ public static partial class CppToJavaConverter
 
             int afterUsingWord = idx + TargetKeywords.New.Length;
             string word1 = Identifiers.GetQualifiedIdentifierAtStart(line, afterUsingWord);
-            int afterWord1Pos = _g1675._g1686(line, word1, afterUsingWord) + word1.Length;
+            int afterWord1Pos = StringSplicer.OrdinalIndexOf(line, word1, afterUsingWord) + word1.Length;
 
             int pos;
 
@@ -617,7 +617,7 @@ public static partial class CppToJavaConverter
                         return;
                     }
 
-                    if (_g1675._g1684(word2, "()"))
+                    if (StringSplicer.OrdinalEndsWith(word2, "()"))
                     {
                         word2 = word2.Substring(0, word2.Length - "()".Length);
                     }

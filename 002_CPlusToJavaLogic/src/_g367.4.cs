@@ -48,7 +48,7 @@ public static partial class CppToJavaConverter
 			// in it, so the loop always ends.
 			while ((pos = _g1707._g1749(text, "@byte", pos + 1, true)) > -1)
 				if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !_g2128._g2245(text, pos, "@byte", false))
-					text = _g1675._g1680(text, pos, "@byte".Length, "unsigned char");
+					text = StringSplicer.SpliceRange(text, pos, "@byte".Length, "unsigned char");
 		}
 
 		// Every name in this block has an underscore, so text without one skips the whole block.
@@ -163,7 +163,7 @@ public static partial class CppToJavaConverter
 						// only where both position checks fail.
 						while ((pos = _g1707._g1749(text, "size_t", pos + 1, true)) > -1)
 							if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !_g2128._g2245(text, pos, "size_t", false))
-								text = _g1675._g1680(text, pos, "size_t".Length, _g2128._g2195(BasicType.Int));
+								text = StringSplicer.SpliceRange(text, pos, "size_t".Length, _g2128._g2195(BasicType.Int));
 					}
 					text = _g1707._g1742(text, "ssize_t", _g2128._g2195(BasicType.Int), true, true);
 				}
@@ -178,7 +178,7 @@ public static partial class CppToJavaConverter
 						int pos = -1;
 						while ((pos = _g1707._g1749(text, "size_t", pos + 1, true)) > -1)
 							if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !_g2128._g2245(text, pos, "size_t", false))
-								text = _g1675._g1680(text, pos, "size_t".Length, _g2128._g2195(BasicType.UnsignedInt));
+								text = StringSplicer.SpliceRange(text, pos, "size_t".Length, _g2128._g2195(BasicType.UnsignedInt));
 					}
 					text = _g1707._g1742(text, "ssize_t", _g2128._g2195(BasicType.Int), true, true);
 				}
@@ -474,14 +474,14 @@ public static partial class CppToJavaConverter
 
 			// For a listed name "std::X", the bare "X" is also replaced, but only where both
 			// position checks fail. That is the same guard used for "@byte" and "size_t".
-			if (CPlusCodeAnalysis.IsStdNamespaceAssumed("") && _g1675._g1682(name, "std::"))
+			if (CPlusCodeAnalysis.IsStdNamespaceAssumed("") && StringSplicer.OrdinalStartsWith(name, "std::"))
 			{
 				var shortName = name.Substring("std::".Length);
 
 				int pos = -1;
 				while ((pos = _g1707._g1749(text, shortName, pos + 1, true)) > -1)
 					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !_g2128._g2245(text, pos, shortName, false))
-						text = _g1675._g1680(text, pos, shortName.Length, _g2128._g2195(BasicType.String));
+						text = StringSplicer.SpliceRange(text, pos, shortName.Length, _g2128._g2195(BasicType.String));
 			}
 		}
 	}
@@ -499,7 +499,7 @@ public static partial class CppToJavaConverter
 	/// Only a line whose trimmed text is exactly "{" counts as an opening brace. A "{" at the end
 	/// of a declaration line does not change the depth or the stacks here.
 	/// </summary>
-	private static void ProcessBraceLine(ref string line, _g1591 tracker, ref int depth, EnclosureStack<NamespaceEnclosure> outerStack, EnclosureStack<TypeEnclosure> typedefStack, List<string> lines, int lineIndex)
+	private static void ProcessBraceLine(ref string line, SymbolTable tracker, ref int depth, EnclosureStack<NamespaceEnclosure> outerStack, EnclosureStack<TypeEnclosure> typedefStack, List<string> lines, int lineIndex)
 	{
 		var trimmed = line.Trim();
 
@@ -590,7 +590,7 @@ public static partial class CppToJavaConverter
 			else
 				outerValue = -1;
 
-			tracker._g1604(depth, outerValue, typedefValue);
+			tracker.CloseBlockScope(depth, outerValue, typedefValue);
 		}
 	}
 }

@@ -41,7 +41,7 @@ public static partial class CppToJavaConverter
 					// Unqualified matches for which either check holds are kept as written.
 					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, anyIndex) && !_g2128._g2245(line, anyIndex, "any", false))
 					{
-						line = _g1675._g1680(line, anyIndex, "any".Length, anyType);
+						line = StringSplicer.SpliceRange(line, anyIndex, "any".Length, anyType);
 					}
 				}
 			}
@@ -65,7 +65,7 @@ public static partial class CppToJavaConverter
 
 					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, typeInfoIndex) && !_g2128._g2245(line, typeInfoIndex, "type_info", false))
 					{
-						line = _g1675._g1680(line, typeInfoIndex, "type_info".Length, typeInfoType);
+						line = StringSplicer.SpliceRange(line, typeInfoIndex, "type_info".Length, typeInfoType);
 					}
 				}
 			}
@@ -89,7 +89,7 @@ public static partial class CppToJavaConverter
 
 					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, mutexIndex) && !_g2128._g2245(line, mutexIndex, "mutex", false))
 					{
-						line = _g1675._g1680(line, mutexIndex, "mutex".Length, mutexType);
+						line = StringSplicer.SpliceRange(line, mutexIndex, "mutex".Length, mutexType);
 					}
 				}
 			}
@@ -114,7 +114,7 @@ public static partial class CppToJavaConverter
 
 					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, exceptionIndex) && !_g2128._g2245(line, exceptionIndex, "exception", false))
 					{
-						line = _g1675._g1680(line, exceptionIndex, "exception".Length, exceptionType);
+						line = StringSplicer.SpliceRange(line, exceptionIndex, "exception".Length, exceptionType);
 					}
 				}
 			}
@@ -139,7 +139,7 @@ public static partial class CppToJavaConverter
 
 					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, runtimeErrorIndex) && !_g2128._g2245(line, runtimeErrorIndex, "runtime_error", false))
 					{
-						line = _g1675._g1680(line, runtimeErrorIndex, "runtime_error".Length, runtimeErrorType);
+						line = StringSplicer.SpliceRange(line, runtimeErrorIndex, "runtime_error".Length, runtimeErrorType);
 					}
 				}
 			}
@@ -164,7 +164,7 @@ public static partial class CppToJavaConverter
 
 					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, invalidArgumentIndex) && !_g2128._g2245(line, invalidArgumentIndex, "invalid_argument", false))
 					{
-						line = _g1675._g1680(line, invalidArgumentIndex, "invalid_argument".Length, invalidArgumentType);
+						line = StringSplicer.SpliceRange(line, invalidArgumentIndex, "invalid_argument".Length, invalidArgumentType);
 					}
 				}
 			}
@@ -189,7 +189,7 @@ public static partial class CppToJavaConverter
 
 					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, outOfRangeIndex) && !_g2128._g2245(line, outOfRangeIndex, "out_of_range", false))
 					{
-						line = _g1675._g1680(line, outOfRangeIndex, "out_of_range".Length, outOfRangeType);
+						line = StringSplicer.SpliceRange(line, outOfRangeIndex, "out_of_range".Length, outOfRangeType);
 					}
 				}
 			}
@@ -213,7 +213,7 @@ public static partial class CppToJavaConverter
 
 					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, overflowErrorIndex) && !_g2128._g2245(line, overflowErrorIndex, "overflow_error", false))
 					{
-						line = _g1675._g1680(line, overflowErrorIndex, "overflow_error".Length, overflowErrorType);
+						line = StringSplicer.SpliceRange(line, overflowErrorIndex, "overflow_error".Length, overflowErrorType);
 					}
 				}
 			}
@@ -230,7 +230,7 @@ public static partial class CppToJavaConverter
 				{
 					if (!_g2128._g2245(line, unqualifiedIndex, "function", false))
 					{
-						line = _g1675._g1680(line, unqualifiedIndex, 0, "std::");
+						line = StringSplicer.SpliceRange(line, unqualifiedIndex, 0, "std::");
 					}
 				}
 			}
@@ -265,22 +265,22 @@ public static partial class CppToJavaConverter
 						{
 							if (parameterTypes.Length == 0 || parameterTypes == KeywordReplacements.VoidKeyword)
 							{
-								line = _g1675._g1680(line, functionIndex, 1 + closeAngle - functionIndex, "System.Action");
+								line = StringSplicer.SpliceRange(line, functionIndex, 1 + closeAngle - functionIndex, "System.Action");
 							}
 							else
 							{
-								line = _g1675._g1680(line, functionIndex, 1 + closeAngle - functionIndex, "System.Action<" + parameterTypes + '>');
+								line = StringSplicer.SpliceRange(line, functionIndex, 1 + closeAngle - functionIndex, "System.Action<" + parameterTypes + '>');
 							}
 						}
 						else if (parameterTypes.Length == 0 || parameterTypes == KeywordReplacements.VoidKeyword)
 						{
-							line = _g1675._g1680(line, functionIndex, 1 + closeAngle - functionIndex, "System.Func<" + returnType + '>');
+							line = StringSplicer.SpliceRange(line, functionIndex, 1 + closeAngle - functionIndex, "System.Func<" + returnType + '>');
 						}
 						else
 						{
 							// Func lists the return type last, so bool(int, char) becomes
 							// System.Func<int, char, bool> and bool() becomes System.Func<bool>.
-							line = _g1675._g1680(line, functionIndex, 1 + closeAngle - functionIndex, "System.Func<" + parameterTypes + ", " + returnType + '>');
+							line = StringSplicer.SpliceRange(line, functionIndex, 1 + closeAngle - functionIndex, "System.Func<" + parameterTypes + ", " + returnType + '>');
 						}
 					}
 				}
@@ -297,7 +297,7 @@ public static partial class CppToJavaConverter
 				{
 					if (!_g2128._g2245(line, unqualifiedIndex, "complex", false))
 					{
-						line = _g1675._g1680(line, unqualifiedIndex, 0, "std::");
+						line = StringSplicer.SpliceRange(line, unqualifiedIndex, 0, "std::");
 					}
 				}
 			}
@@ -317,7 +317,7 @@ public static partial class CppToJavaConverter
 				if (closeAngle > -1)
 				{
 					// Every element type maps to the same System.Numerics.Complex.
-					line = _g1675._g1680(line, complexIndex, 1 + closeAngle - complexIndex, "System.Numerics.Complex");
+					line = StringSplicer.SpliceRange(line, complexIndex, 1 + closeAngle - complexIndex, "System.Numerics.Complex");
 				}
 			}
 		}
@@ -347,7 +347,7 @@ public static partial class CppToJavaConverter
 					// std::array<int, 3> keeps only the element type here. A bare declaration
 					// "std::array<int, 3> a;" then ends as "std::vector<int> a = ...
 					// std::vector<int>(3);".
-					line = _g1675._g1680(line, openAngle, 1 + closeAngle - openAngle, '<' + arrayParts[0].Trim() + '>');
+					line = StringSplicer.SpliceRange(line, openAngle, 1 + closeAngle - openAngle, '<' + arrayParts[0].Trim() + '>');
 
 					// Only declarations that start the line and end with ';' get an initializer
 					// rewrite.
@@ -355,7 +355,7 @@ public static partial class CppToJavaConverter
 					{
 						// A double-brace initializer loses its outer pair, so "{{1, 2}};" becomes
 						// "{1, 2};".
-						if (_g1675._g1684(_g1675._g1679(line), "}});") || _g1675._g1684(_g1675._g1679(line), "}};"))
+						if (StringSplicer.OrdinalEndsWith(StringSplicer.RemoveAllWhitespace(line), "}});") || StringSplicer.OrdinalEndsWith(StringSplicer.RemoveAllWhitespace(line), "}};"))
 						{
 							int closeBrace = line.LastIndexOf('}');
 
@@ -374,16 +374,16 @@ public static partial class CppToJavaConverter
 								}
 							}
 						}
-						else if (_g1675._g1684(_g1675._g1679(line), ");"))
+						else if (StringSplicer.OrdinalEndsWith(StringSplicer.RemoveAllWhitespace(line), ");"))
 						{
 							int equalsIndex = line.IndexOf('=', arrayIndex);
 
-							if (equalsIndex > -1 && !Brackets.IsWithin(line, equalsIndex, BracketType.Round) && _g1675._g1679(line.Substring(equalsIndex + 1).TrimStart()) == "array<" + arrayParts[0].Trim() + ',' + arrayParts[1].Trim() + ">();")
+							if (equalsIndex > -1 && !Brackets.IsWithin(line, equalsIndex, BracketType.Round) && StringSplicer.RemoveAllWhitespace(line.Substring(equalsIndex + 1).TrimStart()) == "array<" + arrayParts[0].Trim() + ',' + arrayParts[1].Trim() + ">();")
 							{
 								line = line.Substring(0, equalsIndex).TrimEnd() + " = " + TargetKeywords.New + " std::vector<" + arrayParts[0].Trim() + ">(" + arrayParts[1].Trim() + ");";
 							}
 						}
-						else if (!_g1675._g1684(_g1675._g1679(line), "};"))
+						else if (!StringSplicer.OrdinalEndsWith(StringSplicer.RemoveAllWhitespace(line), "};"))
 						{
 							int equalsIndex = line.IndexOf('=', arrayIndex);
 
@@ -396,12 +396,12 @@ public static partial class CppToJavaConverter
 
 					// Renaming comes last; every earlier edit touches text at or after arrayIndex,
 					// so arrayIndex still marks "array".
-					line = _g1675._g1680(line, arrayIndex, "array".Length, "std::vector");
+					line = StringSplicer.SpliceRange(line, arrayIndex, "array".Length, "std::vector");
 				}
 			}
 		}
 
-		_g1653._g1664(ref line, usingStd);
+		StandardContainers.ReplaceStandardContainers(ref line, usingStd);
 
 		// Every pattern below contains "::", so a line without ':' cannot match.
 		if (line.IndexOf(':') > -1 && TargetLanguage.IsCSharp)
@@ -427,7 +427,7 @@ public static partial class CppToJavaConverter
 	/// Returns true when a function-like macro definition was recorded or deliberately ignored.
 	/// Nothing is recorded when macros is null.
 	/// </summary>
-	public static bool RegisterFunctionLikeMacro(string line, string macroName, _g1566 macros, bool flag,
+	public static bool RegisterFunctionLikeMacro(string line, string macroName, GlobalMacros macros, bool flag,
 	                                                          int position, bool forceConversion)
 	{
 		int macroNameIndex = _g1707._g1746(line, macroName, 0, true);
@@ -490,7 +490,7 @@ public static partial class CppToJavaConverter
 						{
 							if (macros != null)
 							{
-								macros._g1585(macroName, parameters, body, hasVarArgs, flag, position, false);
+								macros.AddParameterMacro(macroName, parameters, body, hasVarArgs, flag, position, false);
 							}
 
 							handled = true;
@@ -503,7 +503,7 @@ public static partial class CppToJavaConverter
 
 							if (macros != null)
 							{
-								macros._g1585(macroName, parameters, body, hasVarArgs, flag, position, false);
+								macros.AddParameterMacro(macroName, parameters, body, hasVarArgs, flag, position, false);
 							}
 
 							handled = true;
@@ -528,7 +528,7 @@ public static partial class CppToJavaConverter
 	{
 		int markerIndex = -1;
 
-		while ((markerIndex = _g1675._g1686(line, BraceInitializerMarker, markerIndex + 1)) > -1)
+		while ((markerIndex = StringSplicer.OrdinalIndexOf(line, BraceInitializerMarker, markerIndex + 1)) > -1)
 		{
 			if (AppCore.IsCancelled)
 
@@ -582,10 +582,10 @@ public static partial class CppToJavaConverter
 				{
 					// After ">>" with no nested brace, the braces themselves become parentheses
 					// instead of being wrapped.
-					if (afterAngle && _g1707._g1762(line, braceIndex + 1) != '{' && _g1675._g1684(_g1675._g1679(line.Substring(0, braceIndex).TrimEnd()), ">>"))
+					if (afterAngle && _g1707._g1762(line, braceIndex + 1) != '{' && StringSplicer.OrdinalEndsWith(StringSplicer.RemoveAllWhitespace(line.Substring(0, braceIndex).TrimEnd()), ">>"))
 					{
-						line = _g1675._g1681(line, braceIndex, '(');
-						line = _g1675._g1681(line, matchingBrace, ')');
+						line = StringSplicer.ReplaceCharAt(line, braceIndex, '(');
+						line = StringSplicer.ReplaceCharAt(line, matchingBrace, ')');
 					}
 					else
 					{
@@ -638,7 +638,7 @@ public static partial class CppToJavaConverter
 
 					if (replace)
 					{
-						line = _g1675._g1680(line, keywordIndex, KeywordReplacements.PrivateKeyword.Length, replacement);
+						line = StringSplicer.SpliceRange(line, keywordIndex, KeywordReplacements.PrivateKeyword.Length, replacement);
 					}
 				}
 			}

@@ -108,7 +108,7 @@ public static partial class OrphanedMethods
         {
             if (line.Contains(ImplementationNotFoundMarker))
             {
-                int index = _g1675._g1686(line, ImplementationNotFoundMarker);
+                int index = StringSplicer.OrdinalIndexOf(line, ImplementationNotFoundMarker);
                 string replacements = line.Substring(index + ImplementationNotFoundMarker.Length);
                 string ending;
                 // Splits any trailing part off the marker payload into ending so it can be
@@ -166,7 +166,7 @@ public static partial class OrphanedMethods
     /// </summary>
     internal static bool RecordOrphanedMethod(ref string methodHeader, ref string comment, List<string> lines, int lineIndex)
     {
-        int index = _g1675._g1686(comment, OrphanedImplementationMarker);
+        int index = StringSplicer.OrdinalIndexOf(comment, OrphanedImplementationMarker);
         string keyword_method_comment = comment.Substring(index + OrphanedImplementationMarker.Length);
         string method;
         string _namespace;
@@ -195,7 +195,7 @@ public static partial class OrphanedMethods
             comment = comment.Substring(0, index);
         }
 
-        int dot_location = _g1675._g1686(methodHeader, "." + method);
+        int dot_location = StringSplicer.OrdinalIndexOf(methodHeader, "." + method);
 
         if (dot_location > -1)
         {

@@ -1,4 +1,4 @@
-global using _g1566 = CPlusToCSharpLogic.GlobalMacros;
+global using CPlusToCSharpLogic;
 global using MacroTable = CPlusToCSharpLogic.GlobalMacros;
 using System;
 using System.Collections.Generic;
@@ -16,12 +16,6 @@ namespace CPlusToCSharpLogic
         public GlobalMacros() { Current = this; }
         internal bool IsDefined(string name) => simpleMacros.ContainsKey(name) || parameterMacros.ContainsKey(name);
         internal bool IsFunctionMacro(string name) => parameterMacros.ContainsKey(name);
-        public void _g1582(int fileIndex) => HaltSimpleMacros(fileIndex);
-        public void _g1583(int fileIndex) => HaltParameterMacros(fileIndex);
-        public void _g1584(string name, string value, bool removeOnConflict, int fileIndex, bool flagSelfReferences, bool isExpanderFile) => AddSimpleMacro(name, value, removeOnConflict, fileIndex, flagSelfReferences, isExpanderFile);
-        internal void _g1585(string name, IReadOnlyList<string> parameters, string body, bool isVariadic, bool removeOnConflict, int fileIndex, bool isExpanderFile) => AddParameterMacro(name, parameters, body, isVariadic, removeOnConflict, fileIndex, isExpanderFile);
-        public void _g1586(ref string line, HashSet<string> expandedMacros, out bool replaced) => ExpandSimpleMacros(ref line, expandedMacros, out replaced);
-        public void _g1587(ref string line, HashSet<string> expandedMacros, out bool replaced) => ExpandParameterMacros(ref line, expandedMacros, out replaced);
 
 
 
@@ -227,7 +221,7 @@ namespace CPlusToCSharpLogic
             int defineIndex;
             if (_g1707._g1723(line, 0, "#define ", true, true))
             {
-                defineIndex = _g1675._g1686(line, "#define ");
+                defineIndex = StringSplicer.OrdinalIndexOf(line, "#define ");
             }
             else
             {
@@ -278,7 +272,7 @@ namespace CPlusToCSharpLogic
                 // never replaced.
                 if (isDefineLine)
                 {
-                    int defineIndex = _g1675._g1686(line, "#define ");
+                    int defineIndex = StringSplicer.OrdinalIndexOf(line, "#define ");
                     string definition = line.Substring(defineIndex + "#define ".Length).Trim();
                     string definedName = Identifiers.GetIdentifierAtStart(definition, 0);
                     string definedValue = definition.Substring(definedName.Length).Trim();
@@ -330,7 +324,7 @@ namespace CPlusToCSharpLogic
                         {
                             string body = macro.Body;
                             RemoveWhitespaceAroundTokenPasting(ref body);
-                            line = _g1675._g1680(line, matchIndex, 1 + closeParenIndex - matchIndex, body);
+                            line = StringSplicer.SpliceRange(line, matchIndex, 1 + closeParenIndex - matchIndex, body);
                             replaced = true;
                         }
                         else
@@ -395,7 +389,7 @@ namespace CPlusToCSharpLogic
                                             // characters are checked.
                                             if (occurrence < 2 || expansion[occurrence - 2] != '#')
                                             {
-                                                expansion = _g1675._g1680(expansion, occurrence - 1, 1 + macro.Parameters[paramIndex].Length, "\"" + arguments[paramIndex].Trim() + "\"");
+                                                expansion = StringSplicer.SpliceRange(expansion, occurrence - 1, 1 + macro.Parameters[paramIndex].Length, "\"" + arguments[paramIndex].Trim() + "\"");
                                                 // After stringizing, the parameter text has been
                                                 // replaced, so the loop must go on searching without
                                                 // the char-literal and plain-substitution checks
@@ -409,7 +403,7 @@ namespace CPlusToCSharpLogic
                                         // name.
                                         if (occurrence > 1 && expansion[occurrence - 1] == '@' && expansion[occurrence - 2] == '#')
                                         {
-                                            expansion = _g1675._g1680(expansion, occurrence - 2, 2 + macro.Parameters[paramIndex].Length, "'" + arguments[paramIndex].Trim() + "'");
+                                            expansion = StringSplicer.SpliceRange(expansion, occurrence - 2, 2 + macro.Parameters[paramIndex].Length, "'" + arguments[paramIndex].Trim() + "'");
                                         }
                                         else
                                         {
@@ -419,7 +413,7 @@ namespace CPlusToCSharpLogic
                                             if (hasTokenPasting)
                                                 if (occurrence + macro.Parameters[paramIndex].Length < expansion.Length && expansion[occurrence + macro.Parameters[paramIndex].Length] == '#' || occurrence > 0 && expansion[occurrence - 1] == '#')
                                                 {
-                                                    expansion = _g1675._g1680(expansion, occurrence, macro.Parameters[paramIndex].Length, arguments[paramIndex].Trim());
+                                                    expansion = StringSplicer.SpliceRange(expansion, occurrence, macro.Parameters[paramIndex].Length, arguments[paramIndex].Trim());
                                                     // Moves the search past the inserted text, so an
                                                     // argument that contains the parameter name is not
                                                     // substituted again. For example, p→"p+1" skips the
@@ -429,7 +423,7 @@ namespace CPlusToCSharpLogic
                                                 }
                                             if (_g1707._g1767(expansion, macro.Parameters[paramIndex], occurrence, macro.Parameters[paramIndex].Length))
                                             {
-                                                expansion = _g1675._g1680(expansion, occurrence, macro.Parameters[paramIndex].Length, arguments[paramIndex].Trim());
+                                                expansion = StringSplicer.SpliceRange(expansion, occurrence, macro.Parameters[paramIndex].Length, arguments[paramIndex].Trim());
                                                 occurrence += arguments[paramIndex].AsSpan().Trim().Length; // AsSpan to avoid allocation
                                             }
                                         }
@@ -440,7 +434,7 @@ namespace CPlusToCSharpLogic
                                     // The span replaced runs from the macro name through the
                                     // matching close parenthesis. An empty expansion removes the
                                     // whole invocation instead.
-                                    line = _g1675._g1680(line, matchIndex, 1 + closeParenIndex - matchIndex, expansion); // don't remove brackets
+                                    line = StringSplicer.SpliceRange(line, matchIndex, 1 + closeParenIndex - matchIndex, expansion); // don't remove brackets
                                 }
                                 else
                                 {

@@ -114,7 +114,7 @@ internal static class ConvertedClassCode
             string name = Identifiers.GetWordAfter(line, scope + 2);
             string rest = line.Substring(scope + 2 + name.Length).TrimStart();
             if (name.Length > 0 && (rest.StartsWith('(') || rest.StartsWith('.') || rest.StartsWith("::")))
-                line = StringSplicer._g1680(line, scope, 2, ".");
+                line = StringSplicer.SpliceRange(line, scope, 2, ".");
         }
     }
 

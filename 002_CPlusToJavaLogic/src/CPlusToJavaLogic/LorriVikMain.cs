@@ -178,7 +178,7 @@ public static class LorriVikMain {
                                     while ((lambdaMetaPos = ConversionHelperMethods._g1746(fileLine, "=>", lambdaMetaPos + 1, true)) > -1) {
                                         if (lambdaMetaPos == 0
                                         || fileLine[lambdaMetaPos - 1] != '<') {
-                                            fileLine = StringSplicer._g1680(fileLine, lambdaMetaPos, "=>".Length, "->");
+                                            fileLine = StringSplicer.SpliceRange(fileLine, lambdaMetaPos, "=>".Length, "->");
                                         }
                                     }
 
@@ -259,7 +259,7 @@ public static class LorriVikMain {
 
         // Ensures the output ends with CRLF unless recovered implementation data is being
         // processed.
-        if (!MethodImplementation.IsConvertingSnippet && !StringSplicer._g1684(converted.ToString(), "\r\n")) {
+        if (!MethodImplementation.IsConvertingSnippet && !StringSplicer.OrdinalEndsWith(converted.ToString(), "\r\n")) {
             converted.Append("\r\n");
         }
 
@@ -270,7 +270,7 @@ public static class LorriVikMain {
         }
 
         var updatedString = converted.ToString();
-        StringBuilderCleaner._g1699(ref updatedString);
+        StringBuilderCleaner.RemoveLineMarkersAndTrailingSpaces(ref updatedString);
 
         // A configured header goes after the package declaration, separated by a blank line, e.g.
         // "package a;\r\nclass X" becomes "package a;\r\n\r\n" + header + "class X". Without a
@@ -319,21 +319,21 @@ public static class LorriVikMain {
         bool updatedRawStringConversions = false;
         int openTagIndex = -1;
 
-        while ((openTagIndex = StringSplicer._g1686(line, "\"" + rawOpenTag, openTagIndex + 1)) > -1) {
+        while ((openTagIndex = StringSplicer.OrdinalIndexOf(line, "\"" + rawOpenTag, openTagIndex + 1)) > -1) {
             if (AppCore.IsCancelled) {
                 return;
             }
 
             updatedRawStringConversions = true;
 
-            int closeTagIndex = StringSplicer._g1686(line, rawCloseTag, openTagIndex + rawOpenTag.Length);
+            int closeTagIndex = StringSplicer.OrdinalIndexOf(line, rawCloseTag, openTagIndex + rawOpenTag.Length);
             // A missing close tag or closing quote stops all processing, so the rest of the line
             // is left unchanged.
             if (closeTagIndex == -1) { //guard against potentially bad code conversions
                 break;
             }
 
-            int endingQuote = StringSplicer._g1686(line, "\"", closeTagIndex);
+            int endingQuote = StringSplicer.OrdinalIndexOf(line, "\"", closeTagIndex);
             if (endingQuote == -1) {
                 break;
             }
@@ -363,11 +363,11 @@ public static class LorriVikMain {
                     // A run that reaches the end of the content is always escaped, so it cannot
                     // merge with the closing delimiter.
                     if (index + numberOfConsecQuotes == contentBy.Length) { // handle ending on a quote
-                        contentBy = StringSplicer._g1680(contentBy, index, numberOfConsecQuotes, ConversionHelperMethods._g1768(numberOfConsecQuotes, "\\\""));
+                        contentBy = StringSplicer.SpliceRange(contentBy, index, numberOfConsecQuotes, ConversionHelperMethods._g1768(numberOfConsecQuotes, "\\\""));
                         break;
                     }
                     if (numberOfConsecQuotes > 2) {
-                        contentBy = StringSplicer._g1680(contentBy, index, numberOfConsecQuotes, ConversionHelperMethods._g1768(numberOfConsecQuotes, "\\\""));
+                        contentBy = StringSplicer.SpliceRange(contentBy, index, numberOfConsecQuotes, ConversionHelperMethods._g1768(numberOfConsecQuotes, "\\\""));
                         // Each quote is now two characters, so the index jumps past the whole
                         // escaped run.
                         index += numberOfConsecQuotes * 2; // Skip over the newly added backslash quotes to avoid re-processing
@@ -383,13 +383,13 @@ public static class LorriVikMain {
                 // Content that is only whitespace after leading CRs closes on its own line without
                 // stripTrailing.
                 if (ConversionHelperMethods._g1718(contentBy.TrimStart('\r')).Length == 0) {
-                    line = StringSplicer._g1680(line, openTagIndex, 1 + endingQuote - openTagIndex, "\"\"\"" + "\r\n" + contentBy + "\"\"\"");
+                    line = StringSplicer.SpliceRange(line, openTagIndex, 1 + endingQuote - openTagIndex, "\"\"\"" + "\r\n" + contentBy + "\"\"\"");
                     continue;
                 }
 
                 // Otherwise the delimiter goes on a new line, and stripTrailing removes the
                 // trailing whitespace that this adds.
-                line = StringSplicer._g1680(line, openTagIndex, 1 + endingQuote - openTagIndex, "\"\"\"" + "\r\n" + contentBy + "\r\n\"\"\".stripTrailing()");
+                line = StringSplicer.SpliceRange(line, openTagIndex, 1 + endingQuote - openTagIndex, "\"\"\"" + "\r\n" + contentBy + "\r\n\"\"\".stripTrailing()");
                 continue;
             }
 
@@ -400,10 +400,10 @@ public static class LorriVikMain {
             // Removes the empty string pieces left when a tag sits at the start or end of the
             // content.
             contentBy = contentBy.Replace(" + \"\" + ", " + "); //if a tag is at the beginning/end of the string
-            if (StringSplicer._g1684(contentBy, "\" + \"")) {
+            if (StringSplicer.OrdinalEndsWith(contentBy, "\" + \"")) {
                 contentBy = contentBy.Substring(0, contentBy.Length - "\" + \"".Length);
             }
-            line = StringSplicer._g1680(line, openTagIndex, 1 + endingQuote - openTagIndex, "\"" + contentBy + "\"");
+            line = StringSplicer.SpliceRange(line, openTagIndex, 1 + endingQuote - openTagIndex, "\"" + contentBy + "\"");
         }
 
         if (updatedRawStringConversions) {

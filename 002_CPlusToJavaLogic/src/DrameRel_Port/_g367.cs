@@ -8,7 +8,7 @@ using System.Text;
 		/// <summary>
 		/// this method contains the conversion logic.  inputStr is the C++ code to be converted, and the converted code is returned.
 		/// </summary>
-		public static string CleanupPassOne(string inputStr, bool addProgramOptionFlags, bool useHeaderFileProcess, string originalFilePath, ref bool useHeaderFileLogic, _g1591 regexKeywordCapitalization, _g1566 objectTypeDeclarationSwitcher)
+		public static string CleanupPassOne(string inputStr, bool addProgramOptionFlags, bool useHeaderFileProcess, string originalFilePath, ref bool useHeaderFileLogic, SymbolTable regexKeywordCapitalization, GlobalMacros objectTypeDeclarationSwitcher)
 		{
 			// Environment.TickCount is an int that wraps, but the default unchecked subtraction at
 			// the end still gives the elapsed milliseconds across a single wrap.
@@ -23,7 +23,7 @@ using System.Text;
 			// so nothing from an earlier call carries over.
 			PropertyAccessors = new List<PropertyAccessorConverter>();
 
-			_g1553._g1561();
+			DefineConstants.BeginFile();
 			// The builder's starting capacity is set to the input length.
 			StringBuilder outputStrBldr = new StringBuilder(inputStr.Length);
 
@@ -87,7 +87,7 @@ using System.Text;
 						continue;
 					}
 
-					if (_g1675._g1684(currentLineMod, ";;") && !_g1707._g1754(currentLineMod, currentLineMod.Length - 1))
+					if (StringSplicer.OrdinalEndsWith(currentLineMod, ";;") && !_g1707._g1754(currentLineMod, currentLineMod.Length - 1))
 					{
 						currentLineMod = currentLineMod.Substring(0, currentLineMod.Length - 1);
 					}
@@ -115,7 +115,7 @@ using System.Text;
 
 					if (_g1707._g1723(currentLineMod, 0, CommentWriter.LineComment, true, true))
 					{
-						int tabIndex = _g1675._g1686(currentLineMod, "\t");
+						int tabIndex = StringSplicer.OrdinalIndexOf(currentLineMod, "\t");
 						if (tabIndex > -1)
 						{
 							//tabs in the leading whitespace of a comment/conversion warning are replaced
@@ -138,16 +138,16 @@ using System.Text;
 					// This is an else-if chain, so a line makes at most one transition. The
 					// mid-block case only marks the line; withinHashIfOrElif is cleared after the
 					// line has been converted, near the end of the pass.
-					if (!withinHashIfOrElif && _g1675._g1684(currentLineMod, ProcessOnlyStartMarker))
+					if (!withinHashIfOrElif && StringSplicer.OrdinalEndsWith(currentLineMod, ProcessOnlyStartMarker))
 					{
 						withinHashIfOrElif = true;
 					}
-					else if (hashIfResumePending && _g1675._g1684(currentLineMod, ProcessOnlySuspendEndMarker))
+					else if (hashIfResumePending && StringSplicer.OrdinalEndsWith(currentLineMod, ProcessOnlySuspendEndMarker))
 					{
 						hashIfResumePending = false;
 						withinHashIfOrElif = true;
 					}
-					else if (withinHashIfOrElif && _g1675._g1684(currentLineMod, ProcessOnlyEndMarker))
+					else if (withinHashIfOrElif && StringSplicer.OrdinalEndsWith(currentLineMod, ProcessOnlyEndMarker))
 					{
 						noCSharpEquivalentOrReservedWord = true;
 					}
@@ -156,7 +156,7 @@ using System.Text;
 						withinHashIfOrElif = false;
 						hashIfResumePending = true;
 					}
-					else if (_g1675._g1684(currentLineMod, HeaderFileEndMarker))
+					else if (StringSplicer.OrdinalEndsWith(currentLineMod, HeaderFileEndMarker))
 					{
 						// Matching lines produce no output, but only when none of the #if state
 						// checks above matched first.
@@ -222,13 +222,13 @@ using System.Text;
 								if (multiLineCommentInProgress)
 								{
 									currentLineMod = savedCommentContents + currentLineMod;
-									if (_g1675._g1684(currentLineMod, "*/"))
+									if (StringSplicer.OrdinalEndsWith(currentLineMod, "*/"))
 									{
 										int startSectionPosition = _g1707._g1746(currentLineMod, "/*", 0, true);
 										if (startSectionPosition > -1)
 										{
 											currentLineMod = currentLineMod.Remove(currentLineMod.Length - 2, 2);
-											currentLineMod = _g1675._g1680(currentLineMod, startSectionPosition, 2, "//");
+											currentLineMod = StringSplicer.SpliceRange(currentLineMod, startSectionPosition, 2, "//");
 										}
 									}
 									CommentWriter.StripComment(ref currentLineMod, out strCommentLines);
@@ -370,12 +370,12 @@ using System.Text;
 														return "";
 													}
 
-													objectTypeDeclarationSwitcher._g1586(ref currentLineMod, namespaceNamesConverted, out replacedValue);
+													objectTypeDeclarationSwitcher.ExpandSimpleMacros(ref currentLineMod, namespaceNamesConverted, out replacedValue);
 													if (replacedValue)
 													{
 														replacedSymbol = true;
 													}
-													objectTypeDeclarationSwitcher._g1587(ref currentLineMod, namespaceNamesConverted, out replacedSymbolUsedInValue);
+													objectTypeDeclarationSwitcher.ExpandParameterMacros(ref currentLineMod, namespaceNamesConverted, out replacedSymbolUsedInValue);
 													if (replacedSymbolUsedInValue)
 													{
 														replacedSymbol = true;
@@ -383,7 +383,7 @@ using System.Text;
 												} while (replacedValue || replacedSymbolUsedInValue);
 											}
 
-											_g1553._g1563(ref currentLineMod);
+											DefineConstants.QualifyConstantUses(ref currentLineMod);
 
 											if (replacedSymbol && currentLineMod != strBeforeUndefining)
 											{
@@ -441,7 +441,7 @@ using System.Text;
 
 										if (_g1707._g1723(currentLineMod, 0, "template", true, true) && _g1707._g1762(currentLineMod.TrimStart(), ("template").Length) == '<')
 										{
-											if (nextOpenLine > -1 && _g1675._g1682(nextLine, "concept "))
+											if (nextOpenLine > -1 && StringSplicer.OrdinalStartsWith(nextLine, "concept "))
 											{
 												MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.ConceptsNotConverted);
 
@@ -517,10 +517,10 @@ using System.Text;
 													if (nextOpenLine > i + 1)
 													{
 														int nextNonWhiteSpaceLine = _g1869._g1922(strFlines, i + 1);
-														string nextStrFline = _g1675._g1679(strFlines[nextNonWhiteSpaceLine]);
+														string nextStrFline = StringSplicer.RemoveAllWhitespace(strFlines[nextNonWhiteSpaceLine]);
 														if (nextStrFline.StartsWith('#') && !withinInlineObjDeclaration)
 														{
-															if (_g1675._g1682(nextStrFline, "#if") || _g1675._g1682(nextStrFline, "#elif") || _g1675._g1682(nextStrFline, "#else") || _g1675._g1682(nextStrFline, "#endif") || _g1675._g1682(nextStrFline, "#define"))
+															if (StringSplicer.OrdinalStartsWith(nextStrFline, "#if") || StringSplicer.OrdinalStartsWith(nextStrFline, "#elif") || StringSplicer.OrdinalStartsWith(nextStrFline, "#else") || StringSplicer.OrdinalStartsWith(nextStrFline, "#endif") || StringSplicer.OrdinalStartsWith(nextStrFline, "#define"))
 															{
 																// Inside a #if or #elif block the join is given up
 																// instead. The pending join state is cleared and the
@@ -545,7 +545,7 @@ using System.Text;
 													// When both double-quote checks match, " + " is
 													// appended before the lines are joined, so the two
 													// quoted pieces end up concatenated.
-													if (_g1675._g1684(currentLineMod, "\"") && _g1675._g1682(nextLine, "\""))
+													if (StringSplicer.OrdinalEndsWith(currentLineMod, "\"") && StringSplicer.OrdinalStartsWith(nextLine, "\""))
 													{
 														currentLineMod += " + ";
 													}
@@ -635,20 +635,20 @@ using System.Text;
 											{
 												// #elif and #else report the current depth without
 												// changing it.
-												regexKeywordCapitalization._g1605(hashLevelIfOrElifUnconverted);
+												regexKeywordCapitalization.DeactivateConditionalBranch(hashLevelIfOrElifUnconverted);
 												if (objectTypeDeclarationSwitcher != null)
 												{
-													objectTypeDeclarationSwitcher._g1582(hashLevelIfOrElifUnconverted);
-													objectTypeDeclarationSwitcher._g1583(hashLevelIfOrElifUnconverted);
+													objectTypeDeclarationSwitcher.HaltSimpleMacros(hashLevelIfOrElifUnconverted);
+													objectTypeDeclarationSwitcher.HaltParameterMacros(hashLevelIfOrElifUnconverted);
 												}
 											}
 											else if (_g1707._g1723(currentLineMod, 0, strAfterHashEndif, true, true))
 											{
-												regexKeywordCapitalization._g1605(hashLevelIfOrElifUnconverted);
+												regexKeywordCapitalization.DeactivateConditionalBranch(hashLevelIfOrElifUnconverted);
 												if (objectTypeDeclarationSwitcher != null)
 												{
-													objectTypeDeclarationSwitcher._g1582(hashLevelIfOrElifUnconverted);
-													objectTypeDeclarationSwitcher._g1583(hashLevelIfOrElifUnconverted);
+													objectTypeDeclarationSwitcher.HaltSimpleMacros(hashLevelIfOrElifUnconverted);
+													objectTypeDeclarationSwitcher.HaltParameterMacros(hashLevelIfOrElifUnconverted);
 												}
 
 												hashLevelIfOrElifUnconverted--;
@@ -661,16 +661,16 @@ using System.Text;
 												if (Options.CppInputSettings.ConvertTrueFalseMacros)
 												{
 													// With this option set, lines that reduce through
-													// _g1675._g1679 to "#defineTRUE1" or "#defineFALSE0"
+													// StringSplicer.RemoveAllWhitespace to "#defineTRUE1" or "#defineFALSE0"
 													// produce no output.
-													string strItem = _g1675._g1679(currentLineMod);
+													string strItem = StringSplicer.RemoveAllWhitespace(currentLineMod);
 													if (strItem == "#defineTRUE1" || strItem == "#defineFALSE0")
 													{
 														continue;
 													}
 												}
 
-												int defineStrLength = _g1675._g1686(currentLineMod, "#define ");
+												int defineStrLength = StringSplicer.OrdinalIndexOf(currentLineMod, "#define ");
 												// strCleanedUp is the trimmed text after "#define ".
 												// For "#define MAX 10" it is "MAX 10", and with
 												// symbol "MAX" the value below is "10".
@@ -691,7 +691,7 @@ using System.Text;
 													// value, and the line is kept as it is.
 													if (objectTypeDeclarationSwitcher != null)
 													{
-														objectTypeDeclarationSwitcher._g1584(symbol, "", withinHashIfOrElif, hashLevelIfOrElifUnconverted, false, false);
+														objectTypeDeclarationSwitcher.AddSimpleMacro(symbol, "", withinHashIfOrElif, hashLevelIfOrElifUnconverted, false, false);
 													}
 												}
 												else
@@ -704,7 +704,7 @@ using System.Text;
 													{
 														bool ueNamespaceNameIsStringLiteral = false;
 
-														regexKeywordCapitalization._g1606(ref defValue, false, GetQualifiedScopeName(namespaceNameBuffer, methodTypeNameBuffer), inlineObjDeclarationNestingLevel, namespaceNameBuffer.CurrentBraceDepth, methodTypeNameBuffer.CurrentBraceDepth);
+														regexKeywordCapitalization.SubstituteTypedefs(ref defValue, false, GetQualifiedScopeName(namespaceNameBuffer, methodTypeNameBuffer), inlineObjDeclarationNestingLevel, namespaceNameBuffer.CurrentBraceDepth, methodTypeNameBuffer.CurrentBraceDepth);
 
 														// The classification order matters: string forms
 														// first, then character literals, then the
@@ -784,31 +784,31 @@ using System.Text;
 																	// "U"/"L", so testing "L" before "LL" would turn
 																	// "5LL" into "5L". An "F" suffix is left on because
 																	// C# and Java float literals accept it.
-																	if (_g1675._g1685(defValue, "F") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 1), "-.0123456789"))
+																	if (StringSplicer.EndsWithIgnoreCase(defValue, "F") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 1), "-.0123456789"))
 																	{
 																		isUnaryNeg = true;
 																	}
-																	else if (_g1675._g1685(defValue, "ULL") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 3), "-.0123456789"))
+																	else if (StringSplicer.EndsWithIgnoreCase(defValue, "ULL") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 3), "-.0123456789"))
 																	{
 																		isUnaryUnsignedLng = true;
 																		defValue = defValue.Substring(0, defValue.Length - 3);
 																	}
-																	else if ((_g1675._g1685(defValue, "UL") || _g1675._g1685(defValue, "LU")) && !_g1707._g1732(defValue.Substring(0, defValue.Length - 2), "-.0123456789"))
+																	else if ((StringSplicer.EndsWithIgnoreCase(defValue, "UL") || StringSplicer.EndsWithIgnoreCase(defValue, "LU")) && !_g1707._g1732(defValue.Substring(0, defValue.Length - 2), "-.0123456789"))
 																	{
 																		isUnaryULng = true;
 																		defValue = defValue.Substring(0, defValue.Length - 2);
 																	}
-																	else if (_g1675._g1685(defValue, "U") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 1), "-.0123456789"))
+																	else if (StringSplicer.EndsWithIgnoreCase(defValue, "U") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 1), "-.0123456789"))
 																	{
 																		isUnaryULng = true;
 																		defValue = defValue.Substring(0, defValue.Length - 1);
 																	}
-																	else if (_g1675._g1685(defValue, "LL") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 2), "-.0123456789"))
+																	else if (StringSplicer.EndsWithIgnoreCase(defValue, "LL") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 2), "-.0123456789"))
 																	{
 																		isUnaryLngLng = true;
 																		defValue = defValue.Substring(0, defValue.Length - 2);
 																	}
-																	else if (_g1675._g1685(defValue, "L") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 1), "-.0123456789"))
+																	else if (StringSplicer.EndsWithIgnoreCase(defValue, "L") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 1), "-.0123456789"))
 																	{
 																		isUnaryLng = true;
 																		defValue = defValue.Substring(0, defValue.Length - 1);
@@ -820,7 +820,7 @@ using System.Text;
 																		// long)" before "(unsigned)", and "(long long)"
 																		// before "(long)". The inequality test keeps a bare
 																		// cast with nothing after it out of this path.
-																		if (_g1675._g1682(defValue, "(unsigned long long)") && defValue != "(unsigned long long)")
+																		if (StringSplicer.OrdinalStartsWith(defValue, "(unsigned long long)") && defValue != "(unsigned long long)")
 																		{
 																			string temp = defValue.Substring(("(unsigned long long)").Length);
 																			if (!_g1707._g1732(temp, "-0123456789"))
@@ -829,7 +829,7 @@ using System.Text;
 																				defValue = temp;
 																			}
 																		}
-																		else if (_g1675._g1682(defValue, "(unsigned long)") && defValue != "(unsigned long)")
+																		else if (StringSplicer.OrdinalStartsWith(defValue, "(unsigned long)") && defValue != "(unsigned long)")
 																		{
 																			string temp = defValue.Substring(("(unsigned long)").Length);
 																			if (!_g1707._g1732(temp, "-0123456789"))
@@ -838,7 +838,7 @@ using System.Text;
 																				defValue = temp;
 																			}
 																		}
-																		else if (_g1675._g1682(defValue, "(unsigned)") && defValue != "(unsigned)")
+																		else if (StringSplicer.OrdinalStartsWith(defValue, "(unsigned)") && defValue != "(unsigned)")
 																		{
 																			string temp = defValue.Substring(("(unsigned)").Length);
 																			if (!_g1707._g1732(temp, "-0123456789"))
@@ -847,7 +847,7 @@ using System.Text;
 																				defValue = temp;
 																			}
 																		}
-																		else if (_g1675._g1682(defValue, "(long long)") && defValue != "(long long)")
+																		else if (StringSplicer.OrdinalStartsWith(defValue, "(long long)") && defValue != "(long long)")
 																		{
 																			string temp = defValue.Substring(("(long long)").Length);
 																			if (!_g1707._g1732(temp, "-0123456789"))
@@ -856,7 +856,7 @@ using System.Text;
 																				defValue = temp;
 																			}
 																		}
-																		else if (_g1675._g1682(defValue, "(long)") && defValue != "(long)")
+																		else if (StringSplicer.OrdinalStartsWith(defValue, "(long)") && defValue != "(long)")
 																		{
 																			string temp = defValue.Substring(("(long)").Length);
 																			if (!_g1707._g1732(temp, "-0123456789"))
@@ -873,7 +873,7 @@ using System.Text;
 															{
 																if (objectTypeDeclarationSwitcher != null)
 																{
-																	objectTypeDeclarationSwitcher._g1584(symbol, defValue, withinHashIfOrElif, hashLevelIfOrElifUnconverted, true, false);
+																	objectTypeDeclarationSwitcher.AddSimpleMacro(symbol, defValue, withinHashIfOrElif, hashLevelIfOrElifUnconverted, true, false);
 																}
 
 																if (currentLineMod != LineState.OriginalLine)
@@ -1001,7 +1001,7 @@ using System.Text;
 
 															// For C# the line becomes a bare "#define symbol"
 															// with its indentation kept. For the other targets
-															// the constant goes to _g1553._g1562 and this line
+															// the constant goes to DefineConstants.AddConstant and this line
 															// produces no output.
 															if (TargetLanguage.IsCSharp)
 															{
@@ -1010,7 +1010,7 @@ using System.Text;
 															}
 															else
 															{
-																_g1553._g1562(symbol, constStr);
+																DefineConstants.AddConstant(symbol, constStr);
 																continue;
 															}
 														}
@@ -1032,7 +1032,7 @@ using System.Text;
 												// pattern does not fit.
 												if (_g1707._g1723(currentLineMod, 0, cWhereKeyword, true, true))
 												{
-													int parenPos = _g1675._g1686(currentLineMod, cWhereKeyword) + cWhereKeyword.Length;
+													int parenPos = StringSplicer.OrdinalIndexOf(currentLineMod, cWhereKeyword) + cWhereKeyword.Length;
 													if (_g1707._g1762(currentLineMod, parenPos) != '(')
 													{
 														break;
@@ -1043,11 +1043,11 @@ using System.Text;
 													int usingPos;
 													if (_g1707._g1723(currentLineMod, openParenPos + 1, "using ", true, true))
 													{
-														usingPos = _g1675._g1686(currentLineMod, "using ");
+														usingPos = StringSplicer.OrdinalIndexOf(currentLineMod, "using ");
 													}
 													else if (_g1707._g1723(currentLineMod, openParenPos + 1, "typedef ", true, true))
 													{
-														usingPos = _g1675._g1686(currentLineMod, "typedef ");
+														usingPos = StringSplicer.OrdinalIndexOf(currentLineMod, "typedef ");
 													}
 													else
 													{
@@ -1104,9 +1104,9 @@ using System.Text;
 											if (_g1707._g1723(currentLineMod, 0, "typedef ", true, true))
 											{
 												// With this option set, a line equal to "typedef int
-												// BOOL;" after _g1675._g1679 on both sides produces
+												// BOOL;" after StringSplicer.RemoveAllWhitespace on both sides produces
 												// no output.
-												if (Options.CppInputSettings.ConvertBoolTypedef && _g1675._g1679(currentLineMod) == _g1675._g1679("typedef int BOOL;"))
+												if (Options.CppInputSettings.ConvertBoolTypedef && StringSplicer.RemoveAllWhitespace(currentLineMod) == StringSplicer.RemoveAllWhitespace("typedef int BOOL;"))
 												{
 													continue;
 												}
@@ -1183,7 +1183,7 @@ using System.Text;
 															LineState.OriginalLine = currentLineMod;
 
 															string attribute = _g2091._g2093(typeBuffer[0]);
-															int attributePos = _g1675._g1691(typeBuffer[0], attribute);
+															int attributePos = StringSplicer.OrdinalLastIndexOf(typeBuffer[0], attribute);
 															string type = typeBuffer[0].Substring(0, attributePos);
 															// currentLine starts at i and rises before each
 															// insert, so the extra names land right after this
@@ -1205,9 +1205,9 @@ using System.Text;
 															namespaceNamesConvertedStr = GetQualifiedScopeName(namespaceNameBuffer, methodTypeNameBuffer);
 														}
 
-														regexKeywordCapitalization._g1607(currentLineMod, namespaceNamesConvertedStr, out bool typedefHandled, withinHashIfOrElif, hashLevelIfOrElifUnconverted, inlineObjDeclarationNestingLevel, namespaceNameBuffer.CurrentBraceDepth, methodTypeNameBuffer.CurrentBraceDepth);
+														regexKeywordCapitalization.RegisterTypedef(currentLineMod, namespaceNamesConvertedStr, out bool typedefHandled, withinHashIfOrElif, hashLevelIfOrElifUnconverted, inlineObjDeclarationNestingLevel, namespaceNameBuffer.CurrentBraceDepth, methodTypeNameBuffer.CurrentBraceDepth);
 
-														// Inside a #if or #elif block, a typedef that _g1607
+														// Inside a #if or #elif block, a typedef that RegisterTypedef
 														// handled produces no output line.
 														if (withinHashIfOrElif && typedefHandled)
 														{
@@ -1292,11 +1292,11 @@ using System.Text;
 												}
 
 												string ueNamespaceName = GetQualifiedScopeName(namespaceNameBuffer, methodTypeNameBuffer);
-												regexKeywordCapitalization._g1606(ref currentLineMod, false, ueNamespaceName, inlineObjDeclarationNestingLevel, namespaceNameBuffer.CurrentBraceDepth, methodTypeNameBuffer.CurrentBraceDepth);
+												regexKeywordCapitalization.SubstituteTypedefs(ref currentLineMod, false, ueNamespaceName, inlineObjDeclarationNestingLevel, namespaceNameBuffer.CurrentBraceDepth, methodTypeNameBuffer.CurrentBraceDepth);
 
 												currentLineMod = currentLineMod.Replace("DorbevoTempFlag_", "");
 
-												if (!withinHashIfOrElif && _g1675._g1686(currentLineMod, "\\?") > -1)
+												if (!withinHashIfOrElif && StringSplicer.OrdinalIndexOf(currentLineMod, "\\?") > -1)
 												{
 													MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.NoEscapingQuestionMark);
 												}
