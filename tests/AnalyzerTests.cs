@@ -77,8 +77,8 @@ public class AnalyzerTests
         // A Java keyword keeps the first pass's mark (the final pass renames it); the base's fields are inherited.
         Assert.Equal(new[] { "sideCount", "@native" }, FieldNames("geometry.Shape"));
         Assert.Equal(new[] { "side", "sideCount", "@native" }, FieldNames("geometry.Square"));
-        Assert.Equal("area", members._g1864("Square.area()", true)._finalName);
-        Assert.Equal("@native", members._g1865("Square.@native")._finalName);
+        Assert.Equal("area", members.FindCalledMethod("Square.area()", true)._finalName);
+        Assert.Equal("@native", members.FindReferencedField("Square.@native")._finalName);
         string use = "total = shape_count + count_shapes(3);";
         GlobalMembers.ApplyReplacements(ref use, "");
         Assert.Equal("total = geometry.Globals.shape_count + geometry.Globals.count_shapes(3);", use);

@@ -15,7 +15,7 @@ public static partial class CppToJavaConverter
 			BlockOperations.CommentOutAsmBlock(ref line, outputLines, lineIndex);
 			return true;
 		}
-		if (_g1707._g1723(line, 0, "asm ", true, true) || StringSplicer.OrdinalStartsWith(StringSplicer.RemoveAllWhitespace(line), "asm(\""))
+		if (ConversionHelperMethods.StartsWithAtIndex(line, 0, "asm ", true, true) || StringSplicer.OrdinalStartsWith(StringSplicer.RemoveAllWhitespace(line), "asm(\""))
 		{
 			MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
 
@@ -42,31 +42,31 @@ public static partial class CppToJavaConverter
 		}
 		else
 		{
-			int equalsPosition = _g1707._g1746(line, '=', leftSide.Length);
+			int equalsPosition = ConversionHelperMethods.IndexOfOutsideLiterals(line, '=', leftSide.Length);
 			// The '=' found after the left side must be followed directly by '(', otherwise this
 			// is not the parenthesized form.
-			if (_g1707._g1762(line, equalsPosition + 1) != '(')
+			if (ConversionHelperMethods.NextNonWhitespaceCharacter(line, equalsPosition + 1) != '(')
 			{
 				return false;
 			}
 			else
 			{
-				int openParenPosition = _g1707._g1746(line, '(', equalsPosition);
+				int openParenPosition = ConversionHelperMethods.IndexOfOutsideLiterals(line, '(', equalsPosition);
 				int closeParenPosition = Brackets.FindClosing(line, openParenPosition);
 				// The closing parenthesis must be followed directly by ';', so "x=(a,b) + c;" is
 				// not split.
-				if (_g1707._g1762(line, closeParenPosition + 1) != ';')
+				if (ConversionHelperMethods.NextNonWhitespaceCharacter(line, closeParenPosition + 1) != ';')
 				{
 					return false;
 				}
 				// Only the text between the parentheses is split; a single part means there is no
 				// comma expression, so the line is left alone.
-				System.Collections.Generic.List<string> parts = _g1707._g1743(Brackets.GetContents(line, openParenPosition, closeParenPosition), ',', false);
+				System.Collections.Generic.List<string> parts = ConversionHelperMethods.SplitAtTopLevel(Brackets.GetContents(line, openParenPosition, closeParenPosition), ',', false);
 				if (parts.Count <= 1)
 				{
 					return false;
 				}
-				string indent = _g1707._g1718(line);
+				string indent = ConversionHelperMethods.LeadingWhitespaceOf(line);
 				int inserted = 0;
 				// Every part but the last is emitted as its own statement, each with the original
 				// line's indentation.
@@ -302,8 +302,8 @@ public static partial class CppToJavaConverter
 				CommentWriter.StripComment(ref getterLine, out string getterComment);
 				if (StringSplicer.RemoveAllWhitespace(getterLine).Contains(getterName + "("))
 				{
-					getterLine = _g1707._g1742(getterLine, getterName, CPlusCodeAnalysis.GetGetterName(propertyName), false, true);
-					getterLine = _g1707._g1718(getterLine) + "__property " + getterLine.Trim();
+					getterLine = ConversionHelperMethods.ReplaceInCode(getterLine, getterName, CPlusCodeAnalysis.GetGetterName(propertyName), false, true);
+					getterLine = ConversionHelperMethods.LeadingWhitespaceOf(getterLine) + "__property " + getterLine.Trim();
 					lines[getterIndex] = getterLine + CommentWriter.OutputLineComment + propertyName;
 				}
 				// The definition is searched from the line after the declaration so the
@@ -313,7 +313,7 @@ public static partial class CppToJavaConverter
 					string getterDefinition = lines[getterDefinitionIndex];
 					if (StringSplicer.RemoveAllWhitespace(getterDefinition).Contains(getterName + "("))
 					{
-						getterDefinition = _g1707._g1740(getterDefinition, getterName, CPlusCodeAnalysis.GetGetterName(propertyName), false, true);
+						getterDefinition = ConversionHelperMethods.ReplaceOutsideLiterals(getterDefinition, getterName, CPlusCodeAnalysis.GetGetterName(propertyName), false, true);
 						lines[getterDefinitionIndex] = getterDefinition + CommentWriter.OutputLineComment + propertyName;
 					}
 				}
@@ -328,15 +328,15 @@ public static partial class CppToJavaConverter
 				if (StringSplicer.RemoveAllWhitespace(setterLine).Contains(setterName + "(") && setterLine.Contains(KeywordReplacements.VoidKeyword))
 				{
 					CommentWriter.StripComment(ref setterLine, out string setterComment);
-					setterLine = _g1707._g1742(setterLine, setterName, CPlusCodeAnalysis.GetSetterName(propertyName), false, true);
-					setterLine = _g1707._g1718(setterLine) + "__property " + setterLine.Trim() + CommentWriter.OutputLineComment + propertyName;
+					setterLine = ConversionHelperMethods.ReplaceInCode(setterLine, setterName, CPlusCodeAnalysis.GetSetterName(propertyName), false, true);
+					setterLine = ConversionHelperMethods.LeadingWhitespaceOf(setterLine) + "__property " + setterLine.Trim() + CommentWriter.OutputLineComment + propertyName;
 					lines[setterIndex] = setterLine;
 					if (setterHasDefinition && CPlusToJavaGeneralLogic.FindFunctionDefinition(lines, setterName, setterIndex + 1, out int setterDefinitionIndex))
 					{
 						string setterDefinition = lines[setterDefinitionIndex];
 						if (StringSplicer.RemoveAllWhitespace(setterDefinition).Contains(setterName + "(") && setterDefinition.Contains(KeywordReplacements.VoidKeyword))
 						{
-							setterDefinition = _g1707._g1740(setterDefinition, setterName, CPlusCodeAnalysis.GetSetterName(propertyName), false, true);
+							setterDefinition = ConversionHelperMethods.ReplaceOutsideLiterals(setterDefinition, setterName, CPlusCodeAnalysis.GetSetterName(propertyName), false, true);
 							lines[setterDefinitionIndex] = setterDefinition + CommentWriter.OutputLineComment + propertyName;
 						}
 					}

@@ -12,24 +12,24 @@ internal static class ClassDeclarationConverter
 		else
 			thisClassName = className;
 
-		_g2693 thisClass = _g2654._g2633._g1796(thisClassName, lineIndex);
+		_g2693 thisClass = _g2654._g2633.FindQualifiedType(thisClassName, lineIndex);
 		if (thisClass != null && thisClass.IsAbstract)
-			line = _g1707._g1718(line) + "abstract " + line.TrimStart();
+			line = ConversionHelperMethods.LeadingWhitespaceOf(line) + "abstract " + line.TrimStart();
 
 		// At nesting depth zero the class gets public access, because no access modifier is in
 		// force there.
 		if (_g2632._g2633.OpenTypeCount == 0)
 		{
 			if (!isNested)
-				line = _g1707._g1718(line) + KeywordReplacements.PublicKeyword + " " + line.Trim();  //default access is public
+				line = ConversionHelperMethods.LeadingWhitespaceOf(line) + KeywordReplacements.PublicKeyword + " " + line.Trim();  //default access is public
 		}
 		else
 			_g2516._g2524(ref line, accessModifier, explicitAccess, false);
 
 		// This is the position just past "keyword name"; a '<' there means the header is a
 		// template specialization, and its arguments are removed.
-		int classNameIndexAfterDestructed = _g1707._g1749(line, typeKeyword, 0, true) + typeKeyword.Length + 1 + className.Length;
-		if (classNameIndexAfterDestructed < line.Length && _g1707._g1762(line, classNameIndexAfterDestructed) == '<')  //template specialization - lines that don't end in semicolon
+		int classNameIndexAfterDestructed = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, typeKeyword, 0, true) + typeKeyword.Length + 1 + className.Length;
+		if (classNameIndexAfterDestructed < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, classNameIndexAfterDestructed) == '<')  //template specialization - lines that don't end in semicolon
 		{
 			int openBracketInd = line.IndexOf('<', classNameIndexAfterDestructed);
 			int closeBracketInd = Brackets.FindClosingAngleBracket(line, openBracketInd);
@@ -42,16 +42,16 @@ internal static class ClassDeclarationConverter
 		}
 
 		//remove enable_shared_from_this for newly implemented class and enable_shared_from_this base line - Java doesn't have this
-		line = _g1707._g1742(line, "std::enable_shared_from_this", "enable_shared_from_this");
-		line = _g1707._g1742(line, "public enable_shared_from_this", "enable_shared_from_this");
+		line = ConversionHelperMethods.ReplaceInCode(line, "std::enable_shared_from_this", "enable_shared_from_this");
+		line = ConversionHelperMethods.ReplaceInCode(line, "public enable_shared_from_this", "enable_shared_from_this");
 
 		// The base is only removed when its template argument is this class, as in
 		// enable_shared_from_this<ClassName>.
-		int esftInd = _g1707._g1749(line, "enable_shared_from_this", 0, true);
+		int esftInd = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "enable_shared_from_this", 0, true);
 		if (esftInd > -1)
 		{
 			int openBracktInd = esftInd + "enable_shared_from_this".Length;
-			if (openBracktInd < line.Length && _g1707._g1762(line, openBracktInd) == '<')  //template
+			if (openBracktInd < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, openBracktInd) == '<')  //template
 			{
 				int closeBrackt = line.IndexOf('<', openBracktInd);
 				int closeBracktInd = Brackets.FindClosingAngleBracket(line, closeBrackt);
@@ -60,21 +60,21 @@ internal static class ClassDeclarationConverter
 					line = line.Remove(esftInd, 1 + closeBracktInd - esftInd);
 					// After the removal, the colon or comma that came before it must also go, or
 					// the header would end in a dangling separator.
-					if (_g1707._g1724(line, line.Length - 1, ':', true))  //esft was only inheritance, so we remove the colon
+					if (ConversionHelperMethods.EndsWithAtIndex(line, line.Length - 1, ':', true))  //esft was only inheritance, so we remove the colon
 					{
 						line = line.TrimEnd(new [] {':', ' '});
 						return;
 					}
-					else if (_g1707._g1724(line, line.Length - 1, ',', true))  //esft was the last inheritance, so we remove the last comma
+					else if (ConversionHelperMethods.EndsWithAtIndex(line, line.Length - 1, ',', true))  //esft was the last inheritance, so we remove the last comma
 					{
 						line = line.TrimEnd(new [] {',', ' '});
 						return;
 					}
-					else if (esftInd < line.Length && _g1707._g1762(line, esftInd) == ',')  //esft was not the last inheritance, so we remove a comma
+					else if (esftInd < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, esftInd) == ',')  //esft was not the last inheritance, so we remove a comma
 					{
 						int commaInd = line.IndexOf(',', esftInd);
 						line = line.Remove(commaInd, 1);
-						_g1707._g1750(ref line);
+						ConversionHelperMethods.TrimLeadingWhitespace(ref line);
 					}
 				}
 			}
@@ -83,15 +83,15 @@ internal static class ClassDeclarationConverter
 
 	public static void RemoveTypeModifiers(ref string line)
 	{
-		line = _g1707._g1742(line, KeywordReplacements.ConstKeyword + " ", "");
-		line = _g1707._g1742(line, KeywordReplacements.StaticKeyword + " ", "");
+		line = ConversionHelperMethods.ReplaceInCode(line, KeywordReplacements.ConstKeyword + " ", "");
+		line = ConversionHelperMethods.ReplaceInCode(line, KeywordReplacements.StaticKeyword + " ", "");
 	}
 
 	public static void RemoveTrailingDeclaration(ref string line, string className, string terminator, out bool terminatorRemoved)
 	{
 		terminatorRemoved = false;
 
-		int classNameInd = _g1707._g1749(line, className, 0, true);
+		int classNameInd = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, className, 0, true);
 		// When anything other than the terminator follows the class name, for example a comment,
 		// the text between them is cut out, and the caller is told through terminatorRemoved.
 		if (Identifiers.GetQualifiedIdentifierAtStart(line, classNameInd + className.Length) != terminator)
@@ -99,12 +99,12 @@ internal static class ClassDeclarationConverter
 			terminatorRemoved = true; //the bottom semicolon was removed
 
 			int curlyInd = classNameInd + className.Length + 1;
-			int semicolonInd = _g1707._g1746(line, terminator, curlyInd, true);
+			int semicolonInd = ConversionHelperMethods.IndexOfOutsideLiterals(line, terminator, curlyInd, true);
 			line = line.Remove(curlyInd, semicolonInd - curlyInd);  //remove anything between the class name closing curly brace and semicolon - like a comment
 		}
 
-		if (_g1707._g1723(line, 0, "export ", true, true))
-			line = _g1707._g1742(line, "export ", "");
+		if (ConversionHelperMethods.StartsWithAtIndex(line, 0, "export ", true, true))
+			line = ConversionHelperMethods.ReplaceInCode(line, "export ", "");
 	}
 
 	public static void ConvertBaseTypes(ref string line, bool defaultIsPublic, List<BaseTypeReference> parents, out InheritanceKind inheritance)
@@ -112,24 +112,24 @@ internal static class ClassDeclarationConverter
 		inheritance = InheritanceKind.NotApplicable;
 
 		//bases
-		int inheritanceSepInd = _g1707._g1746(line, ':', 0);
+		int inheritanceSepInd = ConversionHelperMethods.IndexOfOutsideLiterals(line, ':', 0);
 		// A second ':' straight after the first marks a scope qualifier ("::"), not the start of
 		// the base list.
 		if (inheritanceSepInd > - 1 && line[inheritanceSepInd + 1] != ':')  //inheritance colon, not namespace colon
 		{
-			string baseNames = _g1707._g1742(line.Substring(inheritanceSepInd + 1), "::template ", "::", true, true);
+			string baseNames = ConversionHelperMethods.ReplaceInCode(line.Substring(inheritanceSepInd + 1), "::template ", "::", true, true);
 			line = line.Substring(0, inheritanceSepInd).TrimEnd();
 
 			bool first = false;
 
-			List<string> bases = _g1707._g1743(baseNames, ',');
+			List<string> bases = ConversionHelperMethods.SplitAtTopLevel(baseNames, ',');
 
 			// The inheritance value reported is the one set by the last base processed; any
 			// earlier value is overwritten.
 			for (int @as = 0; @as < bases.Count; @as++)
 			{
 				string baseClass = bases[@as].Trim();
-				baseClass = _g1707._g1740(baseClass, KeywordReplacements.VirtualKeyword + " ", "");  //virtual inheritance - same as just public inheritance in Java
+				baseClass = ConversionHelperMethods.ReplaceOutsideLiterals(baseClass, KeywordReplacements.VirtualKeyword + " ", "");  //virtual inheritance - same as just public inheritance in Java
 
 				string access = "";
 
@@ -161,13 +161,13 @@ internal static class ClassDeclarationConverter
 					baseClass = baseClass.Substring(access.Length).TrimStart();
 
 					string @base, typeArgs;
-				_g1869._g1910(baseClass, out @base, out typeArgs);
-				string baseInterfaceName = _g1869._g1918(@base);
+				CodeParsing.SplitTemplateArguments(baseClass, out @base, out typeArgs);
+				string baseInterfaceName = CodeParsing.GetSimpleName(@base);
 
 				int numOfTemplParams = TypeArgumentUtilities.CountTypeArguments(typeArgs);
 				string baseInterfaceFullName = _g2128._g2226(@base, numOfTemplParams);
 
-					_g2693 baseClassInfo = _g2654._g2633._g1795(baseClass, numOfTemplParams);
+					_g2693 baseClassInfo = _g2654._g2633.ResolveUserType(baseClass, numOfTemplParams);
 
 				bool extended = (baseClassInfo != null && baseClassInfo.IsInterface);
 
@@ -249,28 +249,28 @@ internal static class ClassDeclarationConverter
 			nameWithFullNameSpace = name;
 
 		int implLineNum;
-		string RE_CLOSE_P = _g1707._g1721;
+		string RE_CLOSE_P = ConversionHelperMethods.LastLineIndentation;
 		string currentNameSpace = outerClasses;
 
 		for (int d = lineIndex + 1; d < lines.Count; d++)
 		{
 			string currentLine = lines[d].TrimEnd();
-			if (!_g1707._g1723(currentLine, 0, CommentWriter.LineCommentPrefix, true, true))
+			if (!ConversionHelperMethods.StartsWithAtIndex(currentLine, 0, CommentWriter.LineCommentPrefix, true, true))
 			{
 				string currentComment;
 				CommentWriter.StripComment(ref currentLine, out currentComment);
 
-				if (_g1707._g1723(currentLine, 0, "namespace ", true, true) && BlockOperations.OpensBlock(currentLine, lines, d))
+				if (ConversionHelperMethods.StartsWithAtIndex(currentLine, 0, "namespace ", true, true) && BlockOperations.OpensBlock(currentLine, lines, d))
 					currentNameSpace = CPlusCodeAnalysis.GetNamespaceName(currentLine);
 
 				string replaceWith = "";
 				bool found = false;
-				if (_g1707._g1746(currentLine, nameWithFullNameSpaceAndClasses, 0, true) > -1)
+				if (ConversionHelperMethods.IndexOfOutsideLiterals(currentLine, nameWithFullNameSpaceAndClasses, 0, true) > -1)
 				{
 					replaceWith = cppNameSpaceWithClasses;
 					found = true;
 				}
-				else if (currentNameSpace == outerClasses && _g1707._g1746(currentLine, nameWithFullNameSpace, 0, true) > -1)
+				else if (currentNameSpace == outerClasses && ConversionHelperMethods.IndexOfOutsideLiterals(currentLine, nameWithFullNameSpace, 0, true) > -1)
 				{
 					replaceWith = cppNameSpace;
 					found = true;
@@ -282,7 +282,7 @@ internal static class ClassDeclarationConverter
 					{
 						//found the implementation - remove the redundancy
 
-						string temp = _g1707._g1718(currentLine);
+						string temp = ConversionHelperMethods.LeadingWhitespaceOf(currentLine);
 						implLineNum = lineIndex;
 						var rep = new BraceBlockTracker();
 						int i = d - 1;
@@ -308,9 +308,9 @@ internal static class ClassDeclarationConverter
 							// The namespace or class qualifier is stripped only on the header
 							// line, because the name is now declared in place.
 							if (i == d)
-								thisLine = _g1707._g1740(thisLine, replaceWith + "::", "");
+								thisLine = ConversionHelperMethods.ReplaceOutsideLiterals(thisLine, replaceWith + "::", "");
 
-							thisLine = _g1707._g1772(thisLine, temp, RE_CLOSE_P);
+							thisLine = ConversionHelperMethods.ReplaceIndentation(thisLine, temp, RE_CLOSE_P);
 
 							lines.RemoveAt(i);
 							implLineNum++;

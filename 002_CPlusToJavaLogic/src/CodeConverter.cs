@@ -15,7 +15,7 @@ internal static partial class CodeConverter
 	/// </summary>
 	public static string Convert(string code, bool switch1, bool switch2, bool declarationOnly, bool hasDirectives, string fileName, SymbolTable symbols, MacroTable macros)
 	{
-		List<string> lines = _g1707._g1722(code);
+		List<string> lines = ConversionHelperMethods.BreakIntoLines(code);
 		// The process-only code was there for the analysis; none of it is converted.
 		CppToJavaConverter.RemoveProcessOnlyCode(lines);
 		CppToJavaConverter.PreprocessLines(lines);
@@ -60,7 +60,7 @@ internal static partial class CodeConverter
 				if (trimmed.Length > 0)
 					line = CommentWriter.OutputLineComment + line;
 				// The commented original #define is written only with its option.
-				keep = Options.CppInputSettings.KeepDefinesAsComments || !_g1707._g1723(trimmed, 0, "#define", true, true);
+				keep = Options.CppInputSettings.KeepDefinesAsComments || !ConversionHelperMethods.StartsWithAtIndex(trimmed, 0, "#define", true, true);
 			}
 			else if (trimmed.StartsWith('{'))
 			{
@@ -80,13 +80,13 @@ internal static partial class CodeConverter
 				{
 					_g2632._g2633.LeaveType();
 					access.Pop();
-					line = _g1707._g1718(line) + "}";
+					line = ConversionHelperMethods.LeadingWhitespaceOf(line) + "}";
 				}
 				else if (closed == 'e')
 				{
 					enumVisitor.FinishEnum(enumBody, target);
 					enumBody = null;
-					line = _g1707._g1718(line) + "}";
+					line = ConversionHelperMethods.LeadingWhitespaceOf(line) + "}";
 				}
 				else if (closed == 'm' && target != output)
 				{
@@ -136,10 +136,10 @@ internal static partial class CodeConverter
 				// The analysis read the directive or declaration (NamespaceUsings): a namespace of the
 				// converted code is imported as its package, any other (std, a library's, a base class) is dropped.
 				string used = trimmed.Substring("using ".Length).TrimEnd(';', ' ').Replace("::", ".");
-				bool directive = _g1707._g1723(used, 0, "namespace ", true, true);
+				bool directive = ConversionHelperMethods.StartsWithAtIndex(used, 0, "namespace ", true, true);
 				string imported = directive ? used.Substring(used.IndexOf("namespace ") + "namespace ".Length).Trim() : TypeArgumentUtilities.GetClassPart(used);
 				keep = NamespaceUsings.IsKnownNamespace(imported);
-				line = _g1707._g1718(line) + "import " + (Options.JavaOutputSettings.LowerCasePackages ? imported.ToLowerInvariant() : imported) + (directive ? ".*" : used.Substring(imported.Length)) + ";";
+				line = ConversionHelperMethods.LeadingWhitespaceOf(line) + "import " + (Options.JavaOutputSettings.LowerCasePackages ? imported.ToLowerInvariant() : imported) + (directive ? ".*" : used.Substring(imported.Length)) + ";";
 			}
 			else if (CPlusCodeAnalysis.IsAccessLabel(line, out string accessLabel))
 			{
@@ -150,7 +150,7 @@ internal static partial class CodeConverter
 			else
 			{
 				bool isBlockHeader = BlockOperations.OpensBlock(line, lines, i);
-				bool isTypedef = _g1707._g1723(line, 0, "typedef ", true, true);
+				bool isTypedef = ConversionHelperMethods.StartsWithAtIndex(line, 0, "typedef ", true, true);
 				// A typedef other than of a block or a function type, and an alias the preprocessing
 				// read as a typedef ("using X = Y;"), was applied by it (SymbolTable), so its line is dropped.
 				if (isTypedef && !isBlockHeader && !_g2091._g2092(line) || CPlusCodeAnalysis.IsUsingStatement(line) && line.Contains('=') && !line.Contains('(') && templateText.Length == 0)
@@ -225,7 +225,7 @@ internal static partial class CodeConverter
 					break;
 				}
 				if (originComment.Length > 0)
-					line = _g1707._g1718(line) + CommentWriter.OutputLineComment + " " + originComment + "\r\n" + line;
+					line = ConversionHelperMethods.LeadingWhitespaceOf(line) + CommentWriter.OutputLineComment + " " + originComment + "\r\n" + line;
 			}
 
 			// The package line comes with the first line of a namespace that the file keeps, so nested
@@ -238,7 +238,7 @@ internal static partial class CodeConverter
 			}
 			MessageLogger.WritePendingNotes(target);
 			if (keep)
-				target.Append((target.Length > 0 ? "\r\n" : "") + (line.Length > 0 || comment.Length == 0 ? line : _g1707._g1718(lines[i])) + (comment.Length > 0 ? (line.Length > 0 ? " " : "") + CommentWriter.OutputLineComment + comment : ""));
+				target.Append((target.Length > 0 ? "\r\n" : "") + (line.Length > 0 || comment.Length == 0 ? line : ConversionHelperMethods.LeadingWhitespaceOf(lines[i])) + (comment.Length > 0 ? (line.Length > 0 ? " " : "") + CommentWriter.OutputLineComment + comment : ""));
 		}
 		// Code outside every namespace goes into the package named in the Package and File Options,
 		// when the file keeps any (a file of globals only gives no package line and so no file).
@@ -267,7 +267,7 @@ internal static partial class CodeConverter
 		NamespaceUsings.ShortenReferences(ref line);
 		TypeConversion.UseRenamedClasses(ref line, ConversionContext.Instance.CurrentNamespace, className);
 		CppToJavaConverter.GenericConversions(ref line, false);
-		line = _g1707._g1742(line, "::", ".", true, true);
+		line = ConversionHelperMethods.ReplaceInCode(line, "::", ".", true, true);
 	}
 
 	/// <summary>A typedef of a block type loses its keyword and gets its alias as the type name.</summary>
@@ -275,7 +275,7 @@ internal static partial class CodeConverter
 	{
 		foreach (string keyword in new[] { KeywordReplacements.ClassKeyword, KeywordReplacements.StructKeyword, "union", KeywordReplacements.EnumKeyword })
 		{
-			if (_g1707._g1749(line, keyword, 0, true) > -1)
+			if (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, keyword, 0, true) > -1)
 			{
 				TypedefConverter.ConvertTypedefDeclaration(ref line, lines, i, keyword);
 				return;
@@ -295,7 +295,7 @@ internal static partial class CodeConverter
 		}
 		ClassDeclarationConverter.RemoveTypeModifiers(ref line);
 		if (keyword != KeywordReplacements.ClassKeyword)
-			line = _g1707._g1742(line, keyword + " ", KeywordReplacements.ClassKeyword + " ", true, true);
+			line = ConversionHelperMethods.ReplaceInCode(line, keyword + " ", KeywordReplacements.ClassKeyword + " ", true, true);
 		bool nested = _g2632._g2633.OpenTypeCount > 0;
 		ClassDeclarationConverter.ConvertClassHeader(ref line, typeName, i, KeywordReplacements.ClassKeyword, nested, access.Count > 0 ? access.Peek() : "", _g2632._g2633.HasExplicitAccess);
 		var parents = new List<BaseTypeReference>();
@@ -318,7 +318,7 @@ internal static partial class CodeConverter
 	{
 		string name = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(line.TrimEnd(';'));
 		string qualifiedName = _g2632._g2633.GetInnermostTypeName() + "::" + name;
-		bool isStaticMember = _g2632._g2633.OpenTypeCount > 0 && _g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
+		bool isStaticMember = _g2632._g2633.OpenTypeCount > 0 && ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
 		for (int d = i + 1; d < lines.Count && isStaticMember; d++)
 		{
 			int definition = lines[d].IndexOf(qualifiedName);
@@ -331,7 +331,7 @@ internal static partial class CodeConverter
 				break;
 			}
 		}
-		string plain = _g1707._g1742(line, KeywordReplacements.ConstKeyword + " ", "", true, true);
+		string plain = ConversionHelperMethods.ReplaceInCode(line, KeywordReplacements.ConstKeyword + " ", "", true, true);
 		SizedArrays.MoveAllocationFromSizeInit(ref plain, out string allocation, out string emptyAllocation);
 		CodeParsing.Parse(plain, true, true, out string declared, out _, out string value, out _, out _);
 		if (declared.Length > 0)
@@ -339,7 +339,7 @@ internal static partial class CodeConverter
 			// The field itself is final only for a const after its last '*' or '&' ("char* const p", "const int n").
 			string head = line.Substring(0, System.Math.Max(StringHelper.IndexOfWholeWord(line, declared, 0, true), 0));
 			line = plain;
-			string javaType = ConvertDeclaredType(ref line, StringHelper.IndexOfWholeWord(line, declared, 0, true), _g1707._g1749(head, KeywordReplacements.ConstKeyword, head.LastIndexOfAny(new[] { '*', '&' }) + 1, true) > -1 ? KeywordReplacements.FinalKeyword + " " : "", emptyAllocation);
+			string javaType = ConvertDeclaredType(ref line, StringHelper.IndexOfWholeWord(line, declared, 0, true), ConversionHelperMethods.IndexOfWordOutsideLiterals(head, KeywordReplacements.ConstKeyword, head.LastIndexOfAny(new[] { '*', '&' }) + 1, true) > -1 ? KeywordReplacements.FinalKeyword + " " : "", emptyAllocation);
 			if (allocation.Length > 0 && value.Length == 0)
 				line = line.TrimEnd(';') + " = " + KeywordReplacements.NewKeyword + " " + javaType + allocation + ";";
 		}
@@ -371,9 +371,9 @@ internal static partial class CodeConverter
 	private static void AddModifiers(ref string line, Stack<string> access)
 	{
 		if (_g2632._g2633.OpenTypeCount > 0)
-			line = _g1707._g1718(line) + access.Peek() + " " + line.TrimStart();
-		else if (_g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) == -1)
-			line = _g1707._g1718(line) + KeywordReplacements.PublicKeyword + " " + KeywordReplacements.StaticKeyword + " " + line.TrimStart();
+			line = ConversionHelperMethods.LeadingWhitespaceOf(line) + access.Peek() + " " + line.TrimStart();
+		else if (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) == -1)
+			line = ConversionHelperMethods.LeadingWhitespaceOf(line) + KeywordReplacements.PublicKeyword + " " + KeywordReplacements.StaticKeyword + " " + line.TrimStart();
 	}
 
 	/// <summary>
@@ -424,10 +424,10 @@ internal static partial class CodeConverter
 		if (scope > -1 && OrphanedMethods.IsMissingMethodDeclaration(lineType, line))
 		{
 			qualifier = Identifiers.GetQualifiedIdentifierAtEnd(line, scope - 1);
-			line = _g1707._g1742(line, qualifier + "::", qualifier + ".", true, true);
+			line = ConversionHelperMethods.ReplaceInCode(line, qualifier + "::", qualifier + ".", true, true);
 		}
 		// An auto function returns the type its first typed return statement gives.
-		int auto = _g1707._g1749(line, KeywordReplacements.AutoKeyword, 0, true);
+		int auto = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.AutoKeyword, 0, true);
 		if (auto > -1 && auto < CPlusCodeAnalysis.IndexOfParameterList(line))
 		{
 			CPlusCodeAnalysis.FindReturnedNewType(lines, i, out string returned, out string returnedArguments, out string returnedArray);
@@ -471,22 +471,22 @@ internal static partial class CodeConverter
 		if (constMethod)
 			line = line.Remove(line.LastIndexOf(" " + KeywordReplacements.ConstKeyword), KeywordReplacements.ConstKeyword.Length + 1);
 		// The final pass turns an "override" modifier into an @Override line.
-		if (isOverride && _g1707._g1749(line, KeywordReplacements.OverrideKeyword, line.LastIndexOf(')'), true) > -1)
-			line = _g1707._g1718(line) + KeywordReplacements.OverrideKeyword + " " + _g1707._g1742(line, " " + KeywordReplacements.OverrideKeyword, "", true, true).TrimStart();
+		if (isOverride && ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.OverrideKeyword, line.LastIndexOf(')'), true) > -1)
+			line = ConversionHelperMethods.LeadingWhitespaceOf(line) + KeywordReplacements.OverrideKeyword + " " + ConversionHelperMethods.ReplaceInCode(line, " " + KeywordReplacements.OverrideKeyword, "", true, true).TrimStart();
 		if (name.StartsWith('~'))
 		{
 			if (isDeclaration)
 				return false;
-			line = _g1707._g1718(line) + KeywordReplacements.VoidKeyword + " close()";
+			line = ConversionHelperMethods.LeadingWhitespaceOf(line) + KeywordReplacements.VoidKeyword + " close()";
 		}
 		if (CPlusCodeAnalysis.IsPureVirtualDeclaration(line))
 		{
 			line = line.Substring(0, line.LastIndexOf('=')).TrimEnd() + ";";
-			line = _g1707._g1718(line) + "abstract " + line.TrimStart();
+			line = ConversionHelperMethods.LeadingWhitespaceOf(line) + "abstract " + line.TrimStart();
 			lineType = LineType.StandardMethodHeaderDeclaration;
 		}
 		if (templateText.Length > 0)
-			line = _g1707._g1718(line) + templateText + " " + line.TrimStart();
+			line = ConversionHelperMethods.LeadingWhitespaceOf(line) + templateText + " " + line.TrimStart();
 		if (qualifier.Length == 0)
 			AddModifiers(ref line, access);
 		if (Options.JavaOutput.Use_Method_Overloads_For_Optional_Parameters && (lineType == LineType.StandardMethodHeader || lineType == LineType.ConstructorMethodHeader))
@@ -507,7 +507,7 @@ internal static partial class CodeConverter
 		int open = CPlusCodeAnalysis.IndexOfParameterList(header);
 		List<string> parameters = StringSearch.SplitOutsideBrackets(Brackets.RawContents(header, open), ',', false);
 		List<string> names = CPlusCodeAnalysis.GetParameterNames(header).ToList();
-		string indent = _g1707._g1718(header), text = "";
+		string indent = ConversionHelperMethods.LeadingWhitespaceOf(header), text = "";
 		for (int count = defaults.FindIndex(d => d.Length > 0); count > -1 && count < defaults.Count; count++)
 		{
 			string call = callee + "(" + string.Join(", ", names.Take(count).Concat(defaults.Skip(count))) + ");";
@@ -543,7 +543,7 @@ internal static partial class CodeConverter
 					moved.Add(lines[m]);
 					lines[m] = "ignore";
 				}
-				string indent = _g1707._g1718(lines[i]);
+				string indent = ConversionHelperMethods.LeadingWhitespaceOf(lines[i]);
 				moved[0] = indent + moved[0].Trim().Replace(className + "::" + name, name);
 				// The implementation takes the declaration's default values (OverloadsForDefaults).
 				List<string> declared = StringSearch.SplitOutsideBrackets(Brackets.RawContents(lines[i], CPlusCodeAnalysis.IndexOfParameterList(lines[i])), ',', false);
@@ -573,8 +573,8 @@ internal static partial class CodeConverter
 		int brace = i + 1;
 		while (brace < lines.Count && !lines[brace].Trim().StartsWith('{'))
 			brace++;
-		string indent = _g1707._g1718(lines[brace]) + _g2254._g2269;
-		List<string> items = _g1707._g1743(initializers, ',');
+		string indent = ConversionHelperMethods.LeadingWhitespaceOf(lines[brace]) + _g2254._g2269;
+		List<string> items = ConversionHelperMethods.SplitAtTopLevel(initializers, ',');
 		for (int k = items.Count - 1; k >= 0; k--)
 		{
 			string item = items[k].Trim();

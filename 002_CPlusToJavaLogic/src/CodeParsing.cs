@@ -1,4 +1,3 @@
-global using _g1869 = CodeParsing;
 global using ExpressionHelper = CodeParsing;
 global using ExpressionParser = CodeParsing;
 global using CodeHelper = CodeParsing;
@@ -7,7 +6,6 @@ global using ExpressionText = CodeParsing;
 global using ExpressionTests = CodeParsing;
 global using DeclarationParser = CodeParsing;
 global using QualifiedAccess = CodeParsing;
-global using _g1867 = ExpressionOptions;
 global using ArgumentOptions = ExpressionOptions;
 global using ExpressionEndMode = ExpressionOptions;
 global using QualifierOptions = ExpressionOptions;
@@ -1079,25 +1077,8 @@ internal static class CodeParsing
 
     // ---- the same operations under the names the callers use ----
 
-    public static void _g1893(ref string line) => JoinAdjacentStringLiterals(ref line);
-    public static void _g1903(ref string line) => ConvertPointerMemberAccess(ref line);
-    public static bool _g1915(string line, IReadOnlyList<string> lines, ref int index, string comments) => IsEmptiedLine(line, lines, ref index, comments);
-    public static void _g1910(string type, out string name, out string typeArguments) => SplitTemplateArguments(type, out name, out typeArguments);
-    public static void _g1911(string type, out string name, out string typeArguments, out string arraySuffix) => SplitType(type, out name, out typeArguments, out arraySuffix);
-    public static void _g1912(ref string line) => CompactScopeOperators(ref line);
-    public static string _g1918(string name) => GetSimpleName(name);
-    public static bool _g1920(IReadOnlyList<string> lines, int startIndex) => HasAlternativeBranch(lines, startIndex);
-    public static int _g1922(IReadOnlyList<string> lines, int startIndex) => NextNonBlankLine(lines, startIndex);
     /// <summary>The next line a statement can continue on: directive lines are passed over too.</summary>
-    public static int _g1924(IReadOnlyList<string> lines, int startIndex, bool skipComments) => NextCodeLineIndex(lines, startIndex, skipComments, true);
-    public static string _g1932(string text, int position, ExpressionOptions options) => GetFollowingExpression(text, position, options);
-    public static string _g1933(string text, int position, ExpressionOptions options) => GetExpressionAfter(text, position, options);
-    public static bool _g1940(string statement, out bool hasInitializer, out bool isArray) => IsVariableDeclaration(statement, out hasInitializer, out isArray);
-    public static string _g1943(string text) => RemoveOuterParentheses(text);
-    public static void _g1947(ref string line) => RemoveEmptyStatements(ref line);
-    public static bool _g1948(ref string line) => CommentOutPragma(ref line);
-    public static string _g1955(string name) => GetQualifier(name);
-    public static void _g1956(ref string line, char separator, char replacement) => ReplaceDigitSeparators(ref line, separator, replacement);
+    public static int NextCodeLineSkippingDirectives(IReadOnlyList<string> lines, int startIndex, bool skipComments) => NextCodeLineIndex(lines, startIndex, skipComments, true);
 
     public static void ParseType(string type, out string name, out string typeArguments, out string arraySuffix) => SplitType(type, out name, out typeArguments, out arraySuffix);
     public static void SplitTypeName(string type, out string name, out string typeArguments, out string arraySuffix) => SplitType(type, out name, out typeArguments, out arraySuffix);

@@ -7,7 +7,7 @@ internal static class CommonConverter
 	public const string LineCommentStart = "//";
 
 	/// <summary>The parts of text split at separators outside brackets and literals.</summary>
-	internal static List<string> GetArguments(string text, char separator, bool trimParts) => _g1707._g1743(text, separator, trimParts);
+	internal static List<string> GetArguments(string text, char separator, bool trimParts) => ConversionHelperMethods.SplitAtTopLevel(text, separator, trimParts);
 
 	/// <summary>The index of the "//" starting a line comment (outside literals), or -1.</summary>
 	internal static int IndexOfLineComment(string text)

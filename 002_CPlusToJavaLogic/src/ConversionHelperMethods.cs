@@ -1,11 +1,9 @@
-global using _g1707 = ConversionHelperMethods;
-
 using System;
 using System.Collections.Generic;
 using System.Text;
 
 /// <summary>
-/// The shared string helpers of the conversion passes (also known as _g1707).
+/// The shared string helpers of the conversion passes (also known as ConversionHelperMethods).
 /// Conventions used by the members:
 /// - "whole word": an identifier-boundary match. The boundary is tested only on a side where the
 ///   searched text itself starts or ends with an identifier character (letter, digit or '_'), so
@@ -18,7 +16,7 @@ using System.Text;
 internal static class ConversionHelperMethods
 {
     /// <summary>Leading whitespace of the line last registered by the source pass.</summary>
-    public static string _g1721 = "";
+    public static string LastLineIndentation = "";
 
     #region character classes and literal scanning
 
@@ -49,9 +47,9 @@ internal static class ConversionHelperMethods
         if (index < 0 || index >= text.Length)
             return -1;
         if (text[index] == '"')
-            return _g1738(text, index);
+            return StringLiteralEnd(text, index);
         if (text[index] == '\'')
-            return _g1758(text, index);
+            return CharacterLiteralEnd(text, index);
         return -1;
     }
 
@@ -118,25 +116,25 @@ internal static class ConversionHelperMethods
     }
 
     /// <summary>Index of a character outside string and character literals.</summary>
-    public static int _g1746(string text, char find, int start) => Find(text, find.ToString(), start, false, true, true);
+    public static int IndexOfOutsideLiterals(string text, char find, int start) => Find(text, find.ToString(), start, false, true, true);
 
     /// <summary>Index of text outside string and character literals, optionally as a whole word.</summary>
-    public static int _g1746(string text, string find, int start, bool wholeWord = false) => Find(text, find, start, wholeWord, true, true);
+    public static int IndexOfOutsideLiterals(string text, string find, int start, bool wholeWord = false) => Find(text, find, start, wholeWord, true, true);
 
     /// <summary>Plain index of text anywhere (literals included).</summary>
-    public static int _g1748(string text, string find, int start, bool caseSensitive = true) => Find(text, find, start, false, caseSensitive, false);
+    public static int IndexOfAnywhere(string text, string find, int start, bool caseSensitive = true) => Find(text, find, start, false, caseSensitive, false);
 
     /// <summary>Index of a whole word outside string and character literals.</summary>
-    public static int _g1749(string text, string word, int start, bool caseSensitive = true) => Find(text, word, start, true, caseSensitive, true);
+    public static int IndexOfWordOutsideLiterals(string text, string word, int start, bool caseSensitive = true) => Find(text, word, start, true, caseSensitive, true);
 
     /// <summary>True when the given length of text at index is bounded as a whole word.</summary>
-    public static bool _g1767(string text, string word, int index, int length) => IsWholeWordMatch(text, index, length);
+    public static bool IsWholeWordAt(string text, string word, int index, int length) => IsWholeWordMatch(text, index, length);
 
     /// <summary>
     /// Index of the closing quote of the string literal whose opening quote is at index (raw
     /// strings included), or -1 when it is not closed.
     /// </summary>
-    public static int _g1738(string text, int index)
+    public static int StringLiteralEnd(string text, int index)
     {
         if (index < 0 || index >= text.Length)
             return -1;
@@ -163,7 +161,7 @@ internal static class ConversionHelperMethods
     /// Index of the closing quote of the character literal whose opening quote is at index, or -1
     /// when no character literal starts there (e.g. the digit separator in 1'000).
     /// </summary>
-    public static int _g1758(string text, int index)
+    public static int CharacterLiteralEnd(string text, int index)
     {
         if (index < 0 || index >= text.Length || text[index] != '\'')
             return -1;
@@ -191,7 +189,7 @@ internal static class ConversionHelperMethods
     /// True when index lies inside a string or character literal; a string literal that is not
     /// closed runs to the end of the text.
     /// </summary>
-    public static bool _g1754(string text, int index)
+    public static bool IsInsideLiteral(string text, int index)
     {
         if (string.IsNullOrEmpty(text) || index < 0 || index >= text.Length)
             return false;
@@ -214,21 +212,21 @@ internal static class ConversionHelperMethods
     }
 
     /// <summary>Next non-whitespace character at or after index, or '\0'.</summary>
-    public static char _g1762(string text, int index)
+    public static char NextNonWhitespaceCharacter(string text, int index)
     {
         int i = text == null ? -1 : StatementScan.NextNonSpace(text, index);
         return i == -1 ? '\0' : text[i];
     }
 
     /// <summary>Previous non-whitespace character at or before index, or '\0'.</summary>
-    public static char _g1764(string text, int index)
+    public static char PreviousNonWhitespaceCharacter(string text, int index)
     {
         int i = text == null ? -1 : StatementScan.PreviousNonSpace(text, index);
         return i == -1 ? '\0' : text[i];
     }
 
     /// <summary>Number of non-overlapping occurrences of find.</summary>
-    public static int _g1759(string text, string find)
+    public static int CountOccurrences(string text, string find)
     {
         if (string.IsNullOrEmpty(text) || string.IsNullOrEmpty(find))
             return 0;
@@ -239,7 +237,7 @@ internal static class ConversionHelperMethods
     }
 
     /// <summary>Number of occurrences of a character.</summary>
-    public static int _g1760(string text, char find)
+    public static int CountCharacter(string text, char find)
     {
         int count = 0;
         if (text != null)
@@ -260,7 +258,7 @@ internal static class ConversionHelperMethods
     /// <summary>
     /// True when find starts at index; with ignoreWhitespace, whitespace at index is skipped first.
     /// </summary>
-    public static bool _g1723(string text, int index, string find, bool ignoreWhitespace, bool caseSensitive = true)
+    public static bool StartsWithAtIndex(string text, int index, string find, bool ignoreWhitespace, bool caseSensitive = true)
     {
         if (text == null || find == null)
             return false;
@@ -276,13 +274,13 @@ internal static class ConversionHelperMethods
         return string.Compare(text, index, find, 0, find.Length, caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase) == 0;
     }
 
-    public static bool _g1723(string text, int index, char find, bool ignoreWhitespace) => _g1723(text, index, find.ToString(), ignoreWhitespace, true);
+    public static bool StartsWithAtIndex(string text, int index, char find, bool ignoreWhitespace) => StartsWithAtIndex(text, index, find.ToString(), ignoreWhitespace, true);
 
     /// <summary>
     /// True when find ends at index (inclusive) and starting with a name character starts a word;
     /// with ignoreWhitespace, whitespace at index is skipped backwards first.
     /// </summary>
-    public static bool _g1724(string text, int index, string find, bool ignoreWhitespace, bool caseSensitive = true)
+    public static bool EndsWithAtIndex(string text, int index, string find, bool ignoreWhitespace, bool caseSensitive = true)
     {
         if (string.IsNullOrEmpty(text) || find == null)
             return false;
@@ -299,28 +297,28 @@ internal static class ConversionHelperMethods
         return string.Compare(text, start, find, 0, find.Length, caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase) == 0;
     }
 
-    public static bool _g1724(string text, int index, char find, bool ignoreWhitespace) => _g1724(text, index, find.ToString(), ignoreWhitespace, true);
+    public static bool EndsWithAtIndex(string text, int index, char find, bool ignoreWhitespace) => EndsWithAtIndex(text, index, find.ToString(), ignoreWhitespace, true);
 
     #endregion
 
     #region classification
 
     /// <summary>True when the text is a single character literal such as 'a' or '\n'.</summary>
-    public static bool _g1725(string text)
+    public static bool IsCharacterLiteral(string text)
     {
         string t = text?.Trim() ?? "";
-        return t.Length >= 3 && _g1758(t, 0) == t.Length - 1;
+        return t.Length >= 3 && CharacterLiteralEnd(t, 0) == t.Length - 1;
     }
 
     /// <summary>True when the text is a single string literal such as "abc".</summary>
-    public static bool _g1730(string text)
+    public static bool IsSingleStringLiteral(string text)
     {
         string t = text?.Trim() ?? "";
-        return t.Length >= 2 && t[0] == '"' && _g1738(t, 0) == t.Length - 1;
+        return t.Length >= 2 && t[0] == '"' && StringLiteralEnd(t, 0) == t.Length - 1;
     }
 
     /// <summary>True when the text holds any character that is not in allowed.</summary>
-    public static bool _g1732(string text, string allowed)
+    public static bool HasCharacterNotIn(string text, string allowed)
     {
         if (text == null)
             return false;
@@ -337,7 +335,7 @@ internal static class ConversionHelperMethods
     #region whitespace and lines
 
     /// <summary>The whitespace the text starts with.</summary>
-    public static string _g1718(string text)
+    public static string LeadingWhitespaceOf(string text)
     {
         if (string.IsNullOrEmpty(text))
             return "";
@@ -348,16 +346,16 @@ internal static class ConversionHelperMethods
     }
 
     /// <summary>Removes the leading whitespace.</summary>
-    public static void _g1750(ref string text) => text = text?.TrimStart();
+    public static void TrimLeadingWhitespace(ref string text) => text = text?.TrimStart();
 
     /// <summary>Removes the trailing whitespace.</summary>
-    public static string _g1771(string text) => text?.TrimEnd();
+    public static string WithoutTrailingWhitespace(string text) => text?.TrimEnd();
 
     /// <summary>Splits text into lines at "\r\n", "\n" or "\r".</summary>
-    public static List<string> _g1722(string text) => new List<string>((text ?? "").Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.None));
+    public static List<string> BreakIntoLines(string text) => new List<string>((text ?? "").Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.None));
 
     /// <summary>The text repeated count times.</summary>
-    public static string _g1768(int count, string text)
+    public static string RepeatText(int count, string text)
     {
         if (count <= 0 || string.IsNullOrEmpty(text))
             return "";
@@ -372,7 +370,7 @@ internal static class ConversionHelperMethods
     /// not start with oldIndent get newIndent in place of their own indentation; blank lines are
     /// kept as they are.
     /// </summary>
-    public static string _g1772(string line, string oldIndent, string newIndent)
+    public static string ReplaceIndentation(string line, string oldIndent, string newIndent)
     {
         if (string.IsNullOrWhiteSpace(line))
             return line;
@@ -425,13 +423,13 @@ internal static class ConversionHelperMethods
     }
 
     /// <summary>Replaces every occurrence outside string and character literals.</summary>
-    public static string _g1740(string text, string find, string replacement, bool wholeWord = true, bool caseSensitive = true) => Replace(text, find, replacement, wholeWord, caseSensitive, true);
+    public static string ReplaceOutsideLiterals(string text, string find, string replacement, bool wholeWord = true, bool caseSensitive = true) => Replace(text, find, replacement, wholeWord, caseSensitive, true);
 
     /// <summary>Replaces every occurrence anywhere, inside literals too.</summary>
-    public static string _g1741(string text, string find, string replacement, bool wholeWord = true, bool caseSensitive = true) => Replace(text, find, replacement, wholeWord, caseSensitive, false);
+    public static string ReplaceEverywhere(string text, string find, string replacement, bool wholeWord = true, bool caseSensitive = true) => Replace(text, find, replacement, wholeWord, caseSensitive, false);
 
     /// <summary>Replaces every occurrence outside string and character literals.</summary>
-    public static string _g1742(string text, string find, string replacement, bool wholeWord = true, bool caseSensitive = true) => _g1740(text, find, replacement, wholeWord, caseSensitive);
+    public static string ReplaceInCode(string text, string find, string replacement, bool wholeWord = true, bool caseSensitive = true) => ReplaceOutsideLiterals(text, find, replacement, wholeWord, caseSensitive);
 
     #endregion
 
@@ -441,7 +439,7 @@ internal static class ConversionHelperMethods
     /// Splits text at the separator where it is not inside (), [], {}, template angle brackets or
     /// a string/character literal. Parts are trimmed only when trimParts is set.
     /// </summary>
-    public static List<string> _g1743(string text, char separator, bool trimParts = false)
+    public static List<string> SplitAtTopLevel(string text, char separator, bool trimParts = false)
     {
         var parts = new List<string>();
         if (text == null)

@@ -12,7 +12,7 @@ public static partial class CppToJavaConverter
 		for (int i = 0; i < lines.Count; i++)
 		{
 			string line = lines[i];
-			if (line == "ignore" || _g1707._g1723(line, 0, CommentWriter.LineComment, true, true))
+			if (line == "ignore" || ConversionHelperMethods.StartsWithAtIndex(line, 0, CommentWriter.LineComment, true, true))
 				continue;
 			CommentWriter.StripComment(ref line, out string comment);
 			ConvertStdLibraryTypes(ref line);

@@ -1,9 +1,9 @@
 /// <summary>Text helpers used by Helpers.Java and Rule_Checks.Java.</summary>
 internal static class General_Utilities
 {
-    public static int FindWholeWord(string text, string word, int startIndex, bool flag) => ConversionHelperMethods._g1749(text, word, startIndex, flag);
+    public static int FindWholeWord(string text, string word, int startIndex, bool flag) => ConversionHelperMethods.IndexOfWordOutsideLiterals(text, word, startIndex, flag);
 
-    public static string GetLeadingWhitespace(string text) => ConversionHelperMethods._g1718(text);
+    public static string GetLeadingWhitespace(string text) => ConversionHelperMethods.LeadingWhitespaceOf(text);
 
     /// <summary>The name with its first letter upper-cased, e.g. "int" gives "Int".</summary>
     public static string GetPascalCaseFromCamelCase(string name)

@@ -121,7 +121,7 @@ public static class GlobalMembers
     {
         ImportCollector joiningCommas = new ImportCollector();
 
-        List<string> lines = _g1707._g1722(code);
+        List<string> lines = ConversionHelperMethods.BreakIntoLines(code);
         StringBuilder commentBlock_code = new StringBuilder();
 
         for (int i = 0; i < lines.Count; i++)
@@ -129,7 +129,7 @@ public static class GlobalMembers
             string line = lines[i];
 
             // Lines starting with the comment token are passed through unchanged.
-            if (line.Length > 0 && !_g1707._g1723(line, 0, CommentWriter.OutputLineComment, true, true))
+            if (line.Length > 0 && !ConversionHelperMethods.StartsWithAtIndex(line, 0, CommentWriter.OutputLineComment, true, true))
             {
                 joiningCommas.CollectImportLine(ref line);
             }
@@ -180,7 +180,7 @@ public static class GlobalMembers
             // A member is never qualified inside its own definition.
             if (name != currentName)
             {
-                if (!isMethod && _g2654._g2633._g1815(name))
+                if (!isMethod && _g2654._g2633.IsRegisteredTypeName(name))
                 {
                     return;
                 }
@@ -193,7 +193,7 @@ public static class GlobalMembers
                 int i = -1;
                 // Scans every whole-word match; after an insertion, i is advanced past the added
                 // prefix so the same match is not found again.
-                while ((i = _g1707._g1746(code, name, i + 1, true)) > -1)
+                while ((i = ConversionHelperMethods.IndexOfOutsideLiterals(code, name, i + 1, true)) > -1)
                 {
                     if (AppCore.IsCancelled)
                     {
@@ -219,7 +219,7 @@ public static class GlobalMembers
 
                         // The scope before "::" must be the member's namespace or a trailing part
                         // of it; for namespace "A.B", either "A::B" or "B" qualifies.
-                        if (nameOfIndicatedClass != equivalentConvertedName && !_g1707._g1724(equivalentConvertedName, equivalentConvertedName.Length - 1, nameOfIndicatedClass, false, true))
+                        if (nameOfIndicatedClass != equivalentConvertedName && !ConversionHelperMethods.EndsWithAtIndex(equivalentConvertedName, equivalentConvertedName.Length - 1, nameOfIndicatedClass, false, true))
                         {
                             continue;
                         }
@@ -232,7 +232,7 @@ public static class GlobalMembers
                             return;
                         }
 
-                        if (_g1707._g1724(code, index_firstLetter - 1, TargetKeywords.New + " ", false, true))
+                        if (ConversionHelperMethods.EndsWithAtIndex(code, index_firstLetter - 1, TargetKeywords.New + " ", false, true))
                         {
                             continue;
                         }
@@ -241,7 +241,7 @@ public static class GlobalMembers
                     {
                         index_firstLetter = -1;
 
-                        bool insideImports = _g1707._g1724(code, i - 1, TargetKeywords.New + " ", false, true);
+                        bool insideImports = ConversionHelperMethods.EndsWithAtIndex(code, i - 1, TargetKeywords.New + " ", false, true);
                         if (insideImports)
                         {
                             continue;
@@ -259,7 +259,7 @@ public static class GlobalMembers
 
                     if (isMethod)
                     {
-                        if (_g1707._g1762(code, i + name.Length) == '(')
+                        if (ConversionHelperMethods.NextNonWhitespaceCharacter(code, i + name.Length) == '(')
                         {
                             int indexOfMethodHeaderParenthesis = code.IndexOf('(', i + name.Length);
                             string methodHeaderChange = Brackets.RawContents(code, indexOfMethodHeaderParenthesis);
@@ -276,7 +276,7 @@ public static class GlobalMembers
                             }
                             else
                             {
-                                List<string> testParams = _g1707._g1743(methodHeaderChange, ',', false);
+                                List<string> testParams = ConversionHelperMethods.SplitAtTopLevel(methodHeaderChange, ',', false);
                                 // Calls are qualified only when the argument count fits the
                                 // overload range; for min 1, max 3, "f(a, b)" is qualified but
                                 // "f()" is not.

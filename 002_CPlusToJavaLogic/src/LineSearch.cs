@@ -38,7 +38,7 @@ internal static class LineSearch
             string compactLine = StatementSearch.Compact(code);
             if (compactStop.Length > 0 && compactLine.StartsWith(compactStop, StringComparison.Ordinal))
                 return false;
-            if (ConversionHelperMethods._g1746(compactLine, compactPattern, 0, wholeWord) > -1)
+            if (ConversionHelperMethods.IndexOfOutsideLiterals(compactLine, compactPattern, 0, wholeWord) > -1)
             {
                 foundIndex = i;
                 return true;

@@ -18,7 +18,7 @@ internal static partial class NamespaceUsings
         List<string> results = new List<string>();
         foreach (string key in namespaceTypes.Keys)
         {
-            if (_g1707._g1723(key, 0, namespaceName + ".", false, true))
+            if (ConversionHelperMethods.StartsWithAtIndex(key, 0, namespaceName + ".", false, true))
             {
                 // For "A", key "A.B.C" yields "B.C"; key "AB" does not match because the dot is
                 // required.
@@ -149,7 +149,7 @@ internal static partial class NamespaceUsings
         {
             int instance = -1;
             // For sub "B.C", searches "B::C::" as a whole word.
-            while ((instance = _g1707._g1749(code, subNamespace.Replace(".", "::") + "::", instance + 1, true)) > -1)
+            while ((instance = ConversionHelperMethods.IndexOfWordOutsideLiterals(code, subNamespace.Replace(".", "::") + "::", instance + 1, true)) > -1)
             {
                 if (AppCore.IsCancelled)
                 {
@@ -157,7 +157,7 @@ internal static partial class NamespaceUsings
                 }
 
                 // Names matched by either check are never expanded.
-                if (!_g2654._g2633._g1815(subNamespace) && !_g2654._g2633._g1833(subNamespace))
+                if (!_g2654._g2633.IsRegisteredTypeName(subNamespace) && !_g2654._g2633.IsRegisteredTypeSuffix(subNamespace))
                 {
                     int indexLastNameFragment = instance + subNamespace.Replace(".", "::").Length;
 

@@ -259,7 +259,7 @@ internal static partial class Options
 				pending = IsBodyHeader(scanned) ? pending + 1 : 0;
 			}
 			int level = code.StartsWith('}') ? depth - 1 : code.StartsWith('{') ? depth : depth + pending;
-			return ConversionHelperMethods._g1768(level, Indent);
+			return ConversionHelperMethods.RepeatText(level, Indent);
 		}
 
 		private static bool IsBodyHeader(string code)

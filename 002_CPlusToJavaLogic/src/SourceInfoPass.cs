@@ -26,7 +26,7 @@ public static class SourceInfoPass
     {
         bool tracing = TimingStatistics.TracingEnabled;
         int startTicks = Environment.TickCount;
-        List<string> lines = _g1707._g1722(code);
+        List<string> lines = ConversionHelperMethods.BreakIntoLines(code);
         bool processOnly = false;
         bool processOnlySuspended = false;
         bool insideMethod = startInsideMethod;
@@ -123,16 +123,16 @@ public static class SourceInfoPass
                         // marker.
                         processOnlySuspended = true;
                     }
-                    if (_g1707._g1723(line, 0, CommentWriter.OutputLineComment, true, true))
+                    if (ConversionHelperMethods.StartsWithAtIndex(line, 0, CommentWriter.OutputLineComment, true, true))
                     {
                         continue;
                     }
                     CodeLineCounter.CountLine();
-                    if (_g1707._g1723(line, 0, '#', true))
+                    if (ConversionHelperMethods.StartsWithAtIndex(line, 0, '#', true))
                     {
                         if (StringSplicer.OrdinalStartsWith(line.TrimStart(), "#if"))
                         {
-                            if (_g1869._g1920(lines, lineIndex + 1))
+                            if (CodeParsing.HasAlternativeBranch(lines, lineIndex + 1))
                             {
                                 conditionalScopes.Push(_g2632._g2633.Snapshot);
                             }
@@ -145,7 +145,7 @@ public static class SourceInfoPass
                         }
                         else if ((StringSplicer.OrdinalStartsWith(line.TrimStart(), "#else")) || (StringSplicer.OrdinalStartsWith(line.TrimStart(), "#elif")))
                         {
-                            // A null entry marks an #if that _g1869._g1920 did not flag. #else and
+                            // A null entry marks an #if that CodeParsing.HasAlternativeBranch did not flag. #else and
                             // #elif act only on non-null entries, while #endif pops either kind,
                             // so every #if and #endif stays paired on the stack.
                             if (conditionalScopes.Count > 0 && (conditionalScopes.Peek() != null))
@@ -167,12 +167,12 @@ public static class SourceInfoPass
                     CommentWriter.StripComment(ref line, out string trailingComment);
                     LineState.OriginalLine = line;
 
-                    if (_g1707._g1723(line, 0, "using ", true, true))
+                    if (ConversionHelperMethods.StartsWithAtIndex(line, 0, "using ", true, true))
                     {
                         // A using line ends any template prefix, so parameters parsed before it
                         // are not carried onto the next declaration.
                         templateParameters = null;
-                        if (_g1707._g1723(line, 0, "using namespace ", true, true))
+                        if (ConversionHelperMethods.StartsWithAtIndex(line, 0, "using namespace ", true, true))
                         {
                             // The namespace directive is recorded in every pass. Only the
                             // Translational pass may keep the line for the checks below, and only
@@ -194,7 +194,7 @@ public static class SourceInfoPass
                     }
                     bool isTypedef = false;
                     bool isFunctionPointerTypedef = false;
-                    if (_g1707._g1723(line, 0, "typedef ", true, true))
+                    if (ConversionHelperMethods.StartsWithAtIndex(line, 0, "typedef ", true, true))
                     {
                         // A typedef with no "(" that ends on this line declares no function
                         // pointer, so nothing on the line is needed.
@@ -209,7 +209,7 @@ public static class SourceInfoPass
                     {
                         // A friend declaration, or "friend X;" with exactly one space, is recorded
                         // only in the Translational pass. It never reaches classification.
-                        if ((_g1707._g1723(line, 0, "friend class", true, true)) || ((_g1707._g1723(line, 0, "friend ", true, true)) && _g1707._g1760(line.Trim(), ' ') == 1))
+                        if ((ConversionHelperMethods.StartsWithAtIndex(line, 0, "friend class", true, true)) || ((ConversionHelperMethods.StartsWithAtIndex(line, 0, "friend ", true, true)) && ConversionHelperMethods.CountCharacter(line.Trim(), ' ') == 1))
                         {
                             if (pass == SourceInfoPassKind.Translational)
                             {
@@ -254,7 +254,7 @@ public static class SourceInfoPass
                         attributes = "";
                     }
 
-                    _g1707._g1721 = _g1707._g1718(line);
+                    ConversionHelperMethods.LastLineIndentation = ConversionHelperMethods.LeadingWhitespaceOf(line);
                     // A lone "{" is counted for types, namespaces and, when inside a method, for
                     // method depth, so the matching "}" can be balanced against all three.
                     if (trimmedLine == "{")
@@ -398,13 +398,13 @@ public static class SourceInfoPass
                                 {
                                     bool isPublic = (currentAccess == KeywordReplacements.PrivateKeyword);
                                     bool isProtected = (currentAccess == KeywordReplacements.ProtectedKeyword);
-                                    bool isStatic = _g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
+                                    bool isStatic = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
                                     _g2654._g2633._g2657(pointerName, isPublic, isProtected, _g2632._g2633.GetInnermostTypeName(), qualifiedName, isStatic, false, false, UserDefinedTypeKind.FunctionPointerType, false, "", "", 0, false);
                                 }
                                 else if (pass == SourceInfoPassKind.Translational)
                                 {
                                     _g2654._g2633.RegisterUserType(delegateName, qualifiedName, UserDefinedTypeKind.FunctionPointerType, null);
-                                    _g2693 delegateType = _g2654._g2633._g1796(qualifiedName);
+                                    _g2693 delegateType = _g2654._g2633.FindQualifiedType(qualifiedName);
                                     if (delegateType != null)
                                     {
                                         delegateType._g2699(line, isFunctionPointerTypedef);
@@ -470,19 +470,19 @@ public static class SourceInfoPass
                     case LineType.ConstructorMethodHeaderDeclaration:
                         if (pass == SourceInfoPassKind.Translational)
                         {
-                            if (_g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) > -1)
+                            if (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) > -1)
                             {
-                                _g2693 staticOwner = _g2654._g2633._g1794;
+                                _g2693 staticOwner = _g2654._g2633.CurrentType;
                                 if (staticOwner != null)
                                 {
                                     CPlusCodeAnalysis.GetParameterCounts(line, out int argumentCount, out _);
-                                    staticOwner.AddStaticMember(CPlusCodeAnalysis.GetMethodName(line), _g1707._g1749(line, KeywordReplacements.VoidKeyword, 0, true) == -1, argumentCount, argumentCount, false, NameSource.UserCode, (currentAccess == KeywordReplacements.PrivateKeyword), _g2632._g2633.HasTemplateParametersInScope);
+                                    staticOwner.AddStaticMember(CPlusCodeAnalysis.GetMethodName(line), ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.VoidKeyword, 0, true) == -1, argumentCount, argumentCount, false, NameSource.UserCode, (currentAccess == KeywordReplacements.PrivateKeyword), _g2632._g2633.HasTemplateParametersInScope);
                                 }
                             }
                         }
                         else if (pass == SourceInfoPassKind.Members)
                         {
-                            if (!(TargetLanguage.IsCSharp) || _g1707._g1749(line, KeywordReplacements.VoidKeyword + " set", 0, true) <= -1)
+                            if (!(TargetLanguage.IsCSharp) || ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.VoidKeyword + " set", 0, true) <= -1)
                             {
                                 if (!(CPlusCodeAnalysis.IsPureVirtualDeclaration(line)))
                                 {
@@ -531,7 +531,7 @@ public static class SourceInfoPass
                                     }
                                     if (memberFlagSet)
                                     {
-                                        _g2693 flaggedOwner = _g2654._g2633._g1794;
+                                        _g2693 flaggedOwner = _g2654._g2633.CurrentType;
                                         if (flaggedOwner != null)
                                         {
                                             flaggedOwner.RecordVirtualMethod(memberFlag);
@@ -551,7 +551,7 @@ public static class SourceInfoPass
                                         break;
                                     }
                                     List<string> methodLines = new List<string>();
-                                    bool isStaticMember = _g1707._g1746(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
+                                    bool isStaticMember = ConversionHelperMethods.IndexOfOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
                                     // Pending template parameters are attached once to the current
                                     // scope and then cleared, so they cannot leak onto a later
                                     // member.
@@ -561,7 +561,7 @@ public static class SourceInfoPass
                                     string propertyComment = "";
                                     if (lineType == LineType.DeclspecProperty)
                                     {
-                                        int propertyIndex = _g1707._g1749(line, "__property ", 0, true);
+                                        int propertyIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "__property ", 0, true);
                                         if (propertyIndex > -1 && trailingComment.Length > 0)
                                         {
                                             propertyComment = trailingComment;
@@ -594,7 +594,7 @@ public static class SourceInfoPass
                     case LineType.ConstructorMethodHeader:
                         if (CPlusCodeAnalysis.IsPureVirtualDeclaration(line))
                         {
-                            _g2693 declaringType = _g2654._g2633._g1794;
+                            _g2693 declaringType = _g2654._g2633.CurrentType;
                             if (declaringType != null)
                             {
                                 declaringType.AddPureVirtualMethod(line);
@@ -607,10 +607,10 @@ public static class SourceInfoPass
                             // The header counts as a destructor, and is skipped, when '~' appears
                             // either at the start of the line or right after "::". A '~' anywhere
                             // else, such as in an operator name, does not exclude the line.
-                            if (line.IndexOf('~') == -1 || (!_g1707._g1723(line, 0, '~', true) && !line.Contains("::~")))
+                            if (line.IndexOf('~') == -1 || (!ConversionHelperMethods.StartsWithAtIndex(line, 0, '~', true) && !line.Contains("::~")))
                             {
                                 MethodHeaderReader.MoveOpeningBraceToOwnLine(lines, lineIndex);
-                                bool isStaticMethod = _g1707._g1746(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
+                                bool isStaticMethod = ConversionHelperMethods.IndexOfOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
                                 if (OneLineMethodSplitter.SplitOneLineMethod(lines, lineIndex, isStaticMethod, null, methodName, currentAccess))
                                 {
                                     insideMethod = false;
@@ -634,15 +634,15 @@ public static class SourceInfoPass
                                     int indexerPosition = StringSplicer.OrdinalIndexOf(line, "operator []");
                                     if (indexerPosition > -1)
                                     {
-                                        _g2693 indexerOwner = _g2654._g2633._g1794;
+                                        _g2693 indexerOwner = _g2654._g2633.CurrentType;
                                         if (indexerOwner != null)
                                         {
                                             indexerOwner.RecordIndexer(line, indexerPosition);
                                         }
                                     }
-                                    else if (!(headerExcluded) && _g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) == -1 && _g1707._g1723(methodName, 0, KeywordReplacements.OperatorKeyword, false, true))
+                                    else if (!(headerExcluded) && ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) == -1 && ConversionHelperMethods.StartsWithAtIndex(methodName, 0, KeywordReplacements.OperatorKeyword, false, true))
                                     {
-                                        _g2693 operatorOwner = _g2654._g2633._g1794;
+                                        _g2693 operatorOwner = _g2654._g2633.CurrentType;
                                         if (operatorOwner != null)
                                         {
                                             operatorOwner._g2700(line, out bool operatorFound);
@@ -683,7 +683,7 @@ public static class SourceInfoPass
                                             CPlusCodeAnalysis.GetParameterCounts(line, out int parameterCount, out int requiredParameterCount);
                                             GlobalMembers.AddReplacement(methodName, _g2632._g2633.CurrentPackage, true, requiredParameterCount, parameterCount);
                                         }
-                                        _g2693 methodOwner = _g2654._g2633._g1794;
+                                        _g2693 methodOwner = _g2654._g2633.CurrentType;
                                         if (methodOwner != null)
                                         {
                                             methodOwner.RegisterMethod(methodName, line, currentAccess);
@@ -697,16 +697,16 @@ public static class SourceInfoPass
                         break;
                     case LineType.StandardMethodHeaderDeclaration:
                     case LineType.ConstructorMethodHeaderDeclaration:
-                        if (!_g1707._g1723(line, 0, '~', true))
+                        if (!ConversionHelperMethods.StartsWithAtIndex(line, 0, '~', true))
                         {
                             _g2632._g2633.SetMemberTemplateParameters(templateParameters);
                             templateParameters = null;
                             string declaredName = CPlusCodeAnalysis.GetMethodName(line);
                             if (pass == SourceInfoPassKind.Translational)
                             {
-                                if (_g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) == -1 && _g1707._g1723(declaredName, 0, KeywordReplacements.OperatorKeyword, false, true))
+                                if (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) == -1 && ConversionHelperMethods.StartsWithAtIndex(declaredName, 0, KeywordReplacements.OperatorKeyword, false, true))
                                 {
-                                    _g2693 declarationOwner = _g2654._g2633._g1794;
+                                    _g2693 declarationOwner = _g2654._g2633.CurrentType;
                                     if (declarationOwner != null)
                                     {
                                         declarationOwner._g2700(line, out bool declaredOperatorFound);
@@ -719,7 +719,7 @@ public static class SourceInfoPass
                             }
                             else if (pass == SourceInfoPassKind.Members)
                             {
-                                _g2693 memberOwner = _g2654._g2633._g1794;
+                                _g2693 memberOwner = _g2654._g2633.CurrentType;
                                 if (memberOwner != null)
                                 {
                                     memberOwner.RegisterMethod(declaredName, line, currentAccess);
@@ -847,7 +847,7 @@ public static class SourceInfoPass
                                     {
                                         foreach (var baseClass in baseClasses)
                                         {
-                                            InheritBaseClassMembers(_g2654._g2633._g1794, baseClass.FullName, baseClass.TypeArgumentCount, baseClass.TypeArguments, inheritance);
+                                            InheritBaseClassMembers(_g2654._g2633.CurrentType, baseClass.FullName, baseClass.TypeArgumentCount, baseClass.TypeArguments, inheritance);
                                         }
                                     }
                                 }
@@ -896,7 +896,7 @@ public static class SourceInfoPass
                             RegisteredTypeCounts.CountType(UserDefinedTypeKind.EnumType);
                             if (TargetLanguage.IsJava)
                             {
-                                _g2693 enumType = _g2654._g2633._g1794;
+                                _g2693 enumType = _g2654._g2633.CurrentType;
                                 if (enumType != null)
                                 {
                                     enumType.AddStaticMember("forValue", true, 1, 1, false, NameSource.UserCode, false, false);
@@ -909,7 +909,7 @@ public static class SourceInfoPass
                         // An enum counts as unscoped unless the header contains the keyword
                         // followed by one of the two scoping words, so only those two forms keep
                         // their members qualified.
-                        if (_g1707._g1746(line, KeywordReplacements.EnumKeyword + " " + KeywordReplacements.ClassKeyword, 0, true) == -1 && _g1707._g1746(line, KeywordReplacements.EnumKeyword + " " + KeywordReplacements.StructKeyword, 0, true) == -1)
+                        if (ConversionHelperMethods.IndexOfOutsideLiterals(line, KeywordReplacements.EnumKeyword + " " + KeywordReplacements.ClassKeyword, 0, true) == -1 && ConversionHelperMethods.IndexOfOutsideLiterals(line, KeywordReplacements.EnumKeyword + " " + KeywordReplacements.StructKeyword, 0, true) == -1)
                         {
                             unscopedEnum = true;
                         }
@@ -927,7 +927,7 @@ public static class SourceInfoPass
                     case LineType.FieldDeclaration:
                         if (pass == SourceInfoPassKind.Members)
                         {
-                            if (_g1707._g1746(line, KeywordReplacements.ExternKeyword, 0, true) <= -1)
+                            if (ConversionHelperMethods.IndexOfOutsideLiterals(line, KeywordReplacements.ExternKeyword, 0, true) <= -1)
                             {
                                 _g2711._g2713(ref line, lines, lineIndex, ref lastLineIndex, currentTypeName, pendingDeclaratorType, out string fieldName, currentAccess, true, out string fieldScope);
                                 pendingDeclaratorType = "";
@@ -985,8 +985,8 @@ public static class SourceInfoPass
     /// </summary>
     private static void RegisterElaboratedType(string line)
     {
-        bool hasFirstKeyword = (_g1707._g1749(line, KeywordReplacements.ClassKeyword, 0, true) > -1);
-        bool hasSecondKeyword = (_g1707._g1749(line, KeywordReplacements.StructKeyword, 0, true) > -1);
+        bool hasFirstKeyword = (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.ClassKeyword, 0, true) > -1);
+        bool hasSecondKeyword = (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StructKeyword, 0, true) > -1);
         if (hasFirstKeyword | hasSecondKeyword)
         {
             string keyword;
@@ -1025,7 +1025,7 @@ public static class SourceInfoPass
         if (!string.IsNullOrWhiteSpace(line))
         {
             string qualifier = _g2632._g2633.ScopeQualifier;
-            List<string> members = _g1707._g1743(line, ',', false);
+            List<string> members = ConversionHelperMethods.SplitAtTopLevel(line, ',', false);
             for (int index = 0; index < members.Count; index++)
             {
                 string member = members[index].Trim();
@@ -1060,10 +1060,10 @@ public static class SourceInfoPass
     /// </summary>
     private static void RegisterThrownType(string line)
     {
-        if (_g1707._g1723(line, 0, "throw ", true, true))
+        if (ConversionHelperMethods.StartsWithAtIndex(line, 0, "throw ", true, true))
         {
             string typeName;
-            if (_g1707._g1723(line, 0, "throw " + TargetKeywords.New + " ", true, true))
+            if (ConversionHelperMethods.StartsWithAtIndex(line, 0, "throw " + TargetKeywords.New + " ", true, true))
             {
                 typeName = Identifiers.GetQualifiedIdentifierAtStart(line.TrimStart().Substring("throw new ".Length), 0);
             }
@@ -1076,7 +1076,7 @@ public static class SourceInfoPass
                 int genericArity = 0;
                 // nameEnd is the end of the first occurrence of the type name in the line, which
                 // is where any generic argument list starts.
-                int nameEnd = _g1707._g1749(line, typeName, 0, true) + typeName.Length;
+                int nameEnd = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, typeName, 0, true) + typeName.Length;
                 if (nameEnd < line.Length)
                 {
                     string rest = line.Substring(nameEnd).Trim();
@@ -1091,7 +1091,7 @@ public static class SourceInfoPass
                         }
                     }
                 }
-                _g2693 thrownType = _g2654._g2633._g1795(typeName, genericArity);
+                _g2693 thrownType = _g2654._g2633.ResolveUserType(typeName, genericArity);
                 if (thrownType != null)
                 {
                     thrownType.MarkThrown();
@@ -1111,12 +1111,12 @@ public static class SourceInfoPass
         }
         // The base is looked up by name and arity. An unknown base or a missing derived type just
         // stops the walk.
-        _g2693 baseType = _g2654._g2633._g1796(baseName, genericArity);
+        _g2693 baseType = _g2654._g2633.FindQualifiedType(baseName, genericArity);
         if (baseType == null)
         {
             return;
         }
-        string simpleBaseName = _g1869._g1918(baseName);
+        string simpleBaseName = CodeParsing.GetSimpleName(baseName);
         // A base with the same simple name as the derived type would make the type inherit from
         // itself, so it is skipped.
         if (derivedType.Name == simpleBaseName)
@@ -1162,7 +1162,7 @@ public static class SourceInfoPass
     /// </summary>
     public static bool IsStatementSnippet(string code)
     {
-        List<string> lines = _g1707._g1722(code);
+        List<string> lines = ConversionHelperMethods.BreakIntoLines(code);
         for (int index = 0; index < lines.Count; index++)
         {
             string line = lines[index].Trim();
@@ -1231,14 +1231,14 @@ public static class SourceInfoPass
                                         string parameterText = Brackets.RawContents(line, openIndex);
                                         if (parameterText.Length > 0)
                                         {
-                                            List<string> parameters = _g1707._g1743(parameterText, ',', false);
+                                            List<string> parameters = ConversionHelperMethods.SplitAtTopLevel(parameterText, ',', false);
                                             for (int parameterIndex = 0; parameterIndex < parameters.Count; parameterIndex++)
                                             {
                                                 // If any parameter reads as a declaration, the line
                                                 // is a real prototype, which means a full file. If
                                                 // every parameter reads as an expression, the line
                                                 // is a call, which means a snippet.
-                                                if (_g1869._g1940(parameters[parameterIndex].Trim() + ";", out _, out _))
+                                                if (CodeParsing.IsVariableDeclaration(parameters[parameterIndex].Trim() + ";", out _, out _))
                                                 {
                                                     return false;
                                                 }
@@ -1251,7 +1251,7 @@ public static class SourceInfoPass
                         }
                         if (lineType == LineType.FieldDeclaration)
                         {
-                            if (_g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) > -1)
+                            if (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) > -1)
                             {
                                 return false;
                             }
@@ -1263,7 +1263,7 @@ public static class SourceInfoPass
                                 string targetName;
                                 // For an element assignment such as "arr[2] = 1;", the target name
                                 // is the text before the '['.
-                                if (_g1707._g1764(line, equalsIndex - 1) == ']')
+                                if (ConversionHelperMethods.PreviousNonWhitespaceCharacter(line, equalsIndex - 1) == ']')
                                 {
                                     int bracketIndex = line.LastIndexOf(']', equalsIndex - 1);
                                     int bracketOpen = Brackets.FindOpeningSquareBracket(line, bracketIndex);
@@ -1305,9 +1305,9 @@ public static class SourceInfoPass
         {
             return false;
         }
-        if (_g1707._g1749(line, KeywordReplacements.PublicKeyword + ":", 0, true) > -1 ||
-            _g1707._g1749(line, KeywordReplacements.PrivateKeyword + ":", 0, true) > -1 ||
-            _g1707._g1749(line, KeywordReplacements.ProtectedKeyword + ":", 0, true) > -1)
+        if (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.PublicKeyword + ":", 0, true) > -1 ||
+            ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.PrivateKeyword + ":", 0, true) > -1 ||
+            ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.ProtectedKeyword + ":", 0, true) > -1)
         {
             return true;
         }

@@ -64,7 +64,7 @@ internal static class StatementConversion
 		// its block: the rest of the block becomes a synchronized block.
 		if (CPlusCodeAnalysis.IsLockGuard(line.Trim().Replace(".", "::")))
 		{
-			string indent = ConversionHelperMethods._g1718(line);
+			string indent = ConversionHelperMethods.LeadingWhitespaceOf(line);
 			lines.Insert(lineIndex + 1, indent + "{");
 			int close = StatementSearch.FindClosingBrace(lines, lineIndex + 1);
 			lines.Insert(close > -1 ? close : lines.Count, indent + "}");
@@ -152,7 +152,7 @@ internal static class StatementConversion
 	/// </summary>
 	private static void ConvertConsoleInput(ref string line)
 	{
-		string indent = ConversionHelperMethods._g1718(line);
+		string indent = ConversionHelperMethods.LeadingWhitespaceOf(line);
 		string read = HelperClasses.ConsoleInputClassName + ".readToWhiteSpace(true)";
 		string converted = Regex.Replace(line, @"(?<![\w.])(?:std::)?cin\s*\.\s*(good|fail)\s*\(\s*\)", match => (match.Groups[1].Value == "fail" ? "!" : "") + HelperClasses.ConsoleInputClassName + ".lastReadWasGood()");
 		if (Regex.IsMatch(line.Trim(), @"^(?:std::)?cin\s*>>.*;$"))
@@ -348,10 +348,10 @@ internal static class StatementConversion
 		{
 			return name;
 		}
-		string inferred = value.Length > 0 && ConversionHelperMethods._g1749(type, Keywords.Auto, 0, true) > -1 ? InferType(value) : "";
+		string inferred = value.Length > 0 && ConversionHelperMethods.IndexOfWordOutsideLiterals(type, Keywords.Auto, 0, true) > -1 ? InferType(value) : "";
 		if (inferred.Length > 0)
 		{
-			type = ConversionHelperMethods._g1742(type, Keywords.Auto, inferred, true, true);
+			type = ConversionHelperMethods.ReplaceInCode(type, Keywords.Auto, inferred, true, true);
 		}
 		// An iterator type, its container written in Java by the preprocessing ("java.util.ArrayList<Point>::const_iterator"),
 		// is the container's iterator as an auto iterator's is ("ArrayListIterator<Point>", GetTargetTypeName).
@@ -360,8 +360,8 @@ internal static class StatementConversion
 		{
 			type = CPlusCodeAnalysis.GetTargetTypeName(CollectionTypes.ToCPlusName(type.Substring(0, containerEnd)) + type.Substring(containerEnd));
 		}
-		string indent = ConversionHelperMethods._g1718(line);
-		bool constructed = ConversionHelperMethods._g1762(line, StringHelper.IndexOfWholeWord(line, name, 0, true) + name.Length) == '(';
+		string indent = ConversionHelperMethods.LeadingWhitespaceOf(line);
+		bool constructed = ConversionHelperMethods.NextNonWhitespaceCharacter(line, StringHelper.IndexOfWholeWord(line, name, 0, true) + name.Length) == '(';
 		string statement = type.Replace("const ", "").TrimEnd('&', ' ') + " " + name + (value.Length > 0 && !constructed ? " = " + value : "") + ";";
 		SizedArrays.MoveAllocationFromSizeInit(ref statement, out string allocation, out string emptyAllocation);
 		VariableTypeInfo info = AddVariable(name, allocation.Length > 0 ? type.Replace(allocation, emptyAllocation) : type, lineIndex);

@@ -4,7 +4,7 @@ internal static class StringExtensions
     /// <summary>Put before a statement added after the current one, to separate the two.</summary>
     public const string StatementSeparator = " ";
 
-    public static int IndexOfCode(string text, char find, int startIndex) => ConversionHelperMethods._g1746(text, find, startIndex);
+    public static int IndexOfCode(string text, char find, int startIndex) => ConversionHelperMethods.IndexOfOutsideLiterals(text, find, startIndex);
 
     public static void NormalizeSpaces(ref string text) => StringHelper.NormalizeSpacing(ref text);
 }

@@ -13,7 +13,7 @@ internal static class StringExtras
 
     public static string ReplaceRange(string text, int startIndex, int length, string replacement) => StringSplicer.SpliceRange(text, startIndex, length, replacement);
 
-    public static int IndexOfWord(string text, string word, int startIndex) => ConversionHelperMethods._g1749(text, word, startIndex, true);
+    public static int IndexOfWord(string text, string word, int startIndex) => ConversionHelperMethods.IndexOfWordOutsideLiterals(text, word, startIndex, true);
 
     public static int LastIndexOfWord(string text, string word) => LastIndexOfWord(text, word, int.MaxValue);
 

@@ -5,31 +5,31 @@ using System.Text;
 /// <summary>
 /// The string helpers used by VariableTypeInfo, ContainerConversion, CppToJavaConverter, the class
 /// member converters and the 001 project/find code, under their own names. Most forward to
-/// ConversionHelperMethods (_g1707) and StringSplicer (StringSplicer).
+/// ConversionHelperMethods (ConversionHelperMethods) and StringSplicer (StringSplicer).
 /// </summary>
 internal static class StringHelper
 {
-    public static int CountChar(string text, char c) => ConversionHelperMethods._g1760(text, c);
+    public static int CountChar(string text, char c) => ConversionHelperMethods.CountCharacter(text, c);
 
-    public static bool StartsWithAt(string text, int index, string find, bool ignoreWhitespace, bool caseSensitive) => ConversionHelperMethods._g1723(text, index, find, ignoreWhitespace, caseSensitive);
+    public static bool StartsWithAt(string text, int index, string find, bool ignoreWhitespace, bool caseSensitive) => ConversionHelperMethods.StartsWithAtIndex(text, index, find, ignoreWhitespace, caseSensitive);
 
-    public static bool IsAtToken(string text, int index, string token, bool ignoreWhitespace, bool caseSensitive) => ConversionHelperMethods._g1723(text, index, token, ignoreWhitespace, caseSensitive);
+    public static bool IsAtToken(string text, int index, string token, bool ignoreWhitespace, bool caseSensitive) => ConversionHelperMethods.StartsWithAtIndex(text, index, token, ignoreWhitespace, caseSensitive);
 
-    public static bool EndsWithAt(string text, int index, string find, bool ignoreWhitespace, bool caseSensitive) => ConversionHelperMethods._g1724(text, index, find, ignoreWhitespace, caseSensitive);
+    public static bool EndsWithAt(string text, int index, string find, bool ignoreWhitespace, bool caseSensitive) => ConversionHelperMethods.EndsWithAtIndex(text, index, find, ignoreWhitespace, caseSensitive);
 
-    public static string GetLeadingWhitespace(string text) => ConversionHelperMethods._g1718(text);
+    public static string GetLeadingWhitespace(string text) => ConversionHelperMethods.LeadingWhitespaceOf(text);
 
-    public static string LeadingWhitespace(string text) => ConversionHelperMethods._g1718(text);
+    public static string LeadingWhitespace(string text) => ConversionHelperMethods.LeadingWhitespaceOf(text);
 
-    public static int IndexOfWord(string text, string word, int start, bool caseSensitive) => ConversionHelperMethods._g1749(text, word, start, caseSensitive);
+    public static int IndexOfWord(string text, string word, int start, bool caseSensitive) => ConversionHelperMethods.IndexOfWordOutsideLiterals(text, word, start, caseSensitive);
 
-    public static int IndexOfWholeWord(string text, string word, int start, bool caseSensitive) => ConversionHelperMethods._g1749(text, word, start, caseSensitive);
+    public static int IndexOfWholeWord(string text, string word, int start, bool caseSensitive) => ConversionHelperMethods.IndexOfWordOutsideLiterals(text, word, start, caseSensitive);
 
-    public static int IndexOfIdentifier(string text, string identifier, int start, bool caseSensitive) => ConversionHelperMethods._g1749(text, identifier, start, caseSensitive);
+    public static int IndexOfIdentifier(string text, string identifier, int start, bool caseSensitive) => ConversionHelperMethods.IndexOfWordOutsideLiterals(text, identifier, start, caseSensitive);
 
-    public static int IndexOfName(string text, string name, int start) => ConversionHelperMethods._g1749(text, name, start, true);
+    public static int IndexOfName(string text, string name, int start) => ConversionHelperMethods.IndexOfWordOutsideLiterals(text, name, start, true);
 
-    public static int IndexOfToken(string text, string token) => ConversionHelperMethods._g1749(text, token, 0, true);
+    public static int IndexOfToken(string text, string token) => ConversionHelperMethods.IndexOfWordOutsideLiterals(text, token, 0, true);
 
     /// <summary>
     /// Whole-word search as the find dialog uses it; with codeOnly, matches inside string and
@@ -37,34 +37,34 @@ internal static class StringHelper
     /// </summary>
     public static int WholeWordIndexOf(string text, string word, int start, bool codeOnly, bool caseSensitive) => ConversionHelperMethods.Find(text, word, start, true, caseSensitive, codeOnly);
 
-    public static char NextNonSpaceChar(string text, int index) => ConversionHelperMethods._g1762(text, index);
+    public static char NextNonSpaceChar(string text, int index) => ConversionHelperMethods.NextNonWhitespaceCharacter(text, index);
 
-    public static char NextNonWhiteSpaceChar(string text, int index) => ConversionHelperMethods._g1762(text, index);
+    public static char NextNonWhiteSpaceChar(string text, int index) => ConversionHelperMethods.NextNonWhitespaceCharacter(text, index);
 
-    public static char NextNonWhitespaceChar(string text, int index) => ConversionHelperMethods._g1762(text, index);
+    public static char NextNonWhitespaceChar(string text, int index) => ConversionHelperMethods.NextNonWhitespaceCharacter(text, index);
 
-    public static char PreviousNonWhitespaceChar(string text, int index) => ConversionHelperMethods._g1764(text, index);
+    public static char PreviousNonWhitespaceChar(string text, int index) => ConversionHelperMethods.PreviousNonWhitespaceCharacter(text, index);
 
-    public static string Replace(string text, string find, string replacement, bool wholeWord, bool caseSensitive) => ConversionHelperMethods._g1742(text, find, replacement, wholeWord, caseSensitive);
+    public static string Replace(string text, string find, string replacement, bool wholeWord, bool caseSensitive) => ConversionHelperMethods.ReplaceInCode(text, find, replacement, wholeWord, caseSensitive);
 
-    public static string ReplaceAll(string text, string find, string replacement, bool wholeWord, bool caseSensitive) => ConversionHelperMethods._g1741(text, find, replacement, wholeWord, caseSensitive);
+    public static string ReplaceAll(string text, string find, string replacement, bool wholeWord, bool caseSensitive) => ConversionHelperMethods.ReplaceEverywhere(text, find, replacement, wholeWord, caseSensitive);
 
-    public static string ReplaceWord(string text, string word, string replacement, bool wholeWord = true, bool caseSensitive = true) => ConversionHelperMethods._g1742(text, word, replacement, wholeWord, caseSensitive);
+    public static string ReplaceWord(string text, string word, string replacement, bool wholeWord = true, bool caseSensitive = true) => ConversionHelperMethods.ReplaceInCode(text, word, replacement, wholeWord, caseSensitive);
 
-    public static string ReplaceToken(string text, string token, string replacement, bool wholeWord = true) => ConversionHelperMethods._g1742(text, token, replacement, wholeWord, true);
+    public static string ReplaceToken(string text, string token, string replacement, bool wholeWord = true) => ConversionHelperMethods.ReplaceInCode(text, token, replacement, wholeWord, true);
 
     public static string ReplaceRange(string text, int start, int length, string replacement) => StringSplicer.SpliceRange(text, start, length, replacement);
 
-    public static List<string> SplitLines(string text) => ConversionHelperMethods._g1722(text);
+    public static List<string> SplitLines(string text) => ConversionHelperMethods.BreakIntoLines(text);
 
-    public static List<string> SplitOutsideBrackets(string text, char separator, bool trimParts) => ConversionHelperMethods._g1743(text, separator, trimParts);
+    public static List<string> SplitOutsideBrackets(string text, char separator, bool trimParts) => ConversionHelperMethods.SplitAtTopLevel(text, separator, trimParts);
 
-    public static List<string> SplitTopLevel(string text, char separator) => ConversionHelperMethods._g1743(text, separator);
+    public static List<string> SplitTopLevel(string text, char separator) => ConversionHelperMethods.SplitAtTopLevel(text, separator);
 
     /// <summary>True when the token starts at index (after whitespace) and is not the start of a longer word.</summary>
     public static bool StartsWithToken(string text, int index, string token)
     {
-        if (!ConversionHelperMethods._g1723(text, index, token, true, true))
+        if (!ConversionHelperMethods.StartsWithAtIndex(text, index, token, true, true))
             return false;
         int start = Math.Max(0, index);
         while (start < text.Length && char.IsWhiteSpace(text[start]))
@@ -80,7 +80,7 @@ internal static class StringHelper
     {
         if (string.IsNullOrEmpty(text))
             return;
-        string indent = ConversionHelperMethods._g1718(text);
+        string indent = ConversionHelperMethods.LeadingWhitespaceOf(text);
         var sb = new StringBuilder(text.Length);
         sb.Append(indent);
         for (int i = indent.Length; i < text.Length; i++)

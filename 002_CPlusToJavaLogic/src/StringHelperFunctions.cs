@@ -1,11 +1,11 @@
 /// <summary>
 /// Text helpers used by FunctionConverter, under its own names. Each forwards to the shared
-/// string (_g1707, StringSplicer) or bracket (Brackets) helpers.
+/// string (ConversionHelperMethods, StringSplicer) or bracket (Brackets) helpers.
 /// </summary>
 internal static class StringHelperFunctions
 {
     /// <summary>The first non-whitespace character at or after index.</summary>
-    public static char CharAtIgnoringWhitespace(string text, int index) => ConversionHelperMethods._g1762(text, index);
+    public static char CharAtIgnoringWhitespace(string text, int index) => ConversionHelperMethods.NextNonWhitespaceCharacter(text, index);
 
     /// <summary>The index of the bracket that closes the one at openIndex, or -1.</summary>
     public static int IndexOfSpecific(string text, int openIndex) => Brackets.FindClosing(text, openIndex);

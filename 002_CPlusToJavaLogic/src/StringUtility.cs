@@ -2,44 +2,44 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The string helpers used by CPlusToCSharpTwo, under its own names. Each forwards to the shared
-/// helpers in ConversionHelperMethods (_g1707).
+/// helpers in ConversionHelperMethods (ConversionHelperMethods).
 /// </summary>
 internal static class StringUtility
 {
-    public static List<string> SplitIntoLines(string text) => ConversionHelperMethods._g1722(text);
+    public static List<string> SplitIntoLines(string text) => ConversionHelperMethods.BreakIntoLines(text);
 
-    public static bool StartsWith(string text, int index, string find, bool flag1, bool flag2) => ConversionHelperMethods._g1723(text, index, find, flag1, flag2);
+    public static bool StartsWith(string text, int index, string find, bool flag1, bool flag2) => ConversionHelperMethods.StartsWithAtIndex(text, index, find, flag1, flag2);
 
     /// <summary>True when the text ending at index ends with any of the given strings.</summary>
     public static bool EndsWith(string text, int index, IEnumerable<string> candidates, bool flag1, bool flag2)
     {
         foreach (string candidate in candidates)
         {
-            if (ConversionHelperMethods._g1724(text, index, candidate, flag1, flag2))
+            if (ConversionHelperMethods.EndsWithAtIndex(text, index, candidate, flag1, flag2))
                 return true;
         }
         return false;
     }
 
-    public static string Replace(string text, string find, string replacement, bool flag1, bool flag2) => ConversionHelperMethods._g1742(text, find, replacement, flag1, flag2);
+    public static string Replace(string text, string find, string replacement, bool flag1, bool flag2) => ConversionHelperMethods.ReplaceInCode(text, find, replacement, flag1, flag2);
 
-    public static string ReplaceAll(string text, string find, string replacement, bool flag1, bool flag2) => ConversionHelperMethods._g1741(text, find, replacement, flag1, flag2);
+    public static string ReplaceAll(string text, string find, string replacement, bool flag1, bool flag2) => ConversionHelperMethods.ReplaceEverywhere(text, find, replacement, flag1, flag2);
 
-    public static string ReplaceSymbols(string text, string find, string replacement, bool flag1, bool flag2) => ConversionHelperMethods._g1740(text, find, replacement, flag1, flag2);
+    public static string ReplaceSymbols(string text, string find, string replacement, bool flag1, bool flag2) => ConversionHelperMethods.ReplaceOutsideLiterals(text, find, replacement, flag1, flag2);
 
-    public static int IndexOf(string text, string find, int startIndex, bool flag) => ConversionHelperMethods._g1746(text, find, startIndex, flag);
+    public static int IndexOf(string text, string find, int startIndex, bool flag) => ConversionHelperMethods.IndexOfOutsideLiterals(text, find, startIndex, flag);
 
-    public static int IndexOf(string text, char find, int startIndex) => ConversionHelperMethods._g1746(text, find, startIndex);
+    public static int IndexOf(string text, char find, int startIndex) => ConversionHelperMethods.IndexOfOutsideLiterals(text, find, startIndex);
 
-    public static int IndexOfWord(string text, string word, int startIndex, bool flag) => ConversionHelperMethods._g1749(text, word, startIndex, flag);
+    public static int IndexOfWord(string text, string word, int startIndex, bool flag) => ConversionHelperMethods.IndexOfWordOutsideLiterals(text, word, startIndex, flag);
 
-    public static string GetPrecedingWhiteSpace(string text) => ConversionHelperMethods._g1718(text);
+    public static string GetPrecedingWhiteSpace(string text) => ConversionHelperMethods.LeadingWhitespaceOf(text);
 
-    public static List<string> GetParts(string text, char separator, bool flag) => ConversionHelperMethods._g1743(text, separator, flag);
+    public static List<string> GetParts(string text, char separator, bool flag) => ConversionHelperMethods.SplitAtTopLevel(text, separator, flag);
 
-    public static char NextNonSpaceCharacter(string text, int index) => ConversionHelperMethods._g1762(text, index);
+    public static char NextNonSpaceCharacter(string text, int index) => ConversionHelperMethods.NextNonWhitespaceCharacter(text, index);
 
-    public static char PreviousNonSpaceCharacter(string text, int index) => ConversionHelperMethods._g1764(text, index);
+    public static char PreviousNonSpaceCharacter(string text, int index) => ConversionHelperMethods.PreviousNonWhitespaceCharacter(text, index);
 
     public static void RemoveDoubleSpaces(ref string text) => StringHelper.NormalizeSpacing(ref text);
 

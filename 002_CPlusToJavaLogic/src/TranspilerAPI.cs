@@ -11,9 +11,9 @@ internal static class TranspilerAPI
     /// </summary>
     public static char charAt(string text, int index) => index >= 0 && index < text.Length ? text[index] : '\0';
 
-    public static bool startsWith(string text, int index, char find, bool ignoreWhitespace) => ConversionHelperMethods._g1723(text, index, find, ignoreWhitespace);
+    public static bool startsWith(string text, int index, char find, bool ignoreWhitespace) => ConversionHelperMethods.StartsWithAtIndex(text, index, find, ignoreWhitespace);
 
-    public static bool startsWith(string text, int index, string find, bool ignoreWhitespace, bool caseSensitive) => ConversionHelperMethods._g1723(text, index, find, ignoreWhitespace, caseSensitive);
+    public static bool startsWith(string text, int index, string find, bool ignoreWhitespace, bool caseSensitive) => ConversionHelperMethods.StartsWithAtIndex(text, index, find, ignoreWhitespace, caseSensitive);
 
-    public static List<string> tokenize(string text, char separator, bool trimParts) => ConversionHelperMethods._g1743(text, separator, trimParts);
+    public static List<string> tokenize(string text, char separator, bool trimParts) => ConversionHelperMethods.SplitAtTopLevel(text, separator, trimParts);
 }

@@ -22,7 +22,7 @@ internal static partial class TypeConversion
         string text = typeText.Trim();
         if (text.Length > 1 && text[0] == '<' && text[text.Length - 1] == '>')
         {
-            List<string> arguments = ConversionHelperMethods._g1743(text.Substring(1, text.Length - 2), ',', true);
+            List<string> arguments = ConversionHelperMethods.SplitAtTopLevel(text.Substring(1, text.Length - 2), ',', true);
             for (int i = 0; i < arguments.Count; i++)
             {
                 string argument = arguments[i];

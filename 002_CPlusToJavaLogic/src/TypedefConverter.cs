@@ -8,7 +8,7 @@ internal static class TypedefConverter
 	{
 		// A line counts as a function typedef when it has a parenthesis and ends in a semicolon,
 		// but not when it ends with an array bound ("];") or is a "typedef decltype(" form.
-		return line.IndexOf('(') > -1 && line.EndsWith(';') && !StringSplicer.OrdinalEndsWith(line, "];") && !_g1707._g1723(line, 0, "typedef decltype(", true, true);
+		return line.IndexOf('(') > -1 && line.EndsWith(';') && !StringSplicer.OrdinalEndsWith(line, "];") && !ConversionHelperMethods.StartsWithAtIndex(line, 0, "typedef decltype(", true, true);
 	}
 
 	public static string GetTypedefAlias(string line)
@@ -49,8 +49,8 @@ internal static class TypedefConverter
 	/// </summary>
 	public static void ConvertTypedefDeclaration(ref string line, List<string> lines, int lineIndex, string typeKeyword)
 	{
-		if (_g1707._g1723(line, 0, "typedef", true, true))
-			line = _g1707._g1740(line, "typedef ", "");
+		if (ConversionHelperMethods.StartsWithAtIndex(line, 0, "typedef", true, true))
+			line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "typedef ", "");
 		else
 			return;
 
@@ -66,16 +66,16 @@ internal static class TypedefConverter
 			// followed by at least one more line.
 			if (nextLine.Trim() == "}" && nextLineNumber + 1 < lines.Count)
 			{
-				nextLine = _g1707._g1740(nextLine, "}", "};");
+				nextLine = ConversionHelperMethods.ReplaceOutsideLiterals(nextLine, "}", "};");
 
 				if (sideComment.Length > 0)
 					nextLine = nextLine + " " + CommentWriter.OutputLineComment + sideComment;
 
-				lines[nextLineNumber] = _g1707._g1718(lines[nextLineNumber]) + nextLine;
+				lines[nextLineNumber] = ConversionHelperMethods.LeadingWhitespaceOf(lines[nextLineNumber]) + nextLine;
 
 				string aliasAfter = lines[nextLineNumber + 1].Trim();
 
-				if (!_g1707._g1723(aliasAfter, 0, CommentWriter.LineCommentPrefix, true, true))
+				if (!ConversionHelperMethods.StartsWithAtIndex(aliasAfter, 0, CommentWriter.LineCommentPrefix, true, true))
 				{
 					string comment;
 					CommentWriter.StripComment(ref aliasAfter, out comment);
@@ -86,13 +86,13 @@ internal static class TypedefConverter
 						// The alias line is marked "ignore" rather than removed, so the line
 						// indexes held by the caller stay valid.
 						lines[nextLineNumber + 1] = "ignore";
-						List<string> aliases = _g1707._g1743(aliasAfter, ',');
-						int nameInd = _g1707._g1749(line, typeKeyword, 0, true);
+						List<string> aliases = ConversionHelperMethods.SplitAtTopLevel(aliasAfter, ',');
+						int nameInd = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, typeKeyword, 0, true);
 						string firstAlias;
-						char charAfter = _g1707._g1762(line, nameInd + typeKeyword.Length);
+						char charAfter = ConversionHelperMethods.NextNonWhitespaceCharacter(line, nameInd + typeKeyword.Length);
 						// The first alias is inserted only when the type keyword is unnamed,
 						// meaning it ends the line or is not followed by a name character.
-						if (_g1707._g1724(line, line.Length - 1, typeKeyword, true, true) || !Identifiers.IsIdentifierStartChar(charAfter))
+						if (ConversionHelperMethods.EndsWithAtIndex(line, line.Length - 1, typeKeyword, true, true) || !Identifiers.IsIdentifierStartChar(charAfter))
 						{
 							firstAlias = aliases[0].Trim();
 							line = line.Insert(nameInd + typeKeyword.Length, " " + firstAlias);
@@ -113,11 +113,11 @@ internal static class TypedefConverter
 		string typeAfterTypedef = line.Substring(typedefInd + "typedef".Length).TrimStart();
 
 		string newTextToFind = "function";
-		typeAfterTypedef = _g1707._g1742(typeAfterTypedef, "std::function", "function", true, true);
+		typeAfterTypedef = ConversionHelperMethods.ReplaceInCode(typeAfterTypedef, "std::function", "function", true, true);
 
 		if (StringSplicer.OrdinalStartsWith(typeAfterTypedef, newTextToFind)) {
 			int ind = newTextToFind.Length;
-			if (_g1707._g1762(typeAfterTypedef, ind) == '<') {
+			if (ConversionHelperMethods.NextNonWhitespaceCharacter(typeAfterTypedef, ind) == '<') {
 				int openBInd = typeAfterTypedef.IndexOf('<', ind);
 				int closeBInd = Brackets.FindClosingAngleBracket(typeAfterTypedef, openBInd);
 				if (closeBInd > -1) {
@@ -128,7 +128,7 @@ internal static class TypedefConverter
 						string alias = GetTypedefAlias(line);
 						RE_enclosed = RE_enclosed.Insert(firstOpenParenthInd, "(*" + alias + ")");
 
-						line = _g1707._g1718(line) + "typedef " + RE_enclosed + ";";
+						line = ConversionHelperMethods.LeadingWhitespaceOf(line) + "typedef " + RE_enclosed + ";";
 						return true;
 					}
 				}

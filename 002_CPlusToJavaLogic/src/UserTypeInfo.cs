@@ -191,7 +191,7 @@ internal sealed class UserTypeInfo
             return;
         }
         CPlusCodeAnalysis.GetParameterCounts(line, out int total, out int required);
-        bool isStatic = _g1707._g1749(line, "static", 0, true) > -1;
+        bool isStatic = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "static", 0, true) > -1;
         foreach (MemberInfo member in members)
         {
             // The same method seen again (its static entry, or a later pass) is completed, not doubled.
@@ -225,7 +225,7 @@ internal sealed class UserTypeInfo
     /// </summary>
     private void AddToClassMembers(string methodName, string declaration, string access, bool isStatic, int parameterCount)
     {
-        int nameIndex = _g1707._g1749(declaration, methodName, 0, true);
+        int nameIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(declaration, methodName, 0, true);
         if (methodName == Name)
         {
             CPlusToJavaLogic.ClassMembers.Instance.AddConstructor(declaration, access == "private", !declaration.EndsWith(';'), nameIndex - 1, nameIndex, null);
@@ -236,8 +236,8 @@ internal sealed class UserTypeInfo
         string parameters = closeParen > openParen ? declaration.Substring(openParen + 1, closeParen - openParen - 1).Trim() : "";
         string trailing = closeParen > -1 ? declaration.Substring(closeParen + 1) : "";
         string returnType = MethodHeaderReader.StripLeadingSpecifiers(declaration.Substring(0, System.Math.Max(0, nameIndex)).Trim());
-        CPlusToJavaLogic.ClassMembers.Instance.AddMethod(methodName, methodName.StartsWith("operator"), _g1707._g1749(declaration, "virtual", 0, true) > -1, Name, returnType, isStatic,
-            _g1707._g1749(trailing, "const", 0, true) > -1, _g1707._g1749(declaration, "inline", 0, true) > -1, UserDefinedTypeKind.None, TypeParameterCount > 0, parameters, "", parameterCount, false);
+        CPlusToJavaLogic.ClassMembers.Instance.AddMethod(methodName, methodName.StartsWith("operator"), ConversionHelperMethods.IndexOfWordOutsideLiterals(declaration, "virtual", 0, true) > -1, Name, returnType, isStatic,
+            ConversionHelperMethods.IndexOfWordOutsideLiterals(trailing, "const", 0, true) > -1, ConversionHelperMethods.IndexOfWordOutsideLiterals(declaration, "inline", 0, true) > -1, UserDefinedTypeKind.None, TypeParameterCount > 0, parameters, "", parameterCount, false);
     }
 
     /// <summary>Inherits the members of a base type.</summary>
@@ -263,7 +263,7 @@ internal sealed class UserTypeInfo
     public void _g2700(string line, out bool operatorFound)
     {
         operatorFound = false;
-        int operatorIndex = _g1707._g1749(line, "operator", 0, true);
+        int operatorIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "operator", 0, true);
         if (operatorIndex == -1)
         {
             return;
@@ -339,6 +339,6 @@ internal sealed class UserTypeInfo
             return false;
         }
         string parameters = line.Substring(openParen + 1, closeParen - openParen - 1);
-        return _g1707._g1749(parameters, Name, 0, true) > -1 && parameters.IndexOf(',') == -1;
+        return ConversionHelperMethods.IndexOfWordOutsideLiterals(parameters, Name, 0, true) > -1 && parameters.IndexOf(',') == -1;
     }
 }

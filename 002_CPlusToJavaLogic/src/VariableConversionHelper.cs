@@ -23,19 +23,19 @@ internal static class VariableConversionHelper
 			// line starting at startIndex, so whitespace between tokens is kept for the splice
 			// below.
 			int malloc1Index = StringSplicer.OrdinalIndexOf(line, "malloc", startIndex) + ("malloc").Length;
-			if (malloc1Index < line.Length && _g1707._g1762(line, malloc1Index) == '(')
+			if (malloc1Index < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, malloc1Index) == '(')
 			{
 				int mallocParenIndex = line.IndexOf('(', malloc1Index);
 				string mallocArg = Brackets.RawContents(line, mallocParenIndex);
 				// Only a single argument is accepted; a comma at top level means this is not a
 				// plain malloc size.
-				if (mallocArg.Length > 0 && _g1707._g1743(mallocArg, ',', false).Count == 1)
+				if (mallocArg.Length > 0 && ConversionHelperMethods.SplitAtTopLevel(mallocArg, ',', false).Count == 1)
 				{
-					int sizeofIndex = _g1707._g1749(mallocArg, "sizeof", 0, true);
+					int sizeofIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(mallocArg, "sizeof", 0, true);
 					if (sizeofIndex > -1)
 					{
 						int sizeofParenIndex = sizeofIndex + ("sizeof").Length;
-						if (sizeofParenIndex < mallocArg.Length && _g1707._g1762(mallocArg, sizeofParenIndex) == '(')
+						if (sizeofParenIndex < mallocArg.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(mallocArg, sizeofParenIndex) == '(')
 						{
 							int sizeofOpenParen = mallocArg.IndexOf('(', sizeofParenIndex);
 							int closeParen = Brackets.FindClosing(mallocArg, sizeofOpenParen);
@@ -87,13 +87,13 @@ internal static class VariableConversionHelper
 		if (callocIndex > -1)
 		{
 			int calloc1Index = StringSplicer.OrdinalIndexOf(line, "calloc", startIndex) + ("calloc").Length;
-			if (calloc1Index < line.Length && _g1707._g1762(line, calloc1Index) == '(')
+			if (calloc1Index < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, calloc1Index) == '(')
 			{
 				int callocParenIndex = line.IndexOf('(', calloc1Index);
 				string callocArg = Brackets.RawContents(line, callocParenIndex);
 				if (callocArg.Length > 0)
 				{
-					List<string> args = _g1707._g1743(callocArg, ',', false);
+					List<string> args = ConversionHelperMethods.SplitAtTopLevel(callocArg, ',', false);
 					// calloc needs exactly two arguments; the first is the element count and
 					// becomes the array length, and the element size is dropped.
 					if (args.Count == 2)
@@ -123,7 +123,7 @@ internal static class VariableConversionHelper
 			// A dotted name is split on the interface path only when the second flag is set;
 			// otherwise the first flag selects the class-name split.
 			if (variable._g2577.IsDotQualified && name.IndexOf('.') > -1)
-				definingInterfaceName = _g1869._g1955(name);
+				definingInterfaceName = CodeParsing.GetQualifier(name);
 			else if (variable._g2577.IsScopeQualified)
 				definingClassName = TypeArgumentUtilities.GetClassPart(name);
 
@@ -150,7 +150,7 @@ internal static class VariableConversionHelper
 
 	public static bool QualifyStaticMemberAccess(_g2527 variable, ref string line, string name, int nameStart, int nameEnd)
 	{
-		if (nameEnd < line.Length && _g1707._g1723(line, nameEnd, '.', true))
+		if (nameEnd < line.Length && ConversionHelperMethods.StartsWithAtIndex(line, nameEnd, '.', true))
 		{
 			string itemName = Identifiers.GetQualifiedIdentifierAtStart(line, nameEnd + 1);
 			if (itemName.Length > 0)
@@ -158,14 +158,14 @@ internal static class VariableConversionHelper
 				int itemIndex = StringSplicer.OrdinalIndexOf(line, itemName, nameEnd + 1);
 				// A '(' after the member name marks a method call; the full argument list is
 				// passed to the lookup so overloads can be told apart.
-				if (_g1707._g1762(line, itemIndex + itemName.Length) == '(')
+				if (ConversionHelperMethods.NextNonWhitespaceCharacter(line, itemIndex + itemName.Length) == '(')
 				{
 					int parenIndex = line.IndexOf('(', itemIndex + itemName.Length);
 					int closeParen = Brackets.FindClosing(line, parenIndex);
 					if (closeParen > -1)
 					{
 						string args = line.Substring(itemIndex, 1 + closeParen - itemIndex);
-						_g2672 method = _g2654._g2633._g1864(variable.TypeName + "." + args, true);
+						_g2672 method = _g2654._g2633.FindCalledMethod(variable.TypeName + "." + args, true);
 						if (method != null && method.Specifiers.HasStaticSpecifier)
 						{
 							// Only the variable name is replaced with the class name, so
@@ -178,7 +178,7 @@ internal static class VariableConversionHelper
 				}
 				else
 				{
-					_g2703 member = _g2654._g2633._g1865(variable.TypeName + "." + itemName);
+					_g2703 member = _g2654._g2633.FindReferencedField(variable.TypeName + "." + itemName);
 					if (member != null && member.HasStaticSpecifier)
 					{
 						line = StringSplicer.SpliceRange(line, nameStart, name.Length, variable.TypeName);
@@ -202,13 +202,13 @@ internal static class VariableConversionHelper
 			{
 				string arraySuffix = typeName.Substring(openIndex);
 				// Counts dimensions from "][" separators; example "[3][4]" gives 2.
-				arraySuffixCount = 1 + _g1707._g1759(arraySuffix, "][");
+				arraySuffixCount = 1 + ConversionHelperMethods.CountOccurrences(arraySuffix, "][");
 			}
 		}
 
 		if (variable.ArraySuffix.Length > 0)
 		{
-			int numDeclDims = 1 + _g1707._g1759(variable.ArraySuffix, "][");
+			int numDeclDims = 1 + ConversionHelperMethods.CountOccurrences(variable.ArraySuffix, "][");
 			// When the type name has more brackets than the declaration, one bracket group is
 			// stripped per declared dimension and the lookup continues on the next variable.
 			if (arraySuffixCount > numDeclDims)
@@ -249,7 +249,7 @@ internal static class VariableConversionHelper
 				{
 					if (arraySuffixCount == 1)
 					{
-						_g1869._g1911(ArrayTypeName, out baseTypeName, out unmodifiedTypeName, out typeToken);
+						CodeParsing.SplitType(ArrayTypeName, out baseTypeName, out unmodifiedTypeName, out typeToken);
 					}
 					else
 					{
@@ -261,7 +261,7 @@ internal static class VariableConversionHelper
 						// passes the outputs describe the innermost element.
 						for (int i = 1; i <= arraySuffixCount; i++)
 						{
-							_g1869._g1911(currentType, out baseTypeName, out unmodifiedTypeName, out typeToken);
+							CodeParsing.SplitType(currentType, out baseTypeName, out unmodifiedTypeName, out typeToken);
 							if (i < arraySuffixCount)
 							{
 								if (typeToken.Length > 0)
@@ -326,7 +326,7 @@ internal static class VariableConversionHelper
 			if (openParenIndex > -1)
 				line = line.Insert(openParenIndex, "." + FunctorMethodName);
 		}
-		else if (nameEnd < line.Length && line[nameEnd] != '.' && _g1707._g1762(line, nameEnd) != '=')
+		else if (nameEnd < line.Length && line[nameEnd] != '.' && ConversionHelperMethods.NextNonWhitespaceCharacter(line, nameEnd) != '=')
 		{
 			// if variable, insert the functor method name after the variable name
 			line = line.Insert(nameEnd, "." + FunctorMethodName);
@@ -356,7 +356,7 @@ internal static class VariableConversionHelper
 			// be the declared type.
 			if (saveSide.StartsWith('*') || StringSplicer.OrdinalStartsWith(saveSide, "(*")) // Don't call the function if we have something like "*(++q)".
 				varNameAfterSpecialCharacter = true;
-			else if (saveSide.Length > variableName.Length && _g1707._g1723(saveSide, 0, variableName, false, true))
+			else if (saveSide.Length > variableName.Length && ConversionHelperMethods.StartsWithAtIndex(saveSide, 0, variableName, false, true))
 			{
 				string CharAfterName = saveSide.Substring(variableName.Length).TrimStart();
 				// A name followed by an operator means an expression such as "x + 1", so the
@@ -374,10 +374,10 @@ internal static class VariableConversionHelper
 				remainder = "";
 			}
 			else
-				_g2128._g1811(saveSide, out Invocation, out assignedSuffix, out remainder, false, false);
+				_g2128.ReadInvocation(saveSide, out Invocation, out assignedSuffix, out remainder, false, false);
 
 			int suffixCount = assignedSuffix.Length > 0 ? TypeArgumentUtilities.CountTypeArguments(assignedSuffix) : 0;
-			_g2693 assignedType = _g2654._g2633._g1795(Invocation, suffixCount);
+			_g2693 assignedType = _g2654._g2633.ResolveUserType(Invocation, suffixCount);
 			// The copy is done only when the assigned type equals the declared type or derives
 			// from it; otherwise the line is left unchanged.
 			if (Invocation == declaredTypeName || _g2654._g2633.DerivesFrom(assignedType, declaredTypeName, TypeArgumentUtilities.CountTypeArguments(declaredTypeSuffix)))
@@ -395,7 +395,7 @@ internal static class VariableConversionHelper
 					if (!TargetLanguage.IsPython)
 						line = line + ";";
 
-					_g2693 declaredType = _g2654._g2633._g1795(declaredTypeName);
+					_g2693 declaredType = _g2654._g2633.ResolveUserType(declaredTypeName);
 					// Types not marked as having a copy method are reported so the missing method
 					// is flagged.
 					if (declaredType == null || !declaredType._g2697)
@@ -409,7 +409,7 @@ internal static class VariableConversionHelper
 	{
 		methodName = CPlusCodeAnalysis.GetUniqueOperatorMethodName(methodName, className);
 		// handle something like passenger->privGetPassengers()->Add(3);
-		if (nameEnd < line.Length && _g1707._g1723(line, nameEnd, "->", false, true))
+		if (nameEnd < line.Length && ConversionHelperMethods.StartsWithAtIndex(line, nameEnd, "->", false, true))
 		{
 			// Only the first "->" at or after nameEnd is replaced. Example: "p->get()->Add(3)"
 			// puts ".method()." in place of that arrow.
@@ -433,16 +433,16 @@ internal static class VariableConversionHelper
 			if (precedingString.TrimEnd().EndsWith('*'))
 			{
 				// member access or indexing after the name is not converted here
-				char nameAfter = _g1707._g1762(line, nameEnd);
+				char nameAfter = ConversionHelperMethods.NextNonWhitespaceCharacter(line, nameEnd);
 				// A member access, index or arrow after "*name" is handled elsewhere.
-				if (nameAfter == '.' || nameAfter == '[' || (nameAfter == '-' && _g1707._g1723(line, nameEnd, "->", true, true)))
+				if (nameAfter == '.' || nameAfter == '[' || (nameAfter == '-' && ConversionHelperMethods.StartsWithAtIndex(line, nameEnd, "->", true, true)))
 					return;
 			}
 			int starIndex = line.LastIndexOf('*', nameStart);
 
 			if (starIndex > 0)
 			{
-				char charBeforeLast = _g1707._g1764(line, starIndex - 1);
+				char charBeforeLast = ConversionHelperMethods.PreviousNonWhitespaceCharacter(line, starIndex - 1);
 				// A letter, digit, '_', ')' or ']' before the star means it is a binary operator
 				// and not a dereference, so nothing changes.
 				if (Identifiers.IsLetterChar(charBeforeLast) || char.IsDigit(charBeforeLast) || charBeforeLast == '_') // then we have a multiplication sign
@@ -475,7 +475,7 @@ internal static class VariableConversionHelper
 
 			// The text has changed length, so the name is searched again from the star's position
 			// and both indexes are moved to match.
-			nameStart = _g1707._g1749(line, variableName, starIndex, true);
+			nameStart = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, variableName, starIndex, true);
 			nameEnd = nameStart + variableName.Length;
 		}
 	}
@@ -488,14 +488,14 @@ internal static class VariableConversionHelper
 		{
 			// copy constructor conversion
 			string newExpression = TargetKeywords.New + " " + variable.TypeName + variable._g2581;
-			line = _g1707._g1718(line) + KeywordReplacements.ReturnKeyword + " " + newExpression + "(" + variableName + ")";
+			line = ConversionHelperMethods.LeadingWhitespaceOf(line) + KeywordReplacements.ReturnKeyword + " " + newExpression + "(" + variableName + ")";
 			if (!TargetLanguage.IsPython)
 				line = line + ";";
 
 			// The name is searched again inside "(name)" so later rewrites work on the new line.
 			nameStart = StringSplicer.OrdinalIndexOf(line, "(" + variableName + ")") + 1;
 			nameEnd = nameStart + variableName.Length;
-			_g2693 typeInfo = _g2654._g2633._g1795(variable.TypeName);
+			_g2693 typeInfo = _g2654._g2633.ResolveUserType(variable.TypeName);
 			if (typeInfo != null && !typeInfo.HasCopyConstructor)
 				MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.CopyConstructor);
 		}
@@ -504,13 +504,13 @@ internal static class VariableConversionHelper
 
 	public static void ConvertCharArrayToString(ref string line, ref int nameStart, ref int nameEnd)
 	{
-		if (nameEnd < line.Length && _g1707._g1762(line, nameEnd) == '=' && Options.CppInputSettings.ConvertCharArraysToStrings)
+		if (nameEnd < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, nameEnd) == '=' && Options.CppInputSettings.ConvertCharArraysToStrings)
 		{
 			// The space before '[' is removed first so the pattern check below matches either
 			// spacing.
-			line = _g1707._g1740(line, CPlusCodeAnalysis.CharTypeName + " [", CPlusCodeAnalysis.CharTypeName + "[", true, true);
+			line = ConversionHelperMethods.ReplaceOutsideLiterals(line, CPlusCodeAnalysis.CharTypeName + " [", CPlusCodeAnalysis.CharTypeName + "[", true, true);
 			int equalsIndex = line.IndexOf('=', nameEnd);
-			if (_g1707._g1723(line, equalsIndex + 1, TargetKeywords.New + " " + CPlusCodeAnalysis.CharTypeName + "[", true, true))
+			if (ConversionHelperMethods.StartsWithAtIndex(line, equalsIndex + 1, TargetKeywords.New + " " + CPlusCodeAnalysis.CharTypeName + "[", true, true))
 			{
 				int bracketIndex = line.IndexOf('[', equalsIndex);
 				int braceIndex = Brackets.FindClosing(line, bracketIndex);
@@ -518,13 +518,13 @@ internal static class VariableConversionHelper
 				{
 					// An initializer list after the brackets becomes a string literal, not a sized
 					// array.
-					if (braceIndex < line.Length && _g1707._g1762(line, braceIndex + 1) == '{')
+					if (braceIndex < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, braceIndex + 1) == '{')
 					{
 						int openBraceIndex = line.IndexOf('{', braceIndex + 1);
 						int closeBraceIndex = Brackets.FindClosing(line, openBraceIndex);
 						if (closeBraceIndex > -1)
 						{
-							List<string> charsList = _g1707._g1743(Brackets.RawContents(line, openBraceIndex, closeBraceIndex), ',', false);
+							List<string> charsList = ConversionHelperMethods.SplitAtTopLevel(Brackets.RawContents(line, openBraceIndex, closeBraceIndex), ',', false);
 							string newArrayValue = "\"";
 							for (int i = 0; i < charsList.Count; i++)
 							{
@@ -580,8 +580,8 @@ internal static class VariableConversionHelper
 	{
 		if (nameStart > 0) // something before variable name.
 		{
-			char charBeforeName = _g1707._g1764(line, nameStart - 1);
-			char charAfterName = _g1707._g1762(line, nameEnd);
+			char charBeforeName = ConversionHelperMethods.PreviousNonWhitespaceCharacter(line, nameStart - 1);
+			char charAfterName = ConversionHelperMethods.NextNonWhitespaceCharacter(line, nameEnd);
 			// do not convert the char* to char[0] if it is a "char* Array[] = {"Click", "OK"};
 			if (charAfterName != '[')
 			{
@@ -592,7 +592,7 @@ internal static class VariableConversionHelper
 					int indexOfAsterisk = line.LastIndexOf('*', nameStart - 1);
 					// Matches "(*name)" only: a '(' before the star and a ')' right after the
 					// name; otherwise the plain "*name" branch below applies.
-					if (indexOfAsterisk > 0 && _g1707._g1764(line, indexOfAsterisk - 1) == '(' && charAfterName == ')')
+					if (indexOfAsterisk > 0 && ConversionHelperMethods.PreviousNonWhitespaceCharacter(line, indexOfAsterisk - 1) == '(' && charAfterName == ')')
 					{
 						int openParenIndex = line.LastIndexOf('(', indexOfAsterisk - 1);
 						int closeParenIndex = line.IndexOf(')', nameEnd);
@@ -602,7 +602,7 @@ internal static class VariableConversionHelper
 						if (TargetKeywords.IsJavaKeyword(line.Substring(0, openParenIndex).Trim()))
 						{
 							// (char*)value = 0;   //  (char*)value = "";
-							string replacement = "" + _g1869._g1943(variableName) + "[0]";
+							string replacement = "" + CodeParsing.RemoveOuterParentheses(variableName) + "[0]";
 							line = StringSplicer.SpliceRange(line, indexOfAsterisk, nameEnd - indexOfAsterisk, replacement);
 							nameStart = indexOfAsterisk;
 							nameEnd = nameStart + variableName.Length;
@@ -620,11 +620,11 @@ internal static class VariableConversionHelper
 							nameEnd = nameStart + variableName.Length;
 						}
 					}
-					else if (_g1707._g1723(line, nameEnd, "++", false, true) || _g1707._g1723(line, nameEnd, "--", false, true))
+					else if (ConversionHelperMethods.StartsWithAtIndex(line, nameEnd, "++", false, true) || ConversionHelperMethods.StartsWithAtIndex(line, nameEnd, "--", false, true))
 						MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 					else
 					{
-						string replacement = "" + _g1869._g1943(variableName) + "[0]";
+						string replacement = "" + CodeParsing.RemoveOuterParentheses(variableName) + "[0]";
 						line = StringSplicer.SpliceRange(line, indexOfAsterisk, nameEnd - indexOfAsterisk, replacement); // str* => str[0]
 						// The replacement starts where the star was, so the name now begins at
 						// indexOfAsterisk, one character earlier than before.
@@ -633,17 +633,17 @@ internal static class VariableConversionHelper
 					}
 				}
 				// do not convert if it is something like str++ or str--
-				else if (charBeforeName == '+' && _g1707._g1724(line, nameStart - 1, "++", true, true))
+				else if (charBeforeName == '+' && ConversionHelperMethods.EndsWithAtIndex(line, nameStart - 1, "++", true, true))
 					MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
-				else if (charBeforeName == '-' && _g1707._g1724(line, nameStart - 1, "--", true, true))
+				else if (charBeforeName == '-' && ConversionHelperMethods.EndsWithAtIndex(line, nameStart - 1, "--", true, true))
 					MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
-				else if (charAfterName == '+' && _g1707._g1723(line, nameEnd, "++", true, true))
+				else if (charAfterName == '+' && ConversionHelperMethods.StartsWithAtIndex(line, nameEnd, "++", true, true))
 					MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
-				else if (charAfterName == '-' && _g1707._g1723(line, nameEnd, "--", true, true))
+				else if (charAfterName == '-' && ConversionHelperMethods.StartsWithAtIndex(line, nameEnd, "--", true, true))
 					MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
-				else if (charAfterName == '+' && _g1707._g1723(line, nameEnd, "+=", true, true))
+				else if (charAfterName == '+' && ConversionHelperMethods.StartsWithAtIndex(line, nameEnd, "+=", true, true))
 					MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
-				else if (charAfterName == '-' && _g1707._g1723(line, nameEnd, "-=", true, true))
+				else if (charAfterName == '-' && ConversionHelperMethods.StartsWithAtIndex(line, nameEnd, "-=", true, true))
 					MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				else if (charAfterName == '=')
 				{
@@ -660,7 +660,7 @@ internal static class VariableConversionHelper
 					int parenBeforeIndex = line.LastIndexOf('(', nameStart - 1);
 					// Only the "*(name ...)" form is handled here; a plain "(name" with no star
 					// before it is left alone.
-					if (parenBeforeIndex > 0 && _g1707._g1764(line, parenBeforeIndex - 1) == '*') // *(variable + 1)
+					if (parenBeforeIndex > 0 && ConversionHelperMethods.PreviousNonWhitespaceCharacter(line, parenBeforeIndex - 1) == '*') // *(variable + 1)
 					{
 						int astericksBeforeParenIndex = line.LastIndexOf('*', parenBeforeIndex - 1);
 						int parenAfterIndex = Brackets.FindClosing(line, parenBeforeIndex);

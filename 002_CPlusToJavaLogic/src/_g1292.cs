@@ -81,13 +81,13 @@ internal static partial class RecordTypeConverter
 			{
 				if (participant == null || participant.FullName.Length == 0)
 					continue;
-				method = _g2654._g2633._g1864(participant.FullName + "." + methodName + callArguments, matchArguments);
+				method = _g2654._g2633.FindCalledMethod(participant.FullName + "." + methodName + callArguments, matchArguments);
 				if (method != null)
 					break;
 			}
 		}
 		if (method == null)
-			method = _g2654._g2633._g1864(methodName + callArguments, matchArguments);
+			method = _g2654._g2633.FindCalledMethod(methodName + callArguments, matchArguments);
 		if (method == null)
 			return null;
 

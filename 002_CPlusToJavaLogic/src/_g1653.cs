@@ -52,9 +52,9 @@ public static class StandardContainers
 			if (target.Length == 0)
 				continue;
 			target = "java.util." + target;
-			line = _g1707._g1742(line, "std::" + container + "<", target + "<", true, true);
+			line = ConversionHelperMethods.ReplaceInCode(line, "std::" + container + "<", target + "<", true, true);
 			if (usingStd)
-				line = _g1707._g1742(line, container + "<", target + "<", true, true);
+				line = ConversionHelperMethods.ReplaceInCode(line, container + "<", target + "<", true, true);
 		}
 	}
 }

@@ -42,7 +42,7 @@ internal static class MethodHeaderReader
     public static void ReadConstructorHeader(ref string line, LineType lineType, bool convert, List<string> lines, ref int lineIndex, out string initializerList, List<string> requiredImports, string className, string namespaceName, string attributes, out bool isExplicit, out bool skipLine, out string returnType, StringBuilder comments, out int parameterCount, List<string> outerClasses)
     {
         returnType = "";
-        isExplicit = _g1707._g1749(line, "explicit", 0, true) > -1;
+        isExplicit = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "explicit", 0, true) > -1;
         skipLine = IsDefaultedOrDeleted(line);
         initializerList = "";
         int openParen = line.IndexOf('(');
@@ -82,7 +82,7 @@ internal static class MethodHeaderReader
             return;
         }
         string header = line.Trim();
-        isVirtual = _g1707._g1749(header, "virtual", 0, true) > -1;
+        isVirtual = ConversionHelperMethods.IndexOfWordOutsideLiterals(header, "virtual", 0, true) > -1;
         returnType = CPlusCodeAnalysis.GetReturnType(StripLeadingSpecifiers(header), out _);
         CPlusCodeAnalysis.GetParameterCounts(header, out parameterCount, out _);
         int closeParen = header.LastIndexOf(')');
@@ -194,7 +194,7 @@ internal static class MethodHeaderReader
         return text;
     }
 
-    private static bool MemberWord(string text, string word) => _g1707._g1749(text, word, 0, true) > -1;
+    private static bool MemberWord(string text, string word) => ConversionHelperMethods.IndexOfWordOutsideLiterals(text, word, 0, true) > -1;
 
     internal static bool EndsDeclaration(string line)
     {
@@ -436,10 +436,10 @@ internal static class _g2711
             // The fields of a type are filed in the member registry under that type, one entry per
             // declarator ("int width, height;" declares two).
             string typeText = nameStart == 0 ? pendingDeclaratorType : declarator.Substring(0, nameStart).Trim();
-            bool isStatic = _g1707._g1749(typeText, "static", 0, true) > -1;
-            bool isFinal = _g1707._g1749(typeText, "const", 0, true) > -1;
-            bool isConstant = _g1707._g1749(typeText, "constexpr", 0, true) > -1 || isStatic && isFinal;
-            List<string> declarators = _g1707._g1743(text.Substring(nameStart), ',', true);
+            bool isStatic = ConversionHelperMethods.IndexOfWordOutsideLiterals(typeText, "static", 0, true) > -1;
+            bool isFinal = ConversionHelperMethods.IndexOfWordOutsideLiterals(typeText, "const", 0, true) > -1;
+            bool isConstant = ConversionHelperMethods.IndexOfWordOutsideLiterals(typeText, "constexpr", 0, true) > -1 || isStatic && isFinal;
+            List<string> declarators = ConversionHelperMethods.SplitAtTopLevel(text.Substring(nameStart), ',', true);
             for (int i = 0; i < declarators.Count; i++)
             {
                 string part = declarators[i];

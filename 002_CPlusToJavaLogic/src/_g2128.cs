@@ -89,7 +89,7 @@ public static class _g2128
 	/// after them. A leading "new" is skipped unless keepNew; with stopAtMember a '.' or "-&gt;"
 	/// ends the name.
 	/// </summary>
-	public static void _g1811(string text, out string invocation, out string typeArguments, out string remainder, bool keepNew, bool stopAtMember)
+	public static void ReadInvocation(string text, out string invocation, out string typeArguments, out string remainder, bool keepNew, bool stopAtMember)
 	{
 		int start = 0;
 		while (start < text.Length && char.IsWhiteSpace(text[start]))

@@ -16,51 +16,51 @@ public static partial class CppToJavaConverter
             // Each group is applied in order. A line such as "a ==true" can end up with a doubled
             // space after the first pattern, which the second pattern collapses, giving "a ==
             // true".
-            line = _g1707._g1740(line, "==true", " == true", true, true);
-            line = _g1707._g1740(line, "  == true", " == true", true, true);
-            line = _g1707._g1740(line, " ==true", " == true", true, true);
-            line = _g1707._g1740(line, "!=true", " != true", true, true);
-            line = _g1707._g1740(line, "  != true", " != true", true, true);
-            line = _g1707._g1740(line, " !=true", " != true", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "==true", " == true", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "  == true", " == true", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, " ==true", " == true", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "!=true", " != true", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "  != true", " != true", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, " !=true", " != true", true, true);
             
-            line = _g1707._g1740(line, "==false", " == false", true, true);
-            line = _g1707._g1740(line, "  == false", " == false", true, true);
-            line = _g1707._g1740(line, " ==false", " == false", true, true);
-            line = _g1707._g1740(line, "!=false", " != false", true, true);
-            line = _g1707._g1740(line, "  != false", " != false", true, true);
-            line = _g1707._g1740(line, " !=false", " != false", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "==false", " == false", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "  == false", " == false", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, " ==false", " == false", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "!=false", " != false", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "  != false", " != false", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, " !=false", " != false", true, true);
             
-            line = _g1707._g1740(line, "==nullptr", " == nullptr", true, true);
-            line = _g1707._g1740(line, "  == nullptr", " == nullptr", true, true);
-            line = _g1707._g1740(line, " ==nullptr", " == nullptr", true, true);
-            line = _g1707._g1740(line, "!=nullptr", " != nullptr", true, true);
-            line = _g1707._g1740(line, "  != nullptr", " != nullptr", true, true);
-            line = _g1707._g1740(line, " !=nullptr", " != nullptr", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "==nullptr", " == nullptr", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "  == nullptr", " == nullptr", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, " ==nullptr", " == nullptr", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "!=nullptr", " != nullptr", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "  != nullptr", " != nullptr", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, " !=nullptr", " != nullptr", true, true);
             
-            line = _g1707._g1740(line, "size()==0", "size() == 0", true, true);
-            line = _g1707._g1740(line, "size() ==0", "size() == 0", true, true);
-            line = _g1707._g1740(line, "size()== 0", "size() == 0", true, true);
-            line = _g1707._g1740(line, "size()!=0", "size() != 0", true, true);
-            line = _g1707._g1740(line, "size() !=0", "size() != 0", true, true);
-            line = _g1707._g1740(line, "size()!= 0", "size() != 0", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "size()==0", "size() == 0", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "size() ==0", "size() == 0", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "size()== 0", "size() == 0", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "size()!=0", "size() != 0", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "size() !=0", "size() != 0", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "size()!= 0", "size() != 0", true, true);
         }
         
         if (line.IndexOf('>') > -1)
         {
-            line = _g1707._g1740(line, "size()>0", "size() > 0", true, true);
-            line = _g1707._g1740(line, "size() >0", "size() > 0", true, true);
-            line = _g1707._g1740(line, "size()> 0", "size() > 0", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "size()>0", "size() > 0", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "size() >0", "size() > 0", true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "size()> 0", "size() > 0", true, true);
         }
         
         // The dotted form must go first. Otherwise the bare rule would also match it and leave
         // "x." in front of the replacement.
-        line = _g1707._g1740(line, ".shared_from_this()", "", true, true);
-        line = _g1707._g1740(line, "shared_from_this()", KeywordReplacements.ThisKeyword, true, true);
+        line = ConversionHelperMethods.ReplaceOutsideLiterals(line, ".shared_from_this()", "", true, true);
+        line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "shared_from_this()", KeywordReplacements.ThisKeyword, true, true);
         
         foreach (string factory in SmartPointerTypes)
         {
             int factoryPos = -1;
-            while ((factoryPos = _g1707._g1749(line, factory, factoryPos + 1, true)) > -1)
+            while ((factoryPos = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, factory, factoryPos + 1, true)) > -1)
             {
                 // Whenever AppCore.IsCancelled is set, the method returns at once. The line keeps only
                 // the rewrites already applied.
@@ -71,7 +71,7 @@ public static partial class CppToJavaConverter
                 // The '<' is located by search rather than assumed at afterName, because the check
                 // only compares the character.
                 int afterName = factoryPos + factory.Length;
-                if (_g1707._g1762(line, afterName) == '<')
+                if (ConversionHelperMethods.NextNonWhitespaceCharacter(line, afterName) == '<')
                 {
                     int openAngle = line.IndexOf('<', afterName);
                     int closeAngle = Brackets.FindClosingAngleBracket(line, openAngle);
@@ -82,7 +82,7 @@ public static partial class CppToJavaConverter
                         // the head stays unchanged.
                         if (closeAngle < line.Length - 1)
                         {
-                            if (_g1707._g1762(line, closeAngle + 1) == '(')
+                            if (ConversionHelperMethods.NextNonWhitespaceCharacter(line, closeAngle + 1) == '(')
                             {
                                 int openParen = line.IndexOf('(', closeAngle + 1);
                                 int closeParen = Brackets.FindClosing(line, openParen);
@@ -101,16 +101,16 @@ public static partial class CppToJavaConverter
                                 string identifier = Identifiers.GetQualifiedIdentifierAtStart(line, closeAngle + 1);
                                 if (identifier.Length > 0)
                                 {
-                                    int identifierPos = _g1707._g1746(line, identifier, closeAngle + 1, true);
+                                    int identifierPos = ConversionHelperMethods.IndexOfOutsideLiterals(line, identifier, closeAngle + 1, true);
                                     int identifierEnd = identifierPos + identifier.Length;
-                                    if (identifierEnd < line.Length - 1 && _g1707._g1762(line, identifierEnd) == '(')
+                                    if (identifierEnd < line.Length - 1 && ConversionHelperMethods.NextNonWhitespaceCharacter(line, identifierEnd) == '(')
                                     {
                                         int ctorOpen = line.IndexOf('(', identifierEnd);
                                         int ctorClose = Brackets.FindClosing(line, ctorOpen);
                                         if (ctorClose > -1)
                                         {
                                             string ctorArguments = Brackets.RawContents(line, ctorOpen, ctorClose);
-                                            if (_g1707._g1723(ctorArguments, 0, "new ", false, true))
+                                            if (ConversionHelperMethods.StartsWithAtIndex(ctorArguments, 0, "new ", false, true))
                                             {
                                                 // A bare "new U" gets "()" appended in both the line
                                                 // and the local copy. ctorClose moves by two so it
@@ -150,7 +150,7 @@ public static partial class CppToJavaConverter
                                         // The inserted "*" pushes the identifier one position
                                         // right, so its end index must follow.
                                         identifierEnd++;
-                                        if (identifierEnd < line.Length && _g1707._g1762(line, identifierEnd) == ',')
+                                        if (identifierEnd < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, identifierEnd) == ',')
                                         {
                                             char separator;
                                             do
@@ -174,7 +174,7 @@ public static partial class CppToJavaConverter
                                                 {
                                                     break;
                                                 }
-                                                separator = _g1707._g1762(line, identifierEnd);
+                                                separator = ConversionHelperMethods.NextNonWhitespaceCharacter(line, identifierEnd);
                                                 if (separator != ',' && separator != ';' && separator != '=')
                                                 {
                                                     continue;
@@ -207,14 +207,14 @@ public static partial class CppToJavaConverter
         foreach (string allocator in MakeSharedFunctions)
         {
             int allocatorPos = -1;
-            while ((allocatorPos = _g1707._g1749(line, allocator, allocatorPos + 1, true)) > -1)
+            while ((allocatorPos = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, allocator, allocatorPos + 1, true)) > -1)
             {
                 if (AppCore.IsCancelled)
                 {
                     return;
                 }
                 int afterName = allocatorPos + allocator.Length;
-                if (_g1707._g1762(line, afterName) == '<')
+                if (ConversionHelperMethods.NextNonWhitespaceCharacter(line, afterName) == '<')
                 {
                     int openAngle = line.IndexOf('<', afterName);
                     int closeAngle = Brackets.FindClosingAngleBracket(line, openAngle);
@@ -228,43 +228,43 @@ public static partial class CppToJavaConverter
         }
         
         int castPos = -1;
-        while ((castPos = _g1707._g1746(line, "(string)\"", castPos + 1, false)) > -1)
+        while ((castPos = ConversionHelperMethods.IndexOfOutsideLiterals(line, "(string)\"", castPos + 1, false)) > -1)
         {
             if (AppCore.IsCancelled)
             {
                 return;
             }
             line = line.Remove(castPos, "(string)".Length);
-            castPos = _g1707._g1738(line, castPos);
+            castPos = ConversionHelperMethods.StringLiteralEnd(line, castPos);
             if (castPos == -1)
             {
                 break;
             }
         }
         
-        line = _g1707._g1740(line, "* *", "**", true, true);
-        line = _g1707._g1742(line, "new struct ", "new ", true, true);
-        line = _g1707._g1742(line, "new class ", "new ", true, true);
+        line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "* *", "**", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "new struct ", "new ", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "new class ", "new ", true, true);
         
         // Every macro checked here contains '_', so lines without one skip these searches. The two
         // lists emit the same message at most once, while __FUNCTION__ is checked on its own and
         // may add a second message.
         if (line.IndexOf('_') > -1)
         {
-            if (_g1707._g1749(line, "__LINE__", 0, true) > -1 || _g1707._g1749(line, "__FILE__", 0, true) > -1 || _g1707._g1749(line, "__DATE__", 0, true) > -1 || _g1707._g1749(line, "__TIME__", 0, true) > -1 || _g1707._g1749(line, "__TIMESTAMP__", 0, true) > -1 || _g1707._g1749(line, "__STDC__", 0, true) > -1)
+            if (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "__LINE__", 0, true) > -1 || ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "__FILE__", 0, true) > -1 || ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "__DATE__", 0, true) > -1 || ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "__TIME__", 0, true) > -1 || ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "__TIMESTAMP__", 0, true) > -1 || ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "__STDC__", 0, true) > -1)
             {
                 MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToTheFollowingMacro);
             }
-            else if (_g1707._g1749(line, "__cplusplus", 0, true) > -1 || _g1707._g1749(line, "__AVX__", 0, true) > -1 || _g1707._g1749(line, "__COUNTER__", 0, true) > -1 || _g1707._g1749(line, "__FUNCSIG__", 0, true) > -1 || _g1707._g1749(line, "__FUNCDNAME__", 0, true) > -1)
+            else if (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "__cplusplus", 0, true) > -1 || ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "__AVX__", 0, true) > -1 || ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "__COUNTER__", 0, true) > -1 || ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "__FUNCSIG__", 0, true) > -1 || ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "__FUNCDNAME__", 0, true) > -1)
             {
                 MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.NoEquivalentToTheFollowingMacro);
             }
             
-            if (_g1707._g1749(line, "__FUNCTION__", 0, true) > -1)
+            if (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "__FUNCTION__", 0, true) > -1)
             {
                 if (TargetLanguage.IsCSharp)
                 {
-                    line = _g1707._g1742(line, "__FUNCTION__", "System.Reflection.MethodBase.GetCurrentMethod().Name", true, true);
+                    line = ConversionHelperMethods.ReplaceInCode(line, "__FUNCTION__", "System.Reflection.MethodBase.GetCurrentMethod().Name", true, true);
                 }
                 else
                 {
@@ -273,22 +273,22 @@ public static partial class CppToJavaConverter
             }
         }
         
-        line = _g1707._g1740(line, KeywordReplacements.NewKeyword + " far ", KeywordReplacements.NewKeyword + " ", true, true);
-        line = _g1707._g1740(line, KeywordReplacements.NewKeyword + " FAR ", KeywordReplacements.NewKeyword + " ", true, true);
-        line = _g1707._g1740(line, KeywordReplacements.NewKeyword + " near ", KeywordReplacements.NewKeyword + " ", true, true);
-        line = _g1707._g1740(line, KeywordReplacements.NewKeyword + " NEAR ", KeywordReplacements.NewKeyword + " ", true, true);
+        line = ConversionHelperMethods.ReplaceOutsideLiterals(line, KeywordReplacements.NewKeyword + " far ", KeywordReplacements.NewKeyword + " ", true, true);
+        line = ConversionHelperMethods.ReplaceOutsideLiterals(line, KeywordReplacements.NewKeyword + " FAR ", KeywordReplacements.NewKeyword + " ", true, true);
+        line = ConversionHelperMethods.ReplaceOutsideLiterals(line, KeywordReplacements.NewKeyword + " near ", KeywordReplacements.NewKeyword + " ", true, true);
+        line = ConversionHelperMethods.ReplaceOutsideLiterals(line, KeywordReplacements.NewKeyword + " NEAR ", KeywordReplacements.NewKeyword + " ", true, true);
         
         if (StringSplicer.OrdinalStartsWith(line, "typename "))
         {
-            line = _g1707._g1740(line, "typename ", "", false, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "typename ", "", false, true);
         }
         
         if (line.IndexOf('_') > -1)
         {
-            line = _g1707._g1742(line, "__super", TargetKeywords.Super, true, true);
+            line = ConversionHelperMethods.ReplaceInCode(line, "__super", TargetKeywords.Super, true, true);
         }
         
-        line = _g1707._g1742(line, "S\"", "\"", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "S\"", "\"", true, true);
         
         if (line.IndexOf('(') > -1)
         {
@@ -296,9 +296,9 @@ public static partial class CppToJavaConverter
             // ',', the whole "(kw)" goes. Otherwise only the keyword goes, so "f(kw)" becomes
             // "f()". A match at position 0 is left unchanged.
             string parenthesizedKeyword = "(" + KeywordReplacements.VoidKeyword + ")";
-            line = _g1707._g1740(line, "( " + KeywordReplacements.VoidKeyword + " )", parenthesizedKeyword, true, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "( " + KeywordReplacements.VoidKeyword + " )", parenthesizedKeyword, true, true);
             int keywordPos = -1;
-            while ((keywordPos = _g1707._g1746(line, parenthesizedKeyword, keywordPos + 1, true)) > -1)
+            while ((keywordPos = ConversionHelperMethods.IndexOfOutsideLiterals(line, parenthesizedKeyword, keywordPos + 1, true)) > -1)
             {
                 if (AppCore.IsCancelled)
                 {
@@ -306,7 +306,7 @@ public static partial class CppToJavaConverter
                 }
                 if (keywordPos > 0)
                 {
-                    char previous = _g1707._g1764(line, keywordPos - 1);
+                    char previous = ConversionHelperMethods.PreviousNonWhitespaceCharacter(line, keywordPos - 1);
                     if (previous == '=' || previous == '(' || previous == ',')
                     {
                         line = line.Remove(keywordPos, parenthesizedKeyword.Length);
@@ -319,24 +319,24 @@ public static partial class CppToJavaConverter
             }
         }
         
-        line = _g1707._g1742(line, "endl", "\"\\n\"", true, true);
-        line = _g1707._g1742(line, "nullptr", TargetKeywords.Null, true, true);
-        line = _g1707._g1742(line, "__nullptr", TargetKeywords.Null, true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "endl", "\"\\n\"", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "nullptr", TargetKeywords.Null, true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "__nullptr", TargetKeywords.Null, true, true);
         
         if (line.Contains("=="))
         {
             int nullPos = -1;
-            while ((nullPos = _g1707._g1749(line, TargetKeywords.Null, nullPos + 1, true)) > -1)
+            while ((nullPos = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, TargetKeywords.Null, nullPos + 1, true)) > -1)
             {
                 if (AppCore.IsCancelled)
                 {
                     return;
                 }
                 int afterNull = nullPos + TargetKeywords.Null.Length;
-                if (afterNull < line.Length && _g1707._g1723(line, afterNull, "==", true, true))
+                if (afterNull < line.Length && ConversionHelperMethods.StartsWithAtIndex(line, afterNull, "==", true, true))
                 {
                     int equalsPos = StringSplicer.OrdinalIndexOf(line, "==", afterNull);
-                    string operand = _g1869._g1933(line, equalsPos + 1, _g1867.None).Trim();
+                    string operand = CodeParsing.GetExpressionAfter(line, equalsPos + 1, ExpressionOptions.None).Trim();
                     int operandEnd = StringSplicer.OrdinalIndexOf(line, operand, equalsPos + 1) + operand.Length;
                     // The operand is removed before the insert because it lies to the right of
                     // nullPos, so nullPos stays valid. The result turns "<null> == x" into "x ==
@@ -348,14 +348,14 @@ public static partial class CppToJavaConverter
             }
         }
         
-        if (line.IndexOf('(') > -1 && _g1707._g1749(line, "nothrow", 0, true) > -1)
+        if (line.IndexOf('(') > -1 && ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "nothrow", 0, true) > -1)
         {
-            line = _g1707._g1742(line, KeywordReplacements.NewKeyword + " ( nothrow )", KeywordReplacements.NewKeyword + " ", true, true);
-            line = _g1707._g1742(line, KeywordReplacements.NewKeyword + " (nothrow)", KeywordReplacements.NewKeyword + " ", true, true);
-            line = _g1707._g1742(line, KeywordReplacements.NewKeyword + "( nothrow )", KeywordReplacements.NewKeyword + " ", true, true);
-            line = _g1707._g1742(line, KeywordReplacements.NewKeyword + "(nothrow)", KeywordReplacements.NewKeyword + " ", true, true);
+            line = ConversionHelperMethods.ReplaceInCode(line, KeywordReplacements.NewKeyword + " ( nothrow )", KeywordReplacements.NewKeyword + " ", true, true);
+            line = ConversionHelperMethods.ReplaceInCode(line, KeywordReplacements.NewKeyword + " (nothrow)", KeywordReplacements.NewKeyword + " ", true, true);
+            line = ConversionHelperMethods.ReplaceInCode(line, KeywordReplacements.NewKeyword + "( nothrow )", KeywordReplacements.NewKeyword + " ", true, true);
+            line = ConversionHelperMethods.ReplaceInCode(line, KeywordReplacements.NewKeyword + "(nothrow)", KeywordReplacements.NewKeyword + " ", true, true);
             
-            _g1707._g1750(ref line);
+            ConversionHelperMethods.TrimLeadingWhitespace(ref line);
         }
         
         // This drops the keyword from angle-bracket argument lists. "<A, kw>" becomes "<A>" and
@@ -364,7 +364,7 @@ public static partial class CppToJavaConverter
         if (line.IndexOf('<') > -1)
         {
             int keywordPos = -1;
-            while ((keywordPos = _g1707._g1749(line, KeywordReplacements.VoidKeyword, keywordPos + 1, true)) > -1)
+            while ((keywordPos = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.VoidKeyword, keywordPos + 1, true)) > -1)
             {
                 if (AppCore.IsCancelled)
                 {
@@ -380,7 +380,7 @@ public static partial class CppToJavaConverter
                         {
                             // When the list closes the line and the line contains ClassKeyword or StructKeyword,
                             // the whole keyword scan stops.
-                            if (closeAngle == line.Length - 1 && (_g1707._g1749(line, KeywordReplacements.ClassKeyword, 0, true) > -1 || _g1707._g1749(line, KeywordReplacements.StructKeyword, 0, true) > -1))
+                            if (closeAngle == line.Length - 1 && (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.ClassKeyword, 0, true) > -1 || ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StructKeyword, 0, true) > -1))
                             {
                                 break;
                             }
@@ -389,7 +389,7 @@ public static partial class CppToJavaConverter
                             bool keywordFound = false;
                             bool keywordFirst = false;
                             bool argumentAfterKeyword = false;
-                            List<string> arguments = _g1707._g1743(argumentText, ',', false);
+                            List<string> arguments = ConversionHelperMethods.SplitAtTopLevel(argumentText, ',', false);
                             for (int index = 0; index < arguments.Count; index++)
                             {
                                 string argument = arguments[index].Trim();
@@ -440,8 +440,8 @@ public static partial class CppToJavaConverter
     /// </summary>
     private static void ConvertDeclspecModifiers(ref string line, StringBuilder output)
     {
-        int declspecPos = _g1707._g1749(line, "__declspec", 0, true);
-        if (declspecPos > -1 && _g1707._g1762(line, declspecPos + "__declspec".Length) == '(')
+        int declspecPos = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "__declspec", 0, true);
+        if (declspecPos > -1 && ConversionHelperMethods.NextNonWhitespaceCharacter(line, declspecPos + "__declspec".Length) == '(')
         {
             int openParen = line.IndexOf('(', declspecPos);
             int closeParen = Brackets.FindClosing(line, openParen);
@@ -484,13 +484,13 @@ public static partial class CppToJavaConverter
                             MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.EnterDllNameInLoadLibraryCall);
                             // The keyword KeywordReplacements.StaticKeyword is added only if the line does not already
                             // contain it.
-                            if (_g1707._g1749(line, KeywordReplacements.StaticKeyword, 0, true) > -1)
+                            if (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) > -1)
                             {
-                                line = _g1707._g1718(line) + "[DllImport(<dll file name>)]" + declaration.TrimStart();
+                                line = ConversionHelperMethods.LeadingWhitespaceOf(line) + "[DllImport(<dll file name>)]" + declaration.TrimStart();
                             }
                             else
                             {
-                                line = _g1707._g1718(line) + "[DllImport(<dll file name>)]" + KeywordReplacements.StaticKeyword + " " + declaration.TrimStart();
+                                line = ConversionHelperMethods.LeadingWhitespaceOf(line) + "[DllImport(<dll file name>)]" + KeywordReplacements.StaticKeyword + " " + declaration.TrimStart();
                             }
                             handled = true;
                         }
@@ -511,7 +511,7 @@ public static partial class CppToJavaConverter
                     {
                         message = "";
                     }
-                    line = _g1707._g1718(line) + "[Obsolete(" + message + ")]" + line.Remove(declspecPos, declspecLength);
+                    line = ConversionHelperMethods.LeadingWhitespaceOf(line) + "[Obsolete(" + message + ")]" + line.Remove(declspecPos, declspecLength);
                 }
                 else if (modifier == "property")
                 {
@@ -585,7 +585,7 @@ public static partial class CppToJavaConverter
         string trimmed = line.TrimStart();
         if (trimmed == "{")
         {
-            indentStack.Push(_g1707._g1718(line));
+            indentStack.Push(ConversionHelperMethods.LeadingWhitespaceOf(line));
             return;
         }
         if (trimmed == "}" || trimmed == "};")
@@ -601,7 +601,7 @@ public static partial class CppToJavaConverter
         // indentation for the block.
         if (trimmed.StartsWith('{'))
         {
-            indentStack.Push(_g1707._g1718(line));
+            indentStack.Push(ConversionHelperMethods.LeadingWhitespaceOf(line));
             splitPosition = line.IndexOf('{');
             return;
         }
@@ -616,12 +616,12 @@ public static partial class CppToJavaConverter
             {
                 // A "};"-style close splits right after the semicolon. A trailing "while" of a do
                 // loop is kept on the same line, and any other text after '}' is split off.
-                if (_g1707._g1762(trimmed, 1) == ';')
+                if (ConversionHelperMethods.NextNonWhitespaceCharacter(trimmed, 1) == ';')
                 {
                     splitPosition = closeBracePos + 1;
                     return;
                 }
-                if (!_g1707._g1723(line.Substring(closeBracePos + 1).TrimStart(), 0, "while", false, true))
+                if (!ConversionHelperMethods.StartsWithAtIndex(line.Substring(closeBracePos + 1).TrimStart(), 0, "while", false, true))
                 {
                     splitPosition = closeBracePos;
                     return;
@@ -630,7 +630,7 @@ public static partial class CppToJavaConverter
         }
         if (inInitializer)
         {
-            int bracePos = _g1707._g1746(line, '}', 0);
+            int bracePos = ConversionHelperMethods.IndexOfOutsideLiterals(line, '}', 0);
             if (bracePos > -1)
             {
                 splitPosition = bracePos - 1;
@@ -662,7 +662,7 @@ public static partial class CppToJavaConverter
                     line = line + ",";
                     // A comma that starts the next line moves to the end of this one. The next
                     // line keeps its indentation but loses the leading comma.
-                    lines[nextLineIndex] = _g1707._g1718(lines[nextLineIndex]) + lines[nextLineIndex].TrimStart().TrimStart(',');
+                    lines[nextLineIndex] = ConversionHelperMethods.LeadingWhitespaceOf(lines[nextLineIndex]) + lines[nextLineIndex].TrimStart().TrimStart(',');
                     return;
                 }
             }
@@ -680,7 +680,7 @@ public static partial class CppToJavaConverter
         }
         else if (firstWord == KeywordReplacements.ElseKeyword)
         {
-            if (_g1707._g1723(trimmed, KeywordReplacements.ElseKeyword.Length, KeywordReplacements.IfKeyword, true, true))
+            if (ConversionHelperMethods.StartsWithAtIndex(trimmed, KeywordReplacements.ElseKeyword.Length, KeywordReplacements.IfKeyword, true, true))
             {
                 splitAfterParentheses = true;
             }
@@ -731,10 +731,10 @@ public static partial class CppToJavaConverter
                 }
                 // With a requires clause, the split follows the parenthesized condition or the
                 // constraint name together with its own angle-bracket arguments.
-                if (_g1707._g1723(line, closeAngle + 1, "requires ", true, true) || _g1707._g1723(line, closeAngle + 1, "requires(", true, true))
+                if (ConversionHelperMethods.StartsWithAtIndex(line, closeAngle + 1, "requires ", true, true) || ConversionHelperMethods.StartsWithAtIndex(line, closeAngle + 1, "requires(", true, true))
                 {
                     int afterRequires = StringSplicer.OrdinalIndexOf(line, "requires", closeAngle + 1) + "requires".Length;
-                    if (_g1707._g1762(line, afterRequires) == '(')
+                    if (ConversionHelperMethods.NextNonWhitespaceCharacter(line, afterRequires) == '(')
                     {
                         int openParen = line.IndexOf('(', afterRequires);
                         int closeParen = Brackets.FindClosing(line, openParen);
@@ -747,11 +747,11 @@ public static partial class CppToJavaConverter
                     else
                     {
                         // A constraint name may start with the global "::" ("::std::integral<T>").
-                        string constraint = Identifiers.GetQualifiedIdentifierAtStart(line, _g1707._g1723(line, afterRequires, "::", true, true) ? line.IndexOf("::", afterRequires) + 2 : afterRequires);
+                        string constraint = Identifiers.GetQualifiedIdentifierAtStart(line, ConversionHelperMethods.StartsWithAtIndex(line, afterRequires, "::", true, true) ? line.IndexOf("::", afterRequires) + 2 : afterRequires);
                         if (constraint.Length > -1)
                         {
                             int constraintEnd = StringSplicer.OrdinalIndexOf(line, constraint, afterRequires) + constraint.Length;
-                            if (_g1707._g1762(line, constraintEnd) == '<')
+                            if (ConversionHelperMethods.NextNonWhitespaceCharacter(line, constraintEnd) == '<')
                             {
                                 int constraintOpen = line.IndexOf('<', constraintEnd);
                                 int constraintClose = Brackets.FindClosingAngleBracket(line, constraintOpen);
@@ -775,13 +775,13 @@ public static partial class CppToJavaConverter
                     return;
                 }
             }
-            else if (_g1707._g1723(trimmed, 0, KeywordReplacements.CaseKeyword, false, true))
+            else if (ConversionHelperMethods.StartsWithAtIndex(trimmed, 0, KeywordReplacements.CaseKeyword, false, true))
             {
                 int colonPos = -1;
                 // The search steps by two, so the second colon of a "::" is never taken as a label
                 // colon. The loop stops at the first single ':'. A colon at the very end leaves
                 // the line unsplit.
-                while ((colonPos = _g1707._g1746(line, ':', colonPos + 2)) > -1)
+                while ((colonPos = ConversionHelperMethods.IndexOfOutsideLiterals(line, ':', colonPos + 2)) > -1)
                 {
                     if (colonPos == line.Length - 1)
                     {
@@ -799,7 +799,7 @@ public static partial class CppToJavaConverter
             }
             else if (line.IndexOf(':') > -1)
             {
-                int colonPos = _g1707._g1746(trimmed, ':', 0);
+                int colonPos = ConversionHelperMethods.IndexOfOutsideLiterals(trimmed, ':', 0);
                 if (colonPos > -1)
                 {
                     int questionPos = trimmed.IndexOf('?');
@@ -861,7 +861,7 @@ public static partial class CppToJavaConverter
                 // The indentation length plus the trimmed prefix length, minus one, gives the
                 // prefix's last index in the untrimmed line. For example, 4 spaces and a
                 // 6-character prefix give split position 9.
-                splitPosition = _g1707._g1718(line).Length + prefixLength - 1;
+                splitPosition = ConversionHelperMethods.LeadingWhitespaceOf(line).Length + prefixLength - 1;
             }
             return;
         }
@@ -877,7 +877,7 @@ public static partial class CppToJavaConverter
             }
             if (line[scanPos] == '"')
             {
-                scanPos = _g1707._g1738(line, scanPos);
+                scanPos = ConversionHelperMethods.StringLiteralEnd(line, scanPos);
                 if (scanPos == -1)
                 {
                     isIncomplete = true;
@@ -886,7 +886,7 @@ public static partial class CppToJavaConverter
             }
             else if (line[scanPos] == '\'')
             {
-                int charEnd = _g1707._g1758(line, scanPos);
+                int charEnd = ConversionHelperMethods.CharacterLiteralEnd(line, scanPos);
                 if (charEnd > -1)
                 {
                     scanPos = charEnd;
@@ -908,7 +908,7 @@ public static partial class CppToJavaConverter
                 {
                     // A '}' followed by text other than KeywordReplacements.WhileKeyword starts a new line at the
                     // brace.
-                    if (scanPos < line.Length - 1 && !_g1707._g1723(line, scanPos + 1, KeywordReplacements.WhileKeyword, true, true))
+                    if (scanPos < line.Length - 1 && !ConversionHelperMethods.StartsWithAtIndex(line, scanPos + 1, KeywordReplacements.WhileKeyword, true, true))
                     {
                         splitPosition = scanPos - 1;
                         return;
@@ -975,7 +975,7 @@ public static partial class CppToJavaConverter
                         }
                         int headerClose = Brackets.FindClosing(line, lambdaPos);
                         int bodyStart;
-                        if (_g1707._g1723(line, headerClose + 1, '(', true))
+                        if (ConversionHelperMethods.StartsWithAtIndex(line, headerClose + 1, '(', true))
                         {
                             int parameterOpen = line.IndexOf('(', headerClose + 1);
                             int parameterClose = Brackets.FindClosing(line, parameterOpen);
@@ -989,7 +989,7 @@ public static partial class CppToJavaConverter
                         {
                             bodyStart = headerClose + 1;
                         }
-                        char bodyChar = _g1707._g1762(line, bodyStart);
+                        char bodyChar = ConversionHelperMethods.NextNonWhitespaceCharacter(line, bodyStart);
                         if (bodyChar == '{')
                         {
                             int enclosingOpen;
@@ -1013,7 +1013,7 @@ public static partial class CppToJavaConverter
                             return;
                         }
                         // A "->" after a lambda header splits before the next '{' on the line.
-                        if (bodyChar == '-' && _g1707._g1723(line, bodyStart, "->", true, true))
+                        if (bodyChar == '-' && ConversionHelperMethods.StartsWithAtIndex(line, bodyStart, "->", true, true))
                         {
                             int bodyBrace = line.IndexOf('{', bodyStart);
                             splitPosition = bodyBrace - 1;

@@ -15,10 +15,10 @@ public static partial class CppToJavaConverter
         }
 
         // used to process this: "std::cout << "count = " << count << '\n';"
-        if (_g1707._g1723(statement, 0, KeywordReplacements.ReturnKeyword, true, true))
+        if (ConversionHelperMethods.StartsWithAtIndex(statement, 0, KeywordReplacements.ReturnKeyword, true, true))
         {
             int opIndex = StringSplicer.OrdinalIndexOf(statement, KeywordReplacements.ReturnKeyword);
-            if (_g1707._g1762(statement, opIndex + KeywordReplacements.ReturnKeyword.Length) != '[')
+            if (ConversionHelperMethods.NextNonWhitespaceCharacter(statement, opIndex + KeywordReplacements.ReturnKeyword.Length) != '[')
             {
                 return false;
             }
@@ -35,7 +35,7 @@ public static partial class CppToJavaConverter
             int openBracketIndex = Brackets.FindOpeningSquareBracket(statement, statement.Length - 1);
             if (openBracketIndex > 0)
             {
-                if (_g1707._g1764(statement, openBracketIndex - 1) == ')')
+                if (ConversionHelperMethods.PreviousNonWhitespaceCharacter(statement, openBracketIndex - 1) == ')')
                 {
                     return true;
                 }
@@ -55,7 +55,7 @@ public static partial class CppToJavaConverter
                 int matchingCloseParen = Brackets.FindClosing(statement, j);
                 if (matchingCloseParen > -1)
                 {
-                    if (_g1707._g1762(statement, matchingCloseParen + 1) == ':')  // used to process this: "WXUNUSED(third)  // should be excluded"
+                    if (ConversionHelperMethods.NextNonWhitespaceCharacter(statement, matchingCloseParen + 1) == ':')  // used to process this: "WXUNUSED(third)  // should be excluded"
                     {
                         isUncertain = true;
                         return false;
@@ -89,11 +89,11 @@ public static partial class CppToJavaConverter
                     }
 
                     // to avoid this: ": BaseClass;"
-                    if (_g1707._g1749(statement, "class", 0, true) > -1
-                        || _g1707._g1749(statement, "struct", 0, true) > -1
-                        || _g1707._g1749(statement, "enum", 0, true) > -1
-                        || _g1707._g1749(statement, "union", 0, true) > -1
-                        || _g1707._g1749(statement, "namespace", 0, true) > -1)
+                    if (ConversionHelperMethods.IndexOfWordOutsideLiterals(statement, "class", 0, true) > -1
+                        || ConversionHelperMethods.IndexOfWordOutsideLiterals(statement, "struct", 0, true) > -1
+                        || ConversionHelperMethods.IndexOfWordOutsideLiterals(statement, "enum", 0, true) > -1
+                        || ConversionHelperMethods.IndexOfWordOutsideLiterals(statement, "union", 0, true) > -1
+                        || ConversionHelperMethods.IndexOfWordOutsideLiterals(statement, "namespace", 0, true) > -1)
                     {
                         return true;
                     }
@@ -121,7 +121,7 @@ public static partial class CppToJavaConverter
         for (int i = startIndex; i < lines.Count; i++)
         {
             string trimmed = lines[i].Trim();
-            if (trimmed.Length >= 2 && !StringSplicer.OrdinalStartsWith(trimmed, CommentWriter.LineCommentPrefix) && _g1707._g1749(trimmed, name, 0, true) > -1)
+            if (trimmed.Length >= 2 && !StringSplicer.OrdinalStartsWith(trimmed, CommentWriter.LineCommentPrefix) && ConversionHelperMethods.IndexOfWordOutsideLiterals(trimmed, name, 0, true) > -1)
             {
                 if (BlockOperations.OpensBlock(trimmed, lines, i))
                 {
@@ -156,7 +156,7 @@ public static partial class CppToJavaConverter
             string trimmed = lines[i].Trim();
             if (trimmed.Length >= 2 && !StringSplicer.OrdinalStartsWith(trimmed, CommentWriter.LineCommentPrefix))
             {
-                int idx = _g1707._g1746(trimmed, name, 0, true);
+                int idx = ConversionHelperMethods.IndexOfOutsideLiterals(trimmed, name, 0, true);
                 if (idx > -1 && Identifiers.IsPrecededByMemberAccess(trimmed, idx) && BlockOperations.OpensBlock(trimmed, lines, i))
                 {
                     if (CPlusCodeAnalysis.IsMethodHeader(trimmed, "", true, out _))  // hi-level entity declaration
@@ -175,7 +175,7 @@ public static partial class CppToJavaConverter
     private static void FormatPointer(ref string line, char op)
     {
         int i = 0;
-        while ((i = _g1707._g1746(line, op, i)) > -1)
+        while ((i = ConversionHelperMethods.IndexOfOutsideLiterals(line, op, i)) > -1)
         {
             if (AppCore.IsCancelled)
                 return;
@@ -200,56 +200,56 @@ public static partial class CppToJavaConverter
     {
         // Win32 pointers
 
-        line = _g1707._g1742(line, "LPBOOL", "BOOL *", true, true);
-        line = _g1707._g1742(line, "LPBYTE", "BYTE *", true, true);
-        line = _g1707._g1742(line, "LPCOLORREF", "DWORD *", true, true);
-        line = _g1707._g1742(line, "LPDWORD", "DWORD *", true, true);
-        line = _g1707._g1742(line, "LPINT", "int *", true, true);
-        line = _g1707._g1742(line, "LPLONG", "long *", true, true);
-        line = _g1707._g1742(line, "LPVOID", "void *", true, true);
-        line = _g1707._g1742(line, "LPWORD", "WORD *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "LPBOOL", "BOOL *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "LPBYTE", "BYTE *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "LPCOLORREF", "DWORD *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "LPDWORD", "DWORD *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "LPINT", "int *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "LPLONG", "long *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "LPVOID", "void *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "LPWORD", "WORD *", true, true);
 
-        line = _g1707._g1742(line, "PBOOL", "BOOL *", true, true);
-        line = _g1707._g1742(line, "PBOOLEAN", "BOOLEAN *", true, true);
-        line = _g1707._g1742(line, "PBYTE", "BYTE *", true, true);
-        line = _g1707._g1742(line, "PCHAR", "CHAR *", true, true);
-        line = _g1707._g1742(line, "PDWORD", "DWORD *", true, true);
-        line = _g1707._g1742(line, "PDWORDLONG", "DWORDLONG *", true, true);
-        line = _g1707._g1742(line, "PDWORD_PTR", "DWORD_PTR *", true, true);
-        line = _g1707._g1742(line, "PDWORD32", "DWORD32 *", true, true);
-        line = _g1707._g1742(line, "PDWORD64", "DWORD64 *", true, true);
-        line = _g1707._g1742(line, "PFLOAT", "FLOAT *", true, true);
-        line = _g1707._g1742(line, "PHANDLE", "HANDLE *", true, true);
-        line = _g1707._g1742(line, "PHKEY", "HKEY *", true, true);
-        line = _g1707._g1742(line, "PINT", "int *", true, true);
-        line = _g1707._g1742(line, "PINT_PTR", "INT_PTR *", true, true);
-        line = _g1707._g1742(line, "PINT32", "INT32 *", true, true);
-        line = _g1707._g1742(line, "PINT64", "INT64 *", true, true);
-        line = _g1707._g1742(line, "PLONG", "LONG *", true, true);
-        line = _g1707._g1742(line, "PLONGLONG", "LONGLONG *", true, true);
-        line = _g1707._g1742(line, "PLONG_PTR", "LONG_PTR *", true, true);
-        line = _g1707._g1742(line, "PLONG32", "LONG32 *", true, true);
-        line = _g1707._g1742(line, "PLONG64", "LONG64 *", true, true);
-        line = _g1707._g1742(line, "PSHORT", "SHORT *", true, true);
-        line = _g1707._g1742(line, "PSIZE_T", "SIZE_T *", true, true);
-        line = _g1707._g1742(line, "PSSIZE_T", "SSIZE_T *", true, true);
-        line = _g1707._g1742(line, "PSTR", "CHAR *", true, true);
-        line = _g1707._g1742(line, "PTBYTE", "TBYTE *", true, true);
-        line = _g1707._g1742(line, "PTCHAR", "TCHAR *", true, true);
-        line = _g1707._g1742(line, "PUCHAR", "UCHAR *", true, true);
-        line = _g1707._g1742(line, "PUINT", "UINT *", true, true);
-        line = _g1707._g1742(line, "PUINT_PTR", "UINT_PTR *", true, true);
-        line = _g1707._g1742(line, "PUINT32", "UINT32 *", true, true);
-        line = _g1707._g1742(line, "PUINT64", "UINT64 *", true, true);
-        line = _g1707._g1742(line, "PULONG", "ULONG *", true, true);
-        line = _g1707._g1742(line, "PULONGLONG", "ULONGLONG *", true, true);
-        line = _g1707._g1742(line, "PULONG_PTR", "ULONG_PTR *", true, true);
-        line = _g1707._g1742(line, "PULONG32", "ULONG32 *", true, true);
-        line = _g1707._g1742(line, "PULONG64", "ULONG64 *", true, true);
-        line = _g1707._g1742(line, "PUSHORT", "USHORT *", true, true);
-        line = _g1707._g1742(line, "PVOID", "void *", true, true);
-        line = _g1707._g1742(line, "PWCHAR", "WCHAR *", true, true);
-        line = _g1707._g1742(line, "PWORD", "WORD *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PBOOL", "BOOL *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PBOOLEAN", "BOOLEAN *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PBYTE", "BYTE *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PCHAR", "CHAR *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PDWORD", "DWORD *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PDWORDLONG", "DWORDLONG *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PDWORD_PTR", "DWORD_PTR *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PDWORD32", "DWORD32 *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PDWORD64", "DWORD64 *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PFLOAT", "FLOAT *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PHANDLE", "HANDLE *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PHKEY", "HKEY *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PINT", "int *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PINT_PTR", "INT_PTR *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PINT32", "INT32 *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PINT64", "INT64 *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PLONG", "LONG *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PLONGLONG", "LONGLONG *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PLONG_PTR", "LONG_PTR *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PLONG32", "LONG32 *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PLONG64", "LONG64 *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PSHORT", "SHORT *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PSIZE_T", "SIZE_T *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PSSIZE_T", "SSIZE_T *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PSTR", "CHAR *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PTBYTE", "TBYTE *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PTCHAR", "TCHAR *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PUCHAR", "UCHAR *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PUINT", "UINT *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PUINT_PTR", "UINT_PTR *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PUINT32", "UINT32 *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PUINT64", "UINT64 *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PULONG", "ULONG *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PULONGLONG", "ULONGLONG *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PULONG_PTR", "ULONG_PTR *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PULONG32", "ULONG32 *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PULONG64", "ULONG64 *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PUSHORT", "USHORT *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PVOID", "void *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PWCHAR", "WCHAR *", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "PWORD", "WORD *", true, true);
     }
 
     private static void ReplaceAlternativeOperatorTokens(ref string line)
@@ -257,7 +257,7 @@ public static partial class CppToJavaConverter
         foreach (string findStr in AlternativeOperatorTokens.Keys)
         {
             int idx = -1;
-            while ((idx = _g1707._g1749(line, findStr, idx + 1, true)) > -1)
+            while ((idx = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, findStr, idx + 1, true)) > -1)
             {
                 if (AppCore.IsCancelled)
                     return;
@@ -265,7 +265,7 @@ public static partial class CppToJavaConverter
                 int afterMatchIdx = idx + findStr.Length;
                 if (afterMatchIdx < line.Length)
                 {
-                    char c = _g1707._g1762(line, afterMatchIdx);
+                    char c = ConversionHelperMethods.NextNonWhitespaceCharacter(line, afterMatchIdx);
                     if (c == '(' || c == '?' || c == ':' || c == ')' || c == ',' || c == ';' || c == ']' || c == '=' || c == '!' || c == '+' || c == '-' || c == '*' || c == '/' || c == '<' || c == '>' || c == '~' || c == '|' || c == '&' || c == '^')
                     {
                         continue;
@@ -274,7 +274,7 @@ public static partial class CppToJavaConverter
 
                 if (idx > 0)
                 {
-                    char c = _g1707._g1764(line, idx - 1);
+                    char c = ConversionHelperMethods.PreviousNonWhitespaceCharacter(line, idx - 1);
                     if (c == '(' || c == ',' || c == '[' || c == '+' || c == '-' || c == '*' || c == '/' || c == '<' || c == '>' || c == '!' || c == '~' || (findStr != "not" && findStr != "compl" && (c == '?' || c == ':' || c == '=' || c == '|' || c == '&' || c == '^')))
                     {
                         continue;
@@ -294,7 +294,7 @@ public static partial class CppToJavaConverter
         if (line.IndexOf('(') == -1)
             return;
 
-        if (_g1707._g1723(line, 0, "STDMETHOD(", true, true))
+        if (ConversionHelperMethods.StartsWithAtIndex(line, 0, "STDMETHOD(", true, true))
         {
             int occurrenceIndex = StringSplicer.OrdinalIndexOf(line, "STDMETHOD(");
             int openParenIndex = line.IndexOf('(');
@@ -309,7 +309,7 @@ public static partial class CppToJavaConverter
                 }
             }
         }
-        else if (line.IndexOf('_') > -1 && _g1707._g1723(line, 0, "STDMETHOD_(", true, true))
+        else if (line.IndexOf('_') > -1 && ConversionHelperMethods.StartsWithAtIndex(line, 0, "STDMETHOD_(", true, true))
         {
             int occurrenceIndex = StringSplicer.OrdinalIndexOf(line, "STDMETHOD_(");
             int openParenIndex = line.IndexOf('(');
@@ -320,7 +320,7 @@ public static partial class CppToJavaConverter
                 string methodNameAndReturnType = Brackets.RawContents(line, openParenIndex, closeParenIndex);
                 if (methodNameAndReturnType.Length > 0)
                 {
-                    List<string> pieces = _g1707._g1743(methodNameAndReturnType, ',');
+                    List<string> pieces = ConversionHelperMethods.SplitAtTopLevel(methodNameAndReturnType, ',');
                     if (pieces.Count == 2)
                     {
                         string returnType = pieces[0].Trim();
@@ -331,7 +331,7 @@ public static partial class CppToJavaConverter
                 }
             }
         }
-        else if (line.IndexOf('_') > -1 && _g1707._g1723(line, 0, "STDMETHODIMP_(", true, true))
+        else if (line.IndexOf('_') > -1 && ConversionHelperMethods.StartsWithAtIndex(line, 0, "STDMETHODIMP_(", true, true))
         {
             int occurrenceIndex = StringSplicer.OrdinalIndexOf(line, "STDMETHODIMP_(");
             int openParenIndex = line.IndexOf('(');
@@ -342,7 +342,7 @@ public static partial class CppToJavaConverter
                 string typeStr = Brackets.RawContents(line, openParenIndex, closeParenIndex);
                 if (typeStr.Length > 0)
                 {
-                    List<string> pieces = _g1707._g1743(typeStr, ',');
+                    List<string> pieces = ConversionHelperMethods.SplitAtTopLevel(typeStr, ',');
                     if (pieces.Count == 1)
                     {
                         string returnType = pieces[0].Trim();
@@ -359,7 +359,7 @@ public static partial class CppToJavaConverter
 
         if (trimmed == "TRY")
         {
-            line = _g1707._g1718(line) + KeywordReplacements.TryKeyword;
+            line = ConversionHelperMethods.LeadingWhitespaceOf(line) + KeywordReplacements.TryKeyword;
         }
         else if (trimmed == "END_CATCH" || trimmed == "END_CATCH_ALL")
         {
@@ -375,13 +375,13 @@ public static partial class CppToJavaConverter
                 string typeAndName = Brackets.RawContents(line, openParenIndex, closeParenIndex);
                 if (typeAndName.Length > 0)
                 {
-                    List<string> pieces = _g1707._g1743(typeAndName, ',');
+                    List<string> pieces = ConversionHelperMethods.SplitAtTopLevel(typeAndName, ',');
                     if (pieces.Count == 2)
                     {
                         string exType = pieces[0].Trim();
                         string exName = pieces[1].Trim();
 
-                        line = _g1707._g1718(line) + KeywordReplacements.CatchKeyword + @" (" + exType + @" " + exName + @")";
+                        line = ConversionHelperMethods.LeadingWhitespaceOf(line) + KeywordReplacements.CatchKeyword + @" (" + exType + @" " + exName + @")";
                     }
                 }
             }
@@ -391,15 +391,15 @@ public static partial class CppToJavaConverter
             int openParenIndex = line.IndexOf('(');
             string exceptionName = Brackets.RawContents(line, openParenIndex);
 
-            if (exceptionName.Length > 0 && _g1707._g1743(exceptionName, ',').Count == 1)
+            if (exceptionName.Length > 0 && ConversionHelperMethods.SplitAtTopLevel(exceptionName, ',').Count == 1)
             {
                 if (TargetLanguage.IsJava || TargetLanguage.IsPython)
                 {
-                    line = _g1707._g1718(line) + KeywordReplacements.CatchKeyword + @" (Exception " + exceptionName + @")";
+                    line = ConversionHelperMethods.LeadingWhitespaceOf(line) + KeywordReplacements.CatchKeyword + @" (Exception " + exceptionName + @")";
                 }
                 else if (TargetLanguage.IsCSharp)
                 {
-                    line = _g1707._g1718(line) + KeywordReplacements.CatchKeyword + @" (System.Exception " + exceptionName + @")";
+                    line = ConversionHelperMethods.LeadingWhitespaceOf(line) + KeywordReplacements.CatchKeyword + @" (System.Exception " + exceptionName + @")";
                 }
             }
         }
@@ -407,16 +407,16 @@ public static partial class CppToJavaConverter
         {
             if (StringSplicer.RemoveAllWhitespace(trimmed) == "THROW_LAST();")
             {
-                line = _g1707._g1718(line) + KeywordReplacements.ThrowKeyword + ";";
+                line = ConversionHelperMethods.LeadingWhitespaceOf(line) + KeywordReplacements.ThrowKeyword + ";";
             }
             else if (StringSplicer.OrdinalStartsWith(trimmed, "THROW("))
             {
                 int openParenIndex = line.IndexOf('(');
                 string exceptionName = Brackets.RawContents(line, openParenIndex);
 
-                if (exceptionName.Length > 0 && _g1707._g1743(exceptionName, ',').Count == 1)
+                if (exceptionName.Length > 0 && ConversionHelperMethods.SplitAtTopLevel(exceptionName, ',').Count == 1)
                 {
-                    line = _g1707._g1718(line) + KeywordReplacements.ThrowKeyword + " " + exceptionName + ";";
+                    line = ConversionHelperMethods.LeadingWhitespaceOf(line) + KeywordReplacements.ThrowKeyword + " " + exceptionName + ";";
                 }
             }
         }
@@ -424,10 +424,10 @@ public static partial class CppToJavaConverter
 
     private static void RemoveStringLiteralPrefixes(ref string line)
     {
-        _g1869._g1893(ref line);
+        CodeParsing.JoinAdjacentStringLiterals(ref line);
 
         int idx = -1;
-        while ((idx = _g1707._g1746(line, "\"", idx + 1, true)) > -1)
+        while ((idx = ConversionHelperMethods.IndexOfOutsideLiterals(line, "\"", idx + 1, true)) > -1)
         {
             if (AppCore.IsCancelled)
                 return;
@@ -444,14 +444,14 @@ public static partial class CppToJavaConverter
                     line = line.Remove(idx - 1, 1);
                     idx--;
                 }
-                else if (_g1707._g1724(line, idx - 1, "u8", false, true))
+                else if (ConversionHelperMethods.EndsWithAtIndex(line, idx - 1, "u8", false, true))
                 {
                     line = line.Remove(idx - 2, 2);
                     idx -= 2;
                 }
             }
 
-            int closeQuoteIndex = _g1707._g1738(line, idx);
+            int closeQuoteIndex = ConversionHelperMethods.StringLiteralEnd(line, idx);
             if (closeQuoteIndex == -1)
             {
                 return;
@@ -468,7 +468,7 @@ public static partial class CppToJavaConverter
         foreach (string beg in new[] { "_T", "TEXT", "_TEXT" })
         {
             int b = -1;
-            while ((b = _g1707._g1749(line, beg + "(", b + 1, true)) > -1)
+            while ((b = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, beg + "(", b + 1, true)) > -1)
             {
                 if (AppCore.IsCancelled)
                     return;
@@ -491,36 +491,36 @@ public static partial class CppToJavaConverter
     private static void RemoveCharLiteralPrefixes(ref string line)
     {
         int idx = -1;
-        while ((idx = _g1707._g1746(line, "L'", idx + 1, true)) > -1)
+        while ((idx = ConversionHelperMethods.IndexOfOutsideLiterals(line, "L'", idx + 1, true)) > -1)
         {
             if (AppCore.IsCancelled)
                 return;
 
-            if (_g1707._g1758(line, idx + 1) > -1)
+            if (ConversionHelperMethods.CharacterLiteralEnd(line, idx + 1) > -1)
             {
                 line = line.Remove(idx, 1);
             }
         }
 
         idx = -1;
-        while ((idx = _g1707._g1746(line, "u'", idx + 1, true)) > -1)
+        while ((idx = ConversionHelperMethods.IndexOfOutsideLiterals(line, "u'", idx + 1, true)) > -1)
         {
             if (AppCore.IsCancelled)
                 return;
 
-            if (_g1707._g1758(line, idx + 1) > -1)
+            if (ConversionHelperMethods.CharacterLiteralEnd(line, idx + 1) > -1)
             {
                 line = line.Remove(idx, 1);
             }
         }
 
         idx = -1;
-        while ((idx = _g1707._g1746(line, "u8'", idx + 1, true)) > -1)
+        while ((idx = ConversionHelperMethods.IndexOfOutsideLiterals(line, "u8'", idx + 1, true)) > -1)
         {
             if (AppCore.IsCancelled)
                 return;
 
-            if (_g1707._g1758(line, idx + "u8".Length) > -1)
+            if (ConversionHelperMethods.CharacterLiteralEnd(line, idx + "u8".Length) > -1)
             {
                 line = line.Remove(idx, "u8".Length);
             }
@@ -566,7 +566,7 @@ public static partial class CppToJavaConverter
                     ignoreFromHere = false;
                     hasStartedIgnoring = true;
                 }
-                else if (TargetLanguage.IsCSharp && _g1707._g1723(line, 0, "#define", true, true))
+                else if (TargetLanguage.IsCSharp && ConversionHelperMethods.StartsWithAtIndex(line, 0, "#define", true, true))
                 {
                     removeLine = false;
                 }
@@ -587,7 +587,7 @@ public static partial class CppToJavaConverter
     private static void AddMissingNewParentheses(ref string line)
     {
         int idx = -1;
-        while ((idx = _g1707._g1749(line, TargetKeywords.New + " ", idx + 1, true)) > -1)  // to avoid using this: using typename
+        while ((idx = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, TargetKeywords.New + " ", idx + 1, true)) > -1)  // to avoid using this: using typename
         {
             if (AppCore.IsCancelled)
                 return;
@@ -598,7 +598,7 @@ public static partial class CppToJavaConverter
 
             int pos;
 
-            if (_g1707._g1762(line, afterWord1Pos) == '<')  // variable like vector<string>
+            if (ConversionHelperMethods.NextNonWhitespaceCharacter(line, afterWord1Pos) == '<')  // variable like vector<string>
             {
                 int openAngle = line.IndexOf('<', afterWord1Pos);
                 int closeAngle = Brackets.FindClosingAngleBracket(line, openAngle);
@@ -608,10 +608,10 @@ public static partial class CppToJavaConverter
                     return;
                 }
 
-                if (closeAngle + 1 < line.Length && _g1707._g1723(line, closeAngle + 1, "::", false, true))
+                if (closeAngle + 1 < line.Length && ConversionHelperMethods.StartsWithAtIndex(line, closeAngle + 1, "::", false, true))
                 {
                     int afterDbColon = closeAngle + 1 + "::".Length;
-                    string word2 = _g1869._g1933(line, afterDbColon - 1, _g1867.UnaryOps);
+                    string word2 = CodeParsing.GetExpressionAfter(line, afterDbColon - 1, ExpressionOptions.UnaryOps);
                     if (word2.Length == 0)
                     {
                         return;
@@ -639,7 +639,7 @@ public static partial class CppToJavaConverter
             // avoid e.g.: (work) using job::name;
             if (idx > 0)
             {
-                char previousChar = _g1707._g1764(line, idx - 1);
+                char previousChar = ConversionHelperMethods.PreviousNonWhitespaceCharacter(line, idx - 1);
                 if (previousChar == ')' || previousChar == ']')
                 {
                     return;
@@ -652,7 +652,7 @@ public static partial class CppToJavaConverter
             }
             else
             {
-                char c = _g1707._g1762(line, pos);
+                char c = ConversionHelperMethods.NextNonWhitespaceCharacter(line, pos);
                 if (c != '&' && c != '(' && c != '*' && c != '[' && !Identifiers.IsLetterChar(c) && !char.IsDigit(c))
                 {
                     hasParens = true;
@@ -675,7 +675,7 @@ public static partial class CppToJavaConverter
             {
                 string newCast = Brackets.RawContents(line, matchingOpenParen);
 
-                if (_g1707._g1730(newCast) && IsStdStringType(line[..matchingOpenParen].TrimEnd()))
+                if (ConversionHelperMethods.IsSingleStringLiteral(newCast) && IsStdStringType(line[..matchingOpenParen].TrimEnd()))
                 {
                     line = newCast;
                     return true;

@@ -26,27 +26,27 @@ public static partial class CppToJavaConverter
 				objectType = "Object";
 			else
 				objectType = "object";
-			text = _g1707._g1742(text, KeywordReplacements.VoidKeyword + "* ", objectType + "* ", true, true);
-			text = _g1707._g1742(text, KeywordReplacements.VoidKeyword + " * ", objectType + "* ", true, true);
-			text = _g1707._g1742(text, KeywordReplacements.VoidKeyword + " *", objectType + "* ", true, true);
-			text = _g1707._g1742(text, KeywordReplacements.VoidKeyword + "*", objectType + "* ", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, KeywordReplacements.VoidKeyword + "* ", objectType + "* ", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, KeywordReplacements.VoidKeyword + " * ", objectType + "* ", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, KeywordReplacements.VoidKeyword + " *", objectType + "* ", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, KeywordReplacements.VoidKeyword + "*", objectType + "* ", true, true);
 		}
 
 		// This must run before the bare "long" rule further down. Otherwise "long double" would
 		// turn into an int type followed by "double".
-		text = _g1707._g1742(text, "long double", _g2128._g2195(BasicType.Double), true, true);
-		text = _g1707._g1742(text, "double long", _g2128._g2195(BasicType.Double), true, true);
-		text = _g1707._g1742(text, "_Bool", "bool", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "long double", _g2128._g2195(BasicType.Double), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "double long", _g2128._g2195(BasicType.Double), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "_Bool", "bool", true, true);
 
 		// The qualified form is mapped to "unsigned char", which the char rules later in this
 		// method then convert.
-		text = _g1707._g1742(text, "std::@byte", "unsigned char", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "std::@byte", "unsigned char", true, true);
 		if (unqualified)
 		{
 			int pos = -1;
 			// Each hit is searched again from pos + 1. The new text "unsigned char" has no "@byte"
 			// in it, so the loop always ends.
-			while ((pos = _g1707._g1749(text, "@byte", pos + 1, true)) > -1)
+			while ((pos = ConversionHelperMethods.IndexOfWordOutsideLiterals(text, "@byte", pos + 1, true)) > -1)
 				if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !_g2128._g2245(text, pos, "@byte", false))
 					text = StringSplicer.SpliceRange(text, pos, "@byte".Length, "unsigned char");
 		}
@@ -57,97 +57,97 @@ public static partial class CppToJavaConverter
 			// These rules emit C spellings such as "signed char" or the "templong" placeholder,
 			// not final types. They must stay ahead of the char and long rules below that convert
 			// those spellings.
-			text = _g1707._g1742(text, "__int8", "signed char", true, true);
-			text = _g1707._g1742(text, "__int16", "short", true, true);
-			text = _g1707._g1742(text, "__int32", "int", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "__int8", "signed char", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "__int16", "short", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "__int32", "int", true, true);
 			// "templong" is a placeholder that is only resolved at the end of the method. For
 			// example, "unsigned __int64" becomes "unsigned templong", and a later rule joins that
 			// into "tempunsignedlong".
-			text = _g1707._g1742(text, "__int64", "templong", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "__int64", "templong", true, true);
 
 			// The "std::" forms need a ':', so text without one skips these lookups.
 			if (text.IndexOf(':') > -1)
 			{
-				text = _g1707._g1742(text, "std::int8_t", "signed char", true, true);
-				text = _g1707._g1742(text, "std::int16_t", "short", true, true);
-				text = _g1707._g1742(text, "std::int32_t", "int", true, true);
-				text = _g1707._g1742(text, "std::int64_t", "templong", true, true);
-				text = _g1707._g1742(text, "std::uint8_t", "unsigned char", true, true);
-				text = _g1707._g1742(text, "std::uint16_t", "unsigned short", true, true);
-				text = _g1707._g1742(text, "std::uint32_t", "unsigned int", true, true);
-				text = _g1707._g1742(text, "std::uint64_t", "unsigned long long", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "std::int8_t", "signed char", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "std::int16_t", "short", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "std::int32_t", "int", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "std::int64_t", "templong", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "std::uint8_t", "unsigned char", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "std::uint16_t", "unsigned short", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "std::uint32_t", "unsigned int", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "std::uint64_t", "unsigned long long", true, true);
 			}
 			if (unqualified)
 			{
-				text = _g1707._g1742(text, "int8_t", "signed char", true, true);
-				text = _g1707._g1742(text, "int16_t", "short", true, true);
-				text = _g1707._g1742(text, "int32_t", "int", true, true);
-				text = _g1707._g1742(text, "int64_t", "templong", true, true);
-				text = _g1707._g1742(text, "uint8_t", "unsigned char", true, true);
-				text = _g1707._g1742(text, "uint16_t", "unsigned short", true, true);
-				text = _g1707._g1742(text, "uint32_t", "unsigned int", true, true);
-				text = _g1707._g1742(text, "uint64_t", "unsigned long long", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "int8_t", "signed char", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "int16_t", "short", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "int32_t", "int", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "int64_t", "templong", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "uint8_t", "unsigned char", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "uint16_t", "unsigned short", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "uint32_t", "unsigned int", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "uint64_t", "unsigned long long", true, true);
 			}
 
 			if (TargetLanguage.IsCSharp)
 			{
 				if (text.IndexOf(':') > -1)
 				{
-					text = _g1707._g1742(text, "std::intptr_t", "System.IntPtr", true, true);
-					text = _g1707._g1742(text, "std::uintptr_t", "System.UIntPtr", true, true);
+					text = ConversionHelperMethods.ReplaceInCode(text, "std::intptr_t", "System.IntPtr", true, true);
+					text = ConversionHelperMethods.ReplaceInCode(text, "std::uintptr_t", "System.UIntPtr", true, true);
 				}
 				if (unqualified)
 				{
-					text = _g1707._g1742(text, "intptr_t", "System.IntPtr", true, true);
-					text = _g1707._g1742(text, "uintptr_t", "System.UIntPtr", true, true);
+					text = ConversionHelperMethods.ReplaceInCode(text, "intptr_t", "System.IntPtr", true, true);
+					text = ConversionHelperMethods.ReplaceInCode(text, "uintptr_t", "System.UIntPtr", true, true);
 				}
 			}
 			else
 			{
 				if (text.IndexOf(':') > -1)
 				{
-					text = _g1707._g1742(text, "std::intptr_t", "templong", true, true);
-					text = _g1707._g1742(text, "std::uintptr_t", "unsigned long long", true, true);
+					text = ConversionHelperMethods.ReplaceInCode(text, "std::intptr_t", "templong", true, true);
+					text = ConversionHelperMethods.ReplaceInCode(text, "std::uintptr_t", "unsigned long long", true, true);
 				}
 				if (unqualified)
 				{
-					text = _g1707._g1742(text, "intptr_t", "templong", true, true);
-					text = _g1707._g1742(text, "uintptr_t", "unsigned long long", true, true);
+					text = ConversionHelperMethods.ReplaceInCode(text, "intptr_t", "templong", true, true);
+					text = ConversionHelperMethods.ReplaceInCode(text, "uintptr_t", "unsigned long long", true, true);
 				}
 			}
 
 			if (text.IndexOf(':') > -1)
 			{
-				text = _g1707._g1742(text, "std::intmax_t", "templong", true, true);
-				text = _g1707._g1742(text, "std::uintmax_t", "unsigned long long", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "std::intmax_t", "templong", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "std::uintmax_t", "unsigned long long", true, true);
 			}
 			if (unqualified)
 			{
-				text = _g1707._g1742(text, "intmax_t", "templong", true, true);
-				text = _g1707._g1742(text, "uintmax_t", "unsigned long long", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "intmax_t", "templong", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "uintmax_t", "unsigned long long", true, true);
 			}
 
 			if (text.IndexOf(':') > -1)
 			{
-				text = _g1707._g1742(text, "std::int_fast8_t", "signed char", true, true);
-				text = _g1707._g1742(text, "std::int_fast16_t", "short", true, true);
-				text = _g1707._g1742(text, "std::int_fast32_t", "int", true, true);
-				text = _g1707._g1742(text, "std::int_fast64_t", "templong", true, true);
-				text = _g1707._g1742(text, "std::uint_fast8_t", "unsigned char", true, true);
-				text = _g1707._g1742(text, "std::uint_fast16_t", "unsigned short", true, true);
-				text = _g1707._g1742(text, "std::uint_fast32_t", "unsigned int", true, true);
-				text = _g1707._g1742(text, "std::uint_fast64_t", "unsigned long long", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "std::int_fast8_t", "signed char", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "std::int_fast16_t", "short", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "std::int_fast32_t", "int", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "std::int_fast64_t", "templong", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "std::uint_fast8_t", "unsigned char", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "std::uint_fast16_t", "unsigned short", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "std::uint_fast32_t", "unsigned int", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "std::uint_fast64_t", "unsigned long long", true, true);
 			}
 			if (unqualified)
 			{
-				text = _g1707._g1742(text, "int_fast8_t", "signed char", true, true);
-				text = _g1707._g1742(text, "int_fast16_t", "short", true, true);
-				text = _g1707._g1742(text, "int_fast32_t", "int", true, true);
-				text = _g1707._g1742(text, "int_fast64_t", "templong", true, true);
-				text = _g1707._g1742(text, "uint_fast8_t", "unsigned char", true, true);
-				text = _g1707._g1742(text, "uint_fast16_t", "unsigned short", true, true);
-				text = _g1707._g1742(text, "uint_fast32_t", "unsigned int", true, true);
-				text = _g1707._g1742(text, "uint_fast64_t", "unsigned long long", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "int_fast8_t", "signed char", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "int_fast16_t", "short", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "int_fast32_t", "int", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "int_fast64_t", "templong", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "uint_fast8_t", "unsigned char", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "uint_fast16_t", "unsigned short", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "uint_fast32_t", "unsigned int", true, true);
+				text = ConversionHelperMethods.ReplaceInCode(text, "uint_fast64_t", "unsigned long long", true, true);
 			}
 
 
@@ -155,137 +155,137 @@ public static partial class CppToJavaConverter
 			{
 				if (text.IndexOf('_') > -1)
 				{
-					text = _g1707._g1742(text, "std::size_t", _g2128._g2195(BasicType.Int), true, true);
+					text = ConversionHelperMethods.ReplaceInCode(text, "std::size_t", _g2128._g2195(BasicType.Int), true, true);
 					if (unqualified)
 					{
 						int pos = -1;
 						// This uses the same guarded scan as "@byte": a bare "size_t" is rewritten
 						// only where both position checks fail.
-						while ((pos = _g1707._g1749(text, "size_t", pos + 1, true)) > -1)
+						while ((pos = ConversionHelperMethods.IndexOfWordOutsideLiterals(text, "size_t", pos + 1, true)) > -1)
 							if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !_g2128._g2245(text, pos, "size_t", false))
 								text = StringSplicer.SpliceRange(text, pos, "size_t".Length, _g2128._g2195(BasicType.Int));
 					}
-					text = _g1707._g1742(text, "ssize_t", _g2128._g2195(BasicType.Int), true, true);
+					text = ConversionHelperMethods.ReplaceInCode(text, "ssize_t", _g2128._g2195(BasicType.Int), true, true);
 				}
 			}
 			else
 			{
 				if (text.IndexOf('_') > -1)
 				{
-					text = _g1707._g1742(text, "std::size_t", _g2128._g2195(BasicType.UnsignedInt), true, true);
+					text = ConversionHelperMethods.ReplaceInCode(text, "std::size_t", _g2128._g2195(BasicType.UnsignedInt), true, true);
 					if (unqualified)
 					{
 						int pos = -1;
-						while ((pos = _g1707._g1749(text, "size_t", pos + 1, true)) > -1)
+						while ((pos = ConversionHelperMethods.IndexOfWordOutsideLiterals(text, "size_t", pos + 1, true)) > -1)
 							if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !_g2128._g2245(text, pos, "size_t", false))
 								text = StringSplicer.SpliceRange(text, pos, "size_t".Length, _g2128._g2195(BasicType.UnsignedInt));
 					}
-					text = _g1707._g1742(text, "ssize_t", _g2128._g2195(BasicType.Int), true, true);
+					text = ConversionHelperMethods.ReplaceInCode(text, "ssize_t", _g2128._g2195(BasicType.Int), true, true);
 				}
 			}
 		}
 
 		// The two-word char forms must come before bare "char". Otherwise "unsigned char" would
 		// become "unsigned" plus a char type.
-		text = _g1707._g1742(text, "u_char", _g2128._g2195(BasicType.Byte), true, true);
-		text = _g1707._g1742(text, "unsigned char", _g2128._g2195(BasicType.Byte), true, true);
-		text = _g1707._g1742(text, "char unsigned", _g2128._g2195(BasicType.Byte), true, true);
-		text = _g1707._g1742(text, "signed char", _g2128._g2195(BasicType.SByte), true, true);
-		text = _g1707._g1742(text, "char signed", _g2128._g2195(BasicType.SByte), true, true);
-		text = _g1707._g1742(text, "char", _g2128._g2195(BasicType.Char), true, true);
-		text = _g1707._g1742(text, "__wchar_t", _g2128._g2195(BasicType.Char), true, true);
-		text = _g1707._g1742(text, "wchar_t", _g2128._g2195(BasicType.Char), true, true);
-		text = _g1707._g1742(text, "char16_t", _g2128._g2195(BasicType.Char), true, true);
-		text = _g1707._g1742(text, "char8_t", _g2128._g2195(BasicType.Byte), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "u_char", _g2128._g2195(BasicType.Byte), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "unsigned char", _g2128._g2195(BasicType.Byte), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "char unsigned", _g2128._g2195(BasicType.Byte), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "signed char", _g2128._g2195(BasicType.SByte), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "char signed", _g2128._g2195(BasicType.SByte), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "char", _g2128._g2195(BasicType.Char), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "__wchar_t", _g2128._g2195(BasicType.Char), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "wchar_t", _g2128._g2195(BasicType.Char), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "char16_t", _g2128._g2195(BasicType.Char), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "char8_t", _g2128._g2195(BasicType.Byte), true, true);
 		// These rules reorder specifiers into the canonical leading-signedness order that the
 		// fixed rules below expect. For example, "long int unsigned" becomes "unsigned long int".
-		text = _g1707._g1742(text, "int long long", "long long int", true, true);
-		text = _g1707._g1742(text, "long long int signed", "signed long long int", true, true);
-		text = _g1707._g1742(text, "long long int unsigned", "unsigned long long int", true, true);
-		text = _g1707._g1742(text, "long long unsigned", "unsigned long long", true, true);
-		text = _g1707._g1742(text, "int long unsigned", "unsigned long int", true, true);
-		text = _g1707._g1742(text, "long int unsigned", "unsigned long int", true, true);
-		text = _g1707._g1742(text, "long long signed", "signed long long", true, true);
-		text = _g1707._g1742(text, "int long signed", "signed long int", true, true);
-		text = _g1707._g1742(text, "long int signed", "signed long int", true, true);
-		text = _g1707._g1742(text, "int signed", "signed int", true, true);
-		text = _g1707._g1742(text, "long signed", "signed long", true, true);
-		text = _g1707._g1742(text, "short signed", "signed short", true, true);
-		text = _g1707._g1742(text, "int unsigned", "unsigned int", true, true);
-		text = _g1707._g1742(text, "long unsigned", "unsigned long", true, true);
-		text = _g1707._g1742(text, "short unsigned", "unsigned short", true, true);
-		text = _g1707._g1742(text, "int long", "long int", true, true);
-		text = _g1707._g1742(text, "int short", "short int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "int long long", "long long int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "long long int signed", "signed long long int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "long long int unsigned", "unsigned long long int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "long long unsigned", "unsigned long long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "int long unsigned", "unsigned long int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "long int unsigned", "unsigned long int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "long long signed", "signed long long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "int long signed", "signed long int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "long int signed", "signed long int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "int signed", "signed int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "long signed", "signed long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "short signed", "signed short", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "int unsigned", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "long unsigned", "unsigned long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "short unsigned", "unsigned short", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "int long", "long int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "int short", "short int", true, true);
 		// Longer spellings are replaced before their shorter suffixes. If "long long int" ran
 		// first, "signed long long int" would be left as "signed templong", and the bare "signed"
 		// rule would then split it.
-		text = _g1707._g1742(text, "signed long long int", "templong", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "signed long long int", "templong", true, true);
 
 		if (TargetLanguage.IsJava)
-			text = _g1707._g1742(text, "unsigned long long int", "tempunsignedlong", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long long int", "tempunsignedlong", true, true);
 		else
-			text = _g1707._g1742(text, "unsigned long long int", _g2128._g2195(BasicType.UnsignedLong), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long long int", _g2128._g2195(BasicType.UnsignedLong), true, true);
 
-		text = _g1707._g1742(text, "long long int", "templong", true, true);
-		text = _g1707._g1742(text, "signed long long", "templong", true, true);
-		text = _g1707._g1742(text, "signed long int", _g2128._g2195(BasicType.Int), true, true);
-		text = _g1707._g1742(text, "signed short int", _g2128._g2195(BasicType.Short), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "long long int", "templong", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "signed long long", "templong", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "signed long int", _g2128._g2195(BasicType.Int), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "signed short int", _g2128._g2195(BasicType.Short), true, true);
 
 		if (TargetLanguage.IsJava)
-			text = _g1707._g1742(text, "unsigned long long", "tempunsignedlong", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long long", "tempunsignedlong", true, true);
 		else
-			text = _g1707._g1742(text, "unsigned long long", _g2128._g2195(BasicType.UnsignedLong), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long long", _g2128._g2195(BasicType.UnsignedLong), true, true);
 
 		// The option picks between the 64-bit placeholder and the unsigned int type. The same
 		// choice repeats for "unsigned long", "unsigned int" and bare "unsigned".
 		if (Options.JavaOutputSettings.UnsignedAsLargerSignedType)
-			text = _g1707._g1742(text, "unsigned long int", "templong", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long int", "templong", true, true);
 		else
-			text = _g1707._g1742(text, "unsigned long int", _g2128._g2195(BasicType.UnsignedInt), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long int", _g2128._g2195(BasicType.UnsignedInt), true, true);
 
-		text = _g1707._g1742(text, "unsigned short int", _g2128._g2195(BasicType.UnsignedShort), true, true);
-		text = _g1707._g1742(text, "signed long", _g2128._g2195(BasicType.Int), true, true);
-		text = _g1707._g1742(text, "signed int", _g2128._g2195(BasicType.Int), true, true);
-		text = _g1707._g1742(text, "signed short", _g2128._g2195(BasicType.Short), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "unsigned short int", _g2128._g2195(BasicType.UnsignedShort), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "signed long", _g2128._g2195(BasicType.Int), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "signed int", _g2128._g2195(BasicType.Int), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "signed short", _g2128._g2195(BasicType.Short), true, true);
 
 		if (Options.JavaOutputSettings.UnsignedAsLargerSignedType)
-			text = _g1707._g1742(text, "unsigned long", "templong", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long", "templong", true, true);
 		else
-			text = _g1707._g1742(text, "unsigned long", _g2128._g2195(BasicType.UnsignedInt), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long", _g2128._g2195(BasicType.UnsignedInt), true, true);
 
 		if (Options.JavaOutputSettings.UnsignedAsLargerSignedType)
-			text = _g1707._g1742(text, "unsigned int", "templong", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned int", "templong", true, true);
 		else
-			text = _g1707._g1742(text, "unsigned int", _g2128._g2195(BasicType.UnsignedInt), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned int", _g2128._g2195(BasicType.UnsignedInt), true, true);
 
-		text = _g1707._g1742(text, "unsigned short", _g2128._g2195(BasicType.UnsignedShort), true, true);
-		text = _g1707._g1742(text, "long long", "templong", true, true);
-		text = _g1707._g1742(text, "long int", _g2128._g2195(BasicType.Int), true, true);
-		text = _g1707._g1742(text, "short int", _g2128._g2195(BasicType.Short), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "unsigned short", _g2128._g2195(BasicType.UnsignedShort), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "long long", "templong", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "long int", _g2128._g2195(BasicType.Int), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "short int", _g2128._g2195(BasicType.Short), true, true);
 		// This joins an "unsigned" left in front of a placeholder, as produced from "unsigned
 		// __int64", into the unsigned placeholder.
-		text = _g1707._g1742(text, "unsigned templong", "tempunsignedlong", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "unsigned templong", "tempunsignedlong", true, true);
 		// Bare "long" and "signed" run only after every multiword form containing them has been
 		// consumed.
-		text = _g1707._g1742(text, "long", _g2128._g2195(BasicType.Int), true, true);
-		text = _g1707._g1742(text, "signed", _g2128._g2195(BasicType.Int), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "long", _g2128._g2195(BasicType.Int), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "signed", _g2128._g2195(BasicType.Int), true, true);
 
 		if (Options.JavaOutputSettings.UnsignedAsLargerSignedType)
-			text = _g1707._g1742(text, "unsigned", "templong", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned", "templong", true, true);
 		else
-			text = _g1707._g1742(text, "unsigned", _g2128._g2195(BasicType.UnsignedInt), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned", _g2128._g2195(BasicType.UnsignedInt), true, true);
 
 		if (!TargetLanguage.IsCSharp)
 		{
-			text = _g1707._g1742(text, "float", _g2128._g2195(BasicType.Float), true, true);
-			text = _g1707._g1742(text, "double", _g2128._g2195(BasicType.Double), true, true);
-			text = _g1707._g1742(text, "bool", _g2128._g2195(BasicType.Boolean), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "float", _g2128._g2195(BasicType.Float), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "double", _g2128._g2195(BasicType.Double), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "bool", _g2128._g2195(BasicType.Boolean), true, true);
 		}
 
 		// Placeholders are resolved last. If they were resolved earlier, the produced type name
 		// could be matched again by a rule such as the bare "long" one above.
-		text = _g1707._g1742(text, "templong", _g2128._g2195(BasicType.Long), true, true);
-		text = _g1707._g1742(text, "tempunsignedlong", _g2128._g2195(BasicType.UnsignedLong), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "templong", _g2128._g2195(BasicType.Long), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "tempunsignedlong", _g2128._g2195(BasicType.UnsignedLong), true, true);
 	}
 
 	/// <summary>
@@ -296,140 +296,140 @@ public static partial class CppToJavaConverter
 	private static void ConvertWindowsTypedefs(ref string text)
 	{
 
-		text = _g1707._g1742(text, "VOID", "void", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "VOID", "void", true, true);
 
 		// Handle and pointer-sized typedefs are mapped to System.IntPtr or System.UIntPtr only
 		// when IsCSharp is set. Otherwise they are left unchanged by this method.
 		if (TargetLanguage.IsCSharp)
 		{
-			text = _g1707._g1742(text, "DWORD_PTR", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "PLCID", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "SIZE_T", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "SSIZE_T", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "ULONG_PTR", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "UINT_PTR", "System.UIntPtr", true, true);
-			text = _g1707._g1742(text, "HACCEL", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HANDLE", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HBITMAP", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HBRUSH", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HCOLORSPACE", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HCONV", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HCONVLIST", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HCURSOR", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HDC", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HDDEDATA", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HDESK", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HDROP", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HDWP", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HENHMETAFILE", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HFONT", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HGDIOBJ", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HGLOBAL", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HHOOK", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HICON", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HINSTANCE", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HKEY", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HKL", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HLOCAL", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HMENU", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HMETAFILE", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HMODULE", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HMONITOR", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HPALETTE", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HPEN", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HRGN", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HRSRC", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HSZ", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HWINSTA", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "HWND", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "INT_PTR", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "LONG_PTR", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "LPARAM", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "SC_HANDLE", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "SC_LOCK", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "SERVICE_STATUS_HANDLE", "System.IntPtr", true, true);
-			text = _g1707._g1742(text, "WPARAM", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "DWORD_PTR", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "PLCID", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "SIZE_T", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "SSIZE_T", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "ULONG_PTR", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "UINT_PTR", "System.UIntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HACCEL", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HANDLE", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HBITMAP", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HBRUSH", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HCOLORSPACE", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HCONV", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HCONVLIST", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HCURSOR", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HDC", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HDDEDATA", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HDESK", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HDROP", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HDWP", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HENHMETAFILE", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HFONT", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HGDIOBJ", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HGLOBAL", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HHOOK", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HICON", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HINSTANCE", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HKEY", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HKL", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HLOCAL", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HMENU", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HMETAFILE", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HMODULE", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HMONITOR", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HPALETTE", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HPEN", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HRGN", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HRSRC", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HSZ", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HWINSTA", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "HWND", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "INT_PTR", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "LONG_PTR", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "LPARAM", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "SC_HANDLE", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "SC_LOCK", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "SERVICE_STATUS_HANDLE", "System.IntPtr", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "WPARAM", "System.IntPtr", true, true);
 		}
 
-		text = _g1707._g1742(text, "INT8", "signed char", true, true);
-		text = _g1707._g1742(text, "CHAR", "char", true, true);
-		text = _g1707._g1742(text, "Char", "char", true, true);
-		text = _g1707._g1742(text, "TCHAR", "char", true, true);
-		text = _g1707._g1742(text, "WCHAR", "wchar_t", true, true);
-		text = _g1707._g1742(text, "BYTE", "unsigned char", true, true);
-		text = _g1707._g1742(text, "TBYTE", "unsigned char", true, true);
-		text = _g1707._g1742(text, "UCHAR", "unsigned char", true, true);
-		text = _g1707._g1742(text, "Uchar", "unsigned char", true, true);
-		text = _g1707._g1742(text, "FLOAT", "float", true, true);
-		text = _g1707._g1742(text, "DOUBLE", "double", true, true);
-		text = _g1707._g1742(text, "Doub", "double", true, true);
-		text = _g1707._g1742(text, "SHORT", "short", true, true);
-		text = _g1707._g1742(text, "INT16", "short", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "INT8", "signed char", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "CHAR", "char", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "Char", "char", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "TCHAR", "char", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "WCHAR", "wchar_t", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "BYTE", "unsigned char", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "TBYTE", "unsigned char", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "UCHAR", "unsigned char", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "Uchar", "unsigned char", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "FLOAT", "float", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "DOUBLE", "double", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "Doub", "double", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "SHORT", "short", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "INT16", "short", true, true);
 
 		// The option chooses whether BOOL becomes a real bool or stays an int.
 		if (Options.CppInputSettings.ConvertBoolTypedef)
-			text = _g1707._g1742(text, "BOOL", "bool", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "BOOL", "bool", true, true);
 		else
-			text = _g1707._g1742(text, "BOOL", "int", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "BOOL", "int", true, true);
 
-		text = _g1707._g1742(text, "HFILE", "int", true, true);
-		text = _g1707._g1742(text, "HRESULT", "int", true, true);
-		text = _g1707._g1742(text, "INT", "int", true, true);
-		text = _g1707._g1742(text, "LONG", "int", true, true);
-		text = _g1707._g1742(text, "INT32", "int", true, true);
-		text = _g1707._g1742(text, "LONG32", "int", true, true);
-		text = _g1707._g1742(text, "long32", "int", true, true);
-		text = _g1707._g1742(text, "Int", "int", true, true);
-		text = _g1707._g1742(text, "USN", "long long", true, true);
-		text = _g1707._g1742(text, "INT64", "long long", true, true);
-		text = _g1707._g1742(text, "LONG64", "long long", true, true);
-		text = _g1707._g1742(text, "LONGLONG", "long long", true, true);
-		text = _g1707._g1742(text, "long64", "long long", true, true);
-		text = _g1707._g1742(text, "Llong", "long long", true, true);
-		text = _g1707._g1742(text, "ATOM", "unsigned short", true, true);
-		text = _g1707._g1742(text, "COLORREF", "unsigned int", true, true);
-		text = _g1707._g1742(text, "DWORD", "unsigned int", true, true);
-		text = _g1707._g1742(text, "DWORD32", "unsigned int", true, true);
-		text = _g1707._g1742(text, "DWORD64", "unsigned long long", true, true);
-		text = _g1707._g1742(text, "DWORDLONG", "unsigned long long", true, true);
-		text = _g1707._g1742(text, "LCID", "unsigned int", true, true);
-		text = _g1707._g1742(text, "LCTYPE", "unsigned int", true, true);
-		text = _g1707._g1742(text, "LGRPID", "unsigned int", true, true);
-		text = _g1707._g1742(text, "QWORD", "unsigned long long", true, true);
-		text = _g1707._g1742(text, "WORD", "unsigned short", true, true);
-		text = _g1707._g1742(text, "UINT", "unsigned int", true, true);
-		text = _g1707._g1742(text, "UINT8", "unsigned char", true, true);
-		text = _g1707._g1742(text, "UINT16", "unsigned short", true, true);
-		text = _g1707._g1742(text, "UINT32", "unsigned int", true, true);
-		text = _g1707._g1742(text, "UINT64", "unsigned long long", true, true);
-		text = _g1707._g1742(text, "ULONG", "unsigned int", true, true);
-		text = _g1707._g1742(text, "ULONG32", "unsigned int", true, true);
-		text = _g1707._g1742(text, "ULONG64", "unsigned long long", true, true);
-		text = _g1707._g1742(text, "ULONGLONG", "unsigned long long", true, true);
-		text = _g1707._g1742(text, "USHORT", "unsigned short", true, true);
-		text = _g1707._g1742(text, "Ullong", "unsigned long long", true, true);
-		text = _g1707._g1742(text, "uint", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "HFILE", "int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "HRESULT", "int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "INT", "int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "LONG", "int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "INT32", "int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "LONG32", "int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "long32", "int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "Int", "int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "USN", "long long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "INT64", "long long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "LONG64", "long long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "LONGLONG", "long long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "long64", "long long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "Llong", "long long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "ATOM", "unsigned short", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "COLORREF", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "DWORD", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "DWORD32", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "DWORD64", "unsigned long long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "DWORDLONG", "unsigned long long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "LCID", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "LCTYPE", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "LGRPID", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "QWORD", "unsigned long long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "WORD", "unsigned short", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "UINT", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "UINT8", "unsigned char", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "UINT16", "unsigned short", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "UINT32", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "UINT64", "unsigned long long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "ULONG", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "ULONG32", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "ULONG64", "unsigned long long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "ULONGLONG", "unsigned long long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "USHORT", "unsigned short", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "Ullong", "unsigned long long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "uint", "unsigned int", true, true);
 		if (TargetLanguage.IsCSharp)
-			text = _g1707._g1742(text, "@uint", "unsigned int", true, true);
-		text = _g1707._g1742(text, "Uint8", "unsigned char", true, true);
-		text = _g1707._g1742(text, "Uint16", "unsigned short", true, true);
-		text = _g1707._g1742(text, "Uint32", "unsigned int", true, true);
-		text = _g1707._g1742(text, "Uint64", "unsigned long long", true, true);
-		text = _g1707._g1742(text, "ulong", "unsigned int", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "@uint", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "Uint8", "unsigned char", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "Uint16", "unsigned short", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "Uint32", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "Uint64", "unsigned long long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "ulong", "unsigned int", true, true);
 		if (TargetLanguage.IsCSharp)
-			text = _g1707._g1742(text, "@ulong", "unsigned int", true, true);
-		text = _g1707._g1742(text, "Uint", "unsigned int", true, true);
-		text = _g1707._g1742(text, "Ulong", "unsigned int", true, true);
-		text = _g1707._g1742(text, "ulong32", "unsigned int", true, true);
-		text = _g1707._g1742(text, "Ulong32", "unsigned int", true, true);
-		text = _g1707._g1742(text, "ulong64", "unsigned long long", true, true);
-		text = _g1707._g1742(text, "Ulong64", "unsigned long long", true, true);
-		text = _g1707._g1742(text, "BOOLEAN", "bool", true, true);
-		text = _g1707._g1742(text, "Bool", "bool", true, true);
-		text = _g1707._g1742(text, "LANGID", "int", true, true);
-		text = _g1707._g1742(text, "LRESULT", "int", true, true);
-		text = _g1707._g1742(text, "POINTER_32", "int", true, true);
-		text = _g1707._g1742(text, "POINTER_64", "long long", true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "@ulong", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "Uint", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "Ulong", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "ulong32", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "Ulong32", "unsigned int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "ulong64", "unsigned long long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "Ulong64", "unsigned long long", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "BOOLEAN", "bool", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "Bool", "bool", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "LANGID", "int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "LRESULT", "int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "POINTER_32", "int", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "POINTER_64", "long long", true, true);
 
 	}
 
@@ -439,20 +439,20 @@ public static partial class CppToJavaConverter
 	/// </summary>
 	private static void ConvertStringPointerTypedefs(ref string text)
 	{
-		text = _g1707._g1742(text, "LPCWSTR", "const wchar_t*", true, true);
-		text = _g1707._g1742(text, "LPWSTR", "wchar_t*", true, true);
-		text = _g1707._g1742(text, "PCWSTR", "const wchar_t*", true, true);
-		text = _g1707._g1742(text, "PWSTR", "wchar_t*", true, true);
-		text = _g1707._g1742(text, "BSTR", "char*", true, true);
-		text = _g1707._g1742(text, "_bstr_t", "char*", true, true);
-		text = _g1707._g1742(text, "LPCSTR", "const char*", true, true);
-		text = _g1707._g1742(text, "LPSTR", "char*", true, true);
-		text = _g1707._g1742(text, "PCSTR", "const char*", true, true);
-		text = _g1707._g1742(text, "PSTR", "char*", true, true);
-		text = _g1707._g1742(text, "LPCTSTR", "const char*", true, true);
-		text = _g1707._g1742(text, "LPTSTR", "char*", true, true);
-		text = _g1707._g1742(text, "PCTSTR", "const char*", true, true);
-		text = _g1707._g1742(text, "PTSTR", "char*", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "LPCWSTR", "const wchar_t*", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "LPWSTR", "wchar_t*", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "PCWSTR", "const wchar_t*", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "PWSTR", "wchar_t*", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "BSTR", "char*", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "_bstr_t", "char*", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "LPCSTR", "const char*", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "LPSTR", "char*", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "PCSTR", "const char*", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "PSTR", "char*", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "LPCTSTR", "const char*", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "LPTSTR", "char*", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "PCTSTR", "const char*", true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "PTSTR", "char*", true, true);
 	}
 
 	private static void ConvertStdStringTypes(ref string text)
@@ -470,7 +470,7 @@ public static partial class CppToJavaConverter
 
 		foreach (var name in StdStringTypes)
 		{
-			text = _g1707._g1742(text, name, _g2128._g2195(BasicType.String), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, name, _g2128._g2195(BasicType.String), true, true);
 
 			// For a listed name "std::X", the bare "X" is also replaced, but only where both
 			// position checks fail. That is the same guard used for "@byte" and "size_t".
@@ -479,7 +479,7 @@ public static partial class CppToJavaConverter
 				var shortName = name.Substring("std::".Length);
 
 				int pos = -1;
-				while ((pos = _g1707._g1749(text, shortName, pos + 1, true)) > -1)
+				while ((pos = ConversionHelperMethods.IndexOfWordOutsideLiterals(text, shortName, pos + 1, true)) > -1)
 					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !_g2128._g2245(text, pos, shortName, false))
 						text = StringSplicer.SpliceRange(text, pos, shortName.Length, _g2128._g2195(BasicType.String));
 			}
@@ -546,7 +546,7 @@ public static partial class CppToJavaConverter
 							declarators = declarators.TrimEnd(';', ' ');
 							if (declarators.Length > 0)
 							{
-								var parts = _g1707._g1743(declarators, ',', false);
+								var parts = ConversionHelperMethods.SplitAtTopLevel(declarators, ',', false);
 								var inserted = 0;
 								var firstName = "";
 								for (var partIndex = 0; partIndex < parts.Count; partIndex++)

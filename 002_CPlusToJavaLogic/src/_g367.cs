@@ -12,11 +12,11 @@ public static partial class CppToJavaConverter
 
 		// Qualified names are always replaced. Unqualified ones are replaced only when the option
 		// read into usingStd is set.
-		line = _g1707._g1742(line, "std::pair<", HelperClasses.PairTupleClassNamePackageQualified + '<', true, true);
+		line = ConversionHelperMethods.ReplaceInCode(line, "std::pair<", HelperClasses.PairTupleClassNamePackageQualified + '<', true, true);
 
 		if (usingStd)
 		{
-			line = _g1707._g1742(line, "pair<", HelperClasses.PairTupleClassNamePackageQualified + '<', true, true);
+			line = ConversionHelperMethods.ReplaceInCode(line, "pair<", HelperClasses.PairTupleClassNamePackageQualified + '<', true, true);
 		}
 
 		// An empty target name skips this mapping entirely.
@@ -24,13 +24,13 @@ public static partial class CppToJavaConverter
 
 		if (anyType.Length > 0)
 		{
-			line = _g1707._g1742(line, "std::any", anyType, true, true);
+			line = ConversionHelperMethods.ReplaceInCode(line, "std::any", anyType, true, true);
 
 			if (usingStd)
 			{
 				int anyIndex = -1;
 
-				while ((anyIndex = _g1707._g1749(line, "any", anyIndex + 1, true)) > -1)
+				while ((anyIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "any", anyIndex + 1, true)) > -1)
 				{
 					// Cancelling returns at once; because line is passed by ref, the edits made so
 					// far remain.
@@ -51,13 +51,13 @@ public static partial class CppToJavaConverter
 
 		if (typeInfoType.Length > 0)
 		{
-			line = _g1707._g1742(line, "std::type_info", typeInfoType, true, true);
+			line = ConversionHelperMethods.ReplaceInCode(line, "std::type_info", typeInfoType, true, true);
 
 			if (usingStd)
 			{
 				int typeInfoIndex = -1;
 
-				while ((typeInfoIndex = _g1707._g1749(line, "type_info", typeInfoIndex + 1, true)) > -1)
+				while ((typeInfoIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "type_info", typeInfoIndex + 1, true)) > -1)
 				{
 					if (AppCore.IsCancelled)
 
@@ -75,13 +75,13 @@ public static partial class CppToJavaConverter
 
 		if (mutexType.Length > 0)
 		{
-			line = _g1707._g1742(line, "std::mutex", mutexType, true, true);
+			line = ConversionHelperMethods.ReplaceInCode(line, "std::mutex", mutexType, true, true);
 
 			if (usingStd)
 			{
 				int mutexIndex = -1;
 
-				while ((mutexIndex = _g1707._g1749(line, "mutex", mutexIndex + 1, true)) > -1)
+				while ((mutexIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "mutex", mutexIndex + 1, true)) > -1)
 				{
 					if (AppCore.IsCancelled)
 
@@ -100,13 +100,13 @@ public static partial class CppToJavaConverter
 
 		if (exceptionType.Length > 0)
 		{
-			line = _g1707._g1742(line, "std::exception", exceptionType, true, true);
+			line = ConversionHelperMethods.ReplaceInCode(line, "std::exception", exceptionType, true, true);
 
 			if (usingStd)
 			{
 				int exceptionIndex = -1;
 
-				while ((exceptionIndex = _g1707._g1749(line, "exception", exceptionIndex + 1, true)) > -1)
+				while ((exceptionIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "exception", exceptionIndex + 1, true)) > -1)
 				{
 					if (AppCore.IsCancelled)
 
@@ -125,13 +125,13 @@ public static partial class CppToJavaConverter
 
 		if (runtimeErrorType.Length > 0)
 		{
-			line = _g1707._g1742(line, "std::runtime_error", runtimeErrorType, true, true);
+			line = ConversionHelperMethods.ReplaceInCode(line, "std::runtime_error", runtimeErrorType, true, true);
 
 			if (usingStd)
 			{
 				int runtimeErrorIndex = -1;
 
-				while ((runtimeErrorIndex = _g1707._g1749(line, "runtime_error", runtimeErrorIndex + 1, true)) > -1)
+				while ((runtimeErrorIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "runtime_error", runtimeErrorIndex + 1, true)) > -1)
 				{
 					if (AppCore.IsCancelled)
 
@@ -150,13 +150,13 @@ public static partial class CppToJavaConverter
 
 		if (invalidArgumentType.Length > 0)
 		{
-			line = _g1707._g1742(line, "std::invalid_argument", invalidArgumentType, true, true);
+			line = ConversionHelperMethods.ReplaceInCode(line, "std::invalid_argument", invalidArgumentType, true, true);
 
 			if (usingStd)
 			{
 				int invalidArgumentIndex = -1;
 
-				while ((invalidArgumentIndex = _g1707._g1749(line, "invalid_argument", invalidArgumentIndex + 1, true)) > -1)
+				while ((invalidArgumentIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "invalid_argument", invalidArgumentIndex + 1, true)) > -1)
 				{
 					if (AppCore.IsCancelled)
 
@@ -175,13 +175,13 @@ public static partial class CppToJavaConverter
 
 		if (outOfRangeType.Length > 0)
 		{
-			line = _g1707._g1742(line, "std::out_of_range", outOfRangeType, true, true);
+			line = ConversionHelperMethods.ReplaceInCode(line, "std::out_of_range", outOfRangeType, true, true);
 
 			if (usingStd)
 			{
 				int outOfRangeIndex = -1;
 
-				while ((outOfRangeIndex = _g1707._g1749(line, "out_of_range", outOfRangeIndex + 1, true)) > -1)
+				while ((outOfRangeIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "out_of_range", outOfRangeIndex + 1, true)) > -1)
 				{
 					if (AppCore.IsCancelled)
 
@@ -199,13 +199,13 @@ public static partial class CppToJavaConverter
 
 		if (overflowErrorType.Length > 0)
 		{
-			line = _g1707._g1742(line, "std::overflow_error", overflowErrorType, true, true);
+			line = ConversionHelperMethods.ReplaceInCode(line, "std::overflow_error", overflowErrorType, true, true);
 
 			if (usingStd)
 			{
 				int overflowErrorIndex = -1;
 
-				while ((overflowErrorIndex = _g1707._g1749(line, "overflow_error", overflowErrorIndex + 1, true)) > -1)
+				while ((overflowErrorIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "overflow_error", overflowErrorIndex + 1, true)) > -1)
 				{
 					if (AppCore.IsCancelled)
 
@@ -220,13 +220,13 @@ public static partial class CppToJavaConverter
 		}
 
 		// Lines starting with typedef or using are not converted.
-		if (TargetLanguage.IsCSharp && !_g1707._g1723(line, 0, "typedef", true, true) && !_g1707._g1723(line, 0, "using", true, true))
+		if (TargetLanguage.IsCSharp && !ConversionHelperMethods.StartsWithAtIndex(line, 0, "typedef", true, true) && !ConversionHelperMethods.StartsWithAtIndex(line, 0, "using", true, true))
 		{
 			if (usingStd)
 			{
 				int unqualifiedIndex = -1;
 
-				while ((unqualifiedIndex = _g1707._g1749(line, "function<", unqualifiedIndex + 1, true)) > -1)
+				while ((unqualifiedIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "function<", unqualifiedIndex + 1, true)) > -1)
 				{
 					if (!_g2128._g2245(line, unqualifiedIndex, "function", false))
 					{
@@ -237,7 +237,7 @@ public static partial class CppToJavaConverter
 
 			int functionIndex = -1;
 
-			while ((functionIndex = _g1707._g1749(line, "std::function<", functionIndex + 1, true)) > -1)
+			while ((functionIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "std::function<", functionIndex + 1, true)) > -1)
 			{
 				if (AppCore.IsCancelled)
 
@@ -249,7 +249,7 @@ public static partial class CppToJavaConverter
 
 				// Only function types whose last token before '>' is ')' are rewritten; any other
 				// std::function argument is left as is.
-				if (closeAngle > -1 && _g1707._g1764(line, closeAngle - 1) == ')')
+				if (closeAngle > -1 && ConversionHelperMethods.PreviousNonWhitespaceCharacter(line, closeAngle - 1) == ')')
 				{
 					int closeParen = line.LastIndexOf(')', closeAngle - 1);
 
@@ -293,7 +293,7 @@ public static partial class CppToJavaConverter
 			{
 				int unqualifiedIndex = -1;
 
-				while ((unqualifiedIndex = _g1707._g1749(line, "complex<", unqualifiedIndex + 1, true)) > -1)
+				while ((unqualifiedIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "complex<", unqualifiedIndex + 1, true)) > -1)
 				{
 					if (!_g2128._g2245(line, unqualifiedIndex, "complex", false))
 					{
@@ -304,7 +304,7 @@ public static partial class CppToJavaConverter
 
 			int complexIndex = -1;
 
-			while ((complexIndex = _g1707._g1749(line, "std::complex<", complexIndex + 1, true)) > -1)
+			while ((complexIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "std::complex<", complexIndex + 1, true)) > -1)
 			{
 				if (AppCore.IsCancelled)
 
@@ -322,11 +322,11 @@ public static partial class CppToJavaConverter
 			}
 		}
 
-		line = _g1707._g1742(line, "std::array", "array", true, true);
+		line = ConversionHelperMethods.ReplaceInCode(line, "std::array", "array", true, true);
 
 		int arrayIndex = -1;
 
-		while ((arrayIndex = _g1707._g1749(line, "array<", arrayIndex + 1, true)) > -1)
+		while ((arrayIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "array<", arrayIndex + 1, true)) > -1)
 		{
 			if (AppCore.IsCancelled)
 
@@ -340,7 +340,7 @@ public static partial class CppToJavaConverter
 
 			if (arrayArguments.Length > 0)
 			{
-				System.Collections.Generic.List<string> arrayParts = _g1707._g1743(arrayArguments, ',', false);
+				System.Collections.Generic.List<string> arrayParts = ConversionHelperMethods.SplitAtTopLevel(arrayArguments, ',', false);
 
 				if (arrayParts.Count == 2)
 				{
@@ -406,20 +406,20 @@ public static partial class CppToJavaConverter
 		// Every pattern below contains "::", so a line without ':' cannot match.
 		if (line.IndexOf(':') > -1 && TargetLanguage.IsCSharp)
 		{
-			line = _g1707._g1740(line, "std::string::iterator", "System.CharEnumerator", true, true);
+			line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "std::string::iterator", "System.CharEnumerator", true, true);
 
-			line = _g1707._g1740(line, "string::iterator", "System.CharEnumerator", true, true);
+			line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "string::iterator", "System.CharEnumerator", true, true);
 
-			line = _g1707._g1740(line, "std::string::const_iterator", "System.CharEnumerator", true, true);
+			line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "std::string::const_iterator", "System.CharEnumerator", true, true);
 
-			line = _g1707._g1740(line, "string::const_iterator", "System.CharEnumerator", true, true);
+			line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "string::const_iterator", "System.CharEnumerator", true, true);
 		}
 
-		line = _g1707._g1742(line, "std::string::size_type", _g2128._g2195(BasicType.Int), true, true);
+		line = ConversionHelperMethods.ReplaceInCode(line, "std::string::size_type", _g2128._g2195(BasicType.Int), true, true);
 
 		if (usingStd)
 		{
-			line = _g1707._g1742(line, "string::size_type", _g2128._g2195(BasicType.Int), true, true);
+			line = ConversionHelperMethods.ReplaceInCode(line, "string::size_type", _g2128._g2195(BasicType.Int), true, true);
 		}
 	}
 
@@ -430,11 +430,11 @@ public static partial class CppToJavaConverter
 	public static bool RegisterFunctionLikeMacro(string line, string macroName, GlobalMacros macros, bool flag,
 	                                                          int position, bool forceConversion)
 	{
-		int macroNameIndex = _g1707._g1746(line, macroName, 0, true);
+		int macroNameIndex = ConversionHelperMethods.IndexOfOutsideLiterals(line, macroName, 0, true);
 
 		bool handled = false;
 
-		if (macroNameIndex + macroName.Length < line.Length && _g1707._g1762(line, macroNameIndex + macroName.Length) == '(')
+		if (macroNameIndex + macroName.Length < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, macroNameIndex + macroName.Length) == '(')
 		{
 			int openParen = line.IndexOf('(');
 
@@ -460,7 +460,7 @@ public static partial class CppToJavaConverter
 
 						if (!string.IsNullOrWhiteSpace(parameterText))
 						{
-							System.Collections.Generic.List<string> rawParameters = _g1707._g1743(parameterText, ',', false);
+							System.Collections.Generic.List<string> rawParameters = ConversionHelperMethods.SplitAtTopLevel(parameterText, ',', false);
 
 							parameters = new System.Collections.Generic.List<string>();
 
@@ -499,7 +499,7 @@ public static partial class CppToJavaConverter
 						{
 							// The macro's own name inside its body gets a suffix, so it no longer
 							// matches that name.
-							body = _g1707._g1742(body, macroName, macroName + "DorbevoTempFlag_", true, true);
+							body = ConversionHelperMethods.ReplaceInCode(body, macroName, macroName + "DorbevoTempFlag_", true, true);
 
 							if (macros != null)
 							{
@@ -536,7 +536,7 @@ public static partial class CppToJavaConverter
 
 			int afterMarker = markerIndex + BraceInitializerMarker.Length;
 
-			if (afterMarker < line.Length && _g1707._g1762(line, afterMarker) == '{')
+			if (afterMarker < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, afterMarker) == '{')
 			{
 				int openBrace = line.IndexOf('{', afterMarker);
 
@@ -557,13 +557,13 @@ public static partial class CppToJavaConverter
 
 		int braceIndex = -1;
 
-		while ((braceIndex = _g1707._g1746(line, '{', braceIndex + 1)) > -1)
+		while ((braceIndex = ConversionHelperMethods.IndexOfOutsideLiterals(line, '{', braceIndex + 1)) > -1)
 		{
 			if (AppCore.IsCancelled)
 
 				return;
 
-			char previousChar = _g1707._g1764(line, braceIndex - 1);
+			char previousChar = ConversionHelperMethods.PreviousNonWhitespaceCharacter(line, braceIndex - 1);
 
 			bool afterAngle = previousChar == '>';
 
@@ -572,7 +572,7 @@ public static partial class CppToJavaConverter
 			if (afterAngle || afterIdentifier && Brackets.IsWithin(line, braceIndex, BracketType.Round))
 			{
 				// Any line containing "struct" stops brace handling for the rest of that line.
-				if (_g1707._g1749(line, "struct", 0, true) > -1)
+				if (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "struct", 0, true) > -1)
 
 					break;
 
@@ -582,14 +582,14 @@ public static partial class CppToJavaConverter
 				{
 					// After ">>" with no nested brace, the braces themselves become parentheses
 					// instead of being wrapped.
-					if (afterAngle && _g1707._g1762(line, braceIndex + 1) != '{' && StringSplicer.OrdinalEndsWith(StringSplicer.RemoveAllWhitespace(line.Substring(0, braceIndex).TrimEnd()), ">>"))
+					if (afterAngle && ConversionHelperMethods.NextNonWhitespaceCharacter(line, braceIndex + 1) != '{' && StringSplicer.OrdinalEndsWith(StringSplicer.RemoveAllWhitespace(line.Substring(0, braceIndex).TrimEnd()), ">>"))
 					{
 						line = StringSplicer.ReplaceCharAt(line, braceIndex, '(');
 						line = StringSplicer.ReplaceCharAt(line, matchingBrace, ')');
 					}
 					else
 					{
-						string following = _g1869._g1932(line, braceIndex, _g1867.None);
+						string following = CodeParsing.GetFollowingExpression(line, braceIndex, ExpressionOptions.None);
 
 						// A brace expression followed by member access is left unwrapped.
 						if (following.Length <= 0 || !following.StartsWith('.'))
@@ -612,7 +612,7 @@ public static partial class CppToJavaConverter
 
 		if (replacement.Length != 0)
 		{
-			int keywordIndex = _g1707._g1749(line, KeywordReplacements.PrivateKeyword, 0, true);
+			int keywordIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.PrivateKeyword, 0, true);
 
 			if (keywordIndex > -1)
 			{
@@ -620,7 +620,7 @@ public static partial class CppToJavaConverter
 
 				// A keyword directly followed by ':' is left alone, as is one preceded by ':' or
 				// ','. Only the first occurrence in the line is checked.
-				if (afterKeyword < line.Length && _g1707._g1762(line, afterKeyword) != ':')
+				if (afterKeyword < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, afterKeyword) != ':')
 				{
 					bool replace = false;
 
@@ -629,7 +629,7 @@ public static partial class CppToJavaConverter
 						replace = true;
 					else
 					{
-						char previousChar = _g1707._g1764(line, keywordIndex - 1);
+						char previousChar = ConversionHelperMethods.PreviousNonWhitespaceCharacter(line, keywordIndex - 1);
 
 						if (previousChar != ':' && previousChar != ',')
 
@@ -657,14 +657,14 @@ public static partial class CppToJavaConverter
 
 			index++;
 
-			if (_g1707._g1724(lines[index], lines[index].Length - 1, '\\', true))
+			if (ConversionHelperMethods.EndsWithAtIndex(lines[index], lines[index].Length - 1, '\\', true))
 			{
 				int nextIndex = index;
 
 				// The joined line is re-tested because the appended text may itself end in a
 				// backslash. Consumed lines become "ignore", which never ends in a backslash, and
 				// the list length never changes, so indices stay stable.
-				while (nextIndex + 1 < lines.Count && _g1707._g1724(lines[index], lines[index].Length - 1, '\\', true))
+				while (nextIndex + 1 < lines.Count && ConversionHelperMethods.EndsWithAtIndex(lines[index], lines[index].Length - 1, '\\', true))
 				{
 					int backslashIndex = lines[index].LastIndexOf('\\');
 
@@ -673,7 +673,7 @@ public static partial class CppToJavaConverter
 					// A string literal before the backslash is joined with " + ", so "ab"\
 					// followed by "cd" becomes "ab" + "cd". Any other line is joined directly, so
 					// "#define A 1 \" with "+ 2" becomes "#define A 1 + 2".
-					if (_g1707._g1764(lines[index], backslashIndex - 1) == '\"')
+					if (ConversionHelperMethods.PreviousNonWhitespaceCharacter(lines[index], backslashIndex - 1) == '\"')
 					{
 						lines[index] = lines[index].Substring(0, backslashIndex) + " + " + lines[nextIndex];
 					}
@@ -695,13 +695,13 @@ public static partial class CppToJavaConverter
 		{
 			int identifierIndex = -1;
 
-			while ((identifierIndex = _g1707._g1746(line, "__identifier", identifierIndex + 1, true)) > -1)
+			while ((identifierIndex = ConversionHelperMethods.IndexOfOutsideLiterals(line, "__identifier", identifierIndex + 1, true)) > -1)
 			{
 				if (AppCore.IsCancelled)
 
 					return;
 
-				if (_g1707._g1762(line, identifierIndex + "__identifier".Length) == '(')
+				if (ConversionHelperMethods.NextNonWhitespaceCharacter(line, identifierIndex + "__identifier".Length) == '(')
 				{
 					int openParen = line.IndexOf('(', identifierIndex);
 
@@ -711,7 +711,7 @@ public static partial class CppToJavaConverter
 					{
 						string identifier = Brackets.RawContents(line, openParen, closeParen);
 
-						if (identifier.Length > 0 && _g1707._g1743(identifier, ',', false).Count == 1)
+						if (identifier.Length > 0 && ConversionHelperMethods.SplitAtTopLevel(identifier, ',', false).Count == 1)
 						{
 							// Removal runs right to left (close paren, open paren, name) so each
 							// earlier index stays valid.
@@ -738,7 +738,7 @@ public static partial class CppToJavaConverter
 			// "string" is escaped for every target except the one IsCSharp selects.
 			if (!TargetLanguage.IsCSharp || keyword != "string")
 			{
-				line = _g1707._g1740(line, keyword, '@' + keyword, true, true);
+				line = ConversionHelperMethods.ReplaceOutsideLiterals(line, keyword, '@' + keyword, true, true);
 			}
 		}
 	}

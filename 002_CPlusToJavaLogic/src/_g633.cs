@@ -104,7 +104,7 @@ public static partial class OrphanedMethods
     internal static bool TryInsertImplementation(ref string line, List<string> lines, ref int lineIndex, out bool notFound)
     {
         notFound = false;
-        if (_g1707._g1723(line, 0, CommentWriter.OutputLineComment, true, true))
+        if (ConversionHelperMethods.StartsWithAtIndex(line, 0, CommentWriter.OutputLineComment, true, true))
         {
             if (line.Contains(ImplementationNotFoundMarker))
             {
@@ -218,7 +218,7 @@ public static partial class OrphanedMethods
                 string key = (_namespace.Length > 0 ? _namespace + "." : "") + name;
 
                 // Removes the class qualifier from the header so the body can sit inside a class.
-                methodHeader = _g1707._g1740(methodHeader, name + "." + method, method, false, true);
+                methodHeader = ConversionHelperMethods.ReplaceOutsideLiterals(methodHeader, name + "." + method, method, false, true);
 
                 // A destructor name starting with '~' is rewritten to close() for one target and
                 // Dispose() for another.
@@ -226,12 +226,12 @@ public static partial class OrphanedMethods
                 {
                     if (TargetCore.IsJava)
                     {
-                        methodHeader = _g1707._g1718(methodHeader) + KeywordReplacements.PublicKeyword + " " + KeywordReplacements.VoidKeyword + " close()";
+                        methodHeader = ConversionHelperMethods.LeadingWhitespaceOf(methodHeader) + KeywordReplacements.PublicKeyword + " " + KeywordReplacements.VoidKeyword + " close()";
                     }
                     else if (TargetCore.IsCSharp)
                     {
-                        bool has_IDisposable = _g1707._g1723(methodHeader, 0, KeywordReplacements.VirtualKeyword, true, true);
-                        methodHeader = _g1707._g1718(methodHeader) + KeywordReplacements.PublicKeyword + " " + (has_IDisposable ? KeywordReplacements.VirtualKeyword + " " : "") + KeywordReplacements.VoidKeyword + " Dispose()";
+                        bool has_IDisposable = ConversionHelperMethods.StartsWithAtIndex(methodHeader, 0, KeywordReplacements.VirtualKeyword, true, true);
+                        methodHeader = ConversionHelperMethods.LeadingWhitespaceOf(methodHeader) + KeywordReplacements.PublicKeyword + " " + (has_IDisposable ? KeywordReplacements.VirtualKeyword + " " : "") + KeywordReplacements.VoidKeyword + " Dispose()";
                     }
                 }
 

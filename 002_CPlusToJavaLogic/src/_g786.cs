@@ -20,7 +20,7 @@ public static class LineSplitter
 			line = first;
 			return;
 		}
-		string indent = _g1707._g1718(line);
+		string indent = ConversionHelperMethods.LeadingWhitespaceOf(line);
 		if (first.TrimEnd().EndsWith('{'))
 			indent = (indentStack.Count > 0 ? indentStack.Peek() : indent) + _g2254._g2269;
 		if (comment.Length > 0)

@@ -42,7 +42,7 @@ public static class BlockOperations
 			// "void f() {" keeps the header and moves the brace.
 			int brace = header.LastIndexOf('{');
 			string rest = header.Substring(brace + 1).Trim();
-			string indentation = _g1707._g1718(header);
+			string indentation = ConversionHelperMethods.LeadingWhitespaceOf(header);
 			header = header.Substring(0, brace).TrimEnd();
 			body.Add(header);
 			body.Add(indentation + "{");

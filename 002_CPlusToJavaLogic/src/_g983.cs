@@ -17,7 +17,7 @@ internal static class TypeArgumentUtilities
         {
             if (!string.IsNullOrEmpty(candidate))
             {
-                found = CPlusToJavaLogic.ClassMembers.Instance._g1795(candidate, arity);
+                found = CPlusToJavaLogic.ClassMembers.Instance.ResolveUserType(candidate, arity);
                 if (found != null)
                 {
                     break;

@@ -94,7 +94,7 @@ namespace CPlusToCSharpLogic
             // Self-references in the value are renamed with a suffix, so expanding the macro
             // cannot pull its own name back in. Done first, so a duplicate is compared as stored.
             if (flagSelfReferences)
-                value = _g1707._g1742(value, name, name + "DorbevoTempFlag_", true, true);
+                value = ConversionHelperMethods.ReplaceInCode(value, name, name + "DorbevoTempFlag_", true, true);
             if (simpleMacros.ContainsKey(name))
             {
                 if (TryGetSingleActiveMacro(simpleMacros[name], out SimpleMacro activeMacro) == true)
@@ -178,11 +178,11 @@ namespace CPlusToCSharpLogic
         public void ExpandSimpleMacros(ref string line, HashSet<string> expandedMacros, out bool replaced)
         {
             replaced = false;
-            bool isDefineLine = _g1707._g1723(line, 0, "#define ", true, true);
+            bool isDefineLine = ConversionHelperMethods.StartsWithAtIndex(line, 0, "#define ", true, true);
             foreach (string name in simpleMacros.Keys)
             {
                 if (expandedMacros is null || !expandedMacros.Contains(name))
-                    if (_g1707._g1746(line, name, 0, true) > -1)
+                    if (ConversionHelperMethods.IndexOfOutsideLiterals(line, name, 0, true) > -1)
                     {
                         bool macroReplaced = false;
                         if (simpleMacros[name].Count > 1 || simpleMacros[name].Exists(macro => !macro.IsActive)) // more than 1 value per key only when a macro is defined and then undefined or redefined on some logic branch; a single halted one is not used either
@@ -219,7 +219,7 @@ namespace CPlusToCSharpLogic
         {
             replaced = false;
             int defineIndex;
-            if (_g1707._g1723(line, 0, "#define ", true, true))
+            if (ConversionHelperMethods.StartsWithAtIndex(line, 0, "#define ", true, true))
             {
                 defineIndex = StringSplicer.OrdinalIndexOf(line, "#define ");
             }
@@ -232,7 +232,7 @@ namespace CPlusToCSharpLogic
                 foreach (string name in parameterMacros.Keys)
                 {
                     if (expandedMacros is null || !expandedMacros.Contains(name))
-                        if (_g1707._g1746(line, name, 0, true) > -1)
+                        if (ConversionHelperMethods.IndexOfOutsideLiterals(line, name, 0, true) > -1)
                         {
                             bool macroReplaced = false;
                             if (parameterMacros[name].Count > 1 || parameterMacros[name].Exists(macro => !macro.IsActive)) // more than 1 value per key only when a macro is defined and then undefined or redefined on some logic branch; a single halted one is not used either
@@ -266,7 +266,7 @@ namespace CPlusToCSharpLogic
         private void ReplaceSimpleMacro(ref string line, string name, string value, bool isDefineLine, out bool replaced)
         {
             replaced = false;
-            if (_g1707._g1746(line, name, 0, true) > -1)
+            if (ConversionHelperMethods.IndexOfOutsideLiterals(line, name, 0, true) > -1)
             {
                 // On a #define line only the value part is rewritten, so the name being defined is
                 // never replaced.
@@ -276,17 +276,17 @@ namespace CPlusToCSharpLogic
                     string definition = line.Substring(defineIndex + "#define ".Length).Trim();
                     string definedName = Identifiers.GetIdentifierAtStart(definition, 0);
                     string definedValue = definition.Substring(definedName.Length).Trim();
-                    if (_g1707._g1746(definedValue, name, 0, true) > -1)
+                    if (ConversionHelperMethods.IndexOfOutsideLiterals(definedValue, name, 0, true) > -1)
                     {
-                        definedValue = _g1707._g1740(definedValue, name, value, true, true);
-                        line = _g1707._g1718(line) + "#define " + definedName + " " + definedValue;
+                        definedValue = ConversionHelperMethods.ReplaceOutsideLiterals(definedValue, name, value, true, true);
+                        line = ConversionHelperMethods.LeadingWhitespaceOf(line) + "#define " + definedName + " " + definedValue;
                         replaced = true;
                         return;
                     }
                 }
-                else if (_g1707._g1723(line, 0, "typedef " + value, true, true) == false)
+                else if (ConversionHelperMethods.StartsWithAtIndex(line, 0, "typedef " + value, true, true) == false)
                 {
-                    line = _g1707._g1740(line, name, value, true, true);
+                    line = ConversionHelperMethods.ReplaceOutsideLiterals(line, name, value, true, true);
                     replaced = true;
                 }
             }
@@ -297,9 +297,9 @@ namespace CPlusToCSharpLogic
             // Folds "name (" into "name(" so the search below, which only matches "name(", also
             // finds invocations written with a space.
             if (line.IndexOf('(') > -1)
-                line = _g1707._g1740(line, name + " (", name + "(", true, true); // whitespace between the macro name and the open parenthesis is allowed in macro invocations
+                line = ConversionHelperMethods.ReplaceOutsideLiterals(line, name + " (", name + "(", true, true); // whitespace between the macro name and the open parenthesis is allowed in macro invocations
             int matchIndex = -1;
-            while ((matchIndex = _g1707._g1749(line, name + "(", matchIndex + 1, true)) > -1)
+            while ((matchIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, name + "(", matchIndex + 1, true)) > -1)
             {
                 // Stops as soon as the global flag is set, and whatever has been replaced up to
                 // then is kept.
@@ -329,7 +329,7 @@ namespace CPlusToCSharpLogic
                         }
                         else
                         {
-                            var arguments = _g1707._g1743(argumentText, ',', false);
+                            var arguments = ConversionHelperMethods.SplitAtTopLevel(argumentText, ',', false);
                             // The argument count must match exactly, unless the macro is variadic,
                             // in which case extra arguments may follow the fixed ones. Otherwise,
                             // or when the macro has no parameter list, the match is left as is and
@@ -364,16 +364,16 @@ namespace CPlusToCSharpLogic
                                             }
                                             variadicArguments += arguments[argIndex].Trim();
                                         }
-                                        expansion = _g1707._g1742(expansion, "__VA_ARGS__", variadicArguments, false, true);
+                                        expansion = ConversionHelperMethods.ReplaceInCode(expansion, "__VA_ARGS__", variadicArguments, false, true);
                                         break;
                                     }
                                     // "# p" and "#@ p" are first normalised to "#p" and "#@p" so
                                     // the checks just below only have to deal with the directive
                                     // right next to the name.
-                                    expansion = _g1707._g1741(expansion, "# " + macro.Parameters[paramIndex], "#" + macro.Parameters[paramIndex], true, true);
-                                    expansion = _g1707._g1741(expansion, "#@ " + macro.Parameters[paramIndex], "#@" + macro.Parameters[paramIndex], true, true);
+                                    expansion = ConversionHelperMethods.ReplaceEverywhere(expansion, "# " + macro.Parameters[paramIndex], "#" + macro.Parameters[paramIndex], true, true);
+                                    expansion = ConversionHelperMethods.ReplaceEverywhere(expansion, "#@ " + macro.Parameters[paramIndex], "#@" + macro.Parameters[paramIndex], true, true);
                                     int occurrence = -1;
-                                    while ((occurrence = _g1707._g1748(expansion, macro.Parameters[paramIndex], occurrence + 1, true)) > -1)
+                                    while ((occurrence = ConversionHelperMethods.IndexOfAnywhere(expansion, macro.Parameters[paramIndex], occurrence + 1, true)) > -1)
                                     {
                                         if (AppCore.IsCancelled)
                                         {
@@ -421,7 +421,7 @@ namespace CPlusToCSharpLogic
                                                     occurrence += arguments[paramIndex].AsSpan().Trim().Length; // AsSpan to avoid allocation
                                                     continue; // required
                                                 }
-                                            if (_g1707._g1767(expansion, macro.Parameters[paramIndex], occurrence, macro.Parameters[paramIndex].Length))
+                                            if (ConversionHelperMethods.IsWholeWordAt(expansion, macro.Parameters[paramIndex], occurrence, macro.Parameters[paramIndex].Length))
                                             {
                                                 expansion = StringSplicer.SpliceRange(expansion, occurrence, macro.Parameters[paramIndex].Length, arguments[paramIndex].Trim());
                                                 occurrence += arguments[paramIndex].AsSpan().Trim().Length; // AsSpan to avoid allocation
@@ -452,7 +452,7 @@ namespace CPlusToCSharpLogic
             // Starting at -2 makes the first search begin at index 0. Starting at -1 would begin
             // at 1 and miss a "##" at the very start.
             int pasteIndex = -2; // could result in a preprocessor directive at the beginning of the macro if left at -1
-            while ((pasteIndex = _g1707._g1748(text, "##", pasteIndex + 2, true)) > -1)
+            while ((pasteIndex = ConversionHelperMethods.IndexOfAnywhere(text, "##", pasteIndex + 2, true)) > -1)
                 if (pasteIndex + "##".Length < text.Length)
                 {
                     // Only the whitespace on both sides is dropped; "a ## b" becomes "a##b". The

@@ -40,20 +40,20 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
         _hasExplicitValues = false;
         _lastValue = "";
 
-        if (ConversionHelperMethods._g1723(line, 0, "export ", true, true)) {
-            line = ConversionHelperMethods._g1742(line, "export ", "", false, true);
+        if (ConversionHelperMethods.StartsWithAtIndex(line, 0, "export ", true, true)) {
+            line = ConversionHelperMethods.ReplaceInCode(line, "export ", "", false, true);
         }
 
         if (ConversionSettings._g2633.OpenTypeCount == EnumConversionStyle.Default) {
             if (ConvertedClassCode.StartsWithAccessModifier(line) == false) {
-                line = ConversionHelperMethods._g1718(line) + KeywordReplacements.PublicKeyword + " " + line.Trim();
+                line = ConversionHelperMethods.LeadingWhitespaceOf(line) + KeywordReplacements.PublicKeyword + " " + line.Trim();
             }
         } else {
             TypeConverterBase._g2524(ref line, helpers._g2473, ConversionSettings._g2633.HasExplicitAccess, false);
         }
 
-        line = ConversionHelperMethods._g1740(line, KeywordReplacements.EnumKeyword + " " + KeywordReplacements.ClassKeyword, KeywordReplacements.EnumKeyword, false, true);
-        line = ConversionHelperMethods._g1740(line, KeywordReplacements.EnumKeyword + " " + KeywordReplacements.StructKeyword, KeywordReplacements.EnumKeyword, false, true);
+        line = ConversionHelperMethods.ReplaceOutsideLiterals(line, KeywordReplacements.EnumKeyword + " " + KeywordReplacements.ClassKeyword, KeywordReplacements.EnumKeyword, false, true);
+        line = ConversionHelperMethods.ReplaceOutsideLiterals(line, KeywordReplacements.EnumKeyword + " " + KeywordReplacements.StructKeyword, KeywordReplacements.EnumKeyword, false, true);
 
         // The last colon outside "::" separates the underlying type, e.g. "enum Color : std::uint8_t"
         // gives _underlyingType "std::uint8_t" and leaves "enum Color".
@@ -73,7 +73,7 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
             _enumName = "AnonymousEnum";
             IdentifierRenamer._g2633.MakeUniqueTypeName(ref _enumName);
             MessageLogger.Log(ConverterOption.EnumsMustBeNamed);
-            line = ConversionHelperMethods._g1740(line, KeywordReplacements.EnumKeyword, KeywordReplacements.EnumKeyword + " " + _enumName, false, true);
+            line = ConversionHelperMethods.ReplaceOutsideLiterals(line, KeywordReplacements.EnumKeyword, KeywordReplacements.EnumKeyword + " " + _enumName, false, true);
         }
 
         // Pushed before the rename below, so the stack holds the name as it was before any rename.
@@ -85,7 +85,7 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
 
         string tempStringVar;
         if (GlobalEnumMethodRenames.TryLowerCaseNamespace(_enumName, out tempStringVar)) {
-            line = ConversionHelperMethods._g1742(line, _enumName, tempStringVar, false, true);
+            line = ConversionHelperMethods.ReplaceInCode(line, _enumName, tempStringVar, false, true);
         }
     }
 
@@ -97,7 +97,7 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
         handled = false;
 
         if (!string.IsNullOrWhiteSpace(line) && line.Trim() != "{" && line.Trim() != "};") {
-            string leadingSpace = ConversionHelperMethods._g1718(line);
+            string leadingSpace = ConversionHelperMethods.LeadingWhitespaceOf(line);
 
             //If there is no equals sign before the comma, we can't be sure the
             //comma was used in an enumerator assignment, so check if one of the
@@ -121,14 +121,14 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
                 MessageLogger.WritePendingNotes(output);
             }
 
-            int nextLine = LineScanner._g1924(lines, lineIndex + 1, true);
+            int nextLine = LineScanner.NextCodeLineSkippingDirectives(lines, lineIndex + 1, true);
             // A Java enum's constant list needs a ';' before anything else. It is added when the
             // next line found by the scan starts with '}'.
-            bool hasFinalSemicolon = ConversionHelperMethods._g1723(lines[nextLine], 0, '}', true);
+            bool hasFinalSemicolon = ConversionHelperMethods.StartsWithAtIndex(lines[nextLine], 0, '}', true);
 
             // A line ending in ',' yields an empty last piece. That piece is skipped, so the real
             // last enumerator still gets its comma.
-            List<string> line2 = ConversionHelperMethods._g1743(line, ',', false);
+            List<string> line2 = ConversionHelperMethods.SplitAtTopLevel(line, ',', false);
 
             for (int i = 0; i < line2.Count; i++) {
                 string param = line2[i].Trim();
@@ -181,7 +181,7 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
                 string type = MethodOrVarTypeOrDelegateConverter.GetIdentifierAtStart(newParam, 0);
                 string modifiedType;
                 if (GlobalEnumMethodRenames.TryLowerCaseQualifiedType(type, out modifiedType)) {
-                    newParam = ConversionHelperMethods._g1742(newParam, type, modifiedType, false, true);
+                    newParam = ConversionHelperMethods.ReplaceInCode(newParam, type, modifiedType, false, true);
                 }
 
                 if (GlobalEnumMethodRenames.EnumRenameState != ResultState.None) {

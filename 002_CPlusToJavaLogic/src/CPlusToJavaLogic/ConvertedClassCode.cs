@@ -22,7 +22,7 @@ internal static class ConvertedClassCode
         string valueType = TypeHelper.TypeName(TypeHelper.TypeFromName(underlyingType)) == "long" ? "long" : "int";
         string keyType = valueType == "long" ? "Long" : "Integer";
         string mapType = "java.util.HashMap<" + keyType + ", " + enumName + ">";
-        string indent = ConversionHelperMethods._g1718(enumBody ?? "") + _g2254._g2269;
+        string indent = ConversionHelperMethods.LeadingWhitespaceOf(enumBody ?? "") + _g2254._g2269;
         string inner = indent + _g2254._g2269;
         string inner2 = inner + _g2254._g2269;
         string inner3 = inner2 + _g2254._g2269;
@@ -67,9 +67,9 @@ internal static class ConvertedClassCode
     /// </summary>
     public static bool StartsWithAccessModifier(string line)
     {
-        return ConversionHelperMethods._g1723(line, 0, "public ", true, true)
-            || ConversionHelperMethods._g1723(line, 0, "protected ", true, true)
-            || ConversionHelperMethods._g1723(line, 0, "private ", true, true);
+        return ConversionHelperMethods.StartsWithAtIndex(line, 0, "public ", true, true)
+            || ConversionHelperMethods.StartsWithAtIndex(line, 0, "protected ", true, true)
+            || ConversionHelperMethods.StartsWithAtIndex(line, 0, "private ", true, true);
     }
 
     /// <summary>The name ContainerConversion._g2524 (access of a nested type) uses for StartsWithAccessModifier.</summary>
@@ -80,8 +80,8 @@ internal static class ConvertedClassCode
     /// </summary>
     public static void ConvertDocumentationComment(ref string line)
     {
-        if (ConversionHelperMethods._g1723(line, 0, "///", true, true))
-            line = ConversionHelperMethods._g1718(line) + "//" + line.TrimStart().Substring(3);
+        if (ConversionHelperMethods.StartsWithAtIndex(line, 0, "///", true, true))
+            line = ConversionHelperMethods.LeadingWhitespaceOf(line) + "//" + line.TrimStart().Substring(3);
     }
 
     /// <summary>
@@ -89,8 +89,8 @@ internal static class ConvertedClassCode
     /// </summary>
     public static void ConvertNullPointers(ref string line)
     {
-        line = ConversionHelperMethods._g1742(line, "nullptr", "null", true, true);
-        line = ConversionHelperMethods._g1742(line, "NULL", "null", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "nullptr", "null", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "NULL", "null", true, true);
     }
 
     /// <summary>
@@ -98,7 +98,7 @@ internal static class ConvertedClassCode
     /// </summary>
     public static void RemoveStdQualifier(ref string line)
     {
-        line = ConversionHelperMethods._g1742(line, "std::", "", false, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "std::", "", false, true);
     }
 
     /// <summary>
@@ -109,7 +109,7 @@ internal static class ConvertedClassCode
     public static void ConvertScopeOperators(ref string line)
     {
         int scope = -1;
-        while ((scope = ConversionHelperMethods._g1746(line, "::", scope + 1)) > -1)
+        while ((scope = ConversionHelperMethods.IndexOfOutsideLiterals(line, "::", scope + 1)) > -1)
         {
             string name = Identifiers.GetWordAfter(line, scope + 2);
             string rest = line.Substring(scope + 2 + name.Length).TrimStart();
@@ -123,7 +123,7 @@ internal static class ConvertedClassCode
     /// </summary>
     public static void ConvertBoolType(ref string line)
     {
-        line = ConversionHelperMethods._g1742(line, "bool", "boolean", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "bool", "boolean", true, true);
     }
 
     /// <summary>
@@ -131,7 +131,7 @@ internal static class ConvertedClassCode
     /// </summary>
     public static void ConvertConstToFinal(ref string line)
     {
-        line = ConversionHelperMethods._g1742(line, "const", "final", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "const", "final", true, true);
     }
 
     /// <summary>
@@ -139,6 +139,6 @@ internal static class ConvertedClassCode
     /// </summary>
     public static void RemoveInlineSpecifier(ref string line)
     {
-        line = ConversionHelperMethods._g1742(line, "inline ", "", true, true);
+        line = ConversionHelperMethods.ReplaceInCode(line, "inline ", "", true, true);
     }
 }

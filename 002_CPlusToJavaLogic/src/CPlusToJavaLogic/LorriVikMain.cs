@@ -20,7 +20,7 @@ public static class LorriVikMain {
         string metadataText = "";
         bool joinNextLine = false;
 
-        List<string> fileLines = ConversionHelperMethods._g1722(sourceCode);
+        List<string> fileLines = ConversionHelperMethods.BreakIntoLines(sourceCode);
 
         int progressCount = 0;
         int i = -1;
@@ -76,7 +76,7 @@ public static class LorriVikMain {
                             if (containsScopeOperator) {
                                 MessageLogger.Log(ConverterOption.MethodImplementationNotFound);
                                 MessageLogger.WritePendingNotes(converted);
-                                fileLine = ConversionHelperMethods._g1771(fileLine);
+                                fileLine = ConversionHelperMethods.WithoutTrailingWhitespace(fileLine);
                                 lineFinished = true;
                             }
                         }
@@ -91,7 +91,7 @@ public static class LorriVikMain {
                             if (skipComments) {
                                 lineFinished = true;
                             }
-                            else if (ConversionHelperMethods._g1723(fileLine, 0, CommentWriter.OutputLineComment, true, true)) {
+                            else if (ConversionHelperMethods.StartsWithAtIndex(fileLine, 0, CommentWriter.OutputLineComment, true, true)) {
                                 if (MetadataCommentProcessor.IsConverterMarkerComment(fileLines, fileLine, j)) { //don't log ported comments
                                     continue;
                                 }
@@ -117,21 +117,21 @@ public static class LorriVikMain {
                                 //final Java specific conversions:
                                 GlobalEnumMethodRenames.ApplyLowerCasePackageNames(ref fileLine);
 
-                                if (ConversionHelperMethods._g1723(fileLine, 0, "package ", true, true)) { //if there was originally a :: scope operator in the package declaration
-                                    fileLine = ConversionHelperMethods._g1740(fileLine, "::", ".", true, true);
+                                if (ConversionHelperMethods.StartsWithAtIndex(fileLine, 0, "package ", true, true)) { //if there was originally a :: scope operator in the package declaration
+                                    fileLine = ConversionHelperMethods.ReplaceOutsideLiterals(fileLine, "::", ".", true, true);
                                     lineFinished = true;
                                 }
-                                else if (ConversionHelperMethods._g1723(fileLine, 0, "@Deprecated", true, true)) {
-                                    fileLine = ConversionHelperMethods._g1771(fileLine);
+                                else if (ConversionHelperMethods.StartsWithAtIndex(fileLine, 0, "@Deprecated", true, true)) {
+                                    fileLine = ConversionHelperMethods.WithoutTrailingWhitespace(fileLine);
                                     lineFinished = true;
                                 }
                                 else if (fileLine.Trim() == "FunctionalInterface") {
-                                    fileLine = ConversionHelperMethods._g1718(fileLine) + "@FunctionalInterface";
-                                    fileLine = ConversionHelperMethods._g1771(fileLine);
+                                    fileLine = ConversionHelperMethods.LeadingWhitespaceOf(fileLine) + "@FunctionalInterface";
+                                    fileLine = ConversionHelperMethods.WithoutTrailingWhitespace(fileLine);
                                     lineFinished = true;
                                 }
                                 else {
-                                    if (ConversionHelperMethods._g1749(fileLine, "sizeof", 0, true) > -1) {
+                                    if (ConversionHelperMethods.IndexOfWordOutsideLiterals(fileLine, "sizeof", 0, true) > -1) {
                                         MessageLogger.Log(ConverterOption.NoEquivalentToSizeOf);
                                     }
                                     else if (tempComments.Contains("Dorbevo Orphaned Method Implementation")) {
@@ -142,15 +142,15 @@ public static class LorriVikMain {
 
                                     // The search text is built as "List_readonly" and
                                     // "Map_readonly" and replaced by the plain type names.
-                                    fileLine = ConversionHelperMethods._g1742(fileLine, "java.util.List_readonly".Replace("java.util.", ""), "List", true, true);
-                                    fileLine = ConversionHelperMethods._g1742(fileLine, "java.util.Map_readonly".Replace("java.util.", ""), "Map", true, true);
+                                    fileLine = ConversionHelperMethods.ReplaceInCode(fileLine, "java.util.List_readonly".Replace("java.util.", ""), "List", true, true);
+                                    fileLine = ConversionHelperMethods.ReplaceInCode(fileLine, "java.util.Map_readonly".Replace("java.util.", ""), "Map", true, true);
 
-                                    fileLine = ConversionHelperMethods._g1742(fileLine, KeywordReplacements.VirtualKeyword + " ", "", false, true); //removes constexpr
+                                    fileLine = ConversionHelperMethods.ReplaceInCode(fileLine, KeywordReplacements.VirtualKeyword + " ", "", false, true); //removes constexpr
 
                                     // The removed modifier becomes an @Override line, with the
                                     // same indentation, emitted before the declaration.
-                                    if (ConversionHelperMethods._g1749(fileLine, KeywordReplacements.OverrideKeyword, 0, true) > -1) {
-                                        fileLine = ConversionHelperMethods._g1742(fileLine, KeywordReplacements.OverrideKeyword + " ", "", false, true); //removes the virtual modifier from the method declaration
+                                    if (ConversionHelperMethods.IndexOfWordOutsideLiterals(fileLine, KeywordReplacements.OverrideKeyword, 0, true) > -1) {
+                                        fileLine = ConversionHelperMethods.ReplaceInCode(fileLine, KeywordReplacements.OverrideKeyword + " ", "", false, true); //removes the virtual modifier from the method declaration
                                         converted.Append("\r\n" + Options.LineLayout.IndentationAt(fileLines, j, fileLine.Trim()) + "@Override");
                                     }
 
@@ -163,7 +163,7 @@ public static class LorriVikMain {
                                     ConvertedClassCode.ConvertNullPointers(ref fileLine);
                                     ConvertedClassCode.RemoveStdQualifier(ref fileLine);
                                     NumericLiteralHelper.ConvertNumericLiterals(ref fileLine);
-                                    LineScanner._g1903(ref fileLine);
+                                    LineScanner.ConvertPointerMemberAccess(ref fileLine);
                                     ConvertedClassCode.ConvertScopeOperators(ref fileLine);
                                     ConvertedClassCode.ConvertBoolType(ref fileLine);
                                     ConvertedClassCode.ConvertConstToFinal(ref fileLine);
@@ -175,14 +175,14 @@ public static class LorriVikMain {
                                     // leaves "<=>" alone. Both strings are two characters long, so
                                     // positions after the splice stay valid.
                                     int lambdaMetaPos = -1;
-                                    while ((lambdaMetaPos = ConversionHelperMethods._g1746(fileLine, "=>", lambdaMetaPos + 1, true)) > -1) {
+                                    while ((lambdaMetaPos = ConversionHelperMethods.IndexOfOutsideLiterals(fileLine, "=>", lambdaMetaPos + 1, true)) > -1) {
                                         if (lambdaMetaPos == 0
                                         || fileLine[lambdaMetaPos - 1] != '<') {
                                             fileLine = StringSplicer.SpliceRange(fileLine, lambdaMetaPos, "=>".Length, "->");
                                         }
                                     }
 
-                                    if (LineScanner._g1915(fileLine, fileLines, ref i, tempComments)) {
+                                    if (LineScanner.IsEmptiedLine(fileLine, fileLines, ref i, tempComments)) {
                                         continue;
                                     }
 
@@ -198,14 +198,14 @@ public static class LorriVikMain {
                             Options.LineLayout.IndentLine(ref fileLine, fileLines, j, false);
                         }
 
-                        fileLine = ConversionHelperMethods._g1771(fileLine);
+                        fileLine = ConversionHelperMethods.WithoutTrailingWhitespace(fileLine);
                     }
                 }
 
                 // The length check only avoids the replacement call on lines too short to hold the
                 // prefix.
                 if (fileLine.IndexOf('.') > -1 && fileLine.Length > "DorbevoGlobalScope".Length) {
-                    fileLine = ConversionHelperMethods._g1742(fileLine, "DorbevoGlobalScope.", "Globals.", true, true);
+                    fileLine = ConversionHelperMethods.ReplaceInCode(fileLine, "DorbevoGlobalScope.", "Globals.", true, true);
                 }
 
                 // Comment lines go through the layout step here instead of the per-line handlers
@@ -278,7 +278,7 @@ public static class LorriVikMain {
         if (!MethodImplementation.IsConvertingSnippet && Options.FileLayout.FileHeaderText.Length > 0) {
             string tempString = updatedString;
 
-            if (ConversionHelperMethods._g1723(tempString, 0, "package ", true, true)) {
+            if (ConversionHelperMethods.StartsWithAtIndex(tempString, 0, "package ", true, true)) {
                 int semicolonIndex = tempString.IndexOf(';');
                 if (semicolonIndex > -1) {
                     string className = tempString.Substring(0, semicolonIndex + 1);
@@ -363,11 +363,11 @@ public static class LorriVikMain {
                     // A run that reaches the end of the content is always escaped, so it cannot
                     // merge with the closing delimiter.
                     if (index + numberOfConsecQuotes == contentBy.Length) { // handle ending on a quote
-                        contentBy = StringSplicer.SpliceRange(contentBy, index, numberOfConsecQuotes, ConversionHelperMethods._g1768(numberOfConsecQuotes, "\\\""));
+                        contentBy = StringSplicer.SpliceRange(contentBy, index, numberOfConsecQuotes, ConversionHelperMethods.RepeatText(numberOfConsecQuotes, "\\\""));
                         break;
                     }
                     if (numberOfConsecQuotes > 2) {
-                        contentBy = StringSplicer.SpliceRange(contentBy, index, numberOfConsecQuotes, ConversionHelperMethods._g1768(numberOfConsecQuotes, "\\\""));
+                        contentBy = StringSplicer.SpliceRange(contentBy, index, numberOfConsecQuotes, ConversionHelperMethods.RepeatText(numberOfConsecQuotes, "\\\""));
                         // Each quote is now two characters, so the index jumps past the whole
                         // escaped run.
                         index += numberOfConsecQuotes * 2; // Skip over the newly added backslash quotes to avoid re-processing
@@ -382,7 +382,7 @@ public static class LorriVikMain {
 
                 // Content that is only whitespace after leading CRs closes on its own line without
                 // stripTrailing.
-                if (ConversionHelperMethods._g1718(contentBy.TrimStart('\r')).Length == 0) {
+                if (ConversionHelperMethods.LeadingWhitespaceOf(contentBy.TrimStart('\r')).Length == 0) {
                     line = StringSplicer.SpliceRange(line, openTagIndex, 1 + endingQuote - openTagIndex, "\"\"\"" + "\r\n" + contentBy + "\"\"\"");
                     continue;
                 }

@@ -196,7 +196,7 @@ namespace CPlusToJavaLogic
 					break;
 				}
 			}
-			UserTypeInfo owner = _g1794;
+			UserTypeInfo owner = CurrentType;
 			if (owner != null && text.Length > 0)
 			{
 				owner.AddFriend(Normalize(text));
@@ -235,7 +235,7 @@ namespace CPlusToJavaLogic
 		public void RegisterUserType(string Name, string QualifiedName, int TypeParameterCount, UserDefinedTypeKind Kind, List<BaseTypeReference> BaseTypes)
 		{
 			UserTypeInfo info = AddUserType(Name, QualifiedName, TypeParameterCount, Kind, BaseTypes);
-			// An enum opens no type scope, so the record just made is what the next _g1794 means.
+			// An enum opens no type scope, so the record just made is what the next CurrentType means.
 			_pendingEnum = Kind == UserDefinedTypeKind.EnumType ? info : null;
 		}
 
@@ -319,7 +319,7 @@ namespace CPlusToJavaLogic
 		}
 
 		/// <summary>The type the reader is in (or the enum just registered); null at namespace level.</summary>
-		public UserTypeInfo _g1794
+		public UserTypeInfo CurrentType
 		{
 			get
 			{
@@ -338,13 +338,13 @@ namespace CPlusToJavaLogic
 		}
 
 		/// <summary>Resolves a type name as written at the current position.</summary>
-		public UserTypeInfo _g1795(string TypeName, int TypeParameterCount = -1) => GetUserType(TypeName, TypeParameterCount);
+		public UserTypeInfo ResolveUserType(string TypeName, int TypeParameterCount = -1) => GetUserType(TypeName, TypeParameterCount);
 
 		/// <summary>The type with this qualified name (resolved from the current scope when not found as is).</summary>
-		public UserTypeInfo _g1796(string QualifiedName, int TypeParameterCount = -1) => FindUserType(QualifiedName, TypeParameterCount) ?? GetUserType(QualifiedName, TypeParameterCount);
+		public UserTypeInfo FindQualifiedType(string QualifiedName, int TypeParameterCount = -1) => FindUserType(QualifiedName, TypeParameterCount) ?? GetUserType(QualifiedName, TypeParameterCount);
 
 		/// <summary>True when a registered type has this (simple) name.</summary>
-		public bool _g1815(string Name)
+		public bool IsRegisteredTypeName(string Name)
 		{
 			if (string.IsNullOrEmpty(Name))
 			{
@@ -362,7 +362,7 @@ namespace CPlusToJavaLogic
 		}
 
 		/// <summary>True when a registered type's qualified name ends with this (dotted) name.</summary>
-		public bool _g1833(string Name)
+		public bool IsRegisteredTypeSuffix(string Name)
 		{
 			if (string.IsNullOrEmpty(Name))
 			{
@@ -383,7 +383,7 @@ namespace CPlusToJavaLogic
 		/// The method a call "Type.method(args)" names: a method of that class (or a global
 		/// function when the class part is empty) whose parameter count fits the arguments.
 		/// </summary>
-		public MethodDeclaration _g1864(string QualifiedCall, bool MatchArguments)
+		public MethodDeclaration FindCalledMethod(string QualifiedCall, bool MatchArguments)
 		{
 			int openParen = QualifiedCall.IndexOf('(');
 			string qualifiedName = openParen > -1 ? QualifiedCall.Substring(0, openParen).Trim() : QualifiedCall.Trim();
@@ -412,7 +412,7 @@ namespace CPlusToJavaLogic
 		}
 
 		/// <summary>The field a reference "Type.member" names, or null.</summary>
-		public FieldDeclaration _g1865(string QualifiedMember)
+		public FieldDeclaration FindReferencedField(string QualifiedMember)
 		{
 			SplitMemberName(Normalize(QualifiedMember.Trim()), out string className, out string memberName);
 			foreach (KeyValuePair<string, List<FieldDeclaration>> entry in _fieldsByClass)

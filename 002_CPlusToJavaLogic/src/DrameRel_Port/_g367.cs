@@ -16,7 +16,7 @@ using System.Text;
 
 			int hashLevelIfOrElifUnconverted = 0;
 
-			List<string> strFlines = _g1707._g1722(inputStr);
+			List<string> strFlines = ConversionHelperMethods.BreakIntoLines(inputStr);
 			JoinContinuationLines(strFlines);
 
 			// PropertyAccessors belongs to this static class and is replaced at the start of each conversion,
@@ -87,7 +87,7 @@ using System.Text;
 						continue;
 					}
 
-					if (StringSplicer.OrdinalEndsWith(currentLineMod, ";;") && !_g1707._g1754(currentLineMod, currentLineMod.Length - 1))
+					if (StringSplicer.OrdinalEndsWith(currentLineMod, ";;") && !ConversionHelperMethods.IsInsideLiteral(currentLineMod, currentLineMod.Length - 1))
 					{
 						currentLineMod = currentLineMod.Substring(0, currentLineMod.Length - 1);
 					}
@@ -113,7 +113,7 @@ using System.Text;
 						inMacroMultiLineContinuation = false;
 					}
 
-					if (_g1707._g1723(currentLineMod, 0, CommentWriter.LineComment, true, true))
+					if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, CommentWriter.LineComment, true, true))
 					{
 						int tabIndex = StringSplicer.OrdinalIndexOf(currentLineMod, "\t");
 						if (tabIndex > -1)
@@ -130,7 +130,7 @@ using System.Text;
 					else if (!multiLineCommentInProgress)
 					{
 						// Tabs are left untouched while a multi-line comment is being carried.
-						currentLineMod = _g1707._g1740(currentLineMod, "\t", _g2254._g2269, true, true);
+						currentLineMod = ConversionHelperMethods.ReplaceOutsideLiterals(currentLineMod, "\t", _g2254._g2269, true, true);
 					}
 
 					noCSharpEquivalentOrReservedWord = false;
@@ -165,11 +165,11 @@ using System.Text;
 
 					bool lineCompleted = false;
 
-					if (_g1707._g1723(currentLineMod, 0, CommentWriter.LineComment, true, true))
+					if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, CommentWriter.LineComment, true, true))
 					{
-						if (TargetLanguage.IsJava && _g1707._g1723(currentLineMod, 0, CommentWriter.OutputLineComment + "#", true, true))
+						if (TargetLanguage.IsJava && ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, CommentWriter.OutputLineComment + "#", true, true))
 						{
-							currentLineMod = _g1707._g1718(currentLineMod) + "/" + currentLineMod.TrimStart();
+							currentLineMod = ConversionHelperMethods.LeadingWhitespaceOf(currentLineMod) + "/" + currentLineMod.TrimStart();
 						}
 
 						// Comment lines that arrive while a statement join is pending are dropped.
@@ -188,7 +188,7 @@ using System.Text;
 						LineState.OriginalLine = currentLineMod;
 						LineState.WorkingLine = currentLineMod;
 
-						_g1869._g1956(ref currentLineMod, '\'', '_');
+						CodeParsing.ReplaceDigitSeparators(ref currentLineMod, '\'', '_');
 
 						if (!inMacroMultiLineContinuation)
 						{
@@ -200,7 +200,7 @@ using System.Text;
 							// analysis.
 							if (!multiLineCommentInProgress && currentLineMod.IndexOf('@') == -1)
 							{
-								int blockComment = _g1707._g1746(currentLineMod, "/*", 0);
+								int blockComment = ConversionHelperMethods.IndexOfOutsideLiterals(currentLineMod, "/*", 0);
 								string code = blockComment > -1 ? currentLineMod.Substring(0, blockComment) : currentLineMod;
 								string openComment = currentLineMod.Substring(code.Length);
 								EscapeKeywordIdentifiers(ref code);
@@ -224,7 +224,7 @@ using System.Text;
 									currentLineMod = savedCommentContents + currentLineMod;
 									if (StringSplicer.OrdinalEndsWith(currentLineMod, "*/"))
 									{
-										int startSectionPosition = _g1707._g1746(currentLineMod, "/*", 0, true);
+										int startSectionPosition = ConversionHelperMethods.IndexOfOutsideLiterals(currentLineMod, "/*", 0, true);
 										if (startSectionPosition > -1)
 										{
 											currentLineMod = currentLineMod.Remove(currentLineMod.Length - 2, 2);
@@ -238,7 +238,7 @@ using System.Text;
 									// An #include met while a join is pending is dropped without
 									// clearing the pending state, so the join carries on with the
 									// following line.
-									if (_g1707._g1723(currentLineMod, 0, "#include", true, true))
+									if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "#include", true, true))
 									{
 										continue;
 									}
@@ -255,9 +255,9 @@ using System.Text;
 							}
 
 							// C++ custom compiler attribute example: __attribute__((__nothrow__)) __attribute__((__leaf__))
-							for (int attributePos = -1; (attributePos = _g1707._g1749(currentLineMod, "__attribute__", attributePos + 1, true)) > -1;)
+							for (int attributePos = -1; (attributePos = ConversionHelperMethods.IndexOfWordOutsideLiterals(currentLineMod, "__attribute__", attributePos + 1, true)) > -1;)
 							{
-								if (_g1707._g1723(currentLineMod, attributePos + ("__attribute__").Length, "((", true, true))
+								if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, attributePos + ("__attribute__").Length, "((", true, true))
 								{
 									int openParen = currentLineMod.IndexOf('(', attributePos);
 									int closeParen = Brackets.FindClosing(currentLineMod, openParen);
@@ -283,15 +283,15 @@ using System.Text;
 							// A lone "{;" keeps its indentation and becomes "{".
 							if (currentLineMod.Trim() == "{;")
 							{
-								currentLineMod = _g1707._g1718(currentLineMod) + "{";
+								currentLineMod = ConversionHelperMethods.LeadingWhitespaceOf(currentLineMod) + "{";
 							}
 
 							currentLineMod = currentLineMod.Replace("} ;", "};");
-							_g1707._g1750(ref currentLineMod); //trim start
+							ConversionHelperMethods.TrimLeadingWhitespace(ref currentLineMod); //trim start
 
-							_g1869._g1947(ref currentLineMod);
+							CodeParsing.RemoveEmptyStatements(ref currentLineMod);
 
-							if (addProgramOptionFlags && _g1869._g1948(ref currentLineMod))
+							if (addProgramOptionFlags && CodeParsing.CommentOutPragma(ref currentLineMod))
 							{
 								lineCompleted = true;
 							}
@@ -309,12 +309,12 @@ using System.Text;
 							{
 								bool strTrimStartsWithPound = false;
 
-								if (_g1707._g1723(currentLineMod, 0, '#', true))
+								if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, '#', true))
 								{
 									//trim at the beginning of the line for easier analysis
-									_g1707._g1750(ref currentLineMod);
+									ConversionHelperMethods.TrimLeadingWhitespace(ref currentLineMod);
 									// #include lines produce no output.
-									if (_g1707._g1723(currentLineMod, 0, "#include", true, true))
+									if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "#include", true, true))
 									{
 										continue;
 									}
@@ -333,7 +333,7 @@ using System.Text;
 											continue;
 										}
 
-										if (_g1707._g1723(currentLineMod, 0, CommentWriter.OutputLineComment, true, true))
+										if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, CommentWriter.OutputLineComment, true, true))
 										{
 											lineCompleted = true;
 										}
@@ -346,10 +346,10 @@ using System.Text;
 
 								if (!lineCompleted)
 								{
-									if (!_g1707._g1723(currentLineMod, 0, "#define ", true, true))
+									if (!ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "#define ", true, true))
 									{
-										bool isUndefine = (TargetLanguage.IsJava || TargetLanguage.IsPython) && _g1707._g1723(currentLineMod, 0, "#undefine ", true, true);
-										if (!isUndefine && !_g1707._g1723(currentLineMod, 0, "#undef ", true, true) && !_g1707._g1723(currentLineMod, 0, "#if", true, true) && !_g1707._g1723(currentLineMod, 0, "#elif ", true, true))
+										bool isUndefine = (TargetLanguage.IsJava || TargetLanguage.IsPython) && ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "#undefine ", true, true);
+										if (!isUndefine && !ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "#undef ", true, true) && !ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "#if", true, true) && !ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "#elif ", true, true))
 										{
 											string strBeforeUndefining = currentLineMod;
 
@@ -387,9 +387,9 @@ using System.Text;
 
 											if (replacedSymbol && currentLineMod != strBeforeUndefining)
 											{
-												if (_g1707._g1723(currentLineMod, 0, "typedef ", true, true))
+												if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "typedef ", true, true))
 												{
-													currentLineMod = _g1707._g1741(currentLineMod, "##", "", true, true);
+													currentLineMod = ConversionHelperMethods.ReplaceEverywhere(currentLineMod, "##", "", true, true);
 												}
 
 												// The trailing comment was split off into
@@ -424,22 +424,22 @@ using System.Text;
 									{
 										ConvertBracketAttributes(ref currentLineMod, withinInlineObjDeclaration);
 
-										currentLineMod = _g1707._g1742(currentLineMod, KeywordReplacements.PublicKeyword + " :", KeywordReplacements.PublicKeyword + ":", false, true);
-										currentLineMod = _g1707._g1742(currentLineMod, KeywordReplacements.PrivateKeyword + " :", KeywordReplacements.PrivateKeyword + ":", false, true);
-										currentLineMod = _g1707._g1742(currentLineMod, KeywordReplacements.ProtectedKeyword + " :", KeywordReplacements.ProtectedKeyword + ":", false, true);
+										currentLineMod = ConversionHelperMethods.ReplaceInCode(currentLineMod, KeywordReplacements.PublicKeyword + " :", KeywordReplacements.PublicKeyword + ":", false, true);
+										currentLineMod = ConversionHelperMethods.ReplaceInCode(currentLineMod, KeywordReplacements.PrivateKeyword + " :", KeywordReplacements.PrivateKeyword + ":", false, true);
+										currentLineMod = ConversionHelperMethods.ReplaceInCode(currentLineMod, KeywordReplacements.ProtectedKeyword + " :", KeywordReplacements.ProtectedKeyword + ":", false, true);
 
 										string nextLine = "";
 										// nextLine is the trimmed text of the entry chosen by
-										// _g1869._g1924, with its comment part removed. It stays
+										// CodeParsing.NextCodeLineSkippingDirectives, with its comment part removed. It stays
 										// empty when that search returns -1.
-										int nextOpenLine = _g1869._g1924(strFlines, i + 1, true);
+										int nextOpenLine = CodeParsing.NextCodeLineSkippingDirectives(strFlines, i + 1, true);
 										if (nextOpenLine > -1)
 										{
 											nextLine = strFlines[nextOpenLine].Trim();
 											CommentWriter.StripComment(ref nextLine, out _);
 										}
 
-										if (_g1707._g1723(currentLineMod, 0, "template", true, true) && _g1707._g1762(currentLineMod.TrimStart(), ("template").Length) == '<')
+										if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "template", true, true) && ConversionHelperMethods.NextNonWhitespaceCharacter(currentLineMod.TrimStart(), ("template").Length) == '<')
 										{
 											if (nextOpenLine > -1 && StringSplicer.OrdinalStartsWith(nextLine, "concept "))
 											{
@@ -516,7 +516,7 @@ using System.Text;
 													// nextOpenLine lies past the very next entry.
 													if (nextOpenLine > i + 1)
 													{
-														int nextNonWhiteSpaceLine = _g1869._g1922(strFlines, i + 1);
+														int nextNonWhiteSpaceLine = CodeParsing.NextNonBlankLine(strFlines, i + 1);
 														string nextStrFline = StringSplicer.RemoveAllWhitespace(strFlines[nextNonWhiteSpaceLine]);
 														if (nextStrFline.StartsWith('#') && !withinInlineObjDeclaration)
 														{
@@ -556,7 +556,7 @@ using System.Text;
 													// is dropped.
 													cPassOneCommentLineStarted = true;
 													savedCommentContents = currentLineMod;
-													multiLineCommentInProgress = _g1707._g1746(currentLineMod, "/*", 0) > -1;
+													multiLineCommentInProgress = ConversionHelperMethods.IndexOfOutsideLiterals(currentLineMod, "/*", 0) > -1;
 
 													if (strCommentLines.Length > 0)
 													{
@@ -580,7 +580,7 @@ using System.Text;
 												UsingNamespaceStdSeen = true;
 											}
 
-											_g1869._g1912(ref currentLineMod);
+											CodeParsing.CompactScopeOperators(ref currentLineMod);
 
 											// An inline declaration ends only on a line that trims
 											// to "};" or "}". Nested braces inside it are not
@@ -609,7 +609,7 @@ using System.Text;
 									{
 										LineState.OriginalLine = currentLineMod;
 
-										if (!_g1707._g1723(currentLineMod, 0, "#define", true, true))
+										if (!ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "#define", true, true))
 										{
 											ConvertBraceInitializers(ref currentLineMod);
 										}
@@ -621,7 +621,7 @@ using System.Text;
 											string strAfterHashElif = "#elif";
 											string strAfterHashEndif = "#endif";
 
-											if (_g1707._g1723(currentLineMod, 0, strAfterHashIf, true, true))
+											if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, strAfterHashIf, true, true))
 											{
 												// hashLevelIfOrElifUnconverted is the nesting depth
 												// of unconverted conditionals. On #endif the
@@ -631,7 +631,7 @@ using System.Text;
 												// and then returns it to 0.
 												hashLevelIfOrElifUnconverted++;
 											}
-											else if (_g1707._g1723(currentLineMod, 0, strAfterHashElif, true, true) || currentLineMod.Trim() == strHashElse)
+											else if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, strAfterHashElif, true, true) || currentLineMod.Trim() == strHashElse)
 											{
 												// #elif and #else report the current depth without
 												// changing it.
@@ -642,7 +642,7 @@ using System.Text;
 													objectTypeDeclarationSwitcher.HaltParameterMacros(hashLevelIfOrElifUnconverted);
 												}
 											}
-											else if (_g1707._g1723(currentLineMod, 0, strAfterHashEndif, true, true))
+											else if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, strAfterHashEndif, true, true))
 											{
 												regexKeywordCapitalization.DeactivateConditionalBranch(hashLevelIfOrElifUnconverted);
 												if (objectTypeDeclarationSwitcher != null)
@@ -654,7 +654,7 @@ using System.Text;
 												hashLevelIfOrElifUnconverted--;
 											}
 
-											if (_g1707._g1723(currentLineMod, 0, "#define ", true, true))
+											if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "#define ", true, true))
 											{
 												lineCompleted = true;
 
@@ -710,7 +710,7 @@ using System.Text;
 														// first, then character literals, then the
 														// NumericLiteralHelper.HasExplicitLiteralType test, and only then the numeric
 														// checks.
-														if (_g1707._g1730(defValue) || UnwrapStringConstructorLiteral(ref defValue))
+														if (ConversionHelperMethods.IsSingleStringLiteral(defValue) || UnwrapStringConstructorLiteral(ref defValue))
 														{
 															ueNamespaceNameIsStringLiteral = true;
 															if (TargetLanguage.IsCSharp)
@@ -727,7 +727,7 @@ using System.Text;
 																constStr = symbol + " = " + defValue;
 															}
 														}
-														else if (_g1707._g1725(defValue))
+														else if (ConversionHelperMethods.IsCharacterLiteral(defValue))
 														{
 															ueNamespaceNameIsStringLiteral = true;
 															if (TargetLanguage.IsCSharp)
@@ -767,7 +767,7 @@ using System.Text;
 														{
 															// The suffix and cast checks run only when
 															// onlyNumbers is true.
-															bool onlyNumbers = _g1707._g1732(defValue, "+-*/%() .0123456789");
+															bool onlyNumbers = ConversionHelperMethods.HasCharacterNotIn(defValue, "+-*/%() .0123456789");
 															bool isUnaryNone = false;
 															bool isUnaryNeg = false;
 															bool isUnaryUnsignedLng = false;
@@ -784,31 +784,31 @@ using System.Text;
 																	// "U"/"L", so testing "L" before "LL" would turn
 																	// "5LL" into "5L". An "F" suffix is left on because
 																	// C# and Java float literals accept it.
-																	if (StringSplicer.EndsWithIgnoreCase(defValue, "F") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 1), "-.0123456789"))
+																	if (StringSplicer.EndsWithIgnoreCase(defValue, "F") && !ConversionHelperMethods.HasCharacterNotIn(defValue.Substring(0, defValue.Length - 1), "-.0123456789"))
 																	{
 																		isUnaryNeg = true;
 																	}
-																	else if (StringSplicer.EndsWithIgnoreCase(defValue, "ULL") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 3), "-.0123456789"))
+																	else if (StringSplicer.EndsWithIgnoreCase(defValue, "ULL") && !ConversionHelperMethods.HasCharacterNotIn(defValue.Substring(0, defValue.Length - 3), "-.0123456789"))
 																	{
 																		isUnaryUnsignedLng = true;
 																		defValue = defValue.Substring(0, defValue.Length - 3);
 																	}
-																	else if ((StringSplicer.EndsWithIgnoreCase(defValue, "UL") || StringSplicer.EndsWithIgnoreCase(defValue, "LU")) && !_g1707._g1732(defValue.Substring(0, defValue.Length - 2), "-.0123456789"))
+																	else if ((StringSplicer.EndsWithIgnoreCase(defValue, "UL") || StringSplicer.EndsWithIgnoreCase(defValue, "LU")) && !ConversionHelperMethods.HasCharacterNotIn(defValue.Substring(0, defValue.Length - 2), "-.0123456789"))
 																	{
 																		isUnaryULng = true;
 																		defValue = defValue.Substring(0, defValue.Length - 2);
 																	}
-																	else if (StringSplicer.EndsWithIgnoreCase(defValue, "U") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 1), "-.0123456789"))
+																	else if (StringSplicer.EndsWithIgnoreCase(defValue, "U") && !ConversionHelperMethods.HasCharacterNotIn(defValue.Substring(0, defValue.Length - 1), "-.0123456789"))
 																	{
 																		isUnaryULng = true;
 																		defValue = defValue.Substring(0, defValue.Length - 1);
 																	}
-																	else if (StringSplicer.EndsWithIgnoreCase(defValue, "LL") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 2), "-.0123456789"))
+																	else if (StringSplicer.EndsWithIgnoreCase(defValue, "LL") && !ConversionHelperMethods.HasCharacterNotIn(defValue.Substring(0, defValue.Length - 2), "-.0123456789"))
 																	{
 																		isUnaryLngLng = true;
 																		defValue = defValue.Substring(0, defValue.Length - 2);
 																	}
-																	else if (StringSplicer.EndsWithIgnoreCase(defValue, "L") && !_g1707._g1732(defValue.Substring(0, defValue.Length - 1), "-.0123456789"))
+																	else if (StringSplicer.EndsWithIgnoreCase(defValue, "L") && !ConversionHelperMethods.HasCharacterNotIn(defValue.Substring(0, defValue.Length - 1), "-.0123456789"))
 																	{
 																		isUnaryLng = true;
 																		defValue = defValue.Substring(0, defValue.Length - 1);
@@ -823,7 +823,7 @@ using System.Text;
 																		if (StringSplicer.OrdinalStartsWith(defValue, "(unsigned long long)") && defValue != "(unsigned long long)")
 																		{
 																			string temp = defValue.Substring(("(unsigned long long)").Length);
-																			if (!_g1707._g1732(temp, "-0123456789"))
+																			if (!ConversionHelperMethods.HasCharacterNotIn(temp, "-0123456789"))
 																			{
 																				isUnaryUnsignedLng = true;
 																				defValue = temp;
@@ -832,7 +832,7 @@ using System.Text;
 																		else if (StringSplicer.OrdinalStartsWith(defValue, "(unsigned long)") && defValue != "(unsigned long)")
 																		{
 																			string temp = defValue.Substring(("(unsigned long)").Length);
-																			if (!_g1707._g1732(temp, "-0123456789"))
+																			if (!ConversionHelperMethods.HasCharacterNotIn(temp, "-0123456789"))
 																			{
 																				isUnaryULng = true;
 																				defValue = temp;
@@ -841,7 +841,7 @@ using System.Text;
 																		else if (StringSplicer.OrdinalStartsWith(defValue, "(unsigned)") && defValue != "(unsigned)")
 																		{
 																			string temp = defValue.Substring(("(unsigned)").Length);
-																			if (!_g1707._g1732(temp, "-0123456789"))
+																			if (!ConversionHelperMethods.HasCharacterNotIn(temp, "-0123456789"))
 																			{
 																				isUnaryULng = true;
 																				defValue = temp;
@@ -850,7 +850,7 @@ using System.Text;
 																		else if (StringSplicer.OrdinalStartsWith(defValue, "(long long)") && defValue != "(long long)")
 																		{
 																			string temp = defValue.Substring(("(long long)").Length);
-																			if (!_g1707._g1732(temp, "-0123456789"))
+																			if (!ConversionHelperMethods.HasCharacterNotIn(temp, "-0123456789"))
 																			{
 																				isUnaryLngLng = true;
 																				defValue = temp;
@@ -859,7 +859,7 @@ using System.Text;
 																		else if (StringSplicer.OrdinalStartsWith(defValue, "(long)") && defValue != "(long)")
 																		{
 																			string temp = defValue.Substring(("(long)").Length);
-																			if (!_g1707._g1732(temp, "-0123456789"))
+																			if (!ConversionHelperMethods.HasCharacterNotIn(temp, "-0123456789"))
 																			{
 																				isUnaryLng = true;
 																				defValue = temp;
@@ -967,7 +967,7 @@ using System.Text;
 															else
 															{
 																ueNamespaceNameIsStringLiteral = true;
-																defValue = _g1869._g1943(defValue.Trim());
+																defValue = CodeParsing.RemoveOuterParentheses(defValue.Trim());
 
 																if (TargetLanguage.IsCSharp)
 																{
@@ -996,7 +996,7 @@ using System.Text;
 
 															if (GlobalEnumMethodRenames.TryLowerCasePackagePart(symbol, false, out string attributeType))
 															{
-																constStr = _g1707._g1742(constStr, symbol, attributeType, true, true);
+																constStr = ConversionHelperMethods.ReplaceInCode(constStr, symbol, attributeType, true, true);
 															}
 
 															// For C# the line becomes a bare "#define symbol"
@@ -1006,7 +1006,7 @@ using System.Text;
 															if (TargetLanguage.IsCSharp)
 															{
 																// C#
-																currentLineMod = _g1707._g1718(currentLineMod) + "#define " + symbol;
+																currentLineMod = ConversionHelperMethods.LeadingWhitespaceOf(currentLineMod) + "#define " + symbol;
 															}
 															else
 															{
@@ -1021,7 +1021,7 @@ using System.Text;
 
 										if (!lineCompleted)
 										{
-											currentLineMod = _g1707._g1742(currentLineMod, "decltype (", "decltype(", true, true);
+											currentLineMod = ConversionHelperMethods.ReplaceInCode(currentLineMod, "decltype (", "decltype(", true, true);
 
 											var cWhereClauseKeywords = new List<string> { "if", "switch", "for" };
 
@@ -1030,10 +1030,10 @@ using System.Text;
 												// Only the first keyword that starts the line is
 												// examined. The loop breaks out as soon as the
 												// pattern does not fit.
-												if (_g1707._g1723(currentLineMod, 0, cWhereKeyword, true, true))
+												if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, cWhereKeyword, true, true))
 												{
 													int parenPos = StringSplicer.OrdinalIndexOf(currentLineMod, cWhereKeyword) + cWhereKeyword.Length;
-													if (_g1707._g1762(currentLineMod, parenPos) != '(')
+													if (ConversionHelperMethods.NextNonWhitespaceCharacter(currentLineMod, parenPos) != '(')
 													{
 														break;
 													}
@@ -1041,11 +1041,11 @@ using System.Text;
 													int openParenPos = currentLineMod.IndexOf('(', parenPos);
 
 													int usingPos;
-													if (_g1707._g1723(currentLineMod, openParenPos + 1, "using ", true, true))
+													if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, openParenPos + 1, "using ", true, true))
 													{
 														usingPos = StringSplicer.OrdinalIndexOf(currentLineMod, "using ");
 													}
-													else if (_g1707._g1723(currentLineMod, openParenPos + 1, "typedef ", true, true))
+													else if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, openParenPos + 1, "typedef ", true, true))
 													{
 														usingPos = StringSplicer.OrdinalIndexOf(currentLineMod, "typedef ");
 													}
@@ -1081,7 +1081,7 @@ using System.Text;
 												}
 											}
 
-											if (_g1707._g1723(currentLineMod, 0, "using ", true, true))
+											if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "using ", true, true))
 											{
 												// "using Int = int;" gives name "Int" and dataType
 												// "int" and is rewritten as "typedef int Int;".
@@ -1092,7 +1092,7 @@ using System.Text;
 												int typeEqualPos = strMod.IndexOf('=');
 												if (typeEqualPos > -1 && strMod.IndexOf('(') == -1)
 												{
-													if (i == 0 || !_g1707._g1723(strFlines[i - 1], 0, "template", true, true))
+													if (i == 0 || !ConversionHelperMethods.StartsWithAtIndex(strFlines[i - 1], 0, "template", true, true))
 													{
 														string name = strMod.Substring(0, typeEqualPos).Trim();
 														string dataType = strMod.Substring(typeEqualPos + 1).TrimStart();
@@ -1101,7 +1101,7 @@ using System.Text;
 												}
 											}
 
-											if (_g1707._g1723(currentLineMod, 0, "typedef ", true, true))
+											if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "typedef ", true, true))
 											{
 												// With this option set, a line equal to "typedef int
 												// BOOL;" after StringSplicer.RemoveAllWhitespace on both sides produces
@@ -1128,19 +1128,19 @@ using System.Text;
 													// out of the handling below.
 													if (!currentLineMod.EndsWith(';'))
 													{
-														if (_g1707._g1746(currentLineMod, KeywordReplacements.ClassKeyword, 0, true) > -1)
+														if (ConversionHelperMethods.IndexOfOutsideLiterals(currentLineMod, KeywordReplacements.ClassKeyword, 0, true) > -1)
 														{
 															mIdentifier = KeywordReplacements.ClassKeyword;
 														}
-														else if (_g1707._g1746(currentLineMod, KeywordReplacements.StructKeyword, 0, true) > -1)
+														else if (ConversionHelperMethods.IndexOfOutsideLiterals(currentLineMod, KeywordReplacements.StructKeyword, 0, true) > -1)
 														{
 															mIdentifier = KeywordReplacements.StructKeyword;
 														}
-														else if (_g1707._g1746(currentLineMod, "union", 0, true) > -1)
+														else if (ConversionHelperMethods.IndexOfOutsideLiterals(currentLineMod, "union", 0, true) > -1)
 														{
 															mIdentifier = "union";
 														}
-														else if (_g1707._g1746(currentLineMod, KeywordReplacements.EnumKeyword, 0, true) > -1)
+														else if (ConversionHelperMethods.IndexOfOutsideLiterals(currentLineMod, KeywordReplacements.EnumKeyword, 0, true) > -1)
 														{
 															mIdentifier = KeywordReplacements.EnumKeyword;
 														}
@@ -1161,21 +1161,21 @@ using System.Text;
 														// One of three KeywordReplacements keywords after "typedef" is
 														// removed. Only the PrivateKeyword form sets isProtoSendEnum,
 														// which leaves the namespace qualifier empty.
-														if (_g1707._g1723(currentLineMod, 0, "typedef " + KeywordReplacements.PublicKeyword + " ", true, true))
+														if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "typedef " + KeywordReplacements.PublicKeyword + " ", true, true))
 														{
-															currentLineMod = _g1707._g1740(currentLineMod, "typedef " + KeywordReplacements.PublicKeyword, "typedef", false, true);
+															currentLineMod = ConversionHelperMethods.ReplaceOutsideLiterals(currentLineMod, "typedef " + KeywordReplacements.PublicKeyword, "typedef", false, true);
 														}
-														else if (_g1707._g1723(currentLineMod, 0, "typedef " + KeywordReplacements.PrivateKeyword + " ", true, true))
+														else if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "typedef " + KeywordReplacements.PrivateKeyword + " ", true, true))
 														{
-															currentLineMod = _g1707._g1740(currentLineMod, "typedef " + KeywordReplacements.PrivateKeyword, "typedef", false, true);
+															currentLineMod = ConversionHelperMethods.ReplaceOutsideLiterals(currentLineMod, "typedef " + KeywordReplacements.PrivateKeyword, "typedef", false, true);
 															isProtoSendEnum = true;
 														}
-														else if (_g1707._g1723(currentLineMod, 0, "typedef " + KeywordReplacements.ProtectedKeyword + " ", true, true))
+														else if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "typedef " + KeywordReplacements.ProtectedKeyword + " ", true, true))
 														{
-															currentLineMod = _g1707._g1740(currentLineMod, "typedef " + KeywordReplacements.ProtectedKeyword, "typedef", false, true);
+															currentLineMod = ConversionHelperMethods.ReplaceOutsideLiterals(currentLineMod, "typedef " + KeywordReplacements.ProtectedKeyword, "typedef", false, true);
 														}
 
-														var typeBuffer = _g1707._g1743(currentLineMod.Trim().TrimEnd(';'), ',', false);
+														var typeBuffer = ConversionHelperMethods.SplitAtTopLevel(currentLineMod.Trim().TrimEnd(';'), ',', false);
 
 														if (typeBuffer.Count > 1)
 														{
@@ -1234,7 +1234,7 @@ using System.Text;
 															useHeaderFileLogic = true;
 														}
 													}
-													else if (_g1707._g1723(currentLineMod, 0, "namespace ", true, true) || currentLineMod.Trim() == "namespace" || _g1707._g1723(currentLineMod, 0, "export namespace ", true, true))
+													else if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "namespace ", true, true) || currentLineMod.Trim() == "namespace" || ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "export namespace ", true, true))
 													{
 														if (!withinHashIfOrElif)
 														{
@@ -1270,21 +1270,21 @@ using System.Text;
 																pType = KeywordReplacements.StructKeyword;
 															}
 
-															string bufferValue = _g1707._g1742(_g1707._g1742(_g1707._g1742(currentLineMod, " " + KeywordReplacements.SealedKeyword, "", false, true), " " + KeywordReplacements.FinalKeyword, "", false, true), "typedef ", "", false, true);
+															string bufferValue = ConversionHelperMethods.ReplaceInCode(ConversionHelperMethods.ReplaceInCode(ConversionHelperMethods.ReplaceInCode(currentLineMod, " " + KeywordReplacements.SealedKeyword, "", false, true), " " + KeywordReplacements.FinalKeyword, "", false, true), "typedef ", "", false, true);
 
-															int pIndex = _g1707._g1749(bufferValue, pType, 0, true);
+															int pIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(bufferValue, pType, 0, true);
 															string symbol = Identifiers.GetIdentifierAtStart(bufferValue.Substring(pIndex + pType.Length), 0);
-															bool typedefContainsClassOrStruct = _g1707._g1723(currentLineMod, 0, "typedef", true, true);
+															bool typedefContainsClassOrStruct = ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "typedef", true, true);
 															// The leading "typedef" is dropped only when a type
 															// name follows the keyword.
 															if (typedefContainsClassOrStruct && symbol.Length > 0)
 															{
-																currentLineMod = _g1707._g1742(currentLineMod, "typedef ", "", false, true);
+																currentLineMod = ConversionHelperMethods.ReplaceInCode(currentLineMod, "typedef ", "", false, true);
 															}
 
 															methodTypeNameBuffer.Push(new TypeEnclosure(symbol, typedefContainsClassOrStruct));
 														}
-														else if (_g1707._g1749(currentLineMod, "int main(", 0, true) > -1)
+														else if (ConversionHelperMethods.IndexOfWordOutsideLiterals(currentLineMod, "int main(", 0, true) > -1)
 														{
 															useHeaderFileLogic = true;
 														}
@@ -1307,17 +1307,17 @@ using System.Text;
 												{
 													useHeaderFileLogic = true;
 												}
-												else if (_g1707._g1723(currentLineMod, 0, "import ", true, true))
+												else if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "import ", true, true))
 												{
 													useHeaderFileLogic = true;
 												}
 
-												currentLineMod = _g1707._g1740(currentLineMod, "array <", "array<", true, true);
+												currentLineMod = ConversionHelperMethods.ReplaceOutsideLiterals(currentLineMod, "array <", "array<", true, true);
 
 												// This collects the identifier before each '['. A
 												// '[' at index 0 has none before it.
 												int pos = -1;
-												while ((pos = _g1707._g1746(currentLineMod, '[', pos + 1)) > -1)
+												while ((pos = ConversionHelperMethods.IndexOfOutsideLiterals(currentLineMod, '[', pos + 1)) > -1)
 												{
 													string identifier = pos > 0 ? Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(currentLineMod, pos - 1) : "";
 													if (identifier.Length > 0)
