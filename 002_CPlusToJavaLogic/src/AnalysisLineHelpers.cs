@@ -139,7 +139,7 @@ internal static class UsingAliasConverter
 }
 
 /// <summary>Removes platform words that do not change what a declaration is.</summary>
-internal static class _g2291
+internal static class PlatformSpecifiers
 {
     private static readonly string[] callingConventions = { "__cdecl", "__stdcall", "__fastcall", "__thiscall", "__vectorcall", "__clrcall", "WINAPI", "CALLBACK", "APIENTRY", "WINAPIV" };
     private static readonly string[] declarationWords = { "__declspec(dllexport)", "__declspec(dllimport)", "__declspec(noinline)", "__declspec(noreturn)", "__forceinline", "__inline" };
@@ -148,7 +148,7 @@ internal static class _g2291
     /// Removes calling conventions everywhere, and export/inline markers outside method bodies,
     /// so "int __stdcall f(int)" reads as "int f(int)".
     /// </summary>
-    public static void _g2301(ref string line, bool insideMethod)
+    public static void RemovePlatformSpecifiers(ref string line, bool insideMethod)
     {
         foreach (string word in callingConventions)
         {

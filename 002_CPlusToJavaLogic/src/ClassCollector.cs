@@ -43,7 +43,7 @@ internal sealed class ClassCollector
     /// <summary>
     /// True when the name (qualified with '.' or "::") is a class declared in the converted code.
     /// </summary>
-    public bool IsCustomClass(string className) => _g2654._g2633.ResolveUserType(className.Replace("::", ".")) != null;
+    public bool IsCustomClass(string className) => ClassMembers.Instance.ResolveUserType(className.Replace("::", ".")) != null;
 
     /// <summary>
     /// Records an import made inside namespaceName ("" for the global namespace).

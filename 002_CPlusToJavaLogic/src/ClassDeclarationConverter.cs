@@ -6,25 +6,25 @@ internal static class ClassDeclarationConverter
 	public static void ConvertClassHeader(ref string line, string className, int lineIndex, string typeKeyword, bool isNested, string accessModifier, bool explicitAccess)
 	{
 		string thisClassName;
-		string currentNamespace = _g2632._g2633.ScopeQualifier;
+		string currentNamespace = ScopeTracker.Instance.ScopeQualifier;
 		if (currentNamespace.Length > 0)
 			thisClassName = currentNamespace + "." + className;
 		else
 			thisClassName = className;
 
-		_g2693 thisClass = _g2654._g2633.FindQualifiedType(thisClassName, lineIndex);
+		UserTypeInfo thisClass = ClassMembers.Instance.FindQualifiedType(thisClassName, lineIndex);
 		if (thisClass != null && thisClass.IsAbstract)
 			line = ConversionHelperMethods.LeadingWhitespaceOf(line) + "abstract " + line.TrimStart();
 
 		// At nesting depth zero the class gets public access, because no access modifier is in
 		// force there.
-		if (_g2632._g2633.OpenTypeCount == 0)
+		if (ScopeTracker.Instance.OpenTypeCount == 0)
 		{
 			if (!isNested)
 				line = ConversionHelperMethods.LeadingWhitespaceOf(line) + KeywordReplacements.PublicKeyword + " " + line.Trim();  //default access is public
 		}
 		else
-			_g2516._g2524(ref line, accessModifier, explicitAccess, false);
+			ContainerConversion.InsertAggregateTypeSpec(ref line, accessModifier, explicitAccess, false);
 
 		// This is the position just past "keyword name"; a '<' there means the header is a
 		// template specialization, and its arguments are removed.
@@ -165,9 +165,9 @@ internal static class ClassDeclarationConverter
 				string baseInterfaceName = CodeParsing.GetSimpleName(@base);
 
 				int numOfTemplParams = TypeArgumentUtilities.CountTypeArguments(typeArgs);
-				string baseInterfaceFullName = _g2128._g2226(@base, numOfTemplParams);
+				string baseInterfaceFullName = JavaTypeNames.JavaBaseClassName(@base, numOfTemplParams);
 
-					_g2693 baseClassInfo = _g2654._g2633.ResolveUserType(baseClass, numOfTemplParams);
+					UserTypeInfo baseClassInfo = ClassMembers.Instance.ResolveUserType(baseClass, numOfTemplParams);
 
 				bool extended = (baseClassInfo != null && baseClassInfo.IsInterface);
 
@@ -197,7 +197,7 @@ internal static class ClassDeclarationConverter
 
 		// At nesting depth zero a forward declaration is not needed, so it is commented out and
 		// nothing is searched for.
-		if (_g2632._g2633.OpenTypeCount == 0)
+		if (ScopeTracker.Instance.OpenTypeCount == 0)
 		{
 			MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.NoNeedOfForwardClassDeclarations);
 			line = CommentWriter.CommentOut(line);
@@ -231,7 +231,7 @@ internal static class ClassDeclarationConverter
 		else
 			return false;
 
-		string cppNameSpace = _g2632._g2633.NamespacePath.Replace(".", "::");
+		string cppNameSpace = ScopeTracker.Instance.NamespacePath.Replace(".", "::");
 		// Two qualified names are searched for: one with the outer classes and one without. The
 		// second is only accepted while no other namespace has been entered since the declaration.
 		string cppNameSpaceWithClasses = (outerClasses.Length > 0 ? outerClasses + "::" : "") + cppNameSpace;

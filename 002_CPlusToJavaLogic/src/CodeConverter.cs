@@ -21,7 +21,7 @@ internal static partial class CodeConverter
 		CppToJavaConverter.PreprocessLines(lines);
 		CppToJavaConverter.ConvertMultilineComments(lines);
 		ConversionContext context = ConversionContext.Instance;
-		_g2632._g2633.BeginPass(true);
+		ScopeTracker.Instance.BeginPass(true);
 		StringBuilder output = new StringBuilder();
 		StringBuilder target = output;
 		// One entry per open brace: 'n' namespace, 't' type, 'e' enum, 'm' method body, 'b' block.
@@ -75,10 +75,10 @@ internal static partial class CodeConverter
 				char closed = braces.Count > 0 ? braces.Pop() : 'b';
 				keep = closed != 'n';
 				if (closed == 'n')
-					_g2632._g2633.LeaveNamespace();
+					ScopeTracker.Instance.LeaveNamespace();
 				else if (closed == 't')
 				{
-					_g2632._g2633.LeaveType();
+					ScopeTracker.Instance.LeaveType();
 					access.Pop();
 					line = ConversionHelperMethods.LeadingWhitespaceOf(line) + "}";
 				}
@@ -153,23 +153,23 @@ internal static partial class CodeConverter
 				bool isTypedef = ConversionHelperMethods.StartsWithAtIndex(line, 0, "typedef ", true, true);
 				// A typedef other than of a block or a function type, and an alias the preprocessing
 				// read as a typedef ("using X = Y;"), was applied by it (SymbolTable), so its line is dropped.
-				if (isTypedef && !isBlockHeader && !_g2091._g2092(line) || CPlusCodeAnalysis.IsUsingStatement(line) && line.Contains('=') && !line.Contains('(') && templateText.Length == 0)
+				if (isTypedef && !isBlockHeader && !TypedefConverter.IsFunctionTypedef(line) || CPlusCodeAnalysis.IsUsingStatement(line) && line.Contains('=') && !line.Contains('(') && templateText.Length == 0)
 					continue;
 				if (isTypedef)
 					ConvertTypedef(ref line, lines, i);
 				bool isFunctionPointer = !isBlockHeader && (isTypedef || CPlusCodeAnalysis.IsFunctionPointerDeclaration(line));
 				// GetLineType's isClassLevel marks a declarator after a type's closing brace, which this pass does not track.
-				LineType lineType = isFunctionPointer ? LineType.FunctionPointer : CPlusCodeAnalysis.GetLineType(line, isBlockHeader, _g2632._g2633.GetInnermostTypeName(), lines, i, false, "");
+				LineType lineType = isFunctionPointer ? LineType.FunctionPointer : CPlusCodeAnalysis.GetLineType(line, isBlockHeader, ScopeTracker.Instance.GetInnermostTypeName(), lines, i, false, "");
 				string originComment = "";
 				switch (lineType)
 				{
 				case LineType.NamespaceStatement:
-					_g2632._g2633.EnterNamespace(CPlusCodeAnalysis.GetNamespaceName(line));
+					ScopeTracker.Instance.EnterNamespace(CPlusCodeAnalysis.GetNamespaceName(line));
 					pendingBrace = 'n';
 					keep = false;
 					break;
 				case LineType.EnumHeader:
-					helpers._g2473 = access.Count > 0 ? access.Peek() : "";
+					helpers.NestedTypeModifiers = access.Count > 0 ? access.Peek() : "";
 					enumVisitor.ProcessEnumHeader(ref line, helpers, origins, ref originComment);
 					enumBody = "";
 					pendingBrace = 'e';
@@ -200,7 +200,7 @@ internal static partial class CodeConverter
 					{
 						pendingBrace = 'm';
 						originComment = Options.CppInputSettings.ShowOriginalFileName && origins.Count > 0 ? "Method originates from: " + origins.Peek() : "";
-						if (keep && _g2632._g2633.OpenTypeCount == 0 && !line.Contains(OrphanedMethods.OrphanedImplementationMarker))
+						if (keep && ScopeTracker.Instance.OpenTypeCount == 0 && !line.Contains(OrphanedMethods.OrphanedImplementationMarker))
 							GlobalMembers.GetMainNamespaceCode(ref target);
 					}
 					break;
@@ -209,7 +209,7 @@ internal static partial class CodeConverter
 					if (CPlusCodeAnalysis.IsExternDeclaration(line))
 						continue;
 					ConvertField(ref line, lines, i, access);
-					if (_g2632._g2633.OpenTypeCount == 0)
+					if (ScopeTracker.Instance.OpenTypeCount == 0)
 					{
 						StringBuilder globals = null;
 						GlobalMembers.GetMainNamespaceCode(ref globals);
@@ -258,11 +258,11 @@ internal static partial class CodeConverter
 	{
 		string className = ConversionContext.Instance.CurrentTypeName;
 		int insertionIndex = 0;
-		_g2654._g2633.ConvertMethodReferences(ref line, className, false, null, ref insertionIndex, false, false);
-		_g2654._g2633.ConvertFieldReferences(ref line, className, false, null, null, ref insertionIndex, false, false, ConversionState.Instance);
-		_g2654._g2633.ConvertQualifiedFieldReferences(ref line, className, null, null, ref insertionIndex, false, false, ConversionState.Instance);
-		_g2654._g2633.ConvertGlobalFunctionReferences(ref line, null, ref insertionIndex, false, false);
-		_g2654._g2633.ConvertConstructorCalls(ref line, _g2632._g2633.CurrentBaseTypes, null, null, ref insertionIndex, false, ConversionState.Instance);
+		ClassMembers.Instance.ConvertMethodReferences(ref line, className, false, null, ref insertionIndex, false, false);
+		ClassMembers.Instance.ConvertFieldReferences(ref line, className, false, null, null, ref insertionIndex, false, false, ConversionState.Instance);
+		ClassMembers.Instance.ConvertQualifiedFieldReferences(ref line, className, null, null, ref insertionIndex, false, false, ConversionState.Instance);
+		ClassMembers.Instance.ConvertGlobalFunctionReferences(ref line, null, ref insertionIndex, false, false);
+		ClassMembers.Instance.ConvertConstructorCalls(ref line, ScopeTracker.Instance.CurrentBaseTypes, null, null, ref insertionIndex, false, ConversionState.Instance);
 		GlobalMembers.ApplyReplacements(ref line, member);
 		NamespaceUsings.ShortenReferences(ref line);
 		TypeConversion.UseRenamedClasses(ref line, ConversionContext.Instance.CurrentNamespace, className);
@@ -296,17 +296,17 @@ internal static partial class CodeConverter
 		ClassDeclarationConverter.RemoveTypeModifiers(ref line);
 		if (keyword != KeywordReplacements.ClassKeyword)
 			line = ConversionHelperMethods.ReplaceInCode(line, keyword + " ", KeywordReplacements.ClassKeyword + " ", true, true);
-		bool nested = _g2632._g2633.OpenTypeCount > 0;
-		ClassDeclarationConverter.ConvertClassHeader(ref line, typeName, i, KeywordReplacements.ClassKeyword, nested, access.Count > 0 ? access.Peek() : "", _g2632._g2633.HasExplicitAccess);
+		bool nested = ScopeTracker.Instance.OpenTypeCount > 0;
+		ClassDeclarationConverter.ConvertClassHeader(ref line, typeName, i, KeywordReplacements.ClassKeyword, nested, access.Count > 0 ? access.Peek() : "", ScopeTracker.Instance.HasExplicitAccess);
 		var parents = new List<BaseTypeReference>();
 		ClassDeclarationConverter.ConvertBaseTypes(ref line, lineType != LineType.ClassHeader, parents, out _);
 		line = line.TrimEnd() + templateText;
-		CPlusCodeAnalysis.WarnIfInheritingFromTypeParameter(_g2654._g2633.GetGenericParameters(typeName, templateParameters?.Count ?? 0), parents.ConvertAll(parent => parent.Name));
+		CPlusCodeAnalysis.WarnIfInheritingFromTypeParameter(ClassMembers.Instance.GetGenericParameters(typeName, templateParameters?.Count ?? 0), parents.ConvertAll(parent => parent.Name));
 		if (parents.Count > 1)
 			MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.MultipleInheritance);
 		if (parents.Count > 0)
 			line += " extends " + parents[0].Name + parents[0].TypeArguments;
-		_g2632._g2633.EnterType(typeName, templateParameters, TypeScopeKind.ClassType, false, false, parents);
+		ScopeTracker.Instance.EnterType(typeName, templateParameters, TypeScopeKind.ClassType, false, false, parents);
 		access.Push(lineType == LineType.ClassHeader ? KeywordReplacements.PrivateKeyword : KeywordReplacements.PublicKeyword);
 	}
 
@@ -317,8 +317,8 @@ internal static partial class CodeConverter
 	private static void ConvertField(ref string line, List<string> lines, int i, Stack<string> access)
 	{
 		string name = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(line.TrimEnd(';'));
-		string qualifiedName = _g2632._g2633.GetInnermostTypeName() + "::" + name;
-		bool isStaticMember = _g2632._g2633.OpenTypeCount > 0 && ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
+		string qualifiedName = ScopeTracker.Instance.GetInnermostTypeName() + "::" + name;
+		bool isStaticMember = ScopeTracker.Instance.OpenTypeCount > 0 && ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
 		for (int d = i + 1; d < lines.Count && isStaticMember; d++)
 		{
 			int definition = lines[d].IndexOf(qualifiedName);
@@ -370,7 +370,7 @@ internal static partial class CodeConverter
 	/// </summary>
 	private static void AddModifiers(ref string line, Stack<string> access)
 	{
-		if (_g2632._g2633.OpenTypeCount > 0)
+		if (ScopeTracker.Instance.OpenTypeCount > 0)
 			line = ConversionHelperMethods.LeadingWhitespaceOf(line) + access.Peek() + " " + line.TrimStart();
 		else if (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) == -1)
 			line = ConversionHelperMethods.LeadingWhitespaceOf(line) + KeywordReplacements.PublicKeyword + " " + KeywordReplacements.StaticKeyword + " " + line.TrimStart();
@@ -389,7 +389,7 @@ internal static partial class CodeConverter
 		line = lines[i];
 		CommentWriter.StripComment(ref line, out _);
 		string name = CPlusCodeAnalysis.GetMethodName(line);
-		string className = _g2632._g2633.GetInnermostTypeName();
+		string className = ScopeTracker.Instance.GetInnermostTypeName();
 		bool isDeclaration = lineType == LineType.StandardMethodHeaderDeclaration || lineType == LineType.ConstructorMethodHeaderDeclaration || lineType == LineType.APIDeclaration;
 		if (isDeclaration && className.Length > 0 && MoveImplementation(lines, i, className, name))
 		{
@@ -413,7 +413,7 @@ internal static partial class CodeConverter
 		}
 		string initializers = "";
 		if (lineType == LineType.ConstructorMethodHeader)
-			MethodHeaderReader.ReadConstructorHeader(ref line, lineType, true, lines, ref i, out initializers, null, className, _g2632._g2633.NamespacePath, "", out _, out _, out _, null, out _, null);
+			MethodHeaderReader.ReadConstructorHeader(ref line, lineType, true, lines, ref i, out initializers, null, className, ScopeTracker.Instance.NamespacePath, "", out _, out _, out _, null, out _, null);
 		if (initializers.Length > 0)
 		{
 			line = line.Substring(0, MethodHeaderReader.IndexOfTopLevel(line, ':', MethodHeaderReader.MatchingClose(line, line.IndexOf('('), '(', ')') + 1)).TrimEnd();
@@ -493,7 +493,7 @@ internal static partial class CodeConverter
 			line = OverloadsForDefaults(line, lineType == LineType.ConstructorMethodHeader ? "this" : name, javaReturnType, defaults) + line;
 		ConvertReferences(ref line, name);
 		if (qualifier.Length > 0)
-			line += " " + CommentWriter.OutputLineComment + OrphanedMethods.OrphanedImplementationMarker + (name.StartsWith('~') ? "~" + qualifier : name) + (_g2632._g2633.NamespacePath.Length > 0 ? ":" + _g2632._g2633.NamespacePath : "");
+			line += " " + CommentWriter.OutputLineComment + OrphanedMethods.OrphanedImplementationMarker + (name.StartsWith('~') ? "~" + qualifier : name) + (ScopeTracker.Instance.NamespacePath.Length > 0 ? ":" + ScopeTracker.Instance.NamespacePath : "");
 		return true;
 	}
 
@@ -512,7 +512,7 @@ internal static partial class CodeConverter
 		{
 			string call = callee + "(" + string.Join(", ", names.Take(count).Concat(defaults.Skip(count))) + ");";
 			text += (text.Length > 0 ? "\r\n" : "") + WithParameters(header, open, parameters.Take(count))
-				+ "\r\n" + indent + "{\r\n" + indent + _g2254._g2269 + (returnType.Length > 0 && returnType != "void" && callee != "this" ? "return " : "") + call + "\r\n" + indent + "}";
+				+ "\r\n" + indent + "{\r\n" + indent + FirstPassHelpers.IndentUnit + (returnType.Length > 0 && returnType != "void" && callee != "this" ? "return " : "") + call + "\r\n" + indent + "}";
 		}
 		if (text.Length > 0)
 			MessageLogger.AppendNoteLine(ref text, Convert_Program_Status.Conversion_Result_Codes_Enum.OverloadedMethodsCreated);
@@ -573,7 +573,7 @@ internal static partial class CodeConverter
 		int brace = i + 1;
 		while (brace < lines.Count && !lines[brace].Trim().StartsWith('{'))
 			brace++;
-		string indent = ConversionHelperMethods.LeadingWhitespaceOf(lines[brace]) + _g2254._g2269;
+		string indent = ConversionHelperMethods.LeadingWhitespaceOf(lines[brace]) + FirstPassHelpers.IndentUnit;
 		List<string> items = ConversionHelperMethods.SplitAtTopLevel(initializers, ',');
 		for (int k = items.Count - 1; k >= 0; k--)
 		{
@@ -581,7 +581,7 @@ internal static partial class CodeConverter
 			int open = item.IndexOfAny(new[] { '(', '{' });
 			string member = item.Substring(0, open).Trim();
 			string value = item.Substring(open + 1, item.Length - open - 2).Trim();
-			bool isBase = _g2632._g2633.CurrentBaseTypes.Any(b => b.Name == member || b.SourceName == member);
+			bool isBase = ScopeTracker.Instance.CurrentBaseTypes.Any(b => b.Name == member || b.SourceName == member);
 			lines.Insert(brace + 1, indent + (isBase ? "super(" + value + ");" : "this." + member + " = " + value + ";"));
 		}
 	}

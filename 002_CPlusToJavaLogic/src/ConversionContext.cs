@@ -26,21 +26,21 @@ internal sealed class ConversionContext
 
     /// <summary>
     /// The package of the code being read (its open namespaces), or "" when there is none. This
-    /// and the three below follow the shared scope tracker (_g2632._g2633).
+    /// and the three below follow the shared scope tracker (ScopeTracker.Instance).
     /// </summary>
-    public string PackageName => _g2632._g2633.CurrentPackage;
+    public string PackageName => ScopeTracker.Instance.CurrentPackage;
 
-    public string CurrentNamespace => _g2632._g2633.GetInnermostNamespace();
+    public string CurrentNamespace => ScopeTracker.Instance.GetInnermostNamespace();
 
     /// <summary>
     /// The type being read, nested types joined with '.'.
     /// </summary>
-    public string CurrentTypeName => _g2632._g2633.NestedTypeName;
+    public string CurrentTypeName => ScopeTracker.Instance.NestedTypeName;
 
     /// <summary>
     /// The type being read, qualified with its package ("" outside types).
     /// </summary>
-    public string QualifiedClassName => _g2632._g2633.OpenTypeCount == 0 ? "" : _g2632._g2633.ScopeQualifier;
+    public string QualifiedClassName => ScopeTracker.Instance.OpenTypeCount == 0 ? "" : ScopeTracker.Instance.ScopeQualifier;
 
     /// <summary>
     /// Lines handled since the last Reset.
@@ -56,7 +56,7 @@ internal sealed class ConversionContext
     public bool TryGetType(string name, int typeArgumentCount, out DeclaredType declaredType)
     {
         declaredType = null;
-        UserTypeInfo type = _g2654._g2633.GetUserType(name, typeArgumentCount);
+        UserTypeInfo type = ClassMembers.Instance.GetUserType(name, typeArgumentCount);
         if (type == null || type.TypeParameterCount != typeArgumentCount)
         {
             return false;
@@ -93,7 +93,7 @@ internal sealed class ConversionContext
     /// </summary>
     public ClassType GetClassType(string name)
     {
-        if (_g2654._g2633.GetUserType(name, -1) is UserTypeInfo type)
+        if (ClassMembers.Instance.GetUserType(name, -1) is UserTypeInfo type)
         {
             return type.Kind;
         }
@@ -108,7 +108,7 @@ internal sealed class ConversionContext
     {
         string qualified = name.Replace("::", ".");
         int dot = qualified.LastIndexOf('.');
-        foreach (UserTypeInfo type in _g2654._g2633.AllTypes)
+        foreach (UserTypeInfo type in ClassMembers.Instance.AllTypes)
         {
             if (type.Kind == UserDefinedTypeKind.EnumType && type.HasMember(qualified.Substring(dot + 1)) && (dot == -1 || type.Name == qualified.Substring(0, dot) || type.QualifiedName == qualified.Substring(0, dot)))
             {

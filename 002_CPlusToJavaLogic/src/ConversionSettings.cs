@@ -18,5 +18,5 @@ internal static class ConversionSettings
 	public static readonly IReadOnlyList<KeyValuePair<string, string>> CustomReplacements = new List<KeyValuePair<string, string>>();
 
 	/// <summary>The scope of the code being read.</summary>
-	public static _g2632 _g2633 => _g2632._g2633;
+	public static ScopeTracker Instance => ScopeTracker.Instance;
 }

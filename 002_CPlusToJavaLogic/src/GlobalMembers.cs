@@ -49,7 +49,7 @@ public static class GlobalMembers
     {
         // Creates the main namespace's builder on first use; later calls return the same instance,
         // which IsGlobalsCode then recognizes.
-        string mainNamepace = _g2632._g2633.CurrentPackage;
+        string mainNamepace = ScopeTracker.Instance.CurrentPackage;
         globalsCode.TryAdd(mainNamepace, new StringBuilder());
         builder = globalsCode[mainNamepace];
     }
@@ -180,7 +180,7 @@ public static class GlobalMembers
             // A member is never qualified inside its own definition.
             if (name != currentName)
             {
-                if (!isMethod && _g2654._g2633.IsRegisteredTypeName(name))
+                if (!isMethod && ClassMembers.Instance.IsRegisteredTypeName(name))
                 {
                     return;
                 }
@@ -188,7 +188,7 @@ public static class GlobalMembers
                 // True when the project has no main namespace and this member belongs to it; plain
                 // references are then left unqualified, but "::"-qualified ones are still
                 // rewritten.
-                bool hasNoMainNamespace = _g2632._g2633.GetInnermostTypeName().Length == 0 && namespaceName == _g2632._g2633.CurrentPackage;
+                bool hasNoMainNamespace = ScopeTracker.Instance.GetInnermostTypeName().Length == 0 && namespaceName == ScopeTracker.Instance.CurrentPackage;
 
                 int i = -1;
                 // Scans every whole-word match; after an insertion, i is advanced past the added

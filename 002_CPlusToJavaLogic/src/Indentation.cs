@@ -1,5 +1,5 @@
 internal static class Indentation
 {
-    /// <summary>One level of indentation (the converter's indent unit, _g2254._g2269).</summary>
-    public static string Unit => _g2254._g2269;
+    /// <summary>One level of indentation (the converter's indent unit, FirstPassHelpers.IndentUnit).</summary>
+    public static string Unit => FirstPassHelpers.IndentUnit;
 }

@@ -157,7 +157,7 @@ internal static partial class NamespaceUsings
                 }
 
                 // Names matched by either check are never expanded.
-                if (!_g2654._g2633.IsRegisteredTypeName(subNamespace) && !_g2654._g2633.IsRegisteredTypeSuffix(subNamespace))
+                if (!ClassMembers.Instance.IsRegisteredTypeName(subNamespace) && !ClassMembers.Instance.IsRegisteredTypeSuffix(subNamespace))
                 {
                     int indexLastNameFragment = instance + subNamespace.Replace(".", "::").Length;
 

@@ -42,11 +42,11 @@ public static class SourceInfoPass
         string templateText = "";
         string currentNamespace = "";
         BraceDepthStack namespaceBraces = new BraceDepthStack();
-        Stack<_g2632> conditionalScopes = new Stack<_g2632>();
+        Stack<ScopeTracker> conditionalScopes = new Stack<ScopeTracker>();
         bool insideEnum = false;
         bool unscopedEnum = false;
         string enumName = "";
-        _g2632._g2633.BeginPass(true);
+        ScopeTracker.Instance.BeginPass(true);
         InheritanceKind inheritance = InheritanceKind.NotApplicable;
         Stack<string> accessStack = new Stack<string>();
         string currentAccess = "";
@@ -134,7 +134,7 @@ public static class SourceInfoPass
                         {
                             if (CodeParsing.HasAlternativeBranch(lines, lineIndex + 1))
                             {
-                                conditionalScopes.Push(_g2632._g2633.Snapshot);
+                                conditionalScopes.Push(ScopeTracker.Instance.Snapshot);
                             }
                             else
                             {
@@ -150,7 +150,7 @@ public static class SourceInfoPass
                             // so every #if and #endif stays paired on the stack.
                             if (conditionalScopes.Count > 0 && (conditionalScopes.Peek() != null))
                             {
-                                _g2632._g2637(conditionalScopes);
+                                ScopeTracker.RestoreSavedScope(conditionalScopes);
                             }
                         }
                         else if (StringSplicer.OrdinalStartsWith(line.TrimStart(), "#endif"))
@@ -203,7 +203,7 @@ public static class SourceInfoPass
                             continue;
                         }
                         isTypedef = true;
-                        isFunctionPointerTypedef = _g2091._g2095(ref line);
+                        isFunctionPointerTypedef = TypedefConverter.ConvertStdFunctionTypedef(ref line);
                     }
                     if (line.EndsWith(';'))
                     {
@@ -213,7 +213,7 @@ public static class SourceInfoPass
                         {
                             if (pass == SourceInfoPassKind.Translational)
                             {
-                                _g2654._g2633.AddFriendDeclaration(line);
+                                ClassMembers.Instance.AddFriendDeclaration(line);
                             }
                             continue;
                         }
@@ -242,7 +242,7 @@ public static class SourceInfoPass
                     // attributes is done.
                     if (trimmedLine.StartsWith('['))
                     {
-                        _g2516._g2526(ref line, out attributes);
+                        ContainerConversion.ConvertParenGroupsToSquareBrackets(ref line, out attributes);
                         trimmedLine = line.Trim();
                         if (trimmedLine.Length == 0)
                         {
@@ -287,14 +287,14 @@ public static class SourceInfoPass
                             }
                             else
                             {
-                                pendingDeclaratorType = _g2632._g2633.GetInnermostTypeName();
+                                pendingDeclaratorType = ScopeTracker.Instance.GetInnermostTypeName();
                             }
                             typeBraces.PopScope();
                             // Enums push no access level and no type scope of their own, so
                             // closing an enum must not pop either.
                             if (!(insideEnum))
                             {
-                                _g2632._g2633.LeaveType();
+                                ScopeTracker.Instance.LeaveType();
                                 if (accessStack.Count > 0)
                                 {
                                     accessStack.Pop();
@@ -328,14 +328,14 @@ public static class SourceInfoPass
                         // Namespace braces are counted only while a namespace is open. Once its
                         // count returns to zero, the namespace is left and currentNamespace is
                         // refreshed from the outer scope.
-                        if (_g2632._g2633.OpenNamespaceCount > 0)
+                        if (ScopeTracker.Instance.OpenNamespaceCount > 0)
                         {
                             namespaceBraces.CloseBrace();
                             if (namespaceBraces.CurrentBraceDepth == 0)
                             {
                                 namespaceBraces.PopScope();
-                                _g2632._g2633.LeaveNamespace();
-                                currentNamespace = _g2632._g2633.GetInnermostNamespace();
+                                ScopeTracker.Instance.LeaveNamespace();
+                                currentNamespace = ScopeTracker.Instance.GetInnermostNamespace();
                             }
                         }
                         continue;
@@ -358,7 +358,7 @@ public static class SourceInfoPass
                         accessStack.Push(currentAccess);
                         continue;
                     }
-                    _g2291._g2301(ref line, insideMethod);
+                    PlatformSpecifiers.RemovePlatformSpecifiers(ref line, insideMethod);
                     bool isStatement = BlockOperations.OpensBlock(line, lines, lineIndex);
                     // Statements are never treated as function pointers, so calls through pointers
                     // inside bodies do not register delegate types.
@@ -384,7 +384,7 @@ public static class SourceInfoPass
                                     // "Outer.callbackDelegate".
                                     delegateName = pointerName + "Delegate";
                                 }
-                                string qualifier = _g2632._g2633.ScopeQualifier;
+                                string qualifier = ScopeTracker.Instance.ScopeQualifier;
                                 string qualifiedName;
                                 if (qualifier.Length > 0)
                                 {
@@ -399,22 +399,22 @@ public static class SourceInfoPass
                                     bool isPublic = (currentAccess == KeywordReplacements.PrivateKeyword);
                                     bool isProtected = (currentAccess == KeywordReplacements.ProtectedKeyword);
                                     bool isStatic = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
-                                    _g2654._g2633._g2657(pointerName, isPublic, isProtected, _g2632._g2633.GetInnermostTypeName(), qualifiedName, isStatic, false, false, UserDefinedTypeKind.FunctionPointerType, false, "", "", 0, false);
+                                    ClassMembers.Instance.AddMethod(pointerName, isPublic, isProtected, ScopeTracker.Instance.GetInnermostTypeName(), qualifiedName, isStatic, false, false, UserDefinedTypeKind.FunctionPointerType, false, "", "", 0, false);
                                 }
                                 else if (pass == SourceInfoPassKind.Translational)
                                 {
-                                    _g2654._g2633.RegisterUserType(delegateName, qualifiedName, UserDefinedTypeKind.FunctionPointerType, null);
-                                    _g2693 delegateType = _g2654._g2633.FindQualifiedType(qualifiedName);
+                                    ClassMembers.Instance.RegisterUserType(delegateName, qualifiedName, UserDefinedTypeKind.FunctionPointerType, null);
+                                    UserTypeInfo delegateType = ClassMembers.Instance.FindQualifiedType(qualifiedName);
                                     if (delegateType != null)
                                     {
-                                        delegateType._g2699(line, isFunctionPointerTypedef);
+                                        delegateType.SetDelegateDeclaration(line, isFunctionPointerTypedef);
                                     }
                                 }
                             }
                             if (pass == SourceInfoPassKind.Members)
                             {
                                 LineType methodLogic = LineType.MethodLogic;
-                                MethodHeaderReader.ReadMethodHeader(ref line, ref methodLogic, false, lines, ref lineIndex, null, ref lastLineIndex, isStatement, _g2632._g2633.GetInnermostTypeName(), pendingDeclaratorType, attributes, currentNamespace, out bool logicHandled, out bool logicSkipped, out _, out _, out _, null, out _, null);
+                                MethodHeaderReader.ReadMethodHeader(ref line, ref methodLogic, false, lines, ref lineIndex, null, ref lastLineIndex, isStatement, ScopeTracker.Instance.GetInnermostTypeName(), pendingDeclaratorType, attributes, currentNamespace, out bool logicHandled, out bool logicSkipped, out _, out _, out _, null, out _, null);
                                 if (!(logicHandled) && !(logicSkipped))
                                 {
                                     MethodHeaderReader.JoinDeclarationLines(ref line, lines, ref lastLineIndex, insideMethod, false, false, currentAccess);
@@ -432,7 +432,7 @@ public static class SourceInfoPass
                         continue;
                     }
 
-                    string currentTypeName = _g2632._g2633.GetInnermostTypeName();
+                    string currentTypeName = ScopeTracker.Instance.GetInnermostTypeName();
                     LineType lineType;
                     if (isFunctionPointer | isFunctionPointerTypedef)
                     {
@@ -472,11 +472,11 @@ public static class SourceInfoPass
                         {
                             if (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) > -1)
                             {
-                                _g2693 staticOwner = _g2654._g2633.CurrentType;
+                                UserTypeInfo staticOwner = ClassMembers.Instance.CurrentType;
                                 if (staticOwner != null)
                                 {
                                     CPlusCodeAnalysis.GetParameterCounts(line, out int argumentCount, out _);
-                                    staticOwner.AddStaticMember(CPlusCodeAnalysis.GetMethodName(line), ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.VoidKeyword, 0, true) == -1, argumentCount, argumentCount, false, NameSource.UserCode, (currentAccess == KeywordReplacements.PrivateKeyword), _g2632._g2633.HasTemplateParametersInScope);
+                                    staticOwner.AddStaticMember(CPlusCodeAnalysis.GetMethodName(line), ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.VoidKeyword, 0, true) == -1, argumentCount, argumentCount, false, NameSource.UserCode, (currentAccess == KeywordReplacements.PrivateKeyword), ScopeTracker.Instance.HasTemplateParametersInScope);
                                 }
                             }
                         }
@@ -491,7 +491,7 @@ public static class SourceInfoPass
                                         case LineType.StandardMethodHeader:
                                         case LineType.ConstructorMethodHeader:
                                         case LineType.DeclspecProperty:
-                                            headerExcluded = CPlusCodeAnalysis.IsOutOfClassMemberDefinition(line, _g2632._g2633.OpenTypeCount);
+                                            headerExcluded = CPlusCodeAnalysis.IsOutOfClassMemberDefinition(line, ScopeTracker.Instance.OpenTypeCount);
                                             break;
                                     }
                                     if (headerExcluded)
@@ -524,14 +524,14 @@ public static class SourceInfoPass
                                         {
                                             if (CPlusCodeAnalysis.IsFunctionPointerDeclaration(line) && CPlusCodeAnalysis.TryExtractNestedParameterList(line, out string pointerText))
                                             {
-                                                _g2510._g2514(ref line, ref pointerText, null, lines, lineIndex, ref lastLineIndex, null, currentAccess);
+                                                MethodBodyReader.ConvertFunctionPointerReturnHeader(ref line, ref pointerText, null, lines, lineIndex, ref lastLineIndex, null, currentAccess);
                                             }
                                             MethodHeaderReader.ReadTrailingSpecifiers(ref line, lineType, false, lines, lineIndex, currentTypeName, out stopProcessing, ref returnType, out headerOption, headerFlag, out _, out memberFlag, out memberFlagSet);
                                         }
                                     }
                                     if (memberFlagSet)
                                     {
-                                        _g2693 flaggedOwner = _g2654._g2633.CurrentType;
+                                        UserTypeInfo flaggedOwner = ClassMembers.Instance.CurrentType;
                                         if (flaggedOwner != null)
                                         {
                                             flaggedOwner.RecordVirtualMethod(memberFlag);
@@ -555,7 +555,7 @@ public static class SourceInfoPass
                                     // Pending template parameters are attached once to the current
                                     // scope and then cleared, so they cannot leak onto a later
                                     // member.
-                                    _g2632._g2633.SetMemberTemplateParameters(templateParameters);
+                                    ScopeTracker.Instance.SetMemberTemplateParameters(templateParameters);
                                     templateParameters = null;
                                     string headerLine = line;
                                     string propertyComment = "";
@@ -573,8 +573,8 @@ public static class SourceInfoPass
                                             headerLine = headerLine.Remove(propertyIndex, "__property ".Length);
                                         }
                                     }
-                                    _g2510._g2511(ref headerLine, null, lines, ref lineIndex, null, returnType, out _, methodLines, currentTypeName, null, headerOption, isStaticMember, templateText, out _, isConstructor, true, lineType, currentAccess, false, out _, propertyComment);
-                                    _g2632._g2633.ClearMemberTemplateParameters();
+                                    MethodBodyReader.CollectMethodLines(ref headerLine, null, lines, ref lineIndex, null, returnType, out _, methodLines, currentTypeName, null, headerOption, isStaticMember, templateText, out _, isConstructor, true, lineType, currentAccess, false, out _, propertyComment);
+                                    ScopeTracker.Instance.ClearMemberTemplateParameters();
                                 }
                                 catch { }
                             }
@@ -594,7 +594,7 @@ public static class SourceInfoPass
                     case LineType.ConstructorMethodHeader:
                         if (CPlusCodeAnalysis.IsPureVirtualDeclaration(line))
                         {
-                            _g2693 declaringType = _g2654._g2633.CurrentType;
+                            UserTypeInfo declaringType = ClassMembers.Instance.CurrentType;
                             if (declaringType != null)
                             {
                                 declaringType.AddPureVirtualMethod(line);
@@ -621,7 +621,7 @@ public static class SourceInfoPass
                                     lineIndex--;
                                     continue;
                                 }
-                                _g2632._g2633.SetMemberTemplateParameters(templateParameters);
+                                ScopeTracker.Instance.SetMemberTemplateParameters(templateParameters);
                                 templateParameters = null;
                                 insideMethod = true;
                                 // The depth is reset to zero, not one, because the method's
@@ -634,7 +634,7 @@ public static class SourceInfoPass
                                     int indexerPosition = StringSplicer.OrdinalIndexOf(line, "operator []");
                                     if (indexerPosition > -1)
                                     {
-                                        _g2693 indexerOwner = _g2654._g2633.CurrentType;
+                                        UserTypeInfo indexerOwner = ClassMembers.Instance.CurrentType;
                                         if (indexerOwner != null)
                                         {
                                             indexerOwner.RecordIndexer(line, indexerPosition);
@@ -642,10 +642,10 @@ public static class SourceInfoPass
                                     }
                                     else if (!(headerExcluded) && ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) == -1 && ConversionHelperMethods.StartsWithAtIndex(methodName, 0, KeywordReplacements.OperatorKeyword, false, true))
                                     {
-                                        _g2693 operatorOwner = _g2654._g2633.CurrentType;
+                                        UserTypeInfo operatorOwner = ClassMembers.Instance.CurrentType;
                                         if (operatorOwner != null)
                                         {
-                                            operatorOwner._g2700(line, out bool operatorFound);
+                                            operatorOwner.RecordOperator(line, out bool operatorFound);
                                             if (operatorFound)
                                             {
                                                 OperatorMemberFound = true;
@@ -672,18 +672,18 @@ public static class SourceInfoPass
                                             // With this option set, only functions outside every
                                             // type and every namespace count as globals. Without
                                             // it, functions inside a namespace also qualify.
-                                            registerGlobal = registerGlobals && _g2632._g2633.OpenTypeCount == 0 && _g2632._g2633.OpenNamespaceCount == 0;
+                                            registerGlobal = registerGlobals && ScopeTracker.Instance.OpenTypeCount == 0 && ScopeTracker.Instance.OpenNamespaceCount == 0;
                                         }
                                         else
                                         {
-                                            registerGlobal = registerGlobals && _g2632._g2633.OpenTypeCount == 0;
+                                            registerGlobal = registerGlobals && ScopeTracker.Instance.OpenTypeCount == 0;
                                         }
                                         if (registerGlobal && methodName.Length > 0)
                                         {
                                             CPlusCodeAnalysis.GetParameterCounts(line, out int parameterCount, out int requiredParameterCount);
-                                            GlobalMembers.AddReplacement(methodName, _g2632._g2633.CurrentPackage, true, requiredParameterCount, parameterCount);
+                                            GlobalMembers.AddReplacement(methodName, ScopeTracker.Instance.CurrentPackage, true, requiredParameterCount, parameterCount);
                                         }
-                                        _g2693 methodOwner = _g2654._g2633.CurrentType;
+                                        UserTypeInfo methodOwner = ClassMembers.Instance.CurrentType;
                                         if (methodOwner != null)
                                         {
                                             methodOwner.RegisterMethod(methodName, line, currentAccess);
@@ -691,7 +691,7 @@ public static class SourceInfoPass
                                     }
                                 }
                                 templateText = "";
-                                _g2632._g2633.ClearMemberTemplateParameters();
+                                ScopeTracker.Instance.ClearMemberTemplateParameters();
                             }
                         }
                         break;
@@ -699,17 +699,17 @@ public static class SourceInfoPass
                     case LineType.ConstructorMethodHeaderDeclaration:
                         if (!ConversionHelperMethods.StartsWithAtIndex(line, 0, '~', true))
                         {
-                            _g2632._g2633.SetMemberTemplateParameters(templateParameters);
+                            ScopeTracker.Instance.SetMemberTemplateParameters(templateParameters);
                             templateParameters = null;
                             string declaredName = CPlusCodeAnalysis.GetMethodName(line);
                             if (pass == SourceInfoPassKind.Translational)
                             {
                                 if (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) == -1 && ConversionHelperMethods.StartsWithAtIndex(declaredName, 0, KeywordReplacements.OperatorKeyword, false, true))
                                 {
-                                    _g2693 declarationOwner = _g2654._g2633.CurrentType;
+                                    UserTypeInfo declarationOwner = ClassMembers.Instance.CurrentType;
                                     if (declarationOwner != null)
                                     {
-                                        declarationOwner._g2700(line, out bool declaredOperatorFound);
+                                        declarationOwner.RecordOperator(line, out bool declaredOperatorFound);
                                         if (declaredOperatorFound)
                                         {
                                             OperatorMemberFound = true;
@@ -719,14 +719,14 @@ public static class SourceInfoPass
                             }
                             else if (pass == SourceInfoPassKind.Members)
                             {
-                                _g2693 memberOwner = _g2654._g2633.CurrentType;
+                                UserTypeInfo memberOwner = ClassMembers.Instance.CurrentType;
                                 if (memberOwner != null)
                                 {
                                     memberOwner.RegisterMethod(declaredName, line, currentAccess);
                                 }
                             }
                             templateText = "";
-                            _g2632._g2633.ClearMemberTemplateParameters();
+                            ScopeTracker.Instance.ClearMemberTemplateParameters();
                         }
                         break;
                     case LineType.ClassHeader:
@@ -746,7 +746,7 @@ public static class SourceInfoPass
                         CPlusCodeAnalysis.GetTypeHeaderInfo(line, lineType, out bool typeModifier, out bool typeOption, out string typeQualifier, out string typeName);
                         if (lineType != LineType.UnionHeader)
                         {
-                            _g2096._g2099(ref line, typeQualifier, typeName, out _);
+                            ClassDeclarationConverter.RemoveTrailingDeclaration(ref line, typeQualifier, typeName, out _);
                         }
                         bool skipTypeRegistration = false;
                         if (lineType == LineType.UnionHeader)
@@ -792,10 +792,10 @@ public static class SourceInfoPass
                         List<BaseTypeReference> baseClasses = new List<BaseTypeReference>();
                         if (lineType == LineType.ClassHeader || lineType == LineType.StructureHeader)
                         {
-                            _g2096._g2100(ref line, (lineType == LineType.StructureHeader), baseClasses, out inheritance);
+                            ClassDeclarationConverter.ConvertBaseTypes(ref line, (lineType == LineType.StructureHeader), baseClasses, out inheritance);
                         }
                         typeBraces.PushScope();
-                        _g2632._g2633.EnterType(typeName, templateParameters, TypeScopeKind.ClassType, typeModifier, typeOption, baseClasses);
+                        ScopeTracker.Instance.EnterType(typeName, templateParameters, TypeScopeKind.ClassType, typeModifier, typeOption, baseClasses);
                         templateParameters = null;
                         if (lineType == LineType.ClassHeader || lineType == LineType.StructureHeader)
                         {
@@ -807,11 +807,11 @@ public static class SourceInfoPass
                                 {
                                     foreach (var baseClass in baseClasses)
                                     {
-                                        _g2654._g2633.AddBaseName(typeName, baseClass.Name);
+                                        ClassMembers.Instance.AddBaseName(typeName, baseClass.Name);
                                     }
                                 }
                             }
-                            _g2632._g2633.SetCurrentBaseTypes(baseClasses);
+                            ScopeTracker.Instance.SetCurrentBaseTypes(baseClasses);
                         }
                         if (!(skipTypeRegistration))
                         {
@@ -819,23 +819,23 @@ public static class SourceInfoPass
                             {
                                 if (lineType == LineType.ClassHeader || lineType == LineType.StructureHeader)
                                 {
-                                    _g2654._g2633.RegisterUserType(typeName, _g2632._g2633.ScopeQualifier, _g2632._g2633.CurrentTypeTemplateParameterCount, UserDefinedTypeKind.ClassicUserDefinedType, baseClasses);
+                                    ClassMembers.Instance.RegisterUserType(typeName, ScopeTracker.Instance.ScopeQualifier, ScopeTracker.Instance.CurrentTypeTemplateParameterCount, UserDefinedTypeKind.ClassicUserDefinedType, baseClasses);
                                 }
                                 else
                                 {
-                                    _g2654._g2633.RegisterUserType(typeName, _g2632._g2633.ScopeQualifier, _g2632._g2633.CurrentTypeTemplateParameterCount, UserDefinedTypeKind.ClassicUserDefinedType, null);
+                                    ClassMembers.Instance.RegisterUserType(typeName, ScopeTracker.Instance.ScopeQualifier, ScopeTracker.Instance.CurrentTypeTemplateParameterCount, UserDefinedTypeKind.ClassicUserDefinedType, null);
                                 }
                                 RegisteredTypeCounts.CountType(UserDefinedTypeKind.ClassicUserDefinedType);
-                                NamespaceUsings.AddType(_g2632._g2633.CurrentPackage, typeName);
+                                NamespaceUsings.AddType(ScopeTracker.Instance.CurrentPackage, typeName);
                             }
                             else if (pass == SourceInfoPassKind.Members)
                             {
                                 if (lineType != LineType.UnionHeader)
                                 {
-                                    _g2654._g2633._g2657(TargetKeywords.This, true, false, typeName, typeName, false, true, false, UserDefinedTypeKind.ClassicUserDefinedType, false, "", "", 0, false);
+                                    ClassMembers.Instance.AddMethod(TargetKeywords.This, true, false, typeName, typeName, false, true, false, UserDefinedTypeKind.ClassicUserDefinedType, false, "", "", 0, false);
                                     foreach (var baseClass in baseClasses)
                                     {
-                                        _g2654._g2633._g2657(TargetKeywords.Super, true, false, typeName, baseClass.FullName, false, true, false, UserDefinedTypeKind.ClassicUserDefinedType, false, "", "", 0, false);
+                                        ClassMembers.Instance.AddMethod(TargetKeywords.Super, true, false, typeName, baseClass.FullName, false, true, false, UserDefinedTypeKind.ClassicUserDefinedType, false, "", "", 0, false);
                                     }
                                 }
                             }
@@ -847,7 +847,7 @@ public static class SourceInfoPass
                                     {
                                         foreach (var baseClass in baseClasses)
                                         {
-                                            InheritBaseClassMembers(_g2654._g2633.CurrentType, baseClass.FullName, baseClass.TypeArgumentCount, baseClass.TypeArguments, inheritance);
+                                            InheritBaseClassMembers(ClassMembers.Instance.CurrentType, baseClass.FullName, baseClass.TypeArgumentCount, baseClass.TypeArguments, inheritance);
                                         }
                                     }
                                 }
@@ -881,8 +881,8 @@ public static class SourceInfoPass
                         typeBraces.PushScope();
                         if (pass == SourceInfoPassKind.Translational && !(skipEnumRegistration))
                         {
-                            NamespaceUsings.AddType(_g2632._g2633.CurrentPackage, enumName);
-                            string enumQualifier = _g2632._g2633.ScopeQualifier;
+                            NamespaceUsings.AddType(ScopeTracker.Instance.CurrentPackage, enumName);
+                            string enumQualifier = ScopeTracker.Instance.ScopeQualifier;
                             string qualifiedEnumName;
                             if (enumQualifier.Length > 0)
                             {
@@ -892,11 +892,11 @@ public static class SourceInfoPass
                             {
                                 qualifiedEnumName = enumName;
                             }
-                            _g2654._g2633.RegisterUserType(enumName, qualifiedEnumName, UserDefinedTypeKind.EnumType, null);
+                            ClassMembers.Instance.RegisterUserType(enumName, qualifiedEnumName, UserDefinedTypeKind.EnumType, null);
                             RegisteredTypeCounts.CountType(UserDefinedTypeKind.EnumType);
                             if (TargetLanguage.IsJava)
                             {
-                                _g2693 enumType = _g2654._g2633.CurrentType;
+                                UserTypeInfo enumType = ClassMembers.Instance.CurrentType;
                                 if (enumType != null)
                                 {
                                     enumType.AddStaticMember("forValue", true, 1, 1, false, NameSource.UserCode, false, false);
@@ -916,12 +916,12 @@ public static class SourceInfoPass
                         break;
                     case LineType.NamespaceStatement:
                         currentNamespace = CPlusCodeAnalysis.GetNamespaceName(line);
-                        _g2632._g2633.EnterNamespace(currentNamespace);
+                        ScopeTracker.Instance.EnterNamespace(currentNamespace);
                         namespaceBraces.PushScope();
-                        SeenNamespaces.RecordNamespace(_g2632._g2633.CurrentPackage);
+                        SeenNamespaces.RecordNamespace(ScopeTracker.Instance.CurrentPackage);
                         if (currentNamespace.Length > 0 && Options.JavaOutputSettings.LowerCasePackages)
                         {
-                            GlobalEnumMethodRenames.RegisterNamespace(_g2632._g2633.CurrentPackage.Replace("::", "."));
+                            GlobalEnumMethodRenames.RegisterNamespace(ScopeTracker.Instance.CurrentPackage.Replace("::", "."));
                         }
                         break;
                     case LineType.FieldDeclaration:
@@ -929,18 +929,18 @@ public static class SourceInfoPass
                         {
                             if (ConversionHelperMethods.IndexOfOutsideLiterals(line, KeywordReplacements.ExternKeyword, 0, true) <= -1)
                             {
-                                _g2711._g2713(ref line, lines, lineIndex, ref lastLineIndex, currentTypeName, pendingDeclaratorType, out string fieldName, currentAccess, true, out string fieldScope);
+                                FieldDeclarationReader.ReadFieldName(ref line, lines, lineIndex, ref lastLineIndex, currentTypeName, pendingDeclaratorType, out string fieldName, currentAccess, true, out string fieldScope);
                                 pendingDeclaratorType = "";
                                 if (pass == SourceInfoPassKind.Members)
                                 {
                                     bool registerField;
                                     if (TargetLanguage.IsPython)
                                     {
-                                        registerField = registerGlobals && _g2632._g2633.OpenTypeCount == 0 && _g2632._g2633.OpenNamespaceCount == 0;
+                                        registerField = registerGlobals && ScopeTracker.Instance.OpenTypeCount == 0 && ScopeTracker.Instance.OpenNamespaceCount == 0;
                                     }
                                     else
                                     {
-                                        registerField = registerGlobals && _g2632._g2633.OpenTypeCount == 0;
+                                        registerField = registerGlobals && ScopeTracker.Instance.OpenTypeCount == 0;
                                     }
                                     // A field whose scope was given explicitly is registered under
                                     // that scope even when global registration is off.
@@ -956,7 +956,7 @@ public static class SourceInfoPass
                                         }
                                         else
                                         {
-                                            GlobalMembers.AddReplacement(fieldName, _g2632._g2633.CurrentPackage, false, -1, -1);
+                                            GlobalMembers.AddReplacement(fieldName, ScopeTracker.Instance.CurrentPackage, false, -1, -1);
                                         }
                                     }
                                 }
@@ -1003,7 +1003,7 @@ public static class SourceInfoPass
             {
                 return;
             }
-            string qualifier = _g2632._g2633.ScopeQualifier;
+            string qualifier = ScopeTracker.Instance.ScopeQualifier;
             string qualifiedName;
             if (qualifier.Length > 0)
             {
@@ -1013,7 +1013,7 @@ public static class SourceInfoPass
             {
                 qualifiedName = typeName;
             }
-            _g2654._g2633.RegisterUserType(typeName, qualifiedName, UserDefinedTypeKind.ClassicUserDefinedType, null);
+            ClassMembers.Instance.RegisterUserType(typeName, qualifiedName, UserDefinedTypeKind.ClassicUserDefinedType, null);
         }
     }
     /// <summary>
@@ -1024,7 +1024,7 @@ public static class SourceInfoPass
     {
         if (!string.IsNullOrWhiteSpace(line))
         {
-            string qualifier = _g2632._g2633.ScopeQualifier;
+            string qualifier = ScopeTracker.Instance.ScopeQualifier;
             List<string> members = ConversionHelperMethods.SplitAtTopLevel(line, ',', false);
             for (int index = 0; index < members.Count; index++)
             {
@@ -1041,7 +1041,7 @@ public static class SourceInfoPass
                         EnumValueQualifier.AddUnscopedMember(enumName, memberName, qualifier);
                     }
                     string qualifiedEnumName;
-                    if (_g2632._g2633.ScopeQualifier.Length > 0)
+                    if (ScopeTracker.Instance.ScopeQualifier.Length > 0)
                     {
                         qualifiedEnumName = qualifier + "." + enumName;
                     }
@@ -1049,7 +1049,7 @@ public static class SourceInfoPass
                     {
                         qualifiedEnumName = enumName;
                     }
-                    _g2654._g2633._g2658(memberName, enumName, qualifiedEnumName);
+                    ClassMembers.Instance.AddEnumMethod(memberName, enumName, qualifiedEnumName);
                 }
             }
         }
@@ -1091,7 +1091,7 @@ public static class SourceInfoPass
                         }
                     }
                 }
-                _g2693 thrownType = _g2654._g2633.ResolveUserType(typeName, genericArity);
+                UserTypeInfo thrownType = ClassMembers.Instance.ResolveUserType(typeName, genericArity);
                 if (thrownType != null)
                 {
                     thrownType.MarkThrown();
@@ -1103,7 +1103,7 @@ public static class SourceInfoPass
     /// Copies members from a base type, and from its own bases, into the derived type, using the
     /// given inheritance kind.
     /// </summary>
-    private static void InheritBaseClassMembers(_g2693 derivedType, string baseName, int genericArity, string typeArguments, InheritanceKind inheritance)
+    private static void InheritBaseClassMembers(UserTypeInfo derivedType, string baseName, int genericArity, string typeArguments, InheritanceKind inheritance)
     {
         if (derivedType == null)
         {
@@ -1111,7 +1111,7 @@ public static class SourceInfoPass
         }
         // The base is looked up by name and arity. An unknown base or a missing derived type just
         // stops the walk.
-        _g2693 baseType = _g2654._g2633.FindQualifiedType(baseName, genericArity);
+        UserTypeInfo baseType = ClassMembers.Instance.FindQualifiedType(baseName, genericArity);
         if (baseType == null)
         {
             return;
@@ -1137,7 +1137,7 @@ public static class SourceInfoPass
             typeArgumentList = null;
         }
         derivedType.InheritMembersOf(baseType);
-        _g2654._g2633.InheritBaseMembers(baseType.QualifiedName, typeParameters, typeArgumentList, derivedType.Name, derivedType.TypeParameterCount, _g2632._g2633.NestedTypeName, _g2632._g2633.CurrentPackage, inheritance);
+        ClassMembers.Instance.InheritBaseMembers(baseType.QualifiedName, typeParameters, typeArgumentList, derivedType.Name, derivedType.TypeParameterCount, ScopeTracker.Instance.NestedTypeName, ScopeTracker.Instance.CurrentPackage, inheritance);
         if (baseType.BaseTypes != null)
         {
             foreach (var baseOfBase in baseType.BaseTypes)

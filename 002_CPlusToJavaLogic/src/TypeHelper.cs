@@ -37,8 +37,8 @@ internal static class TypeHelper
         { "string_view", BasicType.String }
     };
 
-    /// <summary>The Java spelling of a basic type ("int", "boolean", "String"); "" for None (_g2128._g2195).</summary>
-    public static string TypeName(BasicType type) => _g2128._g2195(type);
+    /// <summary>The Java spelling of a basic type ("int", "boolean", "String"); "" for None (JavaTypeNames.JavaTypeName).</summary>
+    public static string TypeName(BasicType type) => JavaTypeNames.JavaTypeName(type);
 
     /// <summary>
     /// The basic type a C++ or Java type name stands for ("unsigned int", "std::string", "Integer"),

@@ -1,4 +1,3 @@
-global using _g2693 = UserTypeInfo;
 using System.Collections.Generic;
 
 /// <summary>Where a member name comes from.</summary>
@@ -85,7 +84,6 @@ internal sealed class UserTypeInfo
     /// </summary>
     public bool IsInterface => false;
 
-    public bool _g2697 => HasCopyMethod;
 
     public void SetBaseTypes(List<BaseTypeReference> baseTypes)
     {
@@ -250,7 +248,7 @@ internal sealed class UserTypeInfo
     }
 
     /// <summary>Records the declaration of a delegate (function pointer) type.</summary>
-    public void _g2699(string line, bool isTypedef)
+    public void SetDelegateDeclaration(string line, bool isTypedef)
     {
         DelegateDeclaration = line.Trim();
         IsDelegateTypedef = isTypedef;
@@ -260,7 +258,7 @@ internal sealed class UserTypeInfo
     /// Records an operator declared by the type. Found is true for an operator method; a copy
     /// assignment ("operator =" taking the type itself) gives the type a copy method.
     /// </summary>
-    public void _g2700(string line, out bool operatorFound)
+    public void RecordOperator(string line, out bool operatorFound)
     {
         operatorFound = false;
         int operatorIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "operator", 0, true);

@@ -114,25 +114,25 @@ internal static class VariableConversionHelper
 		return false;
 	}
 
-	public static bool TryGetDeclaringType(_g2527 variable, string name, out string className, out string declaringTypeKind, out string baseTypeName)
+	public static bool TryGetDeclaringType(VariableTypeInfo variable, string name, out string className, out string declaringTypeKind, out string baseTypeName)
 	{
-		if (variable._g2577.IsScopeQualified || variable._g2577.IsDotQualified)
+		if (variable.Reference.IsScopeQualified || variable.Reference.IsDotQualified)
 		{
 			string definingClassName = "";
 			string definingInterfaceName = "";
 			// A dotted name is split on the interface path only when the second flag is set;
 			// otherwise the first flag selects the class-name split.
-			if (variable._g2577.IsDotQualified && name.IndexOf('.') > -1)
+			if (variable.Reference.IsDotQualified && name.IndexOf('.') > -1)
 				definingInterfaceName = CodeParsing.GetQualifier(name);
-			else if (variable._g2577.IsScopeQualified)
+			else if (variable.Reference.IsScopeQualified)
 				definingClassName = TypeArgumentUtilities.GetClassPart(name);
 
 			// The candidates are passed by ref, so their starting values are inputs to the lookup
 			// and not just slots for its results.
 			string candidateClassName = variable.TypeName; // initial value is important here
-			string candidateTypeKind = variable._g2581;
+			string candidateTypeKind = variable.TypeArguments;
 			string candidateBase = variable.ArraySuffix;
-			if (TypeArgumentUtilities.FindDeclaringType(definingClassName, variable._g2577, definingInterfaceName, ref candidateClassName, ref candidateTypeKind, ref candidateBase, false))
+			if (TypeArgumentUtilities.FindDeclaringType(definingClassName, variable.Reference, definingInterfaceName, ref candidateClassName, ref candidateTypeKind, ref candidateBase, false))
 			{
 				className = candidateClassName;
 				declaringTypeKind = candidateTypeKind;
@@ -148,7 +148,7 @@ internal static class VariableConversionHelper
 		return false;
 	}
 
-	public static bool QualifyStaticMemberAccess(_g2527 variable, ref string line, string name, int nameStart, int nameEnd)
+	public static bool QualifyStaticMemberAccess(VariableTypeInfo variable, ref string line, string name, int nameStart, int nameEnd)
 	{
 		if (nameEnd < line.Length && ConversionHelperMethods.StartsWithAtIndex(line, nameEnd, '.', true))
 		{
@@ -165,7 +165,7 @@ internal static class VariableConversionHelper
 					if (closeParen > -1)
 					{
 						string args = line.Substring(itemIndex, 1 + closeParen - itemIndex);
-						_g2672 method = _g2654._g2633.FindCalledMethod(variable.TypeName + "." + args, true);
+						MethodDeclaration method = ClassMembers.Instance.FindCalledMethod(variable.TypeName + "." + args, true);
 						if (method != null && method.Specifiers.HasStaticSpecifier)
 						{
 							// Only the variable name is replaced with the class name, so
@@ -178,7 +178,7 @@ internal static class VariableConversionHelper
 				}
 				else
 				{
-					_g2703 member = _g2654._g2633.FindReferencedField(variable.TypeName + "." + itemName);
+					FieldDeclaration member = ClassMembers.Instance.FindReferencedField(variable.TypeName + "." + itemName);
 					if (member != null && member.HasStaticSpecifier)
 					{
 						line = StringSplicer.SpliceRange(line, nameStart, name.Length, variable.TypeName);
@@ -191,7 +191,7 @@ internal static class VariableConversionHelper
 		return false;
 	}
 
-	public static bool TryGetArrayElementType(_g2527 variable, string typeName, bool isArrayTypedef, out string baseTypeName, out string unmodifiedTypeName, out string typeToken)
+	public static bool TryGetArrayElementType(VariableTypeInfo variable, string typeName, bool isArrayTypedef, out string baseTypeName, out string unmodifiedTypeName, out string typeToken)
 	{
 		// A type name without a trailing bracket counts as one array level.
 		int arraySuffixCount = 1;
@@ -229,20 +229,20 @@ internal static class VariableConversionHelper
 					typeWithSuffix = typeWithSuffix.Substring(0, openIndex).TrimEnd();
 				}
 
-				if (!overflow && TryGetArrayElementType(variable._g2578, typeWithSuffix, true, out baseTypeName, out unmodifiedTypeName, out typeToken))
+				if (!overflow && TryGetArrayElementType(variable.ArrayElementType, typeWithSuffix, true, out baseTypeName, out unmodifiedTypeName, out typeToken))
 					return true;
 			}
 
 			// When a declared suffix exists, the result is true even if the recursive lookup
 			// fails, using the variable's own type.
 			baseTypeName = variable.TypeName;
-			unmodifiedTypeName = variable._g2581;
+			unmodifiedTypeName = variable.TypeArguments;
 			typeToken = "";
 			return true;
 		}
-		if (variable._g2583 && variable._g2581.Length > 0)
+		if (variable.IsIndexableCollection && variable.TypeArguments.Length > 0)
 		{
-			string ArrayTypeName = TypeArgumentUtilities.GetArrayElementType(variable._g2581);
+			string ArrayTypeName = TypeArgumentUtilities.GetArrayElementType(variable.TypeArguments);
 			if (ArrayTypeName.Length > 0)
 			{
 				try
@@ -374,13 +374,13 @@ internal static class VariableConversionHelper
 				remainder = "";
 			}
 			else
-				_g2128.ReadInvocation(saveSide, out Invocation, out assignedSuffix, out remainder, false, false);
+				JavaTypeNames.ReadInvocation(saveSide, out Invocation, out assignedSuffix, out remainder, false, false);
 
 			int suffixCount = assignedSuffix.Length > 0 ? TypeArgumentUtilities.CountTypeArguments(assignedSuffix) : 0;
-			_g2693 assignedType = _g2654._g2633.ResolveUserType(Invocation, suffixCount);
+			UserTypeInfo assignedType = ClassMembers.Instance.ResolveUserType(Invocation, suffixCount);
 			// The copy is done only when the assigned type equals the declared type or derives
 			// from it; otherwise the line is left unchanged.
-			if (Invocation == declaredTypeName || _g2654._g2633.DerivesFrom(assignedType, declaredTypeName, TypeArgumentUtilities.CountTypeArguments(declaredTypeSuffix)))
+			if (Invocation == declaredTypeName || ClassMembers.Instance.DerivesFrom(assignedType, declaredTypeName, TypeArgumentUtilities.CountTypeArguments(declaredTypeSuffix)))
 			{
 				// if the assigned value's type equals or inherits this variable's declared type
 				if (StandardContainers.IsJavaCollectionType(declaredTypeName))
@@ -395,10 +395,10 @@ internal static class VariableConversionHelper
 					if (!TargetLanguage.IsPython)
 						line = line + ";";
 
-					_g2693 declaredType = _g2654._g2633.ResolveUserType(declaredTypeName);
+					UserTypeInfo declaredType = ClassMembers.Instance.ResolveUserType(declaredTypeName);
 					// Types not marked as having a copy method are reported so the missing method
 					// is flagged.
-					if (declaredType == null || !declaredType._g2697)
+					if (declaredType == null || !declaredType.HasCopyMethod)
 						MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.CopyAssignment);
 				}
 			}
@@ -480,14 +480,14 @@ internal static class VariableConversionHelper
 		}
 	}
 
-	public static void ConvertCopyConstructor(ref string line, string variableName, _g2527 variable, ref int nameStart, ref int nameEnd)
+	public static void ConvertCopyConstructor(ref string line, string variableName, VariableTypeInfo variable, ref int nameStart, ref int nameEnd)
 	{
 		// Runs only when the option is on and the variable is flagged; the whole line becomes a
 		// declaration that builds a new object from the variable.
-		if (Options.CppInputSettings.DetectCopyAssignment && variable._g2585)
+		if (Options.CppInputSettings.DetectCopyAssignment && variable.IsUserDefinedValueType)
 		{
 			// copy constructor conversion
-			string newExpression = TargetKeywords.New + " " + variable.TypeName + variable._g2581;
+			string newExpression = TargetKeywords.New + " " + variable.TypeName + variable.TypeArguments;
 			line = ConversionHelperMethods.LeadingWhitespaceOf(line) + KeywordReplacements.ReturnKeyword + " " + newExpression + "(" + variableName + ")";
 			if (!TargetLanguage.IsPython)
 				line = line + ";";
@@ -495,7 +495,7 @@ internal static class VariableConversionHelper
 			// The name is searched again inside "(name)" so later rewrites work on the new line.
 			nameStart = StringSplicer.OrdinalIndexOf(line, "(" + variableName + ")") + 1;
 			nameEnd = nameStart + variableName.Length;
-			_g2693 typeInfo = _g2654._g2633.ResolveUserType(variable.TypeName);
+			UserTypeInfo typeInfo = ClassMembers.Instance.ResolveUserType(variable.TypeName);
 			if (typeInfo != null && !typeInfo.HasCopyConstructor)
 				MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.CopyConstructor);
 		}

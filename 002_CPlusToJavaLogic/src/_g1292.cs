@@ -74,20 +74,20 @@ internal static partial class RecordTypeConverter
 		if (!matchArguments)
 			callArguments = "";
 
-		_g2672 method = null;
+		MethodDeclaration method = null;
 		if (participants != null)
 		{
 			foreach (BaseTypeReference participant in participants)
 			{
 				if (participant == null || participant.FullName.Length == 0)
 					continue;
-				method = _g2654._g2633.FindCalledMethod(participant.FullName + "." + methodName + callArguments, matchArguments);
+				method = ClassMembers.Instance.FindCalledMethod(participant.FullName + "." + methodName + callArguments, matchArguments);
 				if (method != null)
 					break;
 			}
 		}
 		if (method == null)
-			method = _g2654._g2633.FindCalledMethod(methodName + callArguments, matchArguments);
+			method = ClassMembers.Instance.FindCalledMethod(methodName + callArguments, matchArguments);
 		if (method == null)
 			return null;
 

@@ -273,14 +273,14 @@ internal static class MethodHeaderReader
 }
 
 /// <summary>Reads method bodies and headers that return function pointers, for the analysis.</summary>
-internal static class _g2510
+internal static class MethodBodyReader
 {
     /// <summary>
     /// Collects a method's header and body lines (up to the "}" that balances the body) into
     /// methodLines. When reading only (analysisOnly), lineIndex stays at the header; otherwise it
     /// moves to the last line of the body.
     /// </summary>
-    public static void _g2511(ref string headerLine, StringBuilder output, List<string> lines, ref int lineIndex, List<string> requiredImports, string returnType, out string header, List<string> methodLines, string className, List<string> outerClasses, bool isConstMethod, bool isStatic, string templateText, out bool hasBody, bool isConstructor, bool analysisOnly, LineType lineType, string access, bool isOperator, out int lastBodyLine, string propertyComment)
+    public static void CollectMethodLines(ref string headerLine, StringBuilder output, List<string> lines, ref int lineIndex, List<string> requiredImports, string returnType, out string header, List<string> methodLines, string className, List<string> outerClasses, bool isConstMethod, bool isStatic, string templateText, out bool hasBody, bool isConstructor, bool analysisOnly, LineType lineType, string access, bool isOperator, out int lastBodyLine, string propertyComment)
     {
         header = (templateText.Length > 0 ? templateText + " " : "") + headerLine.Trim();
         methodLines.Add(headerLine);
@@ -328,7 +328,7 @@ internal static class _g2510
     /// as a plain header of the method ("int (*)(double) getHandler(char c)"), and pointerText
     /// receives the function pointer type ("int (*)(double)").
     /// </summary>
-    public static void _g2514(ref string line, ref string pointerText, StringBuilder comments, List<string> lines, int lineIndex, ref int lastLineIndex, List<string> requiredImports, string access)
+    public static void ConvertFunctionPointerReturnHeader(ref string line, ref string pointerText, StringBuilder comments, List<string> lines, int lineIndex, ref int lastLineIndex, List<string> requiredImports, string access)
     {
         int outerOpen = line.IndexOf('(');
         if (outerOpen == -1)
@@ -371,7 +371,7 @@ internal static class _g2510
 }
 
 /// <summary>Reads field (variable) declarations for the analysis.</summary>
-internal static class _g2711
+internal static class FieldDeclarationReader
 {
     /// <summary>
     /// Reads the first name a declaration declares ("static int count = 0;" gives "count"); a
@@ -380,7 +380,7 @@ internal static class _g2711
     /// a class defines a static member, not a variable, and gives no name. A line holding only a
     /// declarator after a type's closing brace declares a variable of that type.
     /// </summary>
-    public static void _g2713(ref string line, List<string> lines, int lineIndex, ref int lastLineIndex, string className, string pendingDeclaratorType, out string fieldName, string access, bool readOnly, out string fieldScope)
+    public static void ReadFieldName(ref string line, List<string> lines, int lineIndex, ref int lastLineIndex, string className, string pendingDeclaratorType, out string fieldName, string access, bool readOnly, out string fieldScope)
     {
         fieldName = "";
         fieldScope = "";

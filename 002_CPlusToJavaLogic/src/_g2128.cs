@@ -1,14 +1,14 @@
 using System;
 
 /// <summary>Target (Java) spellings of built-in and base types, and reading of type invocations.</summary>
-public static class _g2128
+public static class JavaTypeNames
 {
 	/// <summary>
 	/// The Java name of a built-in type. Java has no unsigned types: unsigned ones take the
 	/// signed type of the same size, or the next larger one when the "unsigned to next larger
 	/// type" option is set.
 	/// </summary>
-	public static string _g2195(BasicType type)
+	public static string JavaTypeName(BasicType type)
 	{
 		bool larger = Options.JavaOutputSettings.UnsignedAsLargerSignedType;
 		switch (type)
@@ -35,7 +35,7 @@ public static class _g2128
 	/// follows "::", '.' or "-&gt;", or is itself followed by "::". With memberOnly only the member
 	/// accesses '.' and "-&gt;" count.
 	/// </summary>
-	public static bool _g2245(string text, int pos, string word, bool memberOnly)
+	public static bool IsPartOfQualifiedName(string text, int pos, string word, bool memberOnly)
 	{
 		int before = pos - 1;
 		while (before > -1 && text[before] == ' ')
@@ -60,7 +60,7 @@ public static class _g2128
 	/// other names are written with '.' for "::". The template parameter count does not change
 	/// the name.
 	/// </summary>
-	public static string _g2226(string baseName, int templateParameterCount)
+	public static string JavaBaseClassName(string baseName, int templateParameterCount)
 	{
 		string name = baseName.Trim();
 		string bare = name.StartsWith("std::", StringComparison.Ordinal) ? name.Substring("std::".Length) : name;

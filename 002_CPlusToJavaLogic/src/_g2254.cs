@@ -4,16 +4,16 @@ using System.Collections.Generic;
 /// Small helpers of the first cleanup pass: the indentation unit, the raw line clean-up, the
 /// comparison of macro parameter lists and the output of a pass that has to stop.
 /// </summary>
-internal static class _g2254
+internal static class FirstPassHelpers
 {
 	/// <summary>One level of indentation (a tab becomes this).</summary>
-	public const string _g2269 = "    ";
+	public const string IndentUnit = "    ";
 
 	/// <summary>
 	/// The text the first pass returns for a file whose statement is interrupted by a preprocessor
 	/// directive: the conversion of that file stops there, and the output says so.
 	/// </summary>
-	public static string _g2267(string line, string filePath)
+	public static string StoppedConversionText(string line, string filePath)
 	{
 		string where = filePath.Length > 0 ? " in " + filePath : "";
 		return "// " + AppCore.CurrentProductName + ": the conversion stopped" + where + ": a preprocessor directive interrupts the statement:\r\n// " + line.Trim() + "\r\n";
@@ -23,7 +23,7 @@ internal static class _g2254
 	/// Cleans a raw source line: a byte order mark is removed, and form feeds, vertical tabs and
 	/// non-breaking spaces become plain spaces.
 	/// </summary>
-	public static void _g2284(ref string line)
+	public static void CleanSourceLine(ref string line)
 	{
 		if (line.Length == 0)
 		{
@@ -45,7 +45,7 @@ internal static class _g2254
 	private static readonly char[] OddSpaces = { '\f', '\v', '\u00A0' };
 
 	/// <summary>True when two macro parameter lists are the same (null is a macro without a parameter list).</summary>
-	public static bool _g2286(IReadOnlyList<string> parameters, IReadOnlyList<string> otherParameters)
+	public static bool MacroParametersMatch(IReadOnlyList<string> parameters, IReadOnlyList<string> otherParameters)
 	{
 		if (parameters == null || otherParameters == null)
 		{

@@ -11,10 +11,10 @@ public enum TypeScopeKind
 /// <summary>
 /// Tracks where the reader is in the code: the open namespaces, the open types (with their
 /// template parameters and bases) and the template parameters of the member being read. The
-/// shared instance is _g2633; a copy (Snapshot) can be kept and restored (_g2637), so each branch of
+/// shared instance is Instance; a copy (Snapshot) can be kept and restored (RestoreSavedScope), so each branch of
 /// a conditional block starts from the same scope.
 /// </summary>
-public sealed class _g2632
+public sealed class ScopeTracker
 {
     private sealed class TypeScope
     {
@@ -32,14 +32,14 @@ public sealed class _g2632
     private List<string> memberTemplateParameters = new List<string>();
 
     /// <summary>The shared scope of the code being read.</summary>
-    public static _g2632 _g2633 { get; private set; } = new _g2632();
+    public static ScopeTracker Instance { get; private set; } = new ScopeTracker();
 
-    /// <summary>A copy of this scope, to be restored later by _g2637.</summary>
-    public _g2632 Snapshot
+    /// <summary>A copy of this scope, to be restored later by RestoreSavedScope.</summary>
+    public ScopeTracker Snapshot
     {
         get
         {
-            _g2632 copy = new _g2632();
+            ScopeTracker copy = new ScopeTracker();
             copy.namespaces = new List<string>(namespaces);
             foreach (TypeScope type in types)
             {
@@ -63,11 +63,11 @@ public sealed class _g2632
     /// Makes the shared scope a copy of the one saved on top of the stack (the scope at the
     /// "#if"), so an "#else" or "#elif" branch starts where the "#if" branch started.
     /// </summary>
-    public static void _g2637(Stack<_g2632> savedScopes)
+    public static void RestoreSavedScope(Stack<ScopeTracker> savedScopes)
     {
         if (savedScopes != null && savedScopes.Count > 0 && savedScopes.Peek() != null)
         {
-            _g2633 = savedScopes.Peek().Snapshot;
+            Instance = savedScopes.Peek().Snapshot;
         }
     }
 

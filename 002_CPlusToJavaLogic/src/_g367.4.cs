@@ -34,8 +34,8 @@ public static partial class CppToJavaConverter
 
 		// This must run before the bare "long" rule further down. Otherwise "long double" would
 		// turn into an int type followed by "double".
-		text = ConversionHelperMethods.ReplaceInCode(text, "long double", _g2128._g2195(BasicType.Double), true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "double long", _g2128._g2195(BasicType.Double), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "long double", JavaTypeNames.JavaTypeName(BasicType.Double), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "double long", JavaTypeNames.JavaTypeName(BasicType.Double), true, true);
 		text = ConversionHelperMethods.ReplaceInCode(text, "_Bool", "bool", true, true);
 
 		// The qualified form is mapped to "unsigned char", which the char rules later in this
@@ -47,7 +47,7 @@ public static partial class CppToJavaConverter
 			// Each hit is searched again from pos + 1. The new text "unsigned char" has no "@byte"
 			// in it, so the loop always ends.
 			while ((pos = ConversionHelperMethods.IndexOfWordOutsideLiterals(text, "@byte", pos + 1, true)) > -1)
-				if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !_g2128._g2245(text, pos, "@byte", false))
+				if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !JavaTypeNames.IsPartOfQualifiedName(text, pos, "@byte", false))
 					text = StringSplicer.SpliceRange(text, pos, "@byte".Length, "unsigned char");
 		}
 
@@ -155,48 +155,48 @@ public static partial class CppToJavaConverter
 			{
 				if (text.IndexOf('_') > -1)
 				{
-					text = ConversionHelperMethods.ReplaceInCode(text, "std::size_t", _g2128._g2195(BasicType.Int), true, true);
+					text = ConversionHelperMethods.ReplaceInCode(text, "std::size_t", JavaTypeNames.JavaTypeName(BasicType.Int), true, true);
 					if (unqualified)
 					{
 						int pos = -1;
 						// This uses the same guarded scan as "@byte": a bare "size_t" is rewritten
 						// only where both position checks fail.
 						while ((pos = ConversionHelperMethods.IndexOfWordOutsideLiterals(text, "size_t", pos + 1, true)) > -1)
-							if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !_g2128._g2245(text, pos, "size_t", false))
-								text = StringSplicer.SpliceRange(text, pos, "size_t".Length, _g2128._g2195(BasicType.Int));
+							if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !JavaTypeNames.IsPartOfQualifiedName(text, pos, "size_t", false))
+								text = StringSplicer.SpliceRange(text, pos, "size_t".Length, JavaTypeNames.JavaTypeName(BasicType.Int));
 					}
-					text = ConversionHelperMethods.ReplaceInCode(text, "ssize_t", _g2128._g2195(BasicType.Int), true, true);
+					text = ConversionHelperMethods.ReplaceInCode(text, "ssize_t", JavaTypeNames.JavaTypeName(BasicType.Int), true, true);
 				}
 			}
 			else
 			{
 				if (text.IndexOf('_') > -1)
 				{
-					text = ConversionHelperMethods.ReplaceInCode(text, "std::size_t", _g2128._g2195(BasicType.UnsignedInt), true, true);
+					text = ConversionHelperMethods.ReplaceInCode(text, "std::size_t", JavaTypeNames.JavaTypeName(BasicType.UnsignedInt), true, true);
 					if (unqualified)
 					{
 						int pos = -1;
 						while ((pos = ConversionHelperMethods.IndexOfWordOutsideLiterals(text, "size_t", pos + 1, true)) > -1)
-							if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !_g2128._g2245(text, pos, "size_t", false))
-								text = StringSplicer.SpliceRange(text, pos, "size_t".Length, _g2128._g2195(BasicType.UnsignedInt));
+							if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !JavaTypeNames.IsPartOfQualifiedName(text, pos, "size_t", false))
+								text = StringSplicer.SpliceRange(text, pos, "size_t".Length, JavaTypeNames.JavaTypeName(BasicType.UnsignedInt));
 					}
-					text = ConversionHelperMethods.ReplaceInCode(text, "ssize_t", _g2128._g2195(BasicType.Int), true, true);
+					text = ConversionHelperMethods.ReplaceInCode(text, "ssize_t", JavaTypeNames.JavaTypeName(BasicType.Int), true, true);
 				}
 			}
 		}
 
 		// The two-word char forms must come before bare "char". Otherwise "unsigned char" would
 		// become "unsigned" plus a char type.
-		text = ConversionHelperMethods.ReplaceInCode(text, "u_char", _g2128._g2195(BasicType.Byte), true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "unsigned char", _g2128._g2195(BasicType.Byte), true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "char unsigned", _g2128._g2195(BasicType.Byte), true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "signed char", _g2128._g2195(BasicType.SByte), true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "char signed", _g2128._g2195(BasicType.SByte), true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "char", _g2128._g2195(BasicType.Char), true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "__wchar_t", _g2128._g2195(BasicType.Char), true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "wchar_t", _g2128._g2195(BasicType.Char), true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "char16_t", _g2128._g2195(BasicType.Char), true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "char8_t", _g2128._g2195(BasicType.Byte), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "u_char", JavaTypeNames.JavaTypeName(BasicType.Byte), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "unsigned char", JavaTypeNames.JavaTypeName(BasicType.Byte), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "char unsigned", JavaTypeNames.JavaTypeName(BasicType.Byte), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "signed char", JavaTypeNames.JavaTypeName(BasicType.SByte), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "char signed", JavaTypeNames.JavaTypeName(BasicType.SByte), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "char", JavaTypeNames.JavaTypeName(BasicType.Char), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "__wchar_t", JavaTypeNames.JavaTypeName(BasicType.Char), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "wchar_t", JavaTypeNames.JavaTypeName(BasicType.Char), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "char16_t", JavaTypeNames.JavaTypeName(BasicType.Char), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "char8_t", JavaTypeNames.JavaTypeName(BasicType.Byte), true, true);
 		// These rules reorder specifiers into the canonical leading-signedness order that the
 		// fixed rules below expect. For example, "long int unsigned" becomes "unsigned long int".
 		text = ConversionHelperMethods.ReplaceInCode(text, "int long long", "long long int", true, true);
@@ -224,68 +224,68 @@ public static partial class CppToJavaConverter
 		if (TargetLanguage.IsJava)
 			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long long int", "tempunsignedlong", true, true);
 		else
-			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long long int", _g2128._g2195(BasicType.UnsignedLong), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long long int", JavaTypeNames.JavaTypeName(BasicType.UnsignedLong), true, true);
 
 		text = ConversionHelperMethods.ReplaceInCode(text, "long long int", "templong", true, true);
 		text = ConversionHelperMethods.ReplaceInCode(text, "signed long long", "templong", true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "signed long int", _g2128._g2195(BasicType.Int), true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "signed short int", _g2128._g2195(BasicType.Short), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "signed long int", JavaTypeNames.JavaTypeName(BasicType.Int), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "signed short int", JavaTypeNames.JavaTypeName(BasicType.Short), true, true);
 
 		if (TargetLanguage.IsJava)
 			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long long", "tempunsignedlong", true, true);
 		else
-			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long long", _g2128._g2195(BasicType.UnsignedLong), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long long", JavaTypeNames.JavaTypeName(BasicType.UnsignedLong), true, true);
 
 		// The option picks between the 64-bit placeholder and the unsigned int type. The same
 		// choice repeats for "unsigned long", "unsigned int" and bare "unsigned".
 		if (Options.JavaOutputSettings.UnsignedAsLargerSignedType)
 			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long int", "templong", true, true);
 		else
-			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long int", _g2128._g2195(BasicType.UnsignedInt), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long int", JavaTypeNames.JavaTypeName(BasicType.UnsignedInt), true, true);
 
-		text = ConversionHelperMethods.ReplaceInCode(text, "unsigned short int", _g2128._g2195(BasicType.UnsignedShort), true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "signed long", _g2128._g2195(BasicType.Int), true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "signed int", _g2128._g2195(BasicType.Int), true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "signed short", _g2128._g2195(BasicType.Short), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "unsigned short int", JavaTypeNames.JavaTypeName(BasicType.UnsignedShort), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "signed long", JavaTypeNames.JavaTypeName(BasicType.Int), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "signed int", JavaTypeNames.JavaTypeName(BasicType.Int), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "signed short", JavaTypeNames.JavaTypeName(BasicType.Short), true, true);
 
 		if (Options.JavaOutputSettings.UnsignedAsLargerSignedType)
 			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long", "templong", true, true);
 		else
-			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long", _g2128._g2195(BasicType.UnsignedInt), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned long", JavaTypeNames.JavaTypeName(BasicType.UnsignedInt), true, true);
 
 		if (Options.JavaOutputSettings.UnsignedAsLargerSignedType)
 			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned int", "templong", true, true);
 		else
-			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned int", _g2128._g2195(BasicType.UnsignedInt), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned int", JavaTypeNames.JavaTypeName(BasicType.UnsignedInt), true, true);
 
-		text = ConversionHelperMethods.ReplaceInCode(text, "unsigned short", _g2128._g2195(BasicType.UnsignedShort), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "unsigned short", JavaTypeNames.JavaTypeName(BasicType.UnsignedShort), true, true);
 		text = ConversionHelperMethods.ReplaceInCode(text, "long long", "templong", true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "long int", _g2128._g2195(BasicType.Int), true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "short int", _g2128._g2195(BasicType.Short), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "long int", JavaTypeNames.JavaTypeName(BasicType.Int), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "short int", JavaTypeNames.JavaTypeName(BasicType.Short), true, true);
 		// This joins an "unsigned" left in front of a placeholder, as produced from "unsigned
 		// __int64", into the unsigned placeholder.
 		text = ConversionHelperMethods.ReplaceInCode(text, "unsigned templong", "tempunsignedlong", true, true);
 		// Bare "long" and "signed" run only after every multiword form containing them has been
 		// consumed.
-		text = ConversionHelperMethods.ReplaceInCode(text, "long", _g2128._g2195(BasicType.Int), true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "signed", _g2128._g2195(BasicType.Int), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "long", JavaTypeNames.JavaTypeName(BasicType.Int), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "signed", JavaTypeNames.JavaTypeName(BasicType.Int), true, true);
 
 		if (Options.JavaOutputSettings.UnsignedAsLargerSignedType)
 			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned", "templong", true, true);
 		else
-			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned", _g2128._g2195(BasicType.UnsignedInt), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "unsigned", JavaTypeNames.JavaTypeName(BasicType.UnsignedInt), true, true);
 
 		if (!TargetLanguage.IsCSharp)
 		{
-			text = ConversionHelperMethods.ReplaceInCode(text, "float", _g2128._g2195(BasicType.Float), true, true);
-			text = ConversionHelperMethods.ReplaceInCode(text, "double", _g2128._g2195(BasicType.Double), true, true);
-			text = ConversionHelperMethods.ReplaceInCode(text, "bool", _g2128._g2195(BasicType.Boolean), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "float", JavaTypeNames.JavaTypeName(BasicType.Float), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "double", JavaTypeNames.JavaTypeName(BasicType.Double), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, "bool", JavaTypeNames.JavaTypeName(BasicType.Boolean), true, true);
 		}
 
 		// Placeholders are resolved last. If they were resolved earlier, the produced type name
 		// could be matched again by a rule such as the bare "long" one above.
-		text = ConversionHelperMethods.ReplaceInCode(text, "templong", _g2128._g2195(BasicType.Long), true, true);
-		text = ConversionHelperMethods.ReplaceInCode(text, "tempunsignedlong", _g2128._g2195(BasicType.UnsignedLong), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "templong", JavaTypeNames.JavaTypeName(BasicType.Long), true, true);
+		text = ConversionHelperMethods.ReplaceInCode(text, "tempunsignedlong", JavaTypeNames.JavaTypeName(BasicType.UnsignedLong), true, true);
 	}
 
 	/// <summary>
@@ -470,7 +470,7 @@ public static partial class CppToJavaConverter
 
 		foreach (var name in StdStringTypes)
 		{
-			text = ConversionHelperMethods.ReplaceInCode(text, name, _g2128._g2195(BasicType.String), true, true);
+			text = ConversionHelperMethods.ReplaceInCode(text, name, JavaTypeNames.JavaTypeName(BasicType.String), true, true);
 
 			// For a listed name "std::X", the bare "X" is also replaced, but only where both
 			// position checks fail. That is the same guard used for "@byte" and "size_t".
@@ -480,8 +480,8 @@ public static partial class CppToJavaConverter
 
 				int pos = -1;
 				while ((pos = ConversionHelperMethods.IndexOfWordOutsideLiterals(text, shortName, pos + 1, true)) > -1)
-					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !_g2128._g2245(text, pos, shortName, false))
-						text = StringSplicer.SpliceRange(text, pos, shortName.Length, _g2128._g2195(BasicType.String));
+					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(text, pos) && !JavaTypeNames.IsPartOfQualifiedName(text, pos, shortName, false))
+						text = StringSplicer.SpliceRange(text, pos, shortName.Length, JavaTypeNames.JavaTypeName(BasicType.String));
 			}
 		}
 	}

@@ -39,7 +39,7 @@ public static partial class CppToJavaConverter
 						return;
 
 					// Unqualified matches for which either check holds are kept as written.
-					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, anyIndex) && !_g2128._g2245(line, anyIndex, "any", false))
+					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, anyIndex) && !JavaTypeNames.IsPartOfQualifiedName(line, anyIndex, "any", false))
 					{
 						line = StringSplicer.SpliceRange(line, anyIndex, "any".Length, anyType);
 					}
@@ -63,7 +63,7 @@ public static partial class CppToJavaConverter
 
 						return;
 
-					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, typeInfoIndex) && !_g2128._g2245(line, typeInfoIndex, "type_info", false))
+					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, typeInfoIndex) && !JavaTypeNames.IsPartOfQualifiedName(line, typeInfoIndex, "type_info", false))
 					{
 						line = StringSplicer.SpliceRange(line, typeInfoIndex, "type_info".Length, typeInfoType);
 					}
@@ -87,7 +87,7 @@ public static partial class CppToJavaConverter
 
 						return;
 
-					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, mutexIndex) && !_g2128._g2245(line, mutexIndex, "mutex", false))
+					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, mutexIndex) && !JavaTypeNames.IsPartOfQualifiedName(line, mutexIndex, "mutex", false))
 					{
 						line = StringSplicer.SpliceRange(line, mutexIndex, "mutex".Length, mutexType);
 					}
@@ -112,7 +112,7 @@ public static partial class CppToJavaConverter
 
 						return;
 
-					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, exceptionIndex) && !_g2128._g2245(line, exceptionIndex, "exception", false))
+					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, exceptionIndex) && !JavaTypeNames.IsPartOfQualifiedName(line, exceptionIndex, "exception", false))
 					{
 						line = StringSplicer.SpliceRange(line, exceptionIndex, "exception".Length, exceptionType);
 					}
@@ -137,7 +137,7 @@ public static partial class CppToJavaConverter
 
 						return;
 
-					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, runtimeErrorIndex) && !_g2128._g2245(line, runtimeErrorIndex, "runtime_error", false))
+					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, runtimeErrorIndex) && !JavaTypeNames.IsPartOfQualifiedName(line, runtimeErrorIndex, "runtime_error", false))
 					{
 						line = StringSplicer.SpliceRange(line, runtimeErrorIndex, "runtime_error".Length, runtimeErrorType);
 					}
@@ -162,7 +162,7 @@ public static partial class CppToJavaConverter
 
 						return;
 
-					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, invalidArgumentIndex) && !_g2128._g2245(line, invalidArgumentIndex, "invalid_argument", false))
+					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, invalidArgumentIndex) && !JavaTypeNames.IsPartOfQualifiedName(line, invalidArgumentIndex, "invalid_argument", false))
 					{
 						line = StringSplicer.SpliceRange(line, invalidArgumentIndex, "invalid_argument".Length, invalidArgumentType);
 					}
@@ -187,7 +187,7 @@ public static partial class CppToJavaConverter
 
 						return;
 
-					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, outOfRangeIndex) && !_g2128._g2245(line, outOfRangeIndex, "out_of_range", false))
+					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, outOfRangeIndex) && !JavaTypeNames.IsPartOfQualifiedName(line, outOfRangeIndex, "out_of_range", false))
 					{
 						line = StringSplicer.SpliceRange(line, outOfRangeIndex, "out_of_range".Length, outOfRangeType);
 					}
@@ -211,7 +211,7 @@ public static partial class CppToJavaConverter
 
 						return;
 
-					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, overflowErrorIndex) && !_g2128._g2245(line, overflowErrorIndex, "overflow_error", false))
+					if (!CPlusCodeAnalysis.IsPrecededByTypeKeyword(line, overflowErrorIndex) && !JavaTypeNames.IsPartOfQualifiedName(line, overflowErrorIndex, "overflow_error", false))
 					{
 						line = StringSplicer.SpliceRange(line, overflowErrorIndex, "overflow_error".Length, overflowErrorType);
 					}
@@ -228,7 +228,7 @@ public static partial class CppToJavaConverter
 
 				while ((unqualifiedIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "function<", unqualifiedIndex + 1, true)) > -1)
 				{
-					if (!_g2128._g2245(line, unqualifiedIndex, "function", false))
+					if (!JavaTypeNames.IsPartOfQualifiedName(line, unqualifiedIndex, "function", false))
 					{
 						line = StringSplicer.SpliceRange(line, unqualifiedIndex, 0, "std::");
 					}
@@ -295,7 +295,7 @@ public static partial class CppToJavaConverter
 
 				while ((unqualifiedIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "complex<", unqualifiedIndex + 1, true)) > -1)
 				{
-					if (!_g2128._g2245(line, unqualifiedIndex, "complex", false))
+					if (!JavaTypeNames.IsPartOfQualifiedName(line, unqualifiedIndex, "complex", false))
 					{
 						line = StringSplicer.SpliceRange(line, unqualifiedIndex, 0, "std::");
 					}
@@ -415,11 +415,11 @@ public static partial class CppToJavaConverter
 			line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "string::const_iterator", "System.CharEnumerator", true, true);
 		}
 
-		line = ConversionHelperMethods.ReplaceInCode(line, "std::string::size_type", _g2128._g2195(BasicType.Int), true, true);
+		line = ConversionHelperMethods.ReplaceInCode(line, "std::string::size_type", JavaTypeNames.JavaTypeName(BasicType.Int), true, true);
 
 		if (usingStd)
 		{
-			line = ConversionHelperMethods.ReplaceInCode(line, "string::size_type", _g2128._g2195(BasicType.Int), true, true);
+			line = ConversionHelperMethods.ReplaceInCode(line, "string::size_type", JavaTypeNames.JavaTypeName(BasicType.Int), true, true);
 		}
 	}
 

@@ -81,7 +81,7 @@ public static partial class OrphanedMethods
             case LineType.ConstructorMethodHeader:
                 // Only the three header kinds above can be flagged; every other line type falls
                 // through to false.
-                if (CPlusCodeAnalysis.IsOutOfClassMemberDefinition(line, _g2632._g2633.OpenTypeCount))
+                if (CPlusCodeAnalysis.IsOutOfClassMemberDefinition(line, ScopeTracker.Instance.OpenTypeCount))
                 {
 
                     if (AppSettings.IsConvertingSnippet)
@@ -305,7 +305,7 @@ public static partial class OrphanedMethods
                 foreach (string bodyLine in bodyLines)
                 {
                     lineIndex++;
-                    lines.Insert(lineIndex, (is_not_indented ? _g2254._g2269 : "") + bodyLine);
+                    lines.Insert(lineIndex, (is_not_indented ? FirstPassHelpers.IndentUnit : "") + bodyLine);
                 }
 
                 return true;
@@ -321,7 +321,7 @@ public static partial class OrphanedMethods
             foreach (string bodyLine in bodyLines)
             {
                 lineIndex++;
-                lines.Insert(lineIndex, indent + (is_not_indented ? _g2254._g2269 : "") + bodyLine);
+                lines.Insert(lineIndex, indent + (is_not_indented ? FirstPassHelpers.IndentUnit : "") + bodyLine);
             }
         }
 
@@ -330,7 +330,7 @@ public static partial class OrphanedMethods
             foreach (string bodyLine in bodyLines)
             {
                 // Unlike the insert paths, always adds the extra indent level.
-                code = code + "\r\n" + indent + _g2254._g2269 + bodyLine;
+                code = code + "\r\n" + indent + FirstPassHelpers.IndentUnit + bodyLine;
             }
         }
     }

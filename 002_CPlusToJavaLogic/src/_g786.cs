@@ -22,7 +22,7 @@ public static class LineSplitter
 		}
 		string indent = ConversionHelperMethods.LeadingWhitespaceOf(line);
 		if (first.TrimEnd().EndsWith('{'))
-			indent = (indentStack.Count > 0 ? indentStack.Peek() : indent) + _g2254._g2269;
+			indent = (indentStack.Count > 0 ? indentStack.Peek() : indent) + FirstPassHelpers.IndentUnit;
 		if (comment.Length > 0)
 		{
 			rest += " " + CommentWriter.OutputLineComment + comment;

@@ -148,7 +148,7 @@ namespace CPlusToCSharpLogic
                     foreach (ParameterMacro macro in parameterMacros[name])
                         if (macro.IsActive)
                             if (macro.FileIndex == -1 || macro.FileIndex == newMacro.FileIndex)
-                                if (macro.Body == newMacro.Body && _g2254._g2286(macro.Parameters, newMacro.Parameters))
+                                if (macro.Body == newMacro.Body && FirstPassHelpers.MacroParametersMatch(macro.Parameters, newMacro.Parameters))
                                     return;
                     if (removeOnConflict)
                     {

@@ -44,12 +44,12 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
             line = ConversionHelperMethods.ReplaceInCode(line, "export ", "", false, true);
         }
 
-        if (ConversionSettings._g2633.OpenTypeCount == EnumConversionStyle.Default) {
+        if (ConversionSettings.Instance.OpenTypeCount == EnumConversionStyle.Default) {
             if (ConvertedClassCode.StartsWithAccessModifier(line) == false) {
                 line = ConversionHelperMethods.LeadingWhitespaceOf(line) + KeywordReplacements.PublicKeyword + " " + line.Trim();
             }
         } else {
-            TypeConverterBase._g2524(ref line, helpers._g2473, ConversionSettings._g2633.HasExplicitAccess, false);
+            TypeConverterBase.InsertAggregateTypeSpec(ref line, helpers.NestedTypeModifiers, ConversionSettings.Instance.HasExplicitAccess, false);
         }
 
         line = ConversionHelperMethods.ReplaceOutsideLiterals(line, KeywordReplacements.EnumKeyword + " " + KeywordReplacements.ClassKeyword, KeywordReplacements.EnumKeyword, false, true);
@@ -71,13 +71,13 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
         // after the keyword so the header, the type stack and later lookups all use it.
         if (_enumName.Length == 0) {
             _enumName = "AnonymousEnum";
-            IdentifierRenamer._g2633.MakeUniqueTypeName(ref _enumName);
+            IdentifierRenamer.Instance.MakeUniqueTypeName(ref _enumName);
             MessageLogger.Log(ConverterOption.EnumsMustBeNamed);
             line = ConversionHelperMethods.ReplaceOutsideLiterals(line, KeywordReplacements.EnumKeyword, KeywordReplacements.EnumKeyword + " " + _enumName, false, true);
         }
 
         // Pushed before the rename below, so the stack holds the name as it was before any rename.
-        helpers._g2472.Push(new TypeLineStruct(DeclarationType.EnumBlock, _enumName));
+        helpers.OpenTypeDeclarations.Push(new TypeLineStruct(DeclarationType.EnumBlock, _enumName));
 
         if (Options.CppInputSettings.ShowOriginalFileName && originStack.Count > 0) {
             originComment = "Type originates from: " + originStack.Peek();
@@ -136,7 +136,7 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
                     continue;
 
                 if (param.StartsWith('[')) {
-                    TypeConverterBase._g2526(ref param, out _);
+                    TypeConverterBase.ConvertParenGroupsToSquareBrackets(ref param, out _);
                 }
 
                 int equalsSignIndex = param.IndexOf('=');
@@ -146,7 +146,7 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
                     string assignedValue = param.Substring(equalsSignIndex + 1);
                     string assignedValueWithUpdates = assignedValue;
 
-                    EnumValueQualifier.QualifyEnumMembers(ref assignedValueWithUpdates, helpers._g2474, _enumName);
+                    EnumValueQualifier.QualifyEnumMembers(ref assignedValueWithUpdates, helpers.ScopeQualifier, _enumName);
                     if (assignedValueWithUpdates != assignedValue) {
                         param = param.Substring(0, equalsSignIndex).TrimEnd() + " = " + assignedValueWithUpdates.TrimStart();
                     }
@@ -186,8 +186,8 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
 
                 if (GlobalEnumMethodRenames.EnumRenameState != ResultState.None) {
                     int j = -1;
-                    IdentifierRenamer._g2633._g2669(ref newParam, "", null, ref j, false, false);
-                    IdentifierRenamer._g2633._g2666(ref newParam, _enumName);
+                    IdentifierRenamer.Instance.ConvertQualifiedMethodReferences(ref newParam, "", null, ref j, false, false);
+                    IdentifierRenamer.Instance.ConvertMethodReferencesInType(ref newParam, _enumName);
                 }
 
                 // Every piece but the last gets a comma, and the last piece gets one too when the

@@ -26,7 +26,7 @@ internal readonly struct TypeLineStruct
 }
 
 /// <summary>
-/// Type-level values compared with the nesting depth of the current type (_g2632._g2633.OpenTypeCount):
+/// Type-level values compared with the nesting depth of the current type (ScopeTracker.Instance.OpenTypeCount):
 /// an enum at depth Default is a top-level type.
 /// </summary>
 internal static class EnumConversionStyle
@@ -43,15 +43,15 @@ internal sealed class ConversionHelpersClasses
     /// <summary>
     /// The open type declarations, innermost on top.
     /// </summary>
-    public readonly Stack<TypeLineStruct> _g2472 = new Stack<TypeLineStruct>();
+    public readonly Stack<TypeLineStruct> OpenTypeDeclarations = new Stack<TypeLineStruct>();
 
     /// <summary>
     /// The modifiers inserted into a nested type's header (e.g. "static").
     /// </summary>
-    public string _g2473 = "";
+    public string NestedTypeModifiers = "";
 
     /// <summary>
     /// The qualifier of the current scope, used to qualify references to enum constants.
     /// </summary>
-    public string _g2474 = "";
+    public string ScopeQualifier = "";
 }

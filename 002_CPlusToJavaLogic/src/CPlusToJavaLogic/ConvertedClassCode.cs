@@ -22,10 +22,10 @@ internal static class ConvertedClassCode
         string valueType = TypeHelper.TypeName(TypeHelper.TypeFromName(underlyingType)) == "long" ? "long" : "int";
         string keyType = valueType == "long" ? "Long" : "Integer";
         string mapType = "java.util.HashMap<" + keyType + ", " + enumName + ">";
-        string indent = ConversionHelperMethods.LeadingWhitespaceOf(enumBody ?? "") + _g2254._g2269;
-        string inner = indent + _g2254._g2269;
-        string inner2 = inner + _g2254._g2269;
-        string inner3 = inner2 + _g2254._g2269;
+        string indent = ConversionHelperMethods.LeadingWhitespaceOf(enumBody ?? "") + FirstPassHelpers.IndentUnit;
+        string inner = indent + FirstPassHelpers.IndentUnit;
+        string inner2 = inner + FirstPassHelpers.IndentUnit;
+        string inner3 = inner2 + FirstPassHelpers.IndentUnit;
 
         output.Append("\r\n");
         output.Append("\r\n" + indent + "private " + valueType + " intValue;");
@@ -38,7 +38,7 @@ internal static class ConvertedClassCode
         output.Append("\r\n" + inner2 + "{");
         output.Append("\r\n" + inner3 + "if (mappings == null)");
         output.Append("\r\n" + inner3 + "{");
-        output.Append("\r\n" + inner3 + _g2254._g2269 + "mappings = new " + mapType + "();");
+        output.Append("\r\n" + inner3 + FirstPassHelpers.IndentUnit + "mappings = new " + mapType + "();");
         output.Append("\r\n" + inner3 + "}");
         output.Append("\r\n" + inner2 + "}");
         output.Append("\r\n" + inner + "}");
@@ -72,7 +72,7 @@ internal static class ConvertedClassCode
             || ConversionHelperMethods.StartsWithAtIndex(line, 0, "private ", true, true);
     }
 
-    /// <summary>The name ContainerConversion._g2524 (access of a nested type) uses for StartsWithAccessModifier.</summary>
+    /// <summary>The name ContainerConversion.InsertAggregateTypeSpec (access of a nested type) uses for StartsWithAccessModifier.</summary>
     public static bool IsDeclaration(string line) => StartsWithAccessModifier(line);
 
     /// <summary>

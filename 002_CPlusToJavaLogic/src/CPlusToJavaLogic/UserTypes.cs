@@ -1,5 +1,3 @@
-global using _g2654 = CPlusToJavaLogic.ClassMembers;
-
 using System.Collections.Generic;
 
 namespace CPlusToJavaLogic
@@ -8,7 +6,7 @@ namespace CPlusToJavaLogic
 	/// The registry of the types declared in the code (classes, structs, unions, enums and
 	/// delegates) and of their members (methods, fields, constructors, global functions). Types are
 	/// keyed by their dotted qualified name; a name may have one entry per type parameter count.
-	/// ClassMembers is the one instance (_g2633).
+	/// ClassMembers is the one instance (Instance).
 	/// </summary>
 	internal abstract class UserTypes
 	{
@@ -23,7 +21,6 @@ namespace CPlusToJavaLogic
 		protected readonly List<MethodDeclaration> _globalFunctions = new List<MethodDeclaration>();
 
 		/// <summary>The shared registry.</summary>
-		public static ClassMembers _g2633 => ClassMembers.Instance;
 
 		/// <summary>Forgets every registered type and member (before an unrelated conversion).</summary>
 		public void Clear()
@@ -54,9 +51,9 @@ namespace CPlusToJavaLogic
 				return existing;
 			}
 			IReadOnlyList<string> typeParameters = null;
-			if (Name == _g2632._g2633.GetInnermostTypeName())
+			if (Name == ScopeTracker.Instance.GetInnermostTypeName())
 			{
-				typeParameters = _g2632._g2633.CurrentTypeTemplateParameters;
+				typeParameters = ScopeTracker.Instance.CurrentTypeTemplateParameters;
 			}
 			UserTypeInfo info = new UserTypeInfo(Name, key, TypeParameterCount, Kind, BaseTypes, typeParameters);
 			if (!_types.TryGetValue(key, out List<UserTypeInfo> variants))
@@ -119,7 +116,7 @@ namespace CPlusToJavaLogic
 				}
 				name = name.Substring(0, angle).Trim();
 			}
-			string scope = _g2632._g2633.ScopeQualifier;
+			string scope = ScopeTracker.Instance.ScopeQualifier;
 			while (true)
 			{
 				UserTypeInfo found = FindUserType(scope.Length > 0 ? scope + "." + name : name, TypeParameterCount);
@@ -329,11 +326,11 @@ namespace CPlusToJavaLogic
 					_pendingEnum = null;
 					return pending;
 				}
-				if (_g2632._g2633.OpenTypeCount == 0)
+				if (ScopeTracker.Instance.OpenTypeCount == 0)
 				{
 					return null;
 				}
-				return FindUserType(_g2632._g2633.ScopeQualifier, _g2632._g2633.CurrentTypeTemplateParameterCount);
+				return FindUserType(ScopeTracker.Instance.ScopeQualifier, ScopeTracker.Instance.CurrentTypeTemplateParameterCount);
 			}
 		}
 
@@ -437,7 +434,7 @@ namespace CPlusToJavaLogic
 		/// </summary>
 		public void MakeUniqueTypeName(ref string TypeName)
 		{
-			string scope = _g2632._g2633.ScopeQualifier;
+			string scope = ScopeTracker.Instance.ScopeQualifier;
 			string baseName = TypeName;
 			string candidate = baseName;
 			for (int number = 2; UserTypeExists(scope.Length > 0 ? scope + "." + candidate : candidate, -1); number++)
@@ -447,13 +444,13 @@ namespace CPlusToJavaLogic
 			TypeName = candidate;
 		}
 
-		public void _g2666(ref string ProgramText, string TypeName) => ((ClassMembers)this).ConvertMethodReferencesInType(ref ProgramText, TypeName);
+		public void ConvertMethodReferencesInType(ref string ProgramText, string TypeName) => ((ClassMembers)this).ConvertMethodReferencesInType(ref ProgramText, TypeName);
 
-		public void _g2669(ref string ProgramText, string ClassName, List<string> RequiredImports, ref int InsertionIndex, bool InStaticContext, bool InConstructor) => ((ClassMembers)this).ConvertQualifiedMethodReferences(ref ProgramText, ClassName, RequiredImports, ref InsertionIndex, InStaticContext, InConstructor);
+		public void ConvertQualifiedMethodReferences(ref string ProgramText, string ClassName, List<string> RequiredImports, ref int InsertionIndex, bool InStaticContext, bool InConstructor) => ((ClassMembers)this).ConvertQualifiedMethodReferences(ref ProgramText, ClassName, RequiredImports, ref InsertionIndex, InStaticContext, InConstructor);
 
-		public MethodDeclaration _g2657(string Name, bool IsOperator, bool IsVirtual, string ClassName, string ReturnType, bool IsStatic, bool IsConst, bool IsInline, UserDefinedTypeKind ReturnTypeKind, bool IsTemplate, string Parameters, string TemplateParameters, int ParameterCount, bool PreserveName) => ((ClassMembers)this).AddMethod(Name, IsOperator, IsVirtual, ClassName, ReturnType, IsStatic, IsConst, IsInline, ReturnTypeKind, IsTemplate, Parameters, TemplateParameters, ParameterCount, PreserveName);
+		public MethodDeclaration AddMethod(string Name, bool IsOperator, bool IsVirtual, string ClassName, string ReturnType, bool IsStatic, bool IsConst, bool IsInline, UserDefinedTypeKind ReturnTypeKind, bool IsTemplate, string Parameters, string TemplateParameters, int ParameterCount, bool PreserveName) => ((ClassMembers)this).AddMethod(Name, IsOperator, IsVirtual, ClassName, ReturnType, IsStatic, IsConst, IsInline, ReturnTypeKind, IsTemplate, Parameters, TemplateParameters, ParameterCount, PreserveName);
 
-		public void _g2658(string Name, string EnumName, string QualifiedEnumName) => ((ClassMembers)this).AddEnumMethod(Name, EnumName, QualifiedEnumName);
+		public void AddEnumMethod(string Name, string EnumName, string QualifiedEnumName) => ((ClassMembers)this).AddEnumMethod(Name, EnumName, QualifiedEnumName);
 
 		private IEnumerable<MethodDeclaration> MethodsOf(string className)
 		{

@@ -97,7 +97,7 @@ using System.Text;
 						TimingStatistics.Display(currentLineMod, "CleanupPassOne", originalFilePath, false);
 					}
 
-					_g2254._g2284(ref currentLineMod);
+					FirstPassHelpers.CleanSourceLine(ref currentLineMod);
 
 					bool inMacroMultiLineContinuation;
 					// parenDepthToIgnore counts how many following lines belong to a construct
@@ -124,13 +124,13 @@ using System.Text;
 							// length of that whitespace. For "\t\t// x" (6 chars) the trimmed text
 							// has 4, giving 2, and only those two tabs are replaced.
 							int spaceIndex = currentLineMod.Length - leadingWhiteSpace.Length;
-							currentLineMod = currentLineMod.Substring(0, spaceIndex).Replace("\t", _g2254._g2269) + currentLineMod.Substring(spaceIndex);
+							currentLineMod = currentLineMod.Substring(0, spaceIndex).Replace("\t", FirstPassHelpers.IndentUnit) + currentLineMod.Substring(spaceIndex);
 						}
 					}
 					else if (!multiLineCommentInProgress)
 					{
 						// Tabs are left untouched while a multi-line comment is being carried.
-						currentLineMod = ConversionHelperMethods.ReplaceOutsideLiterals(currentLineMod, "\t", _g2254._g2269, true, true);
+						currentLineMod = ConversionHelperMethods.ReplaceOutsideLiterals(currentLineMod, "\t", FirstPassHelpers.IndentUnit, true, true);
 					}
 
 					noCSharpEquivalentOrReservedWord = false;
@@ -326,7 +326,7 @@ using System.Text;
 											continue;
 										}
 
-										_g2516._g2525(ref currentLineMod);
+										ContainerConversion.ConvertPreprocessorDirective(ref currentLineMod);
 
 										if (currentLineMod == "ignore")
 										{
@@ -536,7 +536,7 @@ using System.Text;
 																}
 
 																AppCore.RecordPreprocessorInterruption(currentLineMod, originalFilePath);
-																var strMod = _g2254._g2267(currentLineMod, originalFilePath);
+																var strMod = FirstPassHelpers.StoppedConversionText(currentLineMod, originalFilePath);
 																return strMod;
 															}
 														}
@@ -748,7 +748,7 @@ using System.Text;
 															ueNamespaceNameIsStringLiteral = true;
 															var type = NumericLiteralHelper.GetLiteralType(defValue, out _);
 
-															var type2 = _g2128._g2195(type);
+															var type2 = JavaTypeNames.JavaTypeName(type);
 
 															if (TargetLanguage.IsCSharp)
 															{
@@ -1118,7 +1118,7 @@ using System.Text;
 													MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.ConditionalTypeDef);
 													currentLineMod = CommentWriter.OutputLineComment + currentLineMod;
 												}
-												else if (!_g2091._g2092(currentLineMod))
+												else if (!TypedefConverter.IsFunctionTypedef(currentLineMod))
 												{
 													string mIdentifier;
 
@@ -1182,7 +1182,7 @@ using System.Text;
 															currentLineMod = typeBuffer[0] + ";";
 															LineState.OriginalLine = currentLineMod;
 
-															string attribute = _g2091._g2093(typeBuffer[0]);
+															string attribute = TypedefConverter.GetTypedefAlias(typeBuffer[0]);
 															int attributePos = StringSplicer.OrdinalLastIndexOf(typeBuffer[0], attribute);
 															string type = typeBuffer[0].Substring(0, attributePos);
 															// currentLine starts at i and rises before each
