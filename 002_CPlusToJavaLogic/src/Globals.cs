@@ -10,7 +10,7 @@ public static class Globals
     public static StringBuilder BuildClass(string code) => GlobalMembers.FormatGlobalsCode(code);
 }
 
-/// <summary>The id name of NamespaceUsings.</summary>
+/// <summary>The "using namespace" directives the analysis records.</summary>
 internal static partial class NamespaceUsings
 {
     /// <summary>

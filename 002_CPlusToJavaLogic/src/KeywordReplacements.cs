@@ -1,6 +1,5 @@
 /// <summary>
-/// The keyword table of the cleanup passes, by id (the ids follow the words' alphabetical order).
-/// Each entry is the word of Keywords.
+/// The keyword table of the cleanup passes. Each entry is the word of Keywords.
 /// </summary>
 internal static class KeywordReplacements
 {

@@ -1,2 +1,2 @@
-// LineScanner is the line scanner CodeParsing = CodeParsing (its members ConvertPointerMemberAccess, IsEmptiedLine and NextCodeLineSkippingDirectives are ids of that class).
+// LineScanner is the line scanner CodeParsing (its members ConvertPointerMemberAccess, IsEmptiedLine and NextCodeLineSkippingDirectives).
 global using LineScanner = CodeParsing;

@@ -1,2 +1,2 @@
-// StringBuilderCleaner is the string class StringSplicer = StringSplicer; RemoveLineMarkersAndTrailingSpaces is one of its member ids.
+// StringBuilderCleaner is the string class StringSplicer (RemoveLineMarkersAndTrailingSpaces is one of its members).
 global using StringBuilderCleaner = StringSplicer;

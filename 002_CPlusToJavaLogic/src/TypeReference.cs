@@ -22,7 +22,5 @@ internal sealed class TypeReference
     /// <summary>The name is qualified with dots ("Outer.Inner", as after conversion).</summary>
     public bool IsDotQualified => Name.IndexOf('.') > -1;
 
-    // The numbered names VariableConversionHelper reads.
-
     public override string ToString() => FullName;
 }

@@ -5,6 +5,6 @@ using System.Collections.Generic;
 
 public static partial class OrphanedMethods
 {
-    // The final pass uses the ids, the project converter the readable names.
+    // The project converter's name for AppendMethods.
     public static void AppendMembers(ref string code, string className, string indent) => AppendMethods(ref code, className, indent);
 }

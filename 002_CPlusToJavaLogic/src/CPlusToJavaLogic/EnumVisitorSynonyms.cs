@@ -1,4 +1,4 @@
-// The enum visitor and the final pass name existing classes in their own words (same member ids).
+// The enum visitor and the final pass name existing classes in their own words (same members).
 global using TypeNameExtractor = CPlusToJavaLogic.CPlusCodeAnalysis;
 global using MethodOrVarTypeOrDelegateConverter = Identifiers;
 global using TypeConverterBase = ContainerConversion;

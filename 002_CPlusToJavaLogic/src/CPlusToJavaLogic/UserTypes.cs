@@ -175,8 +175,6 @@ namespace CPlusToJavaLogic
 
 		public IReadOnlyList<MethodDeclaration> GlobalFunctions => _globalFunctions;
 
-		// The ids the analysis uses.
-
 		/// <summary>A friend declaration ("friend class X;") inside the current type.</summary>
 		public void AddFriendDeclaration(string line)
 		{

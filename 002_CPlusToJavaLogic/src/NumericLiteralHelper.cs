@@ -1,1 +1,0 @@
-// NumericLiteralHelper is the numeric literal class NumericLiteralHelper (its members ConvertNumericLiterals and NextEnumeratorValue are ids of that class).

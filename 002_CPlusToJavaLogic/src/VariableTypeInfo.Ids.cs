@@ -1,6 +1,0 @@
-/// <summary>
-/// The numbered names VariableConversionHelper uses for VariableTypeInfo (class id 2527).
-/// </summary>
-internal sealed partial class VariableTypeInfo
-{
-}
