@@ -27,13 +27,13 @@ internal sealed class FileDetail
 		TargetFileName = Path.GetFileName(targetPath);
 		// The temp path is built from the target's directory and its file name without the
 		// extension, so "dir/Form1.cs" maps to "dir/ConvTemp_Form1.tmp".
-		int backslashIndex = StringUtilities.LastSeparatorIndex(targetPath, -1);
-		string fileName = targetPath.Substring(backslashIndex + 1);
+		int separatorIndex = StringUtilities.LastSeparatorIndex(targetPath, -1);
+		string fileName = targetPath.Substring(separatorIndex + 1);
 		int dotIndex = fileName.LastIndexOf('.');
 
 		// If the file name has no dot, tempFilePath stays null.
 		if (dotIndex > -1)
-			tempFilePath = targetPath.Substring(0, backslashIndex + 1) + "ConvTemp_" + fileName.Substring(0, dotIndex) + ".tmp";
+			tempFilePath = targetPath.Substring(0, separatorIndex + 1) + "ConvTemp_" + fileName.Substring(0, dotIndex) + ".tmp";
 	}
 
 	public string Text

@@ -129,7 +129,7 @@ internal static class FolderConverter
 			RecentFolders.LastSourceFolder = sourceFolder;
 
 			// This list is handed to both read passes below.
-			List<string> otherToCSharpList = PreConversion.GetOtherLanguageFiles(sourceFilesList);
+			List<string> otherLanguageFiles = PreConversion.GetOtherLanguageFiles(sourceFilesList);
 
 			// Cancellation can happen during confirmation or file classification, so it is checked
 			// before any source is read.
@@ -142,9 +142,9 @@ internal static class FolderConverter
 			// Two read passes run over the same file list with the flag false and then true, and
 			// both share the encoding and source dictionaries; either pass can abort the
 			// conversion.
-			if (!await SourceReader.ReadSourceFilesAsync(sourceFolder, sourceFilesList, false, originalEncodingDict, sourceCodes, otherToCSharpList))
+			if (!await SourceReader.ReadSourceFilesAsync(sourceFolder, sourceFilesList, false, originalEncodingDict, sourceCodes, otherLanguageFiles))
 				return false;
-			if (!await SourceReader.ReadSourceFilesAsync(sourceFolder, sourceFilesList, true, originalEncodingDict, sourceCodes, otherToCSharpList))
+			if (!await SourceReader.ReadSourceFilesAsync(sourceFolder, sourceFilesList, true, originalEncodingDict, sourceCodes, otherLanguageFiles))
 				return false;
 
 			Dictionary<string, string> convertedSourceCodes = null;

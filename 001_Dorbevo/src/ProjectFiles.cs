@@ -135,9 +135,9 @@ internal static class ProjectFiles
         }
         else
         {
-            Dorbevo.winCPlusSourceFileSelection inst = new Dorbevo.winCPlusSourceFileSelection(projectFolder, filesToOmit);
-            await inst.ShowDialog((Window)UiHost.MainWindow);
-            if (inst.ContinueConversion)
+            Dorbevo.winCPlusSourceFileSelection fileSelection = new Dorbevo.winCPlusSourceFileSelection(projectFolder, filesToOmit);
+            await fileSelection.ShowDialog((Window)UiHost.MainWindow);
+            if (fileSelection.ContinueConversion)
             {
                 RemoveItems(files, filesToOmit);
                 UserSettings.SetOmittedFiles(projectFolder, filesToOmit);

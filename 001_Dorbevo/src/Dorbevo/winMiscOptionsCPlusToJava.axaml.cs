@@ -78,7 +78,7 @@ namespace Dorbevo
 			// The validator sets this to true when the keyword tag was rejected for matching the
 			// conflict tag. It stays false when the tag was rejected as empty or invalid, which
 			// picks the message below.
-			bool tempbool = false;
+			bool sameAsConflictTag = false;
 			if (!Options.General.IsValidRenamingTag(txtConflictRenamingTag.Text.Trim()))
 			{
 				await MessageBoxHelper.ShowMessage(this, "Enter a conflict renaming tag.");
@@ -86,9 +86,9 @@ namespace Dorbevo
 				txtConflictRenamingTag.Focus();
 				return;
 			}
-			else if (!Options.KeywordRenaming.ValidateKeywordRenamingTag(txtKeywordRenamingTag.Text.Trim(), txtConflictRenamingTag.Text.Trim(), ref tempbool))
+			else if (!Options.KeywordRenaming.ValidateKeywordRenamingTag(txtKeywordRenamingTag.Text.Trim(), txtConflictRenamingTag.Text.Trim(), ref sameAsConflictTag))
 			{
-				if (tempbool)
+				if (sameAsConflictTag)
 					await MessageBoxHelper.ShowMessage(this, "The keyword renaming tag cannot be identical to the conflict renaming tag.");
 				else
 					await MessageBoxHelper.ShowMessage(this, "Enter a keyword renaming tag.");
