@@ -8,7 +8,7 @@ internal class TextFinder
 {
     protected static bool UseRegex { get; private set; }
 
-    protected static Regex _regex { get; private set; }
+    protected static Regex FindRegex { get; private set; }
 
     protected static bool MatchCase { get; private set; }
 
@@ -24,7 +24,7 @@ internal class TextFinder
         {
             // The regex is built by the next FindNext, so that a pattern that does not parse is
             // reported there.
-            _regex = null;
+            FindRegex = null;
         }
     }
 
@@ -48,8 +48,8 @@ internal class TextFinder
         {
             try
             {
-                _regex ??= new Regex(FindText, MatchCase ? RegexOptions.None : RegexOptions.IgnoreCase);
-                match = _regex.Match(text, startIndex);
+                FindRegex ??= new Regex(FindText, MatchCase ? RegexOptions.None : RegexOptions.IgnoreCase);
+                match = FindRegex.Match(text, startIndex);
                 if (match.Success)
                 {
                     return match.Index;
