@@ -136,7 +136,7 @@ internal static class ProjectFiles
         else
         {
             Dorbevo.winCPlusSourceFileSelection fileSelection = new Dorbevo.winCPlusSourceFileSelection(projectFolder, filesToOmit);
-            await fileSelection.ShowDialog((Window)UiHost.MainWindow);
+            await fileSelection.ShowDialog(UiHost.MainWindow);
             if (fileSelection.ContinueConversion)
             {
                 RemoveItems(files, filesToOmit);
