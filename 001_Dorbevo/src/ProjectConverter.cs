@@ -180,8 +180,8 @@ internal sealed class ProjectConverter
                 stubCode += "\r\n}";
                 string formattedStub = CodeFormatter.Format(stubCode, "", false).TrimStart('\n', '\r');
                 // A fake ".h" path under the source folder lets GetTargetPath map the stub like a
-                // real header, so "a.b.Stub" becomes "a.b.Stub" plus the target extension in the
-                // target folder.
+                // real header, so the stub "a.b.Stub" is written to "a.b.Stub" plus the target
+                // extension in the target folder.
                 string stubPath = ProjectFiles.GetTargetPath(sourceFolder + Path.DirectorySeparatorChar + className + ".h", sourceFolder, targetFolder, usedTargetPaths);
                 ConvertedFiles.Add(new ConvertedFile(formattedStub, new UTF8Encoding(UserSettings.WriteByteOrderMark), stubPath));
             }

@@ -2,7 +2,7 @@ global using StringUtilities = TextUtility;
 
 using System;
 
-/// <summary>Case-insensitive and path text helpers for the program (also called StringUtilities).</summary>
+/// <summary>Case-insensitive and path text helpers for the program; the global alias StringUtilities names it too.</summary>
 internal static class TextUtility
 {
     public static bool EqualsIgnoreCase(string first, string second) => string.Equals(first, second, StringComparison.OrdinalIgnoreCase);

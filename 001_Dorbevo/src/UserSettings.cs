@@ -79,7 +79,7 @@ internal static class UserSettings
         SetString(key, value.ToString());
     }
 
-    /// <summary>Converted files are written as UTF-8 with a byte order mark (also called WriteUtf8Bom).</summary>
+    /// <summary>True when converted files are written as UTF-8 with a byte order mark.</summary>
     public static bool WriteByteOrderMark => GetBool("write_utf8_bom", false);
 
     /// <summary>The files of the folder that the user left out of its last conversion.</summary>
