@@ -58,10 +58,10 @@ public static partial class OrphanedMethods
             {
                 code += "\r\n";
             }
-            string commentBodyNonIndented = "";
-            MessageLogger.AppendNoteLine(ref commentBodyNonIndented, Convert_Program_Status.Conversion_Result_Codes_Enum.MethodDeclarationNotFound);
+            string noteLine = "";
+            MessageLogger.AppendNoteLine(ref noteLine, Convert_Program_Status.Conversion_Result_Codes_Enum.MethodDeclarationNotFound);
 
-            code += "\r\n" + commentBodyNonIndented;
+            code += "\r\n" + noteLine;
             method.AppendBody(ref code, indent);
             first = false;
         }
@@ -109,32 +109,32 @@ public static partial class OrphanedMethods
             if (line.Contains(ImplementationNotFoundMarker))
             {
                 int index = StringSplicer.OrdinalIndexOf(line, ImplementationNotFoundMarker);
-                string replacements = line.Substring(index + ImplementationNotFoundMarker.Length);
+                string payload = line.Substring(index + ImplementationNotFoundMarker.Length);
                 string ending;
                 // Splits any trailing part off the marker payload into ending so it can be
                 // re-appended after the line is truncated.
-                CommentWriter.StripComment(ref replacements, out ending);
+                CommentWriter.StripComment(ref payload, out ending);
                 // The payload is "class-method", split at the first dash; without a dash nothing
                 // is looked up.
-                int index_dash = replacements.IndexOf('-');
+                int dashIndex = payload.IndexOf('-');
                 line = line.Substring(0, index);
-                if (index_dash > -1)
+                if (dashIndex > -1)
                 {
-                    string namespace_class = replacements.Substring(0, index_dash);
-                    string method_declaration = replacements.Substring(index_dash + 1);
-                    if (orphanedMethods.ContainsKey(namespace_class))
+                    string classKey = payload.Substring(0, dashIndex);
+                    string methodName = payload.Substring(dashIndex + 1);
+                    if (orphanedMethods.ContainsKey(classKey))
                     {
                         bool found = false;
-                        for (int i = 0; i < orphanedMethods[namespace_class].Count; i++)
+                        for (int i = 0; i < orphanedMethods[classKey].Count; i++)
                         {
-                            if (orphanedMethods[namespace_class][i].TryInsertBody(method_declaration, lines, ref lineIndex))
+                            if (orphanedMethods[classKey][i].TryInsertBody(methodName, lines, ref lineIndex))
                             {
                                 // Each stored body is consumed once; removing the emptied key
                                 // keeps HasOrphanedMethods and ClassNames accurate.
-                                orphanedMethods[namespace_class].RemoveAt(i);
-                                if (orphanedMethods[namespace_class].Count == 0)
+                                orphanedMethods[classKey].RemoveAt(i);
+                                if (orphanedMethods[classKey].Count == 0)
                                 {
-                                    orphanedMethods.Remove(namespace_class);
+                                    orphanedMethods.Remove(classKey);
                                 }
                                 found = true;
                                 break;
@@ -167,21 +167,21 @@ public static partial class OrphanedMethods
     internal static bool RecordOrphanedMethod(ref string methodHeader, ref string comment, List<string> lines, int lineIndex)
     {
         int index = StringSplicer.OrdinalIndexOf(comment, OrphanedImplementationMarker);
-        string keyword_method_comment = comment.Substring(index + OrphanedImplementationMarker.Length);
+        string markerPayload = comment.Substring(index + OrphanedImplementationMarker.Length);
         string method;
-        string _namespace;
+        string namespaceName;
 
-        int index_colon = keyword_method_comment.IndexOf(':');
+        int colonIndex = markerPayload.IndexOf(':');
 
-        if (index_colon > -1)
+        if (colonIndex > -1)
         {
-            method = keyword_method_comment.Substring(0, index_colon).Trim();
-            _namespace = keyword_method_comment.Substring(index_colon + 1);
+            method = markerPayload.Substring(0, colonIndex).Trim();
+            namespaceName = markerPayload.Substring(colonIndex + 1);
         }
         else
         {
-            method = keyword_method_comment.Trim();
-            _namespace = "";
+            method = markerPayload.Trim();
+            namespaceName = "";
         }
 
         // Marker at the start leaves an empty comment rather than calling Substring with zero
@@ -195,11 +195,11 @@ public static partial class OrphanedMethods
             comment = comment.Substring(0, index);
         }
 
-        int dot_location = StringSplicer.OrdinalIndexOf(methodHeader, "." + method);
+        int dotIndex = StringSplicer.OrdinalIndexOf(methodHeader, "." + method);
 
-        if (dot_location > -1)
+        if (dotIndex > -1)
         {
-            string name = Identifiers.GetQualifiedIdentifierAtEnd(methodHeader, dot_location - 1);
+            string name = Identifiers.GetQualifiedIdentifierAtEnd(methodHeader, dotIndex - 1);
             if (name.Length > 0)
             {
                 if (name.IndexOf('.') > -1)
@@ -209,13 +209,13 @@ public static partial class OrphanedMethods
                     // "Prop".
                     if (method == "get" || method == "set")
                     {
-                        dot_location = methodHeader.LastIndexOf('.', dot_location - 1);
-                        name = Identifiers.GetQualifiedIdentifierAtEnd(methodHeader, dot_location - 1);
-                        method = Identifiers.GetQualifiedIdentifierAtStart(methodHeader, dot_location + 1);
+                        dotIndex = methodHeader.LastIndexOf('.', dotIndex - 1);
+                        name = Identifiers.GetQualifiedIdentifierAtEnd(methodHeader, dotIndex - 1);
+                        method = Identifiers.GetQualifiedIdentifierAtStart(methodHeader, dotIndex + 1);
                     }
                 }
 
-                string key = (_namespace.Length > 0 ? _namespace + "." : "") + name;
+                string key = (namespaceName.Length > 0 ? namespaceName + "." : "") + name;
 
                 // Removes the class qualifier from the header so the body can sit inside a class.
                 methodHeader = ConversionHelperMethods.ReplaceOutsideLiterals(methodHeader, name + "." + method, method, false, true);
@@ -230,20 +230,20 @@ public static partial class OrphanedMethods
                     }
                     else if (TargetCore.IsCSharp)
                     {
-                        bool has_IDisposable = ConversionHelperMethods.StartsWithAtIndex(methodHeader, 0, KeywordReplacements.VirtualKeyword, true, true);
-                        methodHeader = ConversionHelperMethods.LeadingWhitespaceOf(methodHeader) + KeywordReplacements.PublicKeyword + " " + (has_IDisposable ? KeywordReplacements.VirtualKeyword + " " : "") + KeywordReplacements.VoidKeyword + " Dispose()";
+                        bool isVirtual = ConversionHelperMethods.StartsWithAtIndex(methodHeader, 0, KeywordReplacements.VirtualKeyword, true, true);
+                        methodHeader = ConversionHelperMethods.LeadingWhitespaceOf(methodHeader) + KeywordReplacements.PublicKeyword + " " + (isVirtual ? KeywordReplacements.VirtualKeyword + " " : "") + KeywordReplacements.VoidKeyword + " Dispose()";
                     }
                 }
 
-                List<string> comments = new List<string>();
+                List<string> bodyLines = new List<string>();
 
-                // Collects the body lines following lineIndex into comments, which becomes the
+                // Collects the body lines following lineIndex into bodyLines, which becomes the
                 // stored body.
-                BlockOperations.MoveFunctionLines(ref methodHeader, lines, lineIndex, comments);
+                BlockOperations.MoveFunctionLines(ref methodHeader, lines, lineIndex, bodyLines);
                 
                 // Several methods for the same class accumulate in one list.
                 orphanedMethods.TryAdd(key, new List<OrphanedMethod>());
-                orphanedMethods[key].Add(new OrphanedMethod(method, comments));
+                orphanedMethods[key].Add(new OrphanedMethod(method, bodyLines));
 
                 return true;
             }
@@ -300,12 +300,12 @@ public static partial class OrphanedMethods
             {
                 // Throws if the body is empty. Bodies whose first line is not indented get one
                 // extra indent level on every line.
-                bool is_not_indented = !bodyLines[0].StartsWith(' ');
+                bool isNotIndented = !bodyLines[0].StartsWith(' ');
 
                 foreach (string bodyLine in bodyLines)
                 {
                     lineIndex++;
-                    lines.Insert(lineIndex, (is_not_indented ? FirstPassHelpers.IndentUnit : "") + bodyLine);
+                    lines.Insert(lineIndex, (isNotIndented ? FirstPassHelpers.IndentUnit : "") + bodyLine);
                 }
 
                 return true;
@@ -316,12 +316,12 @@ public static partial class OrphanedMethods
 
         public void InsertBody(string indent, List<string> lines, ref int lineIndex)
         {
-            bool is_not_indented = !bodyLines[0].StartsWith(' ');
+            bool isNotIndented = !bodyLines[0].StartsWith(' ');
 
             foreach (string bodyLine in bodyLines)
             {
                 lineIndex++;
-                lines.Insert(lineIndex, indent + (is_not_indented ? FirstPassHelpers.IndentUnit : "") + bodyLine);
+                lines.Insert(lineIndex, indent + (isNotIndented ? FirstPassHelpers.IndentUnit : "") + bodyLine);
             }
         }
 
