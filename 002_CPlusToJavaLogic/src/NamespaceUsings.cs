@@ -36,13 +36,13 @@ internal static partial class NamespaceUsings
     {
         usings.Add(namespaceName.Replace("::", "."));
 
-        string localReference;
-        List<string> remainingNameFragments = GetSubNamespaces(namespaceName.Replace("::", "."));
-        for (int i = 0; i < remainingNameFragments.Count; i++)
+        string fullNamespace;
+        List<string> subNamespaces = GetSubNamespaces(namespaceName.Replace("::", "."));
+        for (int i = 0; i < subNamespaces.Count; i++)
         {
-            localReference = namespaceName.Replace("::", ".") + "." + remainingNameFragments[i];
+            fullNamespace = namespaceName.Replace("::", ".") + "." + subNamespaces[i];
 
-            StandardToStandardReplacement replacement = new StandardToStandardReplacement(remainingNameFragments[i], localReference);
+            StandardToStandardReplacement replacement = new StandardToStandardReplacement(subNamespaces[i], fullNamespace);
             replacements.Add(replacement);
         }
     }
@@ -147,9 +147,9 @@ internal static partial class NamespaceUsings
 
         public void Apply(ref string code)
         {
-            int instance = -1;
+            int matchIndex = -1;
             // For sub "B.C", searches "B::C::" as a whole word.
-            while ((instance = ConversionHelperMethods.IndexOfWordOutsideLiterals(code, subNamespace.Replace(".", "::") + "::", instance + 1, true)) > -1)
+            while ((matchIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(code, subNamespace.Replace(".", "::") + "::", matchIndex + 1, true)) > -1)
             {
                 if (AppCore.IsCancelled)
                 {
@@ -159,24 +159,24 @@ internal static partial class NamespaceUsings
                 // Names matched by either check are never expanded.
                 if (!ClassMembers.Instance.IsRegisteredTypeName(subNamespace) && !ClassMembers.Instance.IsRegisteredTypeSuffix(subNamespace))
                 {
-                    int indexLastNameFragment = instance + subNamespace.Replace(".", "::").Length;
+                    int indexLastNameFragment = matchIndex + subNamespace.Replace(".", "::").Length;
 
                     string remainingName = Identifiers.GetQualifiedIdentifierAtStart(code, indexLastNameFragment + "::".Length);
 
                     // Only the first segment after the prefix is checked as a type name.
-                    int first_double_colon = StringSplicer.OrdinalIndexOf(remainingName, "::");
-                    if (first_double_colon > -1)
+                    int firstDoubleColon = StringSplicer.OrdinalIndexOf(remainingName, "::");
+                    if (firstDoubleColon > -1)
                     {
-                        remainingName = remainingName.Substring(0, first_double_colon);
+                        remainingName = remainingName.Substring(0, firstDoubleColon);
                     }
 
                     // Expands only when that type is known in the full namespace, so for sub "B",
                     // full "A.B" and type T, "B::T" becomes "A::B::T".
                     if (NamespaceUsings.ContainsType(remainingName.Replace("::", "."), fullNamespace))
                     {
-                        code = StringSplicer.SpliceRange(code, instance, subNamespace.Replace(".", "::").Length,
+                        code = StringSplicer.SpliceRange(code, matchIndex, subNamespace.Replace(".", "::").Length,
                             fullNamespace.Replace(".", "::"));
-                        instance += fullNamespace.Replace(".", "::").Length - subNamespace.Replace(".", "::").Length;
+                        matchIndex += fullNamespace.Replace(".", "::").Length - subNamespace.Replace(".", "::").Length;
                     }
                 }
             }
