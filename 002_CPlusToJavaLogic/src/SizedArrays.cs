@@ -67,14 +67,14 @@ internal static class SizedArrays
         if (openingBracketPos == -1) return;
 
         int len = 1 + lastCloseBracket - openingBracketPos;
-        string str = stmt.Substring(openingBracketPos, len);
-        emptyAlloc = GetAllocationWithoutLengths(str);
+        string allocation = stmt.Substring(openingBracketPos, len);
+        emptyAlloc = GetAllocationWithoutLengths(allocation);
         // When normalizing shows no lengths inside the brackets, as in "[]", there is nothing to
         // carry over, and cSharpAlloc stays empty.
-        if (StringExtras.Normalize(str) == StringExtras.Normalize(emptyAlloc))
+        if (StringExtras.Normalize(allocation) == StringExtras.Normalize(emptyAlloc))
             cSharpAlloc = ""; // it's already C#, so no need to move and duplicate the allocation.
         else
-            cSharpAlloc = str;
+            cSharpAlloc = allocation;
         stmt = stmt.Remove(openingBracketPos, len);
         TextHelper.TrimTrailingWhitespace(ref stmt);
     }
@@ -276,10 +276,10 @@ internal static class SizedArrays
                     }
                     else
                     {
-                        string replacement = CodeHelper.ExtractExpression(initializer, posEquals, ExtractionPurpose.None).Trim();
+                        string assignedValue = CodeHelper.ExtractExpression(initializer, posEquals, ExtractionPurpose.None).Trim();
                         // If a constant is assigned, the variable is treated as a one-dimensional
                         // array.
-                        if (Repositories.Types.IsConstant(replacement))
+                        if (Repositories.Types.IsConstant(assignedValue))
                         {
                             rankCount = 1;
                             return true;
@@ -419,9 +419,9 @@ internal static class SizedArrays
     /// </summary>
     public static bool IsDeletedVariableUsedAsArray(List<string> stmts, int index)
     {
-        if (StatementSearch.FindStatementStartingWith(stmts, Keywords.Delete + " ", index + 1, false, true, out int lineWithDeclPos, "", false))
+        if (StatementSearch.FindStatementStartingWith(stmts, Keywords.Delete + " ", index + 1, false, true, out int deleteLineIndex, "", false))
         {
-            string deletedName = stmts[lineWithDeclPos].Trim().Substring(Keywords.Delete.Length + 1).TrimEnd(';');
+            string deletedName = stmts[deleteLineIndex].Trim().Substring(Keywords.Delete.Length + 1).TrimEnd(';');
             // Only a plain identifier is checked. A deleted expression such as a member access is
             // ignored.
             if (Words.IsWholeWord(deletedName) && IsUsedAsArray(deletedName, stmts, index, "", "", false, out _))
