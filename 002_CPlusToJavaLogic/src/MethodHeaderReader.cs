@@ -96,9 +96,9 @@ internal static class MethodHeaderReader
     /// <summary>
     /// Reads what follows the parameter list: a pure virtual "= 0" or a ";" means no body
     /// follows (stopProcessing); constMethod tells a "const" method; a virtual method reports
-    /// whether it is pure (memberFlag, set when memberFlagSet).
+    /// whether it is pure (isPureVirtual, set when isVirtualMember).
     /// </summary>
-    public static void ReadTrailingSpecifiers(ref string line, LineType lineType, bool convert, List<string> lines, int lineIndex, string className, out bool stopProcessing, ref string returnType, out bool constMethod, bool isVirtual, out bool isOverride, out bool memberFlag, out bool memberFlagSet)
+    public static void ReadTrailingSpecifiers(ref string line, LineType lineType, bool convert, List<string> lines, int lineIndex, string className, out bool stopProcessing, ref string returnType, out bool constMethod, bool isVirtual, out bool isOverride, out bool isPureVirtual, out bool isVirtualMember)
     {
         string header = line.Trim();
         int closeParen = header.LastIndexOf(')');
@@ -107,8 +107,8 @@ internal static class MethodHeaderReader
         isOverride = MemberWord(trailing, "override") || MemberWord(trailing, "final");
         bool isPure = CPlusCodeAnalysis.IsPureVirtualDeclaration(header);
         stopProcessing = isPure || header.EndsWith(';');
-        memberFlagSet = isVirtual || isOverride;
-        memberFlag = memberFlagSet && isPure;
+        isVirtualMember = isVirtual || isOverride;
+        isPureVirtual = isVirtualMember && isPure;
         if (returnType == null)
         {
             returnType = "";
