@@ -1852,7 +1852,7 @@ internal static partial class CPlusCodeAnalysis
             int closeParen = Brackets.FindClosingBracket(line, openParen);
             string condition = Brackets.GetContents(line, openParen, closeParen);
             System.Collections.Generic.List<string> parts = StringSearch.SplitOutsideBrackets(condition, ';', false);
-            bool firstFlag, secondFlag;
+            bool hasInitializer, isArray;
             // "if (init; cond)" has two parts. The init statement is moved to its own line before
             // the statement, and only the condition is kept.
             if (parts.Count == 2)
@@ -1877,7 +1877,7 @@ internal static partial class CPlusCodeAnalysis
             }
             // "if (Type x = value)" with a known type is rewritten so that the declaration comes
             // first and the condition becomes the variable alone (the value is evaluated once).
-            if (CodeParsing.IsVariableDeclaration(condition + ";", out firstFlag, out secondFlag))
+            if (CodeParsing.IsVariableDeclaration(condition + ";", out hasInitializer, out isArray))
             {
                 string typeName = Identifiers.GetQualifiedWordAfter(condition, 0);
                 if (typeName.Length > 0)
@@ -2406,7 +2406,7 @@ internal static partial class CPlusCodeAnalysis
             return false;
         }
         string variableName, variableType, variableValue;
-        bool isConst, otherFlag;
+        bool isConst, isReference;
         string typeName, typeArguments, arrayPart, collection, iteratorName;
         int beginIndex;
         string stringName;
@@ -2458,7 +2458,7 @@ internal static partial class CPlusCodeAnalysis
                 }
             }
         }
-        DeclarationParser.Parse(initializer, true, false, out variableName, out variableType, out variableValue, out isConst, out otherFlag);
+        DeclarationParser.Parse(initializer, true, false, out variableName, out variableType, out variableValue, out isConst, out isReference);
         if (variableName.Length == 0 || variableType.Length == 0)
         {
             return false;
