@@ -8,68 +8,68 @@ namespace CPlusToJavaLogic
     /// </summary>
     public static class HelperFlags
     {
-        private readonly static Dictionary<HelperFlagWhich, HelperFlagContents> _helperFlagKeys;
+        private readonly static Dictionary<HelperFlagWhich, HelperFlagContents> _helperEntries;
 
         static HelperFlags()
         {
             // add the flag entries:
-            _helperFlagKeys = new Dictionary<HelperFlagWhich, HelperFlagContents>();
+            _helperEntries = new Dictionary<HelperFlagWhich, HelperFlagContents>();
             initializeHelperFlags();
         }
 
         static void initializeHelperFlags()
         {
-            _helperFlagKeys.Clear();
+            _helperEntries.Clear();
 
             // RefObjectInterface holds no class text of its own; its output comes from
             // RefObjectInterface.interfaceTexts.
-            _helperFlagKeys.Add(HelperFlagWhich.RefObjectInterface, new HelperFlagContents("", "", ""));
+            _helperEntries.Add(HelperFlagWhich.RefObjectInterface, new HelperFlagContents("", "", ""));
 
             // ArrayHelper's class text is left empty here and read from ArrayHelper.ClassText when
             // output is built.
-            _helperFlagKeys.Add(
+            _helperEntries.Add(
                 HelperFlagWhich.ArrayHelper,
                 new HelperFlagContents(
                     ArrayHelper.ClassName,
                     ArrayHelper.ClassName + ".java",
                     ""));
 
-            _helperFlagKeys.Add(
+            _helperEntries.Add(
                 HelperFlagWhich.VectorHelper,
                 new HelperFlagContents(
                     HelperClasses.VectorHelperClassName,
                     HelperClasses.VectorHelperClassName + ".java",
                     HelperClasses.VectorHelperText));
 
-            _helperFlagKeys.Add(
+            _helperEntries.Add(
                 HelperFlagWhich.RandomNumbersHelper,
                 new HelperFlagContents(
                     HelperClasses.RandomNumberClassName,
                     HelperClasses.RandomNumberClassName + ".java",
                     HelperClasses.RandomNumberClassText));
 
-            _helperFlagKeys.Add(
+            _helperEntries.Add(
                 HelperFlagWhich.RefObject,
                 new HelperFlagContents(
                     HelperClasses.RefObjectClassName,
                     HelperClasses.RefObjectClassName + ".java",
                     HelperClasses.RefObjectText));
 
-            _helperFlagKeys.Add(
+            _helperEntries.Add(
                 HelperFlagWhich.StringFunctionsHelper,
                 new HelperFlagContents(
                     HelperClasses.StringFunctionsClassName,
                     HelperClasses.StringFunctionsClassName + ".java",
                     HelperClasses.StringFunctionsClassText));
 
-            _helperFlagKeys.Add(
+            _helperEntries.Add(
                 HelperFlagWhich.ConsoleInput,
                 new HelperFlagContents(
                     HelperClasses.ConsoleInputClassName,
                     HelperClasses.ConsoleInputClassName + ".java",
                     HelperClasses.ConsoleInputClassText));
 
-            _helperFlagKeys.Add(
+            _helperEntries.Add(
                 HelperFlagWhich.PairTuple,
                 new HelperFlagContents(
                     HelperClasses.PairTupleClassName,
@@ -80,21 +80,21 @@ namespace CPlusToJavaLogic
         internal static void turnOn(HelperFlagWhich helperFlag)
         {
             // Flags without an entry are ignored, so turning one on never throws.
-            if (_helperFlagKeys.ContainsKey(helperFlag))
-                _helperFlagKeys[helperFlag].flagOn();
+            if (_helperEntries.ContainsKey(helperFlag))
+                _helperEntries[helperFlag].flagOn();
         }
 
-        internal static bool validFlag(HelperFlagWhich helperFlag)
+        internal static bool isFlagOn(HelperFlagWhich helperFlag)
         {
-            return (_helperFlagKeys.ContainsKey(helperFlag)
-                && _helperFlagKeys[helperFlag].flagIsOn);
+            return (_helperEntries.ContainsKey(helperFlag)
+                && _helperEntries[helperFlag].flagIsOn);
         }
 
         public static void turnAllFlagsOff()
         {
-            foreach (HelperFlagWhich which in _helperFlagKeys.Keys)
+            foreach (HelperFlagWhich which in _helperEntries.Keys)
             {
-                _helperFlagKeys[which].flagIsOn = false;
+                _helperEntries[which].flagIsOn = false;
             }
         }
 
@@ -104,30 +104,30 @@ namespace CPlusToJavaLogic
         /// </summary>
         public static void appendActiveHelperFilesToOutput(ref string textToAppendTo)
         {
-            foreach (HelperFlagWhich which in _helperFlagKeys.Keys)
+            foreach (HelperFlagWhich which in _helperEntries.Keys)
             {
-                if (_helperFlagKeys[which].flagIsOn)
+                if (_helperEntries[which].flagIsOn)
                 {
-                    _helperFlagKeys[which].outputContents = "";
+                    _helperEntries[which].outputContents = "";
 
                     if (which == HelperFlagWhich.RefObjectInterface)
                     {
                         foreach (string refObjectInterface in RefObjectInterface.interfaceTexts)
                         {
-                            _helperFlagKeys[which].outputContents = _helperFlagKeys[which].outputContents + "\r\n\r\n"
+                            _helperEntries[which].outputContents = _helperEntries[which].outputContents + "\r\n\r\n"
                                 + CodeComments.beginComment + " Helper class added by " + AppCore.CurrentProductName + ":"
                                 + "\r\n\r\n" + refObjectInterface;
                         }
                     }
                     else
                     {
-                        _helperFlagKeys[which].outputContents = _helperFlagKeys[which].outputContents + "\r\n\r\n"
+                        _helperEntries[which].outputContents = _helperEntries[which].outputContents + "\r\n\r\n"
                             + CodeComments.beginComment + " Helper class added by " + AppCore.CurrentProductName + ":"
-                            + "\r\n\r\n" + (which == HelperFlagWhich.ArrayHelper ? ArrayHelper.ClassText : _helperFlagKeys[which].helperClassText);
+                            + "\r\n\r\n" + (which == HelperFlagWhich.ArrayHelper ? ArrayHelper.ClassText : _helperEntries[which].helperClassText);
                     }
-                    textToAppendTo = textToAppendTo + _helperFlagKeys[which].outputContents;
+                    textToAppendTo = textToAppendTo + _helperEntries[which].outputContents;
 
-                    _helperFlagKeys[which].flagIsOn = false;
+                    _helperEntries[which].flagIsOn = false;
                 }
             }
         }
@@ -138,9 +138,9 @@ namespace CPlusToJavaLogic
             {
                 List<HelperFlagContents> list = new List<HelperFlagContents>();
 
-                foreach (HelperFlagWhich which in _helperFlagKeys.Keys)
+                foreach (HelperFlagWhich which in _helperEntries.Keys)
                 {
-                    if (_helperFlagKeys[which].flagIsOn)
+                    if (_helperEntries[which].flagIsOn)
                     {
                         if (which == HelperFlagWhich.RefObjectInterface)
                         {
@@ -165,14 +165,14 @@ namespace CPlusToJavaLogic
                         else
                         {
                             if (which == HelperFlagWhich.ArrayHelper)
-                                _helperFlagKeys[which].outputContents = ArrayHelper.ClassText;
+                                _helperEntries[which].outputContents = ArrayHelper.ClassText;
                             else
-                                _helperFlagKeys[which].outputContents = _helperFlagKeys[which].helperClassText;
+                                _helperEntries[which].outputContents = _helperEntries[which].helperClassText;
                             // Each separate helper file ends with a CRLF line break; unlike the
                             // inline output, this does not clear the flags.
-                            if (!_helperFlagKeys[which].outputContents.EndsWith("\r\n"))
-                                _helperFlagKeys[which].outputContents += "\r\n";
-                            list.Add(_helperFlagKeys[which]);
+                            if (!_helperEntries[which].outputContents.EndsWith("\r\n"))
+                                _helperEntries[which].outputContents += "\r\n";
+                            list.Add(_helperEntries[which]);
                         }
                     }
                 }
@@ -184,9 +184,9 @@ namespace CPlusToJavaLogic
         {
             get
             {
-                foreach (HelperFlagWhich which in _helperFlagKeys.Keys)
+                foreach (HelperFlagWhich which in _helperEntries.Keys)
                 {
-                    if (_helperFlagKeys[which].flagIsOn)
+                    if (_helperEntries[which].flagIsOn)
                         return true;
                 }
                 return false;
