@@ -28,8 +28,6 @@ public sealed class BaseTypeReference
     public int TypeArgumentCount { get; }
     /// <summary>True when the base is a type that is inherited as an interface.</summary>
     public bool IsInterface { get; }
-
-    public string _fullName => FullName;
 }
 
 /// <summary>How a class inherits one of its bases.</summary>

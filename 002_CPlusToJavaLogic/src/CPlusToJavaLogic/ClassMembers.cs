@@ -322,11 +322,11 @@ namespace CPlusToJavaLogic
 						List<ClassConstructorDeclaration> BaseConstructors;
 						// Only base types that declare constructors seen in the converted code are
 						// tried.
-						if (_constructorsByClass.TryGetValue(BaseType._fullName, out BaseConstructors))
+						if (_constructorsByClass.TryGetValue(BaseType.FullName, out BaseConstructors))
 						{
 							foreach (ClassConstructorDeclaration Constructor in BaseConstructors)
 							{
-								if (Constructor.ConvertSuperCall(ref ProgramText, SuperIndex, BaseType._fullName, Comments, RequiredImports, ref InsertionIndex, InStaticContext, State))
+								if (Constructor.ConvertSuperCall(ref ProgramText, SuperIndex, BaseType.FullName, Comments, RequiredImports, ref InsertionIndex, InStaticContext, State))
 								{
 									break;
 								}
