@@ -4,8 +4,8 @@ using System.Text;
 
 /// <summary>
 /// The string helpers used by VariableTypeInfo, ContainerConversion, CppToJavaConverter, the class
-/// member converters and the 001 project/find code, under their own names. Most forward to
-/// ConversionHelperMethods (ConversionHelperMethods) and StringSplicer (StringSplicer).
+/// member converters and the program's project and find code, under their own names. Most forward to
+/// ConversionHelperMethods and StringSplicer.
 /// </summary>
 internal static class StringHelper
 {

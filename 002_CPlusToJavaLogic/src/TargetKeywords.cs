@@ -3,7 +3,7 @@ using System.Text;
 
 /// <summary>
 /// Words of the target language (Java) that the passes write, and the checks for words Java
-/// reserves (TargetKeywords).
+/// reserves.
 /// </summary>
 internal static class TargetKeywords
 {

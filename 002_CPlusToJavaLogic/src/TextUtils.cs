@@ -1,6 +1,6 @@
 /// <summary>
 /// The ordinal string helpers used by CPlusCodeAnalysis, under its own names. They forward to
-/// StringSplicer (StringSplicer).
+/// StringSplicer.
 /// </summary>
 internal static class TextUtils
 {

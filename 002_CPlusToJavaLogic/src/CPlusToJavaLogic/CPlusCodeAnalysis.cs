@@ -2601,9 +2601,9 @@ internal static partial class CPlusCodeAnalysis
         string keyword;
         if (TargetLanguage.IsJava || TargetLanguage.IsPython)
         {
-            // For Java and Python the module keyword appears as "@import", presumably after
-            // earlier rewriting. A module name must be a header in angle brackets, a partition
-            // starting with ':', or a qualified identifier.
+            // For Java and Python the module keyword appears as "@import": the first pass marks
+            // "import", a word those languages reserve, with '@'. A module name must be a header
+            // in angle brackets, a partition starting with ':', or a qualified identifier.
             keyword = "@import ";
         }
         else

@@ -8,7 +8,8 @@ namespace CPlusToJavaLogic
 {
     /// <summary>
     /// Records which helper classes the converted code calls. HelperFlags holds the one record;
-    /// Require, MarkUsed (HelperClassUsage) and HelperUsage.Require all end in HelperFlags.turnOn.
+    /// Require and MarkUsed, also reached through the aliases HelperUsage and HelperClassUsage,
+    /// both end in HelperFlags.turnOn.
     /// </summary>
     static partial class HelperClasses
     {
