@@ -161,9 +161,9 @@ public static partial class CppToJavaConverter
 	{
 		public bool IsTypedef {get; private set;}
 
-		public TypeEnclosure(string name, bool flag) : base(name)
+		public TypeEnclosure(string name, bool isTypedef) : base(name)
 		{
-			IsTypedef = flag;
+			IsTypedef = isTypedef;
 		}
 	}
 	private sealed class EnclosureStack<T> where T : Enclosure // EnclosureStack<T>

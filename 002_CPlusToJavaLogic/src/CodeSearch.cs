@@ -3,7 +3,7 @@ internal static class CodeSearch
 {
     public static int IndexOfCode(string text, char find, int startIndex) => ConversionHelperMethods.IndexOfOutsideLiterals(text, find, startIndex);
 
-    public static int IndexOfCode(string text, string find, int startIndex, bool flag) => ConversionHelperMethods.IndexOfOutsideLiterals(text, find, startIndex, flag);
+    public static int IndexOfCode(string text, string find, int startIndex, bool wholeWord) => ConversionHelperMethods.IndexOfOutsideLiterals(text, find, startIndex, wholeWord);
 
-    public static int IndexOfKeyword(string text, string keyword, int startIndex, bool flag) => ConversionHelperMethods.IndexOfWordOutsideLiterals(text, keyword, startIndex, flag);
+    public static int IndexOfKeyword(string text, string keyword, int startIndex, bool caseSensitive) => ConversionHelperMethods.IndexOfWordOutsideLiterals(text, keyword, startIndex, caseSensitive);
 }

@@ -1,7 +1,7 @@
 /// <summary>Text helpers used by Helpers.Java and Rule_Checks.Java.</summary>
 internal static class General_Utilities
 {
-    public static int FindWholeWord(string text, string word, int startIndex, bool flag) => ConversionHelperMethods.IndexOfWordOutsideLiterals(text, word, startIndex, flag);
+    public static int FindWholeWord(string text, string word, int startIndex, bool caseSensitive) => ConversionHelperMethods.IndexOfWordOutsideLiterals(text, word, startIndex, caseSensitive);
 
     public static string GetLeadingWhitespace(string text) => ConversionHelperMethods.LeadingWhitespaceOf(text);
 
