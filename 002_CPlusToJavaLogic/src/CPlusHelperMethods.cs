@@ -48,8 +48,8 @@ public static class CPlusHelperMethods
 
         // The target string type name itself is a candidate, so that string(n, c) constructions
         // are also found and rewritten.
-        string enumeratedTypeInFunctionName = TypeHelper.TypeName(BasicType.String);
-        _mangleCandidateFunctions.Add(enumeratedTypeInFunctionName);
+        string stringTypeName = TypeHelper.TypeName(BasicType.String);
+        _mangleCandidateFunctions.Add(stringTypeName);
 
         if (ProgramInfo.IsJava)
         {
@@ -86,22 +86,22 @@ public static class CPlusHelperMethods
     /// </summary>
     private static void PopulateCandidateFunctions()
     {
-        string enumeratedTypeInFunctionName = TypeHelper.TypeName(BasicType.String);
-        _cPlusReplacementFunctions.Add(new CPlusReplacementFunctionInfo("erase", "std::string", false, 2, enumeratedTypeInFunctionName));
-        _cPlusReplacementFunctions.Add(new CPlusReplacementFunctionInfo("insert", "std::string", false, 2, enumeratedTypeInFunctionName));
-        _cPlusReplacementFunctions.Add(new CPlusReplacementFunctionInfo("substr", "std::string", false, 1, enumeratedTypeInFunctionName));
-        _cPlusReplacementFunctions.Add(new CPlusReplacementFunctionInfo("substr", "std::string", false, 2, enumeratedTypeInFunctionName));
+        string stringTypeName = TypeHelper.TypeName(BasicType.String);
+        _cPlusReplacementFunctions.Add(new CPlusReplacementFunctionInfo("erase", "std::string", false, 2, stringTypeName));
+        _cPlusReplacementFunctions.Add(new CPlusReplacementFunctionInfo("insert", "std::string", false, 2, stringTypeName));
+        _cPlusReplacementFunctions.Add(new CPlusReplacementFunctionInfo("substr", "std::string", false, 1, stringTypeName));
+        _cPlusReplacementFunctions.Add(new CPlusReplacementFunctionInfo("substr", "std::string", false, 2, stringTypeName));
     }
 
     /// <summary>
     /// Runs every registered replacement over the text in list order, so an earlier replacement's
     /// edit is already visible to later ones.
     /// </summary>
-    public static void ProcessUndefinedEnumeratedReplacementFunctionNames(ref string outerBlockText, bool isEnumeratedType2)
+    public static void ProcessUndefinedEnumeratedReplacementFunctionNames(ref string outerBlockText, bool inStaticMethod)
     {
-        string enumeratedTypeInFunctionName = ConversionContext.Current.GetCurrentTypeName();
+        string currentTypeName = ConversionContext.Current.GetCurrentTypeName();
         foreach (CPlusReplacementFunctionInfo cPlusReplacementFunctionInfo in _cPlusReplacementFunctions)
-            cPlusReplacementFunctionInfo.DetectModifyInvocation(ref outerBlockText, enumeratedTypeInFunctionName, isEnumeratedType2);
+            cPlusReplacementFunctionInfo.DetectModifyInvocation(ref outerBlockText, currentTypeName, inStaticMethod);
     }
 
     /// <summary>

@@ -56,7 +56,7 @@ internal sealed class CPlusReplacementFunctionInfo
     /// Rewrites every call of this function found in the text, searching from each match onwards,
     /// and stops early once conversion errors exist.
     /// </summary>
-    public void DetectModifyInvocation(ref string outerBlockText, string enumeratedTypeName, bool static2)
+    public void DetectModifyInvocation(ref string outerBlockText, string currentTypeName, bool inStaticMethod)
     {
         int findFunctionNameIndex = -1;
         while ((findFunctionNameIndex = StringEx.IndexOfCode(outerBlockText, _methodCallInfo._methodName, findFunctionNameIndex + 1, true))
@@ -71,8 +71,8 @@ internal sealed class CPlusReplacementFunctionInfo
             string calleeVarName;
             if (ParsedCSharpMethodDecl.LocateCalleeAndArguments(outerBlockText, _methodCallInfo._methodName, findFunctionNameIndex,
                     Behavior.Global, _replacementFunctionName, 0, null, out resultText, out resultPosition,
-                    out resultLength, out calleeVarName, false, enumeratedTypeName, _methodCallInfo,
-                    static2,
+                    out resultLength, out calleeVarName, false, currentTypeName, _methodCallInfo,
+                    inStaticMethod,
                     CSharpMethodKind.UserCode, null, false, false, false, false))
             {
                 int currentStatementIndex = -1;
