@@ -31,10 +31,10 @@ internal sealed class Conversion_State_Struct
         MacroName = macroName;
     }
     
-    public Conversion_State_Struct(Convert_Program_Status.Field_Or_Variable_Or_Local_Var_Or_Method_Or_Type_Role_Enum conversionRole, VariableConversionStates_Enum waitingForOpenParenthesis)
+    public Conversion_State_Struct(Convert_Program_Status.Field_Or_Variable_Or_Local_Var_Or_Method_Or_Type_Role_Enum conversionRole, VariableConversionStates_Enum variableConversionState)
     {
         ConversionRole = conversionRole;
-        VariableConversionState = waitingForOpenParenthesis;
+        VariableConversionState = variableConversionState;
     }
     
     /// <summary>
