@@ -83,9 +83,9 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
             originComment = "Type originates from: " + originStack.Peek();
         }
 
-        string tempStringVar;
-        if (GlobalEnumMethodRenames.TryLowerCaseNamespace(_enumName, out tempStringVar)) {
-            line = ConversionHelperMethods.ReplaceInCode(line, _enumName, tempStringVar, false, true);
+        string renamedEnumName;
+        if (GlobalEnumMethodRenames.TryLowerCaseNamespace(_enumName, out renamedEnumName)) {
+            line = ConversionHelperMethods.ReplaceInCode(line, _enumName, renamedEnumName, false, true);
         }
     }
 
@@ -124,83 +124,83 @@ internal sealed class BaseStructUnionClassToJavaInterfaceVisitor {
             int nextLine = LineScanner.NextCodeLineSkippingDirectives(lines, lineIndex + 1, true);
             // A Java enum's constant list needs a ';' before anything else. It is added when the
             // next line found by the scan starts with '}'.
-            bool hasFinalSemicolon = ConversionHelperMethods.StartsWithAtIndex(lines[nextLine], 0, '}', true);
+            bool needsFinalSemicolon = ConversionHelperMethods.StartsWithAtIndex(lines[nextLine], 0, '}', true);
 
             // A line ending in ',' yields an empty last piece. That piece is skipped, so the real
             // last enumerator still gets its comma.
-            List<string> line2 = ConversionHelperMethods.SplitAtTopLevel(line, ',', false);
+            List<string> enumerators = ConversionHelperMethods.SplitAtTopLevel(line, ',', false);
 
-            for (int i = 0; i < line2.Count; i++) {
-                string param = line2[i].Trim();
-                if (param.Length == 0)
+            for (int i = 0; i < enumerators.Count; i++) {
+                string enumerator = enumerators[i].Trim();
+                if (enumerator.Length == 0)
                     continue;
 
-                if (param.StartsWith('[')) {
-                    TypeConverterBase.ConvertParenGroupsToSquareBrackets(ref param, out _);
+                if (enumerator.StartsWith('[')) {
+                    TypeConverterBase.ConvertParenGroupsToSquareBrackets(ref enumerator, out _);
                 }
 
-                int equalsSignIndex = param.IndexOf('=');
+                int equalsSignIndex = enumerator.IndexOf('=');
                 if (equalsSignIndex > -1) {
-                    TypeReplacerTransformer.RemoveIntegerSuffixes(ref param);
+                    TypeReplacerTransformer.RemoveIntegerSuffixes(ref enumerator);
 
-                    string assignedValue = param.Substring(equalsSignIndex + 1);
+                    string assignedValue = enumerator.Substring(equalsSignIndex + 1);
                     string assignedValueWithUpdates = assignedValue;
 
                     EnumValueQualifier.QualifyEnumMembers(ref assignedValueWithUpdates, helpers.ScopeQualifier, _enumName);
                     if (assignedValueWithUpdates != assignedValue) {
-                        param = param.Substring(0, equalsSignIndex).TrimEnd() + " = " + assignedValueWithUpdates.TrimStart();
+                        enumerator = enumerator.Substring(0, equalsSignIndex).TrimEnd() + " = " + assignedValueWithUpdates.TrimStart();
                     }
 
-                    // Recomputed because param may have been rebuilt with " = " and the old index
+                    // Recomputed because enumerator may have been rebuilt with " = " and the old index
                     // would be stale.
-                    equalsSignIndex = param.IndexOf('=');
+                    equalsSignIndex = enumerator.IndexOf('=');
                 }
 
                 if (comment.Length > 0) {
                     output.Append("\r\n" + leadingSpace + CommentWriter.OutputLineComment + comment);
                 }
 
-                string newParam;
+                string convertedEnumerator;
                 // An explicit value is recorded so that following implicit enumerators continue
                 // from it.
                 if (equalsSignIndex > -1) {
-                    _lastValue = param.Substring(equalsSignIndex + 1).TrimStart();
-                    newParam = param.Substring(0, equalsSignIndex).TrimEnd() + '(' + _lastValue + ')';
+                    _lastValue = enumerator.Substring(equalsSignIndex + 1).TrimStart();
+                    convertedEnumerator = enumerator.Substring(0, equalsSignIndex).TrimEnd() + '(' + _lastValue + ')';
                     _hasExplicitValues = true;
                 } else if (hasEqualsSign && _hasExplicitValues == false) {
                     _lastValue = "0";
-                    newParam = param + "(0)";
+                    convertedEnumerator = enumerator + "(0)";
                     _hasExplicitValues = true;
                 } else if (_lastValue.Length > 0) {
                     string nextValue = NumericLiteralHelper.NextEnumeratorValue(_lastValue);
-                    newParam = param + '(' + nextValue + ')';
+                    convertedEnumerator = enumerator + '(' + nextValue + ')';
                     _lastValue = nextValue;
                 } else
-                    newParam = param;
+                    convertedEnumerator = enumerator;
 
-                string type = MethodOrVarTypeOrDelegateConverter.GetIdentifierAtStart(newParam, 0);
+                string type = MethodOrVarTypeOrDelegateConverter.GetIdentifierAtStart(convertedEnumerator, 0);
                 string modifiedType;
                 if (GlobalEnumMethodRenames.TryLowerCaseQualifiedType(type, out modifiedType)) {
-                    newParam = ConversionHelperMethods.ReplaceInCode(newParam, type, modifiedType, false, true);
+                    convertedEnumerator = ConversionHelperMethods.ReplaceInCode(convertedEnumerator, type, modifiedType, false, true);
                 }
 
                 if (GlobalEnumMethodRenames.EnumRenameState != ResultState.None) {
                     int j = -1;
-                    IdentifierRenamer.Instance.ConvertQualifiedMethodReferences(ref newParam, "", null, ref j, false, false);
-                    IdentifierRenamer.Instance.ConvertMethodReferencesInType(ref newParam, _enumName);
+                    IdentifierRenamer.Instance.ConvertQualifiedMethodReferences(ref convertedEnumerator, "", null, ref j, false, false);
+                    IdentifierRenamer.Instance.ConvertMethodReferencesInType(ref convertedEnumerator, _enumName);
                 }
 
                 // Every piece but the last gets a comma, and the last piece gets one too when the
                 // source line ended in ','.
-                if (i < line2.Count - 1) {
-                    output.Append("\r\n" + leadingSpace + newParam + ',');
+                if (i < enumerators.Count - 1) {
+                    output.Append("\r\n" + leadingSpace + convertedEnumerator + ',');
                 }
                 else {
-                    output.Append("\r\n" + leadingSpace + newParam);
+                    output.Append("\r\n" + leadingSpace + convertedEnumerator);
                 }
             }
 
-            if (hasFinalSemicolon) {
+            if (needsFinalSemicolon) {
                 output.Append(';');
             }
 
