@@ -49,10 +49,10 @@ public static partial class CppToJavaConverter
         }
         else if (Identifiers.IsLetterChar(lastChar) || char.IsDigit(lastChar) || lastChar == '_')  // to avoid this: "this->str_property->set = delegate(string value) {"
         {
-            int j = statement.IndexOf('(', 0);
-            if (j > -1)
+            int openParenIndex = statement.IndexOf('(', 0);
+            if (openParenIndex > -1)
             {
-                int matchingCloseParen = Brackets.FindClosing(statement, j);
+                int matchingCloseParen = Brackets.FindClosing(statement, openParenIndex);
                 if (matchingCloseParen > -1)
                 {
                     if (ConversionHelperMethods.NextNonWhitespaceCharacter(statement, matchingCloseParen + 1) == ':')  // used to process this: "WXUNUSED(third)  // should be excluded"
@@ -65,7 +65,7 @@ public static partial class CppToJavaConverter
                 }
             }
 
-            if (j == -1)
+            if (openParenIndex == -1)
             {
                 string lastWord = Identifiers.GetQualifiedIdentifierAtEnd(statement, -1);
 
@@ -465,23 +465,23 @@ public static partial class CppToJavaConverter
             idx = closeQuoteIndex;
         }
 
-        foreach (string beg in new[] { "_T", "TEXT", "_TEXT" })
+        foreach (string macroName in new[] { "_T", "TEXT", "_TEXT" })
         {
-            int b = -1;
-            while ((b = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, beg + "(", b + 1, true)) > -1)
+            int macroIndex = -1;
+            while ((macroIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, macroName + "(", macroIndex + 1, true)) > -1)
             {
                 if (AppCore.IsCancelled)
                     return;
 
-                int openParenIndex = line.IndexOf('(', b);
+                int openParenIndex = line.IndexOf('(', macroIndex);
                 int closeParenIndex = Brackets.FindClosing(line, openParenIndex);
 
                 if (closeParenIndex > -1)
                 {
-                    string typeAndName = Brackets.RawContents(line, openParenIndex, closeParenIndex);
-                    if (StringSplicer.OrdinalStartsWith(typeAndName, @"""") && StringSplicer.OrdinalEndsWith(typeAndName, @""""))
+                    string argument = Brackets.RawContents(line, openParenIndex, closeParenIndex);
+                    if (StringSplicer.OrdinalStartsWith(argument, @"""") && StringSplicer.OrdinalEndsWith(argument, @""""))
                     {
-                        line = StringSplicer.SpliceRange(line, b, 1 + closeParenIndex - b, typeAndName);
+                        line = StringSplicer.SpliceRange(line, macroIndex, 1 + closeParenIndex - macroIndex, argument);
                     }
                 }
             }
@@ -530,7 +530,7 @@ public static partial class CppToJavaConverter
     internal static void RemoveProcessOnlyCode(List<string> lines)
     {
         bool ignoreFromHere = false;
-        bool hasStartedIgnoring = false;
+        bool ignoringSuspended = false;
 
         int i = -1;
         while (i < lines.Count - 1)
@@ -547,9 +547,9 @@ public static partial class CppToJavaConverter
                 ignoreFromHere = true;
                 removeLine = true;
             }
-            else if (hasStartedIgnoring && StringSplicer.OrdinalEndsWith(line, ProcessOnlySuspendEndMarker))
+            else if (ignoringSuspended && StringSplicer.OrdinalEndsWith(line, ProcessOnlySuspendEndMarker))
             {
-                hasStartedIgnoring = false;
+                ignoringSuspended = false;
                 ignoreFromHere = true;
                 removeLine = true;
             }
@@ -564,7 +564,7 @@ public static partial class CppToJavaConverter
                 else if (line.EndsWith(ProcessOnlySuspendStartMarker))
                 {
                     ignoreFromHere = false;
-                    hasStartedIgnoring = true;
+                    ignoringSuspended = true;
                 }
                 else if (TargetLanguage.IsCSharp && ConversionHelperMethods.StartsWithAtIndex(line, 0, "#define", true, true))
                 {
@@ -592,15 +592,15 @@ public static partial class CppToJavaConverter
             if (AppCore.IsCancelled)
                 return;
 
-            int afterUsingWord = idx + TargetKeywords.New.Length;
-            string word1 = Identifiers.GetQualifiedIdentifierAtStart(line, afterUsingWord);
-            int afterWord1Pos = StringSplicer.OrdinalIndexOf(line, word1, afterUsingWord) + word1.Length;
+            int afterNewKeyword = idx + TargetKeywords.New.Length;
+            string typeName = Identifiers.GetQualifiedIdentifierAtStart(line, afterNewKeyword);
+            int afterTypeName = StringSplicer.OrdinalIndexOf(line, typeName, afterNewKeyword) + typeName.Length;
 
-            int pos;
+            int insertIndex;
 
-            if (ConversionHelperMethods.NextNonWhitespaceCharacter(line, afterWord1Pos) == '<')  // variable like vector<string>
+            if (ConversionHelperMethods.NextNonWhitespaceCharacter(line, afterTypeName) == '<')  // variable like vector<string>
             {
-                int openAngle = line.IndexOf('<', afterWord1Pos);
+                int openAngle = line.IndexOf('<', afterTypeName);
                 int closeAngle = Brackets.FindClosingAngleBracket(line, openAngle);
 
                 if (closeAngle == -1)
@@ -610,31 +610,31 @@ public static partial class CppToJavaConverter
 
                 if (closeAngle + 1 < line.Length && ConversionHelperMethods.StartsWithAtIndex(line, closeAngle + 1, "::", false, true))
                 {
-                    int afterDbColon = closeAngle + 1 + "::".Length;
-                    string word2 = CodeParsing.GetExpressionAfter(line, afterDbColon - 1, ExpressionOptions.UnaryOps);
-                    if (word2.Length == 0)
+                    int afterScopeOperator = closeAngle + 1 + "::".Length;
+                    string memberName = CodeParsing.GetExpressionAfter(line, afterScopeOperator - 1, ExpressionOptions.UnaryOps);
+                    if (memberName.Length == 0)
                     {
                         return;
                     }
 
-                    if (StringSplicer.OrdinalEndsWith(word2, "()"))
+                    if (StringSplicer.OrdinalEndsWith(memberName, "()"))
                     {
-                        word2 = word2.Substring(0, word2.Length - "()".Length);
+                        memberName = memberName.Substring(0, memberName.Length - "()".Length);
                     }
 
-                    pos = afterDbColon + word2.Length;
+                    insertIndex = afterScopeOperator + memberName.Length;
                 }
                 else
                 {
-                    pos = closeAngle + 1;
+                    insertIndex = closeAngle + 1;
                 }
             }
             else
             {
-                pos = afterWord1Pos;
+                insertIndex = afterTypeName;
             }
 
-            bool hasParens = false;
+            bool needsParens = false;
 
             // avoid e.g.: (work) using job::name;
             if (idx > 0)
@@ -646,22 +646,22 @@ public static partial class CppToJavaConverter
                 }
             }
 
-            if (pos == line.Length)
+            if (insertIndex == line.Length)
             {
-                hasParens = true;
+                needsParens = true;
             }
             else
             {
-                char c = ConversionHelperMethods.NextNonWhitespaceCharacter(line, pos);
+                char c = ConversionHelperMethods.NextNonWhitespaceCharacter(line, insertIndex);
                 if (c != '&' && c != '(' && c != '*' && c != '[' && !Identifiers.IsLetterChar(c) && !char.IsDigit(c))
                 {
-                    hasParens = true;
+                    needsParens = true;
                 }
             }
 
-            if (hasParens)
+            if (needsParens)
             {
-                line = line.Insert(pos, "()");
+                line = line.Insert(insertIndex, "()");
             }
         }
     }
