@@ -47,7 +47,7 @@ public static partial class CppToJavaConverter
 	/// </summary>
 	public static string CleanupPassTwo(string text, string filename)
 	{
-		var stopWatch = Environment.TickCount;
+		var startTicks = Environment.TickCount;
 		var lines = StringUtility.SplitIntoLines(text);
 		bool insideEnum = false;
 		var builtLines = new StringBuilder(text.Length);
@@ -196,22 +196,22 @@ public static partial class CppToJavaConverter
 
 								if (StringUtility.StartsWith(originalLine, 0, "using namespace ", true, true))
 								{
-									// e.g. "using namespace std;" gives role "std", which sets
+									// e.g. "using namespace std;" gives the name "std", which sets
 									// UsingStdNamespace but still emits the line.
-									var role = originalLine.TrimStart().Substring("using namespace ".Length).TrimEnd(';', ' ');
-									if (role == "std")
+									var namespaceName = originalLine.TrimStart().Substring("using namespace ".Length).TrimEnd(';', ' ');
+									if (namespaceName == "std")
 									{
 										UsingStdNamespace = true;
 									}
 
-									if (role == "Platform")
+									if (namespaceName == "Platform")
 									{
 										continue;
 									}
 
-									if (role.IndexOf(':') > -1)
+									if (namespaceName.IndexOf(':') > -1)
 									{
-										if (role == "Windows::Foundation" || role == "Windows::Foundation::Collections" || role == "Windows::Foundation::Metadata" || role == "Windows::UI::Xaml::Data" || role == "Windows::UI::Xaml::Interop")
+										if (namespaceName == "Windows::Foundation" || namespaceName == "Windows::Foundation::Collections" || namespaceName == "Windows::Foundation::Metadata" || namespaceName == "Windows::UI::Xaml::Data" || namespaceName == "Windows::UI::Xaml::Interop")
 										{
 											continue;
 										}
@@ -538,14 +538,14 @@ public static partial class CppToJavaConverter
 									var alignasPos = StringUtility.IndexOfWord(originalLine, "alignas(", 0, true);
 									if (alignasPos > -1)
 									{
-										var copenPos = originalLine.IndexOf('(', alignasPos);
-										var cloclosPos = StringHelpers.GetPositionOfCloseCharacter(originalLine, copenPos);
-										if (cloclosPos > -1)
+										var openParenPos = originalLine.IndexOf('(', alignasPos);
+										var closeParenPos = StringHelpers.GetPositionOfCloseCharacter(originalLine, openParenPos);
+										if (closeParenPos > -1)
 										{
 											// Removes the whole alignas(...) specifier,
 											// parentheses included; alignof is only flagged and
 											// left in the line.
-											originalLine = originalLine.Remove(alignasPos, 1 + cloclosPos - alignasPos);
+											originalLine = originalLine.Remove(alignasPos, 1 + closeParenPos - alignasPos);
 											ConversionContext.AddFlag(CPlusPlusConversionFlags.AlignAs);
 										}
 									}
@@ -553,8 +553,8 @@ public static partial class CppToJavaConverter
 									var alignofPos = StringUtility.IndexOfWord(originalLine, "alignof(", 0, true);
 									if (alignofPos > -1)
 									{
-										var copenPos = originalLine.IndexOf('(', alignofPos);
-										if(StringHelpers.GetPositionOfCloseCharacter(originalLine, copenPos) > -1)
+										var openParenPos = originalLine.IndexOf('(', alignofPos);
+										if(StringHelpers.GetPositionOfCloseCharacter(originalLine, openParenPos) > -1)
 										{
 											ConversionContext.AddFlag(CPlusPlusConversionFlags.AlignOf);
 										}
@@ -609,8 +609,8 @@ public static partial class CppToJavaConverter
 													var openParenPos = StringHelpers.GetPositionOfOpenCharacter(originalLine, closeParenPos);
 													if (openParenPos > -1 && openParenPos > 0)
 													{
-														var possibleDigit = StringUtility.PreviousNonSpaceCharacter(originalLine, openParenPos - 1);
-														if (!IdentifierHelper.IsLetter(possibleDigit) && !char.IsDigit(possibleDigit) && possibleDigit != '>')
+														var beforeOpenParen = StringUtility.PreviousNonSpaceCharacter(originalLine, openParenPos - 1);
+														if (!IdentifierHelper.IsLetter(beforeOpenParen) && !char.IsDigit(beforeOpenParen) && beforeOpenParen != '>')
 														{
 															useGlobalScope = true;
 														}
@@ -811,14 +811,14 @@ public static partial class CppToJavaConverter
 											{
 												var parameters = StringUtility.GetParts(StringHelpers.GetTextBetween(originalLine, startIndex, endPosition), ',', false);
 												string replacementString = "";
-												for (var innerIndex2 = 0; innerIndex2 < parameters.Count; innerIndex2++)
+												for (var argumentIndex = 0; argumentIndex < parameters.Count; argumentIndex++)
 												{
-													if (innerIndex2 > 0)
+													if (argumentIndex > 0)
 													{
 														replacementString += ", ";
 													}
 
-													var parameter = parameters[innerIndex2].Trim();
+													var parameter = parameters[argumentIndex].Trim();
 													if (TextHelper.EndsWith(parameter, " const"))
 													{
 														parameter = parameter.Substring(0, parameter.Length - " const".Length);
@@ -875,7 +875,7 @@ public static partial class CppToJavaConverter
 
 		if (displayLineInformation)
 		{
-			LineInformation.DisplayTiming(filename, Environment.TickCount - stopWatch, "CP2");
+			LineInformation.DisplayTiming(filename, Environment.TickCount - startTicks, "CP2");
 		}
 
 		return builtLines.ToString();
