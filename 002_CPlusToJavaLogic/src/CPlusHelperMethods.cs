@@ -33,7 +33,7 @@ public static class CPlusHelperMethods
     /// <summary>
     /// Only these two get the malloc(sizeof(T)) to new T() rewrite in ProcessMemoryFunctions.
     /// </summary>
-    private static readonly IReadOnlyList<string> _sizetypeFreeStandingFunctions = new string[] { "malloc", "calloc" };
+    private static readonly IReadOnlyList<string> _sizeofAllocationFunctions = new string[] { "malloc", "calloc" };
 
     /// <summary>
     /// Order matters: the fixed string replacements must be registered before the user-defined
@@ -206,13 +206,13 @@ public static class CPlusHelperMethods
             if (characterLength.Length == 0)
                 characterLength = "-1";
 
-            bool appropriateForOperatorNews = false;
+            bool assignmentSuppressed = false;
             string capturedArgument;
             // '*' suppresses assignment, so the value is read and discarded and no argument is
             // consumed.
             if (expanded[previousFormatSpecifierLastIndex + 1] == '*')
             {
-                appropriateForOperatorNews = true;
+                assignmentSuppressed = true;
                 previousFormatSpecifierLastIndex++;
                 capturedArgument = "";
             }
@@ -280,7 +280,7 @@ public static class CPlusHelperMethods
                         methodName = string.Empty;
                     // A suppressed read becomes a bare call whose result is ignored; the overload
                     // chosen depends on whether a width or separator text is present.
-                    if (appropriateForOperatorNews)
+                    if (assignmentSuppressed)
                     {
                         ++addStatementIndex;
 
@@ -295,20 +295,20 @@ public static class CPlusHelperMethods
                     {
                         // The read result goes into a string temporary and is assigned only when
                         // it is not null, so the target keeps its old value when input runs out.
-                        string tempVariableName1 = CodeFormatting.TempVariableName;
+                        string tempVariableName = CodeFormatting.TempVariableName;
                         string returnType = TypeHelper.TypeName(BasicType.String);
 
                         ++addStatementIndex;
                         if (characterLength != "-1")
-                            addStatementStrings.Insert(addStatementIndex, statementIndent + returnType + " " + tempVariableName1 + " = " + HelperClasses.ConsoleInputClassName + "." + methodName + "(" + separatingText + ", " + characterLength + ");");
+                            addStatementStrings.Insert(addStatementIndex, statementIndent + returnType + " " + tempVariableName + " = " + HelperClasses.ConsoleInputClassName + "." + methodName + "(" + separatingText + ", " + characterLength + ");");
                         else if (separatingText != Keywords.Null)
-                            addStatementStrings.Insert(addStatementIndex, statementIndent + returnType + " " + tempVariableName1 + " = " + HelperClasses.ConsoleInputClassName + "." + methodName + "(" + separatingText + ");");
+                            addStatementStrings.Insert(addStatementIndex, statementIndent + returnType + " " + tempVariableName + " = " + HelperClasses.ConsoleInputClassName + "." + methodName + "(" + separatingText + ");");
                         else
-                            addStatementStrings.Insert(addStatementIndex, statementIndent + returnType + " " + tempVariableName1 + " = " + HelperClasses.ConsoleInputClassName + "." + methodName + "();");
+                            addStatementStrings.Insert(addStatementIndex, statementIndent + returnType + " " + tempVariableName + " = " + HelperClasses.ConsoleInputClassName + "." + methodName + "();");
 
                         ++addStatementIndex;
 
-                        addStatementStrings.Insert(addStatementIndex, statementIndent + "if (" + tempVariableName1 + " != " + Keywords.Null + ")");
+                        addStatementStrings.Insert(addStatementIndex, statementIndent + "if (" + tempVariableName + " != " + Keywords.Null + ")");
 
                         BasicType argumentType = TypeHelper.ExpressionType(capturedArgument);
 
@@ -318,9 +318,9 @@ public static class CPlusHelperMethods
                         if (argumentType == BasicType.Char)
                         {
                             if (ProgramInfo.IsJava)
-                                addStatementStrings.Insert(addStatementIndex, statementIndent + CodeFormatting.Indent + capturedArgument + " = " + tempVariableName1 + ".charAt(0);");
+                                addStatementStrings.Insert(addStatementIndex, statementIndent + CodeFormatting.Indent + capturedArgument + " = " + tempVariableName + ".charAt(0);");
                             else if (ProgramInfo.IsCS)
-                                addStatementStrings.Insert(addStatementIndex, statementIndent + CodeFormatting.Indent + capturedArgument + " = " + tempVariableName1 + "[0];");
+                                addStatementStrings.Insert(addStatementIndex, statementIndent + CodeFormatting.Indent + capturedArgument + " = " + tempVariableName + "[0];");
                         }
                         else
                         {
@@ -338,9 +338,9 @@ public static class CPlusHelperMethods
                             }
 
                             if (convert.Length > 0)
-                                addStatementStrings.Insert(addStatementIndex, statementIndent + CodeFormatting.Indent + capturedArgument + " = " + convert + "(" + tempVariableName1 + ");");
+                                addStatementStrings.Insert(addStatementIndex, statementIndent + CodeFormatting.Indent + capturedArgument + " = " + convert + "(" + tempVariableName + ");");
                             else
-                                addStatementStrings.Insert(addStatementIndex, statementIndent + CodeFormatting.Indent + capturedArgument + " = " + tempVariableName1 + ";");
+                                addStatementStrings.Insert(addStatementIndex, statementIndent + CodeFormatting.Indent + capturedArgument + " = " + tempVariableName + ";");
                         }
 
                     }
@@ -401,8 +401,8 @@ public static class CPlusHelperMethods
         bool processedOne = false;
         if (StringEx.StartsWithAt(outerBlockText, 0, calleeName, true, true))
         {
-            int searchStartIndex = StringEx.IndexOfToken(outerBlockText, calleeName, 0, true);
-            int calleeNameOpenParenLoc = StringEx.IndexOfCode(outerBlockText, '(', searchStartIndex);
+            int calleeNameLoc = StringEx.IndexOfToken(outerBlockText, calleeName, 0, true);
+            int calleeNameOpenParenLoc = StringEx.IndexOfCode(outerBlockText, '(', calleeNameLoc);
 
             int closingParenLoc = RemoveCallParentheses.Find(outerBlockText, calleeNameOpenParenLoc);
             if (closingParenLoc > -1)
@@ -414,11 +414,11 @@ public static class CPlusHelperMethods
                     if (argsList.Count == 1)
                     {
                         if (ProgramInfo.IsJava)
-                            outerBlockText = TextEx.ReplaceAt(outerBlockText, searchStartIndex, closingParenLoc + 1 - searchStartIndex, argsList[0].Trim() + " = new Scanner(System.in).nextLine()");
+                            outerBlockText = TextEx.ReplaceAt(outerBlockText, calleeNameLoc, closingParenLoc + 1 - calleeNameLoc, argsList[0].Trim() + " = new Scanner(System.in).nextLine()");
                         else if (ProgramInfo.IsCS)
-                            outerBlockText = TextEx.ReplaceAt(outerBlockText, searchStartIndex, closingParenLoc + 1 - searchStartIndex, argsList[0].Trim() + " = Console.ReadLine()");
+                            outerBlockText = TextEx.ReplaceAt(outerBlockText, calleeNameLoc, closingParenLoc + 1 - calleeNameLoc, argsList[0].Trim() + " = Console.ReadLine()");
                         else if (ProgramInfo.IsPython)
-                            outerBlockText = TextEx.ReplaceAt(outerBlockText, searchStartIndex, closingParenLoc + 1 - searchStartIndex, argsList[0].Trim() + " = input()");
+                            outerBlockText = TextEx.ReplaceAt(outerBlockText, calleeNameLoc, closingParenLoc + 1 - calleeNameLoc, argsList[0].Trim() + " = input()");
 
                         processedOne = true;
                     }
@@ -1181,7 +1181,7 @@ public static class CPlusHelperMethods
 
     public static void ProcessMemoryFunctions(ref string outerBlockText)
     {
-        foreach (string functionName in _sizetypeFreeStandingFunctions)
+        foreach (string functionName in _sizeofAllocationFunctions)
         {
             int callIndex = -1;
             while ((callIndex = StringEx.IndexOfToken(outerBlockText, functionName + "(", callIndex + 1, true)) > -1)
@@ -1356,11 +1356,11 @@ public static class CPlusHelperMethods
 
         // Whether the first field has no explicit index decides automatic numbering for every
         // field. After that, a field that breaks the chosen style is rejected.
-        bool replaceNestedArgument1WithZero = false;
+        bool useAutomaticIndexing = false;
         bool isFirstArgument = true;
 
         int nextOpenBracePos = -1;
-        int autoUniqueNestedArgument = -1;
+        int argumentIndex = -1;
         while ((nextOpenBracePos = expandedFormatSpecifier.IndexOf('{', nextOpenBracePos + 1)) > -1)
         {
             if (AppCore.HasConversionErrors)
@@ -1381,7 +1381,7 @@ public static class CPlusHelperMethods
             if (closeBracePos == -1)
                 return string.Empty;
 
-            string formatString = expandedFormatSpecifier.Substring(nextOpenBracePos, 1 + closeBracePos - nextOpenBracePos);
+            string fieldText = expandedFormatSpecifier.Substring(nextOpenBracePos, 1 + closeBracePos - nextOpenBracePos);
             string contentsInsideBraces = RemoveCallParentheses.GetInsideText(expandedFormatSpecifier, nextOpenBracePos, closeBracePos);
             int nextColonPos = contentsInsideBraces.IndexOf(':');
             if (isFirstArgument)
@@ -1389,17 +1389,17 @@ public static class CPlusHelperMethods
                 if (nextColonPos == -1) //there is no format spec
                 {
                     if (string.IsNullOrWhiteSpace(contentsInsideBraces))
-                        replaceNestedArgument1WithZero = true;
+                        useAutomaticIndexing = true;
                 }
                 else if (string.IsNullOrWhiteSpace(contentsInsideBraces.Substring(0, nextColonPos)))
-                    replaceNestedArgument1WithZero = true;
+                    useAutomaticIndexing = true;
                 isFirstArgument = false;
             }
 
-            if (replaceNestedArgument1WithZero)
+            if (useAutomaticIndexing)
             {
                 // Automatic indexes count from 0, so the first field is 0.
-                ++autoUniqueNestedArgument;
+                ++argumentIndex;
 
                 if (nextColonPos > -1)
                 {
@@ -1418,14 +1418,14 @@ public static class CPlusHelperMethods
                 {
                     string before = contentsInsideBraces.Substring(0, nextColonPos).Trim();
                     if (before.Length > 0)
-                        autoUniqueNestedArgument = IntegerText.ToInt(before);
+                        argumentIndex = IntegerText.ToInt(before);
                     else //empty
-                        ++autoUniqueNestedArgument;
+                        ++argumentIndex;
                     contentsInsideBraces = contentsInsideBraces.Substring(nextColonPos + 1);
                 }
                 else if (contentsInsideBraces.Trim().Length > 0)
                 {
-                    autoUniqueNestedArgument = IntegerText.ToInt(contentsInsideBraces.Trim());
+                    argumentIndex = IntegerText.ToInt(contentsInsideBraces.Trim());
                     contentsInsideBraces = string.Empty;
                 }
                 else
@@ -1603,7 +1603,7 @@ public static class CPlusHelperMethods
             {
                 // For integer types a zero fill becomes precision, so a zero-filled width of 5
                 // becomes a precision of 5 in C# (D5-style); Java writes the 0 flag instead.
-                if (PrefixWithZeroFunctionOrVariable(type))
+                if (IsZeroPaddableIntegerType(type))
                 {
                     if (fillChar == '0')
                     {
@@ -1626,7 +1626,7 @@ public static class CPlusHelperMethods
             {
                 // C# form {index[,[-]width][:type precision]}; for example {0:>5} gives {0,5}.
                 string replacementString = "{";
-                replacementString += autoUniqueNestedArgument.ToString();
+                replacementString += argumentIndex.ToString();
 
                 if (width.Length > 0)
                 {
@@ -1645,13 +1645,13 @@ public static class CPlusHelperMethods
 
                 replacementString += "}";
 
-                expandedFormatSpecifier = TextEx.ReplaceAt(expandedFormatSpecifier, nextOpenBracePos, formatString.Length, replacementString);
+                expandedFormatSpecifier = TextEx.ReplaceAt(expandedFormatSpecifier, nextOpenBracePos, fieldText.Length, replacementString);
             }
             else if (ProgramInfo.IsJava)
             {
                 // Java indexes are 1-based, so automatic index 0 becomes %1$.
                 string replacementString = "%";
-                replacementString += (autoUniqueNestedArgument + 1).ToString();
+                replacementString += (argumentIndex + 1).ToString();
                 replacementString += "$"; //<-- the number after the percent is the argument index
                 if (width.Length > 0)
                 {
@@ -1666,7 +1666,7 @@ public static class CPlusHelperMethods
 
                 replacementString += type;
 
-                expandedFormatSpecifier = TextEx.ReplaceAt(expandedFormatSpecifier, nextOpenBracePos, formatString.Length, replacementString);
+                expandedFormatSpecifier = TextEx.ReplaceAt(expandedFormatSpecifier, nextOpenBracePos, fieldText.Length, replacementString);
             }
         }
 
@@ -1679,7 +1679,7 @@ public static class CPlusHelperMethods
     /// <summary>
     /// Integer type letters that support zero padding through precision.
     /// </summary>
-    private static bool PrefixWithZeroFunctionOrVariable(string typeSpecifier)
+    private static bool IsZeroPaddableIntegerType(string typeSpecifier)
     {
         if (typeSpecifier.Length == 1)
         {
