@@ -140,7 +140,7 @@ public static partial class CppToJavaConverter
 	/// BraceDepth counts braces opened inside this scope; the scope is popped when the count
 	/// returns to zero.
 	/// </summary>
-	private abstract class Enclosure // Enclosure
+	private abstract class Enclosure
 	{
 		public int BraceDepth;
 		public string Name {get; }
@@ -151,13 +151,13 @@ public static partial class CppToJavaConverter
 			BraceDepth = 0;
 		}
 	}
-	private sealed class NamespaceEnclosure : Enclosure // NamespaceEnclosure
+	private sealed class NamespaceEnclosure : Enclosure
 	{
 		public NamespaceEnclosure(string name) : base(name)
 		{
 		}
 	}
-	private sealed class TypeEnclosure : Enclosure // TypeEnclosure
+	private sealed class TypeEnclosure : Enclosure
 	{
 		public bool IsTypedef {get; private set;}
 
@@ -166,7 +166,7 @@ public static partial class CppToJavaConverter
 			IsTypedef = isTypedef;
 		}
 	}
-	private sealed class EnclosureStack<T> where T : Enclosure // EnclosureStack<T>
+	private sealed class EnclosureStack<T> where T : Enclosure
 	{
 
 		private readonly System.Collections.Generic.Stack<T> enclosures = new System.Collections.Generic.Stack<T>();
@@ -275,7 +275,7 @@ public static partial class CppToJavaConverter
 			}
 		}
 	}
-	private sealed class PropertyAccessorConverter // PropertyAccessorConverter
+	private sealed class PropertyAccessorConverter
 	{
 		private readonly string getterName;
 		private readonly string setterName;
@@ -323,7 +323,7 @@ public static partial class CppToJavaConverter
 			if (setterName.Length > 0 && CPlusToJavaGeneralLogic.FindFunctionDeclaration(lines, setterName, 0, out setterIndex, out setterHasDefinition))
 			{
 				string setterLine = lines[setterIndex];
-				// The setter is rewritten only when its declaration line also contains the marker,
+				// The setter is rewritten only when its declaration line also contains "void",
 				// and its definition is searched only after that declaration.
 				if (StringSplicer.RemoveAllWhitespace(setterLine).Contains(setterName + "(") && setterLine.Contains(KeywordReplacements.VoidKeyword))
 				{

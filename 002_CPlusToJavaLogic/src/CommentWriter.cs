@@ -83,8 +83,7 @@ public static class CommentWriter
         comment = text.ToString().TrimEnd();
     }
 
-    /// <summary>The line commented out (see <see cref="CommentOut"/>).</summary>
-
+    /// <summary>The same as <see cref="StripComment"/>.</summary>
     public static void RemoveTrailingComment(ref string line, out string comment) => StripComment(ref line, out comment);
 
     /// <summary>

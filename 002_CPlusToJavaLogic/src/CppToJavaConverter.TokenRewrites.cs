@@ -61,7 +61,7 @@ public static partial class CppToJavaConverter
                         return false;
                     }
 
-                    return true;  // a method call: used to process this number_24_g.set(49);
+                    return true;  // a method call: used to process this counter.set(49);
                 }
             }
 

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Extension methods that FunctionConverter, TypeConversion, Symbol and SymbolRelated call on
-/// strings. They forward to ConversionHelperMethods (ConversionHelperMethods), StringSplicer (StringSplicer) and
-/// Identifiers; the flag pairs mean (ignoreWhitespace, caseSensitive) for the region tests and
+/// strings. They forward to ConversionHelperMethods, StringSplicer and Identifiers;
+/// the flag pairs mean (ignoreWhitespace, caseSensitive) for the region tests and
 /// (wholeWord, caseSensitive) for the replacements, as in ConversionHelperMethods.
 /// </summary>
 internal static class StringCodeExtensions

@@ -212,7 +212,7 @@ namespace CPlusToCSharpLogic
             }
         }
         /// <summary>
-        /// Does nothing unless the option shown is enabled. defineIndex tells ReplaceParameterMacro
+        /// Does nothing unless the ExpandFunctionMacros option is enabled. defineIndex tells ReplaceParameterMacro
         /// where a #define starts, so it can skip the macro's own name.
         /// </summary>
         public void ExpandParameterMacros(ref string line, HashSet<string> expandedMacros, out bool replaced)
@@ -301,8 +301,8 @@ namespace CPlusToCSharpLogic
             int matchIndex = -1;
             while ((matchIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, name + "(", matchIndex + 1, true)) > -1)
             {
-                // Stops as soon as the global flag is set, and whatever has been replaced up to
-                // then is kept.
+                // Stops as soon as the conversion is cancelled, and whatever has been replaced up
+                // to then is kept.
                 if (AppCore.IsCancelled)
                 {
                     return;

@@ -128,8 +128,8 @@ namespace CPlusToJavaLogic
 				Conflict = NameConflict.MemberNamedSameAsNestedType;
 				return;
 			}
-			// A converted name that a method of the class already uses would make the field and
-			// the method indistinguishable to a reader, so the original name is kept.
+			// A converted name that another field of the class already uses would clash with
+			// that field, so the original name is kept.
 			if (ConvertedName.Length > 0 && ConvertedName != Name)
 			{
 				foreach (FieldDeclaration field in ClassMembers.Instance.GetFields(ConversionContext.Instance.QualifiedClassName))

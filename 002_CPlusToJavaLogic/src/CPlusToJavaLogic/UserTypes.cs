@@ -20,8 +20,6 @@ namespace CPlusToJavaLogic
 		protected readonly Dictionary<string, List<ClassConstructorDeclaration>> _constructorsByClass = new Dictionary<string, List<ClassConstructorDeclaration>>();
 		protected readonly List<MethodDeclaration> _globalFunctions = new List<MethodDeclaration>();
 
-		/// <summary>The shared registry.</summary>
-
 		/// <summary>Forgets every registered type and member (before an unrelated conversion).</summary>
 		public void Clear()
 		{
