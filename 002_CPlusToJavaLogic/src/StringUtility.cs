@@ -8,34 +8,34 @@ internal static class StringUtility
 {
     public static List<string> SplitIntoLines(string text) => ConversionHelperMethods.BreakIntoLines(text);
 
-    public static bool StartsWith(string text, int index, string find, bool flag1, bool flag2) => ConversionHelperMethods.StartsWithAtIndex(text, index, find, flag1, flag2);
+    public static bool StartsWith(string text, int index, string find, bool ignoreWhitespace, bool caseSensitive) => ConversionHelperMethods.StartsWithAtIndex(text, index, find, ignoreWhitespace, caseSensitive);
 
     /// <summary>True when the text ending at index ends with any of the given strings.</summary>
-    public static bool EndsWith(string text, int index, IEnumerable<string> candidates, bool flag1, bool flag2)
+    public static bool EndsWith(string text, int index, IEnumerable<string> candidates, bool ignoreWhitespace, bool caseSensitive)
     {
         foreach (string candidate in candidates)
         {
-            if (ConversionHelperMethods.EndsWithAtIndex(text, index, candidate, flag1, flag2))
+            if (ConversionHelperMethods.EndsWithAtIndex(text, index, candidate, ignoreWhitespace, caseSensitive))
                 return true;
         }
         return false;
     }
 
-    public static string Replace(string text, string find, string replacement, bool flag1, bool flag2) => ConversionHelperMethods.ReplaceInCode(text, find, replacement, flag1, flag2);
+    public static string Replace(string text, string find, string replacement, bool wholeWord, bool caseSensitive) => ConversionHelperMethods.ReplaceInCode(text, find, replacement, wholeWord, caseSensitive);
 
-    public static string ReplaceAll(string text, string find, string replacement, bool flag1, bool flag2) => ConversionHelperMethods.ReplaceEverywhere(text, find, replacement, flag1, flag2);
+    public static string ReplaceAll(string text, string find, string replacement, bool wholeWord, bool caseSensitive) => ConversionHelperMethods.ReplaceEverywhere(text, find, replacement, wholeWord, caseSensitive);
 
-    public static string ReplaceSymbols(string text, string find, string replacement, bool flag1, bool flag2) => ConversionHelperMethods.ReplaceOutsideLiterals(text, find, replacement, flag1, flag2);
+    public static string ReplaceSymbols(string text, string find, string replacement, bool wholeWord, bool caseSensitive) => ConversionHelperMethods.ReplaceOutsideLiterals(text, find, replacement, wholeWord, caseSensitive);
 
-    public static int IndexOf(string text, string find, int startIndex, bool flag) => ConversionHelperMethods.IndexOfOutsideLiterals(text, find, startIndex, flag);
+    public static int IndexOf(string text, string find, int startIndex, bool wholeWord) => ConversionHelperMethods.IndexOfOutsideLiterals(text, find, startIndex, wholeWord);
 
     public static int IndexOf(string text, char find, int startIndex) => ConversionHelperMethods.IndexOfOutsideLiterals(text, find, startIndex);
 
-    public static int IndexOfWord(string text, string word, int startIndex, bool flag) => ConversionHelperMethods.IndexOfWordOutsideLiterals(text, word, startIndex, flag);
+    public static int IndexOfWord(string text, string word, int startIndex, bool caseSensitive) => ConversionHelperMethods.IndexOfWordOutsideLiterals(text, word, startIndex, caseSensitive);
 
     public static string GetPrecedingWhiteSpace(string text) => ConversionHelperMethods.LeadingWhitespaceOf(text);
 
-    public static List<string> GetParts(string text, char separator, bool flag) => ConversionHelperMethods.SplitAtTopLevel(text, separator, flag);
+    public static List<string> GetParts(string text, char separator, bool trimParts) => ConversionHelperMethods.SplitAtTopLevel(text, separator, trimParts);
 
     public static char NextNonSpaceCharacter(string text, int index) => ConversionHelperMethods.NextNonWhitespaceCharacter(text, index);
 
