@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Finds the parameters of the method a call names, and writes record type declarations in
-/// Java form (also called RecordTypeConverter).
+/// Java form.
 /// </summary>
 internal static partial class RecordTypeConverter
 {

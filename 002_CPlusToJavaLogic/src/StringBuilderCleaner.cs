@@ -1,2 +1,2 @@
-// StringBuilderCleaner is the string class StringSplicer (RemoveLineMarkersAndTrailingSpaces is one of its members).
+// StringBuilderCleaner is another name for the string helper class StringSplicer.
 global using StringBuilderCleaner = StringSplicer;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The string helpers used by CPlusHelperMethods, under its own names. Most forward to the shared
-/// helpers in ConversionHelperMethods (ConversionHelperMethods).
+/// helpers in ConversionHelperMethods.
 /// </summary>
 internal static class StringEx
 {

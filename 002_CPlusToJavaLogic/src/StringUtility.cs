@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The string helpers used by CPlusToCSharpTwo, under its own names. Each forwards to the shared
-/// helpers in ConversionHelperMethods (ConversionHelperMethods).
+/// helpers in ConversionHelperMethods.
 /// </summary>
 internal static class StringUtility
 {

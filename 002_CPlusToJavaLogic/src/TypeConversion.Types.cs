@@ -10,8 +10,8 @@ internal static partial class TypeConversion
 
     /// <summary>
     /// Converts a C++ type, or a template argument list such as "&lt;unsigned int, std::string&gt;",
-    /// to Java: built-in types take their Java spelling ("int", "String") by the first commit's
-    /// rules (CppToJavaConverter.ConvertTypeName), or by TypeHelper for names those leave alone, type arguments their
+    /// to Java: built-in types take their Java spelling ("int", "String") from
+    /// CppToJavaConverter.ConvertTypeName, or from TypeHelper for names it leaves alone, type arguments their
     /// boxed form ("&lt;Integer, String&gt;"), containers their qualified Java collection
     /// ("java.util.ArrayList": the converters qualify java.util types and add no imports), and
     /// "::" becomes "."; const and references go, a pointer is a plain reference (a char pointer
