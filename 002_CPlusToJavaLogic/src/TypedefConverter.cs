@@ -27,9 +27,9 @@ internal static class TypedefConverter
 				// parenthesised declarator together with the bound.
 				if (beforeIndex.EndsWith(')'))
 				{
-					int openPInd = Brackets.FindOpening(beforeIndex, beforeIndex.Length - 1);
-					if (openPInd > -1)
-						return beforeIndex.Substring(openPInd) + indexContent;
+					int openParenIndex = Brackets.FindOpening(beforeIndex, beforeIndex.Length - 1);
+					if (openParenIndex > -1)
+						return beforeIndex.Substring(openParenIndex) + indexContent;
 					else
 						return Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(beforeIndex) + indexContent;
 				}
@@ -87,15 +87,15 @@ internal static class TypedefConverter
 						// indexes held by the caller stay valid.
 						lines[nextLineNumber + 1] = "ignore";
 						List<string> aliases = ConversionHelperMethods.SplitAtTopLevel(aliasAfter, ',');
-						int nameInd = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, typeKeyword, 0, true);
+						int keywordIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, typeKeyword, 0, true);
 						string firstAlias;
-						char charAfter = ConversionHelperMethods.NextNonWhitespaceCharacter(line, nameInd + typeKeyword.Length);
+						char charAfter = ConversionHelperMethods.NextNonWhitespaceCharacter(line, keywordIndex + typeKeyword.Length);
 						// The first alias is inserted only when the type keyword is unnamed,
 						// meaning it ends the line or is not followed by a name character.
 						if (ConversionHelperMethods.EndsWithAtIndex(line, line.Length - 1, typeKeyword, true, true) || !Identifiers.IsIdentifierStartChar(charAfter))
 						{
 							firstAlias = aliases[0].Trim();
-							line = line.Insert(nameInd + typeKeyword.Length, " " + firstAlias);
+							line = line.Insert(keywordIndex + typeKeyword.Length, " " + firstAlias);
 						}
 					}
 				}
@@ -112,23 +112,23 @@ internal static class TypedefConverter
 		int typedefInd = StringSplicer.OrdinalIndexOf(line, "typedef");
 		string typeAfterTypedef = line.Substring(typedefInd + "typedef".Length).TrimStart();
 
-		string newTextToFind = "function";
+		string functionWord = "function";
 		typeAfterTypedef = ConversionHelperMethods.ReplaceInCode(typeAfterTypedef, "std::function", "function", true, true);
 
-		if (StringSplicer.OrdinalStartsWith(typeAfterTypedef, newTextToFind)) {
-			int ind = newTextToFind.Length;
+		if (StringSplicer.OrdinalStartsWith(typeAfterTypedef, functionWord)) {
+			int ind = functionWord.Length;
 			if (ConversionHelperMethods.NextNonWhitespaceCharacter(typeAfterTypedef, ind) == '<') {
-				int openBInd = typeAfterTypedef.IndexOf('<', ind);
-				int closeBInd = Brackets.FindClosingAngleBracket(typeAfterTypedef, openBInd);
-				if (closeBInd > -1) {
-					string RE_enclosed = Brackets.RawContents(typeAfterTypedef, openBInd, closeBInd);
+				int openAngleIndex = typeAfterTypedef.IndexOf('<', ind);
+				int closeAngleIndex = Brackets.FindClosingAngleBracket(typeAfterTypedef, openAngleIndex);
+				if (closeAngleIndex > -1) {
+					string signature = Brackets.RawContents(typeAfterTypedef, openAngleIndex, closeAngleIndex);
 
-					int firstOpenParenthInd = RE_enclosed.IndexOf('(');
+					int firstOpenParenthInd = signature.IndexOf('(');
 					if (firstOpenParenthInd > -1) {
 						string alias = GetTypedefAlias(line);
-						RE_enclosed = RE_enclosed.Insert(firstOpenParenthInd, "(*" + alias + ")");
+						signature = signature.Insert(firstOpenParenthInd, "(*" + alias + ")");
 
-						line = ConversionHelperMethods.LeadingWhitespaceOf(line) + "typedef " + RE_enclosed + ";";
+						line = ConversionHelperMethods.LeadingWhitespaceOf(line) + "typedef " + signature + ";";
 						return true;
 					}
 				}
