@@ -28,10 +28,10 @@ internal static class ClassDeclarationConverter
 
 		// This is the position just past "keyword name"; a '<' there means the header is a
 		// template specialization, and its arguments are removed.
-		int classNameIndexAfterDestructed = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, typeKeyword, 0, true) + typeKeyword.Length + 1 + className.Length;
-		if (classNameIndexAfterDestructed < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, classNameIndexAfterDestructed) == '<')  //template specialization - lines that don't end in semicolon
+		int afterNameIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, typeKeyword, 0, true) + typeKeyword.Length + 1 + className.Length;
+		if (afterNameIndex < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, afterNameIndex) == '<')  //template specialization - lines that don't end in semicolon
 		{
-			int openBracketInd = line.IndexOf('<', classNameIndexAfterDestructed);
+			int openBracketInd = line.IndexOf('<', afterNameIndex);
 			int closeBracketInd = Brackets.FindClosingAngleBracket(line, openBracketInd);
 			if (closeBracketInd > - 1)
 			{
@@ -50,14 +50,14 @@ internal static class ClassDeclarationConverter
 		int esftInd = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, "enable_shared_from_this", 0, true);
 		if (esftInd > -1)
 		{
-			int openBracktInd = esftInd + "enable_shared_from_this".Length;
-			if (openBracktInd < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, openBracktInd) == '<')  //template
+			int esftEnd = esftInd + "enable_shared_from_this".Length;
+			if (esftEnd < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, esftEnd) == '<')  //template
 			{
-				int closeBrackt = line.IndexOf('<', openBracktInd);
-				int closeBracktInd = Brackets.FindClosingAngleBracket(line, closeBrackt);
-				if (closeBracktInd > -1 && Brackets.RawContents(line, closeBrackt, closeBracktInd) == className)
+				int openAngleInd = line.IndexOf('<', esftEnd);
+				int closeAngleInd = Brackets.FindClosingAngleBracket(line, openAngleInd);
+				if (closeAngleInd > -1 && Brackets.RawContents(line, openAngleInd, closeAngleInd) == className)
 				{
-					line = line.Remove(esftInd, 1 + closeBracktInd - esftInd);
+					line = line.Remove(esftInd, 1 + closeAngleInd - esftInd);
 					// After the removal, the colon or comma that came before it must also go, or
 					// the header would end in a dangling separator.
 					if (ConversionHelperMethods.EndsWithAtIndex(line, line.Length - 1, ':', true))  //esft was only inheritance, so we remove the colon
@@ -120,15 +120,15 @@ internal static class ClassDeclarationConverter
 			string baseNames = ConversionHelperMethods.ReplaceInCode(line.Substring(inheritanceSepInd + 1), "::template ", "::", true, true);
 			line = line.Substring(0, inheritanceSepInd).TrimEnd();
 
-			bool first = false;
+			bool firstIsInterface = false;
 
 			List<string> bases = ConversionHelperMethods.SplitAtTopLevel(baseNames, ',');
 
 			// The inheritance value reported is the one set by the last base processed; any
 			// earlier value is overwritten.
-			for (int @as = 0; @as < bases.Count; @as++)
+			for (int baseIndex = 0; baseIndex < bases.Count; baseIndex++)
 			{
-				string baseClass = bases[@as].Trim();
+				string baseClass = bases[baseIndex].Trim();
 				baseClass = ConversionHelperMethods.ReplaceOutsideLiterals(baseClass, KeywordReplacements.VirtualKeyword + " ", "");  //virtual inheritance - same as just public inheritance in Java
 
 				string access = "";
@@ -173,17 +173,17 @@ internal static class ClassDeclarationConverter
 
 				var thisParent = new BaseTypeReference(baseInterfaceName, @base, baseInterfaceFullName, typeArgs, extended);
 				// When the first base has IsInterface set and a later base does not, that later base is
-				// moved to the front of the parents list; this happens only once, because first is
+				// moved to the front of the parents list; this happens only once, because firstIsInterface is
 				// reset.
-				if (@as > 0 & first && !thisParent.IsInterface)
+				if (baseIndex > 0 & firstIsInterface && !thisParent.IsInterface)
 				{
-					first = false;
+					firstIsInterface = false;
 					parents.Insert(0, thisParent);
 				}
 				else
 				{
-					if (@as == 0 && bases.Count > 1)
-						first = thisParent.IsInterface;
+					if (baseIndex == 0 && bases.Count > 1)
+						firstIsInterface = thisParent.IsInterface;
 
 					parents.Add(thisParent);
 				}
@@ -249,7 +249,7 @@ internal static class ClassDeclarationConverter
 			nameWithFullNameSpace = name;
 
 		int implLineNum;
-		string RE_CLOSE_P = ConversionHelperMethods.LastLineIndentation;
+		string newIndent = ConversionHelperMethods.LastLineIndentation;
 		string currentNameSpace = outerClasses;
 
 		for (int d = lineIndex + 1; d < lines.Count; d++)
@@ -282,9 +282,9 @@ internal static class ClassDeclarationConverter
 					{
 						//found the implementation - remove the redundancy
 
-						string temp = ConversionHelperMethods.LeadingWhitespaceOf(currentLine);
+						string oldIndent = ConversionHelperMethods.LeadingWhitespaceOf(currentLine);
 						implLineNum = lineIndex;
-						var rep = new BraceBlockTracker();
+						var braceTracker = new BraceBlockTracker();
 						int i = d - 1;
 						string thisLine, sideComment;
 						bool repeatUntilComplete;
@@ -310,7 +310,7 @@ internal static class ClassDeclarationConverter
 							if (i == d)
 								thisLine = ConversionHelperMethods.ReplaceOutsideLiterals(thisLine, replaceWith + "::", "");
 
-							thisLine = ConversionHelperMethods.ReplaceIndentation(thisLine, temp, RE_CLOSE_P);
+							thisLine = ConversionHelperMethods.ReplaceIndentation(thisLine, oldIndent, newIndent);
 
 							lines.RemoveAt(i);
 							implLineNum++;
@@ -319,7 +319,7 @@ internal static class ClassDeclarationConverter
 							else
 								lines.Insert(implLineNum, thisLine);
 
-						} while (!(rep.ReadLine(thisLine.Trim(), out repeatUntilComplete) && repeatUntilComplete));
+						} while (!(braceTracker.ReadLine(thisLine.Trim(), out repeatUntilComplete) && repeatUntilComplete));
 
 						return true;
 					}
