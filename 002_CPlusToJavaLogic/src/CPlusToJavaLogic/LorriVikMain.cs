@@ -57,7 +57,7 @@ public static class LorriVikMain {
             MessageLogger.BeginLine();
             // Set from the previous line's flag, so this line is appended without a line break.
             bool joinWithPreviousLine = false;
-            string tempComments = "";
+            string trailingComment = "";
 
             try {
                 bool executedLayoutPass = false;
@@ -97,7 +97,7 @@ public static class LorriVikMain {
                                 }
                                 executedLayoutPass = true;
                                 ConvertedClassCode.ConvertDocumentationComment(ref fileLine);
-                                TrailingDocumentationCommentManager.ConvertTrailingDocumentationComment(ref fileLine, ref tempComments);
+                                TrailingDocumentationCommentManager.ConvertTrailingDocumentationComment(ref fileLine, ref trailingComment);
                             }
                             else {
                                 //log remaining meaningful lines in debug mode
@@ -110,7 +110,7 @@ public static class LorriVikMain {
                                     }
                                 }
 
-                                CommentWriter.StripComment(ref fileLine, out tempComments);
+                                CommentWriter.StripComment(ref fileLine, out trailingComment);
 
                                 MethodImplementation.OriginalLine = fileLine;
 
@@ -134,8 +134,8 @@ public static class LorriVikMain {
                                     if (ConversionHelperMethods.IndexOfWordOutsideLiterals(fileLine, "sizeof", 0, true) > -1) {
                                         MessageLogger.Log(ConverterOption.NoEquivalentToSizeOf);
                                     }
-                                    else if (tempComments.Contains("Dorbevo Orphaned Method Implementation")) {
-                                        if (OriginalImplDataRecoverer.RecordOrphanedMethod(ref fileLine, ref tempComments, fileLines, j)) {
+                                    else if (trailingComment.Contains("Dorbevo Orphaned Method Implementation")) {
+                                        if (OriginalImplDataRecoverer.RecordOrphanedMethod(ref fileLine, ref trailingComment, fileLines, j)) {
                                             continue;
                                         }
                                     }
@@ -174,15 +174,15 @@ public static class LorriVikMain {
                                     // Every "=>" becomes "->" except when preceded by '<', which
                                     // leaves "<=>" alone. Both strings are two characters long, so
                                     // positions after the splice stay valid.
-                                    int lambdaMetaPos = -1;
-                                    while ((lambdaMetaPos = ConversionHelperMethods.IndexOfOutsideLiterals(fileLine, "=>", lambdaMetaPos + 1, true)) > -1) {
-                                        if (lambdaMetaPos == 0
-                                        || fileLine[lambdaMetaPos - 1] != '<') {
-                                            fileLine = StringSplicer.SpliceRange(fileLine, lambdaMetaPos, "=>".Length, "->");
+                                    int arrowIndex = -1;
+                                    while ((arrowIndex = ConversionHelperMethods.IndexOfOutsideLiterals(fileLine, "=>", arrowIndex + 1, true)) > -1) {
+                                        if (arrowIndex == 0
+                                        || fileLine[arrowIndex - 1] != '<') {
+                                            fileLine = StringSplicer.SpliceRange(fileLine, arrowIndex, "=>".Length, "->");
                                         }
                                     }
 
-                                    if (LineScanner.IsEmptiedLine(fileLine, fileLines, ref i, tempComments)) {
+                                    if (LineScanner.IsEmptiedLine(fileLine, fileLines, ref i, trailingComment)) {
                                         continue;
                                     }
 
@@ -240,10 +240,10 @@ public static class LorriVikMain {
                     converted.Append("\r\n" + fileLine);
                 }
 
-                if (tempComments.Length > 0) {
+                if (trailingComment.Length > 0) {
                     // Only one kind of trailing text is added per line. metadataText is kept until
                     // a line without comments takes it.
-                    converted.Append(" " + Options.LineLayout.FormatCommentLine(CommentWriter.OutputLineComment + tempComments));
+                    converted.Append(" " + Options.LineLayout.FormatCommentLine(CommentWriter.OutputLineComment + trailingComment));
                 }
                 else if (metadataText.Length > 0) {
                     converted.Append(" " + metadataText);
@@ -281,13 +281,13 @@ public static class LorriVikMain {
             if (ConversionHelperMethods.StartsWithAtIndex(tempString, 0, "package ", true, true)) {
                 int semicolonIndex = tempString.IndexOf(';');
                 if (semicolonIndex > -1) {
-                    string className = tempString.Substring(0, semicolonIndex + 1);
+                    string packageLine = tempString.Substring(0, semicolonIndex + 1);
 
                     if (semicolonIndex + 1 < tempString.Length) {
-                        tempString = className + "\r\n\r\n" + Options.FileLayout.FileHeaderText + tempString.Substring(semicolonIndex + 1).TrimStart();
+                        tempString = packageLine + "\r\n\r\n" + Options.FileLayout.FileHeaderText + tempString.Substring(semicolonIndex + 1).TrimStart();
                     }
                     else {
-                        tempString = className + "\r\n\r\n" + Options.FileLayout.FileHeaderText;
+                        tempString = packageLine + "\r\n\r\n" + Options.FileLayout.FileHeaderText;
                     }
                 }
                 else {
@@ -340,20 +340,20 @@ public static class LorriVikMain {
 
             // Skips the opening quote and the open tag. Content runs up to the close tag.
             int beginIndex = openTagIndex + "\"".Length + rawOpenTag.Length;
-            string contentBy = line.Substring(beginIndex, closeTagIndex - beginIndex);
+            string content = line.Substring(beginIndex, closeTagIndex - beginIndex);
 
             if (Options.JavaOutputSettings.RawStringsAsTextBlocks) {
-                contentBy = contentBy.Replace("DorbevoTempRawStringDoubleQuote", "\"");
+                content = content.Replace("DorbevoTempRawStringDoubleQuote", "\"");
 
                 int index = -1;
 
                 // Inside a text block, a run of three or more quotes would end the block, so every
                 // quote in such a run is escaped. Shorter runs stay as they are.
-                while (index < contentBy.Length && (index = contentBy.IndexOf('\"', index + 1)) > -1) {
+                while (index < content.Length && (index = content.IndexOf('\"', index + 1)) > -1) {
                     int numberOfConsecQuotes = 1;
 
-                    for (int i = index + 1; i < contentBy.Length; i++) {
-                        if (contentBy[i] != '\"') {
+                    for (int i = index + 1; i < content.Length; i++) {
+                        if (content[i] != '\"') {
                             break;
                         }
 
@@ -362,12 +362,12 @@ public static class LorriVikMain {
 
                     // A run that reaches the end of the content is always escaped, so it cannot
                     // merge with the closing delimiter.
-                    if (index + numberOfConsecQuotes == contentBy.Length) { // handle ending on a quote
-                        contentBy = StringSplicer.SpliceRange(contentBy, index, numberOfConsecQuotes, ConversionHelperMethods.RepeatText(numberOfConsecQuotes, "\\\""));
+                    if (index + numberOfConsecQuotes == content.Length) { // handle ending on a quote
+                        content = StringSplicer.SpliceRange(content, index, numberOfConsecQuotes, ConversionHelperMethods.RepeatText(numberOfConsecQuotes, "\\\""));
                         break;
                     }
                     if (numberOfConsecQuotes > 2) {
-                        contentBy = StringSplicer.SpliceRange(contentBy, index, numberOfConsecQuotes, ConversionHelperMethods.RepeatText(numberOfConsecQuotes, "\\\""));
+                        content = StringSplicer.SpliceRange(content, index, numberOfConsecQuotes, ConversionHelperMethods.RepeatText(numberOfConsecQuotes, "\\\""));
                         // Each quote is now two characters, so the index jumps past the whole
                         // escaped run.
                         index += numberOfConsecQuotes * 2; // Skip over the newly added backslash quotes to avoid re-processing
@@ -377,33 +377,33 @@ public static class LorriVikMain {
                     }
                 }
 
-                contentBy = contentBy.Replace("DorbevoTempRawStringBackslash", "\\\\");
-                contentBy = contentBy.Replace("DorbevoTempRawStringStringLiteralLineJoin", "\r\n");
+                content = content.Replace("DorbevoTempRawStringBackslash", "\\\\");
+                content = content.Replace("DorbevoTempRawStringStringLiteralLineJoin", "\r\n");
 
                 // Content that is only whitespace after leading CRs closes on its own line without
                 // stripTrailing.
-                if (ConversionHelperMethods.LeadingWhitespaceOf(contentBy.TrimStart('\r')).Length == 0) {
-                    line = StringSplicer.SpliceRange(line, openTagIndex, 1 + endingQuote - openTagIndex, "\"\"\"" + "\r\n" + contentBy + "\"\"\"");
+                if (ConversionHelperMethods.LeadingWhitespaceOf(content.TrimStart('\r')).Length == 0) {
+                    line = StringSplicer.SpliceRange(line, openTagIndex, 1 + endingQuote - openTagIndex, "\"\"\"" + "\r\n" + content + "\"\"\"");
                     continue;
                 }
 
                 // Otherwise the delimiter goes on a new line, and stripTrailing removes the
                 // trailing whitespace that this adds.
-                line = StringSplicer.SpliceRange(line, openTagIndex, 1 + endingQuote - openTagIndex, "\"\"\"" + "\r\n" + contentBy + "\r\n\"\"\".stripTrailing()");
+                line = StringSplicer.SpliceRange(line, openTagIndex, 1 + endingQuote - openTagIndex, "\"\"\"" + "\r\n" + content + "\r\n\"\"\".stripTrailing()");
                 continue;
             }
 
-            contentBy = contentBy.Replace("DorbevoTempRawStringDoubleQuote", "\\\"");
+            content = content.Replace("DorbevoTempRawStringDoubleQuote", "\\\"");
             // Without text blocks, line joins become "\r\n" pieces concatenated into the literal.
-            contentBy = contentBy.Replace("DorbevoTempRawStringStringLiteralLineJoin", "\" + \"\\r\\n\" + \"");
-            contentBy = contentBy.Replace("DorbevoTempRawStringBackslash", "\\\\");
+            content = content.Replace("DorbevoTempRawStringStringLiteralLineJoin", "\" + \"\\r\\n\" + \"");
+            content = content.Replace("DorbevoTempRawStringBackslash", "\\\\");
             // Removes the empty string pieces left when a tag sits at the start or end of the
             // content.
-            contentBy = contentBy.Replace(" + \"\" + ", " + "); //if a tag is at the beginning/end of the string
-            if (StringSplicer.OrdinalEndsWith(contentBy, "\" + \"")) {
-                contentBy = contentBy.Substring(0, contentBy.Length - "\" + \"".Length);
+            content = content.Replace(" + \"\" + ", " + "); //if a tag is at the beginning/end of the string
+            if (StringSplicer.OrdinalEndsWith(content, "\" + \"")) {
+                content = content.Substring(0, content.Length - "\" + \"".Length);
             }
-            line = StringSplicer.SpliceRange(line, openTagIndex, 1 + endingQuote - openTagIndex, "\"" + contentBy + "\"");
+            line = StringSplicer.SpliceRange(line, openTagIndex, 1 + endingQuote - openTagIndex, "\"" + content + "\"");
         }
 
         if (updatedRawStringConversions) {
