@@ -427,8 +427,8 @@ public static partial class CppToJavaConverter
 	/// Returns true when a function-like macro definition was recorded or deliberately ignored.
 	/// Nothing is recorded when macros is null.
 	/// </summary>
-	public static bool RegisterFunctionLikeMacro(string line, string macroName, GlobalMacros macros, bool flag,
-	                                                          int position, bool forceConversion)
+	public static bool RegisterFunctionLikeMacro(string line, string macroName, GlobalMacros macros, bool removeOnConflict,
+	                                                          int fileIndex, bool forceConversion)
 	{
 		int macroNameIndex = ConversionHelperMethods.IndexOfOutsideLiterals(line, macroName, 0, true);
 
@@ -490,7 +490,7 @@ public static partial class CppToJavaConverter
 						{
 							if (macros != null)
 							{
-								macros.AddParameterMacro(macroName, parameters, body, hasVarArgs, flag, position, false);
+								macros.AddParameterMacro(macroName, parameters, body, hasVarArgs, removeOnConflict, fileIndex, false);
 							}
 
 							handled = true;
@@ -503,7 +503,7 @@ public static partial class CppToJavaConverter
 
 							if (macros != null)
 							{
-								macros.AddParameterMacro(macroName, parameters, body, hasVarArgs, flag, position, false);
+								macros.AddParameterMacro(macroName, parameters, body, hasVarArgs, removeOnConflict, fileIndex, false);
 							}
 
 							handled = true;
