@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 
 /// <summary>
-/// The shared string helpers of the conversion passes (also known as ConversionHelperMethods).
+/// The shared string helpers of the conversion passes.
 /// Conventions used by the members:
 /// - "whole word": an identifier-boundary match. The boundary is tested only on a side where the
 ///   searched text itself starts or ends with an identifier character (letter, digit or '_'), so

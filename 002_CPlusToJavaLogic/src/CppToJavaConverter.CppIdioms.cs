@@ -292,8 +292,8 @@ public static partial class CppToJavaConverter
         
         if (line.IndexOf('(') > -1)
         {
-            // "( kw )" is normalized first so the loop needs only one pattern. After '=', '(' or
-            // ',', the whole "(kw)" goes. Otherwise only the keyword goes, so "f(kw)" becomes
+            // "( void )" is normalized first so the loop needs only one pattern. After '=', '(' or
+            // ',', the whole "(void)" goes. Otherwise only the keyword goes, so "f(void)" becomes
             // "f()". A match at position 0 is left unchanged.
             string parenthesizedKeyword = "(" + KeywordReplacements.VoidKeyword + ")";
             line = ConversionHelperMethods.ReplaceOutsideLiterals(line, "( " + KeywordReplacements.VoidKeyword + " )", parenthesizedKeyword, true, true);
@@ -358,8 +358,8 @@ public static partial class CppToJavaConverter
             ConversionHelperMethods.TrimLeadingWhitespace(ref line);
         }
         
-        // This drops the keyword from angle-bracket argument lists. "<A, kw>" becomes "<A>" and
-        // "<kw>" disappears. An argument after the keyword leaves the list unchanged, as in "<kw,
+        // This drops "void" from angle-bracket argument lists. "<A, void>" becomes "<A>" and
+        // "<void>" disappears. An argument after the keyword leaves the list unchanged, as in "<void,
         // B>".
         if (line.IndexOf('<') > -1)
         {
@@ -378,7 +378,7 @@ public static partial class CppToJavaConverter
                         int closeAngle = Brackets.FindClosingAngleBracket(line, openAngle);
                         if (closeAngle > -1)
                         {
-                            // When the list closes the line and the line contains ClassKeyword or StructKeyword,
+                            // When the list closes the line and the line contains "class" or "struct",
                             // the whole keyword scan stops.
                             if (closeAngle == line.Length - 1 && (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.ClassKeyword, 0, true) > -1 || ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StructKeyword, 0, true) > -1))
                             {
@@ -482,7 +482,7 @@ public static partial class CppToJavaConverter
                         if (CPlusCodeAnalysis.IsMethodHeader(declaration, "", false, out isFunction))
                         {
                             MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.EnterDllNameInLoadLibraryCall);
-                            // The keyword KeywordReplacements.StaticKeyword is added only if the line does not already
+                            // The keyword "static" is added only if the line does not already
                             // contain it.
                             if (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) > -1)
                             {
@@ -812,8 +812,8 @@ public static partial class CppToJavaConverter
                             string label = trimmed.Substring(0, colonPos).TrimEnd();
                             if (label != "import")
                             {
-                                // Only a single identifier, or a label bounded by PublicKeyword, PrivateKeyword or
-                                // ProtectedKeyword at both ends, is split off after its colon. "import" is
+                                // Only a single identifier, or a label bounded by "public", "private" or
+                                // "protected" at both ends, is split off after its colon. "import" is
                                 // excluded.
                                 if (Identifiers.IsIdentifier(label))
                                 {
@@ -906,7 +906,7 @@ public static partial class CppToJavaConverter
                 }
                 if (line[scanPos] == '}')
                 {
-                    // A '}' followed by text other than KeywordReplacements.WhileKeyword starts a new line at the
+                    // A '}' followed by text other than "while" starts a new line at the
                     // brace.
                     if (scanPos < line.Length - 1 && !ConversionHelperMethods.StartsWithAtIndex(line, scanPos + 1, KeywordReplacements.WhileKeyword, true, true))
                     {

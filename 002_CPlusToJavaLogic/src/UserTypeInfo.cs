@@ -255,7 +255,7 @@ internal sealed class UserTypeInfo
     }
 
     /// <summary>
-    /// Records an operator declared by the type. Found is true for an operator method; a copy
+    /// Records an operator declared by the type. operatorFound is true for an operator method; a copy
     /// assignment ("operator =" taking the type itself) gives the type a copy method.
     /// </summary>
     public void RecordOperator(string line, out bool operatorFound)

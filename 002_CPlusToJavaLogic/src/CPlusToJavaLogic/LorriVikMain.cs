@@ -145,12 +145,12 @@ public static class LorriVikMain {
                                     fileLine = ConversionHelperMethods.ReplaceInCode(fileLine, "java.util.List_readonly".Replace("java.util.", ""), "List", true, true);
                                     fileLine = ConversionHelperMethods.ReplaceInCode(fileLine, "java.util.Map_readonly".Replace("java.util.", ""), "Map", true, true);
 
-                                    fileLine = ConversionHelperMethods.ReplaceInCode(fileLine, KeywordReplacements.VirtualKeyword + " ", "", false, true); //removes constexpr
+                                    fileLine = ConversionHelperMethods.ReplaceInCode(fileLine, KeywordReplacements.VirtualKeyword + " ", "", false, true); //removes the virtual modifier
 
                                     // The removed modifier becomes an @Override line, with the
                                     // same indentation, emitted before the declaration.
                                     if (ConversionHelperMethods.IndexOfWordOutsideLiterals(fileLine, KeywordReplacements.OverrideKeyword, 0, true) > -1) {
-                                        fileLine = ConversionHelperMethods.ReplaceInCode(fileLine, KeywordReplacements.OverrideKeyword + " ", "", false, true); //removes the virtual modifier from the method declaration
+                                        fileLine = ConversionHelperMethods.ReplaceInCode(fileLine, KeywordReplacements.OverrideKeyword + " ", "", false, true); //removes the override modifier from the method declaration
                                         converted.Append("\r\n" + Options.LineLayout.IndentationAt(fileLines, j, fileLine.Trim()) + "@Override");
                                     }
 
