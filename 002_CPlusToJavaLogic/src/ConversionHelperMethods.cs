@@ -10,8 +10,8 @@ using System.Text;
 ///   "L'" must not follow an identifier and "new " must not follow one either.
 /// - "outside literals": string literals ("...", R"d(...)d") and character literals ('x') are
 ///   skipped; a match that starts inside one is not reported. Comments are not skipped.
-/// - the flag pairs (ignoreWhitespace, caseSensitive) of the starts/ends-with helpers and
-///   (wholeWord, caseSensitive) of the replace helpers are named after the call sites.
+/// - the starts/ends-with helpers take the flag pair (ignoreWhitespace, caseSensitive), and the
+///   replace helpers the pair (wholeWord, caseSensitive).
 /// </summary>
 internal static class ConversionHelperMethods
 {
