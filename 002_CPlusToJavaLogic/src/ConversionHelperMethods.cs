@@ -3,15 +3,15 @@ using System.Collections.Generic;
 using System.Text;
 
 /// <summary>
-/// The shared string helpers of the conversion passes (also known as ConversionHelperMethods).
+/// The shared string helpers of the conversion passes.
 /// Conventions used by the members:
 /// - "whole word": an identifier-boundary match. The boundary is tested only on a side where the
 ///   searched text itself starts or ends with an identifier character (letter, digit or '_'), so
 ///   "L'" must not follow an identifier and "new " must not follow one either.
 /// - "outside literals": string literals ("...", R"d(...)d") and character literals ('x') are
 ///   skipped; a match that starts inside one is not reported. Comments are not skipped.
-/// - the flag pairs (ignoreWhitespace, caseSensitive) of the starts/ends-with helpers and
-///   (wholeWord, caseSensitive) of the replace helpers are named after the call sites.
+/// - the starts/ends-with helpers take the flag pair (ignoreWhitespace, caseSensitive), and the
+///   replace helpers the pair (wholeWord, caseSensitive).
 /// </summary>
 internal static class ConversionHelperMethods
 {
