@@ -26,8 +26,8 @@ public static partial class CppToJavaConverter
 
 
 	/// <summary>
-	/// The first commit's type-name rules applied to one type: the primitive types (ConvertPrimitiveTypes), for a
-	/// type without template arguments (TypeConversion.ConvertType converts those one by one), then
+	/// Converts the name of one type: the primitive types (ConvertPrimitiveTypes), for a type
+	/// without template arguments (TypeConversion.ConvertType converts those one by one), then
 	/// the std string types (ConvertStdStringTypes).
 	/// </summary>
 	internal static void ConvertTypeName(ref string type)

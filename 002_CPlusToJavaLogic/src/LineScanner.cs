@@ -1,2 +1,2 @@
-// LineScanner is the line scanner CodeParsing (its members ConvertPointerMemberAccess, IsEmptiedLine and NextCodeLineSkippingDirectives).
+// LineScanner is CodeParsing where it scans lines (ConvertPointerMemberAccess, IsEmptiedLine and NextCodeLineSkippingDirectives).
 global using LineScanner = CodeParsing;

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 
 /// <summary>
-/// Ordinal string primitives (also known as StringSplicer): splicing a range, ordinal starts/ends-with,
+/// Ordinal string primitives: splicing a range, ordinal starts/ends-with,
 /// ordinal index searches and whitespace removal.
 /// </summary>
 internal static class StringSplicer

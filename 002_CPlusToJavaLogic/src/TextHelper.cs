@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The string helpers used by CPlusToCSharpTwo, the cast/array/allocation converters and
-/// LambdaUtilities, under their own names. They forward to ConversionHelperMethods (ConversionHelperMethods) and
-/// StringSplicer (StringSplicer).
+/// LambdaUtilities, under their own names. They forward to ConversionHelperMethods and
+/// StringSplicer.
 /// </summary>
 internal static class TextHelper
 {
