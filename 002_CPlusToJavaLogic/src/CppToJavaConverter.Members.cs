@@ -16,7 +16,7 @@ public static partial class CppToJavaConverter
 	internal static bool UsingStdNamespace;
 
 	/// <summary>The indentation in front of the multi-line comment being converted ("" when it does not start its line).</summary>
-	private static string fileOpenKeep = "";
+	private static string commentIndentation = "";
 
 
 

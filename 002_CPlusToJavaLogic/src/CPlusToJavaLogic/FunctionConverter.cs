@@ -1031,10 +1031,10 @@ using System.Collections.Generic;
                         mainText = mainText.Remove(ending, 2);
                         mainText = "//" + mainText;
                     }
-                    else if (mainText.StartsWith(fileOpenKeep))
+                    else if (mainText.StartsWith(commentIndentation))
                     {
-                        mainText = fileOpenKeep + "//Dorbevo multiline preserve" +
-                            mainText.Substring(fileOpenKeep.Length);
+                        mainText = commentIndentation + "//Dorbevo multiline preserve" +
+                            mainText.Substring(commentIndentation.Length);
                     }
                     else
                     {
@@ -1056,10 +1056,10 @@ using System.Collections.Generic;
                 {
                     mainText = "//" + mainText;
                 }
-                else if (mainText.StartsWith(fileOpenKeep))
+                else if (mainText.StartsWith(commentIndentation))
                 {
-                    mainText = fileOpenKeep + "//Dorbevo multiline preserve" +
-                        mainText.Substring(fileOpenKeep.Length);
+                    mainText = commentIndentation + "//Dorbevo multiline preserve" +
+                        mainText.Substring(commentIndentation.Length);
                 }
                 else
                 {
@@ -1077,9 +1077,9 @@ using System.Collections.Generic;
                     return;
                 }
 
-                // fileOpenKeep is reset for each new comment. It is set again only when that
+                // commentIndentation is reset for each new comment. It is set again only when that
                 // comment starts at the beginning of its line.
-                fileOpenKeep = "";
+                commentIndentation = "";
 
                 int start = CommonConverter.IndexOfLineComment(mainText);
                 int newStart = -1;
@@ -1145,7 +1145,7 @@ using System.Collections.Generic;
                             {
                                 // Records the indentation so continuation lines that start with
                                 // the same prefix get the marker placed after it.
-                                fileOpenKeep = mainText.BeforeFirstCharIgnoringWhitespace();
+                                commentIndentation = mainText.BeforeFirstCharIgnoringWhitespace();
                                 mainText = mainText.BeforeFirstCharIgnoringWhitespace() +
                                     "//Dorbevo multiline preserve" + mainText.TrimStart();
                                 newStart += "//Dorbevo multiline preserve".Length;
