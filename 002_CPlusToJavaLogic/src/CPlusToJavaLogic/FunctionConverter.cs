@@ -17,20 +17,20 @@ using System.Collections.Generic;
             int firstGreaterThan = mainText.IndexOf('>');
             if (firstGreaterThan > -1)
             {
-                bool makeUnspecified = false;
+                bool requiresClausePlaced = false;
                 string typeParams = StringHelperFunctions.Substring(mainText,
                     firstLessThan, firstGreaterThan);
 
                 if (typeParams.Length > 0)
                 {
                     List<string> list = CommonConverter.GetArguments(typeParams, ',', false);
-                    string addToTypeParams = "";
+                    string newTypeParams = "";
                     List<string> concepts = new List<string>();
                     for (int i = 0; i < list.Count; i++)
                     {
                         if (i > 0)
                         {
-                            addToTypeParams += ", ";
+                            newTypeParams += ", ";
                         }
 
                         string p = list[i].Trim();
@@ -39,7 +39,7 @@ using System.Collections.Generic;
                         if (p.StartsWith("typename...") || p.StartsWith("typename ...") ||
                             p.StartsWith("class...") || p.StartsWith("class ..."))
                         {
-                            addToTypeParams += p;
+                            newTypeParams += p;
                             continue;
                         }
 
@@ -59,27 +59,27 @@ using System.Collections.Generic;
                                 // "Sortable T" adds "Sortable<T>" to the clause and becomes
                                 // "typename T" in the list.
                                 concepts.Add(first + "<" + param + ">");
-                                addToTypeParams = addToTypeParams + "typename " + param;
+                                newTypeParams = newTypeParams + "typename " + param;
                             }
                             else
                             {
-                                addToTypeParams += p;
+                                newTypeParams += p;
                             }
                         }
                         else
                         {
-                            addToTypeParams += p;
+                            newTypeParams += p;
                         }
                     }
 
                     if (concepts.Count > 0)
                     {
-                        makeUnspecified = true;
+                        requiresClausePlaced = true;
                         // The bracket contents are replaced and '>' is found again because the
                         // length changed. For example, "<Sortable T, typename U>" becomes
                         // "<typename T, typename U>".
                         mainText = StringHelperFunctions.Remove(mainText,
-                            firstLessThan + 1, firstGreaterThan - firstLessThan - 1, addToTypeParams);
+                            firstLessThan + 1, firstGreaterThan - firstLessThan - 1, newTypeParams);
                         firstGreaterThan = mainText.IndexOf('>');
                         string requires = " requires ";
                         // Two or more concepts are joined with && inside parentheses, as in
@@ -108,9 +108,9 @@ using System.Collections.Generic;
                     }
                 }
 
-                // makeUnspecified records that a clause was generated or moved, which skips the
+                // requiresClausePlaced records that a clause was generated or moved, which skips the
                 // search steps that follow.
-                if (!makeUnspecified)
+                if (!requiresClausePlaced)
                 {
                     //Move a requires clause found elsewhere in the declaration to directly after the
                     //template parameter list.
@@ -119,62 +119,62 @@ using System.Collections.Generic;
                     {
                         // The search starts at 0. The clause found is cut out and reinserted right
                         // after '>'.
-                        int previousRequiresClause = mainText.IndexOfWord("requires",
+                        int requiresIndex = mainText.IndexOfWord("requires",
                             0, true);
 
-                        if (previousRequiresClause > -1)
+                        if (requiresIndex > -1)
                         {
-                            int afterRequires = previousRequiresClause + "requires".Length;
-                            string textAfter;
-                            int bracketFound = mainText.IndexOf('{', afterRequires);
+                            int afterRequires = requiresIndex + "requires".Length;
+                            string clauseSearchText;
+                            int openBrace = mainText.IndexOf('{', afterRequires);
 
                             // When there is a '{', the clause must end before it.
-                            if (bracketFound > -1)
+                            if (openBrace > -1)
                             {
                                 //Text before brackets should be where concept requirements are specified.
-                                textAfter = mainText.Substring(0, bracketFound);
+                                clauseSearchText = mainText.Substring(0, openBrace);
                             }
                             else
                             {
-                                textAfter = mainText;
+                                clauseSearchText = mainText;
                             }
 
-                            string requiresClause = CSharpHelperFunctions.ExpressionAt(textAfter,
+                            string requiresClause = CSharpHelperFunctions.ExpressionAt(clauseSearchText,
                                 afterRequires, ExpressionEndMode.None);
 
                             //Remove the requires clause from its original position.
                             int endFirstRequires = mainText.IndexOf(requiresClause, afterRequires)
                                 + requiresClause.Length;
 
-                            mainText = mainText.Remove(previousRequiresClause,
-                                endFirstRequires - previousRequiresClause);
+                            mainText = mainText.Remove(requiresIndex,
+                                endFirstRequires - requiresIndex);
 
                             mainText = mainText.Insert(firstGreaterThan + 1,
                                 " requires " + requiresClause);
 
-                            makeUnspecified = true;
+                            requiresClausePlaced = true;
                         }
                     }
 
                     // This runs only when no requires follows '>' on this line and a next line
                     // exists.
-                    if (!makeUnspecified && mainText.IndexOfWord("requires", firstGreaterThan + 1, true) == -1 &&
+                    if (!requiresClausePlaced && mainText.IndexOfWord("requires", firstGreaterThan + 1, true) == -1 &&
                         nextLineIndex > -1)
                     {
                         //If we didn't find the constraints clause yet, look on the next line.
                         string next = transcribed[nextLineIndex].TrimEnd();
-                        int nextFound = next.IndexOfWord("requires",
+                        int nextRequires = next.IndexOfWord("requires",
                             0, true);
 
-                        if (nextFound > -1)
+                        if (nextRequires > -1)
                         {
-                            makeUnspecified = true;
+                            requiresClausePlaced = true;
                             int bracketStart = next.IndexOfCode('{', 0);
 
                             if (bracketStart > -1)
                             {
-                                string requires = next.Substring(nextFound,
-                                    bracketStart - nextFound).TrimEnd();
+                                string requires = next.Substring(nextRequires,
+                                    bracketStart - nextRequires).TrimEnd();
 
                                 // If '>' ends the line the clause is appended; otherwise it is
                                 // inserted right after '>'.
@@ -189,11 +189,11 @@ using System.Collections.Generic;
 
                                 //Remove this line entirely if it only contained the concept
                                 //requirements and the opening bracket.
-                                next = next.Substring(0, nextFound).TrimEnd() + next.Substring(bracketStart);
+                                next = next.Substring(0, nextRequires).TrimEnd() + next.Substring(bracketStart);
                             }
                             else
                             {
-                                string requires = next.Substring(nextFound);
+                                string requires = next.Substring(nextRequires);
 
                                 if (firstGreaterThan == mainText.Length - 1)
                                 {
@@ -206,7 +206,7 @@ using System.Collections.Generic;
 
                                 //Remove this line entirely if it only contained the concept
                                 //requirements.
-                                next = next.Substring(0, nextFound).TrimEnd();
+                                next = next.Substring(0, nextRequires).TrimEnd();
                             }
 
                             // CodeFileParser.after receives the rewritten header whenever a
@@ -248,24 +248,24 @@ using System.Collections.Generic;
                             if (nextIndex > -1)
                             {
                                 string second = transcribed[nextIndex].TrimEnd();
-                                int secondFound = second.IndexOfWord("requires",
+                                int secondRequires = second.IndexOfWord("requires",
                                     0, true);
 
-                                if (secondFound > -1)
+                                if (secondRequires > -1)
                                 {
-                                    makeUnspecified = true;
+                                    requiresClausePlaced = true;
                                     int bracketStart = second.IndexOfCode('{', 0);
 
                                     if (bracketStart > -1)
                                     {
-                                        mainText = mainText + " " + second.Substring(secondFound,
-                                            bracketStart - secondFound).TrimEnd();
-                                        second = second.Substring(0, secondFound).TrimEnd() + second.Substring(bracketStart);
+                                        mainText = mainText + " " + second.Substring(secondRequires,
+                                            bracketStart - secondRequires).TrimEnd();
+                                        second = second.Substring(0, secondRequires).TrimEnd() + second.Substring(bracketStart);
                                     }
                                     else
                                     {
-                                        mainText = mainText + " " + second.Substring(secondFound);
-                                        second = second.Substring(0, secondFound).TrimEnd();
+                                        mainText = mainText + " " + second.Substring(secondRequires);
+                                        second = second.Substring(0, secondRequires).TrimEnd();
                                     }
 
                                     CodeFileParser.after = mainText;
@@ -486,13 +486,13 @@ using System.Collections.Generic;
 
                         if (attrs.StartsWith("deprecated("))
                         {
-                            int parens = attrs.IndexOf('(');
-                            int closeParens = StringHelperFunctions.IndexOfSpecific(attrs, parens);
+                            int openParen = attrs.IndexOf('(');
+                            int closeParen = StringHelperFunctions.IndexOfSpecific(attrs, openParen);
 
-                            if (closeParens > -1)
+                            if (closeParen > -1)
                             {
                                 string message = StringHelperFunctions.Substring(attrs,
-                                    parens, closeParens);
+                                    openParen, closeParen);
 
                                 if (ProgramConstants.ToCSharp)
                                 {
@@ -601,13 +601,13 @@ using System.Collections.Generic;
                         {
                             //This is the main module with partitions.
                             content = content.Replace("export import:", "export import :");
-                            int moreStart = -1;
+                            int exportImportIndex = -1;
 
                             //Ensure separate partitions are separate files.
-                            while ((moreStart = content.IndexOf("export import :",
-                                moreStart + 1)) > -1)
+                            while ((exportImportIndex = content.IndexOf("export import :",
+                                exportImportIndex + 1)) > -1)
                             {
-                                int partStart = content.IndexOf(':', moreStart) + 1;
+                                int partStart = content.IndexOf(':', exportImportIndex) + 1;
                                 int partEnd = content.IndexOf(';', partStart);
                                 string partName = content.Substring(partStart, partEnd - partStart).Trim();
 
@@ -655,10 +655,10 @@ using System.Collections.Generic;
                                                             }
                                                             else
                                                             {
-                                                                int listStart = lastNewLine + "\r\n".Length;
+                                                                int lineStart = lastNewLine + "\r\n".Length;
 
                                                                 if (!string.IsNullOrWhiteSpace(otherContent.Substring(
-                                                                    listStart, otherExportModuleIndex - listStart)))
+                                                                    lineStart, otherExportModuleIndex - lineStart)))
                                                                 {
                                                                     //Other content on line before the module.
                                                                     continue;
@@ -703,12 +703,12 @@ using System.Collections.Generic;
                             // "export import :" also contains "import :", so exported partitions
                             // are met again here, but their files are already "ignore".
                             content = content.Replace("import:", "import :");
-                            int hasImp = -1;
+                            int importIndex = -1;
 
-                            while ((hasImp = content.IndexOf("import :",
-                                hasImp + 1)) > -1)
+                            while ((importIndex = content.IndexOf("import :",
+                                importIndex + 1)) > -1)
                             {
-                                int partStart = content.IndexOf(':', hasImp) + 1;
+                                int partStart = content.IndexOf(':', importIndex) + 1;
                                 int partEnd = content.IndexOf(';', partStart);
                                 string partName = content.Substring(partStart, partEnd - partStart).Trim();
 
@@ -750,10 +750,10 @@ using System.Collections.Generic;
                                                             }
                                                             else
                                                             {
-                                                                int listStart = lastNewLine + "\r\n".Length;
+                                                                int lineStart = lastNewLine + "\r\n".Length;
 
                                                                 if (!string.IsNullOrWhiteSpace(otherContent.Substring(
-                                                                    listStart, otherExportModuleIndex - listStart)))
+                                                                    lineStart, otherExportModuleIndex - lineStart)))
                                                                 {
                                                                     //Other content on line before the module.
                                                                     continue;
@@ -829,10 +829,10 @@ using System.Collections.Generic;
                                                     }
                                                     else
                                                     {
-                                                        int listStart = lastNewLine + "\r\n".Length;
+                                                        int lineStart = lastNewLine + "\r\n".Length;
 
                                                         if (!string.IsNullOrWhiteSpace(otherContent.Substring(
-                                                            listStart, otherExportModuleIndex - listStart)))
+                                                            lineStart, otherExportModuleIndex - lineStart)))
                                                         {
                                                             //Other content on line before the module.
                                                             continue;
@@ -916,16 +916,16 @@ using System.Collections.Generic;
                         next = next.ReplaceOutsideStrings("\t", TextConstants.Space, true, true);
                         StringHelperFunctions.RemoveDoubleSpaces(ref next);
 
-                        // isSameOrBeginsWith is the exact "#define X". beginsWith is "#define X
+                        // isBareDefine is the exact "#define X". definesValue is "#define X
                         // value".
-                        bool isSameOrBeginsWith = next == "#define " + condition;
-                        bool beginsWith = isSameOrBeginsWith == false &&
+                        bool isBareDefine = next == "#define " + condition;
+                        bool definesValue = isBareDefine == false &&
                             next.StartsWith("#define " + condition + " ");
 
-                        if (isSameOrBeginsWith || beginsWith)
+                        if (isBareDefine || definesValue)
                         {
                             //Found #ifndef, #define matching.
-                            int nextNextActiveLine = CSharpHelperFunctions.MatchingEndIf(
+                            int endIfLine = CSharpHelperFunctions.MatchingEndIf(
                                 transcribed, i);
 
                             // commentedPart is set once the pair matches, even when this returns
@@ -934,18 +934,18 @@ using System.Collections.Generic;
 
                             // The guard is removed only when the #endif directly follows the
                             // #define, no #endif exists, or no code follows the #endif.
-                            if (nextNextActiveLine == (nextLine + 1) || nextNextActiveLine == -1 ||
-                                !CSharpHelperFunctions.LinesHaveCodeAfter(transcribed, nextNextActiveLine + 1))
+                            if (endIfLine == (nextLine + 1) || endIfLine == -1 ||
+                                !CSharpHelperFunctions.LinesHaveCodeAfter(transcribed, endIfLine + 1))
                             {
                                 //Clear both lines.
-                                if (nextNextActiveLine != -1)
+                                if (endIfLine != -1)
                                 {
-                                    transcribed[nextNextActiveLine] = "ignore";
+                                    transcribed[endIfLine] = "ignore";
                                 }
 
                                 // A "#define X value" line is kept. Only an exact "#define X" is
                                 // cleared.
-                                if (isSameOrBeginsWith)
+                                if (isBareDefine)
                                 {
                                     transcribed[nextLine] = "ignore";
                                 }
@@ -967,7 +967,7 @@ using System.Collections.Generic;
             CommentCleaner.Clean(lines);
 
             bool multilineComment = false;
-            bool simpleComment = false;
+            bool commentOnDefineLine = false;
             int i = -1;
 
             // i advances at the top of the loop, so lines inserted after i by
@@ -1001,7 +1001,7 @@ using System.Collections.Generic;
 
                 ConvertMultilineComment(ref code,
                     lines, ref lineWhereCodeEnds,
-                    ref multilineComment, ref simpleComment,
+                    ref multilineComment, ref commentOnDefineLine,
                     out bool madeReplacement);
 
                 ErrorMessages.TellConverter(lines, i, out int skipLines);
@@ -1011,7 +1011,7 @@ using System.Collections.Generic;
         }
 
         private static void ConvertMultilineComment(ref string mainText, List<string> transcribed,
-            ref int index, ref bool multilineComment, ref bool simpleComment, out bool madeSpecificConversion)
+            ref int index, ref bool multilineComment, ref bool commentOnDefineLine, out bool madeSpecificConversion)
         {
             madeSpecificConversion = false;
 
@@ -1022,7 +1022,7 @@ using System.Collections.Generic;
                 if (ending > -1)
                 {
                     // Lines of a comment begun on a #define line are discarded.
-                    if (simpleComment)
+                    if (commentOnDefineLine)
                     {
                         mainText = "ignore";
                     }
@@ -1044,11 +1044,11 @@ using System.Collections.Generic;
 
                     madeSpecificConversion = true;
                     multilineComment = false;
-                    simpleComment = false;
+                    commentOnDefineLine = false;
                     return;
                 }
 
-                if (simpleComment)
+                if (commentOnDefineLine)
                 {
                     mainText = "ignore";
                 }
@@ -1081,39 +1081,39 @@ using System.Collections.Generic;
                 // comment starts at the beginning of its line.
                 commentIndentation = "";
 
-                int start = CommonConverter.IndexOfLineComment(mainText);
-                int newStart = -1;
+                int lineCommentStart = CommonConverter.IndexOfLineComment(mainText);
+                int commentStart = -1;
 
-                while ((newStart = mainText.IndexOfCode("/*",
-                    newStart + 1, true)) > -1)
+                while ((commentStart = mainText.IndexOfCode("/*",
+                    commentStart + 1, true)) > -1)
                 {
                     if (AppCore.Canceled)
                     {
                         return;
                     }
 
-                    if (start > -1 && start < newStart)
+                    if (lineCommentStart > -1 && lineCommentStart < commentStart)
                     {
                         break;
                     }
 
-                    bool csComment;
+                    bool commentStartsLine;
 
                     if (mainText.HasWordAt(0, "/*",
                         true, true))
                     {
-                        csComment = true;
+                        commentStartsLine = true;
                     }
-                    else if (mainText[newStart - 1] == '/')
+                    else if (mainText[commentStart - 1] == '/')
                     {
                         return;
                     }
                     else
                     {
-                        csComment = false;
+                        commentStartsLine = false;
                     }
 
-                    int commentEnd = mainText.IndexOf("*/", newStart + 2);
+                    int commentEnd = mainText.IndexOf("*/", commentStart + 2);
 
                     if (commentEnd > -1 && commentEnd + 2 < mainText.Length &&
                         mainText.HasWordAt(commentEnd + 2, "/*", false, true))
@@ -1127,19 +1127,19 @@ using System.Collections.Generic;
                         multilineComment = true;
                         // A comment that opens on a #define line is cut from that line. Its
                         // remaining lines are dropped rather than kept as comments.
-                        simpleComment = mainText.HasWordAt(0, "#define", true, true);
+                        commentOnDefineLine = mainText.HasWordAt(0, "#define", true, true);
 
-                        if (simpleComment)
+                        if (commentOnDefineLine)
                         {
-                            mainText = mainText.Substring(0, newStart).TrimEnd();
+                            mainText = mainText.Substring(0, commentStart).TrimEnd();
                             return;
                         }
-                        else if (csComment)
+                        else if (commentStartsLine)
                         {
                             if (ProgramConstants.ToJava)
                             {
                                 mainText = "//" + mainText.Remove(
-                                    newStart, 2);
+                                    commentStart, 2);
                             }
                             else
                             {
@@ -1148,17 +1148,17 @@ using System.Collections.Generic;
                                 commentIndentation = mainText.BeforeFirstCharIgnoringWhitespace();
                                 mainText = mainText.BeforeFirstCharIgnoringWhitespace() +
                                     "//Dorbevo multiline preserve" + mainText.TrimStart();
-                                newStart += "//Dorbevo multiline preserve".Length;
+                                commentStart += "//Dorbevo multiline preserve".Length;
                             }
 
                             madeSpecificConversion = true;
                             continue;
                         }
-                        else if (mainText.PrecedingCharIgnoringWhitespace(newStart - 1) == '{')
+                        else if (mainText.PrecedingCharIgnoringWhitespace(commentStart - 1) == '{')
                         {
                             //Move the comment after an opening brace to its own line.
-                            int lastImportantSymbol = mainText.LastIndexOf('{', newStart);
-                            string javaImplement = mainText.Substring(newStart);
+                            int openBrace = mainText.LastIndexOf('{', commentStart);
+                            string commentText = mainText.Substring(commentStart);
                             // The line is split in three. The code before '{' stays here, and a
                             // "{" line followed by the comment line are inserted after it with the
                             // same indentation.
@@ -1171,9 +1171,9 @@ using System.Collections.Generic;
 
                             transcribed.Insert(index,
                                 mainText.BeforeFirstCharIgnoringWhitespace() +
-                                javaImplement);
+                                commentText);
 
-                            mainText = mainText.Substring(0, lastImportantSymbol).TrimEnd();
+                            mainText = mainText.Substring(0, openBrace).TrimEnd();
                             // State is cleared because the comment now begins its own inserted
                             // line. The caller visits that line next and reopens the comment
                             // there.
@@ -1184,19 +1184,19 @@ using System.Collections.Generic;
                         if (ProgramConstants.ToJava)
                         {
                             mainText = StringHelperFunctions.Remove(mainText,
-                            newStart, 2, "//");
+                            commentStart, 2, "//");
                         }
                         else
                         {
-                            mainText = mainText.Insert(newStart, "//Dorbevo multiline preserve");
-                            newStart += "//Dorbevo multiline preserve".Length;
+                            mainText = mainText.Insert(commentStart, "//Dorbevo multiline preserve");
+                            commentStart += "//Dorbevo multiline preserve".Length;
                         }
                     }
                     else if (mainText.Length > commentEnd + 2 &&
                         !string.IsNullOrWhiteSpace(mainText.Substring(commentEnd + 2)))
                     {
                         //Other code later in the same line, so get rid of the comment.
-                        if (csComment)
+                        if (commentStartsLine)
                         {
                             mainText = mainText.BeforeFirstCharIgnoringWhitespace() +
                             mainText.Substring(commentEnd + 2).Trim();
@@ -1205,23 +1205,23 @@ using System.Collections.Generic;
                         {
                             // A comment with code after it on the same line is spliced out. The
                             // doubled space left by the gap is collapsed.
-                            mainText = mainText.Substring(0, newStart) + mainText.Substring(commentEnd + 2);
+                            mainText = mainText.Substring(0, commentStart) + mainText.Substring(commentEnd + 2);
                             StringHelperFunctions.RemoveDoubleSpaces(ref mainText);
                         }
                     }
-                    else if (csComment)
+                    else if (commentStartsLine)
                     {
                         if (ProgramConstants.ToJava)
                         {
                             mainText = mainText.Remove(commentEnd, 2);
-                            mainText = StringHelperFunctions.Remove(mainText, newStart,
+                            mainText = StringHelperFunctions.Remove(mainText, commentStart,
                             2, "//");
                         }
                         else
                         {
                             mainText = mainText.BeforeFirstCharIgnoringWhitespace() +
                                 "//Dorbevo multiline preserve" + mainText.TrimStart();
-                            newStart += "//Dorbevo multiline preserve".Length;
+                            commentStart += "//Dorbevo multiline preserve".Length;
                         }
 
                         madeSpecificConversion = true;
@@ -1229,7 +1229,7 @@ using System.Collections.Generic;
                     else
                     {
                         mainText = mainText.Remove(commentEnd, 2);
-                        mainText = StringHelperFunctions.Remove(mainText, newStart,
+                        mainText = StringHelperFunctions.Remove(mainText, commentStart,
                             2, "//");
                     }
                 }
@@ -1318,65 +1318,65 @@ using System.Collections.Generic;
 
                 // Drops the 'R'. From here on, next points at the opening double quote.
                 mainText = mainText.Remove(next, 1);
-                int afterDoubleQuote = mainText.IndexOf('(', next);
+                int openParen = mainText.IndexOf('(', next);
 
-                if (afterDoubleQuote == -1)
+                if (openParen == -1)
                 {
                     return;
                 }
 
-                string directive;
+                string delimiter;
                 // The delimiter is the text between the quote and '('. For R"xy(text)xy" it is
                 // "xy", and both it and the '(' are removed, leaving "text)xy\"" after the quote.
-                if (afterDoubleQuote == next + 1)
+                if (openParen == next + 1)
                 {
-                    directive = "";
-                    mainText = mainText.Remove(afterDoubleQuote, 1);
+                    delimiter = "";
+                    mainText = mainText.Remove(openParen, 1);
                 }
                 else
                 {
-                    directive = mainText.Substring(next + 1, 
-                        afterDoubleQuote - next-1);
+                    delimiter = mainText.Substring(next + 1, 
+                        openParen - next-1);
                     mainText = mainText.Remove(next + 1, 
-                        afterDoubleQuote - next);
+                        openParen - next);
                 }
 
                 // The terminator is ')' followed by the delimiter and '"'. With delimiter "xy" it
                 // is ")xy\"", four characters long.
-                string closing = ")" + directive + "\"";
+                string closing = ")" + delimiter + "\"";
                 mainText = mainText.Insert(next + 1, RawStringOpenTag);
-                int closingFound;
+                int closingIndex;
 
                 // If the quote is now the last character, nothing on this line can close the
                 // literal.
                 if (next + 1 < mainText.Length)
                 {
-                    closingFound = mainText.IndexOf(closing, next);
+                    closingIndex = mainText.IndexOf(closing, next);
                 }
                 else
                 {
-                    closingFound = -1;
+                    closingIndex = -1;
                 }
 
-                if (closingFound == -1)
+                if (closingIndex == -1)
                 {
                     // Following lines are appended one at a time with the join text and marked
                     // "ignore" so they are not emitted again. Each search begins at the first
                     // character of the newly appended line.
                     for (int i = nextLine; i < transcribed.Count; i++)
                     {
-                        int indexStartReplaceEndLine = mainText.Length - 1;
+                        int previousEnd = mainText.Length - 1;
 
                         mainText = mainText + RawStringStringLiteralLineJoin +
                             transcribed[i];
 
                         transcribed[i] = "ignore";
 
-                        closingFound = mainText.IndexOf(closing,
-                            1 + indexStartReplaceEndLine +
+                        closingIndex = mainText.IndexOf(closing,
+                            1 + previousEnd +
                             RawStringStringLiteralLineJoin.Length);
 
-                        if (closingFound > -1)
+                        if (closingIndex > -1)
                         {
                             // A later raw string in the same text continues joining from the line
                             // after the one that held this terminator.
@@ -1386,16 +1386,16 @@ using System.Collections.Generic;
                     }
                 }
 
-                if (closingFound > -1)
+                if (closingIndex > -1)
                 {
                     // Removes all of the terminator except its final '"', which stays as the
                     // closing quote. For ")xy\"" three characters go and the quote is kept.
-                    mainText = mainText.Remove(closingFound, closing.Length - 1);
+                    mainText = mainText.Remove(closingIndex, closing.Length - 1);
 
-                    mainText = mainText.Insert(closingFound, RawStringCloseTag);
-                    // closingFound now points at the kept closing quote. Both escaping loops below
+                    mainText = mainText.Insert(closingIndex, RawStringCloseTag);
+                    // closingIndex now points at the kept closing quote. Both escaping loops below
                     // stop there, so text after the literal is not touched.
-                    closingFound += RawStringCloseTag.Length;
+                    closingIndex += RawStringCloseTag.Length;
 
                     int plusConcat = -1;
 
@@ -1411,17 +1411,17 @@ using System.Collections.Generic;
                             plusConcat, "+ \"\" +".Length, '+');
 
                         // Each collapse shortens the text by the pattern length minus one, so
-                        // closingFound moves back by the same amount.
-                        closingFound -= "+ \"\" +".Length - "+".Length;
+                        // closingIndex moves back by the same amount.
+                        closingIndex -= "+ \"\" +".Length - "+".Length;
                     }
 
-                    // The search resumes at firstBackSlash + 2, so it first looks at next + 1,
+                    // The search resumes at backslash + 2, so it first looks at next + 1,
                     // just past the opening quote.
-                    int firstBackSlash = next - 1;
+                    int backslash = next - 1;
 
-                    while (firstBackSlash + 2 < mainText.Length &&
-                        (firstBackSlash = mainText.IndexOf('\\',
-                        firstBackSlash + 2)) > -1)
+                    while (backslash + 2 < mainText.Length &&
+                        (backslash = mainText.IndexOf('\\',
+                        backslash + 2)) > -1)
                     {
                         if (AppCore.Canceled)
                         {
@@ -1430,28 +1430,28 @@ using System.Collections.Generic;
 
                         // Backslashes past the closing quote belong to code after the literal and
                         // are left as written.
-                        if (firstBackSlash > closingFound)
+                        if (backslash > closingIndex)
                         {
                             break;
                         }
 
-                        mainText = mainText.Remove(firstBackSlash, 1);
-                        // closingFound follows the closing quote through each removal and
+                        mainText = mainText.Remove(backslash, 1);
+                        // closingIndex follows the closing quote through each removal and
                         // insertion, so the bound stays correct as the text grows.
-                        closingFound -= 1;
+                        closingIndex -= 1;
 
-                        mainText = mainText.Insert(firstBackSlash,
+                        mainText = mainText.Insert(backslash,
                             RawStringBackslash);
 
-                        closingFound += RawStringBackslash.Length;
+                        closingIndex += RawStringBackslash.Length;
                     }
 
                     // The search starts at next + 1, so the literal's own opening quote is never
                     // replaced.
-                    int lastDblQuote = next;
+                    int quoteIndex = next;
 
-                    while (lastDblQuote + 1 < mainText.Length &&
-                        (lastDblQuote = mainText.IndexOf('"', lastDblQuote +
+                    while (quoteIndex + 1 < mainText.Length &&
+                        (quoteIndex = mainText.IndexOf('"', quoteIndex +
                         1)) > -1)
                     {
                         if (AppCore.Canceled)
@@ -1461,17 +1461,17 @@ using System.Collections.Generic;
 
                         // Uses >= so the closing quote itself is never replaced. Only quotes
                         // inside the literal are.
-                        if (lastDblQuote >= closingFound)
+                        if (quoteIndex >= closingIndex)
                         {
                             break;
                         }
 
-                        mainText = mainText.Remove(lastDblQuote, 1);
-                        closingFound -= 1;
-                        mainText = mainText.Insert(lastDblQuote,
+                        mainText = mainText.Remove(quoteIndex, 1);
+                        closingIndex -= 1;
+                        mainText = mainText.Insert(quoteIndex,
                             RawStringDoubleQuote);
 
-                        closingFound += RawStringDoubleQuote.Length;
+                        closingIndex += RawStringDoubleQuote.Length;
                     }
                 }
             }
