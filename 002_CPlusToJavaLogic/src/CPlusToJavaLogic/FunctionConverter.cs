@@ -387,22 +387,22 @@ using System.Collections.Generic;
             // With the option off, TRUE and FALSE become 1 and 0 instead of boolean literals.
             if (Options.ConversionSettings.TrueFalseToBoolean)
             {
-                ReplaceIfStartsWith(ref text, "TRUE", "true", outputForTranscription);
-                ReplaceIfStartsWith(ref text, "FALSE", "false", outputForTranscription);
+                ReplaceBareWord(ref text, "TRUE", "true", outputForTranscription);
+                ReplaceBareWord(ref text, "FALSE", "false", outputForTranscription);
             }
             else
             {
-                ReplaceIfStartsWith(ref text, "TRUE", "1", outputForTranscription);
-                ReplaceIfStartsWith(ref text, "FALSE", "0", outputForTranscription);
+                ReplaceBareWord(ref text, "TRUE", "1", outputForTranscription);
+                ReplaceBareWord(ref text, "FALSE", "0", outputForTranscription);
             }
 
             // OR and AND become the single characters '|' and '&'.
-            ReplaceIfStartsWith(ref text, "OR", "|", outputForTranscription);
-            ReplaceIfStartsWith(ref text, "AND", "&", outputForTranscription);
-            ReplaceIfStartsWith(ref text, "NULL", "null", outputForTranscription);
+            ReplaceBareWord(ref text, "OR", "|", outputForTranscription);
+            ReplaceBareWord(ref text, "AND", "&", outputForTranscription);
+            ReplaceBareWord(ref text, "NULL", "null", outputForTranscription);
         }
 
-        private static void ReplaceIfStartsWith(ref string text, string search, string replacement,
+        private static void ReplaceBareWord(ref string text, string search, string replacement,
             bool outputForTranscription)
         {
             // A user type with the same name is never replaced. A user macro is replaced only when
@@ -415,8 +415,7 @@ using System.Collections.Generic;
 
             int loc = -1;
 
-            // Despite the name, every whole-word occurrence in the text is considered, not only
-            // one at the start.
+            // Every whole-word occurrence in the text is considered.
             while ((loc = text.IndexOfWord(search, loc + 1, true)) > -1)
             {
                 switch (StringHelperFunctions.CharAtIgnoringWhitespace(text, loc + search.Length))
