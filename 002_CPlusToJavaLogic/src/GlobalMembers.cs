@@ -49,9 +49,9 @@ public static class GlobalMembers
     {
         // Creates the main namespace's builder on first use; later calls return the same instance,
         // which IsGlobalsCode then recognizes.
-        string mainNamepace = ScopeTracker.Instance.CurrentPackage;
-        globalsCode.TryAdd(mainNamepace, new StringBuilder());
-        builder = globalsCode[mainNamepace];
+        string mainNamespace = ScopeTracker.Instance.CurrentPackage;
+        globalsCode.TryAdd(mainNamespace, new StringBuilder());
+        builder = globalsCode[mainNamespace];
     }
 
     internal static bool IsGlobalsCode(StringBuilder builder)
@@ -119,10 +119,10 @@ public static class GlobalMembers
 
     public static StringBuilder FormatGlobalsCode(string code)
     {
-        ImportCollector joiningCommas = new ImportCollector();
+        ImportCollector importCollector = new ImportCollector();
 
         List<string> lines = ConversionHelperMethods.BreakIntoLines(code);
-        StringBuilder commentBlock_code = new StringBuilder();
+        StringBuilder formattedCode = new StringBuilder();
 
         for (int i = 0; i < lines.Count; i++)
         {
@@ -131,27 +131,27 @@ public static class GlobalMembers
             // Lines starting with the comment token are passed through unchanged.
             if (line.Length > 0 && !ConversionHelperMethods.StartsWithAtIndex(line, 0, CommentWriter.OutputLineComment, true, true))
             {
-                joiningCommas.CollectImportLine(ref line);
+                importCollector.CollectImportLine(ref line);
             }
             if (i > 0)
             {
-                commentBlock_code.Append("\r\n" + line);
+                formattedCode.Append("\r\n" + line);
             }
             else
             {
-                commentBlock_code.Append(line);
+                formattedCode.Append(line);
             }
         }
 
         // Any imports gathered while processing lines are placed above the code, followed by a
         // blank line.
-        string globalsImports = joiningCommas.GetCollectedImports(commentBlock_code);
+        string globalsImports = importCollector.GetCollectedImports(formattedCode);
         if (globalsImports.Length > 0)
         {
-            commentBlock_code.Insert(0, globalsImports + "\r\n\r\n");
+            formattedCode.Insert(0, globalsImports + "\r\n\r\n");
         }
 
-        return commentBlock_code;
+        return formattedCode;
     }
 
     private static readonly List<GlobalReplacement> replacements = new List<GlobalReplacement>();
@@ -202,8 +202,8 @@ public static class GlobalMembers
 
                     bool precededByDoubleColon = Identifiers.IsPrecededByMemberAccess(code, i);
 
-                    int index_firstLetter;
-                    bool replaceIsMeantToBeTested;
+                    int qualifierStart;
+                    bool qualifyMatch;
 
                     if (precededByDoubleColon)
                     {
@@ -213,36 +213,36 @@ public static class GlobalMembers
                             continue;
                         }
 
-                        string nameOfIndicatedClass = ScopeQualifierReader.GetScopeQualifierBefore(code, i);
+                        string qualifier = ScopeQualifierReader.GetScopeQualifierBefore(code, i);
 
-                        string equivalentConvertedName = namespaceName.Replace(".", "::");
+                        string scopedNamespaceName = namespaceName.Replace(".", "::");
 
                         // The scope before "::" must be the member's namespace or a trailing part
                         // of it; for namespace "A.B", either "A::B" or "B" qualifies.
-                        if (nameOfIndicatedClass != equivalentConvertedName && !ConversionHelperMethods.EndsWithAtIndex(equivalentConvertedName, equivalentConvertedName.Length - 1, nameOfIndicatedClass, false, true))
+                        if (qualifier != scopedNamespaceName && !ConversionHelperMethods.EndsWithAtIndex(scopedNamespaceName, scopedNamespaceName.Length - 1, qualifier, false, true))
                         {
                             continue;
                         }
 
-                        index_firstLetter = StringSplicer.OrdinalLastIndexOf(code, nameOfIndicatedClass, i - 1);
-                        if (index_firstLetter == -1)
+                        qualifierStart = StringSplicer.OrdinalLastIndexOf(code, qualifier, i - 1);
+                        if (qualifierStart == -1)
                         {
                             // Stops scanning altogether if the qualifier cannot be found in front
                             // of the match.
                             return;
                         }
 
-                        if (ConversionHelperMethods.EndsWithAtIndex(code, index_firstLetter - 1, TargetKeywords.New + " ", false, true))
+                        if (ConversionHelperMethods.EndsWithAtIndex(code, qualifierStart - 1, TargetKeywords.New + " ", false, true))
                         {
                             continue;
                         }
                     }
                     else
                     {
-                        index_firstLetter = -1;
+                        qualifierStart = -1;
 
-                        bool insideImports = ConversionHelperMethods.EndsWithAtIndex(code, i - 1, TargetKeywords.New + " ", false, true);
-                        if (insideImports)
+                        bool precededByNew = ConversionHelperMethods.EndsWithAtIndex(code, i - 1, TargetKeywords.New + " ", false, true);
+                        if (precededByNew)
                         {
                             continue;
                         }
@@ -255,19 +255,19 @@ public static class GlobalMembers
                         }
                     }
 
-                    replaceIsMeantToBeTested = false;
+                    qualifyMatch = false;
 
                     if (isMethod)
                     {
                         if (ConversionHelperMethods.NextNonWhitespaceCharacter(code, i + name.Length) == '(')
                         {
-                            int indexOfMethodHeaderParenthesis = code.IndexOf('(', i + name.Length);
-                            string methodHeaderChange = Brackets.RawContents(code, indexOfMethodHeaderParenthesis);
-                            if (methodHeaderChange.Length == 0)
+                            int openParenIndex = code.IndexOf('(', i + name.Length);
+                            string argumentText = Brackets.RawContents(code, openParenIndex);
+                            if (argumentText.Length == 0)
                             {
                                 if (minParameterCount == 0)
                                 {
-                                    replaceIsMeantToBeTested = true;
+                                    qualifyMatch = true;
                                 }
                                 else
                                 {
@@ -276,13 +276,13 @@ public static class GlobalMembers
                             }
                             else
                             {
-                                List<string> testParams = ConversionHelperMethods.SplitAtTopLevel(methodHeaderChange, ',', false);
+                                List<string> arguments = ConversionHelperMethods.SplitAtTopLevel(argumentText, ',', false);
                                 // Calls are qualified only when the argument count fits the
                                 // overload range; for min 1, max 3, "f(a, b)" is qualified but
                                 // "f()" is not.
-                                if (testParams.Count <= maxParameterCount && testParams.Count >= minParameterCount)
+                                if (arguments.Count <= maxParameterCount && arguments.Count >= minParameterCount)
                                 {
-                                    replaceIsMeantToBeTested = true;
+                                    qualifyMatch = true;
                                 }
                                 else
                                 {
@@ -292,22 +292,22 @@ public static class GlobalMembers
                         }
                         else
                         {
-                            replaceIsMeantToBeTested = true;
+                            qualifyMatch = true;
                         }
                     }
                     else
                     {
-                        replaceIsMeantToBeTested = true;
+                        qualifyMatch = true;
                     }
 
-                    if (replaceIsMeantToBeTested)
+                    if (qualifyMatch)
                     {
                         if (precededByDoubleColon)
                         {
                             // Replaces the "A::B::" qualifier with "A.B.Globals." and moves i to
                             // the name, which now follows it.
-                            code = StringSplicer.SpliceRange(code, index_firstLetter, i - index_firstLetter, namespaceName + ".Globals.");
-                            i = index_firstLetter + namespaceName.Length + GlobalsClassName.Length + 2;
+                            code = StringSplicer.SpliceRange(code, qualifierStart, i - qualifierStart, namespaceName + ".Globals.");
+                            i = qualifierStart + namespaceName.Length + GlobalsClassName.Length + 2;
                         }
                         else if (!hasNoMainNamespace)
                         {
