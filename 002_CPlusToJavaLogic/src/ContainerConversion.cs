@@ -21,16 +21,16 @@ internal static partial class ContainerConversion
 		string convertedClassName = "";
 		// Splitting only at top level keeps commas inside nested template arguments, such as
 		// "map<int, int>", within a single argument.
-		List<string> tpList = StringHelper.SplitTopLevel(containerName, ',');
-		for (int i = 0; i < tpList.Count; i++)
+		List<string> typeArgumentList = StringHelper.SplitTopLevel(containerName, ',');
+		for (int i = 0; i < typeArgumentList.Count; i++)
 		{
 			if (i > 0)
 			{
 				convertedClassName += ", ";
 			}
 			// some type args may have reference-types enclosed in braces
-			string tpNoBraces = tpList[i].Trim();
-			string modifiedTemplateParam = tpNoBraces;
+			string typeArgument = typeArgumentList[i].Trim();
+			string modifiedTemplateParam = typeArgument;
 
 			// ensure that any inherent/user-defined identifiers are converted appropriately
 			TypeDescriptor modified = null;
@@ -54,44 +54,44 @@ internal static partial class ContainerConversion
 			}
 
 			// convert the template parameter value(s) and add to converted class name
-			if (typeParams[i].IsValueTypeContainer && tpNoBraces.StartsWith("{"))
+			if (typeParams[i].IsValueTypeContainer && typeArgument.StartsWith("{"))
 			{
 				// initializer strings for containers of value types in C++ have to be converted to object types, so they can be assigned to a readonly collection type
-				modifiedTemplateParam = ConversionKeywords.NewObjectPrefix + " java.util.ArrayList<" + typeParams[i].BoxedTypeName + ">(java.util.Arrays.asList(new " + typeParams[i].BoxedTypeName + "[] " + tpNoBraces + "))";
+				modifiedTemplateParam = ConversionKeywords.NewObjectPrefix + " java.util.ArrayList<" + typeParams[i].BoxedTypeName + ">(java.util.Arrays.asList(new " + typeParams[i].BoxedTypeName + "[] " + typeArgument + "))";
 			}
 			else if (typeParams[i].IsReference)
 			{
 				// Arguments already naming a temporary holder were converted earlier and are
 				// passed through unchanged, avoiding a second wrapping.
-				if (!TextTests.ContainsToken(tpNoBraces, TempRefPrefix))
+				if (!TextTests.ContainsToken(typeArgument, TempRefPrefix))
 				{
-					tpNoBraces = tpNoBraces.TrimStart(' ', '&');
-					if (TextTests.EndsWithToken(tpNoBraces, "." + HelperClasses.RefArgValueFieldName))
+					typeArgument = typeArgument.TrimStart(' ', '&');
+					if (TextTests.EndsWithToken(typeArgument, "." + HelperClasses.RefArgValueFieldName))
 					{
 						// turn a subst ref obj into its underlying val for more appropriate interaction with a ref arg
-						modifiedTemplateParam = tpNoBraces.Substring(0, tpNoBraces.Length - ("." + HelperClasses.RefArgValueFieldName).Length);
+						modifiedTemplateParam = typeArgument.Substring(0, typeArgument.Length - ("." + HelperClasses.RefArgValueFieldName).Length);
 					}
-					else if (ExpressionTests.IsLValue(tpNoBraces))
+					else if (ExpressionTests.IsLValue(typeArgument))
 					{
 						// create a temp Object to which we can get a reference under Java
-						StatementContext c = StatementInsertion.GetContext(code);
+						StatementContext statementContext = StatementInsertion.GetContext(code);
 						// A temporary holder is only added where a statement can be placed before
 						// the current one; in any other context the template argument is left as
 						// produced by ApplyTo.
-						if (c == StatementContext.None || c == StatementContext.IfBlock || c == StatementContext.ElseIfBlock || c == StatementContext.ForBlock || c == StatementContext.WhileBlock)
+						if (statementContext == StatementContext.None || statementContext == StatementContext.IfBlock || statementContext == StatementContext.ElseIfBlock || statementContext == StatementContext.ForBlock || statementContext == StatementContext.WhileBlock)
 						{
-							string outerTempVarName = ContainerConversion.GetTempVarName(tpNoBraces, true, arguments.TempVarNameCounts);
-							string tempVarDefnRef = typeParams[i].HolderTypeName + " " + outerTempVarName + " = new " + typeParams[i].HolderTypeName + "(" + tpNoBraces + ");";
+							string outerTempVarName = ContainerConversion.GetTempVarName(typeArgument, true, arguments.TempVarNameCounts);
+							string holderDeclaration = typeParams[i].HolderTypeName + " " + outerTempVarName + " = new " + typeParams[i].HolderTypeName + "(" + typeArgument + ");";
 							// convert substitutable refs, because may have been initially obtained from an owner class
-							tempVarDefnRef = RefSubstitution.ConvertSubstitutableRefs(tempVarDefnRef, true, arguments);
-							bool tempVarDefnInserted;
-							StatementInsertion.InsertBefore(ref code, c, sb, tempVarDefnRef, tempVarConversions, conversionNumber, out tempVarDefnInserted, arguments);
+							holderDeclaration = RefSubstitution.ConvertSubstitutableRefs(holderDeclaration, true, arguments);
+							bool holderDeclarationInserted;
+							StatementInsertion.InsertBefore(ref code, statementContext, sb, holderDeclaration, tempVarConversions, conversionNumber, out holderDeclarationInserted, arguments);
 							modifiedTemplateParam = outerTempVarName;
 							// move back original ref arg former val
 							string refArgValueMoveBack;
 							// Literals and constants cannot be assigned, so no write-back
 							// statement is generated for them.
-							if (StatementInsertion.IsLiteral(tpNoBraces) || StatementInsertion.IsConstant(tpNoBraces))
+							if (StatementInsertion.IsLiteral(typeArgument) || StatementInsertion.IsConstant(typeArgument))
 							{
 								refArgValueMoveBack = "";
 							}
@@ -100,14 +100,14 @@ internal static partial class ContainerConversion
 								// After the call, the value held by the temporary is written back
 								// to the original lvalue, so changes made through the reference
 								// are seen by the caller.
-								refArgValueMoveBack = tpNoBraces + " = " + outerTempVarName + "." + HelperClasses.RefArgValueFieldName + ";";
+								refArgValueMoveBack = typeArgument + " = " + outerTempVarName + "." + HelperClasses.RefArgValueFieldName + ";";
 							}
 							bool refArgValueMoveBackInserted = false;
 							if (refArgValueMoveBack.Length > 0)
 							{
-								StatementInsertion.InsertAfter(ref code, c, tempVarConversions, conversionNumber, refArgValueMoveBack, ref refArgValueMoveBackInserted, true);
+								StatementInsertion.InsertAfter(ref code, statementContext, tempVarConversions, conversionNumber, refArgValueMoveBack, ref refArgValueMoveBackInserted, true);
 							}
-							if (tempVarDefnInserted || refArgValueMoveBackInserted)
+							if (holderDeclarationInserted || refArgValueMoveBackInserted)
 							{
 								structVarInitWasInserted = true;
 							}
@@ -119,7 +119,7 @@ internal static partial class ContainerConversion
 			{
 				if (arguments.GlobalScopeOverrides != null)
 				{
-					QualifyGlobalScope(i, tpNoBraces, ref modifiedTemplateParam, typeParams[i], cppType, arguments.GlobalScopeOverrides);
+					QualifyGlobalScope(i, typeArgument, ref modifiedTemplateParam, typeParams[i], cppType, arguments.GlobalScopeOverrides);
 				}
 			}
 
@@ -128,38 +128,38 @@ internal static partial class ContainerConversion
 		return convertedClassName;
 	}
 
-	private static void QualifyGlobalScope(int pos, string templateParamNoBraces, ref string modifiedTemplateParam, TemplateParameter typeParam, string cppType, IReadOnlyDictionary<string, List<int>> globScopeRefPosOverrideList)
+	private static void QualifyGlobalScope(int argumentIndex, string typeArgument, ref string modifiedTemplateParam, TemplateParameter typeParam, string cppType, IReadOnlyDictionary<string, List<int>> globalScopeOverrides)
 	{
 		if (Options.Scoping.QualifyGlobalTypes && typeParam.IsBuiltIn == false)
 		{
 			// this is presumably a class which we can track as to its scoping
-			if (TypeRegistry.Scopes.TryFindType(templateParamNoBraces, out TypeEntry tn))
+			if (TypeRegistry.Scopes.TryFindType(typeArgument, out TypeEntry typeEntry))
 			{
 				// No qualification is added when the usage is already inside the type's own scope,
 				// in the global namespace, or in a name-mangled scope.
-				if ((tn.Scope.Name != cppType) && (cppType != ScopeNames.GlobalNamespace) && (!TextTests.EndsWithToken(cppType, "DorbevoNameManglePostfix")))
+				if ((typeEntry.Scope.Name != cppType) && (cppType != ScopeNames.GlobalNamespace) && (!TextTests.EndsWithToken(cppType, "DorbevoNameManglePostfix")))
 				{
 					// if we're not already in its namespace/class
-					bool useScopeRefPosOverride = true;
-					if (globScopeRefPosOverrideList != null)
+					bool addScopeCast = true;
+					if (globalScopeOverrides != null)
 					{
 						// a user-defined scope reference overrides the global scope at this usage position
-						if (globScopeRefPosOverrideList.ContainsKey(cppType) && globScopeRefPosOverrideList[cppType].Contains(pos))
+						if (globalScopeOverrides.ContainsKey(cppType) && globalScopeOverrides[cppType].Contains(argumentIndex))
 						{
-							useScopeRefPosOverride = false;
+							addScopeCast = false;
 						}
 					}
 
-					if (useScopeRefPosOverride)
+					if (addScopeCast)
 					{
-						modifiedTemplateParam = ScopeKeywords.ScopeCastPrefix + " " + tn.Scope.Name + tn.Scope.TemplateArguments + "(" + templateParamNoBraces + ")";
+						modifiedTemplateParam = ScopeKeywords.ScopeCastPrefix + " " + typeEntry.Scope.Name + typeEntry.Scope.TemplateArguments + "(" + typeArgument + ")";
 						// mark any referenced enclosing namespace as in use
-						NamespaceEntry no = TypeRegistry.Scopes.FindNamespace(tn.Scope.Name);
-						if (no != null)
+						NamespaceEntry namespaceEntry = TypeRegistry.Scopes.FindNamespace(typeEntry.Scope.Name);
+						if (namespaceEntry != null)
 						{
-							if (!no.IsInUse)
+							if (!namespaceEntry.IsInUse)
 							{
-								no.MarkInUse();
+								namespaceEntry.MarkInUse();
 							}
 						}
 					}
@@ -168,9 +168,9 @@ internal static partial class ContainerConversion
 		}
 	}
 
-	private static string GetTempVarName(string outgoingValInitializer, bool localTempVar, Dictionary<string, int> varNameToTypeNames)
+	private static string GetTempVarName(string outgoingValInitializer, bool localTempVar, Dictionary<string, int> nameCounts)
 	{
-		string tempVarNameTypeReference;
+		string baseName;
 		if (localTempVar)
 		{
 			// Only the part after the last dot names the temporary; a trailing dot falls back to
@@ -178,57 +178,57 @@ internal static partial class ContainerConversion
 			int lastDotPos = outgoingValInitializer.LastIndexOf('.');
 			if (lastDotPos > -1 && lastDotPos < outgoingValInitializer.Length - 1)
 			{
-				tempVarNameTypeReference = outgoingValInitializer.Substring(lastDotPos + 1);
+				baseName = outgoingValInitializer.Substring(lastDotPos + 1);
 			}
 			else
 			{
-				tempVarNameTypeReference = outgoingValInitializer;
+				baseName = outgoingValInitializer;
 			}
 			// Only identifier characters make a name ("arr[2]" gives tempRef_arr2).
-			tempVarNameTypeReference = Identifiers.GetIdentifierChars(tempVarNameTypeReference);
+			baseName = Identifiers.GetIdentifierChars(baseName);
 		}
 		else
 		{
 			// Non-local temporaries share the "Object" key, so their numbering is counted
 			// separately from local ones.
-			tempVarNameTypeReference = "Object";
+			baseName = "Object";
 		}
 
-		if (varNameToTypeNames.ContainsKey(tempVarNameTypeReference))
+		if (nameCounts.ContainsKey(baseName))
 		{
-			varNameToTypeNames[tempVarNameTypeReference]++;
+			nameCounts[baseName]++;
 		}
 		else
 		{
-			varNameToTypeNames.Add(tempVarNameTypeReference, 1);
+			nameCounts.Add(baseName, 1);
 		}
 		// The first name for a given source has no suffix and later ones are numbered from 2, so
 		// "a.b" twice gives tempRef_b then tempRef_b2; counts persist in the caller's dictionary
 		// across calls.
-		string tempVarName = ContainerConversion.TempRefPrefix + tempVarNameTypeReference + (varNameToTypeNames[tempVarNameTypeReference] == 1 ? "" : varNameToTypeNames[tempVarNameTypeReference].ToString());
+		string tempVarName = ContainerConversion.TempRefPrefix + baseName + (nameCounts[baseName] == 1 ? "" : nameCounts[baseName].ToString());
 		return tempVarName;
 	}
 
-	public static void ConvertToReadOnlyContainer(ref string code, out string arrayConversionVal)
+	public static void ConvertToReadOnlyContainer(ref string code, out string readOnlyTypeName)
 	{
 		// convert Java collection types to their read-only counterparts
-		string copyOfCode = code.TrimStart();
+		string trimmedCode = code.TrimStart();
 		// ArrayList is checked first, so code containing both types has only the list converted
 		// and reports the list type.
-		if (TextTests.ContainsToken(copyOfCode, "java.util.ArrayList"))
+		if (TextTests.ContainsToken(trimmedCode, "java.util.ArrayList"))
 		{
 			code = StringHelper.ReplaceWord(code, "java.util.ArrayList", ContainerConversion.ReadOnlyListTypeName);
-			arrayConversionVal = ContainerConversion.ReadOnlyListTypeName;
+			readOnlyTypeName = ContainerConversion.ReadOnlyListTypeName;
 		}
-		else if (TextTests.ContainsToken(copyOfCode, "java.util.HashMap"))
+		else if (TextTests.ContainsToken(trimmedCode, "java.util.HashMap"))
 		{
 			code = StringHelper.ReplaceWord(code, "java.util.HashMap", ContainerConversion.ReadOnlyMapTypeName);
-			arrayConversionVal = ContainerConversion.ReadOnlyMapTypeName;
+			readOnlyTypeName = ContainerConversion.ReadOnlyMapTypeName;
 		}
 		else
 		{
 			// An empty result tells the caller that no collection type was replaced.
-			arrayConversionVal = "";
+			readOnlyTypeName = "";
 		}
 	}
 
@@ -329,19 +329,19 @@ internal static partial class ContainerConversion
 		squareBracketsConversion = "";
 		List<string> parenGroups;
 		ParenGroups.Extract(ref currCode, out parenGroups);
-		foreach (string s in parenGroups)
+		foreach (string parenGroup in parenGroups)
 		{
 			// Each group includes its enclosing parentheses, so the first and last characters are
 			// dropped.
-			string contents = s.Substring(1, s.Length - 2).Trim();
+			string contents = parenGroup.Substring(1, parenGroup.Length - 2).Trim();
 			// Empty groups such as "()" produce no bracket list.
 			if (contents.Length == 0)
 			{
 				continue;
 			}
 			string squares = "";
-			List<string> l = StringHelper.SplitTopLevel(contents, ',');
-			foreach (string p in l)
+			List<string> parameters = StringHelper.SplitTopLevel(contents, ',');
+			foreach (string p in parameters)
 			{
 				string param = p.Trim();
 				TypeNameConversion.ConvertToBracketForm(ref param);
