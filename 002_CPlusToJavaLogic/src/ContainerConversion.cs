@@ -205,8 +205,7 @@ internal static partial class ContainerConversion
 		// The first name for a given source has no suffix and later ones are numbered from 2, so
 		// "a.b" twice gives tempRef_b then tempRef_b2; counts persist in the caller's dictionary
 		// across calls.
-		string tempVarName = ContainerConversion.TempRefPrefix + baseName + (nameCounts[baseName] == 1 ? "" : nameCounts[baseName].ToString());
-		return tempVarName;
+		return ContainerConversion.TempRefPrefix + baseName + (nameCounts[baseName] == 1 ? "" : nameCounts[baseName].ToString());
 	}
 
 	public static void ConvertToReadOnlyContainer(ref string code, out string readOnlyTypeName)
