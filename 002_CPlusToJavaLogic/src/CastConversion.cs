@@ -78,22 +78,22 @@ internal static class CastConversion
     /// </summary>
     public static void ConvertFunctionStyleCasts(ref string stmt)
     {
-        foreach (string item in PrimitiveTypeNames)
+        foreach (string typeName in PrimitiveTypeNames)
         {
             // The space is removed first, so that "int (x)" matches the single search pattern.
-            stmt = TextHelper.ReplaceAll(stmt, item + " (", item + "(", true, true);
+            stmt = TextHelper.ReplaceAll(stmt, typeName + " (", typeName + "(", true, true);
             int startPos = -1;
-            while ((startPos = TextHelper.IndexOfWordInCode(stmt, item + "(", startPos + 1, true)) > -1)
+            while ((startPos = TextHelper.IndexOfWordInCode(stmt, typeName + "(", startPos + 1, true)) > -1)
             {
                 if (AppCore.CancelConversion) return;
 
-                string beforeStatement = stmt[..startPos].TrimEnd();
+                string textBefore = stmt[..startPos].TrimEnd();
                 // Inside std::function<...> the text is a signature, such as "int(float)", not a
                 // cast.
-                if (StringExtras.ContainsText(beforeStatement, "std::function<") || StringExtras.ContainsText(beforeStatement, "function<"))
+                if (StringExtras.ContainsText(textBefore, "std::function<") || StringExtras.ContainsText(textBefore, "function<"))
                     continue;
 
-                int openParen = startPos + item.Length;
+                int openParen = startPos + typeName.Length;
                 int closeParen = Brackets.IndexOfClosingBracket(stmt, openParen);
                 if (closeParen == -1)
                     continue;
@@ -108,15 +108,15 @@ internal static class CastConversion
 
                 bool isNewExpression = Words.PreviousWord(stmt, startPos - 1) == Keywords.New;
 
-                if (TypeHelper.GetTypeKind(item) == TypeKind.String && TextHelper.IsIdentifier(parenInterior))
+                if (TypeHelper.GetTypeKind(typeName) == TypeKind.String && TextHelper.IsIdentifier(parenInterior))
                 {
                     stmt = StringExtras.ReplaceRange(stmt, startPos, 1 + closeParen - startPos, parenInterior);
 
                     // "new String(s)" becomes "s", so the now-orphaned "new " is removed as well.
                     if (isNewExpression)
                     {
-                        int posNew = StringExtras.LastIndexOfWord(stmt, Keywords.New, startPos);
-                        stmt = stmt.Remove(posNew, Keywords.New.Length + " ".Length);
+                        int newIndex = StringExtras.LastIndexOfWord(stmt, Keywords.New, startPos);
+                        stmt = stmt.Remove(newIndex, Keywords.New.Length + " ".Length);
                     }
                 }
                 else if (!isNewExpression)
@@ -166,11 +166,11 @@ internal static class CastConversion
             // Dotted qualification is written as "::", so that the left side can be compared with
             // the cast name before the paren.
             insides = insides.Replace(".", "::");
-            int indexOfScopeRes = StringExtras.LastIndexOfWord(insides, "::");
-            if (indexOfScopeRes == -1)
+            int scopeIndex = StringExtras.LastIndexOfWord(insides, "::");
+            if (scopeIndex == -1)
                 continue;
 
-            string leftSide = insides[..indexOfScopeRes];
+            string leftSide = insides[..scopeIndex];
 
             if (TextHelper.IsPrecededBy(stmt, openParen - 1, leftSide, true, true))
             {
@@ -199,16 +199,16 @@ internal static class CastConversion
             if (closeAngleBracket == -1)
                 continue;
 
-            var castTypeStr = Brackets.ContentsBetween(statement, openAngleBracket, closeAngleBracket);
+            var castType = Brackets.ContentsBetween(statement, openAngleBracket, closeAngleBracket);
             bool isPointer;
             // The '*' is recorded before it is trimmed, because only pointer casts strip a leading
             // '&' from the argument.
-            if (castTypeStr.EndsWith('*'))
+            if (castType.EndsWith('*'))
                 isPointer = true;
             else
                 isPointer = false;
 
-            castTypeStr = castTypeStr.TrimEnd(new char[] { ' ', '*' });
+            castType = castType.TrimEnd(new char[] { ' ', '*' });
             int openParen = statement.IndexOf('(', closeAngleBracket);
             if (openParen == -1)
                 continue;
@@ -223,43 +223,43 @@ internal static class CastConversion
 
             if (TargetLanguage.IsCSharp)
             {
-                statement = StringExtras.ReplaceRange(statement, startingIndex, closeParen - startingIndex + 1, variableName + " as " + castTypeStr);
+                statement = StringExtras.ReplaceRange(statement, startingIndex, closeParen - startingIndex + 1, variableName + " as " + castType);
                 // The null comparisons are spaced the same way first, so that the exact-text folds
                 // below can match.
                 statement = TextHelper.ReplaceAll(statement, " !=" + LanguageKeywords.Null, " != " + LanguageKeywords.Null, true, true);
                 statement = TextHelper.ReplaceAll(statement, "!=" + LanguageKeywords.Null, " != " + LanguageKeywords.Null, true, true);
-                statement = TextHelper.ReplaceAll(statement, variableName + " as " + castTypeStr + " != " + LanguageKeywords.Null, variableName + " is " + castTypeStr, false, true);
-                statement = TextHelper.ReplaceAll(statement, variableName + " as " + castTypeStr + " != 0", variableName + " is " + castTypeStr, false, true);
+                statement = TextHelper.ReplaceAll(statement, variableName + " as " + castType + " != " + LanguageKeywords.Null, variableName + " is " + castType, false, true);
+                statement = TextHelper.ReplaceAll(statement, variableName + " as " + castType + " != 0", variableName + " is " + castType, false, true);
                 statement = TextHelper.ReplaceAll(statement, " ==" + LanguageKeywords.Null, " == " + LanguageKeywords.Null, true, true);
                 statement = TextHelper.ReplaceAll(statement, "==" + LanguageKeywords.Null, " == " + LanguageKeywords.Null, true, true);
-                statement = TextHelper.ReplaceAll(statement, variableName + " as " + castTypeStr + " == " + LanguageKeywords.Null, "!(" + variableName + " is " + castTypeStr + ")", false, true);
-                statement = TextHelper.ReplaceAll(statement, variableName + " as " + castTypeStr + " == 0", "!(" + variableName + " is " + castTypeStr + ")", false, true);
+                statement = TextHelper.ReplaceAll(statement, variableName + " as " + castType + " == " + LanguageKeywords.Null, "!(" + variableName + " is " + castType + ")", false, true);
+                statement = TextHelper.ReplaceAll(statement, variableName + " as " + castType + " == 0", "!(" + variableName + " is " + castType + ")", false, true);
             }
             else if (TargetLanguage.IsJava)
             {
-                var replace = variableName + " instanceof " + castTypeStr + " ? (" + castTypeStr + ")" + variableName + " : null";
+                var replace = variableName + " instanceof " + castType + " ? (" + castType + ")" + variableName + " : null";
                 statement = StringExtras.ReplaceRange(statement, startingIndex, closeParen - startingIndex + 1, replace);
 
                 statement = TextHelper.ReplaceAll(statement, " !=" + LanguageKeywords.Null, " != " + LanguageKeywords.Null, true, true);
                 statement = TextHelper.ReplaceAll(statement, "!=" + LanguageKeywords.Null, " != " + LanguageKeywords.Null, true, true);
-                statement = TextHelper.ReplaceAll(statement, replace + " != " + LanguageKeywords.Null, variableName + " instanceof " + castTypeStr, false, true);
-                statement = TextHelper.ReplaceAll(statement, replace + " != 0", variableName + " instanceof " + castTypeStr, false, true);
+                statement = TextHelper.ReplaceAll(statement, replace + " != " + LanguageKeywords.Null, variableName + " instanceof " + castType, false, true);
+                statement = TextHelper.ReplaceAll(statement, replace + " != 0", variableName + " instanceof " + castType, false, true);
 
                 statement = TextHelper.ReplaceAll(statement, " ==" + LanguageKeywords.Null, " == " + LanguageKeywords.Null, true, true);
                 statement = TextHelper.ReplaceAll(statement, "==" + LanguageKeywords.Null, " == " + LanguageKeywords.Null, true, true);
-                statement = TextHelper.ReplaceAll(statement, replace + " == " + LanguageKeywords.Null, "!(" + variableName + " instanceof " + castTypeStr + ")", false, true);
-                statement = TextHelper.ReplaceAll(statement, replace + " == 0", "!(" + variableName + " instanceof " + castTypeStr + ")", false, true);
+                statement = TextHelper.ReplaceAll(statement, replace + " == " + LanguageKeywords.Null, "!(" + variableName + " instanceof " + castType + ")", false, true);
+                statement = TextHelper.ReplaceAll(statement, replace + " == 0", "!(" + variableName + " instanceof " + castType + ")", false, true);
             }
             else if (TargetLanguage.IsPython)
             {
-                var replace = variableName + " if isinstance(" + variableName + ", " + castTypeStr + ") else None";
+                var replace = variableName + " if isinstance(" + variableName + ", " + castType + ") else None";
                 statement = StringExtras.ReplaceRange(statement, startingIndex, closeParen - startingIndex + 1, replace);
 
-                statement = TextHelper.ReplaceAll(statement, replace + " is not None", "isinstance(" + variableName + ", " + castTypeStr + ")", false, true);
-                statement = TextHelper.ReplaceAll(statement, replace + " != 0", "isinstance(" + variableName + ", " + castTypeStr + ")", false, true);
+                statement = TextHelper.ReplaceAll(statement, replace + " is not None", "isinstance(" + variableName + ", " + castType + ")", false, true);
+                statement = TextHelper.ReplaceAll(statement, replace + " != 0", "isinstance(" + variableName + ", " + castType + ")", false, true);
 
-                statement = TextHelper.ReplaceAll(statement, replace + " is None", "not isinstance(" + variableName + ", " + castTypeStr + ")", false, true);
-                statement = TextHelper.ReplaceAll(statement, replace + " == 0", "not isinstance(" + variableName + ", " + castTypeStr + ")", false, true);
+                statement = TextHelper.ReplaceAll(statement, replace + " is None", "not isinstance(" + variableName + ", " + castType + ")", false, true);
+                statement = TextHelper.ReplaceAll(statement, replace + " == 0", "not isinstance(" + variableName + ", " + castType + ")", false, true);
             }
         }
     }
@@ -333,29 +333,29 @@ internal static class CastConversion
 
             // A dereference just before the cast, as in "*(T*)p" or "*((T*)p)", is folded into the
             // cast. The replacement starts at that '*', and the extra closing paren is removed.
-            int leftInterval = openDelimPos;
+            int replaceStart = openDelimPos;
             if (openDelimPos > 0)
             {
                 char before = TextHelper.NonSpaceCharBefore(stmt, openDelimPos - 1);
                 if (before == '*')
                 {
-                    int ptrDeref = stmt.LastIndexOf('*', openDelimPos - 1);
-                    if (TypeNames.IsDereferenceAt(stmt, ptrDeref))
+                    int derefIndex = stmt.LastIndexOf('*', openDelimPos - 1);
+                    if (TypeNames.IsDereferenceAt(stmt, derefIndex))
                     {
-                        leftInterval = ptrDeref;
-                        if (ptrDeref > 0 && TextHelper.NonSpaceCharBefore(stmt, ptrDeref - 1) == '(')
+                        replaceStart = derefIndex;
+                        if (derefIndex > 0 && TextHelper.NonSpaceCharBefore(stmt, derefIndex - 1) == '(')
                         {
-                            int ptrDerefparen = stmt.LastIndexOf('(', ptrDeref);
-                            if (ptrDerefparen - 1 > 0 && TextHelper.NonSpaceCharBefore(stmt, ptrDerefparen - 1) == '*')
+                            int derefOpenParen = stmt.LastIndexOf('(', derefIndex);
+                            if (derefOpenParen - 1 > 0 && TextHelper.NonSpaceCharBefore(stmt, derefOpenParen - 1) == '*')
                             {
-                                int optDeref = stmt.LastIndexOf('*', ptrDerefparen - 1);
-                                if (TypeNames.IsDereferenceAt(stmt, optDeref))
+                                int outerDeref = stmt.LastIndexOf('*', derefOpenParen - 1);
+                                if (TypeNames.IsDereferenceAt(stmt, outerDeref))
                                 {
-                                    int ptrDerefCloseParen = Brackets.IndexOfClosingBracket(stmt, ptrDerefparen);
-                                    if (ptrDerefCloseParen > -1)
+                                    int derefCloseParen = Brackets.IndexOfClosingBracket(stmt, derefOpenParen);
+                                    if (derefCloseParen > -1)
                                     {
-                                        leftInterval = optDeref;
-                                        stmt = stmt.Remove(ptrDerefCloseParen, 1);
+                                        replaceStart = outerDeref;
+                                        stmt = stmt.Remove(derefCloseParen, 1);
                                     }
                                 }
                             }
@@ -364,17 +364,17 @@ internal static class CastConversion
                 }
                 else if (before == '(')
                 {
-                    int ptrDerefparen = stmt.LastIndexOf('(', openDelimPos - 1);
-                    if (ptrDerefparen - 1 > 0 && TextHelper.NonSpaceCharBefore(stmt, ptrDerefparen - 1) == '*')
+                    int derefOpenParen = stmt.LastIndexOf('(', openDelimPos - 1);
+                    if (derefOpenParen - 1 > 0 && TextHelper.NonSpaceCharBefore(stmt, derefOpenParen - 1) == '*')
                     {
-                        int optDeref = stmt.LastIndexOf('*', ptrDerefparen - 1);
-                        if (TypeNames.IsDereferenceAt(stmt, optDeref))
+                        int outerDeref = stmt.LastIndexOf('*', derefOpenParen - 1);
+                        if (TypeNames.IsDereferenceAt(stmt, outerDeref))
                         {
-                            int ptrDerefCloseParen = Brackets.IndexOfClosingBracket(stmt, ptrDerefparen);
-                            if (ptrDerefCloseParen > -1)
+                            int derefCloseParen = Brackets.IndexOfClosingBracket(stmt, derefOpenParen);
+                            if (derefCloseParen > -1)
                             {
-                                leftInterval = optDeref;
-                                stmt = stmt.Remove(ptrDerefCloseParen, 1);
+                                replaceStart = outerDeref;
+                                stmt = stmt.Remove(derefCloseParen, 1);
                             }
                         }
                     }
@@ -385,13 +385,13 @@ internal static class CastConversion
             if (insides.EndsWith('*') && TypeNames.IsCharacterType(possibleCast))
             {
                 if (TargetLanguage.IsCSharp || TargetLanguage.IsPython)
-                    stmt = StringExtras.ReplaceRange(stmt, leftInterval, 1 + closeDelimPos - leftInterval, "(string)");
+                    stmt = StringExtras.ReplaceRange(stmt, replaceStart, 1 + closeDelimPos - replaceStart, "(string)");
                 else if (TargetLanguage.IsJava)
-                    stmt = StringExtras.ReplaceRange(stmt, leftInterval, 1 + closeDelimPos - leftInterval, "(String)");
+                    stmt = StringExtras.ReplaceRange(stmt, replaceStart, 1 + closeDelimPos - replaceStart, "(String)");
             }
             else
             {
-                stmt = StringExtras.ReplaceRange(stmt, leftInterval, 1 + closeDelimPos - leftInterval, "(" + possibleCast + ")");
+                stmt = StringExtras.ReplaceRange(stmt, replaceStart, 1 + closeDelimPos - replaceStart, "(" + possibleCast + ")");
             }
         }
     }
@@ -416,34 +416,34 @@ internal static class CastConversion
 
             // The type is read before any edit, because removing '&' below shifts only the text
             // after the paren.
-            string castInsides = stmt[(openAngleBracket + 1)..closeAngleBracket].Trim();
+            string castType = stmt[(openAngleBracket + 1)..closeAngleBracket].Trim();
 
             int openParen = stmt.IndexOf('(', closeAngleBracket + 1);
 
             // For a pointer cast, "&x" becomes "x", since the converted targets have no
             // address-of.
-            if (castInsides.EndsWith('*') && TextHelper.NonSpaceCharAfter(stmt, openParen + 1) == '&')
+            if (castType.EndsWith('*') && TextHelper.NonSpaceCharAfter(stmt, openParen + 1) == '&')
             {
-                int indexOfAddressOfOp = stmt.IndexOf('&', openParen);
-                stmt = stmt.Remove(indexOfAddressOfOp, 1);
+                int addressOfIndex = stmt.IndexOf('&', openParen);
+                stmt = stmt.Remove(addressOfIndex, 1);
             }
 
-            castInsides = castInsides.TrimEnd(new char[] { ' ', '*' });
+            castType = castType.TrimEnd(new char[] { ' ', '*' });
 
             int closeParen = Brackets.IndexOfClosingBracket(stmt, openParen);
             if (closeParen == -1)
                 continue;
 
-            string betweenValue = Brackets.RawContentsBetween(stmt, openParen, closeParen);
+            string castOperand = Brackets.RawContentsBetween(stmt, openParen, closeParen);
 
             // Parentheses around a simple operand are dropped, so "static_cast<int>(x)" gives
             // "(int)x".
-            if (!CodeHelper.NeedsParentheses(betweenValue.TrimStart(new char[] { '*', ' ' })))
-                stmt = StringExtras.ReplaceRange(stmt, openParen, 1 + closeParen - openParen, betweenValue);
+            if (!CodeHelper.NeedsParentheses(castOperand.TrimStart(new char[] { '*', ' ' })))
+                stmt = StringExtras.ReplaceRange(stmt, openParen, 1 + closeParen - openParen, castOperand);
 
             // The keyword and template part are replaced last, so openParen and closeParen stay
             // valid for the edit above.
-            stmt = StringExtras.ReplaceRange(stmt, startingIndex, closeAngleBracket - startingIndex + 1, "(" + castInsides + ")");
+            stmt = StringExtras.ReplaceRange(stmt, startingIndex, closeAngleBracket - startingIndex + 1, "(" + castType + ")");
         }
     }
 }
