@@ -44,10 +44,10 @@ using System.Diagnostics;
         {
           if (Source[EndIndex - 1] == ')')
           {
-            int firstLeftWithRight = Source.IndexOf('(', StartIndex);
-            if (firstLeftWithRight > -1)
+            int openParen = Source.IndexOf('(', StartIndex);
+            if (openParen > -1)
             {
-              string between = Brackets.GetTextBetween(Source, firstLeftWithRight, EndIndex - 1);
+              string between = Brackets.GetTextBetween(Source, openParen, EndIndex - 1);
               if (between.Length > 0)
               {
                 return InferMethodTypeArgs(between, Parameters);
@@ -94,14 +94,14 @@ using System.Diagnostics;
           {
             if (Parameters[i].ArgumentInfo.TypeIndex > -1 || Parameters[i].ArgumentInfo.TypeArgIndex > -1)
             {
-              string name, templateArgStuff, arrayness;
+              string name, templateArgs, arrayness;
 
-              if (i < passedArgs.Count && Common.TryParseTypeParts(passedArgs[i].Trim(), out name, out templateArgStuff, out arrayness, false, false))
+              if (i < passedArgs.Count && Common.TryParseTypeParts(passedArgs[i].Trim(), out name, out templateArgs, out arrayness, false, false))
               {
                 string type;
-                if (templateArgStuff.Length > 0)
+                if (templateArgs.Length > 0)
                 {
-                  type = GetTemplateArgsSection(templateArgStuff);
+                  type = GetTemplateArgsSection(templateArgs);
                 }
                 else
                 {
@@ -117,9 +117,9 @@ using System.Diagnostics;
                   if (!typeIndexes.ContainsKey(Parameters[i].ArgumentInfo.TypeIndex))
                   {
                     string typeArgText = "";
-                    if (templateArgStuff.Length > 0)
+                    if (templateArgs.Length > 0)
                     {
-                      typeArgText = name + templateArgStuff;
+                      typeArgText = name + templateArgs;
                     }
                     else
                     {
@@ -196,12 +196,12 @@ using System.Diagnostics;
                 {
                   // When the existing template argument ends in an array suffix "[...]", that
                   // suffix is carried into the new type argument.
-                  string arrayness = GetTemplateArgsSection(TemplateArgs);
-                  if (TemplateArgs.Length > 0 && arrayness.EndsWith(']'))
+                  string templateArgsSection = GetTemplateArgsSection(TemplateArgs);
+                  if (TemplateArgs.Length > 0 && templateArgsSection.EndsWith(']'))
                   {
-                    int startBracket = Brackets.GetOpeningBracketIndex(arrayness, arrayness.Length - 1);
-                    string arr = arrayness.Substring(startBracket);
-                    replace = Name + "<" + typeArg + arr + ">";
+                    int startBracket = Brackets.GetOpeningBracketIndex(templateArgsSection, templateArgsSection.Length - 1);
+                    string arraySuffix = templateArgsSection.Substring(startBracket);
+                    replace = Name + "<" + typeArg + arraySuffix + ">";
                   }
                   else
                   {
@@ -244,12 +244,12 @@ using System.Diagnostics;
               {
                 if (TemplateArgs.Length > 0)
                 {
-                  string arrayness = GetTemplateArgsSection(TemplateArgs);
-                  if (arrayness.EndsWith(']'))
+                  string templateArgsSection = GetTemplateArgsSection(TemplateArgs);
+                  if (templateArgsSection.EndsWith(']'))
                   {
-                    int startBracket = Brackets.GetOpeningBracketIndex(arrayness, arrayness.Length - 1);
-                    string arr = arrayness.Substring(startBracket);
-                    replace = Name + "<" + typeArg + arr + ">";
+                    int startBracket = Brackets.GetOpeningBracketIndex(templateArgsSection, templateArgsSection.Length - 1);
+                    string arraySuffix = templateArgsSection.Substring(startBracket);
+                    replace = Name + "<" + typeArg + arraySuffix + ">";
                   }
                   else
                   {
@@ -296,10 +296,10 @@ using System.Diagnostics;
         {
           if (TypeName.EndsWith(')'))
           {
-            int tempInt8 = Brackets.GetOpeningParenthesisIndex(TypeName, TypeName.Length - 1);
-            if (tempInt8 > 0 && TypeName.GetCharAt(tempInt8 - 1) == '>')
+            int openParen = Brackets.GetOpeningParenthesisIndex(TypeName, TypeName.Length - 1);
+            if (openParen > 0 && TypeName.GetCharAt(openParen - 1) == '>')
             {
-              int rightAngleBracketIndex = TypeName.LastIndexOf('>', tempInt8 - 1);
+              int rightAngleBracketIndex = TypeName.LastIndexOf('>', openParen - 1);
               int leftTemplateIndex = Brackets.GetOpeningAngleBracketIndex(TypeName, rightAngleBracketIndex);
               if (leftTemplateIndex > -1)
               {
@@ -368,10 +368,10 @@ using System.Diagnostics;
               {
                 if (ParameterTypeName.Length > 0)
                 {
-                  var strings = GetTemplateArgs(ParameterTypeName);
-                  foreach (string s in strings)
+                  var typeArgs = GetTemplateArgs(ParameterTypeName);
+                  foreach (string typeArg in typeArgs)
                   {
-                    if (s == TypeNameSections[j])
+                    if (typeArg == TypeNameSections[j])
                     {
                       TypeArgIndex = j;
                       return true;
@@ -391,27 +391,27 @@ using System.Diagnostics;
         /// </summary>
         public static IReadOnlyList<string> GetTemplateArgs(string TypeName)
         {
-          List<string> includeParts = new List<string>();
+          List<string> args = new List<string>();
 
-          string ourType = GetNonConvertedTemplateArgsSection(TypeName);
+          string argsSection = GetNonConvertedTemplateArgsSection(TypeName);
 
             List<string> targs;
-            if (ourType.IndexOf(',') == -1)
+            if (argsSection.IndexOf(',') == -1)
             {
-              targs = new List<string>(1) {ourType};
+              targs = new List<string>(1) {argsSection};
             }
             else
             {
-              targs = ourType.SplitTopLevel(',', false);
+              targs = argsSection.SplitTopLevel(',', false);
             }
 
             foreach (string targ in targs)
             {
               string name = targ.Trim();
-              includeParts.Add(name);
+              args.Add(name);
             }
 
-          return includeParts;
+          return args;
         }
 
         /// <summary>
@@ -443,10 +443,10 @@ using System.Diagnostics;
           /// </summary>
           public static void RemoveIndexingTemplate(ref string TypeName)
           {
-            int tempInt1 = TypeName.IndexOf('<');
-            if (tempInt1 > -1)
+            int openAngle = TypeName.IndexOf('<');
+            if (openAngle > -1)
             {
-              TypeName = TypeName.Substring(0, tempInt1).TrimEnd();
+              TypeName = TypeName.Substring(0, openAngle).TrimEnd();
             }
           }
 
@@ -499,23 +499,23 @@ using System.Diagnostics;
             if (!TypeName.EndsWith('>'))
               return "";
 
-            string ourType = Brackets.GetTextBetween(TypeName, 0, TypeName.Length - 1);
+            string argsSection = Brackets.GetTextBetween(TypeName, 0, TypeName.Length - 1);
 
-            if (ourType.Length > 0)
+            if (argsSection.Length > 0)
             {
               List<string> targs;
-              if (ourType.IndexOf(',') == -1)
+              if (argsSection.IndexOf(',') == -1)
               {
-                targs = new List<string>(1) {ourType};
+                targs = new List<string>(1) {argsSection};
               }
               else
               {
-                targs = ourType.SplitTopLevel(',', false);
+                targs = argsSection.SplitTopLevel(',', false);
               }
 
               if (targs.Count == 1) // just one
               {
-                return ourType.TrimEnd('*', ' ');
+                return argsSection.TrimEnd('*', ' ');
               }
               else if (targs.Count == 2) // just one (plus key)
               {
@@ -709,36 +709,36 @@ public static partial class Identifiers
           if (EndIndex == -1)
             EndIndex = Source.Length - 1;
 
-          int startIndex = -1;
+          int nameEnd = -1;
           for (int i = EndIndex; i > -1; i--)
           {
             if (Source[i] != ' ' && Source[i] != '\t' && Source[i] != '\r' && Source[i] != '\n')
             {
-              startIndex = i;
+              nameEnd = i;
               break;
             }
           }
 
-          if (startIndex == -1)
+          if (nameEnd == -1)
             return "";
 
-          for (int j = startIndex; j > -1; j--)
+          for (int j = nameEnd; j > -1; j--)
           {
             if (Source[j] == '@')
             {
-              return Source.Substring(j, 1 + startIndex - j);
+              return Source.Substring(j, 1 + nameEnd - j);
             }
             else if (!IsLetterChar(Source[j]) && !char.IsDigit(Source, j) && Source[j] != '_')
             {
-              if (startIndex > j)
-                return Source.Substring(j + 1, startIndex - j);
+              if (nameEnd > j)
+                return Source.Substring(j + 1, nameEnd - j);
               return "";
             }
           }
 
-          if (startIndex == Source.Length - 1)
+          if (nameEnd == Source.Length - 1)
             return Source; // matches the whole string
-          return Source.Substring(0, startIndex + 1); // the string starts with the name
+          return Source.Substring(0, nameEnd + 1); // the string starts with the name
         }
 
   /// <summary>
@@ -751,20 +751,20 @@ public static partial class Identifiers
     if (EndIndex == -1)
       EndIndex = Source.Length - 1;
 
-    int startIndex = -1;
+    int nameEnd = -1;
     for (int i = EndIndex; i > -1; i--)
     {
       if (Source[i] != ' ' && Source[i] != '\t' && Source[i] != '\r' && Source[i] != '\n')
       {
-        startIndex = i;
+        nameEnd = i;
         break;
       }
     }
 
-    if (startIndex == -1)
+    if (nameEnd == -1)
       return "";
 
-    for (int j = startIndex; j > -1; j--)
+    for (int j = nameEnd; j > -1; j--)
     {
       if (!IsLetterChar(Source[j]) && !char.IsDigit(Source[j]) && Source[j] != '_')
       {
@@ -779,20 +779,20 @@ public static partial class Identifiers
         else if (Source[j] == '@')
         {
           if (j > 1 && Source[j - 1] != '.' && (Source[j - 2] != ':' || Source[j - 1] != ':') && (Source[j - 2] != '-' || Source[j - 1] != '>')) // if it's not an ObjC method name
-            return Source.Substring(j, 1 + startIndex - j);
+            return Source.Substring(j, 1 + nameEnd - j);
         }
         else if (j <= 0 || Source[j] != '.')
         {
-          if (startIndex > j)
-            return Source.Substring(j + 1, startIndex - j);
+          if (nameEnd > j)
+            return Source.Substring(j + 1, nameEnd - j);
           return "";
         }
       }
     }
 
-    if (startIndex == Source.Length - 1)
+    if (nameEnd == Source.Length - 1)
       return Source; // matches the whole string
-    return Source.Substring(0, startIndex + 1); // the string starts with the name
+    return Source.Substring(0, nameEnd + 1); // the string starts with the name
   }
   
   /// <summary>
@@ -851,30 +851,30 @@ public static partial class Identifiers
   [DebuggerStepThrough]
   public static string GetIdentifierAtStart(string Source, int StartIndex = 0)
   {
-    int startIndex = -1;
+    int nameStart = -1;
     for (int i = StartIndex; i < Source.Length; i++)
     {
       if (Source[i] != ' ' && Source[i] != '\t')
       {
-        startIndex = i;
+        nameStart = i;
         break;
       }
     }
 
-    if (startIndex == -1)
+    if (nameStart == -1)
       return "";
 
-    if (!IsIdentifierStartChar(Source[startIndex])) // does not start with a letter
+    if (!IsIdentifierStartChar(Source[nameStart])) // does not start with a letter
       return "";
 
-    for (int j = startIndex + 1; j < Source.Length; j++)
+    for (int j = nameStart + 1; j < Source.Length; j++)
     {
       if (!IsLetterChar(Source[j]) && !char.IsDigit(Source[j]) && Source[j] != '_')
-        return Source.Substring(startIndex, j - startIndex);
+        return Source.Substring(nameStart, j - nameStart);
     }
-    if (startIndex == 0)
+    if (nameStart == 0)
       return Source;
-    return Source.Substring(startIndex);
+    return Source.Substring(nameStart);
   }
 
   /// <summary>
@@ -884,24 +884,24 @@ public static partial class Identifiers
   [DebuggerStepThrough]
   public static string GetQualifiedIdentifierAtStart(string Source, int StartIndex = 0)
   { // doesn't pass back arrays
-    int startIndex = -1;
+    int nameStart = -1;
     for (int i = StartIndex; i < Source.Length; i++)
     {
       if (Source[i] != ' ' && Source[i] != '\t')
       {
-        startIndex = i;
+        nameStart = i;
         break;
       }
     }
 
-    if (startIndex == -1)
+    if (nameStart == -1)
       return "";
 
-    if (!IsIdentifierStartChar(Source[startIndex])) // does not start with a letter
+    if (!IsIdentifierStartChar(Source[nameStart])) // does not start with a letter
       return "";
 
     bool lastWasDot = false;
-    for (int j = startIndex + 1; j < Source.Length; j++)
+    for (int j = nameStart + 1; j < Source.Length; j++)
     {
       if (!IsLetterChar(Source[j]) && !char.IsDigit(Source[j]) && Source[j] != '_')
       {
@@ -925,11 +925,11 @@ public static partial class Identifiers
               }
               else
               {
-                return Source.Substring(startIndex, j - startIndex);
+                return Source.Substring(nameStart, j - nameStart);
               }
             }
             else
-              return Source.Substring(startIndex, j - startIndex);
+              return Source.Substring(nameStart, j - nameStart);
         }
         else
           lastWasDot = false;
@@ -937,9 +937,9 @@ public static partial class Identifiers
       else
         lastWasDot = false;
     }
-    if (startIndex == 0)
+    if (nameStart == 0)
       return Source;
-    return Source.Substring(startIndex);
+    return Source.Substring(nameStart);
   }
 
   /// <summary>
