@@ -101,10 +101,10 @@ internal sealed partial class Symbol
     string methodNamePart = MethodNames.GetMethodName(InternalName, MethodName);
     if (IsBinary && Source.EndRegionEquals(OperatorIndex - 1, Operand, true, true))
     {
-      var lastChar = Source.GetCharAtCompare(RightIndex);
+      var followingChar = Source.GetCharAtCompare(RightIndex);
       // If the operand is followed by member access or indexing, the operator applies to a larger
       // expression, so the text is left alone.
-      if (lastChar != '.' && lastChar != '[' && !(lastChar == '-' && Source.RegionEquals(RightIndex, "->", true, true)))
+      if (followingChar != '.' && followingChar != '[' && !(followingChar == '-' && Source.RegionEquals(RightIndex, "->", true, true)))
       {
         int leftIndex = StringSearch.IndexOfEndingAt(Source, Operand, OperatorIndex - 1);
         Source = StringSearch.ReplaceRange(Source, leftIndex, RightIndex - leftIndex, FirstName + "." + methodNamePart + "()");
@@ -114,9 +114,9 @@ internal sealed partial class Symbol
     }
     else if ((InternalValue == OperatorKind.OpDecrement || InternalValue == OperatorKind.OpIncrement) && Source.RegionEquals(RightIndex, Operand, true, true) && StatementsToInsert != null)
     {
-      int rightIndex = StringSearch.IndexOfStartingAt(Source, Operand, RightIndex);
+      int operandStart = StringSearch.IndexOfStartingAt(Source, Operand, RightIndex);
 
-      var frontText = Source.Remove(rightIndex, Operand.Length);
+      var frontText = Source.Remove(operandStart, Operand.Length);
       var frontTextTrimmed = frontText.Trim().TrimEnd(';');
 
       // When the statement is only "x++;", the whole line becomes the call and keeps its
@@ -128,8 +128,8 @@ internal sealed partial class Symbol
       }
       else if (Source.RegionEquals(0, "for", true, true) && StringSearch.PreviousNonSpaceChar(Source, OperatorIndex - 1) == ';')
       {
-        int rightIndex2 = rightIndex + Operand.Length;
-        Source = StringSearch.ReplaceRange(Source, OperatorIndex, rightIndex2 - OperatorIndex, FirstName + "." + methodNamePart + "()");
+        int operandEnd = operandStart + Operand.Length;
+        Source = StringSearch.ReplaceRange(Source, OperatorIndex, operandEnd - OperatorIndex, FirstName + "." + methodNamePart + "()");
         return true;
       }
       else
@@ -147,10 +147,10 @@ internal sealed partial class Symbol
         // lands directly after the current one.
         StatementIndex++;
         int insertIndex = StatementIndex;
-        Source = Source.Remove(rightIndex, Operand.Length);
+        Source = Source.Remove(operandStart, Operand.Length);
           
-        var newString = StringExtensions.StatementSeparator + FirstName + "." + methodNamePart + "();";
-        StatementsToInsert.Insert(insertIndex, newString);
+        var callStatement = StringExtensions.StatementSeparator + FirstName + "." + methodNamePart + "();";
+        StatementsToInsert.Insert(insertIndex, callStatement);
         return true;
       }
     }
@@ -201,11 +201,11 @@ internal sealed partial class Symbol
 
           if (parenthesizedLength == operandValue.Trim().Length)
           {
-            int tempIndex = operandValue.IndexOf('(');
-            int tempIndex2 = operandValue.LastIndexOf(')');
+            int openParenIndex = operandValue.IndexOf('(');
+            int closeParenIndex = operandValue.LastIndexOf(')');
 
-            operandValue = operandValue.Remove(tempIndex2, 1);
-            operandValue = operandValue.Remove(tempIndex, 1);
+            operandValue = operandValue.Remove(closeParenIndex, 1);
+            operandValue = operandValue.Remove(openParenIndex, 1);
 
             Source = Source.Remove(rightParenthesesIndex, 1);
             Source = Source.Remove(leftParenthesesIndex, 1);
