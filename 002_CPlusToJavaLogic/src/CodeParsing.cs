@@ -746,8 +746,8 @@ internal static class CodeParsing
                 }
                 if (lastLiteralEnd > -1 && line.Substring(lastLiteralEnd + 1, i - lastLiteralEnd - 1).Trim().Length == 0)
                 {
-                    int prefix = i - lastLiteralEnd - 1;
-                    result.Length -= prefix;
+                    int whitespaceLength = i - lastLiteralEnd - 1;
+                    result.Length -= whitespaceLength;
                     result.Append(" + ");
                 }
                 result.Append(line, i, end - i + 1);
