@@ -15,8 +15,8 @@ public static partial class CppToJavaConverter {
 
     private const string BraceInitializerMarker = "DorbevoBraceInitializer";
 
-    private static bool specialHandlingRequired;
-    private static bool UsingNamespaceStdSeen { get => specialHandlingRequired; set => specialHandlingRequired = value; }
+    private static bool usingNamespaceStdSeen;
+    private static bool UsingNamespaceStdSeen { get => usingNamespaceStdSeen; set => usingNamespaceStdSeen = value; }
 
     private static readonly System.Collections.Generic.IReadOnlyList<string> SmartPointerTypes = new System.Collections.Generic.List<string>() {"std::shared_ptr", "shared_ptr", "std::unique_ptr", "unique_ptr"};
     private static readonly System.Collections.Generic.IReadOnlyList<string> MakeSharedFunctions = new System.Collections.Generic.List<string>() {"std::make_shared", "make_shared"};
@@ -36,14 +36,14 @@ public static partial class CppToJavaConverter {
     }
 
     internal static void ResetSpecialHandling() {
-    specialHandlingRequired = false;
+    usingNamespaceStdSeen = false;
     }
 
-    internal static bool IsKnownName(string _p0) {
-    return knownNames.Contains(_p0);
+    internal static bool IsKnownName(string name) {
+    return knownNames.Contains(name);
     }
 
-    internal static bool SpecialHandlingRequired => specialHandlingRequired;
+    internal static bool SpecialHandlingRequired => usingNamespaceStdSeen;
 
     private static readonly System.Collections.Generic.List<string> CppCliKeywords = new System.Collections.Generic.List<string>() {"ref class", "ref struct", "value class", "value struct", "interface class", "interface struct", "gcnew", "safe_cast<", "cli::safe_cast<", "cli::array", "generic<typename", "generic<class", "property int", "property String", "virtual property", "cli::pin_ptr"} ;
 
@@ -68,8 +68,8 @@ public static partial class CppToJavaConverter {
     /// Returns true on the first line that looks like C++/CLI, and puts that line with its comment
     /// removed in offendingLine; otherwise offendingLine is empty.
     /// </summary>
-    public static bool ContainsCppCliSyntax(string _p0, out string offendingLine) {
-        System.Collections.Generic.List<string> lines = StringHelper.SplitLines(_p0);
+    public static bool ContainsCppCliSyntax(string code, out string offendingLine) {
+        System.Collections.Generic.List<string> lines = StringHelper.SplitLines(code);
         int lineIndex = -1;
         while (lineIndex < lines.Count - 1) {
         lineIndex++;
@@ -77,12 +77,12 @@ public static partial class CppToJavaConverter {
         // A line that starts with a line comment is skipped whole, so keywords that appear only in
         // comments never count.
         if (!StringHelper.IsAtToken(line, 0, CommentHandler.LineCommentToken, true, true)) {
-        string strExpr = "";
-        CommentHandler.StripComment(ref line, out strExpr);
-        foreach (string param in CppCliKeywords) {
+        string comment = "";
+        CommentHandler.StripComment(ref line, out comment);
+        foreach (string keyword in CppCliKeywords) {
         // Keywords are matched as whole words, so a name that merely contains "gcnew" or "ref
         // class" inside a longer identifier does not trigger.
-        if (StringHelper.IndexOfWord(line, param, 0, true) > -1) {
+        if (StringHelper.IndexOfWord(line, keyword, 0, true) > -1) {
             offendingLine = line;
             return true;
         }
@@ -134,44 +134,44 @@ public static partial class CppToJavaConverter {
     }
 
     /// <summary>
-    /// Joins the nested type qualifier and the context qualifier with a dot. For example, "Outer"
+    /// Joins the namespace qualifier and the type qualifier with a dot. For example, "Outer"
     /// and "Inner" give "Outer.Inner", "" and "Inner" give "Inner", and "Outer" and "" give
     /// "Outer". When both are empty the result is empty.
     /// </summary>
-    private static string GetQualifiedScopeName(EnclosureStack<NamespaceEnclosure> _p0, EnclosureStack<TypeEnclosure> contextItem) {
+    private static string GetQualifiedScopeName(EnclosureStack<NamespaceEnclosure> namespaceStack, EnclosureStack<TypeEnclosure> typeStack) {
     string name = "";
 
-    string nestedName = _p0.QualifiedName;
-    string contextInnerName = contextItem.QualifiedName;
+    string namespaceName = namespaceStack.QualifiedName;
+    string typeName = typeStack.QualifiedName;
 
-    if (nestedName.Length > 0) {
-    name = nestedName;
-    if (contextInnerName.Length > 0) {
-    name += "." + contextInnerName;
+    if (namespaceName.Length > 0) {
+    name = namespaceName;
+    if (typeName.Length > 0) {
+    name += "." + typeName;
     }
     } else {
-    name = contextInnerName;
+    name = typeName;
     }
 
     return name;
     }
 
-    public static void PreprocessLines(System.Collections.Generic.List<string> _p0) {
+    public static void PreprocessLines(System.Collections.Generic.List<string> lines) {
     // Custom replacements run before the built-in transforms, so what they produce is then fed
     // through those later passes.
     if (ConversionSettings.CustomReplacements.Count > 0) {
-    for (int i = 0; i < _p0.Count; i++) {
+    for (int i = 0; i < lines.Count; i++) {
     // Empty lines are skipped, so a replacement can never fire on them.
-    if (_p0[i].Length > 0) {
-    string line = _p0[i];
+    if (lines[i].Length > 0) {
+    string line = lines[i];
     // The list entry is written back only when Apply reports a change.
     if (CustomReplacements.Apply(ref line)) {
-     _p0[i] = line;
+     lines[i] = line;
     }
     }
     }
     }
-    ApplyLineTransforms(_p0);
-    FinalizeLines(_p0);
+    ApplyLineTransforms(lines);
+    FinalizeLines(lines);
     }
 }
