@@ -59,31 +59,31 @@ static partial class LambdaUtilities
 
                 // Whatever follows the capture list decides the lambda form: '(' for parameters,
                 // '{' for a body with no parameter list, "->" for a trailing return type.
-                char openParenthesis = TranspilerAPI.charAt(text, matchingEndPos + 1);
-                if (openParenthesis == '<') // templated lambda
+                char followingChar = TranspilerAPI.charAt(text, matchingEndPos + 1);
+                if (followingChar == '<') // templated lambda
                 {
                     // Finds the '<' itself, which is the opening bracket that
                     // findMatchingEndBracket2 matches.
-                    int closeAngleBracket = text.IndexOf('<', matchingEndPos + 1);
-                    int matchingTemplateEndPos = MiscUtilities.findMatchingEndBracket2(text, closeAngleBracket);
+                    int openAngleBracket = text.IndexOf('<', matchingEndPos + 1);
+                    int matchingTemplateEndPos = MiscUtilities.findMatchingEndBracket2(text, openAngleBracket);
                     if (matchingTemplateEndPos > -1)
                     {
-                        openParenthesis = TranspilerAPI.charAt(text, matchingTemplateEndPos + 1);
+                        followingChar = TranspilerAPI.charAt(text, matchingTemplateEndPos + 1);
                     }
                 }
 
-                if (openParenthesis == '(')
+                if (followingChar == '(')
                 {
                     return lastStartPos;
                 }
-                else if (openParenthesis == '{')
+                else if (followingChar == '{')
                 {
                     // A body with no parameter list sets opPushType so the caller converts it to
                     // the op_push_type form.
                     opPushType = true;
                     return lastStartPos;
                 }
-                else if (openParenthesis == '-' && TranspilerAPI.startsWith(text, matchingEndPos + 1, "->", true, true)) // lambda as function pointer: [] -> int32_t? {...}
+                else if (followingChar == '-' && TranspilerAPI.startsWith(text, matchingEndPos + 1, "->", true, true)) // lambda as function pointer: [] -> int32_t? {...}
                 {
                     return lastStartPos;
                 }
@@ -93,21 +93,21 @@ static partial class LambdaUtilities
         return -1;
     }
 
-    public static bool fixAddrOfOperatorForOutlinePolymorphicVirtualMethods(ref string text, int PUNIDX)
+    public static bool fixAddrOfOperatorForOutlinePolymorphicVirtualMethods(ref string text, int captureListEnd)
     {
-        if (PUNIDX < text.Length - 1 && TranspilerAPI.startsWith(text, PUNIDX + 1, "->", true, true)) // .. indicates the lambda is a function pointer
+        if (captureListEnd < text.Length - 1 && TranspilerAPI.startsWith(text, captureListEnd + 1, "->", true, true)) // .. indicates the lambda is a function pointer
         {
-            int openCurly = text.IndexOf('{', PUNIDX + 1);
+            int openCurly = text.IndexOf('{', captureListEnd + 1);
             if (openCurly > -1)
             {
-                // Removes everything between PUNIDX and the '{', e.g. PUNIDX=3 and '{' at 12
+                // Removes everything between captureListEnd and the '{', e.g. captureListEnd=3 and '{' at 12
                 // removes the 8 chars at 4..11, so the brace stays right after position 3.
-                text = text.Remove(PUNIDX + 1, (openCurly - PUNIDX) - 1);
+                text = text.Remove(captureListEnd + 1, (openCurly - captureListEnd) - 1);
             }
             else
             {
-                // With no '{' on the line, everything after PUNIDX is dropped.
-                text = text.Substring(0, PUNIDX + 1);
+                // With no '{' on the line, everything after captureListEnd is dropped.
+                text = text.Substring(0, captureListEnd + 1);
             }
 
             return true;
@@ -196,11 +196,11 @@ static partial class LambdaUtilities
         // removed and reported as an error.
         if (TranspilerAPI.charAt(text, matchingEndPos + 1) == '<')
         {
-            int tempStart = text.IndexOf('<', matchingEndPos + 1);
-            int tempEnd = MiscUtilities.findMatchingEndBracket2(text, tempStart);
-            if (tempEnd > -1)
+            int templateStart = text.IndexOf('<', matchingEndPos + 1);
+            int templateEnd = MiscUtilities.findMatchingEndBracket2(text, templateStart);
+            if (templateEnd > -1)
             {
-                text = text.Remove(tempStart, 1 + tempEnd - tempStart); //remove templated lambda declaration
+                text = text.Remove(templateStart, 1 + templateEnd - templateStart); //remove templated lambda declaration
 
                 ErrorLogger.reportError(ErrorMessage.TemplatedLambda);
             }
