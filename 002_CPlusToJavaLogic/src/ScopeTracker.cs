@@ -21,8 +21,8 @@ public sealed class ScopeTracker
         public string Name;
         public List<string> TemplateParameters;
         public TypeScopeKind Kind;
-        public bool Modifier;
-        public bool Option;
+        public bool IsClass;
+        public bool IsStruct;
         public List<BaseTypeReference> BaseTypes;
         public bool ExplicitAccess;
     }
@@ -48,8 +48,8 @@ public sealed class ScopeTracker
                     Name = type.Name,
                     TemplateParameters = type.TemplateParameters == null ? null : new List<string>(type.TemplateParameters),
                     Kind = type.Kind,
-                    Modifier = type.Modifier,
-                    Option = type.Option,
+                    IsClass = type.IsClass,
+                    IsStruct = type.IsStruct,
                     BaseTypes = type.BaseTypes == null ? null : new List<BaseTypeReference>(type.BaseTypes),
                     ExplicitAccess = type.ExplicitAccess
                 });
@@ -176,15 +176,15 @@ public sealed class ScopeTracker
     public int OpenTypeCount => types.Count;
 
     /// <summary>Enters a type.</summary>
-    public void EnterType(string typeName, List<string> templateParameters, TypeScopeKind kind, bool modifier, bool option, List<BaseTypeReference> baseTypes)
+    public void EnterType(string typeName, List<string> templateParameters, TypeScopeKind kind, bool isClass, bool isStruct, List<BaseTypeReference> baseTypes)
     {
         types.Add(new TypeScope
         {
             Name = typeName ?? "",
             TemplateParameters = templateParameters == null ? null : new List<string>(templateParameters),
             Kind = kind,
-            Modifier = modifier,
-            Option = option,
+            IsClass = isClass,
+            IsStruct = isStruct,
             BaseTypes = baseTypes
         });
     }

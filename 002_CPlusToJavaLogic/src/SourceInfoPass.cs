@@ -743,10 +743,10 @@ public static class SourceInfoPass
                             currentAccess = "public";
                         }
                         accessStack.Push(currentAccess);
-                        CPlusCodeAnalysis.GetTypeHeaderInfo(line, lineType, out bool typeModifier, out bool typeOption, out string typeQualifier, out string typeName);
+                        CPlusCodeAnalysis.GetTypeHeaderInfo(line, lineType, out bool isClass, out bool isStruct, out string typeKeyword, out string typeName);
                         if (lineType != LineType.UnionHeader)
                         {
-                            ClassDeclarationConverter.RemoveTrailingDeclaration(ref line, typeQualifier, typeName, out _);
+                            ClassDeclarationConverter.RemoveTrailingDeclaration(ref line, typeKeyword, typeName, out _);
                         }
                         bool skipTypeRegistration = false;
                         if (lineType == LineType.UnionHeader)
@@ -795,7 +795,7 @@ public static class SourceInfoPass
                             ClassDeclarationConverter.ConvertBaseTypes(ref line, (lineType == LineType.StructureHeader), baseClasses, out inheritance);
                         }
                         typeBraces.PushScope();
-                        ScopeTracker.Instance.EnterType(typeName, templateParameters, TypeScopeKind.ClassType, typeModifier, typeOption, baseClasses);
+                        ScopeTracker.Instance.EnterType(typeName, templateParameters, TypeScopeKind.ClassType, isClass, isStruct, baseClasses);
                         templateParameters = null;
                         if (lineType == LineType.ClassHeader || lineType == LineType.StructureHeader)
                         {
