@@ -396,10 +396,10 @@ public static class SourceInfoPass
                                 }
                                 if (pass == SourceInfoPassKind.Members && !(isTypedef))
                                 {
-                                    bool isPublic = (currentAccess == KeywordReplacements.PrivateKeyword);
+                                    bool isPrivate = (currentAccess == KeywordReplacements.PrivateKeyword);
                                     bool isProtected = (currentAccess == KeywordReplacements.ProtectedKeyword);
                                     bool isStatic = ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
-                                    ClassMembers.Instance.AddMethod(pointerName, isPublic, isProtected, ScopeTracker.Instance.GetInnermostTypeName(), qualifiedName, isStatic, false, false, UserDefinedTypeKind.FunctionPointerType, false, "", "", 0, false);
+                                    ClassMembers.Instance.AddMethod(pointerName, isPrivate, isProtected, ScopeTracker.Instance.GetInnermostTypeName(), qualifiedName, isStatic, false, false, UserDefinedTypeKind.FunctionPointerType, false, "", "", 0, false);
                                 }
                                 else if (pass == SourceInfoPassKind.Translational)
                                 {
@@ -505,36 +505,36 @@ public static class SourceInfoPass
                                 bool skipLine;
                                 bool stopProcessing = false;
                                 string returnType;
-                                bool headerOption = false;
+                                bool isConstMethod = false;
                                 bool isConstructor = false;
                                 try
                                 {
                                     MethodHeaderReader.JoinParameterListLines(ref line, ref lineType, lines, lineIndex);
                                     isConstructor = ((lineType == LineType.ConstructorMethodHeader) || (lineType == LineType.ConstructorMethodHeaderDeclaration));
-                                    bool memberFlag = false;
-                                    bool memberFlagSet = false;
+                                    bool isPureVirtual = false;
+                                    bool isVirtualMethod = false;
                                     if (isConstructor)
                                     {
                                         MethodHeaderReader.ReadConstructorHeader(ref line, lineType, false, lines, ref lineIndex, out _, null, currentTypeName, currentNamespace, attributes, out _, out skipLine, out returnType, null, out _, null);
                                     }
                                     else
                                     {
-                                        MethodHeaderReader.ReadMethodHeader(ref line, ref lineType, false, lines, ref lineIndex, null, ref lastLineIndex, isStatement, currentTypeName, pendingDeclaratorType, attributes, currentNamespace, out skipLine, out stopProcessing, out returnType, out bool headerFlag, out _, null, out _, null);
+                                        MethodHeaderReader.ReadMethodHeader(ref line, ref lineType, false, lines, ref lineIndex, null, ref lastLineIndex, isStatement, currentTypeName, pendingDeclaratorType, attributes, currentNamespace, out skipLine, out stopProcessing, out returnType, out bool isVirtual, out _, null, out _, null);
                                         if (!(skipLine) && !(stopProcessing))
                                         {
                                             if (CPlusCodeAnalysis.IsFunctionPointerDeclaration(line) && CPlusCodeAnalysis.TryExtractNestedParameterList(line, out string pointerText))
                                             {
                                                 MethodBodyReader.ConvertFunctionPointerReturnHeader(ref line, ref pointerText, null, lines, lineIndex, ref lastLineIndex, null, currentAccess);
                                             }
-                                            MethodHeaderReader.ReadTrailingSpecifiers(ref line, lineType, false, lines, lineIndex, currentTypeName, out stopProcessing, ref returnType, out headerOption, headerFlag, out _, out memberFlag, out memberFlagSet);
+                                            MethodHeaderReader.ReadTrailingSpecifiers(ref line, lineType, false, lines, lineIndex, currentTypeName, out stopProcessing, ref returnType, out isConstMethod, isVirtual, out _, out isPureVirtual, out isVirtualMethod);
                                         }
                                     }
-                                    if (memberFlagSet)
+                                    if (isVirtualMethod)
                                     {
-                                        UserTypeInfo flaggedOwner = ClassMembers.Instance.CurrentType;
-                                        if (flaggedOwner != null)
+                                        UserTypeInfo virtualMethodOwner = ClassMembers.Instance.CurrentType;
+                                        if (virtualMethodOwner != null)
                                         {
-                                            flaggedOwner.RecordVirtualMethod(memberFlag);
+                                            virtualMethodOwner.RecordVirtualMethod(isPureVirtual);
                                         }
                                     }
                                     if (skipLine)
@@ -573,7 +573,7 @@ public static class SourceInfoPass
                                             headerLine = headerLine.Remove(propertyIndex, "__property ".Length);
                                         }
                                     }
-                                    MethodBodyReader.CollectMethodLines(ref headerLine, null, lines, ref lineIndex, null, returnType, out _, methodLines, currentTypeName, null, headerOption, isStaticMember, templateText, out _, isConstructor, true, lineType, currentAccess, false, out _, propertyComment);
+                                    MethodBodyReader.CollectMethodLines(ref headerLine, null, lines, ref lineIndex, null, returnType, out _, methodLines, currentTypeName, null, isConstMethod, isStaticMember, templateText, out _, isConstructor, true, lineType, currentAccess, false, out _, propertyComment);
                                     ScopeTracker.Instance.ClearMemberTemplateParameters();
                                 }
                                 catch { }
@@ -980,17 +980,17 @@ public static class SourceInfoPass
         }
     }
     /// <summary>
-    /// Registers a type named after one of two keywords. The first keyword wins when both are
-    /// present. A line with neither keyword, or with no name, registers nothing.
+    /// Registers the type a "class" or "struct" forward declaration names. "class" wins when both
+    /// keywords are present. A line with neither keyword, or with no name, registers nothing.
     /// </summary>
     private static void RegisterElaboratedType(string line)
     {
-        bool hasFirstKeyword = (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.ClassKeyword, 0, true) > -1);
-        bool hasSecondKeyword = (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StructKeyword, 0, true) > -1);
-        if (hasFirstKeyword | hasSecondKeyword)
+        bool hasClassKeyword = (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.ClassKeyword, 0, true) > -1);
+        bool hasStructKeyword = (ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StructKeyword, 0, true) > -1);
+        if (hasClassKeyword | hasStructKeyword)
         {
             string keyword;
-            if (hasFirstKeyword)
+            if (hasClassKeyword)
             {
                 keyword = KeywordReplacements.ClassKeyword;
             }
