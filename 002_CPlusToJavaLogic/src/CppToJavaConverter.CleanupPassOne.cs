@@ -32,9 +32,9 @@ using System.Text;
 			bool cPassOneCommentLineStarted = false;
 			bool multiLineCommentInProgress = false;
 			string savedCommentContents = "";
-			bool withinHashIfOrElif = false;
-			bool hashIfResumePending = false;
-			bool noCSharpEquivalentOrReservedWord = false;
+			bool processOnly = false;
+			bool processOnlySuspended = false;
+			bool processOnlyEndReached = false;
 			bool withinInlineObjDeclaration = false;
 			int parenDepthToIgnore = 0;
 
@@ -133,33 +133,33 @@ using System.Text;
 						currentLineMod = ConversionHelperMethods.ReplaceOutsideLiterals(currentLineMod, "\t", FirstPassHelpers.IndentUnit, true, true);
 					}
 
-					noCSharpEquivalentOrReservedWord = false;
+					processOnlyEndReached = false;
 
 					// This is an else-if chain, so a line makes at most one transition. The
-					// mid-block case only marks the line; withinHashIfOrElif is cleared after the
+					// end marker only marks the line; processOnly is cleared after the
 					// line has been converted, near the end of the pass.
-					if (!withinHashIfOrElif && StringSplicer.OrdinalEndsWith(currentLineMod, ProcessOnlyStartMarker))
+					if (!processOnly && StringSplicer.OrdinalEndsWith(currentLineMod, ProcessOnlyStartMarker))
 					{
-						withinHashIfOrElif = true;
+						processOnly = true;
 					}
-					else if (hashIfResumePending && StringSplicer.OrdinalEndsWith(currentLineMod, ProcessOnlySuspendEndMarker))
+					else if (processOnlySuspended && StringSplicer.OrdinalEndsWith(currentLineMod, ProcessOnlySuspendEndMarker))
 					{
-						hashIfResumePending = false;
-						withinHashIfOrElif = true;
+						processOnlySuspended = false;
+						processOnly = true;
 					}
-					else if (withinHashIfOrElif && StringSplicer.OrdinalEndsWith(currentLineMod, ProcessOnlyEndMarker))
+					else if (processOnly && StringSplicer.OrdinalEndsWith(currentLineMod, ProcessOnlyEndMarker))
 					{
-						noCSharpEquivalentOrReservedWord = true;
+						processOnlyEndReached = true;
 					}
-					else if (withinHashIfOrElif && currentLineMod.EndsWith(ProcessOnlySuspendStartMarker))
+					else if (processOnly && currentLineMod.EndsWith(ProcessOnlySuspendStartMarker))
 					{
-						withinHashIfOrElif = false;
-						hashIfResumePending = true;
+						processOnly = false;
+						processOnlySuspended = true;
 					}
 					else if (StringSplicer.OrdinalEndsWith(currentLineMod, HeaderFileEndMarker))
 					{
-						// Matching lines produce no output, but only when none of the #if state
-						// checks above matched first.
+						// Matching lines produce no output, but only when none of the process-only
+						// marker checks above matched first.
 						continue;
 					}
 
@@ -522,12 +522,12 @@ using System.Text;
 														{
 															if (StringSplicer.OrdinalStartsWith(nextStrFline, "#if") || StringSplicer.OrdinalStartsWith(nextStrFline, "#elif") || StringSplicer.OrdinalStartsWith(nextStrFline, "#else") || StringSplicer.OrdinalStartsWith(nextStrFline, "#endif") || StringSplicer.OrdinalStartsWith(nextStrFline, "#define"))
 															{
-																// Inside a #if or #elif block the join is given up
+																// Inside a process-only region the join is given up
 																// instead. The pending join state is cleared and the
 																// line goes to SkipPreprocessorInterruptedStatement rather than to the output here.
-																if (withinHashIfOrElif)
+																if (processOnly)
 																{
-																	withinHashIfOrElif = false;
+																	processOnly = false;
 																	SkipPreprocessorInterruptedStatement(currentLineMod, strFlines, i);
 																	cPassOneCommentLineStarted = false;
 																	savedCommentContents = "";
@@ -678,7 +678,7 @@ using System.Text;
 
 												string symbol = Identifiers.GetQualifiedIdentifierAtStart(strCleanedUp, 0);
 
-												if (RegisterFunctionLikeMacro(strCleanedUp, symbol, objectTypeDeclarationSwitcher, withinHashIfOrElif, hashLevelIfOrElifUnconverted, false))
+												if (RegisterFunctionLikeMacro(strCleanedUp, symbol, objectTypeDeclarationSwitcher, processOnly, hashLevelIfOrElifUnconverted, false))
 												{
 													if (currentLineMod != LineState.OriginalLine)
 													{
@@ -691,7 +691,7 @@ using System.Text;
 													// value, and the line is kept as it is.
 													if (objectTypeDeclarationSwitcher != null)
 													{
-														objectTypeDeclarationSwitcher.AddSimpleMacro(symbol, "", withinHashIfOrElif, hashLevelIfOrElifUnconverted, false, false);
+														objectTypeDeclarationSwitcher.AddSimpleMacro(symbol, "", processOnly, hashLevelIfOrElifUnconverted, false, false);
 													}
 												}
 												else
@@ -873,7 +873,7 @@ using System.Text;
 															{
 																if (objectTypeDeclarationSwitcher != null)
 																{
-																	objectTypeDeclarationSwitcher.AddSimpleMacro(symbol, defValue, withinHashIfOrElif, hashLevelIfOrElifUnconverted, true, false);
+																	objectTypeDeclarationSwitcher.AddSimpleMacro(symbol, defValue, processOnly, hashLevelIfOrElifUnconverted, true, false);
 																}
 
 																if (currentLineMod != LineState.OriginalLine)
@@ -1205,11 +1205,11 @@ using System.Text;
 															namespaceNamesConvertedStr = GetQualifiedScopeName(namespaceNameBuffer, methodTypeNameBuffer);
 														}
 
-														regexKeywordCapitalization.RegisterTypedef(currentLineMod, namespaceNamesConvertedStr, out bool typedefHandled, withinHashIfOrElif, hashLevelIfOrElifUnconverted, inlineObjDeclarationNestingLevel, namespaceNameBuffer.CurrentBraceDepth, methodTypeNameBuffer.CurrentBraceDepth);
+														regexKeywordCapitalization.RegisterTypedef(currentLineMod, namespaceNamesConvertedStr, out bool typedefHandled, processOnly, hashLevelIfOrElifUnconverted, inlineObjDeclarationNestingLevel, namespaceNameBuffer.CurrentBraceDepth, methodTypeNameBuffer.CurrentBraceDepth);
 
-														// Inside a #if or #elif block, a typedef that RegisterTypedef
+														// Inside a process-only region, a typedef that RegisterTypedef
 														// handled produces no output line.
-														if (withinHashIfOrElif && typedefHandled)
+														if (processOnly && typedefHandled)
 														{
 															continue;
 														}
@@ -1229,14 +1229,14 @@ using System.Text;
 												{
 													if (CPlusCodeAnalysis.IsEnumHeader(currentLineMod))
 													{
-														if (!withinHashIfOrElif)
+														if (!processOnly)
 														{
 															useHeaderFileLogic = true;
 														}
 													}
 													else if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "namespace ", true, true) || currentLineMod.Trim() == "namespace" || ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "export namespace ", true, true))
 													{
-														if (!withinHashIfOrElif)
+														if (!processOnly)
 														{
 															useHeaderFileLogic = true;
 														}
@@ -1255,7 +1255,7 @@ using System.Text;
 
 														if (classType || enumType)
 														{
-															if (!withinHashIfOrElif)
+															if (!processOnly)
 															{
 																useHeaderFileLogic = true;
 															}
@@ -1296,7 +1296,7 @@ using System.Text;
 
 												currentLineMod = currentLineMod.Replace("DorbevoTempFlag_", "");
 
-												if (!withinHashIfOrElif && StringSplicer.OrdinalIndexOf(currentLineMod, "\\?") > -1)
+												if (!processOnly && StringSplicer.OrdinalIndexOf(currentLineMod, "\\?") > -1)
 												{
 													MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.NoEscapingQuestionMark);
 												}
@@ -1333,13 +1333,13 @@ using System.Text;
 						}
 					}
 
-					// The mid-block marker takes effect here, so the flag is cleared only after
+					// The end marker takes effect here, so the flag is cleared only after
 					// the current line has been converted under it.
-					if (withinHashIfOrElif)
+					if (processOnly)
 					{
-						if (noCSharpEquivalentOrReservedWord)
+						if (processOnlyEndReached)
 						{
-							withinHashIfOrElif = false;
+							processOnly = false;
 						}
 					}
 
@@ -1367,7 +1367,7 @@ using System.Text;
 				}
 				catch
 				{
-					if (!withinHashIfOrElif)
+					if (!processOnly)
 					{
 						MessageLogger.LogAndWrite(outputStrBldr, Convert_Program_Status.Conversion_Result_Codes_Enum.LineCouldNotBeConverted);
 						outputStrBldr.Append("\r\n" + LineState.OriginalLine);
