@@ -8,16 +8,16 @@ using System.Text;
 		/// <summary>
 		/// this method contains the conversion logic.  inputStr is the C++ code to be converted, and the converted code is returned.
 		/// </summary>
-		public static string CleanupPassOne(string inputStr, bool addProgramOptionFlags, bool useHeaderFileProcess, string originalFilePath, ref bool useHeaderFileLogic, SymbolTable regexKeywordCapitalization, GlobalMacros objectTypeDeclarationSwitcher)
+		public static string CleanupPassOne(string inputStr, bool addProgramOptionFlags, bool useHeaderFileProcess, string originalFilePath, ref bool useHeaderFileLogic, SymbolTable symbolTable, GlobalMacros macros)
 		{
 			// Environment.TickCount is an int that wraps, but the default unchecked subtraction at
 			// the end still gives the elapsed milliseconds across a single wrap.
 			int startTime = Environment.TickCount;
 
-			int hashLevelIfOrElifUnconverted = 0;
+			int conditionalDepth = 0;
 
-			List<string> strFlines = ConversionHelperMethods.BreakIntoLines(inputStr);
-			JoinContinuationLines(strFlines);
+			List<string> lines = ConversionHelperMethods.BreakIntoLines(inputStr);
+			JoinContinuationLines(lines);
 
 			// PropertyAccessors belongs to this static class and is replaced at the start of each conversion,
 			// so nothing from an earlier call carries over.
@@ -27,38 +27,38 @@ using System.Text;
 			// The builder's starting capacity is set to the input length.
 			StringBuilder outputStrBldr = new StringBuilder(inputStr.Length);
 
-			var objectMethodInvocationQualifierStack = new Stack<string>();
+			var indentStack = new Stack<string>();
 
-			bool cPassOneCommentLineStarted = false;
+			bool joinPending = false;
 			bool multiLineCommentInProgress = false;
-			string savedCommentContents = "";
+			string pendingStatement = "";
 			bool processOnly = false;
 			bool processOnlySuspended = false;
 			bool processOnlyEndReached = false;
-			bool withinInlineObjDeclaration = false;
-			int parenDepthToIgnore = 0;
+			bool insideEnumBody = false;
+			int linesAlreadyCleaned = 0;
 
-			var namespaceNamesConverted = new HashSet<string>();
-			int inlineObjDeclarationNestingLevel = 0;
+			var expandedMacros = new HashSet<string>();
+			int braceDepth = 0;
 
-			var namespaceNameBuffer = new EnclosureStack<NamespaceEnclosure>();
-			var methodTypeNameBuffer = new EnclosureStack<TypeEnclosure>();
+			var namespaceStack = new EnclosureStack<NamespaceEnclosure>();
+			var typeStack = new EnclosureStack<TypeEnclosure>();
 
 			// Marker lines holding the source path are added at both ends before the loop, so they
 			// are converted like any other line.
 			if (Options.CppInputSettings.ShowOriginalFileName && originalFilePath.Length > 0)
 			{
-				strFlines.Insert(0, CommentWriter.LineComment + "Dorbevo Original File Option Start:" + originalFilePath);
-				strFlines.Add(CommentWriter.LineComment + "Dorbevo Original File Option End:" + originalFilePath);
+				lines.Insert(0, CommentWriter.LineComment + "Dorbevo Original File Option Start:" + originalFilePath);
+				lines.Add(CommentWriter.LineComment + "Dorbevo Original File Option End:" + originalFilePath);
 			}
 
-			bool isPreProcessing = TimingStatistics.TracingEnabled;
+			bool tracing = TimingStatistics.TracingEnabled;
 
 			// i starts at -1 and is incremented as the first step inside the try, so every
 			// continue, and every exception caught below, still moves on to the next entry. The
-			// bound is re-read on each pass, so entries inserted into strFlines after i (split-off
+			// bound is re-read on each pass, so entries inserted into lines after i (split-off
 			// using statements and extra typedef names) are converted in later passes.
-			for (int i = -1; i < strFlines.Count - 1;)
+			for (int i = -1; i < lines.Count - 1;)
 			{
 				// Cancellation is checked once per line. A cancelled run returns an empty string
 				// and discards all output built so far.
@@ -69,18 +69,18 @@ using System.Text;
 
 				MessageLogger.BeginLine();
 
-				string strCommentLines = "";
+				string trailingComment = "";
 
 				try
 				{
 					i++;
 
-					int currentLine = i;
+					int insertIndex = i;
 
 					// Trailing zero-width spaces (U+200B) are removed before any matching. The
-					// "ignore" marker is written into strFlines by JoinContinuationLines (the lines it joins to the one
+					// "ignore" marker is written into lines by JoinContinuationLines (the lines it joins to the one
 					// before) and by the concept handling below.
-					string currentLineMod = strFlines[i].TrimEnd('\u200B');
+					string currentLineMod = lines[i].TrimEnd('\u200B');
 
 					if (currentLineMod == "ignore")
 					{
@@ -92,25 +92,25 @@ using System.Text;
 						currentLineMod = currentLineMod.Substring(0, currentLineMod.Length - 1);
 					}
 
-					if (isPreProcessing)
+					if (tracing)
 					{
 						TimingStatistics.Display(currentLineMod, "CleanupPassOne", originalFilePath, false);
 					}
 
 					FirstPassHelpers.CleanSourceLine(ref currentLineMod);
 
-					bool inMacroMultiLineContinuation;
-					// parenDepthToIgnore counts how many following lines belong to a construct
+					bool lineAlreadyCleaned;
+					// linesAlreadyCleaned counts how many following lines belong to a construct
 					// SplitLineAt has already taken over. Each such line decrements it and skips the
 					// per-line cleanup below; a value of 2 covers exactly the next two lines.
-					if (parenDepthToIgnore > 0)
+					if (linesAlreadyCleaned > 0)
 					{
-						parenDepthToIgnore--;
-						inMacroMultiLineContinuation = true;
+						linesAlreadyCleaned--;
+						lineAlreadyCleaned = true;
 					}
 					else
 					{
-						inMacroMultiLineContinuation = false;
+						lineAlreadyCleaned = false;
 					}
 
 					if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, CommentWriter.LineComment, true, true))
@@ -119,12 +119,12 @@ using System.Text;
 						if (tabIndex > -1)
 						{
 							//tabs in the leading whitespace of a comment/conversion warning are replaced
-							var leadingWhiteSpace = currentLineMod.AsSpan().TrimStart();
+							var trimmedText = currentLineMod.AsSpan().TrimStart();
 							// The span holds the text after the leading whitespace, so this is the
 							// length of that whitespace. For "\t\t// x" (6 chars) the trimmed text
 							// has 4, giving 2, and only those two tabs are replaced.
-							int spaceIndex = currentLineMod.Length - leadingWhiteSpace.Length;
-							currentLineMod = currentLineMod.Substring(0, spaceIndex).Replace("\t", FirstPassHelpers.IndentUnit) + currentLineMod.Substring(spaceIndex);
+							int indentLength = currentLineMod.Length - trimmedText.Length;
+							currentLineMod = currentLineMod.Substring(0, indentLength).Replace("\t", FirstPassHelpers.IndentUnit) + currentLineMod.Substring(indentLength);
 						}
 					}
 					else if (!multiLineCommentInProgress)
@@ -173,26 +173,26 @@ using System.Text;
 						}
 
 						// Comment lines that arrive while a statement join is pending are dropped.
-						if (cPassOneCommentLineStarted)
+						if (joinPending)
 						{
 							continue;
 						}
 					}
 					else
 					{
-						// strCommentLines receives the comment split off here. It is written after
+						// trailingComment receives the comment split off here. It is written after
 						// the line at the end of the pass unless a branch consumes or clears it
 						// first.
-						CommentWriter.StripComment(ref currentLineMod, out strCommentLines);
+						CommentWriter.StripComment(ref currentLineMod, out trailingComment);
 
 						LineState.OriginalLine = currentLineMod;
 						LineState.WorkingLine = currentLineMod;
 
 						CodeParsing.ReplaceDigitSeparators(ref currentLineMod, '\'', '_');
 
-						if (!inMacroMultiLineContinuation)
+						if (!lineAlreadyCleaned)
 						{
-							RawStrings(ref currentLineMod, strFlines, i);
+							RawStrings(ref currentLineMod, lines, i);
 							// Java-only keywords used as names are marked '@' once per line (a line
 							// read again after a macro substitution is already marked), not in a block
 							// comment; the final pass gives them the keyword renaming tag. 'final' as
@@ -212,7 +212,7 @@ using System.Text;
 								Type_Conversion_Helpers.CheckCPlusUnsignedTypesForBitwiseNotOrShiftRight(currentLineMod);
 							}
 
-							if (cPassOneCommentLineStarted)
+							if (joinPending)
 							{
 								// Blank lines do not end a pending join; they are skipped.
 								if (string.IsNullOrWhiteSpace(currentLineMod))
@@ -221,17 +221,17 @@ using System.Text;
 								}
 								if (multiLineCommentInProgress)
 								{
-									currentLineMod = savedCommentContents + currentLineMod;
+									currentLineMod = pendingStatement + currentLineMod;
 									if (StringSplicer.OrdinalEndsWith(currentLineMod, "*/"))
 									{
-										int startSectionPosition = ConversionHelperMethods.IndexOfOutsideLiterals(currentLineMod, "/*", 0, true);
-										if (startSectionPosition > -1)
+										int blockCommentStart = ConversionHelperMethods.IndexOfOutsideLiterals(currentLineMod, "/*", 0, true);
+										if (blockCommentStart > -1)
 										{
 											currentLineMod = currentLineMod.Remove(currentLineMod.Length - 2, 2);
-											currentLineMod = StringSplicer.SpliceRange(currentLineMod, startSectionPosition, 2, "//");
+											currentLineMod = StringSplicer.SpliceRange(currentLineMod, blockCommentStart, 2, "//");
 										}
 									}
-									CommentWriter.StripComment(ref currentLineMod, out strCommentLines);
+									CommentWriter.StripComment(ref currentLineMod, out trailingComment);
 								}
 								else
 								{
@@ -246,10 +246,10 @@ using System.Text;
 									// The pending text and the new line are joined by one space,
 									// with the new line's indentation removed. For example, "int a
 									// =" and "    5;" give "int a = 5;".
-									currentLineMod = savedCommentContents + " " + currentLineMod.TrimStart();
+									currentLineMod = pendingStatement + " " + currentLineMod.TrimStart();
 								}
-								cPassOneCommentLineStarted = false;
-								savedCommentContents = "";
+								joinPending = false;
+								pendingStatement = "";
 								multiLineCommentInProgress = false;
 								LineState.OriginalLine = currentLineMod;
 							}
@@ -307,7 +307,7 @@ using System.Text;
 							}
 							else
 							{
-								bool strTrimStartsWithPound = false;
+								bool isPreprocessorDirective = false;
 
 								if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, '#', true))
 								{
@@ -321,7 +321,7 @@ using System.Text;
 									else //preprocessor directive
 									{
 										bool guardMatched = false;
-										if (IfndefDefineGuard(currentLineMod, strFlines, i, ref guardMatched))
+										if (IfndefDefineGuard(currentLineMod, lines, i, ref guardMatched))
 										{
 											continue;
 										}
@@ -339,7 +339,7 @@ using System.Text;
 										}
 										else
 										{
-											strTrimStartsWithPound = true;
+											isPreprocessorDirective = true;
 										}
 									}
 								}
@@ -351,14 +351,14 @@ using System.Text;
 										bool isUndefine = (TargetLanguage.IsJava || TargetLanguage.IsPython) && ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "#undefine ", true, true);
 										if (!isUndefine && !ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "#undef ", true, true) && !ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "#if", true, true) && !ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "#elif ", true, true))
 										{
-											string strBeforeUndefining = currentLineMod;
+											string lineBeforeExpansion = currentLineMod;
 
-											bool replacedSymbol = false;
+											bool macroExpanded = false;
 
-											if (objectTypeDeclarationSwitcher != null)
+											if (macros != null)
 											{
-												bool replacedValue;
-												bool replacedSymbolUsedInValue;
+												bool simpleMacroExpanded;
+												bool parameterMacroExpanded;
 												// Both substitutions run again until neither reports
 												// a replacement in the same round. The cancel flag
 												// is checked inside the loop because a chain of
@@ -370,22 +370,22 @@ using System.Text;
 														return "";
 													}
 
-													objectTypeDeclarationSwitcher.ExpandSimpleMacros(ref currentLineMod, namespaceNamesConverted, out replacedValue);
-													if (replacedValue)
+													macros.ExpandSimpleMacros(ref currentLineMod, expandedMacros, out simpleMacroExpanded);
+													if (simpleMacroExpanded)
 													{
-														replacedSymbol = true;
+														macroExpanded = true;
 													}
-													objectTypeDeclarationSwitcher.ExpandParameterMacros(ref currentLineMod, namespaceNamesConverted, out replacedSymbolUsedInValue);
-													if (replacedSymbolUsedInValue)
+													macros.ExpandParameterMacros(ref currentLineMod, expandedMacros, out parameterMacroExpanded);
+													if (parameterMacroExpanded)
 													{
-														replacedSymbol = true;
+														macroExpanded = true;
 													}
-												} while (replacedValue || replacedSymbolUsedInValue);
+												} while (simpleMacroExpanded || parameterMacroExpanded);
 											}
 
 											DefineConstants.QualifyConstantUses(ref currentLineMod);
 
-											if (replacedSymbol && currentLineMod != strBeforeUndefining)
+											if (macroExpanded && currentLineMod != lineBeforeExpansion)
 											{
 												if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "typedef ", true, true))
 												{
@@ -393,18 +393,18 @@ using System.Text;
 												}
 
 												// The trailing comment was split off into
-												// strCommentLines earlier in this pass. It is put
+												// trailingComment earlier in this pass. It is put
 												// back on the stored entry so it is split off again
 												// on the re-read and is not lost.
-												if (strCommentLines.Length > 0)
+												if (trailingComment.Length > 0)
 												{
-													strFlines[i] = currentLineMod + " " + CommentWriter.LineComment + strCommentLines;
+													lines[i] = currentLineMod + " " + CommentWriter.LineComment + trailingComment;
 												}
 												else
 												{
-													strFlines[i] = currentLineMod;
+													lines[i] = currentLineMod;
 												}
-												// strFlines[i] now holds the substituted text, and
+												// lines[i] now holds the substituted text, and
 												// stepping i back makes the next pass read that same
 												// entry again. Substitution therefore repeats until
 												// a pass reports no replacement or leaves the text
@@ -412,17 +412,17 @@ using System.Text;
 												i--;
 												continue;
 											}
-											// namespaceNamesConverted is emptied only once a line
+											// expandedMacros is emptied only once a line
 											// settles. It accumulates across the repeated passes
 											// over the same entry and starts empty for the next
 											// line.
-											namespaceNamesConverted.Clear();
+											expandedMacros.Clear();
 										}
 									}
 
-									if (!strTrimStartsWithPound)
+									if (!isPreprocessorDirective)
 									{
-										ConvertBracketAttributes(ref currentLineMod, withinInlineObjDeclaration);
+										ConvertBracketAttributes(ref currentLineMod, insideEnumBody);
 
 										currentLineMod = ConversionHelperMethods.ReplaceInCode(currentLineMod, KeywordReplacements.PublicKeyword + " :", KeywordReplacements.PublicKeyword + ":", false, true);
 										currentLineMod = ConversionHelperMethods.ReplaceInCode(currentLineMod, KeywordReplacements.PrivateKeyword + " :", KeywordReplacements.PrivateKeyword + ":", false, true);
@@ -432,51 +432,51 @@ using System.Text;
 										// nextLine is the trimmed text of the entry chosen by
 										// CodeParsing.NextCodeLineSkippingDirectives, with its comment part removed. It stays
 										// empty when that search returns -1.
-										int nextOpenLine = CodeParsing.NextCodeLineSkippingDirectives(strFlines, i + 1, true);
-										if (nextOpenLine > -1)
+										int nextLineIndex = CodeParsing.NextCodeLineSkippingDirectives(lines, i + 1, true);
+										if (nextLineIndex > -1)
 										{
-											nextLine = strFlines[nextOpenLine].Trim();
+											nextLine = lines[nextLineIndex].Trim();
 											CommentWriter.StripComment(ref nextLine, out _);
 										}
 
 										if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "template", true, true) && ConversionHelperMethods.NextNonWhitespaceCharacter(currentLineMod.TrimStart(), ("template").Length) == '<')
 										{
-											if (nextOpenLine > -1 && StringSplicer.OrdinalStartsWith(nextLine, "concept "))
+											if (nextLineIndex > -1 && StringSplicer.OrdinalStartsWith(nextLine, "concept "))
 											{
 												MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.ConceptsNotConverted);
 
 												currentLineMod = CommentWriter.CommentOut(currentLineMod);
 												string combinedLines = CommentWriter.LineComment;
 
-												// The concept text is merged into the nextOpenLine
+												// The concept text is merged into the nextLineIndex
 												// entry, and every later line it spans is set to
 												// "ignore", which the top of the loop skips. Only
 												// the first line keeps its leading whitespace; later
 												// lines are appended trimmed, with no separator. If
 												// no line ends the concept, all remaining lines
-												// become "ignore" and the nextOpenLine entry is left
+												// become "ignore" and the nextLineIndex entry is left
 												// as it was.
-												for (int conceptLine = nextOpenLine; conceptLine < strFlines.Count; conceptLine++)
+												for (int conceptLine = nextLineIndex; conceptLine < lines.Count; conceptLine++)
 												{
-													string strip = strFlines[conceptLine].TrimEnd();
+													string lineText = lines[conceptLine].TrimEnd();
 
-													if (conceptLine > nextOpenLine)
+													if (conceptLine > nextLineIndex)
 													{
-														combinedLines += strip.TrimStart();
+														combinedLines += lineText.TrimStart();
 													}
 													else
 													{
-														combinedLines += strip;
+														combinedLines += lineText;
 													}
 
-													if (conceptLine > nextOpenLine)
+													if (conceptLine > nextLineIndex)
 													{
-														strFlines[conceptLine] = "ignore";
+														lines[conceptLine] = "ignore";
 													}
 
-													if (strip.EndsWith(';') && !Brackets.IsWithin(combinedLines, combinedLines.Length - 1, BracketType.Curly))
+													if (lineText.EndsWith(';') && !Brackets.IsWithin(combinedLines, combinedLines.Length - 1, BracketType.Curly))
 													{
-														strFlines[nextOpenLine] = combinedLines;
+														lines[nextLineIndex] = combinedLines;
 														break;
 													}
 												}
@@ -485,42 +485,42 @@ using System.Text;
 											}
 											else
 											{
-												FinishConceptFix(ref currentLineMod, strFlines, i, ref nextLine, ref nextOpenLine, ref strCommentLines);
+												FinishConceptFix(ref currentLineMod, lines, i, ref nextLine, ref nextLineIndex, ref trailingComment);
 											}
 										}
 
 										if (!lineCompleted)
 										{
-											FindStatementSplit(ref currentLineMod, nextLine, strFlines, i, ref nextOpenLine, objectMethodInvocationQualifierStack, withinInlineObjDeclaration, out bool semicolonInLine, out int deleteIndex, out _);
+											FindStatementSplit(ref currentLineMod, nextLine, lines, i, ref nextLineIndex, indentStack, insideEnumBody, out bool statementIncomplete, out int splitPosition, out _);
 
 											// On the last line there is nothing to join with. The
 											// line gets an invalid-syntax warning, and
-											// semicolonInLine is cleared so the join path does not
+											// statementIncomplete is cleared so the join path does not
 											// start.
-											if (semicolonInLine && i == strFlines.Count - 1)
+											if (statementIncomplete && i == lines.Count - 1)
 											{
 												MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.InvalidSyntax);
 												currentLineMod = CommentWriter.CommentOut(currentLineMod);
-												semicolonInLine = false;
+												statementIncomplete = false;
 											}
 
-											if (deleteIndex > -1)
+											if (splitPosition > -1)
 											{
-												LineSplitter.SplitLineAt(ref currentLineMod, deleteIndex, strFlines, i, ref parenDepthToIgnore, ref strCommentLines, objectMethodInvocationQualifierStack);
+												LineSplitter.SplitLineAt(ref currentLineMod, splitPosition, lines, i, ref linesAlreadyCleaned, ref trailingComment, indentStack);
 											}
-											else if (strFlines.Count > i + 1 && nextLine.Length > 0)
+											else if (lines.Count > i + 1 && nextLine.Length > 0)
 											{
-												if (semicolonInLine)
+												if (statementIncomplete)
 												{
 													// The preprocessor look-ahead runs only when
-													// nextOpenLine lies past the very next entry.
-													if (nextOpenLine > i + 1)
+													// nextLineIndex lies past the very next entry.
+													if (nextLineIndex > i + 1)
 													{
-														int nextNonWhiteSpaceLine = CodeParsing.NextNonBlankLine(strFlines, i + 1);
-														string nextStrFline = StringSplicer.RemoveAllWhitespace(strFlines[nextNonWhiteSpaceLine]);
-														if (nextStrFline.StartsWith('#') && !withinInlineObjDeclaration)
+														int nextNonWhiteSpaceLine = CodeParsing.NextNonBlankLine(lines, i + 1);
+														string nextLineCompact = StringSplicer.RemoveAllWhitespace(lines[nextNonWhiteSpaceLine]);
+														if (nextLineCompact.StartsWith('#') && !insideEnumBody)
 														{
-															if (StringSplicer.OrdinalStartsWith(nextStrFline, "#if") || StringSplicer.OrdinalStartsWith(nextStrFline, "#elif") || StringSplicer.OrdinalStartsWith(nextStrFline, "#else") || StringSplicer.OrdinalStartsWith(nextStrFline, "#endif") || StringSplicer.OrdinalStartsWith(nextStrFline, "#define"))
+															if (StringSplicer.OrdinalStartsWith(nextLineCompact, "#if") || StringSplicer.OrdinalStartsWith(nextLineCompact, "#elif") || StringSplicer.OrdinalStartsWith(nextLineCompact, "#else") || StringSplicer.OrdinalStartsWith(nextLineCompact, "#endif") || StringSplicer.OrdinalStartsWith(nextLineCompact, "#define"))
 															{
 																// Inside a process-only region the join is given up
 																// instead. The pending join state is cleared and the
@@ -528,9 +528,9 @@ using System.Text;
 																if (processOnly)
 																{
 																	processOnly = false;
-																	SkipPreprocessorInterruptedStatement(currentLineMod, strFlines, i);
-																	cPassOneCommentLineStarted = false;
-																	savedCommentContents = "";
+																	SkipPreprocessorInterruptedStatement(currentLineMod, lines, i);
+																	joinPending = false;
+																	pendingStatement = "";
 																	multiLineCommentInProgress = false;
 																	continue;
 																}
@@ -551,16 +551,16 @@ using System.Text;
 													}
 
 													// A line that ends mid-statement is not written yet.
-													// It is kept in savedCommentContents and prefixed to
+													// It is kept in pendingStatement and prefixed to
 													// the next line read, and its own trailing comment
 													// is dropped.
-													cPassOneCommentLineStarted = true;
-													savedCommentContents = currentLineMod;
+													joinPending = true;
+													pendingStatement = currentLineMod;
 													multiLineCommentInProgress = ConversionHelperMethods.IndexOfOutsideLiterals(currentLineMod, "/*", 0) > -1;
 
-													if (strCommentLines.Length > 0)
+													if (trailingComment.Length > 0)
 													{
-														strCommentLines = "";
+														trailingComment = "";
 													}
 
 													MessageLogger.WritePendingNotes(outputStrBldr);
@@ -569,8 +569,8 @@ using System.Text;
 												}
 												else
 												{
-													cPassOneCommentLineStarted = false;
-													savedCommentContents = "";
+													joinPending = false;
+													pendingStatement = "";
 													multiLineCommentInProgress = false;
 												}
 											}
@@ -585,21 +585,21 @@ using System.Text;
 											// An inline declaration ends only on a line that trims
 											// to "};" or "}". Nested braces inside it are not
 											// counted.
-											if (withinInlineObjDeclaration)
+											if (insideEnumBody)
 											{
 												if (currentLineMod.Trim() == "};" || currentLineMod.Trim() == "}")
 												{
-													withinInlineObjDeclaration = false;
+													insideEnumBody = false;
 												}
 											}
-											else if (CPlusCodeAnalysis.IsEnumHeader(currentLineMod) && BlockOperations.OpensBlock(currentLineMod, (IReadOnlyList<string>)strFlines, i))
+											else if (CPlusCodeAnalysis.IsEnumHeader(currentLineMod) && BlockOperations.OpensBlock(currentLineMod, (IReadOnlyList<string>)lines, i))
 											{
-												withinInlineObjDeclaration = true;
+												insideEnumBody = true;
 											}
 
 											if (currentLineMod.Trim() == "{" || currentLineMod.TrimStart().StartsWith('}'))
 											{
-												ProcessBraceLine(ref currentLineMod, regexKeywordCapitalization, ref inlineObjDeclarationNestingLevel, namespaceNameBuffer, methodTypeNameBuffer, strFlines, i);
+												ProcessBraceLine(ref currentLineMod, symbolTable, ref braceDepth, namespaceStack, typeStack, lines, i);
 												lineCompleted = true;
 											}
 										}
@@ -614,7 +614,7 @@ using System.Text;
 											ConvertBraceInitializers(ref currentLineMod);
 										}
 
-										if (strTrimStartsWithPound)
+										if (isPreprocessorDirective)
 										{
 											string strAfterHashIf = "#if";
 											string strHashElse = "#else";
@@ -623,35 +623,35 @@ using System.Text;
 
 											if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, strAfterHashIf, true, true))
 											{
-												// hashLevelIfOrElifUnconverted is the nesting depth
+												// conditionalDepth is the nesting depth
 												// of unconverted conditionals. On #endif the
 												// handlers get the depth of the block being closed
 												// before it drops. For example, an outermost #if
 												// raises it from 0 to 1, and its #endif reports 1
 												// and then returns it to 0.
-												hashLevelIfOrElifUnconverted++;
+												conditionalDepth++;
 											}
 											else if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, strAfterHashElif, true, true) || currentLineMod.Trim() == strHashElse)
 											{
 												// #elif and #else report the current depth without
 												// changing it.
-												regexKeywordCapitalization.DeactivateConditionalBranch(hashLevelIfOrElifUnconverted);
-												if (objectTypeDeclarationSwitcher != null)
+												symbolTable.DeactivateConditionalBranch(conditionalDepth);
+												if (macros != null)
 												{
-													objectTypeDeclarationSwitcher.HaltSimpleMacros(hashLevelIfOrElifUnconverted);
-													objectTypeDeclarationSwitcher.HaltParameterMacros(hashLevelIfOrElifUnconverted);
+													macros.HaltSimpleMacros(conditionalDepth);
+													macros.HaltParameterMacros(conditionalDepth);
 												}
 											}
 											else if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, strAfterHashEndif, true, true))
 											{
-												regexKeywordCapitalization.DeactivateConditionalBranch(hashLevelIfOrElifUnconverted);
-												if (objectTypeDeclarationSwitcher != null)
+												symbolTable.DeactivateConditionalBranch(conditionalDepth);
+												if (macros != null)
 												{
-													objectTypeDeclarationSwitcher.HaltSimpleMacros(hashLevelIfOrElifUnconverted);
-													objectTypeDeclarationSwitcher.HaltParameterMacros(hashLevelIfOrElifUnconverted);
+													macros.HaltSimpleMacros(conditionalDepth);
+													macros.HaltParameterMacros(conditionalDepth);
 												}
 
-												hashLevelIfOrElifUnconverted--;
+												conditionalDepth--;
 											}
 
 											if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "#define ", true, true))
@@ -663,48 +663,48 @@ using System.Text;
 													// With this option set, lines that reduce through
 													// StringSplicer.RemoveAllWhitespace to "#defineTRUE1" or "#defineFALSE0"
 													// produce no output.
-													string strItem = StringSplicer.RemoveAllWhitespace(currentLineMod);
-													if (strItem == "#defineTRUE1" || strItem == "#defineFALSE0")
+													string compactLine = StringSplicer.RemoveAllWhitespace(currentLineMod);
+													if (compactLine == "#defineTRUE1" || compactLine == "#defineFALSE0")
 													{
 														continue;
 													}
 												}
 
-												int defineStrLength = StringSplicer.OrdinalIndexOf(currentLineMod, "#define ");
-												// strCleanedUp is the trimmed text after "#define ".
+												int defineIndex = StringSplicer.OrdinalIndexOf(currentLineMod, "#define ");
+												// defineText is the trimmed text after "#define ".
 												// For "#define MAX 10" it is "MAX 10", and with
 												// symbol "MAX" the value below is "10".
-												string strCleanedUp = currentLineMod.Substring(defineStrLength + "#define ".Length).Trim();
+												string defineText = currentLineMod.Substring(defineIndex + "#define ".Length).Trim();
 
-												string symbol = Identifiers.GetQualifiedIdentifierAtStart(strCleanedUp, 0);
+												string symbol = Identifiers.GetQualifiedIdentifierAtStart(defineText, 0);
 
-												if (RegisterFunctionLikeMacro(strCleanedUp, symbol, objectTypeDeclarationSwitcher, processOnly, hashLevelIfOrElifUnconverted, false))
+												if (RegisterFunctionLikeMacro(defineText, symbol, macros, processOnly, conditionalDepth, false))
 												{
 													if (currentLineMod != LineState.OriginalLine)
 													{
 														currentLineMod = LineState.OriginalLine;
 													}
 												}
-												else if (strCleanedUp == symbol)
+												else if (defineText == symbol)
 												{
 													// A define with no value is registered with an empty
 													// value, and the line is kept as it is.
-													if (objectTypeDeclarationSwitcher != null)
+													if (macros != null)
 													{
-														objectTypeDeclarationSwitcher.AddSimpleMacro(symbol, "", processOnly, hashLevelIfOrElifUnconverted, false, false);
+														macros.AddSimpleMacro(symbol, "", processOnly, conditionalDepth, false, false);
 													}
 												}
 												else
 												{
 													const string publicStr = "public";
-													string defValue = strCleanedUp.Substring(symbol.Length).Trim();
+													string defValue = defineText.Substring(symbol.Length).Trim();
 
 													string constStr = "";
 													if (defValue.Length > 0)
 													{
-														bool ueNamespaceNameIsStringLiteral = false;
+														bool constantCreated = false;
 
-														regexKeywordCapitalization.SubstituteTypedefs(ref defValue, false, GetQualifiedScopeName(namespaceNameBuffer, methodTypeNameBuffer), inlineObjDeclarationNestingLevel, namespaceNameBuffer.CurrentBraceDepth, methodTypeNameBuffer.CurrentBraceDepth);
+														symbolTable.SubstituteTypedefs(ref defValue, false, GetQualifiedScopeName(namespaceStack, typeStack), braceDepth, namespaceStack.CurrentBraceDepth, typeStack.CurrentBraceDepth);
 
 														// The classification order matters: string forms
 														// first, then character literals, then the
@@ -712,7 +712,7 @@ using System.Text;
 														// checks.
 														if (ConversionHelperMethods.IsSingleStringLiteral(defValue) || UnwrapStringConstructorLiteral(ref defValue))
 														{
-															ueNamespaceNameIsStringLiteral = true;
+															constantCreated = true;
 															if (TargetLanguage.IsCSharp)
 															{
 																constStr = publicStr + " const string " + symbol + " = " + defValue + ";";
@@ -729,7 +729,7 @@ using System.Text;
 														}
 														else if (ConversionHelperMethods.IsCharacterLiteral(defValue))
 														{
-															ueNamespaceNameIsStringLiteral = true;
+															constantCreated = true;
 															if (TargetLanguage.IsCSharp)
 															{
 																constStr = publicStr + " const char " + symbol + " = " + defValue + ";";
@@ -745,18 +745,18 @@ using System.Text;
 														}
 														else if (NumericLiteralHelper.HasExplicitLiteralType(defValue))
 														{
-															ueNamespaceNameIsStringLiteral = true;
-															var type = NumericLiteralHelper.GetLiteralType(defValue, out _);
+															constantCreated = true;
+															var literalType = NumericLiteralHelper.GetLiteralType(defValue, out _);
 
-															var type2 = JavaTypeNames.JavaTypeName(type);
+															var javaType = JavaTypeNames.JavaTypeName(literalType);
 
 															if (TargetLanguage.IsCSharp)
 															{
-																constStr = publicStr + " const " + type2 + " " + symbol + " = " + defValue + ";";
+																constStr = publicStr + " const " + javaType + " " + symbol + " = " + defValue + ";";
 															}
 															else if (TargetLanguage.IsJava)
 															{
-																constStr = publicStr + " static final " + type2 + " " + symbol + " = " + defValue + ";";
+																constStr = publicStr + " static final " + javaType + " " + symbol + " = " + defValue + ";";
 															}
 															else if (TargetLanguage.IsPython)
 															{
@@ -766,18 +766,18 @@ using System.Text;
 														else
 														{
 															// The suffix and cast checks run only when
-															// onlyNumbers is true.
-															bool onlyNumbers = ConversionHelperMethods.HasCharacterNotIn(defValue, "+-*/%() .0123456789");
-															bool isUnaryNone = false;
-															bool isUnaryNeg = false;
-															bool isUnaryUnsignedLng = false;
-															bool isUnaryLng = false;
-															bool isUnaryULng = false;
-															bool isUnaryLngLng = false;
-															if (onlyNumbers)
+															// hasNonNumericCharacter is true.
+															bool hasNonNumericCharacter = ConversionHelperMethods.HasCharacterNotIn(defValue, "+-*/%() .0123456789");
+															bool isFloatingPoint = false;
+															bool isFloat = false;
+															bool isUnsignedLongLong = false;
+															bool isLong = false;
+															bool isUnsigned = false;
+															bool isLongLong = false;
+															if (hasNonNumericCharacter)
 															{
-																isUnaryNone = NumericLiteralHelper.IsFloatingPointLiteral(defValue);
-																if (!isUnaryNone)
+																isFloatingPoint = NumericLiteralHelper.IsFloatingPointLiteral(defValue);
+																if (!isFloatingPoint)
 																{
 																	// Longer suffixes are tested first. The strip
 																	// lengths 3, 2 and 1 match "ULL", "UL"/"LU"/"LL" and
@@ -786,31 +786,31 @@ using System.Text;
 																	// C# and Java float literals accept it.
 																	if (StringSplicer.EndsWithIgnoreCase(defValue, "F") && !ConversionHelperMethods.HasCharacterNotIn(defValue.Substring(0, defValue.Length - 1), "-.0123456789"))
 																	{
-																		isUnaryNeg = true;
+																		isFloat = true;
 																	}
 																	else if (StringSplicer.EndsWithIgnoreCase(defValue, "ULL") && !ConversionHelperMethods.HasCharacterNotIn(defValue.Substring(0, defValue.Length - 3), "-.0123456789"))
 																	{
-																		isUnaryUnsignedLng = true;
+																		isUnsignedLongLong = true;
 																		defValue = defValue.Substring(0, defValue.Length - 3);
 																	}
 																	else if ((StringSplicer.EndsWithIgnoreCase(defValue, "UL") || StringSplicer.EndsWithIgnoreCase(defValue, "LU")) && !ConversionHelperMethods.HasCharacterNotIn(defValue.Substring(0, defValue.Length - 2), "-.0123456789"))
 																	{
-																		isUnaryULng = true;
+																		isUnsigned = true;
 																		defValue = defValue.Substring(0, defValue.Length - 2);
 																	}
 																	else if (StringSplicer.EndsWithIgnoreCase(defValue, "U") && !ConversionHelperMethods.HasCharacterNotIn(defValue.Substring(0, defValue.Length - 1), "-.0123456789"))
 																	{
-																		isUnaryULng = true;
+																		isUnsigned = true;
 																		defValue = defValue.Substring(0, defValue.Length - 1);
 																	}
 																	else if (StringSplicer.EndsWithIgnoreCase(defValue, "LL") && !ConversionHelperMethods.HasCharacterNotIn(defValue.Substring(0, defValue.Length - 2), "-.0123456789"))
 																	{
-																		isUnaryLngLng = true;
+																		isLongLong = true;
 																		defValue = defValue.Substring(0, defValue.Length - 2);
 																	}
 																	else if (StringSplicer.EndsWithIgnoreCase(defValue, "L") && !ConversionHelperMethods.HasCharacterNotIn(defValue.Substring(0, defValue.Length - 1), "-.0123456789"))
 																	{
-																		isUnaryLng = true;
+																		isLong = true;
 																		defValue = defValue.Substring(0, defValue.Length - 1);
 																	}
 																	else if (defValue.StartsWith('('))
@@ -822,58 +822,58 @@ using System.Text;
 																		// cast with nothing after it out of this path.
 																		if (StringSplicer.OrdinalStartsWith(defValue, "(unsigned long long)") && defValue != "(unsigned long long)")
 																		{
-																			string temp = defValue.Substring(("(unsigned long long)").Length);
-																			if (!ConversionHelperMethods.HasCharacterNotIn(temp, "-0123456789"))
+																			string operand = defValue.Substring(("(unsigned long long)").Length);
+																			if (!ConversionHelperMethods.HasCharacterNotIn(operand, "-0123456789"))
 																			{
-																				isUnaryUnsignedLng = true;
-																				defValue = temp;
+																				isUnsignedLongLong = true;
+																				defValue = operand;
 																			}
 																		}
 																		else if (StringSplicer.OrdinalStartsWith(defValue, "(unsigned long)") && defValue != "(unsigned long)")
 																		{
-																			string temp = defValue.Substring(("(unsigned long)").Length);
-																			if (!ConversionHelperMethods.HasCharacterNotIn(temp, "-0123456789"))
+																			string operand = defValue.Substring(("(unsigned long)").Length);
+																			if (!ConversionHelperMethods.HasCharacterNotIn(operand, "-0123456789"))
 																			{
-																				isUnaryULng = true;
-																				defValue = temp;
+																				isUnsigned = true;
+																				defValue = operand;
 																			}
 																		}
 																		else if (StringSplicer.OrdinalStartsWith(defValue, "(unsigned)") && defValue != "(unsigned)")
 																		{
-																			string temp = defValue.Substring(("(unsigned)").Length);
-																			if (!ConversionHelperMethods.HasCharacterNotIn(temp, "-0123456789"))
+																			string operand = defValue.Substring(("(unsigned)").Length);
+																			if (!ConversionHelperMethods.HasCharacterNotIn(operand, "-0123456789"))
 																			{
-																				isUnaryULng = true;
-																				defValue = temp;
+																				isUnsigned = true;
+																				defValue = operand;
 																			}
 																		}
 																		else if (StringSplicer.OrdinalStartsWith(defValue, "(long long)") && defValue != "(long long)")
 																		{
-																			string temp = defValue.Substring(("(long long)").Length);
-																			if (!ConversionHelperMethods.HasCharacterNotIn(temp, "-0123456789"))
+																			string operand = defValue.Substring(("(long long)").Length);
+																			if (!ConversionHelperMethods.HasCharacterNotIn(operand, "-0123456789"))
 																			{
-																				isUnaryLngLng = true;
-																				defValue = temp;
+																				isLongLong = true;
+																				defValue = operand;
 																			}
 																		}
 																		else if (StringSplicer.OrdinalStartsWith(defValue, "(long)") && defValue != "(long)")
 																		{
-																			string temp = defValue.Substring(("(long)").Length);
-																			if (!ConversionHelperMethods.HasCharacterNotIn(temp, "-0123456789"))
+																			string operand = defValue.Substring(("(long)").Length);
+																			if (!ConversionHelperMethods.HasCharacterNotIn(operand, "-0123456789"))
 																			{
-																				isUnaryLng = true;
-																				defValue = temp;
+																				isLong = true;
+																				defValue = operand;
 																			}
 																		}
 																	}
 																}
 															}
 
-															if (!isUnaryNone && !isUnaryNeg && !isUnaryUnsignedLng && !isUnaryLng && !isUnaryULng && !isUnaryLngLng && onlyNumbers)
+															if (!isFloatingPoint && !isFloat && !isUnsignedLongLong && !isLong && !isUnsigned && !isLongLong && hasNonNumericCharacter)
 															{
-																if (objectTypeDeclarationSwitcher != null)
+																if (macros != null)
 																{
-																	objectTypeDeclarationSwitcher.AddSimpleMacro(symbol, defValue, processOnly, hashLevelIfOrElifUnconverted, true, false);
+																	macros.AddSimpleMacro(symbol, defValue, processOnly, conditionalDepth, true, false);
 																}
 
 																if (currentLineMod != LineState.OriginalLine)
@@ -881,9 +881,9 @@ using System.Text;
 																	currentLineMod = LineState.OriginalLine;
 																}
 															}
-															else if (isUnaryNeg)
+															else if (isFloat)
 															{
-																ueNamespaceNameIsStringLiteral = true;
+																constantCreated = true;
 																if (TargetLanguage.IsCSharp)
 																{
 																	constStr = publicStr + " const float " + symbol + " = " + defValue + ";";
@@ -897,9 +897,9 @@ using System.Text;
 																	constStr = symbol + " = " + defValue;
 																}
 															}
-															else if (isUnaryNone || defValue.IndexOf('.') > -1)
+															else if (isFloatingPoint || defValue.IndexOf('.') > -1)
 															{
-																ueNamespaceNameIsStringLiteral = true;
+																constantCreated = true;
 																if (TargetLanguage.IsCSharp)
 																{
 																	constStr = publicStr + " const double " + symbol + " = " + defValue + ";";
@@ -913,12 +913,12 @@ using System.Text;
 																	constStr = symbol + " = " + defValue;
 																}
 															}
-															else if (isUnaryUnsignedLng)
+															else if (isUnsignedLongLong)
 															{
 																// Java has no unsigned integer types, so unsigned
 																// values map to long and int there, while C# gets
 																// ulong and uint.
-																ueNamespaceNameIsStringLiteral = true;
+																constantCreated = true;
 																if (TargetLanguage.IsCSharp)
 																{
 																	constStr = publicStr + " const ulong " + symbol + " = " + defValue + ";";
@@ -932,9 +932,9 @@ using System.Text;
 																	constStr = symbol + " = " + defValue;
 																}
 															}
-															else if (isUnaryULng)
+															else if (isUnsigned)
 															{
-																ueNamespaceNameIsStringLiteral = true;
+																constantCreated = true;
 																if (TargetLanguage.IsCSharp)
 																{
 																	constStr = publicStr + " const uint " + symbol + " = " + defValue + ";";
@@ -948,9 +948,9 @@ using System.Text;
 																	constStr = symbol + " = " + defValue;
 																}
 															}
-															else if (isUnaryLngLng)
+															else if (isLongLong)
 															{
-																ueNamespaceNameIsStringLiteral = true;
+																constantCreated = true;
 																if (TargetLanguage.IsCSharp)
 																{
 																	constStr = publicStr + " const long " + symbol + " = " + defValue + ";";
@@ -966,7 +966,7 @@ using System.Text;
 															}
 															else
 															{
-																ueNamespaceNameIsStringLiteral = true;
+																constantCreated = true;
 																defValue = CodeParsing.RemoveOuterParentheses(defValue.Trim());
 
 																if (TargetLanguage.IsCSharp)
@@ -984,19 +984,19 @@ using System.Text;
 															}
 														}
 
-														if (ueNamespaceNameIsStringLiteral)
+														if (constantCreated)
 														{
 															// The comment is moved onto the constant so it is
 															// not also written after the line.
-															if (strCommentLines.Length > 0)
+															if (trailingComment.Length > 0)
 															{
-																constStr = constStr + " " + CommentWriter.OutputLineComment + strCommentLines;
-																strCommentLines = "";
+																constStr = constStr + " " + CommentWriter.OutputLineComment + trailingComment;
+																trailingComment = "";
 															}
 
-															if (GlobalEnumMethodRenames.TryLowerCasePackagePart(symbol, false, out string attributeType))
+															if (GlobalEnumMethodRenames.TryLowerCasePackagePart(symbol, false, out string lowerCaseSymbol))
 															{
-																constStr = ConversionHelperMethods.ReplaceInCode(constStr, symbol, attributeType, true, true);
+																constStr = ConversionHelperMethods.ReplaceInCode(constStr, symbol, lowerCaseSymbol, true, true);
 															}
 
 															// For C# the line becomes a bare "#define symbol"
@@ -1023,16 +1023,16 @@ using System.Text;
 										{
 											currentLineMod = ConversionHelperMethods.ReplaceInCode(currentLineMod, "decltype (", "decltype(", true, true);
 
-											var cWhereClauseKeywords = new List<string> { "if", "switch", "for" };
+											var initStatementKeywords = new List<string> { "if", "switch", "for" };
 
-											foreach (var cWhereKeyword in cWhereClauseKeywords)
+											foreach (var keyword in initStatementKeywords)
 											{
 												// Only the first keyword that starts the line is
 												// examined. The loop breaks out as soon as the
 												// pattern does not fit.
-												if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, cWhereKeyword, true, true))
+												if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, keyword, true, true))
 												{
-													int parenPos = StringSplicer.OrdinalIndexOf(currentLineMod, cWhereKeyword) + cWhereKeyword.Length;
+													int parenPos = StringSplicer.OrdinalIndexOf(currentLineMod, keyword) + keyword.Length;
 													if (ConversionHelperMethods.NextNonWhitespaceCharacter(currentLineMod, parenPos) != '(')
 													{
 														break;
@@ -1070,8 +1070,8 @@ using System.Text;
 													// int; x)" yields "using T = int;" for this line,
 													// and "if (x)" is inserted as the next entry for the
 													// next pass.
-													string newDefinition = currentLineMod.Substring(0, usingPos).TrimEnd() + currentLineMod.Substring(closePos + 1).TrimStart();
-													strFlines.Insert(i + 1, newDefinition);
+													string remainingStatement = currentLineMod.Substring(0, usingPos).TrimEnd() + currentLineMod.Substring(closePos + 1).TrimStart();
+													lines.Insert(i + 1, remainingStatement);
 
 													currentLineMod = currentLineMod.Substring(usingPos, 1 + closePos - usingPos);
 
@@ -1087,15 +1087,15 @@ using System.Text;
 												// "int" and is rewritten as "typedef int Int;".
 												// Lines containing '(' or following a "template"
 												// line keep the using form. The i == 0 test keeps
-												// strFlines[i - 1] in range.
-												string strMod = currentLineMod.Trim().Substring(("using").Length).Trim().TrimEnd(';').TrimEnd();
-												int typeEqualPos = strMod.IndexOf('=');
-												if (typeEqualPos > -1 && strMod.IndexOf('(') == -1)
+												// lines[i - 1] in range.
+												string usingText = currentLineMod.Trim().Substring(("using").Length).Trim().TrimEnd(';').TrimEnd();
+												int typeEqualPos = usingText.IndexOf('=');
+												if (typeEqualPos > -1 && usingText.IndexOf('(') == -1)
 												{
-													if (i == 0 || !ConversionHelperMethods.StartsWithAtIndex(strFlines[i - 1], 0, "template", true, true))
+													if (i == 0 || !ConversionHelperMethods.StartsWithAtIndex(lines[i - 1], 0, "template", true, true))
 													{
-														string name = strMod.Substring(0, typeEqualPos).Trim();
-														string dataType = strMod.Substring(typeEqualPos + 1).TrimStart();
+														string name = usingText.Substring(0, typeEqualPos).Trim();
+														string dataType = usingText.Substring(typeEqualPos + 1).TrimStart();
 														currentLineMod = "typedef " + dataType + " " + name + ";";
 													}
 												}
@@ -1120,7 +1120,7 @@ using System.Text;
 												}
 												else if (!TypedefConverter.IsFunctionTypedef(currentLineMod))
 												{
-													string mIdentifier;
+													string typeKeyword;
 
 													// Only a typedef that does not end in ';' is
 													// searched for these keywords, and the first one
@@ -1130,36 +1130,36 @@ using System.Text;
 													{
 														if (ConversionHelperMethods.IndexOfOutsideLiterals(currentLineMod, KeywordReplacements.ClassKeyword, 0, true) > -1)
 														{
-															mIdentifier = KeywordReplacements.ClassKeyword;
+															typeKeyword = KeywordReplacements.ClassKeyword;
 														}
 														else if (ConversionHelperMethods.IndexOfOutsideLiterals(currentLineMod, KeywordReplacements.StructKeyword, 0, true) > -1)
 														{
-															mIdentifier = KeywordReplacements.StructKeyword;
+															typeKeyword = KeywordReplacements.StructKeyword;
 														}
 														else if (ConversionHelperMethods.IndexOfOutsideLiterals(currentLineMod, "union", 0, true) > -1)
 														{
-															mIdentifier = "union";
+															typeKeyword = "union";
 														}
 														else if (ConversionHelperMethods.IndexOfOutsideLiterals(currentLineMod, KeywordReplacements.EnumKeyword, 0, true) > -1)
 														{
-															mIdentifier = KeywordReplacements.EnumKeyword;
+															typeKeyword = KeywordReplacements.EnumKeyword;
 														}
 														else
 														{
-															mIdentifier = "";
+															typeKeyword = "";
 														}
 													}
 													else
 													{
-														mIdentifier = "";
+														typeKeyword = "";
 													}
 
-													if (mIdentifier.Length == 0)
+													if (typeKeyword.Length == 0)
 													{
-														bool isProtoSendEnum = false;
+														bool isPrivateTypedef = false;
 
 														// One of three KeywordReplacements keywords after "typedef" is
-														// removed. Only the PrivateKeyword form sets isProtoSendEnum,
+														// removed. Only the PrivateKeyword form sets isPrivateTypedef,
 														// which leaves the namespace qualifier empty.
 														if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "typedef " + KeywordReplacements.PublicKeyword + " ", true, true))
 														{
@@ -1168,44 +1168,44 @@ using System.Text;
 														else if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "typedef " + KeywordReplacements.PrivateKeyword + " ", true, true))
 														{
 															currentLineMod = ConversionHelperMethods.ReplaceOutsideLiterals(currentLineMod, "typedef " + KeywordReplacements.PrivateKeyword, "typedef", false, true);
-															isProtoSendEnum = true;
+															isPrivateTypedef = true;
 														}
 														else if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "typedef " + KeywordReplacements.ProtectedKeyword + " ", true, true))
 														{
 															currentLineMod = ConversionHelperMethods.ReplaceOutsideLiterals(currentLineMod, "typedef " + KeywordReplacements.ProtectedKeyword, "typedef", false, true);
 														}
 
-														var typeBuffer = ConversionHelperMethods.SplitAtTopLevel(currentLineMod.Trim().TrimEnd(';'), ',', false);
+														var typedefParts = ConversionHelperMethods.SplitAtTopLevel(currentLineMod.Trim().TrimEnd(';'), ',', false);
 
-														if (typeBuffer.Count > 1)
+														if (typedefParts.Count > 1)
 														{
-															currentLineMod = typeBuffer[0] + ";";
+															currentLineMod = typedefParts[0] + ";";
 															LineState.OriginalLine = currentLineMod;
 
-															string attribute = TypedefConverter.GetTypedefAlias(typeBuffer[0]);
-															int attributePos = StringSplicer.OrdinalLastIndexOf(typeBuffer[0], attribute);
-															string type = typeBuffer[0].Substring(0, attributePos);
-															// currentLine starts at i and rises before each
+															string alias = TypedefConverter.GetTypedefAlias(typedefParts[0]);
+															int aliasIndex = StringSplicer.OrdinalLastIndexOf(typedefParts[0], alias);
+															string typedefPrefix = typedefParts[0].Substring(0, aliasIndex);
+															// insertIndex starts at i and rises before each
 															// insert, so the extra names land right after this
-															// line in source order. If type is "typedef int ",
+															// line in source order. If typedefPrefix is "typedef int ",
 															// then "typedef int A, B, C;" keeps "typedef int A;"
 															// here and adds "typedef int B;" and "typedef int
 															// C;" as the next two entries.
-															for (int k = 1; k < typeBuffer.Count; k++)
+															for (int k = 1; k < typedefParts.Count; k++)
 															{
-																string newType = type + typeBuffer[k] + ";";
-																currentLine++;
-																strFlines.Insert(currentLine, newType);
+																string extraTypedef = typedefPrefix + typedefParts[k] + ";";
+																insertIndex++;
+																lines.Insert(insertIndex, extraTypedef);
 															}
 														}
 
-														string namespaceNamesConvertedStr = "";
-														if (!isProtoSendEnum)
+														string scopeName = "";
+														if (!isPrivateTypedef)
 														{
-															namespaceNamesConvertedStr = GetQualifiedScopeName(namespaceNameBuffer, methodTypeNameBuffer);
+															scopeName = GetQualifiedScopeName(namespaceStack, typeStack);
 														}
 
-														regexKeywordCapitalization.RegisterTypedef(currentLineMod, namespaceNamesConvertedStr, out bool typedefHandled, processOnly, hashLevelIfOrElifUnconverted, inlineObjDeclarationNestingLevel, namespaceNameBuffer.CurrentBraceDepth, methodTypeNameBuffer.CurrentBraceDepth);
+														symbolTable.RegisterTypedef(currentLineMod, scopeName, out bool typedefHandled, processOnly, conditionalDepth, braceDepth, namespaceStack.CurrentBraceDepth, typeStack.CurrentBraceDepth);
 
 														// Inside a process-only region, a typedef that RegisterTypedef
 														// handled produces no output line.
@@ -1225,7 +1225,7 @@ using System.Text;
 												// useHeaderFileLogic is only ever set to true in
 												// this method and never reset. The caller's value
 												// stands unless one of these cases occurs.
-												if (BlockOperations.OpensBlock(currentLineMod, (IReadOnlyList<string>)strFlines, i))
+												if (BlockOperations.OpensBlock(currentLineMod, (IReadOnlyList<string>)lines, i))
 												{
 													if (CPlusCodeAnalysis.IsEnumHeader(currentLineMod))
 													{
@@ -1242,47 +1242,47 @@ using System.Text;
 														}
 
 														string namespaceName = CPlusCodeAnalysis.GetNamespaceName(currentLineMod);
-														namespaceNameBuffer.Push(new NamespaceEnclosure(namespaceName));
+														namespaceStack.Push(new NamespaceEnclosure(namespaceName));
 													}
 													else
 													{
-														bool classType = CPlusCodeAnalysis.IsClassHeader(currentLineMod);
-														bool enumType = false;
-														if (!classType)
+														bool isClassHeader = CPlusCodeAnalysis.IsClassHeader(currentLineMod);
+														bool isStructHeader = false;
+														if (!isClassHeader)
 														{
-															enumType = CPlusCodeAnalysis.IsStructHeader(currentLineMod);
+															isStructHeader = CPlusCodeAnalysis.IsStructHeader(currentLineMod);
 														}
 
-														if (classType || enumType)
+														if (isClassHeader || isStructHeader)
 														{
 															if (!processOnly)
 															{
 																useHeaderFileLogic = true;
 															}
 
-															string pType;
-															if (classType)
+															string headerKeyword;
+															if (isClassHeader)
 															{
-																pType = KeywordReplacements.ClassKeyword;
+																headerKeyword = KeywordReplacements.ClassKeyword;
 															}
 															else
 															{
-																pType = KeywordReplacements.StructKeyword;
+																headerKeyword = KeywordReplacements.StructKeyword;
 															}
 
-															string bufferValue = ConversionHelperMethods.ReplaceInCode(ConversionHelperMethods.ReplaceInCode(ConversionHelperMethods.ReplaceInCode(currentLineMod, " " + KeywordReplacements.SealedKeyword, "", false, true), " " + KeywordReplacements.FinalKeyword, "", false, true), "typedef ", "", false, true);
+															string strippedLine = ConversionHelperMethods.ReplaceInCode(ConversionHelperMethods.ReplaceInCode(ConversionHelperMethods.ReplaceInCode(currentLineMod, " " + KeywordReplacements.SealedKeyword, "", false, true), " " + KeywordReplacements.FinalKeyword, "", false, true), "typedef ", "", false, true);
 
-															int pIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(bufferValue, pType, 0, true);
-															string symbol = Identifiers.GetIdentifierAtStart(bufferValue.Substring(pIndex + pType.Length), 0);
-															bool typedefContainsClassOrStruct = ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "typedef", true, true);
+															int keywordIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(strippedLine, headerKeyword, 0, true);
+															string typeName = Identifiers.GetIdentifierAtStart(strippedLine.Substring(keywordIndex + headerKeyword.Length), 0);
+															bool startsWithTypedef = ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "typedef", true, true);
 															// The leading "typedef" is dropped only when a type
 															// name follows the keyword.
-															if (typedefContainsClassOrStruct && symbol.Length > 0)
+															if (startsWithTypedef && typeName.Length > 0)
 															{
 																currentLineMod = ConversionHelperMethods.ReplaceInCode(currentLineMod, "typedef ", "", false, true);
 															}
 
-															methodTypeNameBuffer.Push(new TypeEnclosure(symbol, typedefContainsClassOrStruct));
+															typeStack.Push(new TypeEnclosure(typeName, startsWithTypedef));
 														}
 														else if (ConversionHelperMethods.IndexOfWordOutsideLiterals(currentLineMod, "int main(", 0, true) > -1)
 														{
@@ -1291,8 +1291,8 @@ using System.Text;
 													}
 												}
 
-												string ueNamespaceName = GetQualifiedScopeName(namespaceNameBuffer, methodTypeNameBuffer);
-												regexKeywordCapitalization.SubstituteTypedefs(ref currentLineMod, false, ueNamespaceName, inlineObjDeclarationNestingLevel, namespaceNameBuffer.CurrentBraceDepth, methodTypeNameBuffer.CurrentBraceDepth);
+												string scopeName = GetQualifiedScopeName(namespaceStack, typeStack);
+												symbolTable.SubstituteTypedefs(ref currentLineMod, false, scopeName, braceDepth, namespaceStack.CurrentBraceDepth, typeStack.CurrentBraceDepth);
 
 												currentLineMod = currentLineMod.Replace("DorbevoTempFlag_", "");
 
@@ -1359,10 +1359,10 @@ using System.Text;
 						outputStrBldr.Append("\r\n" + currentLineMod);
 					}
 
-					if (strCommentLines.Length > 0)
+					if (trailingComment.Length > 0)
 					{
-						outputStrBldr.Append(" " + CommentWriter.OutputLineComment + strCommentLines);
-						strCommentLines = "";
+						outputStrBldr.Append(" " + CommentWriter.OutputLineComment + trailingComment);
+						trailingComment = "";
 					}
 				}
 				catch
@@ -1378,7 +1378,7 @@ using System.Text;
 			// This static value is cleared so it does not reach the next call.
 			LineState.WorkingLine = "";
 
-			if (isPreProcessing)
+			if (tracing)
 			{
 				TimingStatistics.DisplayTiming(originalFilePath, Environment.TickCount - startTime, "CP1");
 			}
