@@ -536,8 +536,7 @@ using System.Text;
 																}
 
 																AppCore.RecordPreprocessorInterruption(currentLineMod, originalFilePath);
-																var strMod = FirstPassHelpers.StoppedConversionText(currentLineMod, originalFilePath);
-																return strMod;
+																return FirstPassHelpers.StoppedConversionText(currentLineMod, originalFilePath);
 															}
 														}
 													}
@@ -592,7 +591,7 @@ using System.Text;
 													insideEnumBody = false;
 												}
 											}
-											else if (CPlusCodeAnalysis.IsEnumHeader(currentLineMod) && BlockOperations.OpensBlock(currentLineMod, (IReadOnlyList<string>)lines, i))
+											else if (CPlusCodeAnalysis.IsEnumHeader(currentLineMod) && BlockOperations.OpensBlock(currentLineMod, lines, i))
 											{
 												insideEnumBody = true;
 											}
@@ -616,12 +615,7 @@ using System.Text;
 
 										if (isPreprocessorDirective)
 										{
-											string strAfterHashIf = "#if";
-											string strHashElse = "#else";
-											string strAfterHashElif = "#elif";
-											string strAfterHashEndif = "#endif";
-
-											if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, strAfterHashIf, true, true))
+											if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "#if", true, true))
 											{
 												// conditionalDepth is the nesting depth
 												// of unconverted conditionals. On #endif the
@@ -631,7 +625,7 @@ using System.Text;
 												// and then returns it to 0.
 												conditionalDepth++;
 											}
-											else if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, strAfterHashElif, true, true) || currentLineMod.Trim() == strHashElse)
+											else if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "#elif", true, true) || currentLineMod.Trim() == "#else")
 											{
 												// #elif and #else report the current depth without
 												// changing it.
@@ -642,7 +636,7 @@ using System.Text;
 													macros.HaltParameterMacros(conditionalDepth);
 												}
 											}
-											else if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, strAfterHashEndif, true, true))
+											else if (ConversionHelperMethods.StartsWithAtIndex(currentLineMod, 0, "#endif", true, true))
 											{
 												symbolTable.DeactivateConditionalBranch(conditionalDepth);
 												if (macros != null)
@@ -1225,7 +1219,7 @@ using System.Text;
 												// useHeaderFileLogic is only ever set to true in
 												// this method and never reset. The caller's value
 												// stands unless one of these cases occurs.
-												if (BlockOperations.OpensBlock(currentLineMod, (IReadOnlyList<string>)lines, i))
+												if (BlockOperations.OpensBlock(currentLineMod, lines, i))
 												{
 													if (CPlusCodeAnalysis.IsEnumHeader(currentLineMod))
 													{
