@@ -22,10 +22,10 @@ internal static class VariableConversionHelper
 			// The match above is on the compacted line, but this offset is taken on the original
 			// line starting at startIndex, so whitespace between tokens is kept for the splice
 			// below.
-			int malloc1Index = StringSplicer.OrdinalIndexOf(line, "malloc", startIndex) + ("malloc").Length;
-			if (malloc1Index < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, malloc1Index) == '(')
+			int afterMallocIndex = StringSplicer.OrdinalIndexOf(line, "malloc", startIndex) + ("malloc").Length;
+			if (afterMallocIndex < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, afterMallocIndex) == '(')
 			{
-				int mallocParenIndex = line.IndexOf('(', malloc1Index);
+				int mallocParenIndex = line.IndexOf('(', afterMallocIndex);
 				string mallocArg = Brackets.RawContents(line, mallocParenIndex);
 				// Only a single argument is accepted; a comma at top level means this is not a
 				// plain malloc size.
@@ -34,10 +34,10 @@ internal static class VariableConversionHelper
 					int sizeofIndex = ConversionHelperMethods.IndexOfWordOutsideLiterals(mallocArg, "sizeof", 0, true);
 					if (sizeofIndex > -1)
 					{
-						int sizeofParenIndex = sizeofIndex + ("sizeof").Length;
-						if (sizeofParenIndex < mallocArg.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(mallocArg, sizeofParenIndex) == '(')
+						int afterSizeofIndex = sizeofIndex + ("sizeof").Length;
+						if (afterSizeofIndex < mallocArg.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(mallocArg, afterSizeofIndex) == '(')
 						{
-							int sizeofOpenParen = mallocArg.IndexOf('(', sizeofParenIndex);
+							int sizeofOpenParen = mallocArg.IndexOf('(', afterSizeofIndex);
 							int closeParen = Brackets.FindClosing(mallocArg, sizeofOpenParen);
 							if (closeParen > -1)
 							{
@@ -86,10 +86,10 @@ internal static class VariableConversionHelper
 			callocIndex = StringSplicer.OrdinalIndexOf(compactLine, variableName + "=(" + typeName + "*)calloc");
 		if (callocIndex > -1)
 		{
-			int calloc1Index = StringSplicer.OrdinalIndexOf(line, "calloc", startIndex) + ("calloc").Length;
-			if (calloc1Index < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, calloc1Index) == '(')
+			int afterCallocIndex = StringSplicer.OrdinalIndexOf(line, "calloc", startIndex) + ("calloc").Length;
+			if (afterCallocIndex < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, afterCallocIndex) == '(')
 			{
-				int callocParenIndex = line.IndexOf('(', calloc1Index);
+				int callocParenIndex = line.IndexOf('(', afterCallocIndex);
 				string callocArg = Brackets.RawContents(line, callocParenIndex);
 				if (callocArg.Length > 0)
 				{
@@ -114,14 +114,14 @@ internal static class VariableConversionHelper
 		return false;
 	}
 
-	public static bool TryGetDeclaringType(VariableTypeInfo variable, string name, out string className, out string declaringTypeKind, out string baseTypeName)
+	public static bool TryGetDeclaringType(VariableTypeInfo variable, string name, out string className, out string typeSuffix, out string baseTypeName)
 	{
 		if (variable.Reference.IsScopeQualified || variable.Reference.IsDotQualified)
 		{
 			string definingClassName = "";
 			string definingInterfaceName = "";
-			// A dotted name is split on the interface path only when the second flag is set;
-			// otherwise the first flag selects the class-name split.
+			// A dot-qualified name gives its qualifier as the interface name; otherwise a
+			// scope-qualified name gives its class part as the class name.
 			if (variable.Reference.IsDotQualified && name.IndexOf('.') > -1)
 				definingInterfaceName = CodeParsing.GetQualifier(name);
 			else if (variable.Reference.IsScopeQualified)
@@ -130,12 +130,12 @@ internal static class VariableConversionHelper
 			// The candidates are passed by ref, so their starting values are inputs to the lookup
 			// and not just slots for its results.
 			string candidateClassName = variable.TypeName; // initial value is important here
-			string candidateTypeKind = variable.TypeArguments;
+			string candidateTypeSuffix = variable.TypeArguments;
 			string candidateBase = variable.ArraySuffix;
-			if (TypeArgumentUtilities.FindDeclaringType(definingClassName, variable.Reference, definingInterfaceName, ref candidateClassName, ref candidateTypeKind, ref candidateBase, false))
+			if (TypeArgumentUtilities.FindDeclaringType(definingClassName, variable.Reference, definingInterfaceName, ref candidateClassName, ref candidateTypeSuffix, ref candidateBase, false))
 			{
 				className = candidateClassName;
-				declaringTypeKind = candidateTypeKind;
+				typeSuffix = candidateTypeSuffix;
 				baseTypeName = candidateBase;
 				return true;
 			}
@@ -143,7 +143,7 @@ internal static class VariableConversionHelper
 
 		// All outputs are set to empty on failure so callers always get non-null strings.
 		className = "";
-		declaringTypeKind = "";
+		typeSuffix = "";
 		baseTypeName = "";
 		return false;
 	}
@@ -208,14 +208,14 @@ internal static class VariableConversionHelper
 
 		if (variable.ArraySuffix.Length > 0)
 		{
-			int numDeclDims = 1 + ConversionHelperMethods.CountOccurrences(variable.ArraySuffix, "][");
+			int declaredDimensions = 1 + ConversionHelperMethods.CountOccurrences(variable.ArraySuffix, "][");
 			// When the type name has more brackets than the declaration, one bracket group is
 			// stripped per declared dimension and the lookup continues on the next variable.
-			if (arraySuffixCount > numDeclDims)
+			if (arraySuffixCount > declaredDimensions)
 			{
 				string typeWithSuffix = typeName;
-				bool overflow = false;
-				for (int i = 1; i <= numDeclDims; i++)
+				bool outOfBrackets = false;
+				for (int i = 1; i <= declaredDimensions; i++)
 				{
 					int lastIndex = typeWithSuffix.Length - 1;
 					int openIndex = Brackets.FindOpening(typeWithSuffix, lastIndex);
@@ -223,13 +223,13 @@ internal static class VariableConversionHelper
 					// the recursion, and the declared type is used instead.
 					if (openIndex == -1)
 					{
-						overflow = true;
+						outOfBrackets = true;
 						break;
 					}
 					typeWithSuffix = typeWithSuffix.Substring(0, openIndex).TrimEnd();
 				}
 
-				if (!overflow && TryGetArrayElementType(variable.ArrayElementType, typeWithSuffix, true, out baseTypeName, out unmodifiedTypeName, out typeToken))
+				if (!outOfBrackets && TryGetArrayElementType(variable.ArrayElementType, typeWithSuffix, true, out baseTypeName, out unmodifiedTypeName, out typeToken))
 					return true;
 			}
 
@@ -242,21 +242,21 @@ internal static class VariableConversionHelper
 		}
 		if (variable.IsIndexableCollection && variable.TypeArguments.Length > 0)
 		{
-			string ArrayTypeName = TypeArgumentUtilities.GetArrayElementType(variable.TypeArguments);
-			if (ArrayTypeName.Length > 0)
+			string elementTypeName = TypeArgumentUtilities.GetArrayElementType(variable.TypeArguments);
+			if (elementTypeName.Length > 0)
 			{
 				try
 				{
 					if (arraySuffixCount == 1)
 					{
-						CodeParsing.SplitType(ArrayTypeName, out baseTypeName, out unmodifiedTypeName, out typeToken);
+						CodeParsing.SplitType(elementTypeName, out baseTypeName, out unmodifiedTypeName, out typeToken);
 					}
 					else
 					{
 						baseTypeName = "";
 						unmodifiedTypeName = "";
 						typeToken = "";
-						string currentType = ArrayTypeName;
+						string currentType = elementTypeName;
 						// Each pass removes one level of array type, so after arraySuffixCount
 						// passes the outputs describe the innermost element.
 						for (int i = 1; i <= arraySuffixCount; i++)
@@ -277,7 +277,7 @@ internal static class VariableConversionHelper
 				}
 				catch
 				{
-					baseTypeName = ArrayTypeName;
+					baseTypeName = elementTypeName;
 					unmodifiedTypeName = "";
 					typeToken = "";
 					return true;
@@ -343,10 +343,10 @@ internal static class VariableConversionHelper
 			if (isDeclaredPointer && !allowPointer)
 				return;
 
-			string saveSide = line.Substring(equalsIndex + 1).TrimStart().TrimEnd(';', ' ').TrimStart('*', ' ');
+			string rightSide = line.Substring(equalsIndex + 1).TrimStart().TrimEnd(';', ' ').TrimStart('*', ' ');
 			// A right side that already begins with the allocation keyword makes a new object, so
 			// no copy call is added.
-			if (StringSplicer.OrdinalStartsWith(saveSide, TargetKeywords.New + " "))
+			if (StringSplicer.OrdinalStartsWith(rightSide, TargetKeywords.New + " "))
 				return;
 
 			// The varName may not directly follow the '='.  This would be the case in an assignment such as "*p = *++q;".
@@ -354,44 +354,44 @@ internal static class VariableConversionHelper
 			bool namePlusSpecialCharacter = false;
 			// For "*p = *++q" or "*(...)" the right side is not parsed, and its type is taken to
 			// be the declared type.
-			if (saveSide.StartsWith('*') || StringSplicer.OrdinalStartsWith(saveSide, "(*")) // Don't call the function if we have something like "*(++q)".
+			if (rightSide.StartsWith('*') || StringSplicer.OrdinalStartsWith(rightSide, "(*")) // Don't call the function if we have something like "*(++q)".
 				varNameAfterSpecialCharacter = true;
-			else if (saveSide.Length > variableName.Length && ConversionHelperMethods.StartsWithAtIndex(saveSide, 0, variableName, false, true))
+			else if (rightSide.Length > variableName.Length && ConversionHelperMethods.StartsWithAtIndex(rightSide, 0, variableName, false, true))
 			{
-				string CharAfterName = saveSide.Substring(variableName.Length).TrimStart();
+				string textAfterName = rightSide.Substring(variableName.Length).TrimStart();
 				// A name followed by an operator means an expression such as "x + 1", so the
 				// declared type is assumed instead of parsing the whole text.
-				if (CharAfterName.StartsWith('*') || CharAfterName.StartsWith('+') || CharAfterName.StartsWith('-') || CharAfterName.StartsWith('/') || CharAfterName.StartsWith('&') || CharAfterName.StartsWith('|'))
+				if (textAfterName.StartsWith('*') || textAfterName.StartsWith('+') || textAfterName.StartsWith('-') || textAfterName.StartsWith('/') || textAfterName.StartsWith('&') || textAfterName.StartsWith('|'))
 					namePlusSpecialCharacter = true;
 			}
-			string Invocation;
-			string assignedSuffix;
+			string assignedTypeName;
+			string assignedTypeArguments;
 			string remainder;
 			if (varNameAfterSpecialCharacter || namePlusSpecialCharacter) // don't call the function on the whole string, which may include things like "+ 1"
 			{
-				Invocation = declaredTypeName;
-				assignedSuffix = "";
+				assignedTypeName = declaredTypeName;
+				assignedTypeArguments = "";
 				remainder = "";
 			}
 			else
-				JavaTypeNames.ReadInvocation(saveSide, out Invocation, out assignedSuffix, out remainder, false, false);
+				JavaTypeNames.ReadInvocation(rightSide, out assignedTypeName, out assignedTypeArguments, out remainder, false, false);
 
-			int suffixCount = assignedSuffix.Length > 0 ? TypeArgumentUtilities.CountTypeArguments(assignedSuffix) : 0;
-			UserTypeInfo assignedType = ClassMembers.Instance.ResolveUserType(Invocation, suffixCount);
+			int typeArgumentCount = assignedTypeArguments.Length > 0 ? TypeArgumentUtilities.CountTypeArguments(assignedTypeArguments) : 0;
+			UserTypeInfo assignedType = ClassMembers.Instance.ResolveUserType(assignedTypeName, typeArgumentCount);
 			// The copy is done only when the assigned type equals the declared type or derives
 			// from it; otherwise the line is left unchanged.
-			if (Invocation == declaredTypeName || ClassMembers.Instance.DerivesFrom(assignedType, declaredTypeName, TypeArgumentUtilities.CountTypeArguments(declaredTypeSuffix)))
+			if (assignedTypeName == declaredTypeName || ClassMembers.Instance.DerivesFrom(assignedType, declaredTypeName, TypeArgumentUtilities.CountTypeArguments(declaredTypeSuffix)))
 			{
 				// if the assigned value's type equals or inherits this variable's declared type
 				if (StandardContainers.IsJavaCollectionType(declaredTypeName))
 				{
-					line = "" + line.Substring(0, equalsIndex).TrimEnd() + " = " + TargetKeywords.New + " " + declaredTypeName + declaredTypeSuffix + "("  + saveSide + ")";
+					line = "" + line.Substring(0, equalsIndex).TrimEnd() + " = " + TargetKeywords.New + " " + declaredTypeName + declaredTypeSuffix + "("  + rightSide + ")";
 					if (!TargetLanguage.IsPython)
 						line = line + ";";
 				}
 				else
 				{
-					line = "" + line.Substring(0, equalsIndex).TrimEnd() + "." + CPlusCodeAnalysis.CopyFromMethodName + "("  + saveSide + ")";
+					line = "" + line.Substring(0, equalsIndex).TrimEnd() + "." + CPlusCodeAnalysis.CopyFromMethodName + "("  + rightSide + ")";
 					if (!TargetLanguage.IsPython)
 						line = line + ";";
 
@@ -442,31 +442,31 @@ internal static class VariableConversionHelper
 
 			if (starIndex > 0)
 			{
-				char charBeforeLast = ConversionHelperMethods.PreviousNonWhitespaceCharacter(line, starIndex - 1);
+				char charBeforeStar = ConversionHelperMethods.PreviousNonWhitespaceCharacter(line, starIndex - 1);
 				// A letter, digit, '_', ')' or ']' before the star means it is a binary operator
 				// and not a dereference, so nothing changes.
-				if (Identifiers.IsLetterChar(charBeforeLast) || char.IsDigit(charBeforeLast) || charBeforeLast == '_') // then we have a multiplication sign
+				if (Identifiers.IsLetterChar(charBeforeStar) || char.IsDigit(charBeforeStar) || charBeforeStar == '_') // then we have a multiplication sign
 					return; // b * (T*)arg;
-				else if (charBeforeLast == ')') // then we have a method call
+				else if (charBeforeStar == ')') // then we have a method call
 					return;
-				else if (charBeforeLast == ']') // then we have an array
+				else if (charBeforeStar == ']') // then we have an array
 					return;
 			}
 
 			if (isVoidCastingParentheses)
 			{
 				int openParenIndex = line.LastIndexOf('(', nameStart);
-				int parenIndex = Brackets.FindClosing(line, openParenIndex);
-				if (parenIndex == -1) // error check
+				int closeParenIndex = Brackets.FindClosing(line, openParenIndex);
+				if (closeParenIndex == -1) // error check
 					return;
-				string parenString = line.Substring(openParenIndex, 1 + parenIndex - openParenIndex);
+				string parenString = line.Substring(openParenIndex, 1 + closeParenIndex - openParenIndex);
 
 				// For a static getter the cast expression is passed as the argument; otherwise the
 				// getter is called on it.
 				if (isStatic)
-					line = StringSplicer.SpliceRange(line, starIndex, parenIndex + 1 - starIndex, "" + className + "." + methodName + parenString);
+					line = StringSplicer.SpliceRange(line, starIndex, closeParenIndex + 1 - starIndex, "" + className + "." + methodName + parenString);
 				else
-					line = StringSplicer.SpliceRange(line, starIndex, parenIndex + 1 - starIndex, "" + parenString + "." + methodName + "()");
+					line = StringSplicer.SpliceRange(line, starIndex, closeParenIndex + 1 - starIndex, "" + parenString + "." + methodName + "()");
 			}
 			else if (isStatic)
 				line = StringSplicer.SpliceRange(line, starIndex, nameEnd - starIndex, "" + className + "." + methodName + "(" + variableName + ")");
@@ -512,15 +512,15 @@ internal static class VariableConversionHelper
 			int equalsIndex = line.IndexOf('=', nameEnd);
 			if (ConversionHelperMethods.StartsWithAtIndex(line, equalsIndex + 1, TargetKeywords.New + " " + CPlusCodeAnalysis.CharTypeName + "[", true, true))
 			{
-				int bracketIndex = line.IndexOf('[', equalsIndex);
-				int braceIndex = Brackets.FindClosing(line, bracketIndex);
-				if (braceIndex > -1)
+				int openBracketIndex = line.IndexOf('[', equalsIndex);
+				int closeBracketIndex = Brackets.FindClosing(line, openBracketIndex);
+				if (closeBracketIndex > -1)
 				{
 					// An initializer list after the brackets becomes a string literal, not a sized
 					// array.
-					if (braceIndex < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, braceIndex + 1) == '{')
+					if (closeBracketIndex < line.Length && ConversionHelperMethods.NextNonWhitespaceCharacter(line, closeBracketIndex + 1) == '{')
 					{
-						int openBraceIndex = line.IndexOf('{', braceIndex + 1);
+						int openBraceIndex = line.IndexOf('{', closeBracketIndex + 1);
 						int closeBraceIndex = Brackets.FindClosing(line, openBraceIndex);
 						if (closeBraceIndex > -1)
 						{
@@ -546,7 +546,7 @@ internal static class VariableConversionHelper
 					}
 					else
 					{
-						string size = Brackets.RawContents(line, bracketIndex, braceIndex);
+						string size = Brackets.RawContents(line, openBracketIndex, closeBracketIndex);
 						string arraySizeMinus1;
 						// One slot is left out for the terminator: "[5]" gives 4 and "[x + 1]"
 						// gives x, while any other size gets " - 1" added after it.
@@ -561,11 +561,11 @@ internal static class VariableConversionHelper
 							arraySizeMinus1 = "" + size + " - 1";
 
 						if (TargetLanguage.IsCSharp)
-							line = StringSplicer.SpliceRange(line, equalsIndex, 1 + braceIndex - equalsIndex, "= new string(new char[" + arraySizeMinus1 + "])");
+							line = StringSplicer.SpliceRange(line, equalsIndex, 1 + closeBracketIndex - equalsIndex, "= new string(new char[" + arraySizeMinus1 + "])");
 						else if (TargetLanguage.IsJava)
-							line = StringSplicer.SpliceRange(line, equalsIndex, 1 + braceIndex - equalsIndex, "= new String(new char[" + arraySizeMinus1 + "])");
+							line = StringSplicer.SpliceRange(line, equalsIndex, 1 + closeBracketIndex - equalsIndex, "= new String(new char[" + arraySizeMinus1 + "])");
 						else if (TargetLanguage.IsPython)
-							line = StringSplicer.SpliceRange(line, equalsIndex, 1 + braceIndex - equalsIndex, "= new String(new char[" + arraySizeMinus1 + "])");
+							line = StringSplicer.SpliceRange(line, equalsIndex, 1 + closeBracketIndex - equalsIndex, "= new String(new char[" + arraySizeMinus1 + "])");
 					}
 				}
 			}
@@ -649,10 +649,10 @@ internal static class VariableConversionHelper
 				{
 					// Compared on the compacted line so "p = p + 1" and "p=p+1" both match the
 					// same pattern.
-					string curString = StringSplicer.RemoveAllWhitespace(line);
-					if (StringSplicer.OrdinalStartsWith(curString, variableName + "=" + variableName + "+"))
+					string compactLine = StringSplicer.RemoveAllWhitespace(line);
+					if (StringSplicer.OrdinalStartsWith(compactLine, variableName + "=" + variableName + "+"))
 						MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
-					else if (StringSplicer.OrdinalStartsWith(curString, variableName + "=" + variableName + "-"))
+					else if (StringSplicer.OrdinalStartsWith(compactLine, variableName + "=" + variableName + "-"))
 						MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 				}
 				else if (charBeforeName == '(')
@@ -662,7 +662,7 @@ internal static class VariableConversionHelper
 					// before it is left alone.
 					if (parenBeforeIndex > 0 && ConversionHelperMethods.PreviousNonWhitespaceCharacter(line, parenBeforeIndex - 1) == '*') // *(variable + 1)
 					{
-						int astericksBeforeParenIndex = line.LastIndexOf('*', parenBeforeIndex - 1);
+						int asteriskBeforeParenIndex = line.LastIndexOf('*', parenBeforeIndex - 1);
 						int parenAfterIndex = Brackets.FindClosing(line, parenBeforeIndex);
 						// Only an added offset is converted; "*(name - 1)" and other operators are
 						// left unchanged. Example: "*(str + 1)" becomes "str[1]", where the
@@ -673,8 +673,8 @@ internal static class VariableConversionHelper
 							string increment = line.Substring(plusSign + 1, parenAfterIndex - plusSign - 1).Trim();
 							// The replacement starts at the star before the '(' and runs through
 							// the matching ')', so the whole "*(...)" is replaced.
-							line = StringSplicer.SpliceRange(line, astericksBeforeParenIndex, 1 + parenAfterIndex - astericksBeforeParenIndex, variableName + "[" + increment + "]"); // str[1]
-							nameStart = astericksBeforeParenIndex; // adjust because we took away characters
+							line = StringSplicer.SpliceRange(line, asteriskBeforeParenIndex, 1 + parenAfterIndex - asteriskBeforeParenIndex, variableName + "[" + increment + "]"); // str[1]
+							nameStart = asteriskBeforeParenIndex; // adjust because we took away characters
 							nameEnd = nameStart + variableName.Length; // adjust because we took away characters
 						}
 					}
