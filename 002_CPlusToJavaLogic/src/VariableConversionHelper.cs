@@ -385,13 +385,13 @@ internal static class VariableConversionHelper
 				// if the assigned value's type equals or inherits this variable's declared type
 				if (StandardContainers.IsJavaCollectionType(declaredTypeName))
 				{
-					line = "" + line.Substring(0, equalsIndex).TrimEnd() + " = " + TargetKeywords.New + " " + declaredTypeName + declaredTypeSuffix + "("  + rightSide + ")";
+					line = line.Substring(0, equalsIndex).TrimEnd() + " = " + TargetKeywords.New + " " + declaredTypeName + declaredTypeSuffix + "("  + rightSide + ")";
 					if (!TargetLanguage.IsPython)
 						line = line + ";";
 				}
 				else
 				{
-					line = "" + line.Substring(0, equalsIndex).TrimEnd() + "." + CPlusCodeAnalysis.CopyFromMethodName + "("  + rightSide + ")";
+					line = line.Substring(0, equalsIndex).TrimEnd() + "." + CPlusCodeAnalysis.CopyFromMethodName + "("  + rightSide + ")";
 					if (!TargetLanguage.IsPython)
 						line = line + ";";
 
@@ -464,14 +464,14 @@ internal static class VariableConversionHelper
 				// For a static getter the cast expression is passed as the argument; otherwise the
 				// getter is called on it.
 				if (isStatic)
-					line = StringSplicer.SpliceRange(line, starIndex, closeParenIndex + 1 - starIndex, "" + className + "." + methodName + parenString);
+					line = StringSplicer.SpliceRange(line, starIndex, closeParenIndex + 1 - starIndex, className + "." + methodName + parenString);
 				else
-					line = StringSplicer.SpliceRange(line, starIndex, closeParenIndex + 1 - starIndex, "" + parenString + "." + methodName + "()");
+					line = StringSplicer.SpliceRange(line, starIndex, closeParenIndex + 1 - starIndex, parenString + "." + methodName + "()");
 			}
 			else if (isStatic)
-				line = StringSplicer.SpliceRange(line, starIndex, nameEnd - starIndex, "" + className + "." + methodName + "(" + variableName + ")");
+				line = StringSplicer.SpliceRange(line, starIndex, nameEnd - starIndex, className + "." + methodName + "(" + variableName + ")");
 			else
-				line = StringSplicer.SpliceRange(line, starIndex, nameEnd - starIndex, "" + variableName + "." + methodName + "()");
+				line = StringSplicer.SpliceRange(line, starIndex, nameEnd - starIndex, variableName + "." + methodName + "()");
 
 			// The text has changed length, so the name is searched again from the star's position
 			// and both indexes are moved to match.
@@ -558,7 +558,7 @@ internal static class VariableConversionHelper
 							arraySizeMinus1 = size.Substring(0, plusSign).TrimEnd(); // x
 						}
 						else
-							arraySizeMinus1 = "" + size + " - 1";
+							arraySizeMinus1 = size + " - 1";
 
 						if (TargetLanguage.IsCSharp)
 							line = StringSplicer.SpliceRange(line, equalsIndex, 1 + closeBracketIndex - equalsIndex, "= new string(new char[" + arraySizeMinus1 + "])");
@@ -602,7 +602,7 @@ internal static class VariableConversionHelper
 						if (TargetKeywords.IsJavaKeyword(line.Substring(0, openParenIndex).Trim()))
 						{
 							// (char*)value = 0;   //  (char*)value = "";
-							string replacement = "" + CodeParsing.RemoveOuterParentheses(variableName) + "[0]";
+							string replacement = CodeParsing.RemoveOuterParentheses(variableName) + "[0]";
 							line = StringSplicer.SpliceRange(line, indexOfAsterisk, nameEnd - indexOfAsterisk, replacement);
 							nameStart = indexOfAsterisk;
 							nameEnd = nameStart + variableName.Length;
@@ -624,7 +624,7 @@ internal static class VariableConversionHelper
 						MessageLogger.Log(Convert_Program_Status.Conversion_Result_Codes_Enum.PointerArithmeticOnArray); // not supported at runtime since it changes the pointer
 					else
 					{
-						string replacement = "" + CodeParsing.RemoveOuterParentheses(variableName) + "[0]";
+						string replacement = CodeParsing.RemoveOuterParentheses(variableName) + "[0]";
 						line = StringSplicer.SpliceRange(line, indexOfAsterisk, nameEnd - indexOfAsterisk, replacement); // str* => str[0]
 						// The replacement starts where the star was, so the name now begins at
 						// indexOfAsterisk, one character earlier than before.
