@@ -13,7 +13,7 @@ using System.Text.RegularExpressions;
 internal static class StatementConversion
 {
 	private static readonly Dictionary<string, VariableTypeInfo> variables = new Dictionary<string, VariableTypeInfo>();
-	private static List<string> headerLines;
+	private static List<string> currentLines;
 	private static ConversionArguments arguments = new ConversionArguments();
 	private static readonly Dictionary<string, List<string>> functionDeclarations = new Dictionary<string, List<string>>();
 	private static readonly Dictionary<string, string> stringFunctions = new Dictionary<string, string>
@@ -205,13 +205,13 @@ internal static class StatementConversion
 			// Java infers the type arguments of a call of a function the file declares ("maxOf<int>(1, 2)").
 			string typeArguments = TemplateArgs.GetLastTemplateArgSection(line.Substring(0, Brackets.FindClosing(line, open) + 1));
 			string head = line.Substring(0, open - typeArguments.Length);
-			string named = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(head, -1);
-			if (typeArguments.Length > 0 && head.EndsWith(named) && functionDeclarations.ContainsKey(named))
+			string functionName = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(head, -1);
+			if (typeArguments.Length > 0 && head.EndsWith(functionName) && functionDeclarations.ContainsKey(functionName))
 			{
-				string call = named + typeArguments;
+				string call = functionName + typeArguments;
 				TemplateArgs.RemoveMethodTemplateArgs(ref call);
-				line = head.Substring(0, head.Length - named.Length) + call + line.Substring(open);
-				open = head.Length - named.Length + call.Length;
+				line = head.Substring(0, head.Length - functionName.Length) + call + line.Substring(open);
+				open = head.Length - functionName.Length + call.Length;
 			}
 			string callee = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(line.Substring(0, open).TrimEnd(), -1);
 			if (!functionDeclarations.TryGetValue(callee, out List<string> declarations))
@@ -255,9 +255,9 @@ internal static class StatementConversion
 	/// </summary>
 	private static void EnterList(List<string> lines)
 	{
-		if (lines != headerLines)
+		if (lines != currentLines)
 		{
-			headerLines = lines;
+			currentLines = lines;
 			variables.Clear();
 			arguments = new ConversionArguments();
 			functionDeclarations.Clear();
