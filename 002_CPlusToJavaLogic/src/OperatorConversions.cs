@@ -126,7 +126,7 @@ internal static class OperatorConversions
 
 		if (!isPostfix && !isPrefix)
 			return false;
-		// Symbol's rule: a postfix use inside an expression is called in a statement after it, on the same line.
+		// A postfix use inside an expression is called in a statement after it, on the same line.
 		string name = line.Substring(start, end - start);
 		var statements = new System.Collections.Generic.List<string>();
 		int statementIndex = -1;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// CPlusReplacementFunctionInfo's name for locating a call: the same search as
+/// Locates a call for CPlusReplacementFunctionInfo: the same search as
 /// MethodCallParser.TryParseCall.
 /// </summary>
 internal static class ParsedCSharpMethodDecl

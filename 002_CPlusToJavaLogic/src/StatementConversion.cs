@@ -447,7 +447,7 @@ internal static class StatementConversion
 	}
 
 	/// <summary>
-	/// The type of an auto variable's initializer by the first commit's rules: an iterator of a
+	/// The type of an auto variable's initializer: an iterator of a
 	/// known container or a map pair's element (TryGetIteratorType), else the type of a new
 	/// expression, a variable or a char-returning call (GetNewExpressionType) in its C++ spelling
 	/// (GetCPlusTypeName), else the basic type of an arithmetic expression ("v[0] + 1");

@@ -1,6 +1,6 @@
 /// <summary>
 /// Ordinal text helpers used by VariableTypeInfo, under its own names. Each forwards to the
-/// shared helpers in StringSplicer (StringSplicer).
+/// shared helpers in StringSplicer.
 /// </summary>
 internal static class StringOps
 {

@@ -4,7 +4,7 @@ using System.Text;
 
 /// <summary>
 /// The string helpers used by CPlusCodeAnalysis and Symbol, under their own names. Most forward
-/// to ConversionHelperMethods (ConversionHelperMethods) and StringSplicer (StringSplicer).
+/// to ConversionHelperMethods and StringSplicer.
 /// </summary>
 internal static class StringSearch
 {
