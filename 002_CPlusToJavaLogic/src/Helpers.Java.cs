@@ -180,8 +180,8 @@ internal static partial class Helper_Class_Utilities
         while (remaining.Length > 0)
         {
             // Leading whitespace left after a separator is trimmed before the next split.
-            CPlusConversionValueTypesHelper.BreakIntoSubTypes(Code_Utilities.TrimStartCode(remaining), out var s, out remaining, out _);
-            var nestedTypeName = General_Utilities.GetPascalCaseFromCamelCase(CPlusConversionValueTypesHelper.GetSimpleTypeName(s));
+            CPlusConversionValueTypesHelper.BreakIntoSubTypes(Code_Utilities.TrimStartCode(remaining), out var nestedType, out remaining, out _);
+            var nestedTypeName = General_Utilities.GetPascalCaseFromCamelCase(CPlusConversionValueTypesHelper.GetSimpleTypeName(nestedType));
             methodName += "Of" + nestedTypeName;
         }
 
@@ -201,8 +201,8 @@ internal static partial class Helper_Class_Utilities
 
         while (remaining.Length > 0)
         {
-            CPlusConversionValueTypesHelper.BreakIntoSubTypes(Code_Utilities.TrimStartCode(remaining), out var s, out remaining, out _);
-            var nestedTypeName = General_Utilities.GetPascalCaseFromCamelCase(CPlusConversionValueTypesHelper.GetSimpleTypeName(s));
+            CPlusConversionValueTypesHelper.BreakIntoSubTypes(Code_Utilities.TrimStartCode(remaining), out var nestedType, out remaining, out _);
+            var nestedTypeName = General_Utilities.GetPascalCaseFromCamelCase(CPlusConversionValueTypesHelper.GetSimpleTypeName(nestedType));
             methodName += "Of" + nestedTypeName;
         }
 
@@ -218,8 +218,8 @@ internal static partial class Helper_Class_Utilities
 
         while (remaining.Length > 0)
         {
-            CPlusConversionValueTypesHelper.BreakIntoSubTypes(Code_Utilities.TrimStartCode(remaining), out var s, out remaining, out _);
-            var nestedTypeName = General_Utilities.GetPascalCaseFromCamelCase(CPlusConversionValueTypesHelper.GetSimpleTypeName(s));
+            CPlusConversionValueTypesHelper.BreakIntoSubTypes(Code_Utilities.TrimStartCode(remaining), out var nestedType, out remaining, out _);
+            var nestedTypeName = General_Utilities.GetPascalCaseFromCamelCase(CPlusConversionValueTypesHelper.GetSimpleTypeName(nestedType));
             methodName += "Of" + nestedTypeName;
         }
 

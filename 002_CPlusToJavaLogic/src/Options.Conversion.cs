@@ -226,7 +226,7 @@ internal static partial class Options
 		private static List<string> scannedLines;
 		private static int scannedCount;
 		private static int depth;
-		private static int pending;
+		private static int pendingBodyHeaders;
 
 		/// <summary>
 		/// Indents a code line, which the first pass left without indentation: one level per brace
@@ -244,7 +244,7 @@ internal static partial class Options
 			if (lines != scannedLines || index < scannedCount)
 			{
 				scannedLines = lines;
-				scannedCount = depth = pending = 0;
+				scannedCount = depth = pendingBodyHeaders = 0;
 			}
 			for (; scannedCount < index; scannedCount++)
 			{
@@ -256,9 +256,9 @@ internal static partial class Options
 					continue;
 				}
 				depth = System.Math.Max(0, depth + MethodHeaderReader.Depth(scanned, '{', '}'));
-				pending = IsBodyHeader(scanned) ? pending + 1 : 0;
+				pendingBodyHeaders = IsBodyHeader(scanned) ? pendingBodyHeaders + 1 : 0;
 			}
-			int level = code.StartsWith('}') ? depth - 1 : code.StartsWith('{') ? depth : depth + pending;
+			int level = code.StartsWith('}') ? depth - 1 : code.StartsWith('{') ? depth : depth + pendingBodyHeaders;
 			return ConversionHelperMethods.RepeatText(level, Indent);
 		}
 
