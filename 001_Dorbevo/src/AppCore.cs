@@ -25,13 +25,7 @@ internal static partial class AppCore
     }
 
     /// <summary>
-    /// The one cancel flag; the passes read it under the other names below.
+    /// The one cancel flag, read by the passes and the folder conversion.
     /// </summary>
     public static volatile bool IsCancelled;
-
-    public static bool ConversionCancelled => IsCancelled;
-    public static bool CancelConversion => IsCancelled;
-    public static bool AbortConversion => IsCancelled;
-    public static bool Canceled => IsCancelled;
-    public static bool CancelRequested => IsCancelled;
 }

@@ -133,7 +133,7 @@ internal static class FolderConverter
 
 			// Cancellation can happen during confirmation or file classification, so it is checked
 			// before any source is read.
-			if (AppCore.ConversionCancelled)
+			if (AppCore.IsCancelled)
 				return false;
 
 			Dictionary<string, Encoding> originalEncodingDict = new Dictionary<string, Encoding>();
@@ -163,7 +163,7 @@ internal static class FolderConverter
 
 			// A cancellation during conversion returns before any file is written or any history
 			// is recorded.
-			if (AppCore.ConversionCancelled)
+			if (AppCore.IsCancelled)
 			{
 				await MainUI.ShowMessageAsync(Messages.ConversionCancelled);
 				return false;

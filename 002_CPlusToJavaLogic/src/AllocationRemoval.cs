@@ -23,7 +23,7 @@ internal static class AllocationRemoval
         int openBracketPos;
         while ((openBracketPos = stmt.IndexOf('[', 0)) > -1)
         {
-            if (AppCore.CancelConversion) return;
+            if (AppCore.IsCancelled) return;
             int endPos = Brackets.IndexOfClosingBracket(stmt, openBracketPos);
             if (endPos == -1)
                 return;

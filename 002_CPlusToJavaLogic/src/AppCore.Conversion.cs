@@ -5,9 +5,6 @@ using System.Text;
 /// </summary>
 internal static partial class AppCore
 {
-	/// <summary>The cancel flag under the name LambdaUtilities uses.</summary>
-	public static bool stopCodeConversion => IsCancelled;
-
 	public const string CurrentProductName = "Dorbevo";
 
 	internal static readonly ProductKind _currentProductEnum = ProductKind.CPlusPlusToJava;

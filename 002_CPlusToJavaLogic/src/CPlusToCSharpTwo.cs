@@ -41,7 +41,7 @@ public static partial class CppToJavaConverter
 	
 	/// <summary>
 	/// Runs one cleanup pass over every line of text and returns the rebuilt text joined with
-	/// "\r\n". Returns an empty string as soon as AbortConversion is seen, discarding all partial
+	/// "\r\n". Returns an empty string as soon as AppCore.IsCancelled is seen, discarding all partial
 	/// output. Lines set to "ignore" by earlier steps, including by look-ahead into later lines,
 	/// are dropped without output.
 	/// </summary>
@@ -60,7 +60,7 @@ public static partial class CppToJavaConverter
 		// conversion inserts new lines, and the bound is re-read each pass.
 		while (index < lines.Count - 1)
 		{
-			if (AppCore.AbortConversion)
+			if (AppCore.IsCancelled)
 			{
 				return "";
 			}
@@ -575,7 +575,7 @@ public static partial class CppToJavaConverter
 									// identifier or digit means a normal qualifier.
 									while ((searchPos = StringUtility.IndexOf(originalLine, "::", searchPos + 1, true)) > -1)
 									{
-										if (AppCore.AbortConversion)
+										if (AppCore.IsCancelled)
 										{
 											return "";
 										}
@@ -714,7 +714,7 @@ public static partial class CppToJavaConverter
 												// at column 0 is never handled.
 												while ((operatorPos = StringUtility.IndexOf(originalLine, "operator []", operatorPos + 1, true)) > 0)
 												{
-													if (AppCore.AbortConversion)
+													if (AppCore.IsCancelled)
 													{
 														return "";
 													}
@@ -774,7 +774,7 @@ public static partial class CppToJavaConverter
 											var bracketParenPos = -1;
 											while ((bracketParenPos = StringUtility.IndexOf(originalLine, "]()", bracketParenPos + 1, true)) > -1)
 											{
-												if (AppCore.AbortConversion)
+												if (AppCore.IsCancelled)
 												{
 													return "";
 												}
@@ -792,7 +792,7 @@ public static partial class CppToJavaConverter
 										int startIndex = -1;
 										while ((startIndex = StringUtility.IndexOf(originalLine, '<', startIndex + 1)) > -1)
 										{
-											if (AppCore.AbortConversion)
+											if (AppCore.IsCancelled)
 											{
 												return "";
 											}
@@ -893,7 +893,7 @@ public static partial class CppToJavaConverter
 		var bracketPos = -1;
 		while ((bracketPos = StringUtility.IndexOf(line, ")[", bracketPos + 1, true)) > -1)
 		{
-			if (AppCore.AbortConversion)
+			if (AppCore.IsCancelled)
 			{
 				return;
 			}

@@ -85,7 +85,7 @@ internal static class CastConversion
             int startPos = -1;
             while ((startPos = TextHelper.IndexOfWordInCode(stmt, typeName + "(", startPos + 1, true)) > -1)
             {
-                if (AppCore.CancelConversion) return;
+                if (AppCore.IsCancelled) return;
 
                 string textBefore = stmt[..startPos].TrimEnd();
                 // Inside std::function<...> the text is a signature, such as "int(float)", not a
@@ -146,7 +146,7 @@ internal static class CastConversion
         int openParen = -1;
         while ((openParen = TextHelper.IndexOfInCode(stmt, '(', openParen + 1)) > -1)
         {
-            if (AppCore.CancelConversion) return;
+            if (AppCore.IsCancelled) return;
 
             int closeParen = Brackets.IndexOfClosingBracket(stmt, openParen);
             if (closeParen <= -1)
@@ -190,7 +190,7 @@ internal static class CastConversion
         int startingIndex = -1;
         while ((startingIndex = TextHelper.IndexOfInCode(statement, "dynamic_cast", startingIndex + 1, true)) > -1)
         {
-            if (AppCore.CancelConversion) return;
+            if (AppCore.IsCancelled) return;
 
             int openAngleBracket = statement.IndexOf('<', startingIndex);
             if (openAngleBracket == -1) continue;
@@ -269,7 +269,7 @@ internal static class CastConversion
         int openDelimPos = -1;
         while ((openDelimPos = TextHelper.IndexOfInCode(stmt, '(', openDelimPos + 1)) > -1)
         {
-            if (AppCore.CancelConversion) return;
+            if (AppCore.IsCancelled) return;
 
             int closeDelimPos = Brackets.IndexOfClosingBracket(stmt, openDelimPos);
 
@@ -401,7 +401,7 @@ internal static class CastConversion
         int startingIndex = -1;
         while ((startingIndex = TextHelper.IndexOfInCode(stmt, castKeyword, startingIndex + 1, true)) > -1)
         {
-            if (AppCore.CancelConversion) return;
+            if (AppCore.IsCancelled) return;
 
             int openAngleBracket = stmt.IndexOf('<', startingIndex);
             if (openAngleBracket == -1)

@@ -273,7 +273,7 @@ internal static partial class ContainerConversion
 		// the removal it would never terminate.
 		while ((definedPos = StringHelper.IndexOfToken(code, "defined")) > -1)
 		{
-			if (AppCore.CancelRequested)
+			if (AppCore.IsCancelled)
 			{
 				// this prevents the logic from keeping the host app from terminating
 				return;

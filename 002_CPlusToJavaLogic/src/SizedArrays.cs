@@ -91,7 +91,7 @@ internal static class SizedArrays
         // has no type name before it.
         while ((startPos = TextHelper.IndexOfInCode(stmt, '[', startPos + 1)) > 0)
         {
-            if (AppCore.CancelConversion) return;
+            if (AppCore.IsCancelled) return;
 
             int endPos = Brackets.IndexOfClosingBracket(stmt, startPos);
             if (endPos == -1) return;

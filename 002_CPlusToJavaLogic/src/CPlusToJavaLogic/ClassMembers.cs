@@ -340,7 +340,7 @@ namespace CPlusToJavaLogic
 			// after that point cannot make the loop return to the same keyword.
 			while ((NewIndex = CodeSearch.IndexOfKeyword(ProgramText, Keywords.New, NewIndex + 1, true)) > -1)
 			{
-				if (AppCore.CancelRequested)
+				if (AppCore.IsCancelled)
 				{
 					return;
 				}
@@ -412,7 +412,7 @@ namespace CPlusToJavaLogic
 			// member index, so text that was rewritten is not scanned again.
 			while ((DotIndex = CodeSearch.IndexOfCode(ProgramText, '.', DotIndex + 1)) > -1)
 			{
-				if (AppCore.CancelRequested)
+				if (AppCore.IsCancelled)
 				{
 					return;
 				}
@@ -569,7 +569,7 @@ namespace CPlusToJavaLogic
 			int DotIndex = -1;
 			while ((DotIndex = CodeSearch.IndexOfCode(ProgramText, '.', DotIndex + 1)) > -1)
 			{
-				if (AppCore.CancelRequested)
+				if (AppCore.IsCancelled)
 				{
 					return;
 				}

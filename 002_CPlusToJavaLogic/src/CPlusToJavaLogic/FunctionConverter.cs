@@ -446,7 +446,7 @@ using System.Collections.Generic;
             int found = -1;
             while ((found = text.IndexOfCode("[[", found + 1, true)) > -1)
             {
-                if (AppCore.Canceled)
+                if (AppCore.IsCancelled)
                 {
                     return;
                 }
@@ -973,7 +973,7 @@ using System.Collections.Generic;
             // ConvertMultilineComment are visited in later iterations.
             while (i < lines.Count - 1)
             {
-                if (AppCore.Canceled)
+                if (AppCore.IsCancelled)
                 {
                     return;
                 }
@@ -1086,7 +1086,7 @@ using System.Collections.Generic;
                 while ((commentStart = mainText.IndexOfCode("/*",
                     commentStart + 1, true)) > -1)
                 {
-                    if (AppCore.Canceled)
+                    if (AppCore.IsCancelled)
                     {
                         return;
                     }
@@ -1310,7 +1310,7 @@ using System.Collections.Generic;
 
             while ((next = mainText.IndexOfIgnoringComments("R\"", next + 2, true)) > -1)
             {
-                if (AppCore.Canceled)
+                if (AppCore.IsCancelled)
                 {
                     return;
                 }
@@ -1401,7 +1401,7 @@ using System.Collections.Generic;
                     while ((plusConcat = mainText.IndexOfCode("+ \"\" +",
                         plusConcat + 1, true)) > -1)
                     {
-                        if (AppCore.Canceled)
+                        if (AppCore.IsCancelled)
                         {
                             return;
                         }
@@ -1422,7 +1422,7 @@ using System.Collections.Generic;
                         (backslash = mainText.IndexOf('\\',
                         backslash + 2)) > -1)
                     {
-                        if (AppCore.Canceled)
+                        if (AppCore.IsCancelled)
                         {
                             return;
                         }
@@ -1453,7 +1453,7 @@ using System.Collections.Generic;
                         (quoteIndex = mainText.IndexOf('"', quoteIndex +
                         1)) > -1)
                     {
-                        if (AppCore.Canceled)
+                        if (AppCore.IsCancelled)
                         {
                             return;
                         }

@@ -13,7 +13,7 @@ static partial class LambdaUtilities
         // charAt(lastStartPos - 1) from reading index -1.
         while ((lastStartPos = text.IndexOf('[', lastStartPos + 1)) > 0)
         {
-            if (stopCodeConversion)
+            if (IsCancelled)
             {
                 return -1;
             }
