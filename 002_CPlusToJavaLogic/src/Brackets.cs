@@ -568,12 +568,10 @@ internal static class Brackets
     public static int GetClosingParenthesisIndex(string text, int openIndex) => FindClosing(text, openIndex);
     public static int FindClosingParen(string text, int openIndex) => FindClosing(text, openIndex);
     public static int Find(string text, int openIndex) => FindClosing(text, openIndex);
-    public static int findMatchingEndBracket(string text, int openIndex) => FindClosing(text, openIndex);
     public static int IndexOfClosingSquareBracket(string text, int openIndex) => FindClosingSquareBracket(text, openIndex);
     public static int GetClosingAngleBracketIndex(string text, int openIndex) => FindClosingAngleBracket(text, openIndex);
     public static int IndexOfClosingAngleBracket(string text, int openIndex) => FindClosingAngleBracket(text, openIndex);
     public static int FindClosingAngle(string text, int openIndex) => FindClosingAngleBracket(text, openIndex);
-    public static int findMatchingEndBracket2(string text, int openIndex) => FindClosingAngleBracket(text, openIndex);
 
     public static int FindOpeningBracket(string text, int closeIndex) => FindOpening(text, closeIndex);
     public static int GetOpeningBracketIndex(string text, int closeIndex) => FindOpening(text, closeIndex);
@@ -591,5 +589,4 @@ internal static class Brackets
     public static string GetArgsText(string text, int openIndex) => GetContents(text, openIndex);
     public static string GetArgsText(string text, int openIndex, int closeIndex) => GetContents(text, openIndex, closeIndex);
     public static string GetInsideText(string text, int openIndex, int closeIndex) => GetContents(text, openIndex, closeIndex);
-    public static string getTextInsideBrackets(string text, int openIndex) => GetContents(text, openIndex);
 }

@@ -1263,7 +1263,7 @@ public static class CPlusHelperMethods
     /// Rewrites std::format calls with a literal brace format into the target's string formatting
     /// call. Python keeps the literal and calls .format on it with the remaining arguments.
     /// </summary>
-    public static void Process_sprintf(ref string outerBlockText)
+    public static void ProcessStdFormat(ref string outerBlockText)
     {
         // With std in scope, a bare format is qualified first, so only one spelling needs to be
         // searched.

@@ -316,7 +316,7 @@ internal static partial class CodeConverter
 	/// </summary>
 	private static void ConvertField(ref string line, List<string> lines, int i, Stack<string> access)
 	{
-		string name = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(line.TrimEnd(';'));
+		string name = Identifiers.GetIdentifierAtEnd(line.TrimEnd(';'));
 		string qualifiedName = ScopeTracker.Instance.GetInnermostTypeName() + "::" + name;
 		bool isStaticMember = ScopeTracker.Instance.OpenTypeCount > 0 && ConversionHelperMethods.IndexOfWordOutsideLiterals(line, KeywordReplacements.StaticKeyword, 0, true) > -1;
 		for (int d = i + 1; d < lines.Count && isStaticMember; d++)

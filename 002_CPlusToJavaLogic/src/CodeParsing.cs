@@ -188,7 +188,7 @@ internal static class CodeParsing
                     || n == '.' || n == '[' || (n == '-' && i + 2 < text.Length && text[i + 2] == '>') || (n == ':' && i + 2 < text.Length && text[i + 2] == ':');
                 if (!joined && Identifiers.IsIdentifierChar(p))
                 {
-                    string word = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(text, previous);
+                    string word = Identifiers.GetIdentifierAtEnd(text, previous);
                     joined = word == "new" || word == "sizeof";
                 }
                 if (!joined)
@@ -231,7 +231,7 @@ internal static class CodeParsing
         int start = marks - type.Length;
         while (true)
         {
-            string word = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(head.Substring(0, Math.Max(start, 0)), -1);
+            string word = Identifiers.GetIdentifierAtEnd(head.Substring(0, Math.Max(start, 0)), -1);
             if (word.Length == 0 || !(TypeModifiers.Contains(word) || (BuiltInCppTypes.Contains(word) && BuiltInCppTypes.Contains(Identifiers.GetIdentifierAtStart(type, 0)))))
                 break;
             start = head.LastIndexOf(word, start - 1, StringComparison.Ordinal);
@@ -665,7 +665,7 @@ internal static class CodeParsing
         arraySuffix = declarator.Substring(bracket).Trim();
         declarator = declarator.Substring(0, bracket);
 
-        string variableName = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(declarator, -1);
+        string variableName = Identifiers.GetIdentifierAtEnd(declarator, -1);
         if (variableName.Length == 0 || char.IsDigit(variableName[0]) || StatementKeywords.Contains(variableName) || BuiltInCppTypes.Contains(variableName) || TypeModifiers.Contains(variableName))
             return;
         string typeText = declarator.Substring(0, declarator.TrimEnd().Length - variableName.Length).Trim();
@@ -675,7 +675,7 @@ internal static class CodeParsing
         if (firstWord.Length == 0 || StatementKeywords.Contains(firstWord))
             return;
         string core = typeText.TrimEnd('*', '&', ' ', '\t');
-        string lastTypeWord = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(core, -1);
+        string lastTypeWord = Identifiers.GetIdentifierAtEnd(core, -1);
         if (core.Length == 0 || (!core.EndsWith('>') && lastTypeWord.Length == 0))
             return;
         if (core.EndsWith('>') && Brackets.FindOpeningAngleBracket(core, core.Length - 1) == -1)

@@ -1313,7 +1313,7 @@ using System.Text;
 												int pos = -1;
 												while ((pos = ConversionHelperMethods.IndexOfOutsideLiterals(currentLineMod, '[', pos + 1)) > -1)
 												{
-													string identifier = pos > 0 ? Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(currentLineMod, pos - 1) : "";
+													string identifier = pos > 0 ? Identifiers.GetIdentifierAtEnd(currentLineMod, pos - 1) : "";
 													if (identifier.Length > 0)
 													{
 														KnownNames.Add(identifier);

@@ -15,14 +15,14 @@ public static partial class Identifiers
     public static string GetWordAfter(string source, int startIndex) => GetIdentifierAtStart(source, startIndex);
     public static string GetLegalIdentifier(string source, int startIndex) => GetIdentifierAtStart(source, startIndex);
     public static string GetQualifiedWordAfter(string source, int startIndex) => GetQualifiedIdentifierAtStart(source, startIndex);
-    public static string GetWordBefore(string source, int endIndex) => GetIdentifierBeforeLeftAngleBracketEnd(source, endIndex);
+    public static string GetWordBefore(string source, int endIndex) => GetIdentifierAtEnd(source, endIndex);
     public static string GetQualifiedWordBefore(string source, int endIndex) => GetQualifiedIdentifierAtEnd(source, endIndex);
 
     /// <summary>
     /// The identifier ending at endIndex (trailing whitespace skipped); "" before the start of
     /// the text.
     /// </summary>
-    public static string PreviousWord(string source, int endIndex) => endIndex < 0 ? "" : GetIdentifierBeforeLeftAngleBracketEnd(source, endIndex);
+    public static string PreviousWord(string source, int endIndex) => endIndex < 0 ? "" : GetIdentifierAtEnd(source, endIndex);
 
     /// <summary>
     /// True when the name starting at index (after any whitespace before it) is preceded by

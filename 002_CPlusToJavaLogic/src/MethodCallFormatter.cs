@@ -39,7 +39,7 @@ internal static class MethodCallFormatter
                     next++;
                 if (next < line.Length && line[next] == '(')
                 {
-                    string word = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(result.ToString(), -1);
+                    string word = Identifiers.GetIdentifierAtEnd(result.ToString(), -1);
                     if (word.Length > 0 && !Keywords.Contains(word) && !char.IsDigit(word[0]))
                     {
                         i = next - 1;

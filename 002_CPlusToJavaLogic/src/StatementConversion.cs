@@ -81,7 +81,7 @@ internal static class StatementConversion
 		ConvertRealloc(ref line);
 		CPlusHelperMethods.ProcessMemoryFunctions(ref line);
 		CPlusHelperMethods.ProcessStringCopyFunctions(ref line);
-		CPlusHelperMethods.Process_sprintf(ref line);
+		CPlusHelperMethods.ProcessStdFormat(ref line);
 		ConvertStringFunctions(ref line);
 		ConvertConsoleInput(ref line);
 		string callee = Identifiers.GetIdentifierAtStart(line.TrimStart(), 0);
@@ -205,7 +205,7 @@ internal static class StatementConversion
 			// Java infers the type arguments of a call of a function the file declares ("maxOf<int>(1, 2)").
 			string typeArguments = TemplateArgs.GetLastTemplateArgSection(line.Substring(0, Brackets.FindClosing(line, open) + 1));
 			string head = line.Substring(0, open - typeArguments.Length);
-			string functionName = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(head, -1);
+			string functionName = Identifiers.GetIdentifierAtEnd(head, -1);
 			if (typeArguments.Length > 0 && head.EndsWith(functionName) && functionDeclarations.ContainsKey(functionName))
 			{
 				string call = functionName + typeArguments;
@@ -213,7 +213,7 @@ internal static class StatementConversion
 				line = head.Substring(0, head.Length - functionName.Length) + call + line.Substring(open);
 				open = head.Length - functionName.Length + call.Length;
 			}
-			string callee = Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(line.Substring(0, open).TrimEnd(), -1);
+			string callee = Identifiers.GetIdentifierAtEnd(line.Substring(0, open).TrimEnd(), -1);
 			if (!functionDeclarations.TryGetValue(callee, out List<string> declarations))
 			{
 				continue;
@@ -571,11 +571,11 @@ internal static class StatementConversion
 		{
 			CPlusToJavaLogic.LambdaUtilities.getCaptures(line, position);
 			CPlusToJavaLogic.LambdaUtilities.removeLambdaTemplate(ref line, position);
-			int close = MiscUtilities.findMatchingEndBracket(line, position);
+			int close = MiscUtilities.FindClosing(line, position);
 			noParameters |= CPlusToJavaLogic.LambdaUtilities.fixAddrOfOperatorForOutlinePolymorphicVirtualMethods(ref line, close);
 			line = line.Remove(position, close + 1 - position).Insert(position, (line[position - 1] == '=' ? " " : "") + (noParameters ? "()" : ""));
 			position += line[position] == ' ' ? 1 : 0;
-			int parametersEnd = MiscUtilities.findMatchingEndBracket(line, position);
+			int parametersEnd = MiscUtilities.FindClosing(line, position);
 			string rest = line.Substring(parametersEnd + 1);
 			int brace = rest.IndexOf('{');
 			string specifiers = brace > -1 ? rest.Substring(0, brace) : rest;

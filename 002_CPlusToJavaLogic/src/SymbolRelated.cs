@@ -704,7 +704,7 @@ public static partial class Identifiers
   /// there. An '@' ends the scan and is included in the result.
   /// </summary>
   [DebuggerStepThrough]
-  public static string GetIdentifierBeforeLeftAngleBracketEnd(string Source, int EndIndex = -1)
+  public static string GetIdentifierAtEnd(string Source, int EndIndex = -1)
         {
           if (EndIndex == -1)
             EndIndex = Source.Length - 1;

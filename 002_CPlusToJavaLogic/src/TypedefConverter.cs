@@ -31,16 +31,16 @@ internal static class TypedefConverter
 					if (openParenIndex > -1)
 						return beforeIndex.Substring(openParenIndex) + indexContent;
 					else
-						return Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(beforeIndex) + indexContent;
+						return Identifiers.GetIdentifierAtEnd(beforeIndex) + indexContent;
 				}
 				else
-					return Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(beforeIndex) + indexContent;
+					return Identifiers.GetIdentifierAtEnd(beforeIndex) + indexContent;
 			}
 			else
-				return Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(line);
+				return Identifiers.GetIdentifierAtEnd(line);
 		}
 		else
-			return Identifiers.GetIdentifierBeforeLeftAngleBracketEnd(line);
+			return Identifiers.GetIdentifierAtEnd(line);
 	}
 
 	/// <summary>

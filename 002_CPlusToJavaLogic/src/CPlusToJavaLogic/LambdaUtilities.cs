@@ -30,7 +30,7 @@ static partial class LambdaUtilities
 
             if (possibleLambda)
             {
-                int matchingEndPos = MiscUtilities.findMatchingEndBracket(text, lastStartPos);
+                int matchingEndPos = MiscUtilities.FindClosing(text, lastStartPos);
                 if (matchingEndPos == -1)
                 {
                     return -1;
@@ -63,9 +63,9 @@ static partial class LambdaUtilities
                 if (followingChar == '<') // templated lambda
                 {
                     // Finds the '<' itself, which is the opening bracket that
-                    // findMatchingEndBracket2 matches.
+                    // FindClosingAngleBracket matches.
                     int openAngleBracket = text.IndexOf('<', matchingEndPos + 1);
-                    int matchingTemplateEndPos = MiscUtilities.findMatchingEndBracket2(text, openAngleBracket);
+                    int matchingTemplateEndPos = MiscUtilities.FindClosingAngleBracket(text, openAngleBracket);
                     if (matchingTemplateEndPos > -1)
                     {
                         followingChar = TranspilerAPI.charAt(text, matchingTemplateEndPos + 1);
@@ -118,7 +118,7 @@ static partial class LambdaUtilities
     //reports captures that cannot be converted (parameter packs, or locals not passed by reference)
     public static void getCaptures(string text, int start)
     {
-        string captures = MiscUtilities.getTextInsideBrackets(text, start);
+        string captures = MiscUtilities.GetContents(text, start);
         // An empty capture list or a lone "&" captures nothing that needs reporting.
         if (captures.Length == 0)
         {
@@ -148,9 +148,9 @@ static partial class LambdaUtilities
 
     public static void removeNoexcept(ref string text, int start)
     {
-        int closeParen = MiscUtilities.findMatchingEndBracket(text, start);
+        int closeParen = MiscUtilities.FindClosing(text, start);
         // Removes from start through the matching ')', so the noexcept keyword and its argument
-        // list go together; start must sit where findMatchingEndBracket can find a matching ')'.
+        // list go together; start must sit where FindClosing can find a matching ')'.
         text = text.Remove(start, 1 + closeParen - start); //remove the noexcept keyword
     }
 
@@ -191,13 +191,13 @@ static partial class LambdaUtilities
 
     public static void removeLambdaTemplate(ref string text, int start)
     {
-        int matchingEndPos = MiscUtilities.findMatchingEndBracket(text, start);
+        int matchingEndPos = MiscUtilities.FindClosing(text, start);
         // A '<' directly after the capture list marks a templated lambda; the template header is
         // removed and reported as an error.
         if (TranspilerAPI.charAt(text, matchingEndPos + 1) == '<')
         {
             int templateStart = text.IndexOf('<', matchingEndPos + 1);
-            int templateEnd = MiscUtilities.findMatchingEndBracket2(text, templateStart);
+            int templateEnd = MiscUtilities.FindClosingAngleBracket(text, templateStart);
             if (templateEnd > -1)
             {
                 text = text.Remove(templateStart, 1 + templateEnd - templateStart); //remove templated lambda declaration
