@@ -77,7 +77,7 @@ public static partial class CppToJavaConverter
 	/// A local "constexpr" variable becomes "const", the form the later passes turn into a final
 	/// local; "constexpr const" gives one "const".
 	/// </summary>
-	private static void AddConstToLocalPriorToStatement(ref string line)
+	private static void ConvertConstexprLocalToConst(ref string line)
 	{
 		string trimmed = line.TrimStart();
 		if (!trimmed.StartsWith("constexpr ") && !trimmed.StartsWith("static constexpr "))

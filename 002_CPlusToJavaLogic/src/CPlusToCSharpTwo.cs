@@ -364,7 +364,7 @@ public static partial class CppToJavaConverter
 									originalLine = StringUtility.Replace(originalLine, "__forceinline", "forceinline", true, true);
 								}
 
-								AddConstToLocalPriorToStatement(ref originalLine);
+								ConvertConstexprLocalToConst(ref originalLine);
 
 								FormatPointer(ref originalLine, '*');
 								FormatPointer(ref originalLine, '&');

@@ -247,11 +247,11 @@ internal static partial class ContainerConversion
 			}
 			else if (nonStaticMemberVarDefResult || staticMemberVarDefResult)
 			{
-				code = StringHelper.LeadingWhitespace(code) + ConversionKeywords.StructTypeName + " " + code.Trim();
+				code = StringHelper.LeadingWhitespace(code) + ConversionKeywords.FieldFallbackTypeName + " " + code.Trim();
 			}
 			else
 			{
-				code = StringHelper.LeadingWhitespace(code) + ConversionKeywords.TempStructTypeName + " " + code.Trim();
+				code = StringHelper.LeadingWhitespace(code) + ConversionKeywords.LocalFallbackTypeName + " " + code.Trim();
 			}
 		}
 	}

@@ -66,7 +66,7 @@ internal sealed class ConversionContext
         {
             if (member.IsMethod && member.Name.Replace(" ", "") == "operator()")
             {
-                declaredType.HasTypeConversion = true;
+                declaredType.HasCallOperator = true;
             }
             else if (member.IsMethod && CPlusToJavaLogic.CPlusCodeAnalysis.IsIndexerOperator(member.Declaration))
             {

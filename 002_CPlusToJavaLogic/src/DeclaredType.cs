@@ -31,7 +31,7 @@ internal sealed class DeclaredType
     public DeclaredTypeKind Kind { get; }
 
     /// <summary>True when the type declares a function call operator ("operator()"), so its objects are called through the functor method.</summary>
-    public bool HasTypeConversion { get; set; }
+    public bool HasCallOperator { get; set; }
 
     /// <summary>The base types from the class header, or null when it has none.</summary>
     public List<BaseTypeReference> BaseTypes { get; set; }

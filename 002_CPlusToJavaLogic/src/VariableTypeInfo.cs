@@ -71,7 +71,7 @@ internal sealed partial class VariableTypeInfo
 	/// </summary>
 	private static readonly HashSet<string> indexerElementTypesInProgress = new HashSet<string>();
 
-	public bool HasTypeConversion { get; }
+	public bool HasCallOperator { get; }
 
 	public bool IsPointer { get; }
 
@@ -124,7 +124,7 @@ internal sealed partial class VariableTypeInfo
 		if (isKnownType)
 		{
 			TypeName = declaredType.JavaName;
-			HasTypeConversion = declaredType.HasTypeConversion;
+			HasCallOperator = declaredType.HasCallOperator;
 			baseTypes = declaredType.BaseTypes;
 		}
 		else
@@ -955,7 +955,7 @@ internal sealed partial class VariableTypeInfo
 						{
 							CollectionConversions.ConvertNullableWrapper(ref line, variableName, typeInfo.wrappedTypeName, ref start, ref end);
 						}
-						else if (typeInfo.HasTypeConversion)
+						else if (typeInfo.HasCallOperator)
 						{
 							MemberConversions.ConvertTypeConversion(ref line, end);
 						}

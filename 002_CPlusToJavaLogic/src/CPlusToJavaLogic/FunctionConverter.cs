@@ -50,7 +50,7 @@ using System.Collections.Generic;
                             // A leading identifier that is neither typename, class nor in the bool
                             // keyword set is taken as a concept name.
                             if (first != "typename" && first != "class" &&
-                                !BoolKeywords.BoolKeywordIdentifier(first))
+                                !BoolKeywords.IsBuiltInTypeWord(first))
                             {
                                 //If we know that we have a one-word concept being used to constrain a type 
                                 //parameter, add a corresponding requires clause for it.
