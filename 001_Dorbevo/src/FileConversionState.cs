@@ -11,7 +11,7 @@ internal static class FileConversionState
         CPlusHelperMethods.ResetInfo();
         SourceInfoPass.ResetOperatorMemberFound();
         CppToJavaConverter.ClearKnownNames();
-        CppToJavaConverter.ResetSpecialHandling();
+        CppToJavaConverter.ResetUsingNamespaceStdSeen();
         TypeConversion.ClearClassRenamings();
         CodeFormatting.ResetTempVariableNames();
         Convert_Program_Status.ClearConversionResults();

@@ -576,7 +576,7 @@ using System.Text;
 
 											if (currentLineMod.TrimStart() == "using namespace std;")
 											{
-												UsingNamespaceStdSeen = true;
+												usingNamespaceStdSeen = true;
 											}
 
 											CodeParsing.CompactScopeOperators(ref currentLineMod);

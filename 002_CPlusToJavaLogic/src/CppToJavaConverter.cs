@@ -16,7 +16,6 @@ public static partial class CppToJavaConverter {
     private const string BraceInitializerMarker = "DorbevoBraceInitializer";
 
     private static bool usingNamespaceStdSeen;
-    private static bool UsingNamespaceStdSeen { get => usingNamespaceStdSeen; set => usingNamespaceStdSeen = value; }
 
     private static readonly System.Collections.Generic.IReadOnlyList<string> SmartPointerTypes = new System.Collections.Generic.List<string>() {"std::shared_ptr", "shared_ptr", "std::unique_ptr", "unique_ptr"};
     private static readonly System.Collections.Generic.IReadOnlyList<string> MakeSharedFunctions = new System.Collections.Generic.List<string>() {"std::make_shared", "make_shared"};
@@ -35,7 +34,7 @@ public static partial class CppToJavaConverter {
     knownNames.Clear();
     }
 
-    internal static void ResetSpecialHandling() {
+    internal static void ResetUsingNamespaceStdSeen() {
     usingNamespaceStdSeen = false;
     }
 
@@ -43,7 +42,7 @@ public static partial class CppToJavaConverter {
     return knownNames.Contains(name);
     }
 
-    internal static bool SpecialHandlingRequired => usingNamespaceStdSeen;
+    internal static bool IsUsingNamespaceStdSeen => usingNamespaceStdSeen;
 
     private static readonly System.Collections.Generic.List<string> CppCliKeywords = new System.Collections.Generic.List<string>() {"ref class", "ref struct", "value class", "value struct", "interface class", "interface struct", "gcnew", "safe_cast<", "cli::safe_cast<", "cli::array", "generic<typename", "generic<class", "property int", "property String", "virtual property", "cli::pin_ptr"} ;
 
