@@ -2,5 +2,5 @@
 internal static class CodeFileParser
 {
 	/// <summary>The latest template header rewritten together with text taken from the lines after it.</summary>
-	internal static string after = "";
+	internal static string lastRewrittenTemplateHeader = "";
 }

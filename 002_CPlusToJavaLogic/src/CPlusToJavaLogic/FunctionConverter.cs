@@ -209,9 +209,9 @@ using System.Collections.Generic;
                                 next = next.Substring(0, nextRequires).TrimEnd();
                             }
 
-                            // CodeFileParser.after receives the rewritten header whenever a
+                            // CodeFileParser.lastRewrittenTemplateHeader receives the rewritten header whenever a
                             // following line contributed to it.
-                            CodeFileParser.after = mainText;
+                            CodeFileParser.lastRewrittenTemplateHeader = mainText;
 
                             // An emptied line becomes "ignore", and nextLineIndex and after move
                             // to the next active line after index, with attributes stripped from
@@ -268,7 +268,7 @@ using System.Collections.Generic;
                                         second = second.Substring(0, secondRequires).TrimEnd();
                                     }
 
-                                    CodeFileParser.after = mainText;
+                                    CodeFileParser.lastRewrittenTemplateHeader = mainText;
 
                                     if (second.Length == 0)
                                     {
