@@ -440,14 +440,6 @@ namespace CPlusToJavaLogic
 			TypeName = candidate;
 		}
 
-		public void ConvertMethodReferencesInType(ref string ProgramText, string TypeName) => ((ClassMembers)this).ConvertMethodReferencesInType(ref ProgramText, TypeName);
-
-		public void ConvertQualifiedMethodReferences(ref string ProgramText, string ClassName, List<string> RequiredImports, ref int InsertionIndex, bool InStaticContext, bool InConstructor) => ((ClassMembers)this).ConvertQualifiedMethodReferences(ref ProgramText, ClassName, RequiredImports, ref InsertionIndex, InStaticContext, InConstructor);
-
-		public MethodDeclaration AddMethod(string Name, bool IsOperator, bool IsVirtual, string ClassName, string ReturnType, bool IsStatic, bool IsConst, bool IsInline, UserDefinedTypeKind ReturnTypeKind, bool IsTemplate, string Parameters, string TemplateParameters, int ParameterCount, bool PreserveName) => ((ClassMembers)this).AddMethod(Name, IsOperator, IsVirtual, ClassName, ReturnType, IsStatic, IsConst, IsInline, ReturnTypeKind, IsTemplate, Parameters, TemplateParameters, ParameterCount, PreserveName);
-
-		public void AddEnumMethod(string Name, string EnumName, string QualifiedEnumName) => ((ClassMembers)this).AddEnumMethod(Name, EnumName, QualifiedEnumName);
-
 		private IEnumerable<MethodDeclaration> MethodsOf(string className)
 		{
 			foreach (KeyValuePair<string, List<MethodDeclaration>> entry in _methodsByClass)
