@@ -85,7 +85,7 @@ public class CodeFormatterTests
 
         Assert.Equal(new[] { "Orphan" }, StubClasses.ClassNames.ToArray());
         string stub = "public class Orphan\r\n{";
-        StubClasses.AppendMembers(ref stub, "Orphan", "");
+        StubClasses.AppendMethods(ref stub, "Orphan", "");
         StubClasses.Clear();
         Assert.Equal(Lines("public class Orphan", "{", "// TODO TASK: The declaration of the following method implementation was not found:",
             "    void run()", "    {", "        go();", "    }", "}", ""), CodeFormatter.Format(stub + "\r\n}", "", false));

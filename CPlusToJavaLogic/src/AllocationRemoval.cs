@@ -9,7 +9,7 @@ internal static class AllocationRemoval
     public static void RemoveAllocationFromName(ref string stmt)
     {
         int openBracketPos = stmt.IndexOf('[');
-        int endPos = Brackets.IndexOfClosingSquareBracket(stmt, openBracketPos);
+        int endPos = Brackets.FindClosingSquareBracket(stmt, openBracketPos);
         stmt = stmt[..openBracketPos] + stmt[(endPos + 1)..].TrimStart();
     }
 
@@ -24,7 +24,7 @@ internal static class AllocationRemoval
         while ((openBracketPos = stmt.IndexOf('[', 0)) > -1)
         {
             if (AppCore.IsCancelled) return;
-            int endPos = Brackets.IndexOfClosingBracket(stmt, openBracketPos);
+            int endPos = Brackets.FindClosing(stmt, openBracketPos);
             if (endPos == -1)
                 return;
 

@@ -8,8 +8,4 @@ internal static partial class Helper_Class_Utilities
     public static string ClassName => HelperClassName;
 
     public static string ClassText => HelperClassInClassCode;
-
-    public static void RegisterType(string type) => AddInitializeWithDefaultType(type);
-
-    public static string MethodNameFor(string type) => BuildArrayInitializationMethodName(type);
 }

@@ -563,30 +563,8 @@ internal static class Brackets
     public static string RawContents(string text, int openIndex, int closeIndex) => RawContentsBetween(text, openIndex, closeIndex);
     public static int FindEnclosingOpening(string text, int index, BracketType kind) => IsWithin(text, index, kind, out int open) ? open : -1;
 
-    public static int FindClosingBracket(string text, int openIndex) => FindClosing(text, openIndex);
-    public static int IndexOfClosingBracket(string text, int openIndex) => FindClosing(text, openIndex);
-    public static int GetClosingParenthesisIndex(string text, int openIndex) => FindClosing(text, openIndex);
-    public static int FindClosingParen(string text, int openIndex) => FindClosing(text, openIndex);
     public static int Find(string text, int openIndex) => FindClosing(text, openIndex);
-    public static int IndexOfClosingSquareBracket(string text, int openIndex) => FindClosingSquareBracket(text, openIndex);
-    public static int GetClosingAngleBracketIndex(string text, int openIndex) => FindClosingAngleBracket(text, openIndex);
-    public static int IndexOfClosingAngleBracket(string text, int openIndex) => FindClosingAngleBracket(text, openIndex);
-    public static int FindClosingAngle(string text, int openIndex) => FindClosingAngleBracket(text, openIndex);
 
-    public static int FindOpeningBracket(string text, int closeIndex) => FindOpening(text, closeIndex);
-    public static int GetOpeningBracketIndex(string text, int closeIndex) => FindOpening(text, closeIndex);
-    public static int GetOpeningParenthesisIndex(string text, int closeIndex) => FindOpening(text, closeIndex);
-    public static int GetOpeningAngleBracketIndex(string text, int closeIndex) => FindOpeningAngleBracket(text, closeIndex);
-    public static int IndexOfOpeningAngleBracket(string text, int closeIndex) => FindOpeningAngleBracket(text, closeIndex);
-
-    public static bool IsWithinScope(string text, int index, BracketType kind) => IsWithin(text, index, kind);
-
-    public static string ContentsBetween(string text, int openIndex, int closeIndex) => GetContents(text, openIndex, closeIndex);
-    public static string GetContentsBetween(string text, int openIndex, int closeIndex) => GetContents(text, openIndex, closeIndex);
-    public static string GetAngleContents(string text, int openIndex, int closeIndex) => GetContents(text, openIndex, closeIndex);
     public static string GetTextBetween(string text, int openIndex) => GetContents(text, openIndex);
     public static string GetTextBetween(string text, int openIndex, int closeIndex) => GetContents(text, openIndex, closeIndex);
-    public static string GetArgsText(string text, int openIndex) => GetContents(text, openIndex);
-    public static string GetArgsText(string text, int openIndex, int closeIndex) => GetContents(text, openIndex, closeIndex);
-    public static string GetInsideText(string text, int openIndex, int closeIndex) => GetContents(text, openIndex, closeIndex);
 }

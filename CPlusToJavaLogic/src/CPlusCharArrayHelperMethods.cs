@@ -87,7 +87,7 @@ internal static class CPlusCharArrayHelperMethods
         closeParenIndex = RemoveCallParentheses.Find(text, openParenIndex);
         if (closeParenIndex == -1)
             return false;
-        string argsText = RemoveCallParentheses.GetArgsText(text, openParenIndex, closeParenIndex);
+        string argsText = RemoveCallParentheses.GetContents(text, openParenIndex, closeParenIndex);
         if (argsText.Trim().Length == 0)
             return false;
         arguments = StringEx.ParseArguments(argsText, ',', false);

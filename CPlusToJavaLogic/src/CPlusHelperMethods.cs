@@ -122,7 +122,7 @@ public static class CPlusHelperMethods
         if (StringEx.IndexOfToken(assignmentWithCalleeText, calleeName + "(", openParenIndex, true) > -1)
             return false;
 
-        string argsInsideParens = RemoveCallParentheses.GetArgsText(assignmentWithCalleeText, openParenIndex);
+        string argsInsideParens = RemoveCallParentheses.GetContents(assignmentWithCalleeText, openParenIndex);
         if (argsInsideParens.Length == 0)
             return false;
 
@@ -372,7 +372,7 @@ public static class CPlusHelperMethods
             int closingParenLoc = RemoveCallParentheses.Find(outerBlockText, calleeNameOpenParenLoc);
             if (closingParenLoc > -1)
             {
-                string argsInsideCalleeParens = RemoveCallParentheses.GetArgsText(outerBlockText, calleeNameOpenParenLoc, closingParenLoc);
+                string argsInsideCalleeParens = RemoveCallParentheses.GetContents(outerBlockText, calleeNameOpenParenLoc, closingParenLoc);
                 if (argsInsideCalleeParens.Length > 0)
                 {
                     List<string> argsList = StringEx.ParseArguments(argsInsideCalleeParens, ',', false);
@@ -407,7 +407,7 @@ public static class CPlusHelperMethods
             int closingParenLoc = RemoveCallParentheses.Find(outerBlockText, calleeNameOpenParenLoc);
             if (closingParenLoc > -1)
             {
-                string argsInsideCalleeParens = RemoveCallParentheses.GetArgsText(outerBlockText, calleeNameOpenParenLoc, closingParenLoc);
+                string argsInsideCalleeParens = RemoveCallParentheses.GetContents(outerBlockText, calleeNameOpenParenLoc, closingParenLoc);
                 if (argsInsideCalleeParens.Length > 0)
                 {
                     List<string> argsList = StringEx.ParseArguments(argsInsideCalleeParens, ',', false);
@@ -446,7 +446,7 @@ public static class CPlusHelperMethods
                 int calleeCloseParenIndex = RemoveCallParentheses.Find(outerBlockText, calleeOpenParenIndex);
                 if (calleeCloseParenIndex > -1)
                 {
-                    string argsInsideParens = RemoveCallParentheses.GetArgsText(outerBlockText, calleeOpenParenIndex, calleeCloseParenIndex);
+                    string argsInsideParens = RemoveCallParentheses.GetContents(outerBlockText, calleeOpenParenIndex, calleeCloseParenIndex);
                     if (argsInsideParens.Length > 0)
                     {
                         List<string> arguments = StringEx.ParseArguments(argsInsideParens, ',', false);
@@ -569,7 +569,7 @@ public static class CPlusHelperMethods
                 if (nextChar == '<')
                 {
                     int openAngleIndex = outerBlockText.IndexOf('<', afterNameIndex);
-                    int closeAngleIndex = RemoveCallParentheses.FindClosingAngle(outerBlockText, openAngleIndex);
+                    int closeAngleIndex = RemoveCallParentheses.FindClosingAngleBracket(outerBlockText, openAngleIndex);
                     // A template name not followed by '(' after its closing '>' is a type use
                     // rather than a construction, and is skipped.
                     if (closeAngleIndex == -1 || closeAngleIndex + 1 == outerBlockText.Length || StringEx.NextNonWhitespaceChar(outerBlockText, closeAngleIndex + 1) != '(')
@@ -580,7 +580,7 @@ public static class CPlusHelperMethods
                     int closeParenIndex = RemoveCallParentheses.Find(outerBlockText, openParenIndex);
                     if (closeParenIndex > -1 && candidate == CPlusMethodHelpers.StlTypeName(StlType.STLVector))
                     {
-                        string argsInsideParens = RemoveCallParentheses.GetArgsText(outerBlockText, openParenIndex, closeParenIndex);
+                        string argsInsideParens = RemoveCallParentheses.GetContents(outerBlockText, openParenIndex, closeParenIndex);
                         if (argsInsideParens.Length > 0)
                         {
                             List<string> constructorArgs = StringEx.ParseArguments(argsInsideParens, ',', false);
@@ -593,7 +593,7 @@ public static class CPlusHelperMethods
                                 if (TypeHelper.TryGetDeclaredType(constructorArgs[0].Trim(), out string declaredType, out string pointerText, out string arrayText, false, false)
                                     && pointerText.Length == 0 && arrayText.Length == 0 && TypeHelper.IsNumericType(declaredType))
                                 {
-                                    string elementType = TemplateArgs.Inner(templateArguments);
+                                    string elementType = TemplateArgs.GetTemplateArgsSection(templateArguments);
                                     string sizeText = constructorArgs[0].Trim();
                                     if (ProgramInfo.IsCS)
                                     {
@@ -743,7 +743,7 @@ public static class CPlusHelperMethods
                                     int beginCloseParenIndex = RemoveCallParentheses.Find(firstArg, beginOpenParenIndex);
                                     if (beginCloseParenIndex > -1)
                                     {
-                                        string container = RemoveCallParentheses.GetArgsText(firstArg, beginOpenParenIndex, beginCloseParenIndex);
+                                        string container = RemoveCallParentheses.GetContents(firstArg, beginOpenParenIndex, beginCloseParenIndex);
                                         if (TextEx.StartsWithText(secondArg, "std::end(") || TextEx.StartsWithText(secondArg, "std::cend(")
                                             || (stdNamespaceInScope && TextEx.StartsWithText(secondArg, "end(")) || (stdNamespaceInScope && TextEx.StartsWithText(secondArg, "cend(")))
                                         {
@@ -753,7 +753,7 @@ public static class CPlusHelperMethods
                                             // trailing offset on end() is not handled.
                                             if (endCloseParenIndex == secondArg.Length - 1)
                                             {
-                                                string endContainer = RemoveCallParentheses.GetArgsText(secondArg, endOpenParenIndex, endCloseParenIndex);
+                                                string endContainer = RemoveCallParentheses.GetContents(secondArg, endOpenParenIndex, endCloseParenIndex);
                                                 if (container == endContainer)
                                                 {
                                                     if (beginCloseParenIndex == firstArg.Length - 1)
@@ -793,7 +793,7 @@ public static class CPlusHelperMethods
                                             int secondCloseParenIndex = RemoveCallParentheses.Find(secondArg, secondOpenParenIndex);
                                             if (secondCloseParenIndex < secondArg.Length - 1)
                                             {
-                                                string secondContainer = RemoveCallParentheses.GetArgsText(secondArg, secondOpenParenIndex, secondCloseParenIndex);
+                                                string secondContainer = RemoveCallParentheses.GetContents(secondArg, secondOpenParenIndex, secondCloseParenIndex);
                                                 if (container == secondContainer)
                                                 {
                                                     string endText = secondArg.Substring(secondCloseParenIndex + 1).TrimStart();
@@ -852,7 +852,7 @@ public static class CPlusHelperMethods
                                     // when the inner type is not itself a vector.
                                     if (TypeHelper.IsIntegerExpression(sizeExpression))
                                     {
-                                        string elementType = TemplateArgs.Inner(templateArguments);
+                                        string elementType = TemplateArgs.GetTemplateArgsSection(templateArguments);
                                         if (elementType.Length > 0)
                                         {
                                             bool isNestedVector = false;
@@ -863,17 +863,17 @@ public static class CPlusHelperMethods
                                                 if (isNestedVector)
                                                 {
                                                     int innerOpenAngleIndex = elementType.IndexOf('<');
-                                                    int innerCloseAngleIndex = RemoveCallParentheses.FindClosingAngle(elementType, innerOpenAngleIndex);
+                                                    int innerCloseAngleIndex = RemoveCallParentheses.FindClosingAngleBracket(elementType, innerOpenAngleIndex);
                                                     if (innerCloseAngleIndex == elementType.Length - 1)
                                                     {
-                                                        string innerType = TemplateArgs.Inner(elementType.Substring(innerOpenAngleIndex, 1 + innerCloseAngleIndex - innerOpenAngleIndex));
+                                                        string innerType = TemplateArgs.GetTemplateArgsSection(elementType.Substring(innerOpenAngleIndex, 1 + innerCloseAngleIndex - innerOpenAngleIndex));
                                                         if (TextEx.IndexOfText(innerType, vectorTypeName) == -1 && secondArg.EndsWith(')'))
                                                         {
                                                             int innerCloseParenIndex = secondArg.Length - 1;
                                                             int innerOpenParenIndex = RemoveCallParentheses.FindOpening(secondArg, innerCloseParenIndex);
                                                             if (innerOpenParenIndex > -1)
                                                             {
-                                                                string innerArgsText = RemoveCallParentheses.GetArgsText(secondArg, innerOpenParenIndex, innerCloseParenIndex);
+                                                                string innerArgsText = RemoveCallParentheses.GetContents(secondArg, innerOpenParenIndex, innerCloseParenIndex);
                                                                 if (innerArgsText.Length > 0)
                                                                 {
                                                                     List<string> innerArgs = StringEx.ParseArguments(innerArgsText, ',', false);
@@ -935,7 +935,7 @@ public static class CPlusHelperMethods
                     int closeParenIndex = RemoveCallParentheses.Find(outerBlockText, openParenIndex);
                     if (closeParenIndex > -1)
                     {
-                        string argsInsideParens = RemoveCallParentheses.GetArgsText(outerBlockText, openParenIndex, closeParenIndex);
+                        string argsInsideParens = RemoveCallParentheses.GetContents(outerBlockText, openParenIndex, closeParenIndex);
                         if (argsInsideParens.Length > 0)
                         {
                             List<string> constructorArgs = StringEx.ParseArguments(argsInsideParens, ',', false);
@@ -990,7 +990,7 @@ public static class CPlusHelperMethods
                 {
                     if (StringEx.StartsWithAt(outerBlockText, 0, "std::sort", true, true) || StringEx.StartsWithAt(outerBlockText, 0, "sort", true, true))
                     {
-                        string argsInsideParens = RemoveCallParentheses.GetArgsText(outerBlockText, openParenIndex, closeParenIndex);
+                        string argsInsideParens = RemoveCallParentheses.GetContents(outerBlockText, openParenIndex, closeParenIndex);
                         if (argsInsideParens.Length > 0)
                         {
                             List<string> sortArgs = StringEx.ParseArguments(argsInsideParens, ',', false);
@@ -1052,7 +1052,7 @@ public static class CPlusHelperMethods
                 int closeParenIndex = RemoveCallParentheses.Find(outerBlockText, openParenIndex);
                 if (closeParenIndex > -1)
                 {
-                    string argsInsideParens = RemoveCallParentheses.GetArgsText(outerBlockText, openParenIndex, closeParenIndex);
+                    string argsInsideParens = RemoveCallParentheses.GetContents(outerBlockText, openParenIndex, closeParenIndex);
                     if (argsInsideParens.Length > 0 && StringEx.ParseArguments(argsInsideParens, ',', false).Count == 1)
                     {
                         outerBlockText = outerBlockText.Remove(closeParenIndex, 1);
@@ -1088,7 +1088,7 @@ public static class CPlusHelperMethods
             int closeParenIndex = RemoveCallParentheses.Find(outerBlockText, openParenIndex);
             if (closeParenIndex > -1)
             {
-                string argsInsideParens = RemoveCallParentheses.GetArgsText(outerBlockText, openParenIndex, closeParenIndex);
+                string argsInsideParens = RemoveCallParentheses.GetContents(outerBlockText, openParenIndex, closeParenIndex);
                 if (argsInsideParens.Length > 0)
                 {
                     List<string> arguments = StringEx.ParseArguments(argsInsideParens, ',', false);
@@ -1122,7 +1122,7 @@ public static class CPlusHelperMethods
             int closeParenIndex = RemoveCallParentheses.Find(outerBlockText, openParenIndex);
             if (closeParenIndex > -1)
             {
-                string argsInsideParens = RemoveCallParentheses.GetArgsText(outerBlockText, openParenIndex, closeParenIndex);
+                string argsInsideParens = RemoveCallParentheses.GetContents(outerBlockText, openParenIndex, closeParenIndex);
                 if (argsInsideParens.Length > 0)
                 {
                     List<string> arguments = StringEx.ParseArguments(argsInsideParens, ',', false);
@@ -1193,7 +1193,7 @@ public static class CPlusHelperMethods
                 int closeParenIndex = RemoveCallParentheses.Find(outerBlockText, openParenIndex);
                 if (closeParenIndex > -1)
                 {
-                    string argsInsideParens = RemoveCallParentheses.GetArgsText(outerBlockText, openParenIndex, closeParenIndex);
+                    string argsInsideParens = RemoveCallParentheses.GetContents(outerBlockText, openParenIndex, closeParenIndex);
                     // Only malloc/calloc(sizeof(Identifier)) is rewritten, to new T(); a matching
                     // (T) cast just before the call is removed.
                     if (TextEx.StartsWithText(argsInsideParens, "sizeof("))
@@ -1202,7 +1202,7 @@ public static class CPlusHelperMethods
                         int sizeofCloseParenIndex = RemoveCallParentheses.Find(argsInsideParens, sizeofOpenParenIndex);
                         if (sizeofCloseParenIndex == argsInsideParens.Length - 1)
                         {
-                            string typeName = RemoveCallParentheses.GetArgsText(argsInsideParens, sizeofOpenParenIndex, sizeofCloseParenIndex);
+                            string typeName = RemoveCallParentheses.GetContents(argsInsideParens, sizeofOpenParenIndex, sizeofCloseParenIndex);
                             if (typeName.Length > 0 && Tokens.IsIdentifier(typeName))
                             {
                                 outerBlockText = TextEx.ReplaceAt(outerBlockText, callIndex, 1 + closeParenIndex - callIndex, Keywords.New + " " + typeName + "()");
@@ -1228,7 +1228,7 @@ public static class CPlusHelperMethods
             int closeParenIndex = RemoveCallParentheses.Find(outerBlockText, openParenIndex);
             if (closeParenIndex > -1)
             {
-                string freedVariable = RemoveCallParentheses.GetArgsText(outerBlockText, openParenIndex, closeParenIndex);
+                string freedVariable = RemoveCallParentheses.GetContents(outerBlockText, openParenIndex, closeParenIndex);
                 // free(p) becomes p = null, but only for a bare identifier whose type is
                 // unresolved; any other free form becomes a conversion error, and the method
                 // returns without running the later checks.
@@ -1286,7 +1286,7 @@ public static class CPlusHelperMethods
                 if (closeParenIndex == -1)
                     return;
 
-                string argsInsideParens = RemoveCallParentheses.GetArgsText(outerBlockText, openParenIndex, closeParenIndex);
+                string argsInsideParens = RemoveCallParentheses.GetContents(outerBlockText, openParenIndex, closeParenIndex);
                 if (argsInsideParens.Length == 0)
                     continue;
 
@@ -1382,7 +1382,7 @@ public static class CPlusHelperMethods
                 return string.Empty;
 
             string fieldText = expandedFormatSpecifier.Substring(nextOpenBracePos, 1 + closeBracePos - nextOpenBracePos);
-            string contentsInsideBraces = RemoveCallParentheses.GetInsideText(expandedFormatSpecifier, nextOpenBracePos, closeBracePos);
+            string contentsInsideBraces = RemoveCallParentheses.GetContents(expandedFormatSpecifier, nextOpenBracePos, closeBracePos);
             int nextColonPos = contentsInsideBraces.IndexOf(':');
             if (isFirstArgument)
             {
@@ -1562,7 +1562,7 @@ public static class CPlusHelperMethods
             if (contentsInsideBraces.Trim().Length == 1)
             {
                 type = (contentsInsideBraces.Trim());
-                if (Tokens.IsLetter(type[0]) == false)
+                if (Tokens.IsLetterChar(type[0]) == false)
                     return string.Empty; //given this far of content, the only valid option is a single formatting type character after the optional precision 
 
                 if (type == "b" || type == "B")

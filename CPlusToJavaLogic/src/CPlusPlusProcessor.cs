@@ -41,7 +41,7 @@ internal static class CPlusPlusProcessor
 		if (declarators.Length == 0 && closingText == "}" && closeBraceIndex + 1 < lines.Count && lines[closeBraceIndex + 1].TrimEnd().EndsWith(';'))
 		{
 			string next = lines[closeBraceIndex + 1].Trim().TrimEnd(';').Trim();
-			if (IdentifierHelper.IsLegalIdentifier(StringUtility.GetParts(next, ',', false)[0].Trim().TrimStart('*').Trim()))
+			if (IdentifierHelper.IsIdentifier(StringUtility.GetParts(next, ',', false)[0].Trim().TrimStart('*').Trim()))
 			{
 				declarators = next;
 				lines[closeBraceIndex + 1] = "ignore";
@@ -55,7 +55,7 @@ internal static class CPlusPlusProcessor
 			foreach (string name in names)
 			{
 				string candidate = name.Trim();
-				if (IdentifierHelper.IsLegalIdentifier(candidate))
+				if (IdentifierHelper.IsIdentifier(candidate))
 				{
 					typeName = candidate;
 					break;

@@ -366,9 +366,6 @@ public static partial class CppToJavaConverter
 		RemoveCharLiteralPrefixes(ref line);
 	}
 
-	/// <summary>The alternative operator tokens ("and", "not_eq", ...) become operators (ReplaceAlternativeOperatorTokens).</summary>
-	private static void CleanupOperators(ref string line) => ReplaceAlternativeOperatorTokens(ref line);
-
 	/// <summary>Standard macros with fixed values become those values.</summary>
 	private static void ConvertMacros(ref string line)
 	{

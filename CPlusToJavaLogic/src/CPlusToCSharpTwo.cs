@@ -92,7 +92,7 @@ public static partial class CppToJavaConverter
 					trailingComment = "";
 					// The trailing comment is held aside and re-appended after the converted line,
 					// so none of the rewrites below can alter comment text.
-					CommentHelper.RemoveTrailingComment(ref originalLine, out trailingComment);
+					CommentHelper.StripComment(ref originalLine, out trailingComment);
 					
 					if (originalLine.Trim() == "{")
 					{
@@ -257,7 +257,7 @@ public static partial class CppToJavaConverter
 											// The enum is only treated as anonymous when the whole
 											// trimmed line is a single identifier, i.e. just the
 											// enum keyword with no name or base type.
-											int identifierLength = IdentifierHelper.GetLegalIdentifier(originalLine.Trim(), 0).Length;
+											int identifierLength = IdentifierHelper.GetIdentifierAtStart(originalLine.Trim(), 0).Length;
 											if (identifierLength == originalLine.Trim().Length && BlockHelper.IsFollowedByOpeningBrace(originalLine, lines, index, out int enumOpenBraceIndex))
 											{
 												int enumCloseBraceIndex = BlockHelper.FindClosingBrace(lines, enumOpenBraceIndex);
@@ -294,7 +294,7 @@ public static partial class CppToJavaConverter
 															continue;
 														}
 
-														CommentHelper.RemoveTrailingComment(ref innerTrimmedLine, out string innerTrailingComment);
+														CommentHelper.StripComment(ref innerTrimmedLine, out string innerTrailingComment);
 
 														List<string> innerFields = StringUtility.GetParts(innerTrimmedLine, ',', false);
 														for (var innerFieldIndex = 0; innerFieldIndex < innerFields.Count; innerFieldIndex++)
@@ -436,7 +436,7 @@ public static partial class CppToJavaConverter
 									CleanupTypeNames(ref originalLine);
 									CleanupKeywords(ref originalLine);
 									CleanupLiterals(ref originalLine);
-									CleanupOperators(ref originalLine);
+									ReplaceAlternativeOperatorTokens(ref originalLine);
 
 									if (originalLine.IndexOf(':') > -1)
 									{
@@ -597,7 +597,7 @@ public static partial class CppToJavaConverter
 										else
 										{
 											char previousCharacter = StringUtility.PreviousNonSpaceCharacter(originalLine, searchPos - 1);
-											if (!IdentifierHelper.IsLetter(previousCharacter) && !char.IsDigit(previousCharacter))
+											if (!IdentifierHelper.IsLetterChar(previousCharacter) && !char.IsDigit(previousCharacter))
 											{
 												if (previousCharacter == ')')
 												{
@@ -610,7 +610,7 @@ public static partial class CppToJavaConverter
 													if (openParenPos > -1 && openParenPos > 0)
 													{
 														var beforeOpenParen = StringUtility.PreviousNonSpaceCharacter(originalLine, openParenPos - 1);
-														if (!IdentifierHelper.IsLetter(beforeOpenParen) && !char.IsDigit(beforeOpenParen) && beforeOpenParen != '>')
+														if (!IdentifierHelper.IsLetterChar(beforeOpenParen) && !char.IsDigit(beforeOpenParen) && beforeOpenParen != '>')
 														{
 															useGlobalScope = true;
 														}
@@ -953,7 +953,7 @@ public static partial class CppToJavaConverter
 					{
 						typeName = typeName.Substring((Keywords.Const + " ").Length);
 					}
-					if (IdentifierHelper.IsLegalIdentifier(typeName))
+					if (IdentifierHelper.IsIdentifier(typeName))
 					{
 						// When the parenthesised group itself follows ')' or ")const", the
 						// dimensions move to the front of the group; otherwise the brackets stay

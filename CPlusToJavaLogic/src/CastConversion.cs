@@ -94,11 +94,11 @@ internal static class CastConversion
                     continue;
 
                 int openParen = startPos + typeName.Length;
-                int closeParen = Brackets.IndexOfClosingBracket(stmt, openParen);
+                int closeParen = Brackets.FindClosing(stmt, openParen);
                 if (closeParen == -1)
                     continue;
 
-                string parenInterior = Brackets.ContentsBetween(stmt, openParen, closeParen);
+                string parenInterior = Brackets.GetContents(stmt, openParen, closeParen);
                 if (parenInterior.Length == 0)
                     continue;
 
@@ -121,7 +121,7 @@ internal static class CastConversion
                 }
                 else if (!isNewExpression)
                 {
-                    if (!CodeHelper.NeedsParentheses(parenInterior))
+                    if (!CodeHelper.IsCompoundExpression(parenInterior))
                     {
                         // The close paren is removed before the open paren, so openParen still
                         // points at the right character.
@@ -148,11 +148,11 @@ internal static class CastConversion
         {
             if (AppCore.IsCancelled) return;
 
-            int closeParen = Brackets.IndexOfClosingBracket(stmt, openParen);
+            int closeParen = Brackets.FindClosing(stmt, openParen);
             if (closeParen <= -1)
                 continue;
 
-            string insides = Brackets.ContentsBetween(stmt, openParen, closeParen);
+            string insides = Brackets.GetContents(stmt, openParen, closeParen);
             if (insides.Length == 0)
                 continue;
 
@@ -195,11 +195,11 @@ internal static class CastConversion
             int openAngleBracket = statement.IndexOf('<', startingIndex);
             if (openAngleBracket == -1) continue;
 
-            int closeAngleBracket = Brackets.IndexOfClosingAngleBracket(statement, openAngleBracket);
+            int closeAngleBracket = Brackets.FindClosingAngleBracket(statement, openAngleBracket);
             if (closeAngleBracket == -1)
                 continue;
 
-            var castType = Brackets.ContentsBetween(statement, openAngleBracket, closeAngleBracket);
+            var castType = Brackets.GetContents(statement, openAngleBracket, closeAngleBracket);
             bool isPointer;
             // The '*' is recorded before it is trimmed, because only pointer casts strip a leading
             // '&' from the argument.
@@ -213,11 +213,11 @@ internal static class CastConversion
             if (openParen == -1)
                 continue;
 
-            int closeParen = Brackets.IndexOfClosingBracket(statement, openParen);
+            int closeParen = Brackets.FindClosing(statement, openParen);
             if (closeParen == -1)
                 continue;
 
-            string variableName = Brackets.ContentsBetween(statement, openParen, closeParen);
+            string variableName = Brackets.GetContents(statement, openParen, closeParen);
             if (isPointer)
                 variableName = variableName.TrimStart(new char[] { '&', ' ' });
 
@@ -271,7 +271,7 @@ internal static class CastConversion
         {
             if (AppCore.IsCancelled) return;
 
-            int closeDelimPos = Brackets.IndexOfClosingBracket(stmt, openDelimPos);
+            int closeDelimPos = Brackets.FindClosing(stmt, openDelimPos);
 
             if (closeDelimPos == -1)
                 return;
@@ -288,7 +288,7 @@ internal static class CastConversion
                 continue;
             }
 
-            var insides = Brackets.ContentsBetween(stmt, openDelimPos, closeDelimPos);
+            var insides = Brackets.GetContents(stmt, openDelimPos, closeDelimPos);
             if (insides.Length == 0)
                 continue;
 
@@ -351,7 +351,7 @@ internal static class CastConversion
                                 int outerDeref = stmt.LastIndexOf('*', derefOpenParen - 1);
                                 if (TypeNames.IsDereferenceAt(stmt, outerDeref))
                                 {
-                                    int derefCloseParen = Brackets.IndexOfClosingBracket(stmt, derefOpenParen);
+                                    int derefCloseParen = Brackets.FindClosing(stmt, derefOpenParen);
                                     if (derefCloseParen > -1)
                                     {
                                         replaceStart = outerDeref;
@@ -370,7 +370,7 @@ internal static class CastConversion
                         int outerDeref = stmt.LastIndexOf('*', derefOpenParen - 1);
                         if (TypeNames.IsDereferenceAt(stmt, outerDeref))
                         {
-                            int derefCloseParen = Brackets.IndexOfClosingBracket(stmt, derefOpenParen);
+                            int derefCloseParen = Brackets.FindClosing(stmt, derefOpenParen);
                             if (derefCloseParen > -1)
                             {
                                 replaceStart = outerDeref;
@@ -407,7 +407,7 @@ internal static class CastConversion
             if (openAngleBracket == -1)
                 continue;
 
-            int closeAngleBracket = Brackets.IndexOfClosingAngleBracket(stmt, openAngleBracket);
+            int closeAngleBracket = Brackets.FindClosingAngleBracket(stmt, openAngleBracket);
             if (closeAngleBracket == -1)
                 continue;
 
@@ -430,7 +430,7 @@ internal static class CastConversion
 
             castType = castType.TrimEnd(new char[] { ' ', '*' });
 
-            int closeParen = Brackets.IndexOfClosingBracket(stmt, openParen);
+            int closeParen = Brackets.FindClosing(stmt, openParen);
             if (closeParen == -1)
                 continue;
 
@@ -438,7 +438,7 @@ internal static class CastConversion
 
             // Parentheses around a simple operand are dropped, so "static_cast<int>(x)" gives
             // "(int)x".
-            if (!CodeHelper.NeedsParentheses(castOperand.TrimStart(new char[] { '*', ' ' })))
+            if (!CodeHelper.IsCompoundExpression(castOperand.TrimStart(new char[] { '*', ' ' })))
                 stmt = StringExtras.ReplaceRange(stmt, openParen, 1 + closeParen - openParen, castOperand);
 
             // The keyword and template part are replaced last, so openParen and closeParen stay

@@ -251,8 +251,6 @@ internal static class CodeParsing
     }
 
     public static string ExtractExpression(string text, int position, ExtractionPurpose purpose) => GetExpressionAfter(text, position, ExpressionOptions.None);
-    public static string GetNextArgument(string text, int position, ExpressionOptions options) => GetExpressionAfter(text, position, options);
-    public static string GetPreviousArgument(string text, int position, ExpressionOptions options) => GetExpressionBefore(text, position, options);
 
     /// <summary>
     /// The right operand of the operator ending at position; a right-to-left operator takes a
@@ -269,11 +267,6 @@ internal static class CodeParsing
         string trimmed = text.Trim();
         return trimmed.Length > 0 && GetExpressionAfter(trimmed, -1, ExpressionOptions.UnaryOps).Length < trimmed.Length;
     }
-
-    /// <summary>
-    /// True when the expression must keep its parentheses where it is used as an operand.
-    /// </summary>
-    public static bool NeedsParentheses(string text) => IsCompoundExpression(text);
 
     /// <summary>
     /// True when the text reads as an expression rather than a declaration or a type.
@@ -1079,7 +1072,4 @@ internal static class CodeParsing
 
     /// <summary>The next line a statement can continue on: directive lines are passed over too.</summary>
     public static int NextCodeLineSkippingDirectives(IReadOnlyList<string> lines, int startIndex, bool skipComments) => NextCodeLineIndex(lines, startIndex, skipComments, true);
-
-    public static void ParseType(string type, out string name, out string typeArguments, out string arraySuffix) => SplitType(type, out name, out typeArguments, out arraySuffix);
-    public static void SplitTypeName(string type, out string name, out string typeArguments, out string arraySuffix) => SplitType(type, out name, out typeArguments, out arraySuffix);
 }

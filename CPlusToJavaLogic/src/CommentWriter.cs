@@ -83,9 +83,6 @@ public static class CommentWriter
         comment = text.ToString().TrimEnd();
     }
 
-    /// <summary>The same as <see cref="StripComment"/>.</summary>
-    public static void RemoveTrailingComment(ref string line, out string comment) => StripComment(ref line, out comment);
-
     /// <summary>
     /// Turns a line into a line comment, keeping its indentation.
     /// </summary>

@@ -28,7 +28,7 @@ internal static class Common
         CppTypeName parsed = CppTypeName.Parse(text);
         if (parsed.IsConst && !allowConst)
             return false;
-        ExpressionHelper.ParseType(text, out name, out templateArguments, out arraySuffix);
+        ExpressionHelper.SplitType(text, out name, out templateArguments, out arraySuffix);
         return name.Length > 0 && (char.IsLetter(name[0]) || name[0] == '_' || name[0] == ':');
     }
 }

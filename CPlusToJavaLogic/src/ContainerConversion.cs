@@ -239,7 +239,7 @@ internal static partial class ContainerConversion
 	/// </summary>
 	public static void InsertAggregateTypeSpec(ref string code, string aggregateTypeSpecString, bool nonStaticMemberVarDefResult, bool staticMemberVarDefResult)
 	{
-		if (!DeclarationTests.IsDeclaration(code))
+		if (!DeclarationTests.StartsWithAccessModifier(code))
 		{
 			if (aggregateTypeSpecString.Length > 0)
 			{
@@ -284,7 +284,7 @@ internal static partial class ContainerConversion
 				int beginParenPos = code.IndexOf('(', definedPos);
 				if (beginParenPos > -1)
 				{
-					int endParenPos = BracketMatcher.FindClosingParen(code, beginParenPos);
+					int endParenPos = BracketMatcher.FindClosing(code, beginParenPos);
 					if (endParenPos > -1)
 					{
 						// remove paren around token operand

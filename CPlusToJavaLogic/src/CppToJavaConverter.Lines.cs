@@ -5,7 +5,7 @@ public static partial class CppToJavaConverter
 	/// <summary>
 	/// The built-in line transforms of PreprocessLines, run over each code line with its trailing
 	/// comment set aside. The type names, literals and operator tokens were cleaned up in the
-	/// second pass (CleanupTypeNames, CleanupLiterals, CleanupOperators).
+	/// second pass (CleanupTypeNames, CleanupLiterals, ReplaceAlternativeOperatorTokens).
 	/// </summary>
 	private static void ApplyLineTransforms(List<string> lines)
 	{

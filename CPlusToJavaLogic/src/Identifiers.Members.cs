@@ -8,15 +8,6 @@ public static partial class Identifiers
 {
 
     public static bool IsIdentifierStart(char character) => IsIdentifierStartChar(character);
-    public static bool IsLetter(char character) => IsLetterChar(character);
-    public static bool IsQualifiedIdentifier(string text) => IsIdentifier(text);
-    public static bool IsLegalIdentifier(string text) => IsIdentifier(text);
-
-    public static string GetWordAfter(string source, int startIndex) => GetIdentifierAtStart(source, startIndex);
-    public static string GetLegalIdentifier(string source, int startIndex) => GetIdentifierAtStart(source, startIndex);
-    public static string GetQualifiedWordAfter(string source, int startIndex) => GetQualifiedIdentifierAtStart(source, startIndex);
-    public static string GetWordBefore(string source, int endIndex) => GetIdentifierAtEnd(source, endIndex);
-    public static string GetQualifiedWordBefore(string source, int endIndex) => GetQualifiedIdentifierAtEnd(source, endIndex);
 
     /// <summary>
     /// The identifier ending at endIndex (trailing whitespace skipped); "" before the start of

@@ -67,7 +67,7 @@ internal static class IndexerConversions
                 return;
             int valueEnd = StatementScan.ExpressionEnd(line, valueStart);
             string value = line.Substring(valueStart, valueEnd - valueStart).Trim();
-            if (CodeParsing.NeedsParentheses(value))
+            if (CodeParsing.IsCompoundExpression(value))
                 value = "(" + value + ")";
             line = StatementScan.Replace(line, replaceStart, valueEnd - replaceStart, "." + setter + "(" + index + ", " + element + " " + compound.TrimEnd('=') + " " + value + ")");
             return;

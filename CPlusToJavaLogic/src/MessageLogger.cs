@@ -101,7 +101,5 @@ internal static class MessageLogger
 
     public static void Add(MessageId messageId) => Log(messageId);
     public static void Add(MessageId messageId, string detail) => Log(messageId, detail);
-    public static void reportError(MessageId messageId) => Log(messageId);
     public static void Record(MessageId messageId) => Log(messageId);
-    public static void ClearLinesConverted() => BeginLine();
 }

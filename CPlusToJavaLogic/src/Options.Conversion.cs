@@ -264,7 +264,7 @@ internal static partial class Options
 
 		private static bool IsBodyHeader(string code)
 		{
-			string word = Identifiers.GetWordAfter(code, 0);
+			string word = Identifiers.GetIdentifierAtStart(code, 0);
 			return System.Array.IndexOf(BodyKeywords, word) > -1 && !code.EndsWith(';') && !code.EndsWith('{') && !code.EndsWith('}');
 		}
 

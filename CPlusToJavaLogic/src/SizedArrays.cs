@@ -61,8 +61,8 @@ internal static class SizedArrays
         if (lastCloseBracket == -1) return;
         // A bracket inside parentheses or angle brackets belongs to an argument or template
         // argument, not to the declarator, so the statement is left unchanged.
-        if (Brackets.IsWithinScope(stmt, lastCloseBracket, BracketScope.Round)) return;
-        if (Brackets.IsWithinScope(stmt, lastCloseBracket, BracketScope.Angle)) return;
+        if (Brackets.IsWithin(stmt, lastCloseBracket, BracketScope.Round)) return;
+        if (Brackets.IsWithin(stmt, lastCloseBracket, BracketScope.Angle)) return;
         int openingBracketPos = Brackets.IndexOfAllocationStart(stmt, lastCloseBracket);
         if (openingBracketPos == -1) return;
 
@@ -93,7 +93,7 @@ internal static class SizedArrays
         {
             if (AppCore.IsCancelled) return;
 
-            int endPos = Brackets.IndexOfClosingBracket(stmt, startPos);
+            int endPos = Brackets.FindClosing(stmt, startPos);
             if (endPos == -1) return;
 
             // A '[' that directly follows a ']' is a later dimension of a group already handled.
@@ -117,7 +117,7 @@ internal static class SizedArrays
             if (TextHelper.NonSpaceCharBefore(stmt, startPos - 1) == '>')
             {
                 int positionAngleBracket = stmt.LastIndexOf('>', startPos - 1);
-                int openAngle = Brackets.IndexOfOpeningAngleBracket(stmt, positionAngleBracket);
+                int openAngle = Brackets.FindOpeningAngleBracket(stmt, positionAngleBracket);
                 if (openAngle == -1) return;
 
                 typeString = Words.WordEndingAt(stmt, openAngle - 1);
@@ -144,7 +144,7 @@ internal static class SizedArrays
                 {
                     // remove the temporary null-array wrapper
                     int openParen = newKeywordPos - 1;
-                    int closeParen = Brackets.IndexOfClosingBracket(stmt, openParen);
+                    int closeParen = Brackets.FindClosing(stmt, openParen);
                     stmt = stmt.Remove(closeParen, 1);
 
                     int posTempNull = StringExtras.LastIndexOfWord(stmt, NullArrayReplacement, newKeywordPos - 1);
@@ -154,14 +154,14 @@ internal static class SizedArrays
                 {
                     // Only a single bracket group is rewritten here. If a square bracket closes at
                     // a different place from the generic match, the expression is left as it is.
-                    if (endPos == Brackets.IndexOfClosingSquareBracket(stmt, startPos))
+                    if (endPos == Brackets.FindClosingSquareBracket(stmt, startPos))
                     {
                         TypeHelper.GetTypeKind(typeString);
                         if (!TypeNames.IsSpecialType(typeString))
                         {
                             int openSq = stmt.IndexOf('[', newKeywordPos);
-                            int closeSq = Brackets.IndexOfClosingBracket(stmt, openSq);
-                            string initializations = Brackets.ContentsBetween(stmt, openSq, closeSq);
+                            int closeSq = Brackets.FindClosing(stmt, openSq);
+                            string initializations = Brackets.GetContents(stmt, openSq, closeSq);
                             // An empty "[]" has no elements to pass to the helper, so nothing is
                             // generated for it.
                             if (initializations.Length != 0)
@@ -175,9 +175,9 @@ internal static class SizedArrays
                                 // The helper type is registered with its converted generic
                                 // arguments, so that a matching factory method is generated for
                                 // that exact type.
-                                ArrayHelper.RegisterType(typeString + genericArguments);
+                                ArrayHelper.AddInitializeWithDefaultType(typeString + genericArguments);
                                 stmt = StringExtras.ReplaceRange(stmt, newKeywordPos, 1 + closeSq - newKeywordPos,
-                                    ArrayHelper.ClassName + "." + ArrayHelper.MethodNameFor(typeString + genericArguments) + "(" + initializations + ")");
+                                    ArrayHelper.ClassName + "." + ArrayHelper.BuildArrayInitializationMethodName(typeString + genericArguments) + "(" + initializations + ")");
                             }
                         }
                     }
@@ -242,10 +242,10 @@ internal static class SizedArrays
                 if (TextHelper.NonSpaceCharAfter(initializer, posEquals + 1) == '{')
                 {
                     int openCurly = initializer.IndexOf('{', posEquals + 1);
-                    int closeCurly = Brackets.IndexOfClosingBracket(initializer, openCurly);
+                    int closeCurly = Brackets.FindClosing(initializer, openCurly);
                     if (closeCurly > -1)
                     {
-                        string initListInsides = Brackets.ContentsBetween(initializer, openCurly, closeCurly);
+                        string initListInsides = Brackets.GetContents(initializer, openCurly, closeCurly);
                         if (initListInsides.Length > 0 && TypeHelper.TryRemoveLeadingCast(TextHelper.SplitOutsideBrackets(initListInsides, ',', false)[0], out _, out _, out string typeAfterCast, false, false) && typeAfterCast.Length > 0)
                         {
                             // Takes the rank from the element cast in the first initializer. "[,]"
@@ -316,7 +316,7 @@ internal static class SizedArrays
                                     posOfBeginningBetweenExpr = TextHelper.IndexOfInCode(s, expr + " [", 0, true);
 
                                 int openBr = s.IndexOf('[', posOfBeginningBetweenExpr);
-                                int closeBr = Brackets.IndexOfClosingBracket(s, openBr);
+                                int closeBr = Brackets.FindClosing(s, openBr);
                                 // A subscript whose bracket is never closed ends the whole check
                                 // with false, even if other lines would match.
                                 if (closeBr == -1) return false;

@@ -196,7 +196,7 @@ internal sealed partial class Symbol
         if (isPointer && operandValue.RegionEquals(0, '(', true) && operandValue.EndRegionEquals(operandValue.Length - 1, ')', true))
         {
           int leftParenthesesIndex = Source.IndexOf('(', continueIndex - 1);
-          int rightParenthesesIndex = Brackets.GetClosingParenthesisIndex(Source, leftParenthesesIndex);
+          int rightParenthesesIndex = Brackets.FindClosing(Source, leftParenthesesIndex);
           int parenthesizedLength = 1 + rightParenthesesIndex - leftParenthesesIndex;
 
           if (parenthesizedLength == operandValue.Trim().Length)

@@ -199,7 +199,7 @@ using System.Diagnostics;
                   string templateArgsSection = GetTemplateArgsSection(TemplateArgs);
                   if (TemplateArgs.Length > 0 && templateArgsSection.EndsWith(']'))
                   {
-                    int startBracket = Brackets.GetOpeningBracketIndex(templateArgsSection, templateArgsSection.Length - 1);
+                    int startBracket = Brackets.FindOpening(templateArgsSection, templateArgsSection.Length - 1);
                     string arraySuffix = templateArgsSection.Substring(startBracket);
                     replace = Name + "<" + typeArg + arraySuffix + ">";
                   }
@@ -247,7 +247,7 @@ using System.Diagnostics;
                   string templateArgsSection = GetTemplateArgsSection(TemplateArgs);
                   if (templateArgsSection.EndsWith(']'))
                   {
-                    int startBracket = Brackets.GetOpeningBracketIndex(templateArgsSection, templateArgsSection.Length - 1);
+                    int startBracket = Brackets.FindOpening(templateArgsSection, templateArgsSection.Length - 1);
                     string arraySuffix = templateArgsSection.Substring(startBracket);
                     replace = Name + "<" + typeArg + arraySuffix + ">";
                   }
@@ -281,7 +281,7 @@ using System.Diagnostics;
 
           if (replace.Length > 0)
           {
-            ExpressionParser.SplitTypeName(replace, out Name, out TemplateArgs, out Arrayness);
+            ExpressionParser.SplitType(replace, out Name, out TemplateArgs, out Arrayness);
             return true;
           }
           else
@@ -296,11 +296,11 @@ using System.Diagnostics;
         {
           if (TypeName.EndsWith(')'))
           {
-            int openParen = Brackets.GetOpeningParenthesisIndex(TypeName, TypeName.Length - 1);
+            int openParen = Brackets.FindOpening(TypeName, TypeName.Length - 1);
             if (openParen > 0 && TypeName.GetCharAt(openParen - 1) == '>')
             {
               int rightAngleBracketIndex = TypeName.LastIndexOf('>', openParen - 1);
-              int leftTemplateIndex = Brackets.GetOpeningAngleBracketIndex(TypeName, rightAngleBracketIndex);
+              int leftTemplateIndex = Brackets.FindOpeningAngleBracket(TypeName, rightAngleBracketIndex);
               if (leftTemplateIndex > -1)
               {
                 return TypeName.Substring(leftTemplateIndex, rightAngleBracketIndex - leftTemplateIndex + 1);
@@ -463,7 +463,7 @@ using System.Diagnostics;
               if(AppCore.Disposing)
                 return;
 
-            int EndAngleBracket = Brackets.GetClosingAngleBracketIndex(Source, startIndex);
+            int EndAngleBracket = Brackets.FindClosingAngleBracket(Source, startIndex);
             if (EndAngleBracket > -1)
             {
               if (Source.RegionEquals(startIndex, "<=>", false, true))

@@ -378,8 +378,6 @@ public sealed class SymbolTable
 
 	public bool IsKnownType(string name) => FindType(name) != null;
 
-	public bool IsUserType(string name) => IsKnownType(name);
-
 	/// <summary>True when the current file's macro table defines the name or its #define made a DefineConstants constant.</summary>
 	public bool IsUserMacro(string name) => CPlusToCSharpLogic.GlobalMacros.Current?.IsDefined(name) == true || DefineConstants.IsConstant(name);
 }

@@ -59,8 +59,6 @@ internal static class TypeHelper
         return BasicType.None;
     }
 
-    public static BasicType GetSafeBaseType(string typeName) => TypeFromName(typeName);
-
     public static bool IsIntegralType(BasicType type)
     {
         switch (type)
@@ -79,8 +77,6 @@ internal static class TypeHelper
                 return false;
         }
     }
-
-    public static bool IsIntegral(BasicType type) => IsIntegralType(type);
 
     /// <summary>Integral or floating-point (char counts as numeric, bool does not).</summary>
     public static bool IsNumericType(BasicType type) => IsIntegralType(type) || type == BasicType.Float || type == BasicType.Double;

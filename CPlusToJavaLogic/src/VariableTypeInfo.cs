@@ -160,7 +160,7 @@ internal sealed partial class VariableTypeInfo
 		}
 		else
 		{
-			safeBaseType = SafeTypes.GetSafeBaseType(TypeName);
+			safeBaseType = SafeTypes.TypeFromName(TypeName);
 		}
 
 		if (ArraySuffix.Length == 0)
@@ -174,7 +174,7 @@ internal sealed partial class VariableTypeInfo
 				}
 				else
 				{
-					isIntegral = SafeTypes.IsIntegral(safeBaseType);
+					isIntegral = SafeTypes.IsIntegralType(safeBaseType);
 					if (isIntegral)
 					{
 						hasIntegralWrapper = IntegralConversions.TryGetWrapper(safeBaseType, out integralWrapper);
@@ -274,7 +274,7 @@ internal sealed partial class VariableTypeInfo
 					int openPos = BracketHelper.FindOpening(TypeArguments, closePos);
 					if (openPos > -1)
 					{
-						string parameters = BracketHelper.GetContentsBetween(TypeArguments, openPos, closePos);
+						string parameters = BracketHelper.GetContents(TypeArguments, openPos, closePos);
 						if (parameters.Length == 0 || parameters == Keywords.Void)
 						{
 							stdFunctionParameterCount = 0;
@@ -690,7 +690,7 @@ internal sealed partial class VariableTypeInfo
 				string elementTypeArguments;
 				string elementArraySuffix;
 
-				ExpressionHelper.ParseType(elementTypeText, out elementTypeName, out elementTypeArguments, out elementArraySuffix);
+				ExpressionHelper.SplitType(elementTypeText, out elementTypeName, out elementTypeArguments, out elementArraySuffix);
 
 				ClassType elementKind = ConversionContext.Current.GetClassType(elementTypeName);
 
@@ -702,7 +702,7 @@ internal sealed partial class VariableTypeInfo
 			string elementTypeName;
 			string elementTypeArguments;
 			string elementArraySuffix;
-			ExpressionHelper.ParseType(indexers[0].TypeName, out elementTypeName, out elementTypeArguments, out elementArraySuffix);
+			ExpressionHelper.SplitType(indexers[0].TypeName, out elementTypeName, out elementTypeArguments, out elementArraySuffix);
 
 			string simpleName = ExpressionHelper.GetSimpleName(elementTypeName);
 
@@ -1144,7 +1144,7 @@ internal sealed partial class VariableTypeInfo
 					operatorPos = StringOps.IndexOfOrdinal(line, "!=", end);
 				}
 
-				argument = ExpressionHelper.GetNextArgument(line, operatorPos + 1, ArgumentOptions.None).Trim();
+				argument = ExpressionHelper.GetExpressionAfter(line, operatorPos + 1, ArgumentOptions.None).Trim();
 				argumentEnd = StringOps.IndexOfOrdinal(line, argument, operatorPos) + argument.Length;
 
 				// Comparisons with null stay as reference comparisons.
@@ -1217,7 +1217,7 @@ internal sealed partial class VariableTypeInfo
 				operatorPos = StringOps.LastIndexOfOrdinal(line, "!=", start);
 			}
 
-			string argument = ExpressionHelper.GetPreviousArgument(line, operatorPos, ArgumentOptions.None).Trim();
+			string argument = ExpressionHelper.GetExpressionBefore(line, operatorPos, ArgumentOptions.None).Trim();
 
 			if (argument.Length > 0)
 			{
@@ -1341,7 +1341,7 @@ internal sealed partial class VariableTypeInfo
 				}
 
 				int operatorPos = StringOps.IndexOfOrdinal(line, comparisonOperator, end);
-				string argument = ExpressionHelper.GetNextArgument(line, operatorPos + comparisonOperator.Length - 1, ArgumentOptions.None);
+				string argument = ExpressionHelper.GetExpressionAfter(line, operatorPos + comparisonOperator.Length - 1, ArgumentOptions.None);
 
 				// A comparison with null is left unchanged but still reported as handled.
 				if (argument.Trim() != "null")
@@ -1426,7 +1426,7 @@ internal sealed partial class VariableTypeInfo
 			// p.substring(0, n);".
 			if (openPos > -1 && trimmedLine == variableName + StringOps.TrimWhitespace(line.Substring(openPos)))
 			{
-				string index = BracketHelper.GetContentsBetween(line, openPos, closePos);
+				string index = BracketHelper.GetContents(line, openPos, closePos);
 
 				line = StringHelper.GetLeadingWhitespace(line) + variableName + " = " + variableName + ".substring(0, " + index + ");";
 
@@ -1469,11 +1469,11 @@ internal sealed partial class VariableTypeInfo
 				line = line.Insert(plusOpPos, " ");
 			}
 
-			string argument = ExpressionHelper.GetNextArgument(line, plusOpPos, ArgumentOptions.None);
+			string argument = ExpressionHelper.GetExpressionAfter(line, plusOpPos, ArgumentOptions.None);
 
 			// Only an integer literal, or an identifier whose type is integral, is an offset.
 			// Adding anything else is treated as concatenation.
-			if (NumericLiterals.IsIntegerLiteral(argument) || IdentifierHelper.IsIdentifier(argument) && SafeTypes.IsIntegral(SafeTypes.GetExpressionType(argument, false)))
+			if (NumericLiterals.IsIntegerLiteral(argument) || IdentifierHelper.IsIdentifier(argument) && SafeTypes.IsIntegralType(SafeTypes.GetExpressionType(argument, false)))
 			{
 				int argEndPos = StringOps.IndexOfOrdinal(line, argument, plusOpPos) + argument.Length;
 				string substringCall = variableName + ".substring(" + argument.Trim() + ")";
@@ -1510,7 +1510,7 @@ internal sealed partial class VariableTypeInfo
 						return;
 					}
 
-					string argument = ExpressionHelper.GetNextArgument(line, operatorPos, ArgumentOptions.None).Trim();
+					string argument = ExpressionHelper.GetExpressionAfter(line, operatorPos, ArgumentOptions.None).Trim();
 
 					if (ConversionContext.Current.IsEnumConstant(argument))
 					{

@@ -2,7 +2,7 @@
 internal static class WordFinder
 {
     /// <summary>The identifier that starts at index, or "" when none starts there.</summary>
-    public static string GetIdentifierAt(string text, int index) => IdentifierHelper.GetLegalIdentifier(text, index);
+    public static string GetIdentifierAt(string text, int index) => IdentifierHelper.GetIdentifierAtStart(text, index);
 
     /// <summary>
     /// The possibly qualified type name that starts at index after any whitespace, such as

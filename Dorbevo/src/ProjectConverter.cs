@@ -176,7 +176,7 @@ internal sealed class ProjectConverter
                 }
                 stubCode = stubCode + "\r\npublic class " + simpleName;
                 stubCode += "\r\n{";
-                StubClasses.AppendMembers(ref stubCode, className, "");
+                StubClasses.AppendMethods(ref stubCode, className, "");
                 stubCode += "\r\n}";
                 string formattedStub = CodeFormatter.Format(stubCode, "", false).TrimStart('\n', '\r');
                 // A fake ".h" path under the source folder lets GetTargetPath map the stub like a

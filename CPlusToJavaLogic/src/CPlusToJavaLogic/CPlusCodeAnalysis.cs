@@ -147,7 +147,7 @@ internal static partial class CPlusCodeAnalysis
             // The text before '=' must be a single qualified word, as in "x = 5". A typed
             // declaration such as "int x = 5" fails this test, so it falls through to the
             // parenthesis checks below.
-            if (equalsIndex > -1 && Identifiers.GetQualifiedWordBefore(line.Substring(0, equalsIndex).Trim(), -1) == line.Substring(0, equalsIndex).Trim())
+            if (equalsIndex > -1 && Identifiers.GetQualifiedIdentifierAtEnd(line.Substring(0, equalsIndex).Trim(), -1) == line.Substring(0, equalsIndex).Trim())
             {
                 if (isClassLevel)
                 {
@@ -161,7 +161,7 @@ internal static partial class CPlusCodeAnalysis
                 // A bare qualified name on its own, such as "Base::member;" in a class body, is a
                 // using-style redeclaration. Right after a type's closing brace (isClassLevel, as
                 // SourceInfoPass passes it) the same shape declares a variable of that type.
-                if (!isClassLevel && line.Trim().TrimEnd(';') == Identifiers.GetQualifiedWordAfter(line, 0))
+                if (!isClassLevel && line.Trim().TrimEnd(';') == Identifiers.GetQualifiedIdentifierAtStart(line, 0))
                 {
                     return LineType.AccessRedeclaration;
                 }
@@ -191,7 +191,7 @@ internal static partial class CPlusCodeAnalysis
     {
         qualifier = "";
         int keywordIndex = TextUtils.IndexOfOrdinal(line, keyword);
-        string name = Identifiers.GetQualifiedWordAfter(line.Substring(keywordIndex + keyword.Length).TrimStart(new char[] { '*', ' ', '&', '[', ']', ',' }), 0);
+        string name = Identifiers.GetQualifiedIdentifierAtStart(line.Substring(keywordIndex + keyword.Length).TrimStart(new char[] { '*', ' ', '&', '[', ']', ',' }), 0);
         if (name.Contains("::"))
         {
             int scopeIndex = TextUtils.LastIndexOfOrdinal(name, "::");
@@ -228,7 +228,7 @@ internal static partial class CPlusCodeAnalysis
     {
         nameEnd = -1;
         int openParen = StringSearch.IndexOfOutsideQuotes(line, '(', 0);
-        int closeParen = Brackets.FindClosingBracket(line, openParen);
+        int closeParen = Brackets.FindClosing(line, openParen);
         if (closeParen == -1)
         {
             return "";
@@ -243,7 +243,7 @@ internal static partial class CPlusCodeAnalysis
             squareOpen = Brackets.FindOpeningSquareBracket(line, squareClose);
             if (squareOpen > -1)
             {
-                arrayName = Identifiers.GetQualifiedWordBefore(line.Substring(0, squareOpen), -1);
+                arrayName = Identifiers.GetQualifiedIdentifierAtEnd(line.Substring(0, squareOpen), -1);
                 // The name's end is searched backwards from the bracket, so an earlier use of the
                 // same word in the return type is not picked.
                 nameEnd = TextUtils.LastIndexOfOrdinal(line, arrayName, squareOpen) + arrayName.Length;
@@ -251,7 +251,7 @@ internal static partial class CPlusCodeAnalysis
             }
             return "";
         }
-        string name = Identifiers.GetQualifiedWordBefore(line.Substring(0, closeParen), -1);
+        string name = Identifiers.GetQualifiedIdentifierAtEnd(line.Substring(0, closeParen), -1);
         nameEnd = TextUtils.LastIndexOfOrdinal(line, name, closeParen) + name.Length;
         return name;
     }
@@ -277,7 +277,7 @@ internal static partial class CPlusCodeAnalysis
         {
             return false;
         }
-        string typeName = Identifiers.GetQualifiedWordAfter(line.TrimStart(), 0);
+        string typeName = Identifiers.GetQualifiedIdentifierAtStart(line.TrimStart(), 0);
         if (typeName.Length == 0)
         {
             return false;
@@ -298,7 +298,7 @@ internal static partial class CPlusCodeAnalysis
             {
                 return false;
             }
-            int closeParen = Brackets.FindClosingBracket(line, openParen);
+            int closeParen = Brackets.FindClosing(line, openParen);
             // A function-pointer declarator needs a '*' inside the first bracket pair, as in "int
             // (*fp)(int)". A star after the ')' belongs to something else.
             int starIndex = StringSearch.IndexOfOutsideQuotes(line, '*', openParen);
@@ -312,7 +312,7 @@ internal static partial class CPlusCodeAnalysis
             if (line.Length > closeParen + 1 && StringSearch.NextNonSpaceChar(line, closeParen + 1) == '(')
             {
                 parameterOpen = line.IndexOf('(', closeParen);
-                if (Brackets.FindClosingBracket(line, parameterOpen) == -1)
+                if (Brackets.FindClosing(line, parameterOpen) == -1)
                 {
                     return false;
                 }
@@ -380,7 +380,7 @@ internal static partial class CPlusCodeAnalysis
         }
         if (line.Contains("::"))
         {
-            string firstName = Identifiers.GetWordAfter(line, 0);
+            string firstName = Identifiers.GetIdentifierAtStart(line, 0);
             // "Foo::Foo" at the start of the line is an out-of-class constructor.
             if (StringSearch.StartsWithAt(line, 0, firstName + "::" + firstName, true, true))
             {
@@ -389,10 +389,10 @@ internal static partial class CPlusCodeAnalysis
             int closeParen = line.LastIndexOf(')');
             if (closeParen > -1)
             {
-                int openParen = Brackets.FindOpeningBracket(line, closeParen);
+                int openParen = Brackets.FindOpening(line, closeParen);
                 if (openParen > -1)
                 {
-                    string methodName = Identifiers.GetWordBefore(line.Substring(0, openParen), -1);
+                    string methodName = Identifiers.GetIdentifierAtEnd(line.Substring(0, openParen), -1);
                     if (methodName.Length > 0)
                     {
                         int nameIndex = TextUtils.LastIndexOfOrdinal(line, methodName, openParen);
@@ -461,9 +461,9 @@ internal static partial class CPlusCodeAnalysis
         {
             // With an initializer, the field name is the word just before the '=', for example "x"
             // in "int x = 5".
-            return Identifiers.GetWordBefore(line, equalsIndex - 1);
+            return Identifiers.GetIdentifierAtEnd(line, equalsIndex - 1);
         }
-        return Identifiers.GetWordBefore(line.TrimEnd(';'), -1);
+        return Identifiers.GetIdentifierAtEnd(line.TrimEnd(';'), -1);
     }
     public static string GetNamespaceName(string line)
     {
@@ -471,7 +471,7 @@ internal static partial class CPlusCodeAnalysis
         {
             return "";
         }
-        return Identifiers.GetQualifiedWordBefore(line, -1);
+        return Identifiers.GetQualifiedIdentifierAtEnd(line, -1);
     }
     public static string GetEnumName(string line)
     {
@@ -480,18 +480,18 @@ internal static partial class CPlusCodeAnalysis
         {
             // "enum : int" has no name before the colon, so an anonymous enum yields an empty
             // string.
-            if (Identifiers.GetWordBefore(line, colonIndex - 1) == Keywords.Enum)
+            if (Identifiers.GetIdentifierAtEnd(line, colonIndex - 1) == Keywords.Enum)
             {
                 return "";
             }
-            return Identifiers.GetWordBefore(line, colonIndex - 1);
+            return Identifiers.GetIdentifierAtEnd(line, colonIndex - 1);
         }
         // A header that is just "enum" is anonymous and yields an empty name.
         if (StringSearch.EndsWithAt(line, line.Length - 1, Keywords.Enum, false, true))
         {
             return "";
         }
-        return Identifiers.GetWordBefore(line, -1);
+        return Identifiers.GetIdentifierAtEnd(line, -1);
     }
     public static bool IsDeclspecProperty(string line)
     {
@@ -565,7 +565,7 @@ internal static partial class CPlusCodeAnalysis
         if (StringSearch.StartsWithAt(line, 0, "decltype(", true, true))
         {
             int openParen = line.IndexOf('(');
-            int closeParen = Brackets.FindClosingBracket(line, openParen);
+            int closeParen = Brackets.FindClosing(line, openParen);
             if (closeParen > -1)
             {
                 isDecltype = true;
@@ -667,17 +667,17 @@ internal static partial class CPlusCodeAnalysis
         {
             // A keyword right before the colon or '<' means the type is anonymous, as in "struct :
             // Base".
-            if (Identifiers.GetWordBefore(line, endIndex - 1) == keyword)
+            if (Identifiers.GetIdentifierAtEnd(line, endIndex - 1) == keyword)
             {
                 return "";
             }
-            lastWord = Identifiers.GetWordBefore(line, endIndex - 1);
+            lastWord = Identifiers.GetIdentifierAtEnd(line, endIndex - 1);
             // In "class Foo final : Base" the word before the colon is final, so the name is the
             // word before it.
             if (lastWord == Keywords.Final)
             {
                 int finalIndex = TextUtils.LastIndexOfOrdinal(line, Keywords.Final, endIndex);
-                name = Identifiers.GetWordBefore(line, finalIndex - 1);
+                name = Identifiers.GetIdentifierAtEnd(line, finalIndex - 1);
             }
             else
             {
@@ -690,16 +690,16 @@ internal static partial class CPlusCodeAnalysis
             {
                 return "";
             }
-            lastWord = Identifiers.GetWordBefore(line, -1);
+            lastWord = Identifiers.GetIdentifierAtEnd(line, -1);
             if (lastWord == Keywords.Final)
             {
                 int finalIndex = TextUtils.LastIndexOfOrdinal(line, Keywords.Final);
-                name = Identifiers.GetWordBefore(line, finalIndex - 1);
+                name = Identifiers.GetIdentifierAtEnd(line, finalIndex - 1);
             }
             else if (lastWord == Keywords.Sealed)
             {
                 int sealedIndex = TextUtils.LastIndexOfOrdinal(line, Keywords.Sealed);
-                name = Identifiers.GetWordBefore(line, sealedIndex - 1);
+                name = Identifiers.GetIdentifierAtEnd(line, sealedIndex - 1);
             }
             else
             {
@@ -776,7 +776,7 @@ internal static partial class CPlusCodeAnalysis
             {
                 return false;
             }
-            int closeParen = Brackets.FindClosingBracket(line, openParen);
+            int closeParen = Brackets.FindClosing(line, openParen);
             if (closeParen == -1)
             {
                 return false;
@@ -856,15 +856,15 @@ internal static partial class CPlusCodeAnalysis
                     if (StringSearch.PreviousNonSpaceChar(beforeParen, scopeIndex - 1) == '>')
                     {
                         int angleClose = beforeParen.LastIndexOf('>', scopeIndex - 1);
-                        int angleOpen = Brackets.FindOpeningBracket(beforeParen, angleClose);
+                        int angleOpen = Brackets.FindOpening(beforeParen, angleClose);
                         if (angleOpen > -1)
                         {
-                            qualifierName = Identifiers.GetWordBefore(beforeParen.Substring(0, angleOpen), -1);
+                            qualifierName = Identifiers.GetIdentifierAtEnd(beforeParen.Substring(0, angleOpen), -1);
                         }
                     }
                     if (qualifierName.Length == 0)
                     {
-                        qualifierName = Identifiers.GetWordBefore(beforeParen.Substring(0, scopeIndex), -1);
+                        qualifierName = Identifiers.GetIdentifierAtEnd(beforeParen.Substring(0, scopeIndex), -1);
                     }
                     // A qualifier equal to the member name, as in "Foo::Foo(", is an out-of-class
                     // constructor definition.
@@ -1029,11 +1029,11 @@ internal static partial class CPlusCodeAnalysis
                     if (StringSearch.StartsWithAt(parameter, 0, Keywords.Const, false, true))
                     {
                         string afterConst = parameter.Substring(Keywords.Const.Length).TrimStart();
-                        types.Add(Keywords.Const + " " + Identifiers.GetQualifiedWordAfter(afterConst, 0));
+                        types.Add(Keywords.Const + " " + Identifiers.GetQualifiedIdentifierAtStart(afterConst, 0));
                     }
                     else
                     {
-                        types.Add(Identifiers.GetQualifiedWordAfter(parameter, 0));
+                        types.Add(Identifiers.GetQualifiedIdentifierAtStart(parameter, 0));
                     }
                     equalsIndex = parameter.IndexOf('=');
                     if (equalsIndex > -1)
@@ -1050,7 +1050,7 @@ internal static partial class CPlusCodeAnalysis
                         }
                         else
                         {
-                            names.Add(Identifiers.GetWordBefore(parameter.Substring(0, equalsIndex), -1));
+                            names.Add(Identifiers.GetIdentifierAtEnd(parameter.Substring(0, equalsIndex), -1));
                         }
                     }
                     else
@@ -1062,7 +1062,7 @@ internal static partial class CPlusCodeAnalysis
                         }
                         else
                         {
-                            names.Add(Identifiers.GetWordBefore(parameter, -1));
+                            names.Add(Identifiers.GetIdentifierAtEnd(parameter, -1));
                         }
                     }
                 }
@@ -1097,11 +1097,11 @@ internal static partial class CPlusCodeAnalysis
                     equalsIndex = parameter.IndexOf('=');
                     if (equalsIndex > -1)
                     {
-                        names.Add(Identifiers.GetWordBefore(parameter.Substring(0, equalsIndex), -1));
+                        names.Add(Identifiers.GetIdentifierAtEnd(parameter.Substring(0, equalsIndex), -1));
                     }
                     else
                     {
-                        names.Add(Identifiers.GetWordBefore(parameter, -1));
+                        names.Add(Identifiers.GetIdentifierAtEnd(parameter, -1));
                     }
                 }
                 return names;
@@ -1122,7 +1122,7 @@ internal static partial class CPlusCodeAnalysis
             {
                 if (declaration[position] != '*' && declaration[position] != ' ')
                 {
-                    string name = Identifiers.GetQualifiedWordAfter(declaration.Substring(position), 0);
+                    string name = Identifiers.GetQualifiedIdentifierAtStart(declaration.Substring(position), 0);
                     if (name.Length > 0)
                     {
                         nameEnd = TextUtils.IndexOfOrdinal(declaration, name, position) + name.Length;
@@ -1392,7 +1392,7 @@ internal static partial class CPlusCodeAnalysis
                 System.Collections.Generic.List<string> parameterList = StringSearch.SplitOutsideBrackets(parameters, ',', false);
                 for (int parameterIndex = 0; parameterIndex < parameterList.Count; parameterIndex++)
                 {
-                    parameterList[parameterIndex] = Identifiers.GetQualifiedWordAfter(parameterList[parameterIndex], 0);
+                    parameterList[parameterIndex] = Identifiers.GetQualifiedIdentifierAtStart(parameterList[parameterIndex], 0);
                 }
                 return System.Linq.Enumerable.ToList<string>(parameterList);
             }
@@ -1402,12 +1402,12 @@ internal static partial class CPlusCodeAnalysis
     public static string GetNameAfter(string line, string keyword)
     {
         int keywordIndex = StringSearch.IndexOfKeyword(line, keyword, 0, true);
-        return Identifiers.GetWordAfter(line, keywordIndex + keyword.Length);
+        return Identifiers.GetIdentifierAtStart(line, keywordIndex + keyword.Length);
     }
     public static string GetUnionName(string line)
     {
         int unionIndex = StringSearch.IndexOfKeyword(line, "union", 0, true);
-        return Identifiers.GetWordAfter(line, unionIndex + "union".Length);
+        return Identifiers.GetIdentifierAtStart(line, unionIndex + "union".Length);
     }
     public static string GetMethodName(string line)
     {
@@ -1452,7 +1452,7 @@ internal static partial class CPlusCodeAnalysis
         openParen = -1;
         if (closeParen > -1)
         {
-            openParen = Brackets.FindOpeningBracket(line, closeParen);
+            openParen = Brackets.FindOpening(line, closeParen);
         }
         // If the bracket pair found belongs to "throw(...)", and a ')' comes before the throw
         // keyword, this steps back to that earlier pair, which is the real parameter list.
@@ -1462,7 +1462,7 @@ internal static partial class CPlusCodeAnalysis
             if (throwStart > 0 && StringSearch.PreviousNonSpaceChar(line, throwStart - 1) == ')')
             {
                 closeParen = line.LastIndexOf(')', throwStart);
-                openParen = Brackets.FindOpeningBracket(line, closeParen);
+                openParen = Brackets.FindOpening(line, closeParen);
             }
         }
         if (openParen > -1)
@@ -1482,9 +1482,9 @@ internal static partial class CPlusCodeAnalysis
             }
             if (line.LastIndexOf('~', openParen) > -1)
             {
-                return "~" + Identifiers.GetWordBefore(line, openParen - 1);
+                return "~" + Identifiers.GetIdentifierAtEnd(line, openParen - 1);
             }
-            return Identifiers.GetWordBefore(line, openParen - 1);
+            return Identifiers.GetIdentifierAtEnd(line, openParen - 1);
         }
         return "";
     }
@@ -1508,7 +1508,7 @@ internal static partial class CPlusCodeAnalysis
         // removed only when its type allows it and the next two code lines are "{" and "}".
         if (destructorIndex > -1 && index + 2 < lines.Count)
         {
-            string typeName = Identifiers.GetQualifiedWordBefore(line, destructorIndex - 1);
+            string typeName = Identifiers.GetQualifiedIdentifierAtEnd(line, destructorIndex - 1);
             TypeEntry entry = SymbolTable.Instance.FindType(typeName);
             if (entry != null && entry.OmitEmptyDestructor)
             {
@@ -1541,7 +1541,7 @@ internal static partial class CPlusCodeAnalysis
             int closeParen = line.LastIndexOf(')');
             if (closeParen > -1)
             {
-                return Brackets.FindOpeningBracket(line, closeParen);
+                return Brackets.FindOpening(line, closeParen);
             }
             return -1;
         }
@@ -1595,7 +1595,7 @@ internal static partial class CPlusCodeAnalysis
     public static bool TryExtractNestedParameterList(string line, out string result)
     {
         int openParen = line.IndexOf('(');
-        int closeParen = Brackets.FindClosingBracket(line, openParen);
+        int closeParen = Brackets.FindClosing(line, openParen);
         if (closeParen > -1)
         {
             result = line.Substring(0, closeParen + 1).Trim();
@@ -1606,7 +1606,7 @@ internal static partial class CPlusCodeAnalysis
             int innerOpen = result.IndexOf('(', openParen + 1);
             if (innerOpen > -1 && innerOpen < closeParen)
             {
-                int innerClose = Brackets.FindClosingBracket(result, innerOpen);
+                int innerClose = Brackets.FindClosing(result, innerOpen);
                 if (innerClose > -1)
                 {
                     string inner = result.Substring(innerOpen, 1 + innerClose - innerOpen).Trim();
@@ -1849,7 +1849,7 @@ internal static partial class CPlusCodeAnalysis
         int openParen = line.IndexOf('(');
         if (openParen > -1)
         {
-            int closeParen = Brackets.FindClosingBracket(line, openParen);
+            int closeParen = Brackets.FindClosing(line, openParen);
             string condition = Brackets.GetContents(line, openParen, closeParen);
             System.Collections.Generic.List<string> parts = StringSearch.SplitOutsideBrackets(condition, ';', false);
             bool hasInitializer, isArray;
@@ -1879,13 +1879,13 @@ internal static partial class CPlusCodeAnalysis
             // first and the condition becomes the variable alone (the value is evaluated once).
             if (CodeParsing.IsVariableDeclaration(condition + ";", out hasInitializer, out isArray))
             {
-                string typeName = Identifiers.GetQualifiedWordAfter(condition, 0);
+                string typeName = Identifiers.GetQualifiedIdentifierAtStart(condition, 0);
                 if (typeName.Length > 0)
                 {
                     if (TypeResolver.GetCategory(typeName) != TypeCategory.None || SymbolTable.Instance.IsKnownType(typeName))
                     {
                         int equalsIndex = condition.IndexOf('=');
-                        string variable = equalsIndex > -1 ? Identifiers.GetQualifiedWordBefore(condition.Substring(0, equalsIndex), -1) : "";
+                        string variable = equalsIndex > -1 ? Identifiers.GetQualifiedIdentifierAtEnd(condition.Substring(0, equalsIndex), -1) : "";
                         if (variable.Length > 0)
                         {
                             string value = condition.Substring(equalsIndex + 1).TrimStart();
@@ -1943,7 +1943,7 @@ internal static partial class CPlusCodeAnalysis
         }
         if (TextUtils.StartsWithOrdinal(expression, TargetKeywords.New + " "))
         {
-            typeName = Identifiers.GetQualifiedWordAfter(expression.Substring(TargetKeywords.New.Length + 1), 0);
+            typeName = Identifiers.GetQualifiedIdentifierAtStart(expression.Substring(TargetKeywords.New.Length + 1), 0);
             if (typeName.Length > 0)
             {
                 int typeEnd = TextUtils.IndexOfOrdinal(expression, typeName, TargetKeywords.New.Length) + typeName.Length;
@@ -2006,11 +2006,11 @@ internal static partial class CPlusCodeAnalysis
         }
         if (typeName.Length == 0 && expression.EndsWith(')'))
         {
-            int openParen = Brackets.FindOpeningBracket(expression, expression.Length - 1);
+            int openParen = Brackets.FindOpening(expression, expression.Length - 1);
             if (openParen > -1)
             {
                 string functionName = expression.Substring(0, openParen).Trim();
-                if (Identifiers.IsQualifiedIdentifier(functionName) && TypeResolver.ReturnsChar(functionName))
+                if (Identifiers.IsIdentifier(functionName) && TypeResolver.ReturnsChar(functionName))
                 {
                     typeName = TypeResolver.GetTypeName(TypeCategory.Char);
                     return;
@@ -2367,7 +2367,7 @@ internal static partial class CPlusCodeAnalysis
             }
             else
             {
-                iteratorType = SymbolTable.Instance.GetVariableType(Identifiers.GetQualifiedWordAfter(initializer, 0));
+                iteratorType = SymbolTable.Instance.GetVariableType(Identifiers.GetQualifiedIdentifierAtStart(initializer, 0));
                 usesStringIterator = iteratorType == "String::iterator" || iteratorType == "String::const_iterator";
             }
         }
@@ -2389,7 +2389,7 @@ internal static partial class CPlusCodeAnalysis
             }
             else
             {
-                iteratorType = SymbolTable.Instance.GetVariableType(Identifiers.GetQualifiedWordAfter(initializer, 0));
+                iteratorType = SymbolTable.Instance.GetVariableType(Identifiers.GetQualifiedIdentifierAtStart(initializer, 0));
                 usesStringIterator = iteratorType == "str::iterator" || iteratorType == "str::const_iterator";
             }
         }
@@ -2399,7 +2399,7 @@ internal static partial class CPlusCodeAnalysis
             // declared in the initializer or recorded for the variable.
             iteratorType = "System.CharEnumerator";
             declaresStringIterator = TextUtils.StartsWithOrdinal(initializer, iteratorType + " ");
-            usesStringIterator = !declaresStringIterator && SymbolTable.Instance.GetVariableType(Identifiers.GetQualifiedWordAfter(initializer, 0)) == iteratorType;
+            usesStringIterator = !declaresStringIterator && SymbolTable.Instance.GetVariableType(Identifiers.GetQualifiedIdentifierAtStart(initializer, 0)) == iteratorType;
         }
         else
         {
@@ -2422,11 +2422,11 @@ internal static partial class CPlusCodeAnalysis
                     {
                         if (declaresStringIterator)
                         {
-                            iteratorName = Identifiers.GetWordAfter(initializer.Substring(iteratorType.Length), 0);
+                            iteratorName = Identifiers.GetIdentifierAtStart(initializer.Substring(iteratorType.Length), 0);
                         }
                         else
                         {
-                            iteratorName = Identifiers.GetQualifiedWordAfter(initializer, 0);
+                            iteratorName = Identifiers.GetQualifiedIdentifierAtStart(initializer, 0);
                         }
                         if (TextUtils.EndsWithOrdinal(initializer, ".begin()"))
                         {
@@ -2436,7 +2436,7 @@ internal static partial class CPlusCodeAnalysis
                         {
                             beginIndex = TextUtils.LastIndexOfOrdinal(initializer, ".cbegin()");
                         }
-                        stringName = Identifiers.GetQualifiedWordBefore(initializer.Substring(0, beginIndex), -1);
+                        stringName = Identifiers.GetQualifiedIdentifierAtEnd(initializer.Substring(0, beginIndex), -1);
                         // Spaces between the iterator and "++" are removed so that the suffix and
                         // prefix checks below match either spelling.
                         increment = increment.Replace(iteratorName + " ++", iteratorName + "++").Replace("++ " + iteratorName, "++" + iteratorName);
@@ -2471,7 +2471,7 @@ internal static partial class CPlusCodeAnalysis
         if (TextUtils.StartsWithOrdinal(variableValue, "std::begin(") || TextUtils.StartsWithOrdinal(variableValue, "begin("))
         {
             beginOpen = variableValue.IndexOf('(');
-            beginClose = Brackets.FindClosingBracket(variableValue, beginOpen);
+            beginClose = Brackets.FindClosing(variableValue, beginOpen);
             if (beginClose > -1)
             {
                 collection = Brackets.GetContents(variableValue, beginOpen, beginClose);
@@ -2484,7 +2484,7 @@ internal static partial class CPlusCodeAnalysis
         else if (TextUtils.StartsWithOrdinal(variableValue, "std::cbegin(") || TextUtils.StartsWithOrdinal(variableValue, "cbegin("))
         {
             cbeginOpen = variableValue.IndexOf('(');
-            cbeginClose = Brackets.FindClosingBracket(variableValue, cbeginOpen);
+            cbeginClose = Brackets.FindClosing(variableValue, cbeginOpen);
             if (cbeginClose > -1)
             {
                 collection = Brackets.GetContents(variableValue, cbeginOpen, cbeginClose);
@@ -2500,7 +2500,7 @@ internal static partial class CPlusCodeAnalysis
             if (TargetLanguage.IsCSharp)
             {
                 rbeginOpen = variableValue.IndexOf('(');
-                rbeginClose = Brackets.FindClosingBracket(variableValue, rbeginOpen);
+                rbeginClose = Brackets.FindClosing(variableValue, rbeginOpen);
                 if (rbeginClose > -1)
                 {
                     collection = Brackets.GetContents(variableValue, rbeginOpen, rbeginClose);
@@ -2622,7 +2622,7 @@ internal static partial class CPlusCodeAnalysis
             {
                 return true;
             }
-            if (Identifiers.IsQualifiedIdentifier(moduleName))
+            if (Identifiers.IsIdentifier(moduleName))
             {
                 return true;
             }
@@ -2636,12 +2636,12 @@ internal static partial class CPlusCodeAnalysis
         {
             int nameStart = TextUtils.IndexOfOrdinal(line, keyword) + keyword.Length;
             string moduleName = line.Substring(nameStart).TrimEnd(';').Trim();
-            if (Identifiers.IsQualifiedIdentifier(moduleName))
+            if (Identifiers.IsIdentifier(moduleName))
             {
                 return true;
             }
             // A module partition such as "a:b" is accepted by treating the colon as a dot.
-            if (Identifiers.IsQualifiedIdentifier(moduleName.Replace(':', '.')))
+            if (Identifiers.IsIdentifier(moduleName.Replace(':', '.')))
             {
                 return true;
             }
@@ -2719,7 +2719,7 @@ internal static partial class CPlusCodeAnalysis
                 requiresClause = remainder;
             }
         }
-        string contents = Brackets.GetAngleContents(line, angleOpen, angleClose);
+        string contents = Brackets.GetContents(line, angleOpen, angleClose);
         hasProblem = false;
         typeParameters = new System.Collections.Generic.List<string>();
         specifiers = StringSearch.SplitOutsideBrackets(contents, ',', false);
@@ -2812,7 +2812,7 @@ internal static partial class CPlusCodeAnalysis
         {
             isIterator = true;
             beginParen = expression.IndexOf('(');
-            if (Brackets.FindClosingBracket(expression, beginParen) == expression.Length - 1)
+            if (Brackets.FindClosing(expression, beginParen) == expression.Length - 1)
             {
                 collection = Brackets.GetContents(expression, beginParen, expression.Length - 1);
             }

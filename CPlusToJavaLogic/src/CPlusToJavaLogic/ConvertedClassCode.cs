@@ -72,9 +72,6 @@ internal static class ConvertedClassCode
             || ConversionHelperMethods.StartsWithAtIndex(line, 0, "private ", true, true);
     }
 
-    /// <summary>The name ContainerConversion.InsertAggregateTypeSpec (access of a nested type) uses for StartsWithAccessModifier.</summary>
-    public static bool IsDeclaration(string line) => StartsWithAccessModifier(line);
-
     /// <summary>
     /// A C++ "///" documentation comment line becomes a plain Java line comment.
     /// </summary>
@@ -111,7 +108,7 @@ internal static class ConvertedClassCode
         int scope = -1;
         while ((scope = ConversionHelperMethods.IndexOfOutsideLiterals(line, "::", scope + 1)) > -1)
         {
-            string name = Identifiers.GetWordAfter(line, scope + 2);
+            string name = Identifiers.GetIdentifierAtStart(line, scope + 2);
             string rest = line.Substring(scope + 2 + name.Length).TrimStart();
             if (name.Length > 0 && (rest.StartsWith('(') || rest.StartsWith('.') || rest.StartsWith("::")))
                 line = StringSplicer.SpliceRange(line, scope, 2, ".");

@@ -407,7 +407,7 @@ using System.Collections.Generic;
         {
             // A user type with the same name is never replaced. A user macro is replaced only when
             // producing transcription output.
-            if (SymbolRegistry.Instance.IsUserType(search) ||
+            if (SymbolRegistry.Instance.IsKnownType(search) ||
                 (!outputForTranscription && SymbolRegistry.Instance.IsUserMacro(search)))
             {
                 return;
@@ -978,7 +978,7 @@ using System.Collections.Generic;
                     return;
                 }
 
-                ErrorMessages.ClearLinesConverted();
+                ErrorMessages.BeginLine();
 
                 i++;
                 int lineWhereCodeEnds = i;

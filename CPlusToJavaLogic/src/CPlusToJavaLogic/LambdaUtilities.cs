@@ -135,12 +135,12 @@ static partial class LambdaUtilities
             // error.
             if (TextHelper.find(arguments[j], "...") > -1)
             {
-                ErrorLogger.reportError(ErrorMessage.LambdasCapturingParameterPacksCannotBeConverted);
+                ErrorLogger.Log(ErrorMessage.LambdasCapturingParameterPacksCannotBeConverted);
                 return;
             }
             if (!TranspilerAPI.startsWith(arguments[j], 0, '&', true))
             {
-                ErrorLogger.reportError(ErrorMessage.OnlyLambdasHavingAllLocalsPassedByReferenceCanBeConverted);
+                ErrorLogger.Log(ErrorMessage.OnlyLambdasHavingAllLocalsPassedByReferenceCanBeConverted);
                 return;
             }
         }
@@ -175,12 +175,12 @@ static partial class LambdaUtilities
     {
         if (TextHelper.endsWith(text, "constexpr"))
         {
-            ErrorLogger.reportError(ErrorMessage.ConstexprLambda);
+            ErrorLogger.Log(ErrorMessage.ConstexprLambda);
             text = text.Substring(0, text.Length - "constexpr".Length).TrimEnd();
         }
         else if (TranspilerAPI.startsWith(text, 0, "constexpr ", true, true))
         {
-            ErrorLogger.reportError(ErrorMessage.ConstexprLambda);
+            ErrorLogger.Log(ErrorMessage.ConstexprLambda);
             int constexprPos = TextHelper.find(text, "constexpr ");
             text = text.Remove(constexprPos, "constexpr ".Length);
             // start is shifted back by the removed length, since callers keep using it as a
@@ -202,7 +202,7 @@ static partial class LambdaUtilities
             {
                 text = text.Remove(templateStart, 1 + templateEnd - templateStart); //remove templated lambda declaration
 
-                ErrorLogger.reportError(ErrorMessage.TemplatedLambda);
+                ErrorLogger.Log(ErrorMessage.TemplatedLambda);
             }
         }
     }
