@@ -967,7 +967,7 @@ public static partial class CppToJavaConverter
                     }
                     int lambdaPos = openParen;
                     bool lambdaFlag;
-                    while ((lambdaPos = LambdaUtilities.hasLambda(line, lambdaPos + 1, lines, lineIndex, out lambdaFlag)) > -1 && lambdaPos < closeParen)
+                    while ((lambdaPos = LambdaUtilities.IndexOfLambda(line, lambdaPos + 1, lines, lineIndex, out lambdaFlag)) > -1 && lambdaPos < closeParen)
                     {
                         if (AppCore.IsCancelled)
                         {

@@ -39,7 +39,7 @@ public static partial class CppToJavaConverter
                 {
                     return true;
                 }
-                if (LambdaUtilities.hasLambda(line, openBracketIndex, lines, lineIndex, out bool prevStmtUncertain) == openBracketIndex)  // arr[i];
+                if (LambdaUtilities.IndexOfLambda(line, openBracketIndex, lines, lineIndex, out bool prevStmtUncertain) == openBracketIndex)  // arr[i];
                 {
                     return true;
                 }

@@ -567,7 +567,7 @@ internal static class StatementConversion
 	{
 		line = Regex.Replace(line, @"([=(,])\s*(\[[^\[\]]*\])\s*", "$1$2");
 		int position;
-		while ((position = CPlusToJavaLogic.LambdaUtilities.hasLambda(line, 0, lines, lineIndex, out bool noParameters)) > -1)
+		while ((position = CPlusToJavaLogic.LambdaUtilities.IndexOfLambda(line, 0, lines, lineIndex, out bool noParameters)) > -1)
 		{
 			CPlusToJavaLogic.LambdaUtilities.getCaptures(line, position);
 			CPlusToJavaLogic.LambdaUtilities.removeLambdaTemplate(ref line, position);

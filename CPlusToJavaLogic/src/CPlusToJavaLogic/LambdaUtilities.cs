@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using static AppCore;
 static partial class LambdaUtilities
 {
-    public static int hasLambda(string text, int start, List<string> lines, int index, out bool opPushType)
+    public static int IndexOfLambda(string text, int start, List<string> lines, int index, out bool opPushType)
     {
         opPushType = false; //This boolean is needed when converting:  Operator().(...) {...}; to Operator((op_push_type)...) {...}
 
