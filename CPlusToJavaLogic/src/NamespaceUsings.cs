@@ -6,7 +6,7 @@ using System.Linq;
 /// Tracks namespaces brought into scope and known types per namespace, then rewrites partial "::"
 /// references into full ones.
 /// </summary>
-internal static partial class NamespaceUsings
+internal static class NamespaceUsings
 {
     private static bool ContainsType(string typeName, string namespaceName)
     {
@@ -97,6 +97,27 @@ internal static partial class NamespaceUsings
 
         namespaceTypes.TryAdd(namespaceName, new TypeSet());
         namespaceTypes[namespaceName].Add(typeName);
+    }
+
+    /// <summary>
+    /// Called at the start of each analysis pass: a snippet converted with the option that assumes
+    /// "using namespace std" gets that directive recorded as if it were written.
+    /// </summary>
+    internal static void AddAssumedStdUsing()
+    {
+        if (ConversionInput.IsSnippet && Options.Settings.AssumeUsingNamespaceStd)
+        {
+            AddUsingOnce("std");
+        }
+    }
+
+    /// <summary>Records a "using namespace" directive once, however many passes read it.</summary>
+    internal static void AddUsingOnce(string namespaceName)
+    {
+        if (!HasUsing(namespaceName))
+        {
+            AddUsing(namespaceName);
+        }
     }
 
     public static bool HasUsing(string namespaceName)
