@@ -702,7 +702,7 @@ public static partial class CppToJavaConverter
 					
 										if (TextHelper.IndexOf(originalLine, Keywords.Operator) > -1)
 										{
-											foreach (char symbol in OperatorCharacters)
+											foreach (char symbol in OperatorChars)
 											{
 												originalLine = StringUtility.ReplaceSymbols(originalLine, Keywords.Operator + symbol, Keywords.Operator + " " + symbol, true, true);
 											}

@@ -18,13 +18,6 @@ public static partial class CppToJavaConverter
 	/// <summary>The indentation in front of the multi-line comment being converted ("" when it does not start its line).</summary>
 	private static string commentIndentation = "";
 
-
-
-
-
-
-
-
 	/// <summary>
 	/// Converts the name of one type: the primitive types (ConvertPrimitiveTypes), for a type
 	/// without template arguments (TypeConversion.ConvertType converts those one by one), then

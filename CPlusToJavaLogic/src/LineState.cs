@@ -19,7 +19,6 @@ internal static class LineState
 	/// </summary>
 	public const bool DebugMode = false;
 
-
 	/// <summary>
 	/// A pasted snippet is being converted (not files): the final pass then collects the method
 	/// bodies whose declarations were not found and adds them as classes at the end of the output

@@ -13,7 +13,6 @@ internal static class TargetKeywords
 	public const string Super = Keywords.Super;
 	public const string Null = Keywords.Null;
 
-
 	/// <summary>The Java keywords, which can never be used as names.</summary>
 	internal static readonly HashSet<string> ReservedKeywords = new HashSet<string>
 	{

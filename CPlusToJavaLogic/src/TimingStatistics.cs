@@ -41,6 +41,4 @@ internal static class TimingStatistics
             System.Diagnostics.Debug.WriteLine(passName + " [" + fileName + "]: " + line);
         }
     }
-
-
 }

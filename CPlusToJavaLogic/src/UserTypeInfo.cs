@@ -84,7 +84,6 @@ internal sealed class UserTypeInfo
     /// </summary>
     public bool IsInterface => false;
 
-
     public void SetBaseTypes(List<BaseTypeReference> baseTypes)
     {
         if (baseTypes != null && baseTypes.Count > 0)
